@@ -1,0 +1,9 @@
+namespace Paratext.FormattedEditor
+{
+	public interface IReformatable
+	{
+		void DisableReformat();
+
+		void EnableReformat();
+	}
+}

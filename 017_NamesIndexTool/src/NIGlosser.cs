@@ -1,0 +1,400 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using CBUtilities;
+using NamesIndexTool.Data;
+using PtxUtils.Progress;
+using SIL.Scripture;
+using Paratext.Data;
+using Paratext.Data.Linguistics;
+using PtxUtils;
+using NetLoc;
+
+namespace NamesIndexTool
+{
+	#region NIGlosser class
+	/// <summary>
+	/// The primary responsibility of this class is to gloss the names in the NamesIndex
+	/// from the model text into the names in the NamesIndex used in the project text.
+	/// </summary>
+	/// ------------------------------------------------------------------------------------
+	public class NIGlosser
+	{
+		private NamesIndex mdlNI;
+		private NamesIndex ni;
+		private CustomCanon canon;
+		private int prjPhraseLen;
+		private ScrText mdlScr;
+		private ScrText prjScr;
+		private CatalogSet mdlCatSet;
+		private CatalogSet prjCatSet;
+		private LemmaList mdlLemmaList;
+		private JunctureFinder junctureFinder;
+		private BetaInvScorer scorer;
+
+		/// ------------------------------------------------------------------------------------
+		public NIGlosser(NamesIndex mdlNI, HexId prjTextId, string prjTextName,
+			CustomCanon canon, int prjPhraseLen)
+		{
+			this.mdlNI = mdlNI;
+			this.canon = canon;
+			this.prjPhraseLen = prjPhraseLen;
+			mdlScr = ScrTextCollection.FindById(mdlNI.TextId, mdlNI.TextName,
+				PADeveloper.IsDeveloper, false, true);
+			prjScr = ScrTextCollection.GetById(prjTextId, prjTextName, PADeveloper.IsDeveloper);
+		}
+		/// ------------------------------------------------------------------------------------
+		public NamesIndex GlossNamesIndex()
+		{
+			ni = new NamesIndex();
+			ni.FileVersion = 1;
+			ni.Format = (NIFormat)mdlNI.Format.Clone();
+			ni.SetCanon(canon);
+			ni.ModelTextName = mdlNI.TextName;
+			ni.ModelTextId = mdlNI.TextId;
+			ni.ModelPath = mdlNI.Path;
+			ni.TextName = prjScr.Name;
+			ni.TextId = prjScr.Guid;
+			ni.IncludedCategories = new List<string>(mdlNI.IncludedCategories);
+
+			MorphTypes mdlMorphType;
+			TextLoader textLoader = new TextLoader();
+			textLoader.LoadTexts(prjScr, mdlScr, prjPhraseLen,
+				out prjCatSet, out mdlCatSet, out mdlLemmaList, out mdlMorphType);
+
+			// All morph types are written as an empty string; any other type is stored by name.
+			if (mdlMorphType == MorphTypes.All)
+				ni.MorphologyType = "";
+			else
+				ni.MorphologyType = mdlMorphType.ToString();
+
+			// The copied model format keeps its layout, but fonts are taken from the project
+			// corpus so project text renders correctly.
+			ni.Format.PrintedFontName = prjCatSet.Corpus.FontName;
+			ni.Format.DisplayFontName = prjCatSet.Corpus.FontName;
+
+			scorer = new BetaInvScorer();
+			// This penalty sets how the juncture finder and name glosser weigh multi-word phrases.
+			scorer.PhrasePenalty = 0.5;
+			junctureFinder = new JunctureFinder(mdlCatSet, prjCatSet, scorer);
+
+			NIEntry[] mdlEntries = mdlNI.Entries;
+
+			// Map from model entry id to project entry id.
+			Dictionary<int, int> mdlEntryIdToPrjEntryId = new Dictionary<int, int>();
+			Progress.Mgr.ForEach(mdlEntries, delegate(IProgressSession progress, NIEntry mdlEntry)
+			{
+				Progress.Mgr.EndProgressIfCancelled();
+				progress.Text = string.Format(Localizer.Str("NIGlosser_1", "Glossing name {0}"),
+					mdlEntry.Name);
+				NIEntry entry = GlossEntry(mdlEntry);
+				if (entry != null)
+				{
+					ni.AddEntry(entry);
+					// Add the mapping from the id of the model entry to the id of the
+					// project entry. Entries that were skipped get no mapping.
+					mdlEntryIdToPrjEntryId[mdlEntry.Id] = entry.Id;
+				}
+
+				if (progress.Cancelled)
+					throw new CBCancelledException();
+			});
+
+			// Add the "See" pointers
+			for (int i = 0; i < mdlEntries.Length; ++i)
+			{
+				Progress.Mgr.EndProgressIfCancelled();
+				NIEntry mdlEntry = mdlEntries[i];
+				int prjEntryIndex;
+				if (mdlEntryIdToPrjEntryId.TryGetValue(mdlEntry.Id, out prjEntryIndex))
+				{
+					NIEntry entry = ni[prjEntryIndex];
+					foreach (int seeModelIndex in mdlEntry.See)
+					{
+						int seeProjIndex;
+						// Cross-references to model entries that were skipped are dropped rather
+						// than left pointing at nothing.
+						if (mdlEntryIdToPrjEntryId.TryGetValue(seeModelIndex, out seeProjIndex))
+							entry.See.Add(seeProjIndex);
+					}
+				}
+			}
+
+			// Sort the entries before checking for duplicate names, so that equal names
+			// follow each other.
+			List<NIEntry> sortedEntries = new List<NIEntry>(ni.Entries);
+			sortedEntries.Sort(new EntryComparer(ni));
+
+			Progress.Mgr.EndProgressIfCancelled();
+			// Add numbers to any duplicate names, i.e. name (01), name (02), etc.
+			int hitNdx = 1;
+			bool match = false;
+			// Stops one short of the end because each name is compared with the next; the last
+			// entry is only renumbered through hitNdx carried from the one before it.
+			for (int i = 0; i < sortedEntries.Count - 1; ++i)
+			{
+				Progress.Mgr.EndProgressIfCancelled();
+				// Autogenerated names will tend to be duplicated, and they don't need extra
+				// numbering. For example, lots of entries autogenerate as "[hear]" and they
+				// don't need (01), (02), etc. added.
+				if (sortedEntries[i].Name.StartsWith("["))
+				{
+					hitNdx = 1;
+					continue;
+				}
+				// With sorted names A, A, A, B this gives A (01), A (02), and the last A gets (03)
+				// because hitNdx is still 3 when it is reached.
+				match = (sortedEntries[i].Name.Equals(sortedEntries[i+1].Name));
+				if ((hitNdx > 1 || match))
+					sortedEntries[i].Name = string.Format("{0} ({1:00})",
+						sortedEntries[i].Name, hitNdx);
+				if (match)
+					++hitNdx;
+				else
+					hitNdx = 1;
+			}
+			return ni;
+		}
+
+		/// ------------------------------------------------------------------------------------
+		private NIEntry GlossEntry(NIEntry mdlEntry)
+		{
+			// Keyed by reference so a verse listed twice in the model entry is glossed only once;
+			// verses the model corpus lacks are left out.
+			Dictionary<object, string> mdlRefs = new Dictionary<object, string>();
+			foreach (string bbbcccvvv in mdlEntry.Verses)
+			{
+				string mdl_ref = MdlBBBCCCVVVToRef(bbbcccvvv);
+				if (mdlCatSet.Corpus.LookupVerse(mdl_ref) != null)
+					mdlRefs[mdl_ref] = mdl_ref;
+			}
+			List<object> keylist = new List<object>(mdlRefs.Keys);
+			// An entry with no usable model verses cannot be glossed, so it gets no project entry
+			// and no id mapping.
+			if (keylist.Count == 0)
+				return null;
+
+			double avgAngle;
+			Item item = NameGlosser.GlossName(prjCatSet, scorer, keylist,
+				mdlEntry.Name, out avgAngle);
+
+			NIEntry entry = new NIEntry();
+			// The id is taken before the verses are checked, so an entry that is later dropped
+			// still uses up an id.
+			entry.Id = ni.CreateTopicId();
+
+			// Because we have projectized the text, if the gloss failed, we'll end up with
+			// something like the model name instead of nothing.
+			if (item != null)
+				entry.Name = item.ToSimpleString();
+			else
+				entry.Name = "[" + prjScr.CharacterCategorizer.ToTitleCase(
+					mdlEntry.Name) + "]";
+			// Applied to both branches, so a gloss and a bracketed model name come out in the same
+			// title case.
+			entry.Name = prjScr.CharacterCategorizer.ToTitleCase(entry.Name);
+
+			entry.ModelName = mdlEntry.Name;
+			entry.ModelDescription = mdlEntry.Description;
+
+			entry.Category = mdlEntry.Category;
+			entry.AlwaysShow = mdlEntry.AlwaysShow;
+			entry.Included = mdlEntry.Included;
+
+			Dictionary<string, string> prjRefs = new Dictionary<string, string>();
+			foreach (string mdl_bbbcccvvv in mdlEntry.Verses)
+			{
+				// Verse numbers stored in the project entry use the project's versification, while
+				// lookups below go through English references.
+				string prj_bbbcccvvv = MdlBBBCCCVVVToPrjBBBCCCVVV(mdl_bbbcccvvv);
+				// Make sure this verse is part of the NamesIndex's canon.
+				int bookNum;
+				// Versification mapping can move a verse to another book, so the book is checked
+				// against the canon after conversion.
+				if (Int32.TryParse(prj_bbbcccvvv.Substring(0, 3), out bookNum) &&
+					ni.Canon.Books.Contains(Canon.BookNumberToId(bookNum)))
+				{
+					string prj_ref = PrjBBBCCCVVVToRef(prj_bbbcccvvv);
+					if (prjCatSet.Corpus.LookupVerse(prj_ref) != null)
+						prjRefs[prj_bbbcccvvv] = prj_bbbcccvvv;
+				}
+			}
+			// Duplicate project verses, such as two model verses that map onto one, collapse to a
+			// single key.
+			entry.Verses.AddRange(prjRefs.Keys);
+
+			// Skip entries for which no verses were glossed.
+			if (entry.Verses.Count == 0)
+				return null;
+
+			return entry;
+		}
+
+		/// ------------------------------------------------------------------------------------
+		private string MdlBBBCCCVVVToPrjBBBCCCVVV(string bbbcccvvv)
+		{
+			// The string is parsed as a whole number; with three digits each for book, chapter and
+			// verse, 040001001 becomes book 40, chapter 1, verse 1.
+			VerseRef vref = new VerseRef(Int32.Parse(bbbcccvvv));
+			vref.Versification = mdlScr.Settings.Versification;
+			vref.ChangeVersification(prjScr.Settings.Versification);
+			return string.Format("{0:000}{1:000}{2:000}",
+				vref.BookNum, vref.ChapterNum, vref.VerseNum);
+		}
+
+		/// ------------------------------------------------------------------------------------
+		private string MdlBBBCCCVVVToRef(string bbbcccvvv)
+		{
+			VerseRef vref = new VerseRef(Int32.Parse(bbbcccvvv));
+			vref.Versification = mdlScr.Settings.Versification;
+			// Corpus lookups use English-versified reference strings, so both model and project
+			// verses are converted to it before lookup.
+			vref.ChangeVersification(ScrVers.English);
+			return vref.ToString();
+		}
+
+		/// ------------------------------------------------------------------------------------
+		private string PrjBBBCCCVVVToRef(string bbbcccvvv)
+		{
+			VerseRef vref = new VerseRef(Int32.Parse(bbbcccvvv));
+			vref.Versification = prjScr.Settings.Versification;
+			vref.ChangeVersification(ScrVers.English);
+			return vref.ToString();
+		}
+
+		/// ------------------------------------------------------------------------------------
+		private string PrjRefToBBBCCCVVV(string refstr)
+		{
+			VerseRef vref = new VerseRef();
+			vref.Versification = ScrVers.English;
+			vref.Parse(refstr);
+			vref.ChangeVersification(prjScr.Settings.Versification);
+			return string.Format("{0:000}{1:000}{2:000}",
+				vref.BookNum, vref.ChapterNum, vref.VerseNum);
+		}
+
+		/// ------------------------------------------------------------------------------------
+		/// <summary>
+		/// Try an alternative matching scheme, based on phonemes.
+		/// </summary>
+		/// ------------------------------------------------------------------------------------
+		private double FindSoundSimilarity(string str1, string str2)
+		{
+			string s1 = FindSoundsOfString(str1);
+			string s2 = FindSoundsOfString(str2);
+			// A name made only of dropped letters yields an empty string; it scores 0 rather than
+			// dividing by zero.
+			if (s1.Length == 0 || s2.Length == 0)
+				return 0.0;
+			int dist = PtxUtils.StringUtils.LevenshteinDistance(s1, s2);
+			// Divides by the shorter length, so the distance can exceed it and the result is
+			// clamped to 0..1; "dvd" against "dv" has distance 1 and gives 1 - 1/2 = 0.5.
+			double sim = 1.0 - ((double)dist / (double)(Math.Min(s1.Length, s2.Length)));
+			if (sim > 1.0)
+				sim = 1.0;
+			if (sim < 0.0)
+				sim = 0.0;
+			return sim;
+		}
+
+		/// ------------------------------------------------------------------------------------
+		private string FindSoundsOfString(string str)
+		{
+			str = str.ToLowerInvariant();
+			StringBuilder sb = new StringBuilder(str.Length);
+			for (int i = 0; i < str.Length; ++i)
+			{
+				char ch = str[i];
+				// Of a run of repeated characters only the last is kept, so "ll" counts once; this
+				// test comes before the letter check.
+				if (i < str.Length - 1 && ch == str[i + 1])
+					continue; // letters that do not get doubled
+				if (!Char.IsLetter(ch))
+					continue;
+				switch (ch)
+				{
+					// letters we ignore because they don't seem to make any difference
+					case 'a':
+					case 'e':
+					case 'h':
+					case 'i':
+					case 'o':
+					case 'u':
+					case 'à':
+					case 'á':
+					case 'ä':
+					case 'è':
+					case 'é':
+					case 'ë':
+					case 'ì':
+					case 'í':
+					case 'ï':
+					case 'ò':
+					case 'ó':
+					case 'ö':
+					case 'ù':
+					case 'ú':
+					case 'ü':
+						continue;
+					// letters we conflate with others to get a reasonable match
+					case 'j':
+					case 'y':
+						sb.Append('g');
+						continue;
+					case 'k':
+					case 'q':
+						sb.Append('c');
+						continue;
+					case 'p':
+						sb.Append('f');
+						continue;
+					case 'r':
+						sb.Append('l');
+						continue;
+					case 't':
+						sb.Append('d');
+						continue;
+					case 'v':
+					case 'w':
+						sb.Append('c');
+						continue;
+					case 'z':
+						sb.Append('s');
+						continue;
+					// letters that we operate on directly
+					case 'b':
+					case 'c':
+					case 'd':
+					case 'f':
+					case 'g':
+					case 'l':
+					case 'm':
+					case 'n':
+					case 's':
+					case 'x':
+					case 'â':
+					case 'ã':
+					case 'å':
+					case 'æ':
+					case 'ç':
+					case 'ê':
+					case 'î':
+					case 'ð':
+					case 'ñ':
+					case 'ô':
+					case 'õ':
+					case '÷':
+					case 'ø':
+					case 'û':
+					default:
+						sb.Append(ch);
+						continue;
+				}
+			}
+			// Done after the loop so the "cs" it writes is not reduced again.
+			sb.Replace("x", "cs");
+			return sb.ToString();
+		}
+	}
+	#endregion
+}

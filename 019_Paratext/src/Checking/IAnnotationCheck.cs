@@ -1,0 +1,16 @@
+using Paratext.Checks;
+
+namespace Paratext.Checking
+{
+    /// <summary>
+    /// Both methods receive a ChecksDataSource, and errors are reported through recordError.
+    /// </summary>
+    public interface IAnnotationCheck
+    {
+        CheckDataFormat NeededFormat { get; }
+
+        void Initialize(ChecksDataSource source);
+
+        void RunAnnotationCheck(ChecksDataSource source, IRecordAnnotationCheckError recordError);
+    }
+}

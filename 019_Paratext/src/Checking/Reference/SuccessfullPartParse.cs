@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using SIL.Scripture;
+
+namespace Paratext.Checking.Reference
+{
+    /// <summary>
+    /// Provides the information necessary to determine where a match of a given reference was found and make decisions based on the
+    /// type of match found.
+    /// </summary>
+    public delegate void SuccessfullPartParse(List<MatchInfo> matches, VerseRef[] verseRefs, int startOffset, bool refIsBookOnly);
+}

@@ -1,0 +1,6 @@
+using System;
+
+namespace Paratext.PTLive {
+	[Serializable]
+	public class CouldNotLockRepositoryException : Exception {}
+}

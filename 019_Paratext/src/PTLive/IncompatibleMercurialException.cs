@@ -1,0 +1,11 @@
+using System;
+
+namespace Paratext.PTLive {
+	[Serializable]
+	public class IncompatibleMercurialException : Exception
+	{
+		public IncompatibleMercurialException(string userName) : base(userName)
+		{
+		}
+	}
+}

@@ -1,0 +1,66 @@
+using Paratext.Data;
+
+namespace Paratext.ToolsMenu
+{
+	// ---------------------
+	// Structure for holding CMS option information.
+	// ---------------------
+	public sealed class CMSOption
+	{
+		public readonly string Name;                // e.g. "a_autocorrect_checks".... keep lower-case
+
+		public string LocalizedName;
+		public string LocalizedDescription;
+		public string DefaultValue;
+
+		public bool Hide;                   // Hide from UI; often because the flag can't be set by the users
+		public bool ListAllTexts;           // List all texts when on margin (instead of awkward changable list), even if no text loaded
+		public bool AllowAutoCorrect;       // Means the option can be an autocorrection, status can be "Auto"
+
+		// ------------------
+		//	Constructors
+		// ------------------
+		public CMSOption(string name)
+		{
+			Name = name;
+		}
+
+		// Supply lots of default values
+		public CMSOption(string name, string localizedName, string localizedDescription, string defaultValue)
+		{
+			Name = name;
+			LocalizedName = localizedName;
+			LocalizedDescription = localizedDescription;
+			DefaultValue = defaultValue;
+		}
+
+		// null value for strings = setting was never set (default)
+		public const string nullValue = "NullValue";
+		public const string yesValue = "Yes";
+		public const string noValue = "No";
+
+		// determines if a setting 'looks' like a yes/no setting - so we can hide it if there is more than one text.
+		public bool IsYesNo => DefaultValue == yesValue || DefaultValue == noValue;
+
+		/// <summary>
+		/// Matches a case-insensitive "err_" prefix; names shorter than four characters are never
+		/// error storage.
+		/// </summary>
+		private bool IsErrorStorage => Name.Length >= 4 && Name.Substring(0, 4).Equals("err_", System.StringComparison.OrdinalIgnoreCase);
+
+		public string GetValue(ScrText sText)
+		{
+			// The empty string fallback plus Trim means a missing, empty or whitespace-only
+			// setting counts as never set.
+			string value = sText.Settings.GetSetting(Name, "").Trim();
+
+			// An explicit "NullValue" setting returns an empty string, not the default.
+			if (value == nullValue) // our special value to explicitly say 'never set'
+				return "";
+			else if (value == "" || IsErrorStorage)
+				return DefaultValue; // never set
+			else
+				return value;
+		}
+	} // end of class CMSOption
+}

@@ -1,0 +1,17 @@
+namespace Paratext.ToolsMenu
+{
+    /// <summary>
+    /// Item for drop down list
+    /// </summary>
+    public enum CMSOutputMode
+    {
+        /// <summary>List Window</summary>
+        ListWindow,
+
+        /// <summary>HTML Browser</summary>
+        HTMLViewer,
+
+        /// <summary>Text File</summary>
+        TextFile
+    }
+}

@@ -1,0 +1,11 @@
+namespace Paratext.Base.DBLServices
+{
+    /// <summary>
+    /// Read-only here; implementers decide how Checksum and Size are computed.
+    /// </summary>
+    public interface IChecksumSize
+    {
+        string Checksum { get; }
+        long Size { get; }
+    }
+}

@@ -1,0 +1,16 @@
+using System.IO;
+
+namespace Paratext.Base.DBLServices
+{
+    /// <summary>
+    /// The stream must start with the expected header line; GetDBLMetadataKeys disposes it after
+    /// reading.
+    /// </summary>
+    public interface IMetadataKeysCsvProvider
+    {
+        /// <summary>
+        /// A stream of the metadatakeys.csv
+        /// </summary>
+        Stream MetadataKeysCsv { get; }
+    }
+}

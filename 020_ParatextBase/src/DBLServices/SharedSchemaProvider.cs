@@ -1,0 +1,13 @@
+using System.IO;
+
+namespace Paratext.Base.DBLServices
+{
+    public class SharedSchemaProvider : IRelaxNgSchemaProvider, IMetadataKeysCsvProvider
+    {
+        /// <summary>
+        /// Unpinned: uses the first metadata-upload.rng entry in document order.
+        /// </summary>
+        public Stream SchemaRng => DBLSchemaProvider.GetLatestMetadataRng();
+        public Stream MetadataKeysCsv => DBLSchemaProvider.GetMetadataKeysCsv("text");
+    }
+}

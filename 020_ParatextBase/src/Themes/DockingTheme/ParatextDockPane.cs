@@ -1,0 +1,93 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Paratext.Data.Themes;
+using WeifenLuo.WinFormsUI.Docking;
+
+namespace Paratext.Base.Themes.DockingTheme
+{
+	public sealed class ParatextDockPane : DockPane
+	{
+		public ParatextDockPane(IDockContent content, DockState visibleState, bool show) :
+			base(content, visibleState, show)
+		{
+			Customize();
+		}
+
+		public ParatextDockPane(IDockContent content, FloatWindow floatWindow, bool show) :
+			base(content, floatWindow, show)
+		{
+			Customize();
+		}
+
+		public ParatextDockPane(IDockContent content, DockPane previousPane, DockAlignment alignment,
+			double proportion, bool show) : base(content, previousPane, alignment, proportion, show)
+		{
+			Customize();
+		}
+
+		public ParatextDockPane(IDockContent content, Rectangle floatWindowBounds, bool show)
+			: base(content, floatWindowBounds, show)
+		{
+			Customize();
+		}
+
+		/// <summary>
+		/// Null keeps these panes out of layout persistence.
+		/// </summary>
+		public override string PersistString
+		{
+			get { return null; }
+		}
+
+		public override AppearanceStyle Appearance
+		{
+			get { return AppearanceStyle.Document; }
+		}
+
+		protected override bool HasCaption
+		{
+			get { return false; }
+		}
+
+		/// <summary>
+		/// Content starts below the tab strip, which is always subtracted here because the caption
+		/// is turned off.
+		/// </summary>
+		public override Rectangle ContentRectangle
+		{
+			get
+			{
+				Rectangle rect = DisplayingRectangle;
+				Rectangle stripRect = TabStripRectangle;
+				rect.Y += stripRect.Height;
+				rect.Height -= stripRect.Height;
+				return rect;
+			}
+		}
+
+		public override Rectangle DisplayingRectangle
+		{
+			get
+			{
+				if (DockState == DockState.DockRightAutoHide)
+				{
+					var r = base.DisplayingRectangle;
+					// Right auto-hide panes are inset 4px per side; Customize gives them a darker
+					// back colour, which shows as a border.
+					r.Inflate(-4, -4);
+					return r;
+				}
+				return base.DisplayingRectangle;
+			}
+		}
+
+		private void Customize()
+		{
+			Name = "paratextDockPane";
+			BorderStyle = BorderStyle.None;
+			BackColor = DockState == DockState.DockRightAutoHide ?
+				ThemeEx.GetColor(Theme.Current, "line_docking_dark_gray") :
+				ThemeEx.GetColor(Theme.Current, "line_darker_gray");
+		}
+	}
+}

@@ -1,0 +1,16 @@
+using Paratext.Data.Repository;
+using Paratext.Data.Terms;
+
+namespace Paratext.InternalShared.Terms
+{
+	// === enum
+	public enum BiblicalTermStatus
+	{
+		/// <summary>
+		/// Members run from weakest to strongest completeness of found renderings for a term.
+		/// </summary>
+		SomeMissing,
+		AllFound,
+		AllFoundOrDenied,
+	}
+}

@@ -1,0 +1,20 @@
+using Paratext.Data.Repository;
+using Paratext.Data.Terms;
+using System.Collections.Generic;
+
+namespace Paratext.InternalShared.Terms
+{
+	public interface BiblicalTermTextProvider
+	{
+		/// <summary>
+		/// Supplies the display text searched for each field of a term; renderings can be several
+		/// strings.
+		/// </summary>
+		string GetLemma(Term term);
+		string GetStatus(Term term);
+		string GetCategory(Term term);
+		string GetGloss(Term term);
+		IEnumerable<string> GetRenderings(Term term);
+		string GetNotes(Term term);
+	}
+}

@@ -1,0 +1,15 @@
+using Paratext.Data.Terms;
+using PtxUtils;
+
+namespace Paratext.InternalShared.Terms.Filters
+{
+	public enum ReloadState
+	{
+		/// <summary>
+		/// None means no action; InvalidateOnly drops cached state without a full reload.
+		/// </summary>
+		None,
+		FullReload,
+		InvalidateOnly
+	}
+}

@@ -1,0 +1,29 @@
+using System.Collections.Concurrent;
+using Paratext.Data.Repository;
+
+namespace Paratext.InternalShared.Terms.Filters
+{
+	public enum OccurrenceAcceptanceState
+	{
+		/// <summary>
+		/// Rejected is kept separate from the two range-based exclusions below.
+		/// </summary>
+		Accepted,
+		Rejected,
+		OutsideVerseRange,
+		OutsideCreatedBooks
+	}
+	public enum TermsFactoryFilterType
+	{
+		/// <summary>
+		/// All applies no restriction; the others each select terms by one condition.
+		/// </summary>
+		All,
+		Missing,
+		Denied,
+		OldNotes,
+		Glossary,
+		UnresolvedNotes,
+		UnreadNotes
+	}
+}

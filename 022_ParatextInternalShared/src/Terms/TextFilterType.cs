@@ -1,0 +1,20 @@
+using Paratext.Data.Repository;
+
+namespace Paratext.InternalShared.Terms
+{
+	// === enum
+	public enum TextFilterType
+	{
+		/// <summary>
+		/// Chooses which term field a text filter searches. Greek, Hebrew and other terms are kept
+		/// apart.
+		/// </summary>
+		TermGreek,
+		TermHebrew,
+		TermOther,
+		Gloss,
+		Renderings,
+		Notes,
+		Glossary
+	}
+}
