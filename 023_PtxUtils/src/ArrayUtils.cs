@@ -27,6 +27,22 @@ namespace PtxUtils
 
 		/// ------------------------------------------------------------------------------------
 		/// <summary>
+		/// Compares length items of the two arrays, from firstStart and secondStart
+		/// </summary>
+		/// <returns>true if they are equal; otherwise false.</returns>
+		public static bool Equals<T>(T[] first, int firstStart, T[] second, int secondStart, int length)
+		{
+			var comparer = System.Collections.Generic.EqualityComparer<T>.Default;
+			for (int i = 0; i < length; i++)
+			{
+				if (!comparer.Equals(first[firstStart + i], second[secondStart + i]))
+					return false;
+			}
+			return true;
+		}
+
+		/// ------------------------------------------------------------------------------------
+		/// <summary>
 		/// Compares the two byte arrays
 		/// </summary>
 		/// <returns>true if they are equal; otherwise false.</returns>
