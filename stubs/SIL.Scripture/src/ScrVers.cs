@@ -1,0 +1,125 @@
+// Stand-in for the outside scripture-reference library: a versification as references use it (limits of books,
+// chapters and verses, and mapping verses between versifications through the Original one).
+using System;
+using System.IO;
+
+namespace SIL.Scripture
+{
+	/// <summary>
+	/// A versification. Two ScrVers are equal when they stand for the same versification data.
+	/// </summary>
+	public sealed class ScrVers
+	{
+		internal readonly Versification VersInfo;
+
+		public ScrVers(ScrVersType type)
+		{
+			VersInfo = Versification.Table.Implementation.Get(type);
+		}
+
+		/// <summary>A standard versification by name ("English", ...) or a customized one loaded before</summary>
+		public ScrVers(string name)
+		{
+			VersInfo = Versification.Table.Implementation.Get(name) ??
+				throw new ArgumentException("Unknown versification: " + name, nameof(name));
+		}
+
+		public ScrVers(Versification versification)
+		{
+			VersInfo = versification ?? throw new ArgumentNullException(nameof(versification));
+		}
+
+		public static ScrVers Original => new ScrVers(ScrVersType.Original);
+		public static ScrVers English => new ScrVers(ScrVersType.English);
+		public static ScrVers Septuagint => new ScrVers(ScrVersType.Septuagint);
+		public static ScrVers Vulgate => new ScrVers(ScrVersType.Vulgate);
+		public static ScrVers RussianOrthodox => new ScrVers(ScrVersType.RussianOrthodox);
+		public static ScrVers RussianProtestant => new ScrVers(ScrVersType.RussianProtestant);
+
+		public string Name => VersInfo.Name;
+
+		public ScrVersType Type => VersInfo.Type;
+
+		public bool IsCustomized => VersInfo.IsCustomized;
+
+		public string FullPath => VersInfo.FullPath;
+
+		/// <summary>The standard versification this customized one is based on (null if not customized)</summary>
+		public ScrVers BaseVersification => VersInfo.BaseVersification == null ? null : new ScrVers(VersInfo.BaseVersification);
+
+		public int GetLastBook() => VersInfo.GetLastBook();
+
+		public int GetLastChapter(int bookNum) => VersInfo.GetLastChapter(bookNum);
+
+		public int GetLastVerse(int bookNum, int chapterNum) => VersInfo.GetLastVerse(bookNum, chapterNum);
+
+		/// <summary>True if the verse (a BBBCCCVVV number) is left out of this versification</summary>
+		public bool IsExcluded(int bbbcccvvv) => VersInfo.excluded.Contains(bbbcccvvv);
+
+		/// <summary>The segments a verse is split into (e.g. "a", "b"), or null if it isn't split</summary>
+		public string[] VerseSegments(int bbbcccvvv)
+		{
+			return VersInfo.segments.TryGetValue(bbbcccvvv, out string[] segs) ? segs : null;
+		}
+
+		/// <summary>
+		/// Maps a verse (a BBBCCCVVV number) of the given versification to this one, through the Original versification.
+		/// A null or equal versification leaves the verse as it is.
+		/// </summary>
+		public int ChangeVersification(int bbbcccvvv, ScrVers fromVersification)
+		{
+			if (fromVersification == null || fromVersification == this)
+				return bbbcccvvv;
+			if (!fromVersification.VersInfo.toOriginal.TryGetValue(bbbcccvvv, out int original))
+				original = bbbcccvvv;
+			return VersInfo.fromOriginal.TryGetValue(original, out int mapped) ? mapped : original;
+		}
+
+		/// <summary>
+		/// Maps a reference, which may hold a range or sequence of verses, to this versification.
+		/// Returns false if its verses no longer fall within one chapter (newRef then starts at the first one).
+		/// </summary>
+		public bool ChangeVersificationWithRanges(VerseRef vref, out VerseRef newRef)
+		{
+			newRef = vref.Clone();
+			return newRef.ChangeVersificationWithRanges(this);
+		}
+
+		/// <summary>Writes this versification as .vrs text</summary>
+		public void Save(string path)
+		{
+			using (var writer = new StreamWriter(path))
+				VersInfo.Write(writer);
+		}
+
+		public void Save(TextWriter writer)
+		{
+			VersInfo.Write(writer);
+		}
+
+		public override bool Equals(object obj)
+		{
+			return obj is ScrVers other && other.VersInfo == VersInfo;
+		}
+
+		public override int GetHashCode()
+		{
+			return VersInfo.GetHashCode();
+		}
+
+		public static bool operator ==(ScrVers a, ScrVers b)
+		{
+			return ReferenceEquals(a, b) || (!ReferenceEquals(a, null) && a.Equals(b));
+		}
+
+		public static bool operator !=(ScrVers a, ScrVers b)
+		{
+			return !(a == b);
+		}
+
+		public override string ToString()
+		{
+			return Name;
+		}
+	}
+}

@@ -1,0 +1,608 @@
+// Stand-in for the outside scripture-reference library: a scripture reference (book, chapter, verse or verses, in a
+// versification), read from and printed as text such as "GEN 1:1", "MAT 5:3-7" or "ROM 2:1a", or a BBBCCCVVV number.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace SIL.Scripture
+{
+	/// <summary>
+	/// A reference to a verse, a verse segment ("1a"), or a range or sequence of verses ("3-7", "1,3") of one
+	/// chapter. The verse text is kept only when it is more than a plain number.
+	/// </summary>
+	public struct VerseRef : IComparable<VerseRef>, IComparable, IEquatable<VerseRef>
+	{
+		public enum ValidStatusType
+		{
+			Valid,
+			UnknownVersification,
+			OutOfRange,
+			VerseOutOfOrder,
+			VerseRepeated
+		}
+
+		public const char verseRangeSeparator = '-';
+		public const char verseSequenceIndicator = ',';
+		public static readonly string[] verseRangeSeparators = { "-" };
+		public static readonly string[] verseSequenceIndicators = { "," };
+
+		/// <summary>The versification of references made without one</summary>
+		public static ScrVers defaultVersification = ScrVers.English;
+
+		private short bookNum;
+		private short chapterNum;
+		private short verseNum;
+		private string verse;
+		private ScrVers versification;
+
+		#region Constructors
+		public VerseRef(ScrVers versification) : this()
+		{
+			this.versification = versification;
+		}
+
+		public VerseRef(VerseRef from) : this()
+		{
+			CopyFrom(from);
+		}
+
+		/// <summary>A reference read from text such as "GEN 1:1" (throws VerseRefException if it can't be read)</summary>
+		public VerseRef(string verseStr, ScrVers versification = null) : this()
+		{
+			this.versification = versification ?? defaultVersification;
+			Parse(verseStr);
+		}
+
+		public VerseRef(int bbbcccvvv, ScrVers versification = null) : this()
+		{
+			this.versification = versification ?? defaultVersification;
+			BBBCCCVVV = bbbcccvvv;
+		}
+
+		public VerseRef(int bookNum, int chapterNum, int verseNum, ScrVers versification = null) : this()
+		{
+			this.versification = versification ?? defaultVersification;
+			BookNum = bookNum;
+			ChapterNum = chapterNum;
+			VerseNum = verseNum;
+		}
+
+		public VerseRef(string book, string chapter, string verse, ScrVers versification = null) : this()
+		{
+			this.versification = versification ?? defaultVersification;
+			Book = book;
+			Chapter = chapter;
+			Verse = verse;
+		}
+		#endregion
+
+		#region Properties
+		public int BookNum
+		{
+			get => bookNum;
+			set
+			{
+				if (value < 0 || value > Canon.LastBook)
+					throw new VerseRefException("BookNum must be between 0 and " + Canon.LastBook + ".");
+				bookNum = (short)value;
+			}
+		}
+
+		public int ChapterNum
+		{
+			get => chapterNum;
+			set => chapterNum = (short)value;
+		}
+
+		/// <summary>The (first) verse number. Setting it drops any range or segment.</summary>
+		public int VerseNum
+		{
+			get => verseNum;
+			set
+			{
+				verseNum = (short)value;
+				verse = null;
+			}
+		}
+
+		/// <summary>The 3-letter book id ("" for no book)</summary>
+		public string Book
+		{
+			get => bookNum == 0 ? "" : Canon.BookNumberToId(bookNum);
+			set
+			{
+				if (string.IsNullOrEmpty(value))
+				{
+					bookNum = 0;
+					return;
+				}
+				int num = Canon.BookIdToNumber(value.Trim());
+				if (num == 0)
+					throw new VerseRefException("Invalid book: " + value);
+				bookNum = (short)num;
+			}
+		}
+
+		public string Chapter
+		{
+			get => chapterNum.ToString();
+			set => chapterNum = short.TryParse(value?.Trim(), out short num) && num >= 0 ? num : (short)-1;
+		}
+
+		/// <summary>The verse text: a number, a segment ("1a"), a range ("3-7") or a sequence ("1,3")</summary>
+		public string Verse
+		{
+			get => verse ?? verseNum.ToString();
+			set
+			{
+				verse = null;
+				string text = value?.Trim() ?? "";
+				int digits = 0;
+				while (digits < text.Length && char.IsDigit(text[digits]))
+					digits++;
+				if (digits == 0 || !short.TryParse(text.Substring(0, digits), out verseNum))
+				{
+					verseNum = -1;
+					verse = text;
+					return;
+				}
+				if (digits < text.Length)
+					verse = text;
+			}
+		}
+
+		public ScrVers Versification
+		{
+			get => versification;
+			set => versification = value;
+		}
+
+		/// <summary>Book, chapter and (first) verse as one number: 1001001 for GEN 1:1</summary>
+		public int BBBCCCVVV
+		{
+			get => GetBBBCCCVVV(bookNum, chapterNum, verseNum);
+			set
+			{
+				if (value < 0)
+					throw new VerseRefException("BBBCCCVVV must not be negative.");
+				BookNum = value / 1000000;
+				chapterNum = (short)(value / 1000 % 1000);
+				verseNum = (short)(value % 1000);
+				verse = null;
+			}
+		}
+
+		/// <summary>BBBCCCVVV as 9 digits with the segment after it, e.g. "001001001a"</summary>
+		public string BBBCCCVVVS => BBBCCCVVV.ToString("000000000") + Segment();
+
+		/// <summary>True for a reference that was never set</summary>
+		public bool IsDefault => bookNum == 0 && chapterNum == 0 && verseNum == 0 && verse == null;
+
+		/// <summary>True if the reference holds a range or sequence of verses</summary>
+		public bool HasMultiple => verse != null && verse.IndexOfAny(new[] { verseRangeSeparator, verseSequenceIndicator }) >= 0;
+
+		/// <summary>True if the verse text is a plain number with a segment after it, e.g. "1a"</summary>
+		public bool HasSegment => Segment().Length > 0;
+
+		public int LastChapter => VersificationOrDefault.GetLastChapter(bookNum);
+
+		public int LastVerse => VersificationOrDefault.GetLastVerse(bookNum, chapterNum);
+
+		public bool Valid => ValidStatus == ValidStatusType.Valid;
+
+		public ValidStatusType ValidStatus
+		{
+			get
+			{
+				ScrVers vers = VersificationOrDefault;
+				if (bookNum <= 0 || bookNum > Canon.LastBook || chapterNum < 0 || verseNum < 0)
+					return ValidStatusType.OutOfRange;
+				bool limited = vers.VersInfo.HasBook(bookNum);
+				if (limited && chapterNum > vers.GetLastChapter(bookNum))
+					return ValidStatusType.OutOfRange;
+				if (chapterNum == 0)
+					return verseNum == 0 && verse == null ? ValidStatusType.Valid : ValidStatusType.OutOfRange;
+				int lastVerse = limited ? vers.GetLastVerse(bookNum, chapterNum) : short.MaxValue;
+				int previous = -1;
+				foreach (string part in Verse.Split(verseSequenceIndicator))
+				{
+					string[] ends = part.Split(verseRangeSeparator);
+					if (ends.Length > 2)
+						return ValidStatusType.OutOfRange;
+					foreach (string end in ends)
+					{
+						int num = LeadingNumber(end, out string segment);
+						if (num < 0 || num > lastVerse || (segment.Length > 0 && !segment.All(char.IsLetter)))
+							return ValidStatusType.OutOfRange;
+						if (num == previous)
+							return ValidStatusType.VerseRepeated;
+						if (num < previous)
+							return ValidStatusType.VerseOutOfOrder;
+						previous = num;
+					}
+				}
+				return ValidStatusType.Valid;
+			}
+		}
+
+		private ScrVers VersificationOrDefault => versification ?? defaultVersification;
+		#endregion
+
+		#region Parsing and printing
+		/// <summary>
+		/// Sets this reference from text such as "GEN 1:1", "MAT 5:3-7" or "ROM 2:1a". A trailing "/N" names the
+		/// versification by its type number. Throws VerseRefException if the text is not a reference.
+		/// </summary>
+		public void Parse(string verseStr)
+		{
+			if (!TryParseInto(verseStr, ref this))
+				throw new VerseRefException("Invalid reference: " + verseStr);
+		}
+
+		public static bool TryParse(string str, out VerseRef vref)
+		{
+			vref = new VerseRef(defaultVersification);
+			if (TryParseInto(str, ref vref))
+				return true;
+			vref = new VerseRef();
+			return false;
+		}
+
+		public static bool IsParseable(string str)
+		{
+			return TryParse(str, out _);
+		}
+
+		private static bool TryParseInto(string str, ref VerseRef vref)
+		{
+			if (string.IsNullOrWhiteSpace(str))
+				return false;
+			str = str.Trim();
+			ScrVers vers = vref.versification;
+			int slash = str.LastIndexOf('/');
+			if (slash >= 0)
+			{
+				if (!int.TryParse(str.Substring(slash + 1), out int type) || type <= 0 ||
+					!Enum.IsDefined(typeof(ScrVersType), type))
+					return false;
+				vers = new ScrVers((ScrVersType)type);
+				str = str.Substring(0, slash).TrimEnd();
+			}
+			int space = str.IndexOf(' ');
+			int colon = str.IndexOf(':');
+			if (space <= 0 || colon < space)
+				return false;
+			int bookNum = Canon.BookIdToNumber(str.Substring(0, space));
+			if (bookNum == 0 || !short.TryParse(str.Substring(space + 1, colon - space - 1).Trim(), out short chapter) || chapter < 0)
+				return false;
+			string verseText = str.Substring(colon + 1).Trim();
+			if (verseText.Length == 0 || !char.IsDigit(verseText[0]) ||
+				!verseText.All(c => char.IsLetterOrDigit(c) || c == verseRangeSeparator || c == verseSequenceIndicator))
+				return false;
+			vref.bookNum = (short)bookNum;
+			vref.chapterNum = chapter;
+			vref.Verse = verseText;
+			vref.versification = vers;
+			return vref.verseNum >= 0;
+		}
+
+		/// <summary>The reference as text, e.g. "MAT 5:3-7"</summary>
+		public override string ToString()
+		{
+			return Book + " " + Chapter + ":" + Verse;
+		}
+
+		/// <summary>The reference as text with the versification type number after it, e.g. "GEN 31:55/4"</summary>
+		public string ToStringWithVersification()
+		{
+			return ToString() + "/" + (int)(versification?.Type ?? ScrVersType.Unknown);
+		}
+
+		/// <summary>The segment of the verse, e.g. "a" for "1a" ("" for none)</summary>
+		public string Segment()
+		{
+			if (verse == null || HasMultiple)
+				return "";
+			int digits = 0;
+			while (digits < verse.Length && char.IsDigit(verse[digits]))
+				digits++;
+			return verse.Substring(digits);
+		}
+
+		public static int GetBBBCCCVVV(int bookNum, int chapterNum, int verseNum)
+		{
+			return Math.Max(bookNum, 0) * 1000000 + Math.Max(chapterNum, 0) * 1000 + Math.Max(verseNum, 0);
+		}
+
+		private static int LeadingNumber(string text, out string rest)
+		{
+			int digits = 0;
+			while (digits < text.Length && char.IsDigit(text[digits]))
+				digits++;
+			rest = text.Substring(digits);
+			return digits > 0 && int.TryParse(text.Substring(0, digits), out int num) ? num : -1;
+		}
+		#endregion
+
+		#region Ranges and sequences
+		/// <summary>
+		/// Each verse the reference stands for, in order. With specifiedSplit false a plain number is given for
+		/// each verse; with true a range like "1a-3" keeps its segments at its ends.
+		/// </summary>
+		public IEnumerable<VerseRef> AllVerses(bool specifiedSplit = false)
+		{
+			return AllVerses(specifiedSplit, verseRangeSeparators, verseSequenceIndicators);
+		}
+
+		public IEnumerable<VerseRef> AllVerses(bool specifiedSplit, string[] rangeSeparators, string[] sequenceSeparators)
+		{
+			if (verse == null || chapterNum <= 0)
+			{
+				yield return this;
+				yield break;
+			}
+			foreach (string part in verse.Split(sequenceSeparators, StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] ends = part.Split(rangeSeparators, StringSplitOptions.RemoveEmptyEntries);
+				int first = LeadingNumber(ends[0], out string firstSegment);
+				int last = LeadingNumber(ends[ends.Length - 1], out string lastSegment);
+				for (int num = first; num <= last; num++)
+				{
+					VerseRef one = new VerseRef(bookNum, chapterNum, num, versification);
+					if (num == first && firstSegment.Length > 0 && (specifiedSplit || ends.Length == 1))
+						one.verse = num + firstSegment;
+					else if (num == last && lastSegment.Length > 0 && specifiedSplit)
+						one.verse = num + lastSegment;
+					yield return one;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The ranges and single verses of the reference, e.g. "1-3,5" gives "1-3" and "5"
+		/// </summary>
+		public IEnumerable<VerseRef> GetRanges()
+		{
+			if (verse == null)
+			{
+				yield return this;
+				yield break;
+			}
+			foreach (string part in verse.Split(verseSequenceIndicator))
+			{
+				VerseRef range = this;
+				range.Verse = part;
+				yield return range;
+			}
+		}
+
+		/// <summary>True if the two references share a verse (segments are not told apart)</summary>
+		public static bool AreOverlappingVersesRanges(VerseRef verseRef1, VerseRef verseRef2)
+		{
+			if (verseRef1.bookNum != verseRef2.bookNum || verseRef1.chapterNum != verseRef2.chapterNum)
+				return false;
+			if (!verseRef1.HasMultiple && !verseRef2.HasMultiple)
+				return verseRef1.verseNum == verseRef2.verseNum;
+			HashSet<int> verses = new HashSet<int>(verseRef1.AllVerses().Select(v => (int)v.verseNum));
+			return verseRef2.AllVerses().Any(v => verses.Contains(v.verseNum));
+		}
+
+		/// <summary>True if this reference shares a verse with any of the given ones</summary>
+		public bool OverlapsAny(params VerseRef[] verseRefs)
+		{
+			VerseRef self = this;
+			return verseRefs.Any(other => AreOverlappingVersesRanges(self, other));
+		}
+		#endregion
+
+		#region Moving and changing
+		public VerseRef Clone()
+		{
+			return new VerseRef(this);
+		}
+
+		/// <summary>A copy of this reference in the given chapter</summary>
+		public VerseRef UpdateChapter(int newChapter)
+		{
+			VerseRef copy = this;
+			copy.chapterNum = (short)newChapter;
+			return copy;
+		}
+
+		public void CopyFrom(VerseRef from)
+		{
+			bookNum = from.bookNum;
+			chapterNum = from.chapterNum;
+			verseNum = from.verseNum;
+			verse = from.verse;
+			versification = from.versification;
+		}
+
+		/// <summary>
+		/// Maps the reference to another versification. A reference without one simply takes the new one.
+		/// Returns false if the verses of a range no longer fall within one chapter.
+		/// </summary>
+		public bool ChangeVersification(ScrVers newVersification)
+		{
+			if (HasMultiple)
+				return ChangeVersificationWithRanges(newVersification);
+			if (versification != null && newVersification != null && versification != newVersification)
+			{
+				string segment = Segment();
+				BBBCCCVVV = newVersification.ChangeVersification(BBBCCCVVV, versification);
+				if (segment.Length > 0)
+					verse = verseNum + segment;
+			}
+			versification = newVersification;
+			return true;
+		}
+
+		internal bool ChangeVersificationWithRanges(ScrVers newVersification)
+		{
+			if (!HasMultiple)
+				return ChangeVersification(newVersification);
+			if (versification == null || newVersification == null || versification == newVersification)
+			{
+				versification = newVersification;
+				return true;
+			}
+			ScrVers from = versification;
+			List<VerseRef> mapped = AllVerses().Select(v =>
+			{
+				v.versification = from;
+				v.ChangeVersification(newVersification);
+				return v;
+			}).ToList();
+			VerseRef first = mapped[0];
+			if (mapped.Any(v => v.bookNum != first.bookNum || v.chapterNum != first.chapterNum))
+			{
+				this = first;
+				return false;
+			}
+			// Consecutive verses are joined into ranges again, e.g. 3,4,5,7 gives "3-5,7".
+			var text = new StringBuilder();
+			List<int> nums = mapped.Select(v => v.verseNum).Distinct().OrderBy(n => n).Select(n => (int)n).ToList();
+			for (int i = 0; i < nums.Count; i++)
+			{
+				int start = nums[i];
+				while (i + 1 < nums.Count && nums[i + 1] == nums[i] + 1)
+					i++;
+				if (text.Length > 0)
+					text.Append(verseSequenceIndicator);
+				text.Append(start);
+				if (nums[i] != start)
+					text.Append(verseRangeSeparator).Append(nums[i]);
+			}
+			bookNum = first.bookNum;
+			chapterNum = first.chapterNum;
+			Verse = text.ToString();
+			versification = newVersification;
+			return true;
+		}
+
+		/// <summary>Moves to the next verse, going on to the next chapter and book. False at the end of the canon.</summary>
+		public bool NextVerse()
+		{
+			ScrVers vers = VersificationOrDefault;
+			if (verseNum < vers.GetLastVerse(bookNum, chapterNum))
+			{
+				VerseNum = verseNum + 1;
+				return true;
+			}
+			if (NextChapter())
+				return true;
+			return false;
+		}
+
+		/// <summary>Moves to the previous verse, going back to the previous chapter and book. False at the start.</summary>
+		public bool PreviousVerse()
+		{
+			if (verseNum > 1)
+			{
+				VerseNum = verseNum - 1;
+				return true;
+			}
+			if (!PreviousChapter())
+				return false;
+			VerseNum = LastVerse;
+			return true;
+		}
+
+		/// <summary>Moves to verse 1 of the next chapter, going on to the next book</summary>
+		public bool NextChapter()
+		{
+			if (chapterNum < LastChapter)
+			{
+				chapterNum++;
+				VerseNum = 1;
+				return true;
+			}
+			return NextBook();
+		}
+
+		/// <summary>Moves to verse 1 of the previous chapter, going back to the last chapter of the previous book</summary>
+		public bool PreviousChapter()
+		{
+			if (chapterNum > 1)
+			{
+				chapterNum--;
+				VerseNum = 1;
+				return true;
+			}
+			if (bookNum <= 1)
+				return false;
+			bookNum--;
+			chapterNum = (short)LastChapter;
+			VerseNum = 1;
+			return true;
+		}
+
+		/// <summary>Moves to 1:1 of the next book</summary>
+		public bool NextBook()
+		{
+			if (bookNum >= Canon.LastBook)
+				return false;
+			bookNum++;
+			chapterNum = 1;
+			VerseNum = 1;
+			return true;
+		}
+
+		/// <summary>Moves to 1:1 of the previous book</summary>
+		public bool PreviousBook()
+		{
+			if (bookNum <= 1)
+				return false;
+			bookNum--;
+			chapterNum = 1;
+			VerseNum = 1;
+			return true;
+		}
+		#endregion
+
+		#region Comparing
+		/// <summary>Orders by book, chapter, verse number, then verse text</summary>
+		public int CompareTo(VerseRef other)
+		{
+			if (versification != null && other.versification != null && versification != other.versification)
+			{
+				other = other.Clone();
+				other.ChangeVersification(versification);
+			}
+			int result = BBBCCCVVV.CompareTo(other.BBBCCCVVV);
+			return result != 0 ? result : string.CompareOrdinal(Verse, other.Verse);
+		}
+
+		public int CompareTo(object obj)
+		{
+			if (!(obj is VerseRef other))
+				throw new ArgumentException("Not a VerseRef", nameof(obj));
+			return CompareTo(other);
+		}
+
+		public bool Equals(VerseRef other)
+		{
+			return bookNum == other.bookNum && chapterNum == other.chapterNum && verseNum == other.verseNum &&
+				verse == other.verse && versification == other.versification;
+		}
+
+		public override bool Equals(object obj)
+		{
+			return obj is VerseRef other && Equals(other);
+		}
+
+		public override int GetHashCode()
+		{
+			return BBBCCCVVV ^ (verse?.GetHashCode() ?? 0);
+		}
+
+		public static bool operator ==(VerseRef a, VerseRef b) => a.Equals(b);
+		public static bool operator !=(VerseRef a, VerseRef b) => !a.Equals(b);
+		public static bool operator <(VerseRef a, VerseRef b) => a.CompareTo(b) < 0;
+		public static bool operator <=(VerseRef a, VerseRef b) => a.CompareTo(b) <= 0;
+		public static bool operator >(VerseRef a, VerseRef b) => a.CompareTo(b) > 0;
+		public static bool operator >=(VerseRef a, VerseRef b) => a.CompareTo(b) >= 0;
+		#endregion
+	}
+}
