@@ -135,6 +135,20 @@ namespace SIL.Scripture
 				selected[bookNum] = true;
 		}
 
+		/// <summary>Adds every book of the other set</summary>
+		public void Add(BookSet other)
+		{
+			foreach (int bookNum in other?.SelectedBookNumbers ?? Enumerable.Empty<int>())
+				selected[bookNum] = true;
+		}
+
+		/// <summary>Adds books by id; unknown ids are skipped</summary>
+		public void Add(IEnumerable<string> bookIds)
+		{
+			foreach (string id in bookIds ?? Enumerable.Empty<string>())
+				Add(id);
+		}
+
 		public void Remove(int bookNum)
 		{
 			if (bookNum >= 1 && bookNum <= Canon.LastBook)

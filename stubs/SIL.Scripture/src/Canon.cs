@@ -47,14 +47,20 @@ namespace SIL.Scripture
 
 		public static IEnumerable<int> AllBookNumbers => Enumerable.Range(1, bookIds.Length);
 
+		/// <summary>Every book of the canon</summary>
+		public static BookSet AllBooks => new BookSet(1, LastBook);
+
+		/// <summary>The books holding scripture text (all but the extra material)</summary>
+		public static BookSet ScriptureBooks => new BookSet(AllBookNumbers.Where(IsCanonical));
+
 		/// <summary>
 		/// Gets the number (1-based) of the book with the given 3-letter id, or 0 if the id is unknown.
 		/// </summary>
-		public static int BookIdToNumber(string id)
+		public static int BookIdToNumber(string id, bool ignoreCase = false)
 		{
 			if (id == null)
 				return 0;
-			return bookNumbers.TryGetValue(id.ToUpperInvariant(), out int num) ? num : 0;
+			return bookNumbers.TryGetValue(ignoreCase ? id.ToUpperInvariant() : id, out int num) ? num : 0;
 		}
 
 		/// <summary>
@@ -85,7 +91,7 @@ namespace SIL.Scripture
 
 		/// <summary>True for the books that hold no scripture text (front/back matter, glossary, ...)</summary>
 		public static bool IsExtraMaterial(int bookNum) => extraMaterial.Contains(BookNumberToId(bookNum));
-		public static bool IsExtraMaterial(string id) => id != null && extraMaterial.Contains(id.ToUpperInvariant());
+		public static bool IsExtraMaterial(string id) => id != null && extraMaterial.Contains(id);
 
 		/// <summary>True for a known book holding scripture text</summary>
 		public static bool IsCanonical(int bookNum) => bookNum >= 1 && bookNum <= bookIds.Length && !IsExtraMaterial(bookNum);

@@ -2,6 +2,7 @@
 // chapters and verses, and mapping verses between versifications through the Original one).
 using System;
 using System.IO;
+using System.Linq;
 
 namespace SIL.Scripture
 {
@@ -10,24 +11,41 @@ namespace SIL.Scripture
 	/// </summary>
 	public sealed class ScrVers
 	{
-		internal readonly Versification VersInfo;
+		private readonly string name;
+		private Versification versInfo;
 
 		public ScrVers(ScrVersType type)
 		{
-			VersInfo = Versification.Table.Implementation.Get(type);
+			name = type.ToString();
 		}
 
-		/// <summary>A standard versification by name ("English", ...) or a customized one loaded before</summary>
+		/// <summary>
+		/// A standard versification by name ("English", ...) or a customized one. IsPresent tells whether a
+		/// versification of that name exists.
+		/// </summary>
 		public ScrVers(string name)
 		{
-			VersInfo = Versification.Table.Implementation.Get(name) ??
-				throw new ArgumentException("Unknown versification: " + name, nameof(name));
+			this.name = name ?? throw new ArgumentNullException(nameof(name));
 		}
 
 		public ScrVers(Versification versification)
 		{
-			VersInfo = versification ?? throw new ArgumentNullException(nameof(versification));
+			versInfo = versification ?? throw new ArgumentNullException(nameof(versification));
+			name = versification.Name;
 		}
+
+		internal Versification VersInfo
+		{
+			get
+			{
+				if (versInfo == null)
+					versInfo = Versification.Table.Implementation.Get(name);
+				return versInfo ?? throw new InvalidOperationException("Versification " + name + " is not present.");
+			}
+		}
+
+		/// <summary>True if the versification's data can be had</summary>
+		public bool IsPresent => versInfo != null || (versInfo = Versification.Table.Implementation.Get(name)) != null;
 
 		public static ScrVers Original => new ScrVers(ScrVersType.Original);
 		public static ScrVers English => new ScrVers(ScrVersType.English);
@@ -36,13 +54,14 @@ namespace SIL.Scripture
 		public static ScrVers RussianOrthodox => new ScrVers(ScrVersType.RussianOrthodox);
 		public static ScrVers RussianProtestant => new ScrVers(ScrVersType.RussianProtestant);
 
-		public string Name => VersInfo.Name;
+		public string Name => name;
 
-		public ScrVersType Type => VersInfo.Type;
+		public ScrVersType Type => IsPresent ? VersInfo.Type :
+			Enum.TryParse(name, out ScrVersType type) && Enum.IsDefined(typeof(ScrVersType), type) ? type : ScrVersType.Unknown;
 
-		public bool IsCustomized => VersInfo.IsCustomized;
+		public bool IsCustomized => IsPresent && VersInfo.IsCustomized;
 
-		public string FullPath => VersInfo.FullPath;
+		public string FullPath => IsPresent ? VersInfo.FullPath : null;
 
 		/// <summary>The standard versification this customized one is based on (null if not customized)</summary>
 		public ScrVers BaseVersification => VersInfo.BaseVersification == null ? null : new ScrVers(VersInfo.BaseVersification);
@@ -52,6 +71,24 @@ namespace SIL.Scripture
 		public int GetLastChapter(int bookNum) => VersInfo.GetLastChapter(bookNum);
 
 		public int GetLastVerse(int bookNum, int chapterNum) => VersInfo.GetLastVerse(bookNum, chapterNum);
+
+		/// <summary>The canonical books the versification gives chapters and verses for</summary>
+		public BookSet ScriptureBooks => new BookSet(Canon.AllBookNumbers.Where(b => Canon.IsCanonical(b) && VersInfo.HasBook(b)));
+
+		/// <summary>The first verse of the chapter (or of a later chapter of the book) that is not excluded</summary>
+		public VerseRef? FirstIncludedVerse(int bookNum, int chapterNum)
+		{
+			for (int chapter = chapterNum; chapter <= GetLastChapter(bookNum); chapter++)
+			{
+				for (int verse = 1; verse <= GetLastVerse(bookNum, chapter); verse++)
+				{
+					var vref = new VerseRef(bookNum, chapter, verse, this);
+					if (!vref.IsExcluded)
+						return vref;
+				}
+			}
+			return null;
+		}
 
 		/// <summary>True if the verse (a BBBCCCVVV number) is left out of this versification</summary>
 		public bool IsExcluded(int bbbcccvvv) => VersInfo.excluded.Contains(bbbcccvvv);
@@ -85,6 +122,12 @@ namespace SIL.Scripture
 			return newRef.ChangeVersificationWithRanges(this);
 		}
 
+		/// <summary>Maps the reference (which may hold a range) to this versification</summary>
+		public void ChangeVersification(ref VerseRef vref)
+		{
+			vref.ChangeVersification(this);
+		}
+
 		/// <summary>Writes this versification as .vrs text</summary>
 		public void Save(string path)
 		{
@@ -99,12 +142,12 @@ namespace SIL.Scripture
 
 		public override bool Equals(object obj)
 		{
-			return obj is ScrVers other && other.VersInfo == VersInfo;
+			return obj is ScrVers other && string.Equals(other.name, name, StringComparison.OrdinalIgnoreCase);
 		}
 
 		public override int GetHashCode()
 		{
-			return VersInfo.GetHashCode();
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(name);
 		}
 
 		public static bool operator ==(ScrVers a, ScrVers b)

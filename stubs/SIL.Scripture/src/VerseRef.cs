@@ -176,6 +176,21 @@ namespace SIL.Scripture
 		/// <summary>BBBCCCVVV as 9 digits with the segment after it, e.g. "001001001a"</summary>
 		public string BBBCCCVVVS => BBBCCCVVV.ToString("000000000") + Segment();
 
+		/// <summary>Book and chapter as one number: 1001 for GEN 1</summary>
+		public int BBBCCC => BBBCCCVVV / 1000;
+
+		/// <summary>A hash of book, chapter, (first) verse number and versification; segments of one verse share it</summary>
+		public long LongHashCode => ((long)(versification?.GetHashCode() ?? 0) << 32) | (uint)BBBCCCVVV;
+
+		/// <summary>The reference as text, e.g. "MAT 5:3-7"</summary>
+		public string Text => ToString();
+
+		/// <summary>True if the versification leaves out this verse</summary>
+		public bool IsExcluded => VersificationOrDefault.IsExcluded(BBBCCCVVV);
+
+		/// <summary>True if the versification splits this verse into segments</summary>
+		public bool HasSegmentsDefined => VersificationOrDefault.VerseSegments(BBBCCCVVV) != null;
+
 		/// <summary>True for a reference that was never set</summary>
 		public bool IsDefault => bookNum == 0 && chapterNum == 0 && verseNum == 0 && verse == null;
 
@@ -273,7 +288,7 @@ namespace SIL.Scripture
 			int colon = str.IndexOf(':');
 			if (space <= 0 || colon < space)
 				return false;
-			int bookNum = Canon.BookIdToNumber(str.Substring(0, space));
+			int bookNum = Canon.BookIdToNumber(str.Substring(0, space), true);
 			if (bookNum == 0 || !short.TryParse(str.Substring(space + 1, colon - space - 1).Trim(), out short chapter) || chapter < 0)
 				return false;
 			string verseText = str.Substring(colon + 1).Trim();
@@ -308,6 +323,32 @@ namespace SIL.Scripture
 			while (digits < verse.Length && char.IsDigit(verse[digits]))
 				digits++;
 			return verse.Substring(digits);
+		}
+
+		/// <summary>The segment of the verse if it is one of validSegments, else ""</summary>
+		public string Segment(string[] validSegments)
+		{
+			string segment = Segment();
+			return validSegments != null && validSegments.Contains(segment) ? segment : "";
+		}
+
+		/// <summary>Index of the verse's segment in segmentList (-1 if it has none or another one)</summary>
+		public int SegmentNumber(string[] segmentList)
+		{
+			string segment = Segment();
+			return segment.Length == 0 || segmentList == null ? -1 : Array.IndexOf(segmentList, segment);
+		}
+
+		/// <summary>The segments this verse is split into: those the versification defines, else defaultSegments</summary>
+		public string[] GetSegments(string[] defaultSegments = null)
+		{
+			return VersificationOrDefault.VerseSegments(BBBCCCVVV) ?? defaultSegments ?? new string[0];
+		}
+
+		/// <summary>The reference as text for display (book ids are not translated here)</summary>
+		public string ToLocalizedString()
+		{
+			return ToString();
 		}
 
 		public static int GetBBBCCCVVV(int bookNum, int chapterNum, int verseNum)
@@ -481,36 +522,53 @@ namespace SIL.Scripture
 			return true;
 		}
 
-		/// <summary>Moves to the next verse, going on to the next chapter and book. False at the end of the canon.</summary>
-		public bool NextVerse()
+		/// <summary>
+		/// Moves to the next verse, going on to the next chapter and to the next book in present (any book if null).
+		/// With skipExcluded, verses the versification excludes are passed over. False (and no move) at the end.
+		/// </summary>
+		public bool NextVerse(BookSet present = null, bool skipExcluded = false)
 		{
-			ScrVers vers = VersificationOrDefault;
-			if (verseNum < vers.GetLastVerse(bookNum, chapterNum))
+			VerseRef moved = this;
+			do
 			{
-				VerseNum = verseNum + 1;
-				return true;
+				if (moved.chapterNum >= 1 && moved.verseNum < moved.LastVerse)
+					moved.VerseNum = moved.verseNum + 1;
+				else if (!moved.NextChapter(present))
+					return false;
 			}
-			if (NextChapter())
-				return true;
-			return false;
-		}
-
-		/// <summary>Moves to the previous verse, going back to the previous chapter and book. False at the start.</summary>
-		public bool PreviousVerse()
-		{
-			if (verseNum > 1)
-			{
-				VerseNum = verseNum - 1;
-				return true;
-			}
-			if (!PreviousChapter())
-				return false;
-			VerseNum = LastVerse;
+			while (skipExcluded && moved.IsExcluded);
+			this = moved;
 			return true;
 		}
 
-		/// <summary>Moves to verse 1 of the next chapter, going on to the next book</summary>
-		public bool NextChapter()
+		/// <summary>Moves to the previous verse, going back to the previous chapter and book in present. False at the start.</summary>
+		public bool PreviousVerse(BookSet present = null, bool skipExcluded = false)
+		{
+			VerseRef moved = this;
+			do
+			{
+				if (moved.verseNum > 1)
+					moved.VerseNum = moved.verseNum - 1;
+				else if (moved.chapterNum > 1)
+				{
+					moved.chapterNum--;
+					moved.VerseNum = moved.LastVerse;
+				}
+				else if (moved.PreviousBook(present))
+				{
+					moved.chapterNum = (short)moved.LastChapter;
+					moved.VerseNum = moved.LastVerse;
+				}
+				else
+					return false;
+			}
+			while (skipExcluded && moved.IsExcluded);
+			this = moved;
+			return true;
+		}
+
+		/// <summary>Moves to verse 1 of the next chapter, going on to the next book in present</summary>
+		public bool NextChapter(BookSet present = null)
 		{
 			if (chapterNum < LastChapter)
 			{
@@ -518,11 +576,11 @@ namespace SIL.Scripture
 				VerseNum = 1;
 				return true;
 			}
-			return NextBook();
+			return NextBook(present);
 		}
 
-		/// <summary>Moves to verse 1 of the previous chapter, going back to the last chapter of the previous book</summary>
-		public bool PreviousChapter()
+		/// <summary>Moves to verse 1 of the previous chapter, going back to the last chapter of the previous book in present</summary>
+		public bool PreviousChapter(BookSet present = null)
 		{
 			if (chapterNum > 1)
 			{
@@ -530,48 +588,118 @@ namespace SIL.Scripture
 				VerseNum = 1;
 				return true;
 			}
-			if (bookNum <= 1)
+			if (!PreviousBook(present))
 				return false;
-			bookNum--;
 			chapterNum = (short)LastChapter;
-			VerseNum = 1;
 			return true;
 		}
 
-		/// <summary>Moves to 1:1 of the next book</summary>
-		public bool NextBook()
+		/// <summary>Moves to 1:1 of the next book in present (any book if null)</summary>
+		public bool NextBook(BookSet present = null)
 		{
-			if (bookNum >= Canon.LastBook)
-				return false;
-			bookNum++;
+			for (int book = bookNum + 1; book <= Canon.LastBook; book++)
+			{
+				if (present == null || present.IsSelected(book))
+					return MoveToBook(book);
+			}
+			return false;
+		}
+
+		/// <summary>Moves to 1:1 of the previous book in present (any book if null)</summary>
+		public bool PreviousBook(BookSet present = null)
+		{
+			for (int book = bookNum - 1; book >= 1; book--)
+			{
+				if (present == null || present.IsSelected(book))
+					return MoveToBook(book);
+			}
+			return false;
+		}
+
+		private bool MoveToBook(int book)
+		{
+			bookNum = (short)book;
 			chapterNum = 1;
 			VerseNum = 1;
 			return true;
 		}
 
-		/// <summary>Moves to 1:1 of the previous book</summary>
-		public bool PreviousBook()
+		/// <summary>Drops any range or segment, leaving the (first) verse number</summary>
+		public void Simplify()
 		{
-			if (bookNum <= 1)
+			verse = null;
+		}
+
+		/// <summary>
+		/// Sets the verse from text that may hold digits of any script ("٣-٥"). False (and no change) if it is not a
+		/// verse, segment, range or sequence.
+		/// </summary>
+		public bool TrySetVerseUnicode(string verseStr)
+		{
+			if (string.IsNullOrWhiteSpace(verseStr))
 				return false;
-			bookNum--;
-			chapterNum = 1;
-			VerseNum = 1;
-			return true;
+			var text = new StringBuilder();
+			foreach (char c in verseStr.Trim())
+				text.Append(char.IsDigit(c) ? (char)('0' + (int)char.GetNumericValue(c)) : c);
+			string ascii = text.ToString();
+			if (!char.IsDigit(ascii[0]) || !ascii.All(c => char.IsLetterOrDigit(c) || c == verseRangeSeparator || c == verseSequenceIndicator))
+				return false;
+			Verse = ascii;
+			return verseNum >= 0;
 		}
 		#endregion
 
 		#region Comparing
-		/// <summary>Orders by book, chapter, verse number, then verse text</summary>
+		/// <summary>Orders by book, chapter, then each verse and segment</summary>
 		public int CompareTo(VerseRef other)
+		{
+			return CompareTo(other, null, true, true);
+		}
+
+		/// <summary>Orders by book, chapter and verses; compareAllVerses also tells apart ranges ("3-4" after "3")</summary>
+		public int CompareTo(VerseRef other, bool compareAllVerses)
+		{
+			return CompareTo(other, null, compareAllVerses, true);
+		}
+
+		/// <summary>
+		/// Orders by book, chapter and verse number (the other reference taken into this versification first).
+		/// compareAllVerses compares every verse of a range or sequence, not just the first; compareSegments
+		/// compares the segments too, in the order of segmentOrder (or alphabetically if null).
+		/// </summary>
+		public int CompareTo(VerseRef other, string[] segmentOrder, bool compareAllVerses, bool compareSegments)
 		{
 			if (versification != null && other.versification != null && versification != other.versification)
 			{
 				other = other.Clone();
 				other.ChangeVersification(versification);
 			}
-			int result = BBBCCCVVV.CompareTo(other.BBBCCCVVV);
-			return result != 0 ? result : string.CompareOrdinal(Verse, other.Verse);
+			int result = GetBBBCCCVVV(bookNum, chapterNum, 0).CompareTo(GetBBBCCCVVV(other.bookNum, other.chapterNum, 0));
+			if (result != 0)
+				return result;
+			List<VerseRef> mine = compareAllVerses ? AllVerses(true).ToList() : new List<VerseRef> { this };
+			List<VerseRef> theirs = compareAllVerses ? other.AllVerses(true).ToList() : new List<VerseRef> { other };
+			for (int i = 0; i < Math.Min(mine.Count, theirs.Count); i++)
+			{
+				result = mine[i].verseNum.CompareTo(theirs[i].verseNum);
+				if (result == 0 && compareSegments)
+					result = CompareSegments(mine[i].Segment(), theirs[i].Segment(), segmentOrder);
+				if (result != 0)
+					return result;
+			}
+			return mine.Count.CompareTo(theirs.Count);
+		}
+
+		private static int CompareSegments(string seg1, string seg2, string[] segmentOrder)
+		{
+			if (segmentOrder != null && seg1.Length > 0 && seg2.Length > 0)
+			{
+				int index1 = Array.IndexOf(segmentOrder, seg1);
+				int index2 = Array.IndexOf(segmentOrder, seg2);
+				if (index1 >= 0 && index2 >= 0)
+					return index1.CompareTo(index2);
+			}
+			return string.CompareOrdinal(seg1, seg2);
 		}
 
 		public int CompareTo(object obj)
