@@ -1,0 +1,29 @@
+// Stand-in for the collection extension methods of SIL.Extensions (SIL core library) that callers use.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace SIL.Extensions
+{
+	public static class CollectionExtensions
+	{
+		/// <summary>
+		/// Adds each item to the collection in turn, as its own Add does (so a dictionary throws
+		/// on a key it already holds).
+		/// </summary>
+		public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+		{
+			foreach (T item in items)
+				collection.Add(item);
+		}
+
+		/// <summary>
+		/// Removes every item that matches; works for dictionaries too (items are key/value pairs).
+		/// </summary>
+		public static void RemoveAll<T>(this ICollection<T> collection, Func<T, bool> match)
+		{
+			foreach (T item in collection.Where(match).ToList())
+				collection.Remove(item);
+		}
+	}
+}
