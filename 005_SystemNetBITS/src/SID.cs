@@ -55,7 +55,7 @@ namespace System.Net.BITS
             string Name = AccName.ToString();
             string domain = DomainName.ToString();
             // The format receives the domain as argument 0 and the account as argument 1.
-            return string.Format(Resources.UserNameFormat, domain, Name);
+            return string.Format(Properties.Resources.UserNameFormat, domain, Name);
         }
 
 		#endregion
