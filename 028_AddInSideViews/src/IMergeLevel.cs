@@ -1,0 +1,11 @@
+namespace AddInSideViews
+{
+	/// <summary>
+	/// One level of an add-in data file merge: the root of a list and the key of its items.
+	/// </summary>
+	public interface IMergeLevel
+	{
+		string Root { get; }
+		string MergeKey { get; }
+	}
+}
