@@ -1,0 +1,235 @@
+// Stand-in for the Gecko HTML engine: the browser control and its window. It holds the document tree, loads HTML
+// into it, and raises the navigation and DOM events; it draws nothing and runs no script.
+using System;
+using Gecko.Interop;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows.Forms;
+using Gecko.Events;
+
+namespace Gecko
+{
+	public class GeckoWebBrowser : Control
+	{
+		private GeckoDocument m_document;
+		private GeckoWindow m_window;
+		private readonly StandInWebBrowserFocus m_focus = new StandInWebBrowserFocus();
+		private readonly StandInEditor m_editor;
+
+		public GeckoWebBrowser()
+		{
+			m_editor = new StandInEditor(this);
+		}
+
+		public GeckoDocument Document => m_document;
+
+		public GeckoDomDocument DomDocument => m_document;
+
+		public GeckoWindow Window => m_document == null ? null : (m_window ?? (m_window = new GeckoWindow(this)));
+
+		public Uri Url { get; private set; }
+
+		public bool NoDefaultContextMenu { get; set; }
+
+		public bool IsBusy => false;
+
+		/// <summary>The engine's focus, window and docshell object.</summary>
+		public object WebBrowserFocus => m_focus;
+
+		/// <summary>The engine's editor for the document, which tells its observers of edits.</summary>
+		public nsIEditor Editor => m_document == null ? null : m_editor;
+
+		public event EventHandler<GeckoNavigatingEventArgs> Navigating;
+		public event EventHandler<GeckoNavigatedEventArgs> Navigated;
+		public event EventHandler<GeckoDocumentCompletedEventArgs> DocumentCompleted;
+		public event EventHandler<GeckoNavigationErrorEventArgs> NavigationError;
+
+		public event EventHandler<DomKeyEventArgs> DomKeyDown;
+		public event EventHandler<DomKeyEventArgs> DomKeyUp;
+		public event EventHandler<DomKeyEventArgs> DomKeyPress;
+		public event EventHandler<DomMouseEventArgs> DomMouseDown;
+		public event EventHandler<DomMouseEventArgs> DomMouseUp;
+		public event EventHandler<DomMouseEventArgs> DomMouseMove;
+		public event EventHandler<DomMouseEventArgs> DomMouseScroll;
+		public event EventHandler<DomMouseEventArgs> DomContextMenu;
+		public event EventHandler<DomMouseEventArgs> DomClick;
+		public event EventHandler<DomMouseEventArgs> DomDoubleClick;
+		public event EventHandler<DomEventArgs> DomFocus;
+		public event EventHandler<DomEventArgs> DomBlur;
+		public event EventHandler<DomEventArgs> DomCompositionStart;
+		public event EventHandler<DomEventArgs> DomCompositionEnd;
+		public event EventHandler<DomDragEventArgs> DomDragEnter;
+		public event EventHandler<DomDragEventArgs> DomDragLeave;
+		public event EventHandler<DomDragEventArgs> DomDragStart;
+		public event EventHandler<DomDragEventArgs> DomDrop;
+
+		/// <summary>Loads the html as a document from the given address.</summary>
+		public void LoadHtml(string content, string url = "about:blank")
+		{
+			LoadContent(content, url, "text/html");
+		}
+
+		public void LoadContent(string content, string url, string contentType)
+		{
+			var uri = new Uri(string.IsNullOrEmpty(url) ? "about:blank" : url);
+			var navigating = new GeckoNavigatingEventArgs(uri);
+			Navigating?.Invoke(this, navigating);
+			if (navigating.Cancel)
+				return;
+			var document = new GeckoDocument { Browser = this };
+			document.Load(content);
+			if (m_document != null)
+				m_document.Browser = null;
+			m_document = document;
+			Url = uri;
+			Navigated?.Invoke(this, new GeckoNavigatedEventArgs(uri));
+			DocumentCompleted?.Invoke(this, new GeckoDocumentCompletedEventArgs(uri));
+		}
+
+		/// <summary>Loads a file address into the document; any other address ends in a navigation error.</summary>
+		public void Navigate(string url)
+		{
+			var uri = new Uri(url);
+			if (uri.IsFile && System.IO.File.Exists(uri.LocalPath))
+			{
+				LoadContent(System.IO.File.ReadAllText(uri.LocalPath), url, "text/html");
+				return;
+			}
+			if (uri.AbsoluteUri == "about:blank")
+			{
+				LoadContent("", url, "text/html");
+				return;
+			}
+			var navigating = new GeckoNavigatingEventArgs(uri);
+			Navigating?.Invoke(this, navigating);
+			if (!navigating.Cancel)
+				NavigationError?.Invoke(this, new GeckoNavigationErrorEventArgs(uri, unchecked((int)0x804B001E)));
+		}
+
+		public void Reload()
+		{
+			if (m_document != null)
+				LoadContent(m_document.DocumentElement?.OuterHtml ?? "", Url?.AbsoluteUri, "text/html");
+		}
+
+		public void Stop()
+		{
+		}
+
+		/// <summary>Dispatches a DOM event to the matching Dom* event, as the engine does on user input.</summary>
+		internal void RaiseDomEvent(string type, GeckoNode target, DomEventArgs e)
+		{
+			switch (type)
+			{
+				case "click": DomClick?.Invoke(this, (DomMouseEventArgs)e); break;
+				case "dblclick": DomDoubleClick?.Invoke(this, (DomMouseEventArgs)e); break;
+				case "mousedown": DomMouseDown?.Invoke(this, (DomMouseEventArgs)e); break;
+				case "mouseup": DomMouseUp?.Invoke(this, (DomMouseEventArgs)e); break;
+				case "mousemove": DomMouseMove?.Invoke(this, (DomMouseEventArgs)e); break;
+				case "contextmenu": DomContextMenu?.Invoke(this, (DomMouseEventArgs)e); break;
+				case "keydown": DomKeyDown?.Invoke(this, (DomKeyEventArgs)e); break;
+				case "keyup": DomKeyUp?.Invoke(this, (DomKeyEventArgs)e); break;
+				case "keypress": DomKeyPress?.Invoke(this, (DomKeyEventArgs)e); break;
+				case "focus": DomFocus?.Invoke(this, e); break;
+				case "blur": DomBlur?.Invoke(this, e); break;
+			}
+			if (type == "click" && !e.DefaultPrevented && target is DOM.GeckoAnchorElement anchor && !string.IsNullOrEmpty(anchor.Href))
+				Navigate(anchor.Href);
+		}
+
+		internal void OnDocumentModified()
+		{
+			m_editor.OnEdited();
+		}
+
+		/// <summary>Focus, window and docshell object of the browser: it shows nothing and is never busy.</summary>
+		private class StandInWebBrowserFocus : nsIWebBrowserFocus, nsIBaseWindow, nsIDocShell, nsIContentViewer
+		{
+			private bool m_visible;
+			private float m_zoom = 1;
+			private nsIDOMElement m_focused;
+
+			public void SetFocusedElementAttribute(nsIDOMElement element) => m_focused = element;
+			public nsIDOMElement GetFocusedElementAttribute() => m_focused;
+			public void Activate() { }
+			public void Deactivate() { }
+			public void SetVisibilityAttribute(bool visible) => m_visible = visible;
+			public bool GetVisibilityAttribute() => m_visible;
+			public uint GetBusyFlagsAttribute() => 0;
+			public nsIContentViewer GetContentViewerAttribute() => this;
+			public void SetFullZoomAttribute(float zoom) => m_zoom = zoom;
+			public float GetFullZoomAttribute() => m_zoom;
+		}
+
+		private class StandInEditor : nsIEditor
+		{
+			private readonly GeckoWebBrowser m_browser;
+			private readonly List<nsIEditorObserver> m_observers = new List<nsIEditorObserver>();
+
+			public StandInEditor(GeckoWebBrowser browser)
+			{
+				m_browser = browser;
+			}
+
+			public void AddEditorObserver(nsIEditorObserver observer) => m_observers.Add(observer);
+
+			public void RemoveEditorObserver(nsIEditorObserver observer) => m_observers.Remove(observer);
+
+			internal void OnEdited()
+			{
+				foreach (var observer in m_observers.ToArray())
+					observer.EditAction();
+			}
+		}
+	}
+
+	/// <summary>The browser's window: its document, selection and scroll position.</summary>
+	public class GeckoWindow
+	{
+		private readonly GeckoWebBrowser m_browser;
+		private GeckoSelection m_selection;
+
+		internal GeckoWindow(GeckoWebBrowser browser)
+		{
+			m_browser = browser;
+		}
+
+		/// <summary>Wraps a window object the engine handed out (here always a window already).</summary>
+		public GeckoWindow(object domWindow)
+		{
+			m_browser = (domWindow as GeckoWindow)?.m_browser;
+			m_selection = (domWindow as GeckoWindow)?.Selection;
+		}
+
+		public GeckoDocument Document => m_browser?.Document;
+
+		public GeckoSelection Selection => Document == null ? null : (m_selection ?? (m_selection = new GeckoSelection(this)));
+
+		public object DomWindow => this;
+
+		public string Name { get; set; }
+
+		public GeckoWindow Top => this;
+
+		public GeckoWindow Parent => this;
+
+		public int ScrollX { get; private set; }
+
+		public int ScrollY { get; private set; }
+
+		/// <summary>Times the window was painted; nothing is drawn, so it never changes.</summary>
+		public ulong MozPaintCount => 0;
+
+		public void ScrollTo(int x, int y)
+		{
+			ScrollX = x;
+			ScrollY = y;
+		}
+
+		public void ScrollBy(int x, int y) => ScrollTo(ScrollX + x, ScrollY + y);
+
+		public override bool Equals(object obj) => obj is GeckoWindow w && w.m_browser == m_browser;
+
+		public override int GetHashCode() => m_browser?.GetHashCode() ?? 0;
+	}
+}

@@ -1,0 +1,267 @@
+// Stand-in for the Gecko HTML engine: its component layer (XPCOM interfaces, strings, preferences, the script
+// context). Objects of the stand-in DOM are their own interface objects. No script engine is present: script
+// evaluation reports failure and gives undefined.
+using System;
+using Gecko.Interop;
+using System.Collections.Generic;
+
+namespace Gecko
+{
+	public interface nsISupports { }
+	public interface nsIDOMNode : nsISupports { }
+	public interface nsIDOMElement : nsIDOMNode { }
+	public interface nsIDOMDocument : nsIDOMNode { }
+	public interface nsIDOMRange : nsISupports { }
+	public interface mozIDOMWindow : nsISupports { }
+	public interface mozIDOMWindowProxy : nsISupports { }
+	public interface nsIURI : nsISupports { }
+	public interface nsIRequest : nsISupports { }
+	public interface nsIWebProgress : nsISupports { }
+
+	public interface nsIDOMEventTarget : nsISupports
+	{
+		void AddEventListener(nsAString type, nsIDOMEventListener listener, bool useCapture, bool wantsUntrusted, int argc);
+		void RemoveEventListener(nsAString type, nsIDOMEventListener listener, bool useCapture);
+	}
+
+	public interface nsISelection : nsISupports
+	{
+		void Modify(nsAString alter, nsAString direction, nsAString granularity);
+	}
+
+	public interface nsISelectionPrivate : nsISupports
+	{
+		void AddSelectionListener(nsISelectionListener listener);
+		void RemoveSelectionListener(nsISelectionListener listener);
+	}
+
+	public interface nsISelectionListener : nsISupports
+	{
+		void NotifySelectionChanged(nsIDOMDocument doc, nsISelection sel, short reason);
+	}
+
+	public interface nsIWebBrowserFocus : nsISupports
+	{
+		void SetFocusedElementAttribute(nsIDOMElement element);
+		nsIDOMElement GetFocusedElementAttribute();
+		void Activate();
+		void Deactivate();
+	}
+
+	public interface nsIBaseWindow : nsISupports
+	{
+		void SetVisibilityAttribute(bool visible);
+		bool GetVisibilityAttribute();
+	}
+
+	public interface nsIDocShell : nsISupports
+	{
+		uint GetBusyFlagsAttribute();
+		nsIContentViewer GetContentViewerAttribute();
+	}
+
+	public interface nsIContentViewer : nsISupports
+	{
+		void SetFullZoomAttribute(float zoom);
+		float GetFullZoomAttribute();
+	}
+
+	public interface nsIMemory : nsISupports
+	{
+		void HeapMinimize(bool immediate);
+	}
+
+	public interface nsIWebProgressListener : nsISupports
+	{
+		void OnStateChange(nsIWebProgress aWebProgress, nsIRequest aRequest, uint aStateFlags, int aStatus);
+		void OnProgressChange(nsIWebProgress aWebProgress, nsIRequest aRequest, int aCurSelfProgress, int aMaxSelfProgress, int aCurTotalProgress, int aMaxTotalProgress);
+		void OnLocationChange(nsIWebProgress aWebProgress, nsIRequest aRequest, nsIURI aLocation, uint aFlags);
+		void OnStatusChange(nsIWebProgress aWebProgress, nsIRequest aRequest, int aStatus, string aMessage);
+		void OnSecurityChange(nsIWebProgress aWebProgress, nsIRequest aRequest, uint aState);
+	}
+
+	/// <summary>A string handed to the engine.</summary>
+	public class nsAString : IDisposable
+	{
+		private string m_value;
+
+		public nsAString()
+		{
+			m_value = "";
+		}
+
+		public nsAString(string value)
+		{
+			m_value = value ?? "";
+		}
+
+		public void SetData(string value) => m_value = value ?? "";
+
+		public override string ToString() => m_value;
+
+		public void Dispose()
+		{
+		}
+	}
+
+	public static class Xpcom
+	{
+		/// <summary>The stand-in needs no start-up, so it is always ready.</summary>
+		public static bool IsInitialized => true;
+
+		public static bool IsDotNet => Type.GetType("Mono.Runtime") == null;
+
+		public static bool IsMono => !IsDotNet;
+
+		public static bool IsWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
+
+		public static bool IsLinux => Environment.OSVersion.Platform == PlatformID.Unix;
+
+		public static void Initialize(string path)
+		{
+		}
+
+		public static void Shutdown()
+		{
+		}
+
+		/// <summary>The interface of an engine object: the object itself when it has that interface, else null.</summary>
+		public static T QueryInterface<T>(object obj) where T : class => obj as T;
+
+		public static T GetService<T>(string contractId) where T : class => Services.TryGetValue(contractId, out var service) ? service as T : null;
+
+		public static T CreateInstance<T>(string contractId) where T : class => null;
+
+		private static readonly Dictionary<string, object> Services = new Dictionary<string, object>
+		{
+			{ "@mozilla.org/xpcom/memory-service;1", new StandInMemory() },
+		};
+
+		private class StandInMemory : nsIMemory
+		{
+			public void HeapMinimize(bool immediate) => GC.Collect();
+		}
+	}
+
+	/// <summary>The engine's preferences, kept by name.</summary>
+	public class GeckoPreferences
+	{
+		private readonly Dictionary<string, object> m_values = new Dictionary<string, object>();
+
+		public static GeckoPreferences User { get; } = new GeckoPreferences();
+
+		public static GeckoPreferences Default { get; } = new GeckoPreferences();
+
+		public object this[string name]
+		{
+			get { return m_values.TryGetValue(name, out var value) ? value : null; }
+			set { m_values[name] = value; }
+		}
+	}
+
+	public static class DisposeHelper
+	{
+		public static void Dispose<T>(ref T obj) where T : class, IDisposable
+		{
+			obj?.Dispose();
+			obj = null;
+		}
+	}
+
+	/// <summary>Makes the engine's dialog prompts.</summary>
+	public static class PromptFactory
+	{
+		public static Func<object> PromptServiceCreator { get; set; }
+	}
+
+	public static class DomObjectExtensions
+	{
+		/// <summary>The wrapper object for an engine DOM object.</summary>
+		public static T Wrap<T, TDom>(this TDom obj, object window, Func<GeckoWindow, TDom, T> wrapper)
+		{
+			return obj == null ? default(T) : wrapper(window as GeckoWindow, obj);
+		}
+	}
+
+	/// <summary>A script value; with no script engine present it is always undefined.</summary>
+	public struct JsVal
+	{
+		public bool IsUndefined => true;
+		public bool IsNull => false;
+		public bool IsObject => false;
+		public bool IsString => false;
+		public int ToInteger() => 0;
+		public object ToObject() => null;
+		public T ToObject<T>() where T : class => null;
+		public override string ToString() => "undefined";
+	}
+
+	/// <summary>A script context on a window. No script engine is present: evaluation fails.</summary>
+	public class AutoJSContext : IDisposable
+	{
+		public AutoJSContext(GeckoWindow window, bool system = false)
+		{
+		}
+
+		public IntPtr ContextPointer => IntPtr.Zero;
+
+		public bool EvaluateScript(string script, object thisObject, out string result)
+		{
+			result = null;
+			return false;
+		}
+
+		public bool EvaluateScript(string script, out string result)
+		{
+			result = null;
+			return false;
+		}
+
+		public JsVal EvaluateScript(string script) => new JsVal();
+
+		public JsVal EvaluateScript(string script, object window, nsISupports thisObject) => new JsVal();
+
+		public void Dispose()
+		{
+		}
+	}
+
+	public static class SpiderMonkey
+	{
+		public static void JS_SuspendGC()
+		{
+		}
+
+		public static void JS_ResumeGC()
+		{
+		}
+
+		public static IntPtr JS_ValueToObject(IntPtr context, JsVal value) => IntPtr.Zero;
+
+		public static JsVal JS_GetProperty(IntPtr context, IntPtr obj, string name) => new JsVal();
+	}
+}
+
+namespace Gecko.Interop
+{
+	public interface nsIDOMEventListener : nsISupports
+	{
+		void HandleEvent(nsIDOMEvent @event);
+	}
+
+	public interface nsIEditor : nsISupports
+	{
+		void AddEditorObserver(nsIEditorObserver observer);
+		void RemoveEditorObserver(nsIEditorObserver observer);
+	}
+
+	public interface nsIEditorObserver : nsISupports
+	{
+		void EditAction();
+		void BeforeEditAction();
+		void CancelEditAction();
+	}
+
+	public interface nsIDOMEvent : nsISupports { }
+	public interface nsIDOMUIEvent : nsIDOMEvent { }
+}
