@@ -87,13 +87,13 @@ namespace Gecko.DOM
 			set
 			{
 				m_value = value ?? "";
-				SelectionStart = SelectionEnd = m_value.Length;
+				SelectionStart = SelectionEnd = (uint)m_value.Length;
 			}
 		}
 
-		public int SelectionStart { get; set; }
+		public uint SelectionStart { get; set; }
 
-		public int SelectionEnd { get; set; }
+		public uint SelectionEnd { get; set; }
 
 		public bool ReadOnly
 		{
@@ -127,7 +127,7 @@ namespace Gecko.DOM
 		public void Select()
 		{
 			SelectionStart = 0;
-			SelectionEnd = Value.Length;
+			SelectionEnd = (uint)Value.Length;
 		}
 
 		internal void Reset()
@@ -323,16 +323,16 @@ namespace Gecko.WebIDL
 			set { m_element.Value = value; }
 		}
 
-		public int SelectionStart
+		public uint? SelectionStart
 		{
 			get { return m_element.SelectionStart; }
-			set { m_element.SelectionStart = value; }
+			set { m_element.SelectionStart = value ?? 0; }
 		}
 
-		public int SelectionEnd
+		public uint? SelectionEnd
 		{
 			get { return m_element.SelectionEnd; }
-			set { m_element.SelectionEnd = value; }
+			set { m_element.SelectionEnd = value ?? 0; }
 		}
 	}
 }

@@ -48,6 +48,11 @@ namespace Gecko
 			return TreeOrder.Descendants(this).OfType<GeckoHtmlElement>().FirstOrDefault(e => e.GetAttribute("id") == id);
 		}
 
+		public GeckoHtmlElement GetHtmlElementById(string id) => GetElementById(id);
+
+		/// <summary>Nothing is laid out, so no element is found at a point.</summary>
+		public GeckoHtmlElement ElementFromPoint(int x, int y) => null;
+
 		public GeckoElementCollection GetElementsByTagName(string tagName)
 		{
 			return DocumentElement == null ? new GeckoElementCollection(new GeckoHtmlElement[0]) :

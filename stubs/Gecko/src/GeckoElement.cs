@@ -66,6 +66,10 @@ namespace Gecko
 				OwnerDocumentOrSelf?.NotifyModified(this);
 		}
 
+		// With no layout, every box has no size.
+		public int ClientWidth => 0;
+		public int ClientHeight => 0;
+
 		public string Id
 		{
 			get { return GetAttribute("id") ?? ""; }
@@ -203,8 +207,6 @@ namespace Gecko
 		public int OffsetTop => 0;
 		public int OffsetWidth => 0;
 		public int OffsetHeight => 0;
-		public int ClientWidth => 0;
-		public int ClientHeight => 0;
 		public int ScrollWidth => 0;
 		public int ScrollHeight => 0;
 		public int ScrollLeft { get; set; }
@@ -212,7 +214,48 @@ namespace Gecko
 
 		public System.Drawing.Rectangle BoundingClientRect => System.Drawing.Rectangle.Empty;
 
-		public System.Drawing.Rectangle GetBoundingClientRect() => System.Drawing.Rectangle.Empty;
+		public System.Drawing.Rectangle[] ClientRects => new System.Drawing.Rectangle[0];
+
+		public GeckoWindow Window => OwnerDocument?.DefaultView;
+
+		/// <summary>The style the element ends up with: its own and inherited declarations, else the defaults.</summary>
+		public GeckoComputedStyle ComputedStyle => new GeckoComputedStyle(this);
+
+		/// <summary>"true", "false" or "inherit", as the contenteditable attribute sets it.</summary>
+		public string ContentEditable
+		{
+			get
+			{
+				var value = GetAttribute("contenteditable");
+				return value == null ? "inherit" : value == "" ? "true" : value.ToLowerInvariant();
+			}
+			set
+			{
+				if (value == "inherit")
+					RemoveAttribute("contenteditable");
+				else
+					SetAttribute("contenteditable", value);
+			}
+		}
+
+		/// <summary>Parses html and puts it beforebegin, afterbegin, beforeend or afterend of this element.</summary>
+		public void InsertAdjacentHTML(string where, string html)
+		{
+			GeckoNode parent;
+			GeckoNode before;
+			switch (where.ToLowerInvariant())
+			{
+				case "beforebegin": parent = m_parent; before = this; break;
+				case "afterbegin": parent = this; before = FirstChild; break;
+				case "beforeend": parent = this; before = null; break;
+				case "afterend": parent = m_parent; before = NextSibling; break;
+				default: throw new GeckoException("SyntaxError");
+			}
+			if (parent == null)
+				throw new GeckoException("NoModificationAllowedError");
+			foreach (var node in HtmlParser.ParseFragment(OwnerDocumentOrSelf, html ?? "", LocalName))
+				parent.InsertBefore(node, before);
+		}
 
 		public void ScrollIntoView(bool alignWithTop)
 		{
@@ -315,6 +358,43 @@ namespace Gecko
 			var old = GetPropertyValue(name);
 			SetPropertyValue(name, null);
 			return old;
+		}
+	}
+
+	public class GeckoComputedStyle
+	{
+		private static readonly HashSet<string> Inherited = new HashSet<string>
+			{ "direction", "white-space", "color", "font-family", "font-size", "font-style", "font-weight", "line-height", "text-align", "visibility" };
+
+		private static readonly HashSet<string> Blocks = new HashSet<string>
+			{ "html", "body", "div", "p", "h1", "h2", "h3", "h4", "h5", "h6", "ul", "ol", "li", "table", "form", "pre", "blockquote", "hr", "address", "center" };
+
+		private readonly GeckoHtmlElement m_element;
+
+		internal GeckoComputedStyle(GeckoHtmlElement element)
+		{
+			m_element = element;
+		}
+
+		public string GetPropertyValue(string name)
+		{
+			name = name.ToLowerInvariant();
+			for (var element = m_element; element != null; element = Inherited.Contains(name) ? element.Parent : null)
+			{
+				var value = element.Style.GetPropertyValue(name);
+				if (value.Length > 0)
+					return value;
+				if (name == "direction" && (element.GetAttribute("dir") == "rtl" || element.GetAttribute("dir") == "ltr"))
+					return element.GetAttribute("dir");
+			}
+			switch (name)
+			{
+				case "display": return m_element.LocalName == "li" ? "list-item" : Blocks.Contains(m_element.LocalName) ? "block" : "inline";
+				case "direction": return "ltr";
+				case "white-space": return m_element.LocalName == "pre" ? "pre" : "normal";
+				case "visibility": return "visible";
+				default: return "";
+			}
 		}
 	}
 

@@ -296,6 +296,21 @@ namespace Gecko
 			return node;
 		}
 
+		/// <summary>
+		/// Finds elements by a path of the forms //name, //* and //name[@attribute='value'] (names in any case).
+		/// </summary>
+		public XPathResult EvaluateXPath(string xpath)
+		{
+			var match = System.Text.RegularExpressions.Regex.Match(xpath.Trim(), @"^//(?<name>\*|[\w-]+)(\[@(?<attr>[\w-]+)\s*=\s*['""](?<value>[^'""]*)['""]\])?$");
+			if (!match.Success)
+				throw new GeckoException("The expression is not a legal expression: " + xpath);
+			var name = match.Groups["name"].Value;
+			var nodes = TreeOrder.Descendants(this).OfType<GeckoElement>()
+				.Where(e => name == "*" || string.Equals(e.LocalName, name, StringComparison.OrdinalIgnoreCase))
+				.Where(e => !match.Groups["attr"].Success || e.GetAttribute(match.Groups["attr"].Value) == match.Groups["value"].Value);
+			return new XPathResult(nodes.Cast<GeckoNode>().ToList());
+		}
+
 		public bool Contains(GeckoNode node) => node != null && IsInclusiveAncestorOf(node);
 
 		/// <summary>Length as a range boundary counts it: characters for text, children otherwise.</summary>
@@ -339,6 +354,18 @@ namespace Gecko
 		public IEnumerator<GeckoNode> GetEnumerator() => m_nodes.GetEnumerator();
 
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+	}
+
+	public class XPathResult
+	{
+		private readonly List<GeckoNode> m_nodes;
+
+		internal XPathResult(List<GeckoNode> nodes)
+		{
+			m_nodes = nodes;
+		}
+
+		public IEnumerable<GeckoNode> GetNodes() => m_nodes;
 	}
 
 	public class GeckoTextNode : GeckoNode

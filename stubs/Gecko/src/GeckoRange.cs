@@ -70,6 +70,8 @@ namespace Gecko
 			}
 		}
 
+		public void SetStart(GeckoNode node, uint offset) => SetStart(node, (int)offset);
+		public void SetEnd(GeckoNode node, uint offset) => SetEnd(node, (int)offset);
 		public void SetStartBefore(GeckoNode node) => SetStart(node.m_parent, node.IndexInParent);
 		public void SetStartAfter(GeckoNode node) => SetStart(node.m_parent, node.IndexInParent + 1);
 		public void SetEndBefore(GeckoNode node) => SetEnd(node.m_parent, node.IndexInParent);
@@ -152,6 +154,11 @@ namespace Gecko
 		public void Detach()
 		{
 		}
+
+		// With no layout, the range covers no boxes on screen.
+		public System.Drawing.Rectangle BoundingClientRect => System.Drawing.Rectangle.Empty;
+
+		public System.Drawing.Rectangle[] ClientRects => new System.Drawing.Rectangle[0];
 
 		#region contents
 
@@ -368,6 +375,33 @@ namespace Gecko
 			Changed();
 		}
 
+		public void Collapse(GeckoNode node, uint offset) => Collapse(node, (int)offset);
+
+		public void Extend(GeckoNode node, uint offset) => Extend(node, (int)offset);
+
+		private int m_batch;
+
+		/// <summary>Holds back change notices until the matching EndBatchChanges.</summary>
+		public void StartBatchChanges() => m_batch++;
+
+		public void EndBatchChanges()
+		{
+			if (m_batch > 0 && --m_batch == 0)
+				Changed();
+		}
+
+		/// <summary>Nothing is drawn, so there is nothing to scroll to.</summary>
+		public void ScrollIntoView(short region, bool isSynchronous, short vPercent, short hPercent)
+		{
+		}
+
+		/// <summary>Whether a caret at a line break shows at the end of the line before it.</summary>
+		public bool GetInterlinePositionAttribute() => false;
+
+		public void SetInterlinePositionAttribute(bool value)
+		{
+		}
+
 		public void Collapse(GeckoNode node, int offset)
 		{
 			var range = m_window.Document.CreateRange();
@@ -506,6 +540,8 @@ namespace Gecko
 
 		private void Changed()
 		{
+			if (m_batch > 0)
+				return;
 			foreach (var listener in m_listeners.ToArray())
 				listener.NotifySelectionChanged(m_window.Document, this, 0);
 		}

@@ -13,12 +13,13 @@ namespace Gecko
 	{
 		private GeckoDocument m_document;
 		private GeckoWindow m_window;
-		private readonly StandInWebBrowserFocus m_focus = new StandInWebBrowserFocus();
+		private readonly StandInWebBrowserFocus m_focus;
 		private readonly StandInEditor m_editor;
 
 		public GeckoWebBrowser()
 		{
 			m_editor = new StandInEditor(this);
+			m_focus = new StandInWebBrowserFocus(this);
 		}
 
 		public GeckoDocument Document => m_document;
@@ -34,7 +35,7 @@ namespace Gecko
 		public bool IsBusy => false;
 
 		/// <summary>The engine's focus, window and docshell object.</summary>
-		public object WebBrowserFocus => m_focus;
+		public nsIWebBrowserFocus WebBrowserFocus => m_focus;
 
 		/// <summary>The engine's editor for the document, which tells its observers of edits.</summary>
 		public nsIEditor Editor => m_document == null ? null : m_editor;
@@ -82,6 +83,7 @@ namespace Gecko
 				m_document.Browser = null;
 			m_document = document;
 			Url = uri;
+			m_editor.OnEdited();
 			Navigated?.Invoke(this, new GeckoNavigatedEventArgs(uri));
 			DocumentCompleted?.Invoke(this, new GeckoDocumentCompletedEventArgs(uri));
 		}
@@ -121,20 +123,52 @@ namespace Gecko
 		{
 			switch (type)
 			{
-				case "click": DomClick?.Invoke(this, (DomMouseEventArgs)e); break;
-				case "dblclick": DomDoubleClick?.Invoke(this, (DomMouseEventArgs)e); break;
-				case "mousedown": DomMouseDown?.Invoke(this, (DomMouseEventArgs)e); break;
-				case "mouseup": DomMouseUp?.Invoke(this, (DomMouseEventArgs)e); break;
-				case "mousemove": DomMouseMove?.Invoke(this, (DomMouseEventArgs)e); break;
-				case "contextmenu": DomContextMenu?.Invoke(this, (DomMouseEventArgs)e); break;
-				case "keydown": DomKeyDown?.Invoke(this, (DomKeyEventArgs)e); break;
-				case "keyup": DomKeyUp?.Invoke(this, (DomKeyEventArgs)e); break;
-				case "keypress": DomKeyPress?.Invoke(this, (DomKeyEventArgs)e); break;
-				case "focus": DomFocus?.Invoke(this, e); break;
-				case "blur": DomBlur?.Invoke(this, e); break;
+				case "click": OnDomClick((DomMouseEventArgs)e); break;
+				case "dblclick": OnDomDoubleClick((DomMouseEventArgs)e); break;
+				case "mousedown": OnDomMouseDown((DomMouseEventArgs)e); break;
+				case "mouseup": OnDomMouseUp((DomMouseEventArgs)e); break;
+				case "mousemove": OnDomMouseMove((DomMouseEventArgs)e); break;
+				case "contextmenu": OnDomContextMenu((DomMouseEventArgs)e); break;
+				case "keydown": OnDomKeyDown((DomKeyEventArgs)e); break;
+				case "keyup": OnDomKeyUp((DomKeyEventArgs)e); break;
+				case "keypress": OnDomKeyPress((DomKeyEventArgs)e); break;
+				case "focus": OnDomFocus(e); break;
+				case "blur": OnDomBlur(e); break;
 			}
 			if (type == "click" && !e.DefaultPrevented && target is DOM.GeckoAnchorElement anchor && !string.IsNullOrEmpty(anchor.Href))
 				Navigate(anchor.Href);
+		}
+
+		protected virtual void OnDomClick(DomMouseEventArgs e) => DomClick?.Invoke(this, e);
+		protected virtual void OnDomDoubleClick(DomMouseEventArgs e) => DomDoubleClick?.Invoke(this, e);
+		protected virtual void OnDomMouseDown(DomMouseEventArgs e) => DomMouseDown?.Invoke(this, e);
+		protected virtual void OnDomMouseUp(DomMouseEventArgs e) => DomMouseUp?.Invoke(this, e);
+		protected virtual void OnDomMouseMove(DomMouseEventArgs e) => DomMouseMove?.Invoke(this, e);
+		protected virtual void OnDomContextMenu(DomMouseEventArgs e) => DomContextMenu?.Invoke(this, e);
+		protected virtual void OnDomKeyDown(DomKeyEventArgs e) => DomKeyDown?.Invoke(this, e);
+		protected virtual void OnDomKeyUp(DomKeyEventArgs e) => DomKeyUp?.Invoke(this, e);
+		protected virtual void OnDomKeyPress(DomKeyEventArgs e) => DomKeyPress?.Invoke(this, e);
+		protected virtual void OnDomFocus(DomEventArgs e) => DomFocus?.Invoke(this, e);
+		protected virtual void OnDomBlur(DomEventArgs e) => DomBlur?.Invoke(this, e);
+
+		private readonly Dictionary<string, Action<string>> m_messageListeners = new Dictionary<string, Action<string>>();
+
+		/// <summary>Listens for a message the page's script sends under the label.</summary>
+		public void AddMessageEventListener(string eventName, Action<string> action)
+		{
+			m_messageListeners[eventName] = action;
+		}
+
+		public void RemoveMessageEventListener(string eventName)
+		{
+			m_messageListeners.Remove(eventName);
+		}
+
+		/// <summary>Hands a message from the page to its listener, as the page's script would.</summary>
+		public void PostMessage(string eventName, string data)
+		{
+			if (m_messageListeners.TryGetValue(eventName, out var action))
+				action(data);
 		}
 
 		internal void OnDocumentModified()
@@ -145,12 +179,24 @@ namespace Gecko
 		/// <summary>Focus, window and docshell object of the browser: it shows nothing and is never busy.</summary>
 		private class StandInWebBrowserFocus : nsIWebBrowserFocus, nsIBaseWindow, nsIDocShell, nsIContentViewer
 		{
+			private readonly GeckoWebBrowser m_browser;
 			private bool m_visible;
 			private float m_zoom = 1;
 			private nsIDOMElement m_focused;
 
-			public void SetFocusedElementAttribute(nsIDOMElement element) => m_focused = element;
-			public nsIDOMElement GetFocusedElementAttribute() => m_focused;
+			public StandInWebBrowserFocus(GeckoWebBrowser browser)
+			{
+				m_browser = browser;
+			}
+
+			public void SetFocusedElementAttribute(nsIDOMElement element)
+			{
+				m_focused = element;
+				(element as GeckoHtmlElement)?.Focus();
+			}
+
+			public nsIDOMElement GetFocusedElementAttribute() => m_focused ?? m_browser.Document?.ActiveElement;
+			public mozIDOMWindowProxy GetFocusedWindowAttribute() => m_browser.ContainsFocus ? m_browser.Window : null;
 			public void Activate() { }
 			public void Deactivate() { }
 			public void SetVisibilityAttribute(bool visible) => m_visible = visible;
@@ -161,10 +207,15 @@ namespace Gecko
 			public float GetFullZoomAttribute() => m_zoom;
 		}
 
+		/// <summary>The document's editor: tells observers of each edit and keeps the states before edits for undo.</summary>
 		private class StandInEditor : nsIEditor
 		{
 			private readonly GeckoWebBrowser m_browser;
 			private readonly List<nsIEditorObserver> m_observers = new List<nsIEditorObserver>();
+			private readonly Stack<string> m_undo = new Stack<string>();
+			private string m_current;
+			private GeckoDocument m_document;
+			private bool m_undoing;
 
 			public StandInEditor(GeckoWebBrowser browser)
 			{
@@ -175,8 +226,52 @@ namespace Gecko
 
 			public void RemoveEditorObserver(nsIEditorObserver observer) => m_observers.Remove(observer);
 
+			private string Snapshot() => m_browser.Document?.Body?.InnerHtml;
+
 			internal void OnEdited()
 			{
+				if (m_document != m_browser.Document)
+				{
+					m_document = m_browser.Document;
+					m_undo.Clear();
+					m_current = Snapshot();
+					return;
+				}
+				if (m_undoing)
+					return;
+				var now = Snapshot();
+				if (now == m_current)
+					return;
+				m_undo.Push(m_current);
+				m_current = now;
+				foreach (var observer in m_observers.ToArray())
+					observer.EditAction();
+			}
+
+			public void CanUndo(ref bool isEnabled, ref bool canUndo)
+			{
+				isEnabled = true;
+				canUndo = m_document == m_browser.Document && m_undo.Count > 0;
+			}
+
+			public void Undo(uint count)
+			{
+				var body = m_browser.Document?.Body;
+				if (body == null || m_document != m_browser.Document)
+					return;
+				for (; count > 0 && m_undo.Count > 0; count--)
+				{
+					m_current = m_undo.Pop();
+					m_undoing = true;
+					try
+					{
+						body.InnerHtml = m_current;
+					}
+					finally
+					{
+						m_undoing = false;
+					}
+				}
 				foreach (var observer in m_observers.ToArray())
 					observer.EditAction();
 			}
@@ -184,7 +279,7 @@ namespace Gecko
 	}
 
 	/// <summary>The browser's window: its document, selection and scroll position.</summary>
-	public class GeckoWindow
+	public class GeckoWindow : mozIDOMWindowProxy, mozIDOMWindow
 	{
 		private readonly GeckoWebBrowser m_browser;
 		private GeckoSelection m_selection;
@@ -205,7 +300,9 @@ namespace Gecko
 
 		public GeckoSelection Selection => Document == null ? null : (m_selection ?? (m_selection = new GeckoSelection(this)));
 
-		public object DomWindow => this;
+		public mozIDOMWindowProxy DomWindow => this;
+
+		public mozIDOMWindowProxy Content => this;
 
 		public string Name { get; set; }
 
@@ -227,6 +324,13 @@ namespace Gecko
 		}
 
 		public void ScrollBy(int x, int y) => ScrollTo(ScrollX + x, ScrollY + y);
+
+		/// <summary>Nothing is laid out, so the page never reaches past the window.</summary>
+		public int ScrollMaxY => 0;
+
+		public void ScrollByLines(int lines)
+		{
+		}
 
 		public override bool Equals(object obj) => obj is GeckoWindow w && w.m_browser == m_browser;
 

@@ -33,6 +33,7 @@ namespace Gecko
 	{
 		void AddSelectionListener(nsISelectionListener listener);
 		void RemoveSelectionListener(nsISelectionListener listener);
+		bool GetInterlinePositionAttribute();
 	}
 
 	public interface nsISelectionListener : nsISupports
@@ -44,6 +45,7 @@ namespace Gecko
 	{
 		void SetFocusedElementAttribute(nsIDOMElement element);
 		nsIDOMElement GetFocusedElementAttribute();
+		mozIDOMWindowProxy GetFocusedWindowAttribute();
 		void Activate();
 		void Deactivate();
 	}
@@ -78,6 +80,18 @@ namespace Gecko
 		void OnLocationChange(nsIWebProgress aWebProgress, nsIRequest aRequest, nsIURI aLocation, uint aFlags);
 		void OnStatusChange(nsIWebProgress aWebProgress, nsIRequest aRequest, int aStatus, string aMessage);
 		void OnSecurityChange(nsIWebProgress aWebProgress, nsIRequest aRequest, uint aState);
+	}
+
+	public class nsIFile
+	{
+		internal nsIFile(string path)
+		{
+			Path = path;
+		}
+
+		public string Path { get; private set; }
+
+		public void Append(nsAString name) => Path = System.IO.Path.Combine(Path, name.ToString());
 	}
 
 	/// <summary>A string handed to the engine.</summary>
@@ -131,6 +145,23 @@ namespace Gecko
 		public static T GetService<T>(string contractId) where T : class => Services.TryGetValue(contractId, out var service) ? service as T : null;
 
 		public static T CreateInstance<T>(string contractId) where T : class => null;
+
+		/// <summary>A file or folder as the engine names it.</summary>
+		public static nsIFile NewNativeLocalFile(string path) => new nsIFile(path);
+
+		/// <summary>Registers component and chrome manifests; the stand-in has no components or chrome to add.</summary>
+		public static ComponentRegistry ComponentRegistrar { get; } = new ComponentRegistry();
+
+		public static ComponentRegistry ComponentManager => ComponentRegistrar;
+
+		public class ComponentRegistry
+		{
+			private readonly List<string> m_manifests = new List<string>();
+
+			public void AutoRegister(nsIFile manifest) => m_manifests.Add(manifest.Path);
+
+			public void AddBootstrappedManifestLocation(nsIFile location) => m_manifests.Add(location.Path);
+		}
 
 		private static readonly Dictionary<string, object> Services = new Dictionary<string, object>
 		{
@@ -253,6 +284,8 @@ namespace Gecko.Interop
 	{
 		void AddEditorObserver(nsIEditorObserver observer);
 		void RemoveEditorObserver(nsIEditorObserver observer);
+		void CanUndo(ref bool isEnabled, ref bool canUndo);
+		void Undo(uint count);
 	}
 
 	public interface nsIEditorObserver : nsISupports
