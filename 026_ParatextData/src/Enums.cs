@@ -1,0 +1,6 @@
+namespace Paratext.Data
+{
+	public enum ScrTextType { }
+	public enum IncludeProjects { }
+	public enum ProjectType { }
+}

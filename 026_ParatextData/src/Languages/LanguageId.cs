@@ -1,0 +1,6 @@
+namespace Paratext.Data.Languages
+{
+	public class LanguageId { }
+	public class LanguageIdHelper { }
+	public class LanguageCharacters { }
+}

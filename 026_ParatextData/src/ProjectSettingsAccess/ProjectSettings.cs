@@ -1,0 +1,5 @@
+namespace Paratext.Data.ProjectSettingsAccess
+{
+	public class ProjectSettings { }
+	public enum Setting { }
+}

@@ -1,0 +1,6 @@
+namespace Paratext.Data
+{
+	public class ScrText
+	{
+	}
+}

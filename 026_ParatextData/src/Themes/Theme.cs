@@ -1,0 +1,4 @@
+namespace Paratext.Data.Themes
+{
+	public class Theme { }
+}
