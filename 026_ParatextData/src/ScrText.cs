@@ -1,6 +1,220 @@
+using System;
+using System.IO;
+using Paratext.Data.ProjectFileAccess;
+using Paratext.Data.ProjectSettingsAccess;
+
 namespace Paratext.Data
 {
-	public class ScrText
+	/// <summary>
+	/// A project on disk: a folder named after the project holding its settings file ("Settings.xml"), its language
+	/// file and one USFM file per book, with other data files beside them.
+	/// </summary>
+	public partial class ScrText : IComparable<ScrText>
 	{
+		protected HexId cachedGuid;
+		protected readonly CachedValue<ProjectFileManager> cachedFileManager;
+		protected readonly CachedValue<ProjectSettings> cachedSettings;
+		protected readonly CachedValue<ScrLanguage> cachedLanguageEngine;
+		protected readonly ProjectName projectName = new ProjectName();
+
+		private int notificationsSuspended;
+		private WriteScope suspendedChanges;
+
+		/// <summary>A new project, not yet on disk (its name and folder are set when it is saved).</summary>
+		protected ScrText()
+		{
+			cachedFileManager = new CachedValue<ProjectFileManager>(() => new ProjectFileManager(this, Directory));
+			cachedSettings = new CachedValue<ProjectSettings>(LoadSettings);
+			cachedLanguageEngine = new CachedValue<ScrLanguage>(() => new ScrLanguage(this));
+		}
+
+		/// <summary>
+		/// Opens the project in the given folder (the folder name is the project's short name).
+		/// Throws when the folder or its settings file is missing or the settings file can't be read.
+		/// </summary>
+		protected internal ScrText(string projectPath) : this()
+		{
+			projectName.ShortName = Path.GetFileName(projectPath.TrimEnd(Path.DirectorySeparatorChar, '/'));
+			projectName.ProjectPath = projectPath;
+			if (!System.IO.Directory.Exists(projectPath))
+				throw new DirectoryNotFoundException("Project folder not found: " + projectPath);
+			cachedSettings.Set(LoadSettings());
+		}
+
+		private ProjectSettings LoadSettings()
+		{
+			string path = Directory == null ? null : Path.Combine(Directory, ProjectSettings.SettingsFileName);
+			if (path == null || !File.Exists(path))
+			{
+				if (Directory != null && System.IO.Directory.Exists(Directory))
+					throw new FileNotFoundException("Project settings file not found", path);
+				return new ProjectSettings(this);
+			}
+			return new ProjectSettings(this, path);
+		}
+
+		#region Identity
+		/// <summary>Short name of the project.</summary>
+		public string Name
+		{
+			get { return projectName.ShortName; }
+			set { projectName.ShortName = value; }
+		}
+
+		public string FullName
+		{
+			get { return Settings.FullName; }
+		}
+
+		public HexId Guid
+		{
+			get { return cachedGuid ?? (cachedGuid = Settings.Guid); }
+		}
+
+		/// <summary>The project folder.</summary>
+		public string Directory
+		{
+			get { return projectName.ProjectPath; }
+		}
+
+		/// <summary>The folder holding the project folder.</summary>
+		public string SettingsDirectory
+		{
+			get { return Directory == null ? ScrTextCollection.SettingsDirectory : Path.GetDirectoryName(Directory); }
+		}
+
+		public ProjectSettings Settings
+		{
+			get { return cachedSettings.Value; }
+		}
+
+		/// <summary>The project whose settings hold this one's shared settings (the project itself, or for study bible
+		/// additions the project they add to).</summary>
+		public ScrText SettingsScrText
+		{
+			get { return Settings.IsStudyBibleAdditions ? Settings.TranslationInfo.BaseScrText ?? this : this; }
+		}
+
+		public ProjectFileManager FileManager
+		{
+			get { return cachedFileManager.Value; }
+		}
+
+		public ScrLanguage Language
+		{
+			get { return cachedLanguageEngine.Value; }
+		}
+
+		public bool RightToLeft
+		{
+			get { return Language.RightToLeft; }
+		}
+
+		public string LanguageName
+		{
+			get { return Settings.LanguageName; }
+		}
+
+		/// <summary>Name of the language as shown to the user (with its code).</summary>
+		public string DisplayLanguageName
+		{
+			get
+			{
+				string id = Settings.LanguageID?.Id;
+				return string.IsNullOrEmpty(id) ? LanguageName : LanguageName + " (" + id + ")";
+			}
+		}
+
+		/// <summary>Full path of the project's language file.</summary>
+		public string LdmlPath
+		{
+			get { return Path.Combine(Directory, Settings.LdmlFileName); }
+		}
+
+		/// <summary>A resource is a project that came installed into the resources folder; it is read-only.</summary>
+		public bool IsResourceProject
+		{
+			get
+			{
+				string resources = ScrTextCollection.ResourcesDirectory;
+				return Directory != null && resources != null &&
+					string.Equals(Path.GetDirectoryName(Directory), resources.TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase);
+			}
+		}
+
+		/// <summary>True when the project is under version control for sending and receiving (has a repository).</summary>
+		public bool IsProjectShared
+		{
+			get { return Directory != null && System.IO.Directory.Exists(Path.Combine(Directory, ".hg")); }
+		}
+		#endregion
+
+		#region Saving, locking and notifications
+		/// <summary>Writes the project's settings (creating the project folder for a new project).</summary>
+		public virtual void Save()
+		{
+			if (Directory == null)
+				projectName.ProjectPath = Path.Combine(ScrTextCollection.SettingsDirectory, Name);
+			System.IO.Directory.CreateDirectory(Directory);
+			if (Settings.Name == "")
+				Settings.Name = Name;
+			if (Settings.Guid == null)
+				Settings.Guid = Guid ?? HexId.CreateNew();
+			cachedGuid = Settings.Guid;
+			cachedFileManager.Reset();
+			Settings.Save(false);
+		}
+
+		internal void OnSettingsChanged()
+		{
+			cachedGuid = null;
+			cachedLanguageEngine.Reset();
+		}
+
+		/// <summary>Obtains a write lock on the text of a book and chapter (0 = all) of this project.</summary>
+		public WriteLock ObtainLock(int bookNum = 0, int chapterNum = 0, EventHandler releaseRequested = null, bool showMessage = true)
+		{
+			return WriteLockManager.Default.ObtainLock(WriteScope.ProjectText(this, bookNum, chapterNum), "", releaseRequested, showMessage);
+		}
+
+		/// <summary>Holds back change notifications made through this project until ResumeNotifications.</summary>
+		public void SuspendNotifications()
+		{
+			notificationsSuspended++;
+		}
+
+		/// <summary>Ends a SuspendNotifications; when the last one ends, the changes held back are notified (if notify is set).</summary>
+		public void ResumeNotifications(bool notify = true)
+		{
+			if (notificationsSuspended == 0 || --notificationsSuspended > 0)
+				return;
+			WriteScope changes = suspendedChanges;
+			suspendedChanges = null;
+			if (notify && changes != null)
+				NotifyChange(changes);
+		}
+
+		/// <summary>Tells the change listeners that a scope of this project changed.</summary>
+		protected void NotifyChange(WriteScope scope)
+		{
+			if (notificationsSuspended > 0)
+			{
+				suspendedChanges = WriteScope.SmallestCommonContainer(suspendedChanges, scope);
+				return;
+			}
+			WriteLock writeLock = WriteLockManager.Default.ObtainLock(scope, Name, null, false);
+			writeLock?.ReleaseAndNotify(scope);
+		}
+		#endregion
+
+		public int CompareTo(ScrText other)
+		{
+			return other == null ? 1 : string.Compare(Name, other.Name, StringComparison.OrdinalIgnoreCase);
+		}
+
+		public override string ToString()
+		{
+			return Name;
+		}
 	}
 }

@@ -1,6 +1,403 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+
 namespace Paratext.Data
 {
+	/// <summary>Thrown by <see cref="ScrTextCollection.Initialize"/> when the projects folder does not exist.</summary>
+	public class ProjectsFolderMissingException : Exception
+	{
+		public ProjectsFolderMissingException(string folder)
+			: base("The projects folder does not exist: " + folder)
+		{
+			Folder = folder;
+		}
+
+		public string Folder { get; }
+	}
+
+	/// <summary>Why a project name can't be used or a project can't be opened.</summary>
+	public enum UnsupportedReason
+	{
+		/// <summary>Nothing stands in the way.</summary>
+		Supported,
+		/// <summary>The name is free: no project of that name exists.</summary>
+		NewProject,
+		/// <summary>The name is reserved for a folder of the projects folder.</summary>
+		Projects,
+		/// <summary>The project was written by a newer program version.</summary>
+		UpgradeRequired,
+		/// <summary>The project could not be loaded.</summary>
+		CannotLoad
+	}
+
+	/// <summary>Arguments of <see cref="ScrTextCollection.ScrTextBooksPresentChangedEvent"/>.</summary>
+	public class ScrTextBooksPresentChangedEventArgs : EventArgs
+	{
+		public ScrTextBooksPresentChangedEventArgs(ScrText scrText)
+		{
+			ScrText = scrText;
+		}
+
+		public ScrText ScrText { get; }
+	}
+
+	/// <summary>Arguments of <see cref="ScrTextCollection.ScrTextChapterizationError"/>: a book whose chapters are out of order.</summary>
+	public class ScrTextChapterizationErrorEventArgs : EventArgs
+	{
+		public ScrTextChapterizationErrorEventArgs(ScrText scrText, int bookNum, string message)
+		{
+			ScrText = scrText;
+			BookNum = bookNum;
+			Message = message;
+		}
+
+		public ScrText ScrText { get; }
+
+		public int BookNum { get; }
+
+		public string Message { get; }
+	}
+
+	/// <summary>
+	/// The projects folder and the projects in it: every sub-folder holding a settings file is a project; installed
+	/// resources are in its "_Resources" folder. The program sets <see cref="Implementation"/> (to add its own
+	/// behaviour) and calls <see cref="Initialize"/> once at start.
+	/// </summary>
 	public class ScrTextCollection
 	{
+		private const string resourcesFolderName = "_Resources";
+
+		private static ScrTextCollection implementation = new ScrTextCollection();
+		private static string settingsDirectory;
+		private static readonly object sync = new object();
+		private static readonly Dictionary<string, ScrText> scrTexts = new Dictionary<string, ScrText>(StringComparer.OrdinalIgnoreCase);
+		private static readonly List<string> errorMessages = new List<string>();
+
+		public static event EventHandler<ScrTextBooksPresentChangedEventArgs> ScrTextBooksPresentChangedEvent;
+		public static event EventHandler<ScrTextChapterizationErrorEventArgs> ScrTextChapterizationError;
+
+		public static ScrTextCollection Implementation
+		{
+			get { return implementation; }
+			set { implementation = value ?? new ScrTextCollection(); }
+		}
+
+		#region Folders
+		/// <summary>The projects folder.</summary>
+		public static string SettingsDirectory
+		{
+			get { return settingsDirectory; }
+		}
+
+		/// <summary>Folder of the installed resources.</summary>
+		public static string ResourcesDirectory
+		{
+			get { return settingsDirectory == null ? null : Path.Combine(settingsDirectory, resourcesFolderName); }
+		}
+
+		/// <summary>Folder of the checking scripts (CMS files).</summary>
+		public static string CMSDirectory
+		{
+			get { return settingsDirectory == null ? null : Path.Combine(settingsDirectory, "cms"); }
+		}
+
+		/// <summary>Folder of the glossing (interlinear) data shared by all projects.</summary>
+		public static string GlossingDirectory
+		{
+			get { return settingsDirectory == null ? null : Path.Combine(settingsDirectory, "_Glossing"); }
+		}
+
+		/// <summary>The projects folder used when Initialize is given none.</summary>
+		protected virtual string DefaultSettingsDirectory
+		{
+			get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "My Paratext Projects"); }
+		}
+		#endregion
+
+		#region Loading
+		/// <summary>
+		/// Sets the projects folder (the default one when null) and loads every project in it. Projects that fail to
+		/// load are left out and reported in <see cref="ErrorMessagesFormatted"/>.
+		/// </summary>
+		/// <exception cref="ProjectsFolderMissingException">the folder does not exist</exception>
+		public static void Initialize(string projectsFolder = null, bool allowMigration = true)
+		{
+			string folder = Path.GetFullPath(projectsFolder ?? Implementation.DefaultSettingsDirectory);
+			if (!Directory.Exists(folder))
+				throw new ProjectsFolderMissingException(folder);
+			settingsDirectory = folder;
+			Implementation.allowMigration = allowMigration;
+			RefreshScrTexts(true);
+		}
+
+		private bool allowMigration = true;
+
+		/// <summary>Loads the projects folder again (all projects when reloadExisting is set, otherwise only new ones).</summary>
+		public static void RefreshScrTexts(bool reloadExisting = false)
+		{
+			if (settingsDirectory == null)
+				return;
+			lock (sync)
+			{
+				if (reloadExisting)
+				{
+					scrTexts.Clear();
+					errorMessages.Clear();
+				}
+				LoadFolder(settingsDirectory);
+				if (Directory.Exists(ResourcesDirectory))
+					LoadFolder(ResourcesDirectory);
+			}
+		}
+
+		private static void LoadFolder(string folder)
+		{
+			foreach (string dir in Directory.GetDirectories(folder).OrderBy(d => d, StringComparer.OrdinalIgnoreCase))
+			{
+				string name = Path.GetFileName(dir);
+				if (name.StartsWith("_") || name.StartsWith(".") || scrTexts.ContainsKey(name))
+					continue;
+				if (!File.Exists(Path.Combine(dir, ProjectSettingsAccess.ProjectSettings.SettingsFileName)))
+					continue;
+				ScrText scrText = Implementation.LoadProject(dir);
+				if (scrText != null)
+					scrTexts[scrText.Name] = scrText;
+			}
+		}
+
+		/// <summary>Opens the project in a folder; records an error message and gives null when it can't be opened.</summary>
+		protected virtual ScrText LoadProject(string projectFolder)
+		{
+			string name = Path.GetFileName(projectFolder);
+			try
+			{
+				ScrText scrText = CreateScrText(projectFolder);
+				if (scrText.Settings.MinParatextDataVersion > ParatextInfo.MaxSupportedParatextDataVersion)
+				{
+					errorMessages.Add(string.Format("{0}: the project needs a newer version of the program.", name));
+					return null;
+				}
+				if (allowMigration)
+					MigrateProjectIfNeeded(scrText);
+				return scrText;
+			}
+			catch (Exception e)
+			{
+				errorMessages.Add(string.Format("{0}: {1}", name, e.Message));
+				return null;
+			}
+		}
+
+		/// <summary>Makes the project object for a project folder (the program makes its own kinds of project here).</summary>
+		protected virtual ScrText CreateScrText(string projectFolder)
+		{
+			return new ScrText(projectFolder);
+		}
+
+		/// <summary>Brings a project written by an older version up to date (nothing to do here).</summary>
+		protected virtual void MigrateProjectIfNeeded(ScrText scrText)
+		{
+		}
+
+		/// <summary>The messages of the projects that failed to load, one per line; empty when all loaded.</summary>
+		public static string ErrorMessagesFormatted
+		{
+			get
+			{
+				lock (sync)
+				{
+					if (errorMessages.Count == 0)
+						return "";
+					var sb = new StringBuilder("The following projects could not be loaded:");
+					foreach (string message in errorMessages)
+						sb.AppendLine().Append(message);
+					return sb.ToString();
+				}
+			}
+		}
+
+		/// <summary>Writes the default English language file into the projects folder.</summary>
+		public static void CreateDefaultEnglishLanguageFile()
+		{
+			if (settingsDirectory == null)
+				return;
+			var root = new XElement("language",
+				new XElement("id", "en"),
+				new XElement("name", "English"),
+				new XElement("rightToLeft", "false"),
+				new XElement("fontName", "Arial"),
+				new XElement("fontSize", 10));
+			new XDocument(root).Save(Path.Combine(settingsDirectory, "en.ldml"));
+		}
+		#endregion
+
+		#region Adding and removing
+		/// <summary>Adds a project (after it was created or received) to the collection.</summary>
+		public static void Add(ScrText scrText)
+		{
+			lock (sync)
+				scrTexts[scrText.Name] = scrText;
+		}
+
+		/// <summary>Deletes a project folder and removes the project from the collection.</summary>
+		public static void DeleteProject(ScrText scrText)
+		{
+			lock (sync)
+				scrTexts.Remove(scrText.Name);
+			if (scrText.Directory != null && Directory.Exists(scrText.Directory))
+				Directory.Delete(scrText.Directory, true);
+		}
+
+		/// <summary>Tells listeners that the books present in a project changed.</summary>
+		public static void OnScrTextBooksPresentChanged(ScrText scrText)
+		{
+			ScrTextBooksPresentChangedEvent?.Invoke(null, new ScrTextBooksPresentChangedEventArgs(scrText));
+		}
+
+		/// <summary>Tells listeners that the chapters of a book are out of order.</summary>
+		public static void OnScrTextChapterizationError(ScrText scrText, int bookNum, string message)
+		{
+			ScrTextChapterizationError?.Invoke(null, new ScrTextChapterizationErrorEventArgs(scrText, bookNum, message));
+		}
+		#endregion
+
+		#region Finding
+		/// <summary>The loaded projects of the kinds asked for, sorted by name.</summary>
+		public static IEnumerable<ScrText> ScrTexts(IncludeProjects include = IncludeProjects.All)
+		{
+			List<ScrText> all;
+			lock (sync)
+				all = scrTexts.Values.ToList();
+			return all.Where(s => IsIncluded(s, include)).OrderBy(s => s.Name, StringComparer.OrdinalIgnoreCase).ToList();
+		}
+
+		private static bool IsIncluded(ScrText scrText, IncludeProjects include)
+		{
+			const IncludeProjects kinds = IncludeProjects.ScriptureOnly | IncludeProjects.Resources | IncludeProjects.OnlyNotes | IncludeProjects.NonScripture;
+			IncludeProjects kind;
+			ProjectType type = scrText.Settings.TranslationInfo.Type;
+			if (scrText.IsResourceProject)
+				kind = IncludeProjects.Resources;
+			else if (type == ProjectType.ConsultantNotes || type == ProjectType.GlobalConsultantNotes || type == ProjectType.GlobalAnthropologyNotes)
+				kind = IncludeProjects.OnlyNotes;
+			else if (type == ProjectType.XmlDictionary || type == ProjectType.XmlResource)
+				kind = IncludeProjects.NonScripture;
+			else
+				kind = IncludeProjects.ScriptureOnly;
+			if ((include & kinds) != 0 && (include & kind) == 0)
+				return false;
+			if ((include & IncludeProjects.OnlyEditable) != 0 && (!scrText.Settings.Editable || !scrText.FileManager.IsWritable))
+				return false;
+			if ((include & IncludeProjects.OnlyBackTranslations) != 0 && type != ProjectType.BackTranslation)
+				return false;
+			return true;
+		}
+
+		/// <summary>One project for each language (the first by name), optionally with resources.</summary>
+		public static IEnumerable<ScrText> ScrTextsWithUniqueLanguages(bool includeResources)
+		{
+			return ScrTexts(includeResources ? IncludeProjects.Everything : IncludeProjects.ParatextProjects)
+				.GroupBy(s => s.Settings.LanguageID?.Id ?? s.LanguageName, StringComparer.OrdinalIgnoreCase)
+				.Select(g => g.First()).ToList();
+		}
+
+		/// <summary>
+		/// The project of the given name, or null. When it is not loaded and refreshIfMissing is set, the projects folder
+		/// is searched again first.
+		/// </summary>
+		public static ScrText Find(string name, bool refreshIfMissing = true, bool includeUnsupported = false)
+		{
+			if (string.IsNullOrEmpty(name))
+				return null;
+			ScrText scrText;
+			lock (sync)
+				scrTexts.TryGetValue(name, out scrText);
+			if (scrText == null && refreshIfMissing)
+			{
+				RefreshScrTexts();
+				lock (sync)
+					scrTexts.TryGetValue(name, out scrText);
+			}
+			return scrText;
+		}
+
+		/// <summary>The project with the given id, or null; when matchNameIfIdMissing is set a project of the given name
+		/// is taken when none has the id.</summary>
+		public static ScrText FindById(HexId id, string name = null, bool refreshIfMissing = true, bool includeUnsupported = false,
+			bool matchNameIfIdMissing = false)
+		{
+			ScrText scrText = id == null ? null : ScrTexts(IncludeProjects.Everything).FirstOrDefault(s => s.Guid == id);
+			if (scrText == null && id != null && refreshIfMissing)
+			{
+				RefreshScrTexts();
+				scrText = ScrTexts(IncludeProjects.Everything).FirstOrDefault(s => s.Guid == id);
+			}
+			if (scrText == null && (matchNameIfIdMissing || id == null) && !string.IsNullOrEmpty(name))
+				scrText = Find(name, refreshIfMissing, includeUnsupported);
+			return scrText;
+		}
+
+		/// <summary>The project of the given name; throws when there is none.</summary>
+		public static ScrText Get(string name, bool refreshIfMissing = true, bool includeUnsupported = false)
+		{
+			ScrText scrText = Find(name, refreshIfMissing, includeUnsupported);
+			if (scrText == null)
+				throw new ProjectNotFoundException(name);
+			return scrText;
+		}
+
+		/// <summary>The project with the given id (or, if none has it, the given name); throws when there is none.</summary>
+		public static ScrText GetById(HexId id, string name = null, bool refreshIfMissing = true)
+		{
+			ScrText scrText = FindById(id, name, refreshIfMissing, false, true);
+			if (scrText == null)
+				throw new ProjectNotFoundException(name ?? id?.ToString());
+			return scrText;
+		}
+
+		public static ScrText GetById(HexId id, bool refreshIfMissing)
+		{
+			return GetById(id, null, refreshIfMissing);
+		}
+
+		public static bool IsPresent(string name)
+		{
+			return Find(name) != null;
+		}
+
+		public static bool IsPresent(string name, bool refreshIfMissing)
+		{
+			return Find(name, refreshIfMissing) != null;
+		}
+
+		public static bool IsPresentById(HexId id, string name = null, bool refreshIfMissing = true)
+		{
+			return FindById(id, name, refreshIfMissing) != null;
+		}
+
+		/// <summary>Whether a project name can be used for a new project, or why it can't.</summary>
+		public static UnsupportedReason IsUnsupportedProject(string name)
+		{
+			if (string.IsNullOrEmpty(name) || name.StartsWith("_") || name.StartsWith("."))
+				return UnsupportedReason.Projects;
+			if (Find(name) != null)
+				return UnsupportedReason.Supported;
+			if (settingsDirectory != null && Directory.Exists(Path.Combine(settingsDirectory, name)))
+				return UnsupportedReason.CannotLoad;
+			return UnsupportedReason.NewProject;
+		}
+		#endregion
+	}
+
+	/// <summary>Thrown when a project asked for is not in the projects folder.</summary>
+	public class ProjectNotFoundException : Exception
+	{
+		public ProjectNotFoundException(string name) : base("Project not found: " + name)
+		{
+		}
 	}
 }

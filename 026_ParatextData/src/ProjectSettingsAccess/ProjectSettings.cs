@@ -1,5 +1,381 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+
 namespace Paratext.Data.ProjectSettingsAccess
 {
-	public class ProjectSettings { }
-	public enum Setting { }
+	/// <summary>
+	/// The settings of one project, kept in the file "Settings.xml" in the project folder: a root element
+	/// &lt;ScriptureText&gt; holding one element per setting, named by the setting, with its value as text.
+	/// </summary>
+	public class ProjectSettings
+	{
+		public const string SettingsFileName = "Settings.xml";
+		private const string rootElementName = "ScriptureText";
+
+		private readonly Dictionary<string, string> values = new Dictionary<string, string>();
+		private readonly ScrText scrText;
+
+		/// <summary>Settings of a new project, with no values set.</summary>
+		public ProjectSettings(ScrText scrText)
+		{
+			this.scrText = scrText;
+		}
+
+		/// <summary>Settings read from a settings file. Throws when the file can't be read or is not valid XML.</summary>
+		public ProjectSettings(ScrText scrText, string settingsFilePath) : this(scrText)
+		{
+			Load(settingsFilePath);
+		}
+
+		public ScrText ScrText
+		{
+			get { return scrText; }
+		}
+
+		private void Load(string path)
+		{
+			XDocument doc = XDocument.Load(path);
+			if (doc.Root == null || doc.Root.Name.LocalName != rootElementName)
+				throw new InvalidDataException(string.Format("{0} is not a project settings file", path));
+			foreach (XElement element in doc.Root.Elements())
+				values[element.Name.LocalName] = element.Value;
+		}
+
+		#region Reading and writing single settings
+		public string GetSetting(string key, string defaultValue = "", bool trim = false)
+		{
+			string value;
+			if (!values.TryGetValue(key, out value))
+				return defaultValue;
+			return trim && value != null ? value.Trim() : value;
+		}
+
+		public string GetSetting(Setting key, string defaultValue = "", bool trim = false)
+		{
+			return GetSetting(key.ToString(), defaultValue, trim);
+		}
+
+		public void SetSetting(string key, string value)
+		{
+			if (value == null)
+				values.Remove(key);
+			else
+				values[key] = value;
+		}
+
+		public void SetSetting(Setting key, string value)
+		{
+			SetSetting(key.ToString(), value);
+		}
+
+		public void RemoveSetting(string key)
+		{
+			values.Remove(key);
+		}
+
+		private bool GetBool(Setting key, bool defaultValue)
+		{
+			string value = GetSetting(key, null, true);
+			if (string.IsNullOrEmpty(value))
+				return defaultValue;
+			return value == "T" || value.Equals("true", StringComparison.OrdinalIgnoreCase);
+		}
+
+		private void SetBool(Setting key, bool value)
+		{
+			SetSetting(key, value ? "T" : "F");
+		}
+
+		private int GetInt(Setting key, int defaultValue)
+		{
+			int result;
+			return int.TryParse(GetSetting(key, null, true), NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
+		}
+
+		private void SetInt(Setting key, int value)
+		{
+			SetSetting(key, value.ToString(CultureInfo.InvariantCulture));
+		}
+		#endregion
+
+		#region Saving
+		/// <summary>Writes the settings to the project's settings file.</summary>
+		public void Save(bool notifyChange = true)
+		{
+			SaveToPath(Path.Combine(scrText.Directory, SettingsFileName));
+			if (notifyChange)
+				scrText.OnSettingsChanged();
+		}
+
+		/// <summary>Writes the settings to the given file.</summary>
+		public void SaveToPath(string path)
+		{
+			var root = new XElement(rootElementName);
+			foreach (KeyValuePair<string, string> pair in values.OrderBy(p => p.Key, StringComparer.Ordinal))
+				root.Add(new XElement(pair.Key, pair.Value));
+			string folder = Path.GetDirectoryName(path);
+			if (!string.IsNullOrEmpty(folder))
+				System.IO.Directory.CreateDirectory(folder);
+			new XDocument(root).Save(path);
+		}
+
+		/// <summary>Copies every setting to other settings (used when a project is made from another).</summary>
+		public void CopySettingsTo(ProjectSettings other)
+		{
+			foreach (KeyValuePair<string, string> pair in values)
+				other.values[pair.Key] = pair.Value;
+		}
+		#endregion
+
+		#region Identity
+		public string Name
+		{
+			get { return GetSetting(Setting.Name, ""); }
+			set { SetSetting(Setting.Name, value); }
+		}
+
+		public string FullName
+		{
+			get { return GetSetting(Setting.FullName, ""); }
+			set { SetSetting(Setting.FullName, value); }
+		}
+
+		public HexId Guid
+		{
+			get { return HexId.FromStrSafe(GetSetting(Setting.Guid, "")); }
+			set { SetSetting(Setting.Guid, value?.ToString()); }
+		}
+
+		public string DBLId
+		{
+			get { return GetSetting(Setting.DBLId, ""); }
+			set { SetSetting(Setting.DBLId, value); }
+		}
+
+		public string Copyright
+		{
+			get { return GetSetting(Setting.Copyright, ""); }
+			set { SetSetting(Setting.Copyright, value); }
+		}
+
+		public string AssociatedLexicalProject
+		{
+			get { return GetSetting(Setting.AssociatedLexicalProject, ""); }
+			set { SetSetting(Setting.AssociatedLexicalProject, value); }
+		}
+
+		/// <summary>What kind of project this is, and the project it is based on.</summary>
+		public TranslationInformation TranslationInfo
+		{
+			get { return TranslationInformation.Parse(GetSetting(Setting.TranslationInfo, "")); }
+			set { SetSetting(Setting.TranslationInfo, value?.ToString()); }
+		}
+
+		public bool IsStudyBible
+		{
+			get { return TranslationInfo.Type == ProjectType.StudyBible; }
+		}
+
+		public bool IsStudyBibleAdditions
+		{
+			get { return TranslationInfo.Type == ProjectType.StudyBibleAdditions; }
+		}
+
+		public bool Editable
+		{
+			get { return GetBool(Setting.Editable, true); }
+			set { SetBool(Setting.Editable, value); }
+		}
+
+		public int MinParatextDataVersion
+		{
+			get { return GetInt(Setting.MinParatextDataVersion, ParatextInfo.MinSupportedParatextDataVersion); }
+			set { SetInt(Setting.MinParatextDataVersion, value); }
+		}
+
+		public ProjectNormalization NormalizationForm
+		{
+			get
+			{
+				ProjectNormalization result;
+				return Enum.TryParse(GetSetting(Setting.NormalizationForm, ""), out result) ? result : ProjectNormalization.NoConversion;
+			}
+			set { SetSetting(Setting.NormalizationForm, value.ToString()); }
+		}
+
+		public bool AllowInvisibleChars
+		{
+			get { return GetBool(Setting.AllowInvisibleChars, false); }
+			set { SetBool(Setting.AllowInvisibleChars, value); }
+		}
+		#endregion
+
+		#region Language and font
+		public string LanguageName
+		{
+			get { return GetSetting(Setting.Language, ""); }
+			set { SetSetting(Setting.Language, value); }
+		}
+
+		public Languages.LanguageId LanguageID
+		{
+			get { return Languages.LanguageId.FromEthnologueCode(GetSetting(Setting.LanguageID, "")); }
+			set { SetSetting(Setting.LanguageID, value?.Id); }
+		}
+
+		public string DefaultFont
+		{
+			get { return GetSetting(Setting.DefaultFont, "Arial"); }
+			set { SetSetting(Setting.DefaultFont, value); }
+		}
+
+		public int DefaultFontSize
+		{
+			get { return GetInt(Setting.DefaultFontSize, 10); }
+			set { SetInt(Setting.DefaultFontSize, value); }
+		}
+
+		/// <summary>Name of the language (LDML) file in the project folder.</summary>
+		public string LdmlFileName
+		{
+			get
+			{
+				string name = GetSetting(Setting.LdmlFileName, "");
+				return name != "" ? name : (LanguageName != "" ? LanguageName : Name) + ".ldml";
+			}
+		}
+
+		public string DefaultStylesheetFileName
+		{
+			get { return GetSetting(Setting.StyleSheet, "usfm.sty"); }
+			set { SetSetting(Setting.StyleSheet, value); }
+		}
+		#endregion
+
+		#region Book files
+		/// <summary>Text put before the book part of each book file name.</summary>
+		public string FileNamePrePart
+		{
+			get { return GetSetting(Setting.FileNamePrePart, ""); }
+			set { SetSetting(Setting.FileNamePrePart, value); }
+		}
+
+		/// <summary>Text put after the book part of each book file name (e.g. "ABC.SFM").</summary>
+		public string FileNamePostPart
+		{
+			get { return GetSetting(Setting.FileNamePostPart, Name + ".SFM"); }
+			set { SetSetting(Setting.FileNamePostPart, value); }
+		}
+
+		/// <summary>Form of the book part of file names: "41MAT", "MAT" or "41".</summary>
+		public string FileNameBookNameForm
+		{
+			get { return GetSetting(Setting.FileNameBookNameForm, "41MAT"); }
+			set { SetSetting(Setting.FileNameBookNameForm, value); }
+		}
+		#endregion
+
+		#region Scripture references
+		public string ChapterVerseSeparator
+		{
+			get { return FirstOf(Setting.ChapterVerseSeparator, ":"); }
+			set { SetSetting(Setting.ChapterVerseSeparator, value); }
+		}
+
+		public string VerseRangeSeparator
+		{
+			get { return FirstOf(Setting.RangeIndicator, "-"); }
+		}
+
+		public string VerseSequenceSeparator
+		{
+			get { return FirstOf(Setting.SequenceIndicator, ","); }
+		}
+
+		public string ChapterRangeSeparator
+		{
+			get { return FirstOf(Setting.ChapterRangeSeparator, "\u2014"); }
+		}
+
+		public string BookSequenceSeparator
+		{
+			get { return FirstOf(Setting.BookSequenceSeparator, ";"); }
+		}
+
+		public string BookChapterSeparator
+		{
+			get { return NoSpaceBetweenBookAndChapter ? "" : " "; }
+		}
+
+		public List<string> ChapterVerseSeparatorList
+		{
+			get { return ListOf(Setting.ChapterVerseSeparator, ":"); }
+		}
+
+		public List<string> VerseRangeSeparatorList
+		{
+			get { return ListOf(Setting.RangeIndicator, "-"); }
+		}
+
+		public List<string> VerseSequenceSeparatorList
+		{
+			get { return ListOf(Setting.SequenceIndicator, ","); }
+		}
+
+		public List<string> ChapterRangeSeparatorList
+		{
+			get { return ListOf(Setting.ChapterRangeSeparator, "\u2014"); }
+		}
+
+		public List<string> ChapterSeparatorList
+		{
+			get { return ListOf(Setting.ChapterNumberSeparator, ";"); }
+		}
+
+		public List<string> BookSeparatorList
+		{
+			get { return ListOf(Setting.BookSequenceSeparator, ";"); }
+		}
+
+		/// <summary>Every separator that may stand between two references (books and chapters).</summary>
+		public List<string> MajorSeparatorList
+		{
+			get { return BookSeparatorList.Union(ChapterSeparatorList).ToList(); }
+		}
+
+		public List<string> ExtraMaterialList
+		{
+			get { return ListOf(Setting.ReferenceExtraMaterial, ""); }
+		}
+
+		public string ReferenceFinalPunctuation
+		{
+			get { return GetSetting(Setting.ReferenceFinalPunctuation, "."); }
+			set { SetSetting(Setting.ReferenceFinalPunctuation, value); }
+		}
+
+		public bool NoSpaceBetweenBookAndChapter
+		{
+			get { return GetBool(Setting.NoSpaceBetweenBookAndChapter, false); }
+			set { SetBool(Setting.NoSpaceBetweenBookAndChapter, value); }
+		}
+
+		// A setting may hold several alternatives separated by '/'; the first is the one written.
+		private string FirstOf(Setting key, string defaultValue)
+		{
+			List<string> list = ListOf(key, defaultValue);
+			return list.Count > 0 ? list[0] : defaultValue;
+		}
+
+		private List<string> ListOf(Setting key, string defaultValue)
+		{
+			string value = GetSetting(key, defaultValue);
+			return value.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+		}
+		#endregion
+	}
 }

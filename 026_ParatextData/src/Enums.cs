@@ -1,6 +1,0 @@
-namespace Paratext.Data
-{
-	public enum ScrTextType { }
-	public enum IncludeProjects { }
-	public enum ProjectType { }
-}
