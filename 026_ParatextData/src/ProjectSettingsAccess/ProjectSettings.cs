@@ -11,7 +11,7 @@ namespace Paratext.Data.ProjectSettingsAccess
 	/// The settings of one project, kept in the file "Settings.xml" in the project folder: a root element
 	/// &lt;ScriptureText&gt; holding one element per setting, named by the setting, with its value as text.
 	/// </summary>
-	public class ProjectSettings
+	public partial class ProjectSettings
 	{
 		public const string SettingsFileName = "Settings.xml";
 		private const string rootElementName = "ScriptureText";

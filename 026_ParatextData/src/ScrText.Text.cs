@@ -1,0 +1,168 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using Paratext.Data.ProjectSettingsAccess;
+using SIL.Scripture;
+
+namespace Paratext.Data
+{
+	/// <summary>
+	/// Reading and writing the text of a project: one USFM file per book; a chapter runs from its \c marker to the next
+	/// one (chapter 1 includes the book's introduction before it).
+	/// </summary>
+	public partial class ScrText
+	{
+		private static readonly Regex chapterMarker = new Regex(@"\\c\s+(\d+)", RegexOptions.Compiled);
+
+		/// <summary>Encoding of the book files (the code page in the settings; UTF-8 when none).</summary>
+		public Encoding BookEncoding
+		{
+			get
+			{
+				int codePage;
+				return int.TryParse(Settings.GetSetting(Setting.Encoding, "", true), out codePage) && codePage != 65001
+					? Encoding.GetEncoding(codePage)
+					: new UTF8Encoding(false);
+			}
+		}
+
+		public BookSet BooksPresentSet
+		{
+			get { return Settings.BooksPresentSet; }
+		}
+
+		public bool BookPresent(int bookNum)
+		{
+			return File.Exists(BookFilePath(bookNum));
+		}
+
+		/// <summary>Full path of the file of a book.</summary>
+		public string BookFilePath(int bookNum)
+		{
+			return Path.Combine(Directory, Settings.BookFileName(bookNum));
+		}
+
+		/// <summary>The project holding the text of the book (for a project joined from others); this project itself.</summary>
+		public ScrText GetJoinedText(int bookNum)
+		{
+			return this;
+		}
+
+		/// <summary>True when the user may write the text of the book and chapter (0 = any).</summary>
+		public bool Writable(int bookNum = 0, int chapterNum = 0)
+		{
+			return Settings.Editable && !IsResourceProject && FileManager.IsWritable;
+		}
+
+		/// <summary>The whole text of a book; empty when the book is not present.</summary>
+		public string GetText(int bookNum)
+		{
+			string path = BookFilePath(bookNum);
+			return File.Exists(path) ? File.ReadAllText(path, BookEncoding) : "";
+		}
+
+		/// <summary>
+		/// The text of the chapter of the reference (singleChapter set and chapter not 0), otherwise of its whole book.
+		/// With doMapIn the reference is taken as being in its own versification and mapped into the project's.
+		/// </summary>
+		public string GetText(VerseRef vref, bool singleChapter = true, bool doMapIn = false)
+		{
+			if (doMapIn && vref.Versification != null && vref.Versification != Settings.Versification)
+			{
+				vref = vref.Clone();
+				vref.ChangeVersification(Settings.Versification);
+			}
+			string bookText = GetText(vref.BookNum);
+			if (!singleChapter || vref.ChapterNum == 0)
+				return bookText;
+			int start, length;
+			FindChapter(bookText, vref.ChapterNum, out start, out length);
+			return bookText.Substring(start, length);
+		}
+
+		/// <summary>
+		/// Writes the text of a chapter (chapterNum 0 = the whole book). The write lock must cover the chapter; with none,
+		/// one is obtained for the write. Change listeners are told of the change.
+		/// </summary>
+		/// <param name="doMapIn">the chapter number is in the original versification; map it into the project's</param>
+		public void PutText(int bookNum, int chapterNum, bool doMapIn, string text, WriteLock writeLock)
+		{
+			if (doMapIn && chapterNum > 0)
+			{
+				var vref = new VerseRef(bookNum, chapterNum, 1, ScrVers.Original);
+				if (vref.ChangeVersification(Settings.Versification))
+					chapterNum = vref.ChapterNum;
+			}
+
+			WriteLock ownLock = null;
+			if (writeLock == null)
+			{
+				ownLock = ObtainLock(bookNum, chapterNum, null, false);
+				if (ownLock == null)
+					throw new LockNotObtainedException("The text of " + Name + " is being edited elsewhere");
+				writeLock = ownLock;
+			}
+			try
+			{
+				writeLock.VerifyTextLock(this, bookNum, chapterNum);
+				bool newBook = !BookPresent(bookNum);
+				string bookText = text;
+				if (chapterNum != 0)
+				{
+					bookText = GetText(bookNum);
+					int start, length;
+					FindChapter(bookText, chapterNum, out start, out length);
+					if (length == 0)
+						start = InsertionPoint(bookText, chapterNum);
+					bookText = bookText.Substring(0, start) + text + bookText.Substring(start + length);
+				}
+				System.IO.Directory.CreateDirectory(Directory);
+				File.WriteAllText(BookFilePath(bookNum), bookText, BookEncoding);
+				writeLock.NotifyChange(WriteScope.ProjectText(this, bookNum, chapterNum));
+				if (newBook)
+					ScrTextCollection.OnScrTextBooksPresentChanged(this);
+			}
+			finally
+			{
+				ownLock?.Release();
+			}
+		}
+
+		/// <summary>Finds where a chapter stands in the text of a book (length 0 when it is not there).</summary>
+		private static void FindChapter(string bookText, int chapterNum, out int start, out int length)
+		{
+			start = -1;
+			int end = bookText.Length;
+			foreach (Match match in chapterMarker.Matches(bookText))
+			{
+				int number = int.Parse(match.Groups[1].Value);
+				if (start >= 0)
+				{
+					end = match.Index;
+					break;
+				}
+				if (number == chapterNum)
+					start = chapterNum == 1 ? 0 : match.Index;
+			}
+			if (start < 0)
+			{
+				start = 0;
+				length = 0;
+				return;
+			}
+			length = end - start;
+		}
+
+		/// <summary>Where a missing chapter goes: before the first chapter with a higher number, else at the end.</summary>
+		private static int InsertionPoint(string bookText, int chapterNum)
+		{
+			foreach (Match match in chapterMarker.Matches(bookText))
+			{
+				if (int.Parse(match.Groups[1].Value) > chapterNum)
+					return match.Index;
+			}
+			return bookText.Length;
+		}
+	}
+}

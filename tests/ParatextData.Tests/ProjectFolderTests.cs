@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using NUnit.Framework;
+using Paratext.Data;
+
+namespace ParatextData.Tests
+{
+	/// <summary>Helpers that write project folders into a temporary projects folder.</summary>
+	public abstract class ProjectFolderTestBase
+	{
+		protected string projectsFolder;
+
+		[SetUp]
+		public void CreateProjectsFolder()
+		{
+			projectsFolder = Path.Combine(Path.GetTempPath(), "ParatextDataTests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(projectsFolder);
+		}
+
+		[TearDown]
+		public void DeleteProjectsFolder()
+		{
+			Directory.Delete(projectsFolder, true);
+		}
+
+		protected string WriteProject(string name, string settingsXml, string bookFile = null, string bookText = null)
+		{
+			string folder = Path.Combine(projectsFolder, name);
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"), settingsXml);
+			if (bookFile != null)
+				File.WriteAllText(Path.Combine(folder, bookFile), bookText);
+			return folder;
+		}
+	}
+
+	[TestFixture]
+	public class ProjectLoadErrorTests : ProjectFolderTestBase
+	{
+		[Test]
+		public void BrokenProjectIsReportedAndOthersLoad()
+		{
+			WriteProject("GOOD", "<ScriptureText><Name>GOOD</Name><Guid>0a1b</Guid></ScriptureText>");
+			WriteProject("BAD", "<ScriptureText><Name>BAD</Name>");
+			Directory.CreateDirectory(Path.Combine(projectsFolder, "NotAProject"));
+
+			ScrTextCollection.Initialize(projectsFolder, false);
+
+			Assert.That(ScrTextCollection.FindById(HexId.FromStr("0A1B")).Name, Is.EqualTo("GOOD"));
+			Assert.That(ScrTextCollection.Find("BAD"), Is.Null);
+			Assert.That(ScrTextCollection.Find("NotAProject"), Is.Null);
+			Assert.That(ScrTextCollection.ErrorMessagesFormatted, Does.Contain("BAD"));
+			Assert.That(ScrTextCollection.ErrorMessagesFormatted, Does.Not.Contain("GOOD"));
+			Assert.Throws<ProjectNotFoundException>(() => ScrTextCollection.Get("BAD"));
+		}
+
+		[Test]
+		public void MissingProjectsFolderStopsInitialize()
+		{
+			Assert.Throws<ProjectsFolderMissingException>(() =>
+				ScrTextCollection.Initialize(Path.Combine(projectsFolder, "missing"), false));
+		}
+	}
+}
