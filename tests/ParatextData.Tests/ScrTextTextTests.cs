@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.IO;
+using NUnit.Framework;
+using Paratext.Data;
+using SIL.Scripture;
+
+namespace ParatextData.Tests
+{
+	[TestFixture]
+	public class ScrTextTextTests : ProjectFolderTestBase
+	{
+		private const string settings = "<ScriptureText><Name>ABC</Name><Guid>00ff</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart></ScriptureText>";
+		private const string matthew = "\\id MAT\n\\c 1\n\\v 1 One\n\\c 2\n\\v 1 Two\n\\c 3\n\\v 1 Three\n";
+
+		[Test]
+		public void ChapterIsReadAndWrittenThroughTheCollection()
+		{
+			WriteProject("ABC", settings, "41MATABC.SFM", matthew);
+			ScrTextCollection.Initialize(projectsFolder, false);
+			ScrText scrText = ScrTextCollection.Get("ABC");
+
+			Assert.That(scrText.BooksPresentSet.SelectedBookNumbers, Is.EqualTo(new[] { 40 }));
+			Assert.That(scrText.GetText(new VerseRef(40, 2, 1), true), Is.EqualTo("\\c 2\n\\v 1 Two\n"));
+			Assert.That(scrText.GetText(new VerseRef(40, 1, 1), true), Is.EqualTo("\\id MAT\n\\c 1\n\\v 1 One\n"));
+
+			var changes = new List<WriteScope>();
+			ChangeListenerDelegate listener = (writeLock, scope) => changes.Add(scope);
+			WriteLockManager.Default.AddChangeListener(listener, false, WriteScope.ProjectText(scrText, 40));
+			try
+			{
+				scrText.PutText(40, 2, false, "\\c 2\n\\v 1 Deux\n", null);
+			}
+			finally
+			{
+				WriteLockManager.Default.RemoveChangeListener(listener);
+			}
+
+			Assert.That(changes, Has.Count.EqualTo(1));
+			Assert.That(File.ReadAllText(Path.Combine(projectsFolder, "ABC", "41MATABC.SFM")),
+				Is.EqualTo(matthew.Replace("Two", "Deux")));
+			ScrTextCollection.RefreshScrTexts(true);
+			Assert.That(ScrTextCollection.GetById(HexId.FromStr("00FF")).GetText(new VerseRef(40, 2, 1), true),
+				Is.EqualTo("\\c 2\n\\v 1 Deux\n"));
+		}
+
+		[Test]
+		public void TextCannotBeWrittenUnderAnotherLock()
+		{
+			WriteProject("ABC", settings, "41MATABC.SFM", matthew);
+			ScrTextCollection.Initialize(projectsFolder, false);
+			ScrText scrText = ScrTextCollection.Get("ABC");
+
+			WriteLock chapterLock = scrText.ObtainLock(40, 2, null, false);
+			try
+			{
+				Assert.That(scrText.ObtainLock(40, 0, null, false), Is.Null);
+				Assert.Throws<LockNotObtainedException>(() => scrText.PutText(40, 2, false, "\\c 2\n", null));
+				Assert.Throws<System.InvalidOperationException>(() => scrText.PutText(40, 3, false, "\\c 3\n", chapterLock));
+				scrText.PutText(40, 2, false, "\\c 2\n\\v 1 Zwei\n", chapterLock);
+				scrText.ObtainLock(40, 3, null, false).Release();
+			}
+			finally
+			{
+				chapterLock.Release();
+			}
+			Assert.That(scrText.GetText(40), Does.Contain("Zwei").And.Contain("Three"));
+		}
+	}
+}
