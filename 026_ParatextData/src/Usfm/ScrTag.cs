@@ -1,0 +1,275 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.Linq;
+
+namespace Paratext.Data
+{
+	/// <summary>
+	/// Kind of a marker of the style sheet (\StyleType)
+	/// </summary>
+	public enum ScrStyleType
+	{
+		Unknown,
+		Character,
+		Note,
+		Paragraph,
+		EndMarker,
+		Milestone
+	}
+
+	/// <summary>
+	/// Properties of the text of a marker (\TextProperties), named as written in a style sheet
+	/// </summary>
+	[Flags]
+	public enum ScrTextProperties
+	{
+		None = 0,
+		paragraph = 1 << 0,
+		publishable = 1 << 1,
+		vernacular = 1 << 2,
+		poetic = 1 << 3,
+		level_1 = 1 << 4,
+		level_2 = 1 << 5,
+		level_3 = 1 << 6,
+		level_4 = 1 << 7,
+		level_5 = 1 << 8,
+		chapter = 1 << 9,
+		verse = 1 << 10,
+		note = 1 << 11,
+		crossreference = 1 << 12,
+		nonpublishable = 1 << 13,
+		nonvernacular = 1 << 14,
+		book = 1 << 15,
+		nonscripture = 1 << 16,
+		sidebar = 1 << 17
+	}
+
+	/// <summary>
+	/// Alignment of a paragraph (\Justification)
+	/// </summary>
+	public enum ScrJustificationType
+	{
+		Left,
+		Center,
+		Right,
+		Both
+	}
+
+	/// <summary>
+	/// Text colour of a marker, as a style sheet gives it (a number 0xBBGGRR or #RRGGBB)
+	/// </summary>
+	public struct ScrTagColor
+	{
+		public ScrTagColor(int argb)
+		{
+			ARGB = argb;
+		}
+
+		public int ARGB { get; }
+		public byte R => (byte)(ARGB >> 16);
+		public byte G => (byte)(ARGB >> 8);
+		public byte B => (byte)ARGB;
+
+		public Color ToColor()
+		{
+			return Color.FromArgb(255, R, G, B);
+		}
+	}
+
+	/// <summary>
+	/// One marker of a style sheet with its properties
+	/// </summary>
+	public class ScrTag
+	{
+		private string occursUnder = "";
+
+		public ScrTag()
+			: this("")
+		{
+		}
+
+		public ScrTag(string marker)
+		{
+			Marker = marker;
+			Name = marker;
+			FontSize = 12;
+		}
+
+		public string Marker { get; set; }
+		public string Endmarker { get; set; } = "";
+		public string Name { get; set; }
+		public string Description { get; set; } = "";
+		public string LocalizedName => Name;
+		public ScrStyleType StyleType { get; set; }
+		public ScrTextType TextType { get; set; }
+		public ScrTextProperties TextProperties { get; set; }
+		public int Rank { get; set; }
+		public string XMLTag { get; set; } = "";
+		public string Encoding { get; set; } = "";
+		public bool NotRepeatable { get; set; }
+
+		/// <summary>Markers this marker may occur under, separated by spaces</summary>
+		public string OccursUnder
+		{
+			get => occursUnder;
+			set => occursUnder = value ?? "";
+		}
+
+		public List<string> OccursUnderList =>
+			occursUnder.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+
+		/// <summary>Names of the attributes (USFM 3) this marker takes; optional ones start with '?'</summary>
+		public string[] Attributes { get; set; }
+
+		/// <summary>The attribute a value without a name belongs to (the first required one)</summary>
+		public string DefaultAttribute
+		{
+			get
+			{
+				if (Attributes == null)
+					return "";
+				string[] required = Attributes.Where(a => !a.StartsWith("?")).ToArray();
+				return required.Length == 1 ? required[0] : Attributes.Length > 0 && required.Length == 0 ? Attributes[0].TrimStart('?') : "";
+			}
+		}
+
+		public string Fontname { get; set; } = "";
+		public int FontSize { get; set; }
+		public bool Bold { get; set; }
+		public bool Italic { get; set; }
+		public bool Underline { get; set; }
+		public bool Superscript { get; set; }
+		public bool Subscript { get; set; }
+		public bool SmallCaps { get; set; }
+		public bool Regular { get; set; }
+		public ScrTagColor Color { get; set; }
+		/// <summary>The colour as written in the style sheet, or null when it gives none</summary>
+		public string RawColor { get; set; }
+		public ScrJustificationType JustificationType { get; set; }
+		/// <summary>Space before and after the paragraph, in points</summary>
+		public int SpaceBefore { get; set; }
+		public int SpaceAfter { get; set; }
+		/// <summary>Margins and indent, in thousandths of an inch</summary>
+		public int LeftMargin { get; set; }
+		public int RightMargin { get; set; }
+		public int FirstLineIndent { get; set; }
+		/// <summary>0 single, 1 one and a half, 2 double</summary>
+		public int LineSpacing { get; set; }
+
+		/// <summary>Whether the marker belongs to the basic marker set (shown first in marker lists)</summary>
+		public bool IsBasic => (TextProperties & ScrTextProperties.publishable) != 0 && Rank > 0;
+
+		/// <summary>
+		/// Set one property from a line of a style sheet (\Key value). Returns false when the key or value is not understood.
+		/// </summary>
+		internal bool SetProperty(string key, string value)
+		{
+			switch (key.ToLowerInvariant())
+			{
+				case "name": Name = value; return true;
+				case "description": Description = value; return true;
+				case "endmarker": Endmarker = value; return true;
+				case "occursunder": OccursUnder = value; return true;
+				case "rank": return int.TryParse(value, out int rank) && (Rank = rank) == rank;
+				case "xmltag": XMLTag = value; return true;
+				case "encoding": Encoding = value; return true;
+				case "notrepeatable": NotRepeatable = true; return true;
+				case "attributes":
+					Attributes = value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					return true;
+				case "styletype":
+					switch (value.ToLowerInvariant())
+					{
+						case "paragraph": StyleType = ScrStyleType.Paragraph; return true;
+						case "character": StyleType = ScrStyleType.Character; return true;
+						case "note": StyleType = ScrStyleType.Note; return true;
+						case "milestone": StyleType = ScrStyleType.Milestone; return true;
+						default: return false;
+					}
+				case "texttype":
+					if (value.Equals("NoteText", StringComparison.OrdinalIgnoreCase))
+					{
+						TextType = ScrTextType.NoteText;
+						return true;
+					}
+					if (!Enum.TryParse(value, true, out ScrTextType textType))
+						return false;
+					TextType = textType;
+					return true;
+				case "textproperties":
+					ScrTextProperties props = ScrTextProperties.None;
+					foreach (string word in value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+					{
+						if (!Enum.TryParse(word, true, out ScrTextProperties prop))
+							return false;
+						props |= prop;
+					}
+					TextProperties = props;
+					return true;
+				case "fontname": Fontname = value; return true;
+				case "fontsize": return int.TryParse(value, out int size) && (FontSize = size) == size;
+				case "bold": Bold = value != "-"; return true;
+				case "italic": Italic = value != "-"; return true;
+				case "underline": Underline = value != "-"; return true;
+				case "superscript": Superscript = value != "-"; return true;
+				case "subscript": Subscript = value != "-"; return true;
+				case "smallcaps": SmallCaps = value != "-"; return true;
+				case "regular":
+					Regular = true;
+					Bold = Italic = Superscript = false;
+					return true;
+				case "color":
+					RawColor = value;
+					if (value.StartsWith("#"))
+					{
+						if (!int.TryParse(value.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out int rgb))
+							return false;
+						Color = new ScrTagColor(rgb);
+						return true;
+					}
+					if (!int.TryParse(value, out int bgr))
+						return false;
+					// A decimal colour of a style sheet is 0xBBGGRR
+					Color = new ScrTagColor(((bgr & 0xFF) << 16) | (bgr & 0xFF00) | ((bgr >> 16) & 0xFF));
+					return true;
+				case "justification":
+					if (value.Equals("Centre", StringComparison.OrdinalIgnoreCase))
+						value = "Center";
+					if (!Enum.TryParse(value, true, out ScrJustificationType just))
+						return false;
+					JustificationType = just;
+					return true;
+				case "spacebefore": return TryPoints(value, v => SpaceBefore = v);
+				case "spaceafter": return TryPoints(value, v => SpaceAfter = v);
+				case "leftmargin": return TryInches(value, v => LeftMargin = v);
+				case "rightmargin": return TryInches(value, v => RightMargin = v);
+				case "firstlineindent": return TryInches(value, v => FirstLineIndent = v);
+				case "linespacing": return TryPoints(value, v => LineSpacing = v);
+				default: return false;
+			}
+		}
+
+		private static bool TryPoints(string value, Action<int> set)
+		{
+			if (!int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int v))
+				return false;
+			set(v);
+			return true;
+		}
+
+		private static bool TryInches(string value, Action<int> set)
+		{
+			if (!double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double v))
+				return false;
+			set((int)Math.Round(v * 1000));
+			return true;
+		}
+
+		public override string ToString()
+		{
+			return Marker;
+		}
+	}
+}
