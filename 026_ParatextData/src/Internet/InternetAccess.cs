@@ -84,6 +84,9 @@ namespace Paratext.Data
 		/// <summary>Global Bible catalogue server, ending in "/"</summary>
 		public static string GBCServer => ServerBase + "gbc/";
 
+		/// <summary>Feedback (problem report) server, ending in "/"</summary>
+		public static string FeedbackServer => ServerBase + "feedback/";
+
 		/// <summary>Live sharing server, without final "/"</summary>
 		public static string ParatextLiveServer => ServerBase + "live";
 
