@@ -45,5 +45,17 @@ namespace SIL.Scripture.Tests
 			psalm.ChangeVersification(ScrVers.Original);
 			Assert.AreEqual("PSA 3:2", psalm.ToString());
 		}
+
+		[Test]
+		public void CustomVersificationFromVrsText()
+		{
+			ScrVers custom = Versification.Table.Implementation.Load(
+				new System.IO.StringReader("GEN 1:30\n-GEN 1:5"), "custom.vrs", ScrVers.English, "Test custom");
+
+			Assert.IsTrue(custom.IsCustomized);
+			Assert.IsFalse(new VerseRef("GEN 1:31", custom).Valid);
+			Assert.IsTrue(new VerseRef("GEN 1:5", custom).IsExcluded);
+			Assert.AreEqual(ScrVers.English, custom.BaseVersification);
+		}
 	}
 }
