@@ -1,7 +1,8 @@
 // Stand-in for the outside writing-system library: the parts of a writing system (font, collation, character sets,
-// matched pairs, quotation marks).
+// matched pairs, quotation marks, known keyboards).
 using System;
 using System.Collections.ObjectModel;
+using SIL.Keyboarding;
 
 namespace SIL.WritingSystems
 {
@@ -69,6 +70,12 @@ namespace SIL.WritingSystems
 	public class CharacterSetCollection : KeyedCollection<string, CharacterSetDefinition>
 	{
 		protected override string GetKeyForItem(CharacterSetDefinition item) => item.Type;
+	}
+
+	/// <summary>The keyboards known to be used with a writing system, looked up by keyboard id</summary>
+	public class KeyboardDefinitionCollection : KeyedCollection<string, IKeyboardDefinition>
+	{
+		protected override string GetKeyForItem(IKeyboardDefinition item) => item.Id;
 	}
 
 	/// <summary>A pair of punctuation marks that open and close (e.g. parentheses)</summary>

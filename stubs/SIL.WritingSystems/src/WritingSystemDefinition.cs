@@ -52,6 +52,8 @@ namespace SIL.WritingSystems
 
 		public QuotationParagraphContinueType QuotationParagraphContinueType { get; set; }
 
+		public KeyboardDefinitionCollection KnownKeyboards { get; } = new KeyboardDefinitionCollection();
+
 		#region Settings file
 		/// <summary>Writes the writing system to its settings file</summary>
 		public void Save(string path)
