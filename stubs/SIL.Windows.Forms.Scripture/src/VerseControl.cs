@@ -25,8 +25,10 @@ namespace SIL.Windows.Forms.Scripture
 
 		public VerseControl()
 		{
+			AutoSize = true;
+			AutoSizeMode = AutoSizeMode.GrowAndShrink;
 			var panel = new FlowLayoutPanel { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = false,
-				Dock = DockStyle.Fill, Margin = new Padding(0) };
+				Margin = new Padding(0), Padding = new Padding(0) };
 			panel.Controls.AddRange(new Control[] { referenceBox, bookBox, chapterBox, verseBox });
 			Controls.Add(panel);
 
