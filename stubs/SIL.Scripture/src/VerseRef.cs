@@ -220,6 +220,7 @@ namespace SIL.Scripture
 					return verseNum == 0 && verse == null ? ValidStatusType.Valid : ValidStatusType.OutOfRange;
 				int lastVerse = limited ? vers.GetLastVerse(bookNum, chapterNum) : short.MaxValue;
 				int previous = -1;
+				string previousSegment = "";
 				foreach (string part in Verse.Split(verseSequenceIndicator))
 				{
 					string[] ends = part.Split(verseRangeSeparator);
@@ -230,11 +231,13 @@ namespace SIL.Scripture
 						int num = LeadingNumber(end, out string segment);
 						if (num < 0 || num > lastVerse || (segment.Length > 0 && !segment.All(char.IsLetter)))
 							return ValidStatusType.OutOfRange;
-						if (num == previous)
+						// Segments of one verse may follow each other ("1a,1b"), in order.
+						if (num == previous && segment == previousSegment)
 							return ValidStatusType.VerseRepeated;
-						if (num < previous)
+						if (num < previous || (num == previous && string.CompareOrdinal(segment, previousSegment) < 0))
 							return ValidStatusType.VerseOutOfOrder;
 						previous = num;
+						previousSegment = segment;
 					}
 				}
 				return ValidStatusType.Valid;
