@@ -165,21 +165,6 @@ namespace SIL.Scripture
 			Array.Clear(selected, 0, selected.Length);
 		}
 
-		public BookSet Union(BookSet other)
-		{
-			return new BookSet(SelectedBookNumbers.Union(other?.SelectedBookNumbers ?? Enumerable.Empty<int>()));
-		}
-
-		public BookSet Intersect(BookSet other)
-		{
-			return new BookSet(SelectedBookNumbers.Intersect(other?.SelectedBookNumbers ?? Enumerable.Empty<int>()));
-		}
-
-		public BookSet Except(BookSet other)
-		{
-			return new BookSet(SelectedBookNumbers.Except(other?.SelectedBookNumbers ?? Enumerable.Empty<int>()));
-		}
-
 		/// <summary>
 		/// The books as short text, runs of consecutive books joined, e.g. "GEN-DEU, MAT". Runs are taken over
 		/// the books of allBooks (all books of the canon if null), so books missing from it don't break a run.

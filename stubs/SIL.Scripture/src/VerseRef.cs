@@ -16,7 +16,6 @@ namespace SIL.Scripture
 		public enum ValidStatusType
 		{
 			Valid,
-			UnknownVersification,
 			OutOfRange,
 			VerseOutOfOrder,
 			VerseRepeated
@@ -249,8 +248,8 @@ namespace SIL.Scripture
 
 		#region Parsing and printing
 		/// <summary>
-		/// Sets this reference from text such as "GEN 1:1", "MAT 5:3-7" or "ROM 2:1a". A trailing "/N" names the
-		/// versification by its type number. Throws VerseRefException if the text is not a reference.
+		/// Sets this reference from text such as "GEN 1:1", "MAT 5:3-7" or "ROM 2:1a" (the book id in any case).
+		/// Throws VerseRefException if the text is not a reference.
 		/// </summary>
 		public void Parse(string verseStr)
 		{
@@ -277,16 +276,6 @@ namespace SIL.Scripture
 			if (string.IsNullOrWhiteSpace(str))
 				return false;
 			str = str.Trim();
-			ScrVers vers = vref.versification;
-			int slash = str.LastIndexOf('/');
-			if (slash >= 0)
-			{
-				if (!int.TryParse(str.Substring(slash + 1), out int type) || type <= 0 ||
-					!Enum.IsDefined(typeof(ScrVersType), type))
-					return false;
-				vers = new ScrVers((ScrVersType)type);
-				str = str.Substring(0, slash).TrimEnd();
-			}
 			int space = str.IndexOf(' ');
 			int colon = str.IndexOf(':');
 			if (space <= 0 || colon < space)
@@ -301,7 +290,6 @@ namespace SIL.Scripture
 			vref.bookNum = (short)bookNum;
 			vref.chapterNum = chapter;
 			vref.Verse = verseText;
-			vref.versification = vers;
 			return vref.verseNum >= 0;
 		}
 
@@ -309,12 +297,6 @@ namespace SIL.Scripture
 		public override string ToString()
 		{
 			return Book + " " + Chapter + ":" + Verse;
-		}
-
-		/// <summary>The reference as text with the versification type number after it, e.g. "GEN 31:55/4"</summary>
-		public string ToStringWithVersification()
-		{
-			return ToString() + "/" + (int)(versification?.Type ?? ScrVersType.Unknown);
 		}
 
 		/// <summary>The segment of the verse, e.g. "a" for "1a" ("" for none)</summary>
@@ -400,24 +382,6 @@ namespace SIL.Scripture
 						one.verse = num + lastSegment;
 					yield return one;
 				}
-			}
-		}
-
-		/// <summary>
-		/// The ranges and single verses of the reference, e.g. "1-3,5" gives "1-3" and "5"
-		/// </summary>
-		public IEnumerable<VerseRef> GetRanges()
-		{
-			if (verse == null)
-			{
-				yield return this;
-				yield break;
-			}
-			foreach (string part in verse.Split(verseSequenceIndicator))
-			{
-				VerseRef range = this;
-				range.Verse = part;
-				yield return range;
 			}
 		}
 

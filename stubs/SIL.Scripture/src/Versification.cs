@@ -264,16 +264,6 @@ namespace SIL.Scripture
 				using (var reader = new StreamReader(fullPath))
 					return Load(reader, fullPath, baseVersification, name);
 			}
-
-			/// <summary>Forgets a loaded customized versification (e.g. after its file changed)</summary>
-			public void RemoveAllUnknownVersifications()
-			{
-				lock (versifications)
-				{
-					foreach (string name in versifications.Where(v => v.Value.Type == ScrVersType.Unknown).Select(v => v.Key).ToList())
-						versifications.Remove(name);
-				}
-			}
 		}
 		#endregion
 	}
