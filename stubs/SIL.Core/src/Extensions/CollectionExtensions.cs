@@ -25,5 +25,18 @@ namespace SIL.Extensions
 			foreach (T item in collection.Where(match).ToList())
 				collection.Remove(item);
 		}
+
+		/// <summary>
+		/// The items in order, leaving out each item whose key an earlier item already had.
+		/// </summary>
+		public static IEnumerable<T> DistinctBy<T, TKey>(this IEnumerable<T> items, Func<T, TKey> keySelector)
+		{
+			var seenKeys = new HashSet<TKey>();
+			foreach (T item in items)
+			{
+				if (seenKeys.Add(keySelector(item)))
+					yield return item;
+			}
+		}
 	}
 }
