@@ -7,6 +7,7 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
+using UnicodeHelper;
 
 namespace PtxUtils
 {
@@ -227,6 +228,36 @@ namespace PtxUtils
 			if (str == null || str.IndexOfAny(directionMarks) < 0)
 				return str;
 			return new string(str.Where(c => Array.IndexOf(directionMarks, c) < 0).ToArray());
+		}
+
+		/// <summary>
+		/// Reverses the order of each run of right-to-left characters (with the neutral characters between them),
+		/// for display where no bidirectional layout is done.
+		/// </summary>
+		public static string ReverseRTLSegmentsInString(this string str)
+		{
+			var codepoints = str.Codepoints().Select(c => c.ToString()).ToList();
+			var directions = codepoints.Select(c => c.DetermineDirection()).ToList();
+			var result = new StringBuilder();
+			int i = 0;
+			while (i < codepoints.Count)
+			{
+				if (directions[i] != TextDirection.RTL)
+				{
+					result.Append(codepoints[i++]);
+					continue;
+				}
+				int lastRtl = i;
+				for (int end = i; end < codepoints.Count && directions[end] != TextDirection.LTR; end++)
+				{
+					if (directions[end] == TextDirection.RTL)
+						lastRtl = end;
+				}
+				for (int j = lastRtl; j >= i; j--)
+					result.Append(codepoints[j]);
+				i = lastRtl + 1;
+			}
+			return result.ToString();
 		}
 
 		/// <summary>True when the strings differ only by direction marks and the amount of white space.</summary>

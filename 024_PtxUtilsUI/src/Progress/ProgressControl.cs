@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using PtxUtils.Drawing;
 using PtxUtils.Progress;
 
 namespace PtxUtils.UI.Progress
