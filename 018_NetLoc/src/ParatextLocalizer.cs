@@ -100,11 +100,16 @@ namespace NetLoc
 			FindControlTypeLocKeys = FindControlTypeLocKeysImpl;
 		}
 
+		protected override void LocalizeControl(Control ctrl)
+		{
+			Ctrl(ctrl);
+		}
+
 		public static void Ctrl(Control ctrl)
 		{
 			if (Default == null)
 				return;
-			ctrl.RightToLeft = Localizer.RightToLeft ? RightToLeft.Yes : RightToLeft.No;
+			ctrl.RightToLeft = Localizer.RightToLeft ? System.Windows.Forms.RightToLeft.Yes : System.Windows.Forms.RightToLeft.No;
 			var form = ctrl as Form;
 			if (form != null)
 			{
@@ -855,7 +860,7 @@ namespace NetLoc
 				}
 				
 				// locLanguage is never null here, because of the English fallback above.
-				Progress.ProgressUtilsImpl.RightToLeft = locLanguage.RightToLeft;
+				PtxUtils.UI.Progress.ProgressUtilsImpl.RightToLeft = locLanguage.RightToLeft;
 				Update();
 			}
 		}
