@@ -60,6 +60,12 @@ namespace PtxUtils
 			return defaultValue;
 		}
 
+		/// <summary>The value associated with a key, or the type's default (e.g. null) when it is not defined.</summary>
+		public static TValue Get<TKey, TValue>(this IDictionary<TKey, TValue> d, TKey key)
+		{
+			return d.Get(key, default(TValue), false);
+		}
+
 		public static SerializableDictionary<TKey, TValue> ToSerializableDictionary<TKey, TValue>(
 			this IDictionary<TKey, TValue> d)
 		{

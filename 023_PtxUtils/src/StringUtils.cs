@@ -49,10 +49,28 @@ namespace PtxUtils
 			return !string.IsNullOrEmpty(str) && str[str.Length - 1] == c;
 		}
 
-		/// <summary>Ordinal IndexOf.</summary>
-		public static int IndexOf(string str, string value, int startIndex = 0)
+		/// <summary>Ordinal IndexOf in a StringBuilder (-1 when not found).</summary>
+		public static int IndexOf(this StringBuilder sb, string value, int startIndex = 0)
 		{
-			return str.IndexOf(value, startIndex, StringComparison.Ordinal);
+			for (int i = Math.Max(startIndex, 0); i <= sb.Length - value.Length; i++)
+			{
+				if (BuilderMatchesTextAtOffset(sb, i, value))
+					return i;
+			}
+			return -1;
+		}
+
+		/// <summary>True when the text stands in the StringBuilder at offset.</summary>
+		public static bool BuilderMatchesTextAtOffset(this StringBuilder sb, int offset, string text)
+		{
+			if (offset < 0 || offset + text.Length > sb.Length)
+				return false;
+			for (int i = 0; i < text.Length; i++)
+			{
+				if (sb[offset + i] != text[i])
+					return false;
+			}
+			return true;
 		}
 
 		/// <summary>Ordinal IndexOf (faster than the culture-aware default).</summary>
@@ -62,23 +80,45 @@ namespace PtxUtils
 		}
 
 		/// <summary>
-		/// Finds value in str from startIndex, letting direction marks in str fall anywhere in the match.
-		/// Returns the index of the match (-1 if none) and its length in str.
+		/// Finds value in the text from startIndex, letting direction marks in the text fall anywhere in the match.
+		/// Returns the index of the match (-1 if none) and its length in the text.
 		/// </summary>
-		public static int IndexOfIgnoringDirectionMarks(string str, string value, int startIndex, out int matchLength)
+		public static int IndexOfIgnoringDirectionMarks(this StringBuilder text, string value, int startIndex, out int matchLength)
+		{
+			return IndexOfIgnoringDirectionMarks(text, value, startIndex, null, out matchLength);
+		}
+
+		/// <summary>
+		/// As above; the search also gives up at the first of the stopChars (when given) after startIndex, so a
+		/// match never reaches past one.
+		/// </summary>
+		public static int IndexOfIgnoringDirectionMarks(this StringBuilder text, string value, int startIndex, char[] stopChars,
+			out int matchLength)
 		{
 			matchLength = 0;
 			string target = RemoveDirectionMarkers(value);
-			for (int start = startIndex; start < str.Length; start++)
+			int limit = text.Length;
+			if (stopChars != null)
 			{
-				if (Array.IndexOf(directionMarks, str[start]) >= 0)
+				for (int i = startIndex; i < text.Length; i++)
+				{
+					if (Array.IndexOf(stopChars, text[i]) >= 0)
+					{
+						limit = i;
+						break;
+					}
+				}
+			}
+			for (int start = startIndex; start < limit; start++)
+			{
+				if (Array.IndexOf(directionMarks, text[start]) >= 0)
 					continue;
 				int i = start, j = 0;
-				while (j < target.Length && i < str.Length)
+				while (j < target.Length && i < limit)
 				{
-					if (Array.IndexOf(directionMarks, str[i]) >= 0)
+					if (Array.IndexOf(directionMarks, text[i]) >= 0)
 						i++;
-					else if (str[i] == target[j])
+					else if (text[i] == target[j])
 					{
 						i++;
 						j++;
@@ -93,11 +133,6 @@ namespace PtxUtils
 				}
 			}
 			return -1;
-		}
-
-		public static int IndexOfIgnoringDirectionMarks(string str, string value, int startIndex = 0)
-		{
-			return IndexOfIgnoringDirectionMarks(str, value, startIndex, out _);
 		}
 		#endregion
 
@@ -399,6 +434,13 @@ namespace PtxUtils
 		public static string EscapeHtml(this string str)
 		{
 			return WebUtility.HtmlEncode(str);
+		}
+
+		/// <summary>Escapes the text for HTML; with convertLineBreaks each line break becomes a &lt;br/&gt;.</summary>
+		public static string EscapeHtml(this string str, bool convertLineBreaks)
+		{
+			string escaped = WebUtility.HtmlEncode(str);
+			return convertLineBreaks ? Regex.Replace(escaped, "\r\n|\n|\r", "<br/>") : escaped;
 		}
 
 		public static string UnescapeHtml(string str)

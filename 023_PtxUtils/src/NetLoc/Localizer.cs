@@ -57,6 +57,18 @@ namespace NetLoc
 			return Str(new LocKey(text, text));
 		}
 
+		/// <summary>
+		/// Localized string; an empty defaultValue means the key is the English text, and fallbackKey (when not
+		/// empty) is looked up when the language lacks key. The comment is for translators only.
+		/// </summary>
+		public static string Str(string key, string defaultValue, string fallbackKey, string comment)
+		{
+			var locKey = new LocKey(key, string.IsNullOrEmpty(defaultValue) ? key : defaultValue);
+			if (Default == null)
+				return locKey.DefaultValue;
+			return Default[locKey, string.IsNullOrEmpty(fallbackKey) ? null : fallbackKey];
+		}
+
 		public static string Str(LocKey key)
 		{
 			return Default == null ? key.DefaultValue : Default[key];
