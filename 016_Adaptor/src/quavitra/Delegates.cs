@@ -22,4 +22,8 @@ namespace quavitra
     /// Returns bool to the raiser, unlike the void drag-leave handler.
     /// </summary>
     public delegate bool DragDropStartedHandler();
+    public delegate void HtmlEventHandler(object sender, HtmlEventArgs e);
+    public delegate void HtmlNavigateEventHandler(object sender, BeforeNavigateEventArgs e);
+    public delegate void ReadyStateChangedHandler(object sender, ReadyStateChangedEventArgs e);
+    public delegate void UpdateUIHandler(object sender, HtmlEventArgs e);
 }

@@ -36,6 +36,19 @@ namespace quavitra
         /// <summary>
         /// Whatever encoding the actual reader detects or the user selects. This is normally an illegal state for the encoding.
         /// </summary>
-        Auto
+        Auto,
+
+        /// <summary>
+        /// Encodings a document in the editor is marked with.
+        /// </summary>
+        Default,
+        Undefined,
+        Utf8,
+        Utf16,
+        Windows1252,
+        xUTF16,
+        xWindows1252,
+        Xhtml,
+        TTF_UNICODE
     }
 }

@@ -7,16 +7,16 @@ namespace quavitra
 		/// to inherit properties from.
 		/// </summary>
 		internal static Adaptor.IHtmlEditorAdaptor Create(Adaptor.IManuallyInvokedEventForwarder adaptorBackReference,
-			HtmlEditorAdaptorOptions htmlEditorOptions)
+			HtmlEditorAdaptorOptions options)
 		{
-			return FirefoxHtmlControlCreator.Create(adaptorBackReference, htmlEditorOptions, null);
+			return FirefoxHtmlControlCreator.Create(adaptorBackReference, options, null);
 		}
 
 		internal static Adaptor.IHtmlEditorAdaptor Create(Adaptor.IManuallyInvokedEventForwarder adaptorBackReference,
-			HtmlEditorAdaptorOptions htmlEditorOptions,
-			Adaptor.IHtmlEditorAdaptor inheritProps)
+			HtmlEditorAdaptorOptions options,
+			Adaptor.IHtmlEditorAdaptor oldEditor)
 		{
-			return FirefoxHtmlControlCreator.Create(adaptorBackReference, htmlEditorOptions, inheritProps);
+			return FirefoxHtmlControlCreator.Create(adaptorBackReference, options, oldEditor);
 		}
 	}
 }
