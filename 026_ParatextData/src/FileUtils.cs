@@ -1,6 +1,0 @@
-namespace Paratext.Data
-{
-	public class FileUtils
-	{
-	}
-}
