@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using PtxUtils;
 
 namespace Paratext.Data
 {
@@ -279,12 +280,12 @@ namespace Paratext.Data
 		{
 			const IncludeProjects kinds = IncludeProjects.ScriptureOnly | IncludeProjects.Resources | IncludeProjects.OnlyNotes | IncludeProjects.NonScripture;
 			IncludeProjects kind;
-			ProjectType type = scrText.Settings.TranslationInfo.Type;
+			Enum<ProjectType> type = scrText.Settings.TranslationInfo.Type;
 			if (scrText.IsResourceProject)
 				kind = IncludeProjects.Resources;
-			else if (type == ProjectType.ConsultantNotes || type == ProjectType.GlobalConsultantNotes || type == ProjectType.GlobalAnthropologyNotes)
+			else if (type.IsNoteType())
 				kind = IncludeProjects.OnlyNotes;
-			else if (type == ProjectType.XmlDictionary || type == ProjectType.XmlResource)
+			else if (!type.IsScripture())
 				kind = IncludeProjects.NonScripture;
 			else
 				kind = IncludeProjects.ScriptureOnly;

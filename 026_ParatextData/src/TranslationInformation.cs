@@ -1,4 +1,4 @@
-using System;
+using PtxUtils;
 
 namespace Paratext.Data
 {
@@ -8,14 +8,14 @@ namespace Paratext.Data
 	/// </summary>
 	public class TranslationInformation
 	{
-		public TranslationInformation(ProjectType type, string baseProjectName = "", HexId baseProjectGuid = null)
+		public TranslationInformation(Enum<ProjectType> type, string baseProjectName = "", HexId baseProjectGuid = null)
 		{
 			Type = type;
 			BaseProjectName = baseProjectName ?? "";
 			BaseProjectGuid = baseProjectGuid;
 		}
 
-		public ProjectType Type { get; }
+		public Enum<ProjectType> Type { get; }
 
 		public string BaseProjectName { get; }
 
@@ -59,9 +59,7 @@ namespace Paratext.Data
 			if (string.IsNullOrEmpty(value))
 				return new TranslationInformation(ProjectType.Standard);
 			string[] parts = value.Split(':');
-			ProjectType type;
-			if (!Enum.TryParse(parts[0], out type))
-				type = ProjectType.Unknown;
+			var type = new Enum<ProjectType>(parts[0]);
 			string baseName = parts.Length > 1 ? parts[1] : "";
 			HexId baseGuid = parts.Length > 2 ? HexId.FromStrSafe(parts[2]) : null;
 			return new TranslationInformation(type, baseName, baseGuid);
