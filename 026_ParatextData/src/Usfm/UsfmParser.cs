@@ -68,10 +68,10 @@ namespace Paratext.Data
 
 			if (state.Index + 1 >= tokens.Count)
 			{
-				if (state.Stack.Count > 0)
-					CloseAll();
 				state.Token = null;
 				state.Index = tokens.Count;
+				if (state.Stack.Count > 0)
+					CloseAll();
 				return false;
 			}
 

@@ -126,6 +126,11 @@ namespace Paratext.Data
 							if (element.Tag.StyleType != ScrStyleType.Unknown && element.Tag.TextType != ScrTextType.VerseText)
 								return false;
 							break;
+						case UsfmElementTypes.Book:
+							// Text of the \id line
+							if (element == Stack[Stack.Count - 1])
+								return false;
+							break;
 						case UsfmElementTypes.Note:
 						case UsfmElementTypes.Sidebar:
 							return false;

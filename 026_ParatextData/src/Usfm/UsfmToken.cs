@@ -75,6 +75,11 @@ namespace Paratext.Data
 			};
 		}
 
+		public UsfmToken Clone()
+		{
+			return (UsfmToken)MemberwiseClone();
+		}
+
 		/// <summary>
 		/// Replace each run of whitespace by one space
 		/// </summary>
@@ -257,6 +262,15 @@ namespace Paratext.Data
 						index++;
 					index++;
 				}
+			}
+
+			// The text ends with the line
+			if (!preserveWhitespace && tokens.Count > 0 && tokens[tokens.Count - 1].Type == UsfmTokenType.Text)
+			{
+				UsfmToken last = tokens[tokens.Count - 1];
+				last.Text = last.Text.TrimEnd(' ');
+				if (last.Text.Length == 0)
+					tokens.RemoveAt(tokens.Count - 1);
 			}
 			return tokens;
 		}

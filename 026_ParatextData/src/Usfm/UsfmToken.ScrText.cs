@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace Paratext.Data
+{
+	public partial class UsfmToken
+	{
+		private static readonly Regex referencePunctuationRegex = new Regex(@"(?<=\d)([:.,\-\u2013])(?=\d)(?!\u200F)", RegexOptions.Compiled);
+
+		/// <summary>
+		/// Split the USFM of a book of the project into tokens
+		/// </summary>
+		public static List<UsfmToken> Tokenize(ScrText scrText, int bookNum, string usfm, bool preserveWhitespace = false)
+		{
+			return Tokenize(scrText.ScrStylesheet(bookNum), usfm, preserveWhitespace);
+		}
+
+		/// <summary>
+		/// Normalized USFM of a book of the project
+		/// </summary>
+		public static string NormalizeUsfm(ScrText scrText, int bookNum, string usfm)
+		{
+			return NormalizeUsfm(scrText.ScrStylesheet(bookNum), usfm, false, scrText.RightToLeft, scrText);
+		}
+
+		public static string NormalizeUsfm(ScrStylesheet scrStylesheet, string usfm, bool rightToLeft, ScrText scrText)
+		{
+			return NormalizeUsfm(scrStylesheet, usfm, false, rightToLeft, scrText);
+		}
+
+		/// <summary>
+		/// Normalized USFM; in right-to-left text the numbers of chapters and verses keep their order.
+		/// </summary>
+		public static string NormalizeUsfm(ScrStylesheet scrStylesheet, string usfm, bool preserveWhitespace, bool rightToLeft,
+			ScrText scrText)
+		{
+			List<UsfmToken> tokens = Tokenize(scrStylesheet, usfm, preserveWhitespace);
+			if (rightToLeft)
+			{
+				foreach (UsfmToken token in tokens)
+				{
+					if ((token.Type == UsfmTokenType.Verse || token.Type == UsfmTokenType.Chapter) && token.HasData)
+						token.Data = AddDirectionMarksAsNeeded(token.Data, true, scrText);
+				}
+			}
+			return NormalizeTokenUsfm(tokens, scrText, false);
+		}
+
+		/// <summary>
+		/// USFM of tokens of the project's text, with markers on their own lines
+		/// </summary>
+		/// <param name="tokens">the tokens</param>
+		/// <param name="scrText">the project</param>
+		/// <param name="applyScrTextChanges">bring the text to the Unicode normalization form the project uses</param>
+		public static string NormalizeTokenUsfm(List<UsfmToken> tokens, ScrText scrText, bool applyScrTextChanges = true)
+		{
+			string result = Join(tokens, true);
+			if (result.Length > 0 && !result.EndsWith("\n"))
+				result += "\r\n";
+			return applyScrTextChanges ? result.Normalize(NormalizationForm.FormC) : result;
+		}
+
+		/// <summary>
+		/// In right-to-left text, add a right-to-left mark after the punctuation between the numbers of a reference or
+		/// range (3:16, 1-2), so they show in their order.
+		/// </summary>
+		public static string AddDirectionMarksAsNeeded(string text, bool rightToLeft, ScrText scrText)
+		{
+			if (!rightToLeft || string.IsNullOrEmpty(text))
+				return text;
+			return referencePunctuationRegex.Replace(text, "$1\u200F");
+		}
+	}
+}
