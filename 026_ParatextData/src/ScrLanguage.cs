@@ -1,69 +1,133 @@
 using System.IO;
-using System.Xml.Linq;
+using Paratext.Data.Languages;
+using Paratext.Data.ProjectSettingsAccess;
+using SIL.WritingSystems;
 
 namespace Paratext.Data
 {
 	/// <summary>
-	/// The language of a project as the program uses it: writing direction and font. Kept in the project's
-	/// language file (<see cref="ProjectSettingsAccess.ProjectSettings.LdmlFileName"/>); a project without one takes its
-	/// font from the project settings and is written left to right.
+	/// The language of a project as the program uses it: its writing system (tag, direction, font), kept in the
+	/// project's language file (<see cref="ProjectSettings.LdmlFileName"/>), and the project's note callers and
+	/// verse segments. A project without a language file takes its font from its settings.
 	/// </summary>
-	public partial class ScrLanguage
+	public class ScrLanguage
 	{
-		private readonly ScrText scrText;
+		private const string defaultFootnoteCallers = "a b c d e f g h i j k l m n o p q r s t u v w x y z";
+		private ScrText scrText;
 
-		public ScrLanguage(ScrText scrText)
+		public ScrLanguage(WritingSystemDefinition writingSystem, ProjectNormalization normalization, ScrText scrText = null)
 		{
+			WritingSystem = writingSystem;
+			Normalization = normalization;
 			this.scrText = scrText;
-			Normalization = scrText.Settings.NormalizationForm;
-			FontName = scrText.Settings.DefaultFont;
-			FontSize = scrText.Settings.DefaultFontSize;
-			string path = LanguageFilePath;
-			if (path != null && File.Exists(path))
-				Load(XDocument.Load(path).Root);
 		}
+
+		/// <summary>The language of a project: read from its language file, or made from its settings.</summary>
+		public ScrLanguage(ScrText scrText)
+			: this(LoadWritingSystem(scrText), scrText.Settings.NormalizationForm, scrText)
+		{
+		}
+
+		private static WritingSystemDefinition LoadWritingSystem(ScrText scrText)
+		{
+			string path = scrText.Directory == null ? null : Path.Combine(scrText.Directory, scrText.Settings.LdmlFileName);
+			if (path != null && File.Exists(path))
+				return WritingSystemDefinition.Load(path);
+			var writingSystem = new WritingSystemDefinition(scrText.Settings.LanguageID?.Id ?? "");
+			writingSystem.DefaultFont = new FontDefinition(scrText.Settings.DefaultFont);
+			writingSystem.DefaultFontSize = scrText.Settings.DefaultFontSize;
+			return writingSystem;
+		}
+
+		public WritingSystemDefinition WritingSystem { get; }
 
 		public ScrText ScrText
 		{
 			get { return scrText; }
 		}
 
-		public bool RightToLeft { get; set; }
-
-		public string FontName { get; set; }
-
-		public int FontSize { get; set; }
-
-		public string FontFeatures { get; set; } = "";
-
 		public ProjectNormalization Normalization { get; set; }
 
-		private string LanguageFilePath
+		/// <summary>The language tag.</summary>
+		public string Id
 		{
-			get { return scrText.Directory == null ? null : Path.Combine(scrText.Directory, scrText.Settings.LdmlFileName); }
+			get { return WritingSystem.Id; }
 		}
 
-		private void Load(XElement root)
+		public LanguageId LanguageId
 		{
-			if (root == null)
-				return;
-			RightToLeft = (string)root.Element("rightToLeft") == "true";
-			FontName = (string)root.Element("fontName") ?? FontName;
-			int size;
-			if (int.TryParse((string)root.Element("fontSize"), out size))
-				FontSize = size;
-			FontFeatures = (string)root.Element("fontFeatures") ?? "";
+			get { return LanguageId.FromEthnologueCode(WritingSystem.Id); }
+		}
+
+		/// <summary>The tag for the lang attribute of HTML.</summary>
+		public string HtmlLang
+		{
+			get { return WritingSystem.Id; }
+		}
+
+		public bool RightToLeft
+		{
+			get { return WritingSystem.RightToLeftScript; }
+			set { WritingSystem.RightToLeftScript = value; }
+		}
+
+		public string FontName
+		{
+			get { return WritingSystem.DefaultFont?.Name; }
+			set { Font.Name = value; }
+		}
+
+		public int FontSize
+		{
+			get { return (int)WritingSystem.DefaultFontSize; }
+			set { WritingSystem.DefaultFontSize = value; }
+		}
+
+		public string FontFeatures
+		{
+			get { return WritingSystem.DefaultFont?.Features ?? ""; }
+			set { Font.Features = value; }
+		}
+
+		private FontDefinition Font
+		{
+			get { return WritingSystem.DefaultFont ?? (WritingSystem.DefaultFont = new FontDefinition("")); }
+		}
+
+		/// <summary>The callers of footnotes, in turn, separated by spaces.</summary>
+		public string FootnoteCallers
+		{
+			get { return scrText?.Settings.GetSetting("FootnoteCallers", defaultFootnoteCallers) ?? defaultFootnoteCallers; }
+		}
+
+		/// <summary>The callers of cross references, separated by spaces (empty: the footnote callers are used).</summary>
+		public string CrossReferenceCallers
+		{
+			get { return scrText?.Settings.GetSetting("CrossReferenceCallers", "") ?? ""; }
+		}
+
+		/// <summary>The letters that mark the segments of a verse (e.g. "a b c"), separated by spaces.</summary>
+		public string VerseSegments
+		{
+			get { return scrText?.Settings.GetSetting(Setting.VerseSegments, "") ?? ""; }
+		}
+
+		public string[] VerseSegmentList
+		{
+			get { return VerseSegments.Split(new[] { ' ', ',' }, System.StringSplitOptions.RemoveEmptyEntries); }
+		}
+
+		/// <summary>Writes the language file of the given project (which takes this language).</summary>
+		public void Save(ScrText scrText)
+		{
+			this.scrText = scrText;
+			Save();
 		}
 
 		/// <summary>Writes the language file of the project.</summary>
 		public void Save()
 		{
-			var root = new XElement("language",
-				new XElement("rightToLeft", RightToLeft ? "true" : "false"),
-				new XElement("fontName", FontName ?? ""),
-				new XElement("fontSize", FontSize),
-				new XElement("fontFeatures", FontFeatures ?? ""));
-			new XDocument(root).Save(LanguageFilePath);
+			WritingSystem.Save(Path.Combine(scrText.Directory, scrText.Settings.LdmlFileName));
 		}
 	}
 }

@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Xml.Linq;
+using Paratext.Data.Languages;
 using PtxUtils;
+using SIL.WritingSystems;
 
 namespace Paratext.Data
 {
@@ -221,18 +222,14 @@ namespace Paratext.Data
 			}
 		}
 
-		/// <summary>Writes the default English language file into the projects folder.</summary>
+		/// <summary>Puts the default English writing system into the writing system repository and saves it.</summary>
 		public static void CreateDefaultEnglishLanguageFile()
 		{
-			if (settingsDirectory == null)
-				return;
-			var root = new XElement("language",
-				new XElement("id", "en"),
-				new XElement("name", "English"),
-				new XElement("rightToLeft", "false"),
-				new XElement("fontName", "Arial"),
-				new XElement("fontSize", 10));
-			new XDocument(root).Save(Path.Combine(settingsDirectory, "en.ldml"));
+			var english = new WritingSystemDefinition("en");
+			english.DefaultFont = new FontDefinition("Arial");
+			english.DefaultFontSize = 10;
+			WritingSystemRepository.Set(english);
+			WritingSystemRepository.Save();
 		}
 		#endregion
 
@@ -373,6 +370,37 @@ namespace Paratext.Data
 		public static bool IsPresent(string name, bool refreshIfMissing)
 		{
 			return Find(name, refreshIfMissing) != null;
+		}
+
+		public static bool IsPresent(ScrText scrText)
+		{
+			return scrText != null && Find(scrText.Name) == scrText;
+		}
+
+		/// <summary>
+		/// The language of the given tag: the one of a loaded project of that language (when searchProjects is set), else
+		/// the one of the writing system repository; when neither has it, a new language of that tag.
+		/// </summary>
+		public static ScrLanguage GetLanguage(string languageId, bool searchProjects = true, bool useRepository = true, ScrText scrText = null)
+		{
+			return FindLanguage(languageId, searchProjects, useRepository, scrText) ??
+				new ScrLanguage(new WritingSystemDefinition(languageId), ProjectNormalization.NFC, scrText);
+		}
+
+		/// <summary>As GetLanguage, but null when no project and no writing system has the language.</summary>
+		public static ScrLanguage FindLanguage(string languageId, bool searchProjects, bool useRepository = true, ScrText scrText = null)
+		{
+			if (searchProjects)
+			{
+				ScrText withLanguage = ScrTexts(IncludeProjects.Everything)
+					.FirstOrDefault(s => string.Equals(s.Settings.LanguageID?.Id, languageId, StringComparison.OrdinalIgnoreCase));
+				if (withLanguage != null)
+					return withLanguage.Language;
+			}
+			WritingSystemDefinition writingSystem;
+			if (useRepository && WritingSystemRepository.TryGet(languageId, out writingSystem))
+				return new ScrLanguage(writingSystem, ProjectNormalization.NFC, scrText);
+			return null;
 		}
 
 		public static bool IsPresentById(HexId id, string name = null, bool refreshIfMissing = true)
