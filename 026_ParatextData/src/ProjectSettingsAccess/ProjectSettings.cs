@@ -214,6 +214,78 @@ namespace Paratext.Data.ProjectSettingsAccess
 		}
 		#endregion
 
+		public UsfmVersionOption UsfmVersion
+		{
+			get { return GetSetting("UsfmVersion", "2") == "3" ? UsfmVersionOption.Usfm3 : UsfmVersionOption.Usfm2; }
+			set { SetSetting("UsfmVersion", value == UsfmVersionOption.Usfm3 ? "3" : "2"); }
+		}
+
+		public ProjectVisibility Visibility
+		{
+			get
+			{
+				ProjectVisibility result;
+				return Enum.TryParse(GetSetting("Visibility", ""), out result) ? result : ProjectVisibility.Private;
+			}
+			set { SetSetting("Visibility", value.ToString()); }
+		}
+
+		/// <summary>Date the project was last archived (as the archive gave it).</summary>
+		public string DateArchived
+		{
+			get { return GetSetting("DateArchived", ""); }
+			set { SetSetting("DateArchived", value); }
+		}
+
+		/// <summary>True once the user has reviewed the reference settings.</summary>
+		public bool ReferenceSettingsHaveBeenReviewed
+		{
+			get { return GetSetting("ReferenceSettingsHaveBeenReviewed", "F") == "T"; }
+			set { SetSetting("ReferenceSettingsHaveBeenReviewed", value ? "T" : "F"); }
+		}
+
+		/// <summary>True when biblical term renderings are matched on word stems.</summary>
+		public bool MatchBasedOnStems
+		{
+			get { return GetSetting("MatchBasedOnStems", "F") == "T"; }
+			set { SetSetting("MatchBasedOnStems", value ? "T" : "F"); }
+		}
+
+		/// <summary>True when the text is written vertically.</summary>
+		public bool Vertical
+		{
+			get { return GetSetting("Vertical", "F") == "T"; }
+			set { SetSetting("Vertical", value ? "T" : "F"); }
+		}
+
+		/// <summary>Name of the project holding this project's notes.</summary>
+		public string NotesTextName
+		{
+			get { return GetSetting("NotesTextName", ""); }
+			set { SetSetting("NotesTextName", value); }
+		}
+
+		/// <summary>Name of the project holding this project's sidebars (study bibles).</summary>
+		public string SidebarsTextName
+		{
+			get { return GetSetting("SidebarsTextName", ""); }
+			set { SetSetting("SidebarsTextName", value); }
+		}
+
+		/// <summary>Name of the project of the model text of interlinear glossing.</summary>
+		public string InterlinearModelText
+		{
+			get { return GetSetting("InterlinearModelText", ""); }
+			set { SetSetting("InterlinearModelText", value); }
+		}
+
+		/// <summary>Name of the project guessed translations are written to.</summary>
+		public string GuessTranslationsDestinationText
+		{
+			get { return GetSetting("GuessTranslationsDestinationText", ""); }
+			set { SetSetting("GuessTranslationsDestinationText", value); }
+		}
+
 		#region Language and font
 		public string LanguageName
 		{
