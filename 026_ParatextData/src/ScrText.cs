@@ -147,6 +147,60 @@ namespace Paratext.Data
 		{
 			get { return Directory != null && System.IO.Directory.Exists(Path.Combine(Directory, ".hg")); }
 		}
+
+		public bool IsXmlResource
+		{
+			get { return Settings.TranslationInfo.Type == ProjectType.XmlResource; }
+		}
+
+		public bool IsDictionary
+		{
+			get { return Settings.TranslationInfo.Type == ProjectType.XmlDictionary; }
+		}
+
+		public bool IsMarbleResource
+		{
+			get { return Settings.TranslationInfo.Type == ProjectType.MarbleResource; }
+		}
+
+		/// <summary>True for a text in an original language (Hebrew, Greek ...).</summary>
+		public bool IsSourceLanguageText
+		{
+			get { return Settings.TranslationInfo.Type == ProjectType.SourceLanguage; }
+		}
+
+		/// <summary>True for a text whose contents may not be copied out (an installed resource).</summary>
+		public bool IsProtectedText
+		{
+			get { return IsResourceProject; }
+		}
+
+		public bool IsNonProtectedText()
+		{
+			return !IsProtectedText;
+		}
+
+		/// <summary>The project holding this project's notes (when the settings name one).</summary>
+		public ScrText NotesScrText
+		{
+			get { return Settings.NotesTextName == "" ? null : ScrTextCollection.Find(Settings.NotesTextName); }
+		}
+
+		/// <summary>The project holding this project's sidebars (when the settings name one).</summary>
+		public ScrText SidebarsScrText
+		{
+			get { return Settings.SidebarsTextName == "" ? null : ScrTextCollection.Find(Settings.SidebarsTextName); }
+		}
+
+		/// <summary>True when notes can be added to the project (its folder can be written to); tells the user why
+		/// not when showMessage is set.</summary>
+		public bool CanAddNotes(bool showMessage = true)
+		{
+			bool canAdd = !IsResourceProject && FileManager.IsWritable;
+			if (!canAdd && showMessage)
+				PtxUtils.Alert.Show(string.Format(NetLoc.Localizer.Str("Notes cannot be added to {0}."), Name));
+			return canAdd;
+		}
 		#endregion
 
 		#region Saving, locking and notifications
@@ -165,10 +219,25 @@ namespace Paratext.Data
 			Settings.Save(false);
 		}
 
+		/// <summary>
+		/// Forgets what was read from the project's files (settings, language, style sheet), so that they are read again;
+		/// with rereadNow the settings file is read at once. With notify the change listeners are told the project changed.
+		/// </summary>
+		public void Reload(bool rereadNow = true, bool notify = true)
+		{
+			cachedSettings.Reset();
+			OnSettingsChanged();
+			if (rereadNow)
+				cachedSettings.Set(LoadSettings());
+			if (notify)
+				NotifyChange(WriteScope.EntireProject(this));
+		}
+
 		internal void OnSettingsChanged()
 		{
 			cachedGuid = null;
 			cachedLanguageEngine.Reset();
+			ReloadStylesheet();
 		}
 
 		/// <summary>Obtains a write lock on the text of a book and chapter (0 = all) of this project.</summary>
