@@ -43,14 +43,10 @@ namespace Paratext.Data
 
 		private ProjectSettings LoadSettings()
 		{
-			string path = Directory == null ? null : Path.Combine(Directory, ProjectSettings.SettingsFileName);
-			if (path == null || !File.Exists(path))
-			{
-				if (Directory != null && System.IO.Directory.Exists(Directory))
-					throw new FileNotFoundException("Project settings file not found", path);
-				return new ProjectSettings(this);
-			}
-			return new ProjectSettings(this, path);
+			if (Directory != null && System.IO.Directory.Exists(Directory) &&
+				!File.Exists(Path.Combine(Directory, ProjectSettings.SettingsFileName)))
+				throw new FileNotFoundException("Project settings file not found", Path.Combine(Directory, ProjectSettings.SettingsFileName));
+			return new ProjectSettings(this);
 		}
 
 		#region Identity

@@ -178,11 +178,6 @@ namespace Paratext.Data
 			try
 			{
 				ScrText scrText = CreateScrText(projectFolder);
-				if (scrText.Settings.MinParatextDataVersion > ParatextInfo.MaxSupportedParatextDataVersion)
-				{
-					errorMessages.Add(string.Format("{0}: the project needs a newer version of the program.", name));
-					return null;
-				}
 				if (allowMigration)
 					MigrateProjectIfNeeded(scrText);
 				return scrText;
@@ -265,12 +260,12 @@ namespace Paratext.Data
 
 		#region Finding
 		/// <summary>The loaded projects of the kinds asked for, sorted by name.</summary>
-		public static IEnumerable<ScrText> ScrTexts(IncludeProjects include = IncludeProjects.All)
+		public static IEnumerable<ScrText> ScrTexts(IncludeProjects projectsSelected = IncludeProjects.All)
 		{
 			List<ScrText> all;
 			lock (sync)
 				all = scrTexts.Values.ToList();
-			return all.Where(s => IsIncluded(s, include)).OrderBy(s => s.Name, StringComparer.OrdinalIgnoreCase).ToList();
+			return all.Where(s => IsIncluded(s, projectsSelected)).OrderBy(s => s.Name, StringComparer.OrdinalIgnoreCase).ToList();
 		}
 
 		private static bool IsIncluded(ScrText scrText, IncludeProjects include)

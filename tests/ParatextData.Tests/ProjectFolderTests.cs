@@ -42,6 +42,7 @@ namespace ParatextData.Tests
 		{
 			WriteProject("GOOD", "<ScriptureText><Name>GOOD</Name><Guid>0a1b</Guid></ScriptureText>");
 			WriteProject("BAD", "<ScriptureText><Name>BAD</Name>");
+			WriteProject("NEWER", "<ScriptureText><Name>NEWER</Name><MinParatextDataVersion>99</MinParatextDataVersion></ScriptureText>");
 			Directory.CreateDirectory(Path.Combine(projectsFolder, "NotAProject"));
 
 			ScrTextCollection.Initialize(projectsFolder, false);
@@ -49,7 +50,8 @@ namespace ParatextData.Tests
 			Assert.That(ScrTextCollection.FindById(HexId.FromStr("0A1B")).Name, Is.EqualTo("GOOD"));
 			Assert.That(ScrTextCollection.Find("BAD"), Is.Null);
 			Assert.That(ScrTextCollection.Find("NotAProject"), Is.Null);
-			Assert.That(ScrTextCollection.ErrorMessagesFormatted, Does.Contain("BAD"));
+			Assert.That(ScrTextCollection.Find("NEWER"), Is.Null);
+			Assert.That(ScrTextCollection.ErrorMessagesFormatted, Does.Contain("BAD").And.Contain("NEWER: NEWER needs a newer version"));
 			Assert.That(ScrTextCollection.ErrorMessagesFormatted, Does.Not.Contain("GOOD"));
 			Assert.Throws<ProjectNotFoundException>(() => ScrTextCollection.Get("BAD"));
 		}

@@ -19,16 +19,19 @@ namespace Paratext.Data.ProjectSettingsAccess
 		private readonly Dictionary<string, string> values = new Dictionary<string, string>();
 		private readonly ScrText scrText;
 
-		/// <summary>Settings of a new project, with no values set.</summary>
-		public ProjectSettings(ScrText scrText)
+		/// <summary>
+		/// The settings of a project: read from its settings file when it has one (throws when the file can't be read or
+		/// is not valid, or, with throwExceptionOnVersionError, when it needs a newer program), else none set.
+		/// </summary>
+		public ProjectSettings(ScrText scrText, bool throwExceptionOnVersionError = true)
 		{
 			this.scrText = scrText;
-		}
-
-		/// <summary>Settings read from a settings file. Throws when the file can't be read or is not valid XML.</summary>
-		public ProjectSettings(ScrText scrText, string settingsFilePath) : this(scrText)
-		{
-			Load(settingsFilePath);
+			string path = scrText.Directory == null ? null : Path.Combine(scrText.Directory, SettingsFileName);
+			if (path == null || !File.Exists(path))
+				return;
+			Load(path);
+			if (throwExceptionOnVersionError && MinParatextDataVersion > ParatextInfo.MaxSupportedParatextDataVersion)
+				throw new InvalidDataException(string.Format("{0} needs a newer version of the program.", scrText.Name));
 		}
 
 		public ScrText ScrText
@@ -150,10 +153,11 @@ namespace Paratext.Data.ProjectSettingsAccess
 			set { SetSetting(Setting.Guid, value?.ToString()); }
 		}
 
-		public string DBLId
+		/// <summary>Id of the project's entry in the digital bible library.</summary>
+		public HexId DBLId
 		{
-			get { return GetSetting(Setting.DBLId, ""); }
-			set { SetSetting(Setting.DBLId, value); }
+			get { return HexId.FromStrSafe(GetSetting(Setting.DBLId, "")); }
+			set { SetSetting(Setting.DBLId, value?.ToString()); }
 		}
 
 		public string Copyright
