@@ -117,6 +117,27 @@ namespace Paratext.Data
 			get { return VerseSegments.Split(new[] { ' ', ',' }, System.StringSplitOptions.RemoveEmptyEntries); }
 		}
 
+		/// <summary>Punctuation (space separated) that joins letters within a word, e.g. an apostrophe.</summary>
+		public string MedialPunctuation
+		{
+			get { return scrText?.Settings.GetSetting("MedialPunctuation", "") ?? ""; }
+		}
+
+		/// <summary>Which characters of the language form words: Unicode letters, the language's own letters (its main
+		/// character set) and the medial punctuation.</summary>
+		public CharacterCategorizer CharacterCategorizer
+		{
+			get
+			{
+				string letters = WritingSystem.CharacterSets.Contains("main")
+					? string.Join(" ", WritingSystem.CharacterSets["main"].Characters)
+					: "";
+				return characterCategorizer ?? (characterCategorizer = new CharacterCategorizer(letters, MedialPunctuation));
+			}
+		}
+
+		private CharacterCategorizer characterCategorizer;
+
 		/// <summary>Writes the language file of the given project (which takes this language).</summary>
 		public void Save(ScrText scrText)
 		{

@@ -119,6 +119,7 @@ namespace Paratext.Data
 				}
 				System.IO.Directory.CreateDirectory(Directory);
 				File.WriteAllText(BookFilePath(bookNum), bookText, BookEncoding);
+				OnBookTextChanged(bookNum);
 				writeLock.NotifyChange(WriteScope.ProjectText(this, bookNum, chapterNum));
 				if (newBook)
 					ScrTextCollection.OnScrTextBooksPresentChanged(this);
@@ -128,6 +129,9 @@ namespace Paratext.Data
 				ownLock?.Release();
 			}
 		}
+
+		/// <summary>Called after the text of a book was written (to drop what was read from it before).</summary>
+		partial void OnBookTextChanged(int bookNum);
 
 		/// <summary>Finds where a chapter stands in the text of a book (length 0 when it is not there).</summary>
 		private static void FindChapter(string bookText, int chapterNum, out int start, out int length)

@@ -36,6 +36,12 @@ namespace Paratext.Data
 			return DefaultStylesheet;
 		}
 
+		/// <summary>Which characters of the project's language form words.</summary>
+		public CharacterCategorizer CharacterCategorizer
+		{
+			get { return Language.CharacterCategorizer; }
+		}
+
 		/// <summary>Reads the style sheet again (after it or the settings changed).</summary>
 		public void ReloadStylesheet()
 		{
