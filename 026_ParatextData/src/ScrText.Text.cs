@@ -15,16 +15,10 @@ namespace Paratext.Data
 	{
 		private static readonly Regex chapterMarker = new Regex(@"\\c\s+(\d+)", RegexOptions.Compiled);
 
-		/// <summary>Encoding of the book files (the code page in the settings; UTF-8 when none).</summary>
+		/// <summary>Encoding of the book files.</summary>
 		public Encoding BookEncoding
 		{
-			get
-			{
-				int codePage;
-				return int.TryParse(Settings.GetSetting(Setting.Encoding, "", true), out codePage) && codePage != 65001
-					? Encoding.GetEncoding(codePage)
-					: new UTF8Encoding(false);
-			}
+			get { return Settings.Encoder.Encoding; }
 		}
 
 		public BookSet BooksPresentSet

@@ -290,6 +290,17 @@ namespace Paratext.Data.ProjectSettingsAccess
 			set { SetSetting("GuessTranslationsDestinationText", value); }
 		}
 
+		/// <summary>The encoding of the book files (code page in the settings; UTF-8 when none).</summary>
+		public Encodings.StringEncoder Encoder
+		{
+			get
+			{
+				int codePage = GetInt(Setting.Encoding, Encodings.StringEncoder.Utf8CodePage);
+				return new Encodings.StringEncoder(codePage);
+			}
+			set { value.InstallInProject(scrText); }
+		}
+
 		#region Language and font
 		public string LanguageName
 		{
