@@ -59,24 +59,25 @@ namespace Paratext.Data
 				type == ProjectType.Auxiliary || type == ProjectType.StudyBibleAdditions || type == ProjectType.ConsultantNotes;
 		}
 
-		/// <summary>True for projects that go under their base project's licence instead of one of their own.</summary>
+		/// <summary>True for projects derived from one that go under its licence (back translations, transliterations,
+		/// study Bible additions).</summary>
 		public static bool SharesProjectLicenseWithParent(this Enum<ProjectType> type)
 		{
-			return type == ProjectType.BackTranslation || type == ProjectType.Auxiliary || type == ProjectType.ConsultantNotes ||
-				type == ProjectType.StudyBibleAdditions || type == ProjectType.TransliterationManual ||
-				type == ProjectType.TransliterationWithEncoder;
+			return type == ProjectType.BackTranslation || type == ProjectType.Transliteration ||
+				type == ProjectType.TransliterationManual || type == ProjectType.TransliterationWithEncoder ||
+				type == ProjectType.StudyBibleAdditions;
 		}
 
-		/// <summary>True for projects that need a licence of their own.</summary>
+		/// <summary>True for translations, which need a licence of their own (notes and resources need none).</summary>
 		public static bool NeedOwnProjectLicense(this Enum<ProjectType> type)
 		{
-			return !type.SharesProjectLicenseWithParent() && !type.IsGlobalNoteType();
+			return type == ProjectType.Standard || type == ProjectType.Daughter || type == ProjectType.StudyBible;
 		}
 
-		/// <summary>True for projects that may be used without registering them.</summary>
+		/// <summary>True for projects that may be registered but need not be (auxiliary projects).</summary>
 		public static bool OptionalRegistrationSupported(this Enum<ProjectType> type)
 		{
-			return type.IsGlobalNoteType() || type == ProjectType.Auxiliary;
+			return type == ProjectType.Auxiliary;
 		}
 
 		/// <summary>True for projects whose text can be edited live with others.</summary>
