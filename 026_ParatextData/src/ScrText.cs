@@ -237,9 +237,23 @@ namespace Paratext.Data
 		}
 
 		/// <summary>Obtains a write lock on the text of a book and chapter (0 = all) of this project.</summary>
-		public WriteLock ObtainLock(int bookNum = 0, int chapterNum = 0, EventHandler releaseRequested = null, bool showMessage = true)
+		public WriteLock ObtainLock(int bookNum = 0, int chapterNum = 0, LockRequestHandler releaseRequested = null, bool showMessage = true)
 		{
 			return WriteLockManager.Default.ObtainLock(WriteScope.ProjectText(this, bookNum, chapterNum), "", releaseRequested, showMessage);
+		}
+
+		/// <summary>
+		/// Has pending changes to the project's text saved: whoever holds a write lock on it (an open editor) is asked to
+		/// save and release it. False when a holder keeps its lock.
+		/// </summary>
+		/// <param name="trackHistory">whether the changes saved are to be recorded in the project history</param>
+		public bool PersistChanges(bool trackHistory = true)
+		{
+			WriteLock writeLock = WriteLockManager.Default.ObtainLock(WriteScope.ProjectText(this), Name, null, false, trackHistory);
+			if (writeLock == null)
+				return false;
+			writeLock.Release();
+			return true;
 		}
 
 		/// <summary>Holds back change notifications made through this project until ResumeNotifications.</summary>

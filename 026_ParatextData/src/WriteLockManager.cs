@@ -62,12 +62,13 @@ namespace Paratext.Data
 		/// Obtains a lock on the scope. When an overlapping lock is held, its holder is asked to release it; if it
 		/// still is held, gives null (and tells the user when showMessage is set).
 		/// </summary>
-		public WriteLock ObtainLock(WriteScope scope, string owner = "", EventHandler releaseRequested = null, bool showMessage = true)
+		public WriteLock ObtainLock(WriteScope scope, string owner = "", LockRequestHandler releaseRequested = null, bool showMessage = true,
+			bool trackHistory = true)
 		{
 			WriteLock conflict = FindConflict(scope, null);
 			if (conflict != null)
 			{
-				conflict.ReleaseRequested?.Invoke(conflict, EventArgs.Empty);
+				conflict.ReleaseRequested?.Invoke(conflict, new LockRequestArgs(scope, trackHistory));
 				conflict = FindConflict(scope, null);
 			}
 			if (conflict != null)

@@ -65,5 +65,24 @@ namespace ParatextData.Tests
 			}
 			Assert.That(scrText.GetText(40), Does.Contain("Zwei").And.Contain("Three"));
 		}
+
+		[Test]
+		public void PersistChangesAsksTheEditorHoldingTheTextToRelease()
+		{
+			WriteProject("ABC", settings, "41MATABC.SFM", matthew);
+			ScrTextCollection.Initialize(projectsFolder, false);
+			ScrText scrText = ScrTextCollection.Get("ABC");
+
+			WriteLock editorLock = null;
+			bool? historyAsked = null;
+			editorLock = scrText.ObtainLock(40, 1, (sender, e) => { historyAsked = e.TrackHistory; editorLock.Release(); }, false);
+			Assert.That(scrText.PersistChanges(false), Is.True);
+			Assert.That(historyAsked, Is.False);
+			Assert.That(editorLock.Active, Is.False);
+
+			WriteLock stubbornLock = scrText.ObtainLock(40, 1, (sender, e) => e.LockResult = LockRequestResult.RequestForeLockHolders, false);
+			Assert.That(scrText.PersistChanges(), Is.False);
+			stubbornLock.Release();
+		}
 	}
 }
