@@ -1,6 +1,5 @@
 using System;
 using SIL.Extensions;
-using SIL.Reporting;
 using SIL.WritingSystems;
 using static System.String;
 
