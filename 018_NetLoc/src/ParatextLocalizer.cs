@@ -790,6 +790,8 @@ namespace NetLoc
 					return;
 				}
 
+				// The previous language must not survive a switch to one that has no file.
+				locLanguage = null;
 				// try to get it from the main directory
 				var locLanguagePath = GetLocLanguagePath(languageId);
 				// check if we have a customized version
