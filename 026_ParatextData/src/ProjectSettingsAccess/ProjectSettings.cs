@@ -19,16 +19,19 @@ namespace Paratext.Data.ProjectSettingsAccess
 		private readonly Dictionary<string, string> values = new Dictionary<string, string>();
 		private readonly ScrText scrText;
 
-		/// <summary>Settings of a new project, with no values set.</summary>
-		public ProjectSettings(ScrText scrText)
+		/// <summary>
+		/// The settings of a project: read from its settings file when it has one (throws when the file can't be read or
+		/// is not valid, or, with throwExceptionOnVersionError, when it needs a newer program), else none set.
+		/// </summary>
+		public ProjectSettings(ScrText scrText, bool throwExceptionOnVersionError = true)
 		{
 			this.scrText = scrText;
-		}
-
-		/// <summary>Settings read from a settings file. Throws when the file can't be read or is not valid XML.</summary>
-		public ProjectSettings(ScrText scrText, string settingsFilePath) : this(scrText)
-		{
-			Load(settingsFilePath);
+			string path = scrText.Directory == null ? null : Path.Combine(scrText.Directory, SettingsFileName);
+			if (path == null || !File.Exists(path))
+				return;
+			Load(path);
+			if (throwExceptionOnVersionError && MinParatextDataVersion > ParatextInfo.MaxSupportedParatextDataVersion)
+				throw new InvalidDataException(string.Format("{0} needs a newer version of the program.", scrText.Name));
 		}
 
 		public ScrText ScrText
@@ -150,10 +153,11 @@ namespace Paratext.Data.ProjectSettingsAccess
 			set { SetSetting(Setting.Guid, value?.ToString()); }
 		}
 
-		public string DBLId
+		/// <summary>Id of the project's entry in the digital bible library.</summary>
+		public HexId DBLId
 		{
-			get { return GetSetting(Setting.DBLId, ""); }
-			set { SetSetting(Setting.DBLId, value); }
+			get { return HexId.FromStrSafe(GetSetting(Setting.DBLId, "")); }
+			set { SetSetting(Setting.DBLId, value?.ToString()); }
 		}
 
 		public string Copyright
@@ -213,6 +217,89 @@ namespace Paratext.Data.ProjectSettingsAccess
 			set { SetBool(Setting.AllowInvisibleChars, value); }
 		}
 		#endregion
+
+		public UsfmVersionOption UsfmVersion
+		{
+			get { return GetSetting("UsfmVersion", "2") == "3" ? UsfmVersionOption.Usfm3 : UsfmVersionOption.Usfm2; }
+			set { SetSetting("UsfmVersion", value == UsfmVersionOption.Usfm3 ? "3" : "2"); }
+		}
+
+		public ProjectVisibility Visibility
+		{
+			get
+			{
+				ProjectVisibility result;
+				return Enum.TryParse(GetSetting("Visibility", ""), out result) ? result : ProjectVisibility.Private;
+			}
+			set { SetSetting("Visibility", value.ToString()); }
+		}
+
+		/// <summary>Date the project was last archived (as the archive gave it).</summary>
+		public string DateArchived
+		{
+			get { return GetSetting("DateArchived", ""); }
+			set { SetSetting("DateArchived", value); }
+		}
+
+		/// <summary>True once the user has reviewed the reference settings.</summary>
+		public bool ReferenceSettingsHaveBeenReviewed
+		{
+			get { return GetSetting("ReferenceSettingsHaveBeenReviewed", "F") == "T"; }
+			set { SetSetting("ReferenceSettingsHaveBeenReviewed", value ? "T" : "F"); }
+		}
+
+		/// <summary>True when biblical term renderings are matched on word stems.</summary>
+		public bool MatchBasedOnStems
+		{
+			get { return GetSetting("MatchBasedOnStems", "F") == "T"; }
+			set { SetSetting("MatchBasedOnStems", value ? "T" : "F"); }
+		}
+
+		/// <summary>True when the text is written vertically.</summary>
+		public bool Vertical
+		{
+			get { return GetSetting("Vertical", "F") == "T"; }
+			set { SetSetting("Vertical", value ? "T" : "F"); }
+		}
+
+		/// <summary>Name of the project holding this project's notes.</summary>
+		public string NotesTextName
+		{
+			get { return GetSetting("NotesTextName", ""); }
+			set { SetSetting("NotesTextName", value); }
+		}
+
+		/// <summary>Name of the project holding this project's sidebars (study bibles).</summary>
+		public string SidebarsTextName
+		{
+			get { return GetSetting("SidebarsTextName", ""); }
+			set { SetSetting("SidebarsTextName", value); }
+		}
+
+		/// <summary>Name of the project of the model text of interlinear glossing.</summary>
+		public string InterlinearModelText
+		{
+			get { return GetSetting("InterlinearModelText", ""); }
+			set { SetSetting("InterlinearModelText", value); }
+		}
+
+		/// <summary>Name of the project guessed translations are written to.</summary>
+		public string GuessTranslationsDestinationText
+		{
+			get { return GetSetting("GuessTranslationsDestinationText", ""); }
+			set { SetSetting("GuessTranslationsDestinationText", value); }
+		}
+
+		/// <summary>The encoding of the book files (code page in the settings; UTF-8 when none).</summary>
+		public Encodings.StringEncoder Encoder
+		{
+			get
+			{
+				int codePage = GetInt(Setting.Encoding, Encodings.StringEncoder.Utf8CodePage);
+				return new Encodings.StringEncoder(codePage);
+			}
+			set { value.InstallInProject(scrText); }
+		}
 
 		#region Language and font
 		public string LanguageName
