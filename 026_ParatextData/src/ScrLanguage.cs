@@ -117,6 +117,12 @@ namespace Paratext.Data
 			get { return VerseSegments.Split(new[] { ' ', ',' }, System.StringSplitOptions.RemoveEmptyEntries); }
 		}
 
+		/// <summary>The letters of the language by case, and its multigraphs.</summary>
+		public LanguageCharacters Characters
+		{
+			get { return new LanguageCharacters(WritingSystem); }
+		}
+
 		/// <summary>Punctuation (space separated) that joins letters within a word, e.g. an apostrophe.</summary>
 		public string MedialPunctuation
 		{
