@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using SIL.Scripture;
 
 namespace Paratext.Data
 {
@@ -152,6 +153,22 @@ namespace Paratext.Data
 				return false;
 			// The repository holds every file of the project.
 			return kind == Kind.ProjectRepository || other.kind == Kind.ProjectRepository;
+		}
+
+		/// <summary>True when a change in this scope may have changed the verse of the project.</summary>
+		public bool ContainsVerse(ScrText scrText, VerseRef verse)
+		{
+			return OverlapsVerseRange(scrText, verse, verse);
+		}
+
+		/// <summary>True when a change in this scope may have changed text in the range of verses of the project.</summary>
+		public bool OverlapsVerseRange(ScrText scrText, VerseRef first, VerseRef last)
+		{
+			if (first.BookNum != last.BookNum)
+				return Overlaps(ProjectText(scrText));
+			if (first.ChapterNum != last.ChapterNum)
+				return Overlaps(ProjectText(scrText, first.BookNum));
+			return Overlaps(ProjectText(scrText, first.BookNum, first.ChapterNum));
 		}
 
 		/// <summary>True when this scope covers a whole project (or all projects).</summary>
