@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Paratext.Data.ProjectSettingsAccess;
@@ -11,8 +13,11 @@ namespace Paratext.Data
 	/// Reading and writing the text of a project: one USFM file per book; a chapter runs from its \c marker to the next
 	/// one (chapter 1 includes the book's introduction before it).
 	/// </summary>
-	public partial class ScrText
+	public partial class ScrText : IGetText, IPutText
 	{
+		/// <summary>Raised after the text of a book was written through this project.</summary>
+		public event EventHandler<TextChangedEventArgs> TextChanged;
+
 		private static readonly Regex chapterMarker = new Regex(@"\\c\s+(\d+)", RegexOptions.Compiled);
 
 		/// <summary>Encoding of the book files.</summary>
@@ -35,6 +40,49 @@ namespace Paratext.Data
 		public string BookFilePath(int bookNum)
 		{
 			return Path.Combine(Directory, Settings.BookFileName(bookNum));
+		}
+
+		/// <summary>The books present (for the book list of the verse control).</summary>
+		public BookSet BooksPresentForVerseControl
+		{
+			get { return BooksPresentSet; }
+		}
+
+		/// <summary>True when the project has a canonical book (or, with includeLimited, any book at all).</summary>
+		public bool HasScriptureBooks(bool includeLimited = false)
+		{
+			return BooksPresentSet.SelectedBookNumbers.Any(b => includeLimited || Canon.IsCanonical(b));
+		}
+
+		/// <summary>
+		/// Splits the text of a book into its chapters, chapter 1 first (with the book's introduction). A book whose
+		/// chapters are not numbered 1, 2, 3 ... is reported through ScrTextCollection.ScrTextChapterizationError.
+		/// </summary>
+		public static List<string> SplitIntoChapters(string projectName, int bookNum, string bookText)
+		{
+			var chapters = new List<string>();
+			MatchCollection markers = chapterMarker.Matches(bookText);
+			int start = 0;
+			for (int i = 1; i < markers.Count; i++)
+			{
+				chapters.Add(bookText.Substring(start, markers[i].Index - start));
+				start = markers[i].Index;
+			}
+			chapters.Add(bookText.Substring(start));
+			for (int i = 0; i < markers.Count; i++)
+			{
+				if (int.Parse(markers[i].Groups[1].Value) != i + 1)
+				{
+					ScrText scrText = ScrTextCollection.Find(projectName, false);
+					if (scrText != null)
+					{
+						ScrTextCollection.OnScrTextChapterizationError(scrText, bookNum, string.Format(
+							"Chapter {0} of {1} is out of order in {2}", markers[i].Groups[1].Value, Canon.BookNumberToId(bookNum), projectName));
+					}
+					break;
+				}
+			}
+			return chapters;
 		}
 
 		/// <summary>The project holding the text of the book (for a project joined from others); this project itself.</summary>
@@ -115,6 +163,7 @@ namespace Paratext.Data
 				File.WriteAllText(BookFilePath(bookNum), bookText, BookEncoding);
 				OnBookTextChanged(bookNum);
 				writeLock.NotifyChange(WriteScope.ProjectText(this, bookNum, chapterNum));
+				TextChanged?.Invoke(this, new TextChangedEventArgs(bookNum, chapterNum));
 				if (newBook)
 					ScrTextCollection.OnScrTextBooksPresentChanged(this);
 			}

@@ -176,6 +176,27 @@ namespace Paratext.Data
 			return !IsProtectedText;
 		}
 
+		/// <summary>True for a project that goes with another and is not listed among the texts (notes, study Bible additions).</summary>
+		public bool IsSecondaryText
+		{
+			get { return Settings.TranslationInfo.Type.IsNoteType() || Settings.IsStudyBibleAdditions; }
+		}
+
+		/// <summary>Sets the font of the project's language (and, with asDefault, of the project settings).</summary>
+		/// <param name="htmlLang">language tag the font is chosen for in HTML (empty: the project's language)</param>
+		public void SetFont(bool asDefault, string fontName, float fontSize, string fontFeatures, string htmlLang)
+		{
+			Language.FontName = fontName;
+			Language.FontSize = (int)Math.Round(fontSize);
+			Language.FontFeatures = fontFeatures ?? "";
+			Language.WritingSystem.DefaultFont.Language = htmlLang ?? "";
+			if (asDefault)
+			{
+				Settings.DefaultFont = fontName;
+				Settings.DefaultFontSize = (int)Math.Round(fontSize);
+			}
+		}
+
 		/// <summary>The project holding this project's notes (when the settings name one).</summary>
 		public ScrText NotesScrText
 		{
