@@ -84,5 +84,19 @@ namespace ParatextData.Tests
 			Assert.That(scrText.PersistChanges(), Is.False);
 			stubbornLock.Release();
 		}
+
+		[Test]
+		public void ProjectCustomVersificationIsLaidOverItsBase()
+		{
+			string folder = WriteProject("ABC", settings, "41MATABC.SFM", matthew);
+			File.WriteAllText(Path.Combine(folder, "custom.vrs"), "MAT 1:30\n");
+			ScrTextCollection.Initialize(projectsFolder, false);
+
+			ScrVers versification = ScrTextCollection.Get("ABC").Settings.Versification;
+
+			Assert.That(versification.Name, Is.EqualTo("English-ABC"));
+			Assert.That(versification.GetLastVerse(40, 1), Is.EqualTo(30));
+			Assert.That(versification.GetLastChapter(1), Is.EqualTo(ScrVers.English.GetLastChapter(1)));
+		}
 	}
 }

@@ -11,9 +11,25 @@ namespace Paratext.Data.ProjectSettingsAccess
 	public partial class ProjectSettings
 	{
 		/// <summary>
-		/// The versification of the project, kept as the number of a standard versification or the name of a custom one.
+		/// The versification of the project, kept as the number of a standard versification or the name of another one;
+		/// with the project's "custom.vrs" laid over it when the project has one.
 		/// </summary>
 		public ScrVers Versification
+		{
+			get
+			{
+				ScrVers baseVersification = BaseVersification;
+				return ParatextVersificationTable.LoadCustomVersification(scrText, baseVersification) ?? baseVersification;
+			}
+			set
+			{
+				// A customized versification comes from the project's custom.vrs: the setting keeps its base.
+				ScrVers stored = value.IsPresent && value.IsCustomized && value.BaseVersification != null ? value.BaseVersification : value;
+				SetSetting(Setting.Versification, stored.Type == ScrVersType.Unknown ? stored.Name : ((int)stored.Type).ToString());
+			}
+		}
+
+		private ScrVers BaseVersification
 		{
 			get
 			{
@@ -24,11 +40,6 @@ namespace Paratext.Data.ProjectSettingsAccess
 				if (int.TryParse(value, out type) && Enum.IsDefined(typeof(ScrVersType), type))
 					return new ScrVers((ScrVersType)type);
 				return new ScrVers(value);
-			}
-			set
-			{
-				SetSetting(Setting.Versification, value.Type == ScrVersType.Unknown || value.IsCustomized
-					? value.Name : ((int)value.Type).ToString());
 			}
 		}
 
