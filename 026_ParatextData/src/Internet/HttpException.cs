@@ -9,12 +9,16 @@ namespace Paratext.Data
 	[Serializable]
 	public class HttpException : Exception
 	{
-		public HttpException(HttpStatusCode code, string body)
-			: base(string.Format("The server answered {0} ({1}): {2}", (int)code, code, body))
+		public HttpException(HttpWebResponse response, string body)
+			: base(string.Format("The server answered {0} ({1}): {2}", (int)response.StatusCode, response.StatusCode, body))
 		{
-			Code = code;
+			Response = response;
+			Code = response.StatusCode;
 			Body = body ?? "";
 		}
+
+		/// <summary>The answer (its body already read)</summary>
+		public HttpWebResponse Response { get; }
 
 		/// <summary>Status code of the answer</summary>
 		public HttpStatusCode Code { get; }

@@ -286,8 +286,9 @@ namespace Paratext.Data
 			}
 			catch (WebException e) when (e.Response is HttpWebResponse errorResponse)
 			{
-				using (errorResponse)
-					throw new HttpException(errorResponse.StatusCode, ReadString(errorResponse));
+				// Only the body stream is closed, so the answer's status and headers stay readable.
+				using (var reader = new StreamReader(errorResponse.GetResponseStream(), Encoding.UTF8))
+					throw new HttpException(errorResponse, reader.ReadToEnd());
 			}
 			catch (WebException e) when (e.Status == WebExceptionStatus.ReceiveFailure ||
 				e.Status == WebExceptionStatus.ConnectionClosed || e.Status == WebExceptionStatus.KeepAliveFailure)

@@ -18,6 +18,9 @@ namespace Paratext.Data.Users
 		/// <summary>Project a guest user may work on (empty for a full user)</summary>
 		public string GuestProjectName { get; protected set; } = "";
 
+		/// <summary>May see the usage data the program collects</summary>
+		public bool HasAnalyticsAccess { get; protected set; }
+
 		/// <summary>A guest works on a single project only</summary>
 		public bool IsGuest => !string.IsNullOrEmpty(GuestProjectName);
 

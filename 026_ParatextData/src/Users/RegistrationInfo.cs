@@ -18,11 +18,12 @@ namespace Paratext.Data.Users
 		private static RegistrationInfo defaultUser;
 		private static bool? cachedValidState;
 
-		private RegistrationInfo(string name, string code, string emailAddress, string guestProjectName)
+		private RegistrationInfo(string name, string code, string emailAddress, string guestProjectName, bool analyticsAccess)
 			: base(name, emailAddress)
 		{
 			Code = code ?? "";
 			GuestProjectName = guestProjectName ?? "";
+			HasAnalyticsAccess = analyticsAccess;
 		}
 
 		/// <summary>The registered user of this computer (empty when not registered)</summary>
@@ -113,14 +114,14 @@ namespace Paratext.Data.Users
 				{
 					XElement xml = XElement.Load(FilePath);
 					return new RegistrationInfo((string)xml.Element("Name"), (string)xml.Element("Code"),
-						(string)xml.Element("Email"), (string)xml.Element("GuestProject"));
+						(string)xml.Element("Email"), (string)xml.Element("GuestProject"), (bool?)xml.Element("AnalyticsAccess") ?? false);
 				}
 			}
 			catch (Exception e)
 			{
 				Trace.TraceWarning("Registration could not be read: " + e.Message);
 			}
-			return new RegistrationInfo("", "", "", "");
+			return new RegistrationInfo("", "", "", "", false);
 		}
 	}
 }

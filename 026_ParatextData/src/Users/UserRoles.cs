@@ -7,6 +7,8 @@ namespace Paratext.Data.Users
 	{
 		Administrator,
 		Translator,
+		/// <summary>Advises the team; may grant himself administrator permission for a while</summary>
+		Consultant,
 		/// <summary>May add notes to the project but not change its text</summary>
 		TeamContributorAndNoteRequired,
 		/// <summary>May only read the project</summary>
