@@ -14,7 +14,7 @@ using ServerStandIns;
 namespace ParatextData.Users.Tests
 {
 	[TestFixture]
-	public class ServerAccessTests
+	public partial class ServerAccessTests
 	{
 		private string folder;
 		private StandInServer server;
@@ -48,9 +48,10 @@ namespace ParatextData.Users.Tests
 		[Test]
 		public void Registration_WithNameAndCode_IsRefusedByRegistryServer()
 		{
+			int refusedBefore = server.RegistryRequestsRefused;
 			RegistryServer.Initialize(null, RegistrationInfo.DefaultUser);
 			Assert.That(RegistrationInfo.DefaultUser.IsValid, Is.False, "no registration");
-			Assert.That(server.RegistryRequestsRefused, Is.EqualTo(0), "no registration is not sent to the server");
+			Assert.That(server.RegistryRequestsRefused, Is.EqualTo(refusedBefore), "no registration is not sent to the server");
 
 			RegistrationInfo.DeleteRegistration(); // forgets the empty registration read above
 			new XElement("RegistrationInfo",
@@ -61,7 +62,7 @@ namespace ParatextData.Users.Tests
 			Assert.That(RegistrationInfo.DefaultUser.Name, Is.EqualTo("Some User"));
 			Assert.That(RegistrationInfo.DefaultUser.IsValid, Is.False);
 			Assert.That(RegistryServer.Default.ValidateRegistration(), Is.False);
-			Assert.That(server.RegistryRequestsRefused, Is.GreaterThan(0), "the registry server was asked");
+			Assert.That(server.RegistryRequestsRefused, Is.GreaterThan(refusedBefore), "the registry server was asked");
 		}
 
 		[Test]

@@ -38,7 +38,7 @@ namespace Paratext.Data.Users
 		/// </summary>
 		public bool IsValidForProject(ScrText scrText)
 		{
-			return ProjectId.Length > 0 && ProjectId == scrText.Guid.ToString() &&
+			return scrText.Guid != null && scrText.Guid.Equals(HexId.FromStrSafe(ProjectId)) &&
 				(RegistryServerAccess.RegistryServer.Default?.ValidateLicense(this) ?? false);
 		}
 
