@@ -28,6 +28,31 @@ namespace Paratext.Data
 			public int Timeout = 100000;
 		}
 
+		/// <summary>
+		/// State of a file download (see GetFile). Callers name each state in several ways; the
+		/// names of one state share its value.
+		/// </summary>
+		public enum DLStatus
+		{
+			/// <summary>No download has been started</summary>
+			NotStarted,
+			NoDownloadInProgress = NotStarted,
+
+			/// <summary>A download is under way</summary>
+			Started,
+			DownloadInProgress = Started,
+			busy = Started,
+
+			/// <summary>The download finished and the file is on disk</summary>
+			Cached,
+			DownloadComplete = Cached,
+
+			/// <summary>The download failed or was cancelled</summary>
+			Failed,
+			Error = Failed,
+			DownloadError = Failed,
+		}
+
 		/// <summary>Agent sent to the servers in place of the application product version (e.g. by the
 		/// smaller tools)</summary>
 		public static string OverrideApplicationAgent;

@@ -94,14 +94,14 @@ namespace Paratext.Data.Networking
 		}
 
 		/// <summary>Sends a message to everyone on the port, waiting for no answer</summary>
-		protected void Broadcast(string message)
+		public void Broadcast(string message)
 		{
 			using (UdpClient client = CreateSender())
 				SendToAll(client, message);
 		}
 
 		/// <summary>Broadcasts a question and gives the first answer (all null if none came)</summary>
-		protected void Broadcast(string question, out string serverAddress, out string serverName, out string answer)
+		public void Broadcast(string question, out string serverAddress, out string serverName, out string answer)
 		{
 			Broadcast(question, out List<string> servers, out List<string> names, out List<string> answers, true);
 			serverAddress = servers.FirstOrDefault();
@@ -110,7 +110,7 @@ namespace Paratext.Data.Networking
 		}
 
 		/// <summary>Broadcasts a question and gives every answer that came</summary>
-		protected void Broadcast(string question, out List<string> servers, out List<string> serverNames, out List<string> answers)
+		public void Broadcast(string question, out List<string> servers, out List<string> serverNames, out List<string> answers)
 		{
 			Broadcast(question, out servers, out serverNames, out answers, false);
 		}
