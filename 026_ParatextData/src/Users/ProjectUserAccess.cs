@@ -1,4 +1,4 @@
-namespace Paratext.Data.Users
+namespace Paratext.Data
 {
 	/// <summary>
 	/// Names used in a project's user access (ProjectUserAccess.xml) and assignments.
