@@ -7,6 +7,7 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
+using UnicodeHelper;
 
 namespace PtxUtils
 {
@@ -48,10 +49,28 @@ namespace PtxUtils
 			return !string.IsNullOrEmpty(str) && str[str.Length - 1] == c;
 		}
 
-		/// <summary>Ordinal IndexOf.</summary>
-		public static int IndexOf(string str, string value, int startIndex = 0)
+		/// <summary>Ordinal IndexOf in a StringBuilder (-1 when not found).</summary>
+		public static int IndexOf(this StringBuilder sb, string value, int startIndex = 0)
 		{
-			return str.IndexOf(value, startIndex, StringComparison.Ordinal);
+			for (int i = Math.Max(startIndex, 0); i <= sb.Length - value.Length; i++)
+			{
+				if (BuilderMatchesTextAtOffset(sb, i, value))
+					return i;
+			}
+			return -1;
+		}
+
+		/// <summary>True when the text stands in the StringBuilder at offset.</summary>
+		public static bool BuilderMatchesTextAtOffset(this StringBuilder sb, int offset, string text)
+		{
+			if (offset < 0 || offset + text.Length > sb.Length)
+				return false;
+			for (int i = 0; i < text.Length; i++)
+			{
+				if (sb[offset + i] != text[i])
+					return false;
+			}
+			return true;
 		}
 
 		/// <summary>Ordinal IndexOf (faster than the culture-aware default).</summary>
@@ -61,23 +80,45 @@ namespace PtxUtils
 		}
 
 		/// <summary>
-		/// Finds value in str from startIndex, letting direction marks in str fall anywhere in the match.
-		/// Returns the index of the match (-1 if none) and its length in str.
+		/// Finds value in the text from startIndex, letting direction marks in the text fall anywhere in the match.
+		/// Returns the index of the match (-1 if none) and its length in the text.
 		/// </summary>
-		public static int IndexOfIgnoringDirectionMarks(string str, string value, int startIndex, out int matchLength)
+		public static int IndexOfIgnoringDirectionMarks(this StringBuilder text, string value, int startIndex, out int matchLength)
+		{
+			return IndexOfIgnoringDirectionMarks(text, value, startIndex, null, out matchLength);
+		}
+
+		/// <summary>
+		/// As above; the search also gives up at the first of the stopChars (when given) after startIndex, so a
+		/// match never reaches past one.
+		/// </summary>
+		public static int IndexOfIgnoringDirectionMarks(this StringBuilder text, string value, int startIndex, char[] stopChars,
+			out int matchLength)
 		{
 			matchLength = 0;
 			string target = RemoveDirectionMarkers(value);
-			for (int start = startIndex; start < str.Length; start++)
+			int limit = text.Length;
+			if (stopChars != null)
 			{
-				if (Array.IndexOf(directionMarks, str[start]) >= 0)
+				for (int i = startIndex; i < text.Length; i++)
+				{
+					if (Array.IndexOf(stopChars, text[i]) >= 0)
+					{
+						limit = i;
+						break;
+					}
+				}
+			}
+			for (int start = startIndex; start < limit; start++)
+			{
+				if (Array.IndexOf(directionMarks, text[start]) >= 0)
 					continue;
 				int i = start, j = 0;
-				while (j < target.Length && i < str.Length)
+				while (j < target.Length && i < limit)
 				{
-					if (Array.IndexOf(directionMarks, str[i]) >= 0)
+					if (Array.IndexOf(directionMarks, text[i]) >= 0)
 						i++;
-					else if (str[i] == target[j])
+					else if (text[i] == target[j])
 					{
 						i++;
 						j++;
@@ -92,11 +133,6 @@ namespace PtxUtils
 				}
 			}
 			return -1;
-		}
-
-		public static int IndexOfIgnoringDirectionMarks(string str, string value, int startIndex = 0)
-		{
-			return IndexOfIgnoringDirectionMarks(str, value, startIndex, out _);
 		}
 		#endregion
 
@@ -227,6 +263,36 @@ namespace PtxUtils
 			if (str == null || str.IndexOfAny(directionMarks) < 0)
 				return str;
 			return new string(str.Where(c => Array.IndexOf(directionMarks, c) < 0).ToArray());
+		}
+
+		/// <summary>
+		/// Reverses the order of each run of right-to-left characters (with the neutral characters between them),
+		/// for display where no bidirectional layout is done.
+		/// </summary>
+		public static string ReverseRTLSegmentsInString(this string str)
+		{
+			var codepoints = str.Codepoints().Select(c => c.ToString()).ToList();
+			var directions = codepoints.Select(c => c.DetermineDirection()).ToList();
+			var result = new StringBuilder();
+			int i = 0;
+			while (i < codepoints.Count)
+			{
+				if (directions[i] != TextDirection.RTL)
+				{
+					result.Append(codepoints[i++]);
+					continue;
+				}
+				int lastRtl = i;
+				for (int end = i; end < codepoints.Count && directions[end] != TextDirection.LTR; end++)
+				{
+					if (directions[end] == TextDirection.RTL)
+						lastRtl = end;
+				}
+				for (int j = lastRtl; j >= i; j--)
+					result.Append(codepoints[j]);
+				i = lastRtl + 1;
+			}
+			return result.ToString();
 		}
 
 		/// <summary>True when the strings differ only by direction marks and the amount of white space.</summary>
@@ -368,6 +434,13 @@ namespace PtxUtils
 		public static string EscapeHtml(this string str)
 		{
 			return WebUtility.HtmlEncode(str);
+		}
+
+		/// <summary>Escapes the text for HTML; with convertLineBreaks each line break becomes a &lt;br/&gt;.</summary>
+		public static string EscapeHtml(this string str, bool convertLineBreaks)
+		{
+			string escaped = WebUtility.HtmlEncode(str);
+			return convertLineBreaks ? Regex.Replace(escaped, "\r\n|\n|\r", "<br/>") : escaped;
 		}
 
 		public static string UnescapeHtml(string str)
