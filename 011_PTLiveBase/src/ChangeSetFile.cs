@@ -88,7 +88,7 @@ using System;
                 return null;
             }
 
-            if (this.DiffData.Position + this.DiffData.Deleted - this.DiffData.Inserted.Length <= child.DiffData.Position)
+            if (this.DiffData.Position + this.DiffData.Inserted.Length <= child.DiffData.Position)
             {
                 // Change is prior to childs's, so apply change to position in child
                 child.DiffData.Position -= this.DiffData.Inserted.Length - this.DiffData.Deleted;
