@@ -100,7 +100,8 @@ namespace System.Net.BITS
 						if (State != JobState.Transferring)
 							return;
 						client.DownloadFile(file.RemoteFileName, file.LocalFileName + partExtension);
-						long length = new FileInfo(file.LocalFileName + partExtension).Length;
+						ulong length = (ulong)new FileInfo(file.LocalFileName + partExtension).Length;
+						file.FileProgress.BytesTotal = file.FileProgress.BytesTransferred = length;
 						Progress.BytesTotal += length;
 						Progress.BytesTransferred += length;
 					}
@@ -150,8 +151,8 @@ namespace System.Net.BITS
 
 	public class JobProgress
 	{
-		public long BytesTotal { get; internal set; }
-		public long BytesTransferred { get; internal set; }
+		public ulong BytesTotal { get; internal set; }
+		public ulong BytesTransferred { get; internal set; }
 	}
 
 	public class JobError
@@ -179,6 +180,7 @@ namespace System.Net.BITS
 
 		public string RemoteFileName { get; }
 		public string LocalFileName { get; }
+		public JobProgress FileProgress { get; } = new JobProgress();
 	}
 
 	public class FileCollection : IEnumerable
@@ -189,6 +191,10 @@ namespace System.Net.BITS
 		{
 			files.Add(new File(remoteFileName, localFileName));
 		}
+
+		public int Count => files.Count;
+
+		public File this[int index] => files[index];
 
 		public IEnumerator GetEnumerator()
 		{
