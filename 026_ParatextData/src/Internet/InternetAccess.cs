@@ -87,9 +87,6 @@ namespace Paratext.Data
 		/// <summary>Feedback (problem report) server, ending in "/"</summary>
 		public static string FeedbackServer => ServerBase + "feedback/";
 
-		/// <summary>Usage data server, ending in "/"</summary>
-		public static string UsageServer => ServerBase + "usage/";
-
 		/// <summary>Live sharing server, without final "/"</summary>
 		public static string ParatextLiveServer => ServerBase + "live";
 
