@@ -244,22 +244,22 @@ namespace Paratext.Data.ProjectSettingsAccess
 		/// <summary>True once the user has reviewed the reference settings.</summary>
 		public bool ReferenceSettingsHaveBeenReviewed
 		{
-			get { return GetSetting("ReferenceSettingsHaveBeenReviewed", "F") == "T"; }
-			set { SetSetting("ReferenceSettingsHaveBeenReviewed", value ? "T" : "F"); }
+			get { return GetFlag("ReferenceSettingsHaveBeenReviewed", false); }
+			set { SetFlag("ReferenceSettingsHaveBeenReviewed", value); }
 		}
 
 		/// <summary>True when biblical term renderings are matched on word stems.</summary>
 		public bool MatchBasedOnStems
 		{
-			get { return GetSetting("MatchBasedOnStems", "F") == "T"; }
-			set { SetSetting("MatchBasedOnStems", value ? "T" : "F"); }
+			get { return GetFlag("MatchBasedOnStems", false); }
+			set { SetFlag("MatchBasedOnStems", value); }
 		}
 
 		/// <summary>True when the text is written vertically.</summary>
 		public bool Vertical
 		{
-			get { return GetSetting("Vertical", "F") == "T"; }
-			set { SetSetting("Vertical", value ? "T" : "F"); }
+			get { return GetFlag("Vertical", false); }
+			set { SetFlag("Vertical", value); }
 		}
 
 		/// <summary>Name of the project holding this project's notes.</summary>
