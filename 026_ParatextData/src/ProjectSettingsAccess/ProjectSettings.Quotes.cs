@@ -126,8 +126,8 @@ namespace Paratext.Data.ProjectSettingsAccess
 
 		private bool GetFlag(string key, bool defaultValue)
 		{
-			string value = GetSetting(key, defaultValue ? "T" : "F");
-			return value == "T" || value == "true";
+			string value = GetSetting(key, defaultValue ? "T" : "F", true);
+			return value == "T" || value.Equals("true", System.StringComparison.OrdinalIgnoreCase);
 		}
 
 		private void SetFlag(string key, bool value)

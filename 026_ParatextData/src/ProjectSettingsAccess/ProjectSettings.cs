@@ -82,15 +82,12 @@ namespace Paratext.Data.ProjectSettingsAccess
 
 		private bool GetBool(Setting key, bool defaultValue)
 		{
-			string value = GetSetting(key, null, true);
-			if (string.IsNullOrEmpty(value))
-				return defaultValue;
-			return value == "T" || value.Equals("true", StringComparison.OrdinalIgnoreCase);
+			return GetFlag(key.ToString(), defaultValue);
 		}
 
 		private void SetBool(Setting key, bool value)
 		{
-			SetSetting(key, value ? "T" : "F");
+			SetFlag(key.ToString(), value);
 		}
 
 		private int GetInt(Setting key, int defaultValue)
