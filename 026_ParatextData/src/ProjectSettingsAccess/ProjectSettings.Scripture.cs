@@ -60,6 +60,13 @@ namespace Paratext.Data.ProjectSettingsAccess
 			}
 		}
 
+		/// <summary>The books whose parallel passages are shown.</summary>
+		public BookSet ParallelPassagesBooks
+		{
+			get { return new BookSet(GetSetting("ParallelPassagesBooks", BookSet.AllBooks.Books)); }
+			set { SetSetting("ParallelPassagesBooks", value.Books); }
+		}
+
 		/// <summary>The books of this project's own files (for study bible additions, without the base project's).</summary>
 		public BookSet LocalBooksPresentSet
 		{

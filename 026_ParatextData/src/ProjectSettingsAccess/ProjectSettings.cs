@@ -298,6 +298,55 @@ namespace Paratext.Data.ProjectSettingsAccess
 			set { value.InstallInProject(scrText); }
 		}
 
+		/// <summary>True when the project's characters were set from the language's defaults.</summary>
+		public bool AlreadyAppliedDefaultChars
+		{
+			get { return GetFlag("AlreadyAppliedDefaultChars", false); }
+			set { SetFlag("AlreadyAppliedDefaultChars", value); }
+		}
+
+		/// <summary>True once the biblical terms renderings of an older program version were imported.</summary>
+		public bool P6TermsImported
+		{
+			get { return GetFlag("P6TermsImported", false); }
+			set { SetFlag("P6TermsImported", value); }
+		}
+
+		/// <summary>True when the project's text is given by its base project (edited there).</summary>
+		public bool DelegatedText
+		{
+			get { return GetFlag("DelegatedText", false); }
+			set { SetFlag("DelegatedText", value); }
+		}
+
+		public bool IsMarbleResource
+		{
+			get { return TranslationInfo.Type == ProjectType.MarbleResource; }
+		}
+
+		/// <summary>Prefixes (space separated) that words of the language may take.</summary>
+		public string WordPrefixes
+		{
+			get { return GetSetting("WordPrefixes", ""); }
+			set { SetSetting("WordPrefixes", value); }
+		}
+
+		public string WordSuffixes
+		{
+			get { return GetSetting("WordSuffixes", ""); }
+			set { SetSetting("WordSuffixes", value); }
+		}
+
+		public List<string> WordPrefixesList
+		{
+			get { return WordPrefixes.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList(); }
+		}
+
+		public List<string> WordSuffixesList
+		{
+			get { return WordSuffixes.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList(); }
+		}
+
 		#region Language and font
 		public string LanguageName
 		{
