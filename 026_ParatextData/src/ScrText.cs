@@ -197,6 +197,70 @@ namespace Paratext.Data
 			}
 		}
 
+		/// <summary>True when the user may edit the project's text (an editable project, not a resource, not generated).</summary>
+		public bool IsEditableText()
+		{
+			return Settings.Editable && !IsResourceProject && Settings.TranslationInfo.Type != ProjectType.TransliterationWithEncoder &&
+				!Settings.TranslationInfo.Type.IsNoteType();
+		}
+
+		/// <summary>Tells the user, and gives true, when the project is a resource (which can't be changed).</summary>
+		public bool WarnIfResource()
+		{
+			if (!IsResourceProject)
+				return false;
+			PtxUtils.Alert.Show(string.Format(NetLoc.Localizer.Str("{0} is a resource and cannot be changed."), Name));
+			return true;
+		}
+
+		/// <summary>Tells the user, and gives true, when the project's text is generated from its base by transliteration.</summary>
+		public bool WarnIfTransliteration()
+		{
+			if (Settings.TranslationInfo.Type != ProjectType.TransliterationWithEncoder)
+				return false;
+			PtxUtils.Alert.Show(string.Format(NetLoc.Localizer.Str("{0} is made by transliterating {1}; make changes there."),
+				Name, Settings.TranslationInfo.BaseProjectName));
+			return true;
+		}
+
+		/// <summary>
+		/// Makes sure the project's data may use features of the given data version: raises the project's version when
+		/// the project can be written (telling the user when it can't), false when it can't be raised.
+		/// </summary>
+		public bool ProjectSupportsVersion(System.Windows.Forms.IWin32Window owner, int minRequiredVersion)
+		{
+			if (Settings.MinParatextDataVersion >= minRequiredVersion)
+				return true;
+			if (minRequiredVersion > ParatextInfo.MaxSupportedParatextDataVersion || !FileManager.IsWritable)
+			{
+				PtxUtils.Alert.Show(string.Format(NetLoc.Localizer.Str("{0} cannot be changed to use this feature."), Name));
+				return false;
+			}
+			Settings.MinParatextDataVersion = minRequiredVersion;
+			Settings.Save();
+			return true;
+		}
+
+		/// <summary>True when the project folder still holds settings in the form of an older program version (*.ssf).</summary>
+		public bool NeedsMigration
+		{
+			get
+			{
+				return Directory != null && System.IO.Directory.Exists(Directory) &&
+					System.IO.Directory.GetFiles(Directory, "*.ssf").Length > 0;
+			}
+		}
+
+		/// <summary>The short copyright shown on the project's windows (the full copyright when there is no short one).</summary>
+		public string CopyrightBannerText
+		{
+			get
+			{
+				string shortCopyright = Settings.GetSetting("ShortCopyright", "", true);
+				return shortCopyright != "" ? shortCopyright : Settings.Copyright;
+			}
+		}
+
 		/// <summary>The project holding this project's notes (when the settings name one).</summary>
 		public ScrText NotesScrText
 		{

@@ -78,6 +78,8 @@ namespace Paratext.Data
 		private static readonly object sync = new object();
 		private static readonly Dictionary<string, ScrText> scrTexts = new Dictionary<string, ScrText>(StringComparer.OrdinalIgnoreCase);
 		private static readonly List<string> errorMessages = new List<string>();
+		private static readonly Dictionary<string, UnsupportedReason> unsupportedByName = new Dictionary<string, UnsupportedReason>(StringComparer.OrdinalIgnoreCase);
+		private static readonly Dictionary<HexId, UnsupportedReason> unsupportedById = new Dictionary<HexId, UnsupportedReason>();
 
 		public static event EventHandler<ScrTextBooksPresentChangedEventArgs> ScrTextBooksPresentChangedEvent;
 		public static event EventHandler<ScrTextChapterizationErrorEventArgs> ScrTextChapterizationError;
@@ -149,6 +151,8 @@ namespace Paratext.Data
 				{
 					scrTexts.Clear();
 					errorMessages.Clear();
+					unsupportedByName.Clear();
+					unsupportedById.Clear();
 				}
 				LoadFolder(settingsDirectory);
 				if (Directory.Exists(ResourcesDirectory))
@@ -185,6 +189,11 @@ namespace Paratext.Data
 			catch (Exception e)
 			{
 				errorMessages.Add(string.Format("{0}: {1}", name, e.Message));
+				var versionError = e as ProjectSettingsAccess.UnsupportedProjectVersionException;
+				UnsupportedReason reason = versionError != null ? UnsupportedReason.UpgradeRequired : UnsupportedReason.CannotLoad;
+				unsupportedByName[name] = reason;
+				if (versionError?.ProjectId != null)
+					unsupportedById[versionError.ProjectId] = reason;
 				return null;
 			}
 		}
@@ -410,9 +419,23 @@ namespace Paratext.Data
 				return UnsupportedReason.Projects;
 			if (Find(name) != null)
 				return UnsupportedReason.Supported;
+			lock (sync)
+			{
+				if (unsupportedByName.TryGetValue(name, out UnsupportedReason reason))
+					return reason;
+			}
 			if (settingsDirectory != null && Directory.Exists(Path.Combine(settingsDirectory, name)))
 				return UnsupportedReason.CannotLoad;
 			return UnsupportedReason.NewProject;
+		}
+
+		/// <summary>Why the project with the id can't be opened (Supported when it is loaded, NewProject when unknown).</summary>
+		public static UnsupportedReason IsUnsupportedProjectById(HexId id)
+		{
+			if (FindById(id, null, false) != null)
+				return UnsupportedReason.Supported;
+			lock (sync)
+				return id != null && unsupportedById.TryGetValue(id, out UnsupportedReason reason) ? reason : UnsupportedReason.NewProject;
 		}
 		#endregion
 	}

@@ -39,6 +39,12 @@ namespace Paratext.Data
 			get { return BaseScrText != null; }
 		}
 
+		/// <summary>True for a derived kind of project whose base project is present.</summary>
+		public bool IsValidDerivedTranslation
+		{
+			get { return Type.IsDerivedType() && BaseTranslationExists; }
+		}
+
 		/// <summary>True when this is a back translation of the given project.</summary>
 		public bool IsBackTranslationFor(ScrText scrText)
 		{

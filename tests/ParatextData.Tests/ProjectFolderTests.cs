@@ -42,7 +42,7 @@ namespace ParatextData.Tests
 		{
 			WriteProject("GOOD", "<ScriptureText><Name>GOOD</Name><Guid>0a1b</Guid></ScriptureText>");
 			WriteProject("BAD", "<ScriptureText><Name>BAD</Name>");
-			WriteProject("NEWER", "<ScriptureText><Name>NEWER</Name><MinParatextDataVersion>99</MinParatextDataVersion></ScriptureText>");
+			WriteProject("NEWER", "<ScriptureText><Name>NEWER</Name><Guid>0c0d</Guid><MinParatextDataVersion>99</MinParatextDataVersion></ScriptureText>");
 			Directory.CreateDirectory(Path.Combine(projectsFolder, "NotAProject"));
 
 			ScrTextCollection.Initialize(projectsFolder, false);
@@ -54,6 +54,8 @@ namespace ParatextData.Tests
 			Assert.That(ScrTextCollection.ErrorMessagesFormatted, Does.Contain("BAD").And.Contain("NEWER: NEWER needs a newer version"));
 			Assert.That(ScrTextCollection.ErrorMessagesFormatted, Does.Not.Contain("GOOD"));
 			Assert.Throws<ProjectNotFoundException>(() => ScrTextCollection.Get("BAD"));
+			Assert.That(ScrTextCollection.IsUnsupportedProjectById(HexId.FromStr("0c0d")), Is.EqualTo(UnsupportedReason.UpgradeRequired));
+			Assert.That(ScrTextCollection.IsUnsupportedProject("BAD"), Is.EqualTo(UnsupportedReason.CannotLoad));
 		}
 
 		[Test]

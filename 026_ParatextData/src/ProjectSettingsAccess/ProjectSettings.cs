@@ -7,6 +7,18 @@ using System.Xml.Linq;
 
 namespace Paratext.Data.ProjectSettingsAccess
 {
+	/// <summary>Thrown when a project was written by a newer version of the program than this one reads.</summary>
+	public class UnsupportedProjectVersionException : Exception
+	{
+		public UnsupportedProjectVersionException(string projectName, HexId projectId)
+			: base(string.Format("{0} needs a newer version of the program.", projectName))
+		{
+			ProjectId = projectId;
+		}
+
+		public HexId ProjectId { get; }
+	}
+
 	/// <summary>
 	/// The settings of one project, kept in the file "Settings.xml" in the project folder: a root element
 	/// &lt;ScriptureText&gt; holding one element per setting, named by the setting, with its value as text.
@@ -31,7 +43,7 @@ namespace Paratext.Data.ProjectSettingsAccess
 				return;
 			Load(path);
 			if (throwExceptionOnVersionError && MinParatextDataVersion > ParatextInfo.MaxSupportedParatextDataVersion)
-				throw new InvalidDataException(string.Format("{0} needs a newer version of the program.", scrText.Name));
+				throw new UnsupportedProjectVersionException(scrText.Name, Guid);
 		}
 
 		public ScrText ScrText
