@@ -16,11 +16,16 @@ namespace Paratext.Data
 			this.user = user;
 		}
 
-		/// <summary>Opens the project of the given name in the projects folder for the user.</summary>
+		/// <summary>
+		/// Opens the project of the given name in the projects folder for the user; with loadPermissions its users and
+		/// permissions are read at once (else when first asked for).
+		/// </summary>
 		public ScrText(string name, ParatextUser user, bool loadPermissions = false)
 			: this(Path.Combine(ScrTextCollection.SettingsDirectory, name))
 		{
 			this.user = user;
+			if (loadPermissions)
+				permissions = new ProjectPermissionManager(this);
 		}
 
 		/// <summary>The user the project is opened for (the registered user when none was given).</summary>
