@@ -462,6 +462,12 @@ namespace PtxUtils
 			return sb.ToString();
 		}
 
+		/// <summary>Reverses <see cref="ToSafeText"/>.</summary>
+		public static string ToUnsafeText(this string str)
+		{
+			return UnescapeString(str, '_');
+		}
+
 		/// <summary>Uri.EscapeDataString for strings of any length (it refuses long ones).</summary>
 		public static string EscapeLongDataString(string str)
 		{
