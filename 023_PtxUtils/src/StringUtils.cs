@@ -616,6 +616,134 @@ namespace PtxUtils
 		}
 		#endregion
 
+		#region Finding a selection again
+		/// <summary>
+		/// Finds where a selection, with the text before and after it, now stands in text (which may have changed
+		/// since). The occurrence of the selection whose surroundings best match the contexts wins; of equally good
+		/// ones, the nearest to start. posMask (when given) lists the positions a selection may start and end at.
+		/// </summary>
+		/// <param name="start">The old start of the selection; the found start on return.</param>
+		/// <param name="end">The end of the found selection (start when nothing was found).</param>
+		/// <returns>false when the selection text is not found (start is then unchanged).</returns>
+		public static bool MatchContexts(string text, string contextBefore, string selection, string contextAfter,
+			bool[] posMask, ref int start, out int end)
+		{
+			contextBefore = contextBefore ?? "";
+			selection = selection ?? "";
+			contextAfter = contextAfter ?? "";
+			int best = -1, bestScore = -1, bestDistance = int.MaxValue;
+			for (int pos = text.IndexOf(selection, 0, StringComparison.Ordinal); pos >= 0 && pos <= text.Length - selection.Length;
+				pos = pos < text.Length ? text.IndexOf(selection, pos + 1, StringComparison.Ordinal) : -1)
+			{
+				int posEnd = pos + selection.Length;
+				if (posMask != null && (!Allowed(posMask, pos) || !Allowed(posMask, posEnd)))
+					continue;
+				int score = MatchingBefore(text, pos, contextBefore) + MatchingAfter(text, posEnd, contextAfter);
+				int distance = Math.Abs(pos - start);
+				if (score > bestScore || (score == bestScore && distance < bestDistance))
+				{
+					best = pos;
+					bestScore = score;
+					bestDistance = distance;
+				}
+				if (selection.Length == 0 && pos == text.Length)
+					break;
+			}
+			if (best < 0)
+			{
+				end = start;
+				return false;
+			}
+			start = best;
+			end = best + selection.Length;
+			return true;
+		}
+
+		/// <summary>
+		/// As <see cref="MatchContexts"/>, and gives back the contexts and selected text as they now stand in text
+		/// (the same lengths as before, where the text allows).
+		/// </summary>
+		/// <param name="maintainWordBoundaries">A selection that was a whole word only matches a whole word.</param>
+		/// <param name="adjustForDuplicateSpaces">When the selection is not found, try again with runs of spaces made single.</param>
+		/// <param name="allowAtEndOfEditableText">The selection may end where posMask no longer allows (the end of editable text).</param>
+		public static bool MatchAndReviseContexts(string text, string contextBefore, string selectedText, string contextAfter,
+			int startPosition, bool[] posMask, bool maintainWordBoundaries, bool adjustForDuplicateSpaces,
+			bool allowAtEndOfEditableText, ref string contextBeforeValidated, ref string selectedTextValidated,
+			ref string contextAfterValidated, ref int startPositionValidated, out int endPositionValidated)
+		{
+			contextBefore = contextBefore ?? "";
+			contextAfter = contextAfter ?? "";
+			bool[] mask = posMask;
+			if (allowAtEndOfEditableText && posMask != null)
+			{
+				// The position just after the last allowed one counts as allowed too.
+				mask = (bool[])posMask.Clone();
+				for (int i = mask.Length - 1; i > 0; i--)
+				{
+					if (!posMask[i] && posMask[i - 1])
+						mask[i] = true;
+				}
+			}
+			if (maintainWordBoundaries && IsWholeWord(contextBefore, selectedText, contextAfter))
+			{
+				var wordMask = new bool[text.Length + 1];
+				for (int i = 0; i <= text.Length; i++)
+				{
+					bool boundary = i == 0 || i == text.Length || !char.IsLetterOrDigit(text[i - 1]) || !char.IsLetterOrDigit(text[i]);
+					wordMask[i] = boundary && (mask == null || Allowed(mask, i));
+				}
+				mask = wordMask;
+			}
+			int start = startPosition;
+			string selection = selectedText ?? "";
+			bool found = MatchContexts(text, contextBefore, selection, contextAfter, mask, ref start, out int end);
+			if (!found && adjustForDuplicateSpaces && selection.Contains("  "))
+			{
+				selection = Regex.Replace(selection, " {2,}", " ");
+				found = MatchContexts(text, contextBefore, selection, contextAfter, mask, ref start, out end);
+			}
+			endPositionValidated = end;
+			if (!found)
+				return false;
+			int beforeStart = Math.Max(0, start - contextBefore.Length);
+			contextBeforeValidated = text.Substring(beforeStart, start - beforeStart);
+			selectedTextValidated = text.Substring(start, end - start);
+			contextAfterValidated = text.Substring(end, Math.Min(contextAfter.Length, text.Length - end));
+			startPositionValidated = start;
+			return true;
+		}
+
+		private static bool Allowed(bool[] posMask, int pos)
+		{
+			return pos < posMask.Length && posMask[pos];
+		}
+
+		private static bool IsWholeWord(string before, string selection, string after)
+		{
+			return selection.Length > 0 && selection.All(char.IsLetterOrDigit) &&
+				(before.Length == 0 || !char.IsLetterOrDigit(before[before.Length - 1])) &&
+				(after.Length == 0 || !char.IsLetterOrDigit(after[0]));
+		}
+
+		/// <summary>How many characters at the end of context stand just before pos.</summary>
+		private static int MatchingBefore(string text, int pos, string context)
+		{
+			int n = 0;
+			while (n < context.Length && pos - n - 1 >= 0 && text[pos - n - 1] == context[context.Length - n - 1])
+				n++;
+			return n;
+		}
+
+		/// <summary>How many characters at the start of context stand from pos on.</summary>
+		private static int MatchingAfter(string text, int pos, string context)
+		{
+			int n = 0;
+			while (n < context.Length && pos + n < text.Length && text[pos + n] == context[n])
+				n++;
+			return n;
+		}
+		#endregion
+
 		#region Comparing
 		/// <summary>Number of single character insertions, deletions and substitutions that turn s into t.</summary>
 		public static int LevenshteinDistance(string s, string t)

@@ -50,6 +50,20 @@ namespace PtxUtils.Tests
 		}
 
 		[Test]
+		public void SelectionIsFoundAgainByItsContextsAfterTheTextChanged()
+		{
+			// "the" was selected in "...saw the dog"; text was since inserted before it.
+			string text = "Then the man, who was new, saw the dog and the cat.";
+			int start = 17;
+			Assert.That(StringUtils.MatchContexts(text, "saw ", "the", " dog", null, ref start, out int end));
+			Assert.That(text.Substring(start, end - start), Is.EqualTo("the"));
+			Assert.That(start, Is.EqualTo(31));
+
+			start = 0;
+			Assert.That(StringUtils.MatchContexts(text, "", "horse", "", null, ref start, out end), Is.False);
+		}
+
+		[Test]
 		public void GetFilesMatchesPatternIgnoringCase()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
