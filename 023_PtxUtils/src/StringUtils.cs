@@ -557,6 +557,12 @@ namespace PtxUtils
 			return string.Join(" ", parts);
 		}
 
+		/// <summary>The name of a character that cannot be seen (e.g. "Zero Width Joiner"); null when it has none here.</summary>
+		public static string GetNameForNonprintingChar(UCodepoint codepoint)
+		{
+			return PtxUtils.Text.CharacterExtensions.InvisibleCharacterNames.TryGetValue(codepoint.Value, out string name) ? name : null;
+		}
+
 		public static byte[] ConvertToByteArray(this string str)
 		{
 			return Encoding.UTF8.GetBytes(str);
