@@ -67,46 +67,22 @@ namespace PtxUtils
 	{
 		public static AlertImpl Implementation { get; set; } = new AlertImpl();
 
-		public static AlertResult Show(string text)
+		public static AlertResult Show(string text, string caption = "", AlertButtons buttons = AlertButtons.OK,
+			AlertLevel icon = AlertLevel.Info, AlertDefaultButton defaultButton = AlertDefaultButton.Button1, bool showInTaskbar = false)
 		{
-			return Show(null, text, "", AlertButtons.OK, AlertLevel.Info);
+			return Show(null, text, caption, buttons, icon, defaultButton, showInTaskbar);
 		}
 
-		public static AlertResult Show(string text, string caption)
+		/// <summary>An OK message of the given level.</summary>
+		public static AlertResult Show(string text, string caption, AlertLevel level)
 		{
-			return Show(null, text, caption, AlertButtons.OK, AlertLevel.Info);
+			return Show(null, text, caption, AlertButtons.OK, level);
 		}
 
-		public static AlertResult Show(string text, string caption, AlertButtons buttons)
+		public static AlertResult Show(IComponent owner, string text, string caption = "", AlertButtons buttons = AlertButtons.OK,
+			AlertLevel icon = AlertLevel.Info, AlertDefaultButton defaultButton = AlertDefaultButton.Button1, bool showInTaskbar = false)
 		{
-			return Show(null, text, caption, buttons, AlertLevel.Info);
-		}
-
-		public static AlertResult Show(string text, string caption, AlertButtons buttons, AlertLevel level,
-			AlertDefaultButton defaultButton = AlertDefaultButton.Button1, bool showInTaskbar = false)
-		{
-			return Show(null, text, caption, buttons, level, defaultButton, showInTaskbar);
-		}
-
-		public static AlertResult Show(IComponent owner, string text)
-		{
-			return Show(owner, text, "", AlertButtons.OK, AlertLevel.Info);
-		}
-
-		public static AlertResult Show(IComponent owner, string text, string caption)
-		{
-			return Show(owner, text, caption, AlertButtons.OK, AlertLevel.Info);
-		}
-
-		public static AlertResult Show(IComponent owner, string text, string caption, AlertButtons buttons)
-		{
-			return Show(owner, text, caption, buttons, AlertLevel.Info);
-		}
-
-		public static AlertResult Show(IComponent owner, string text, string caption, AlertButtons buttons, AlertLevel level,
-			AlertDefaultButton defaultButton = AlertDefaultButton.Button1, bool showInTaskbar = false)
-		{
-			return Implementation.Show(owner, text, caption ?? "", buttons, level, defaultButton, showInTaskbar);
+			return Implementation.Show(owner, text, caption ?? "", buttons, icon, defaultButton, showInTaskbar);
 		}
 
 		/// <summary>Shows an OK message once the UI thread is free; returns at once.</summary>

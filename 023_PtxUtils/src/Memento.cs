@@ -47,6 +47,19 @@ namespace PtxUtils
 				return Deserialize<T>(stream);
 		}
 
+		/// <summary>The object in the XML read from reader; fileName only names the source in errors.</summary>
+		public static T GetXml<T>(TextReader reader, string fileName) where T : class
+		{
+			try
+			{
+				return (T)CreateXmlSerializer(typeof(T)).Deserialize(reader);
+			}
+			catch (InvalidOperationException e)
+			{
+				throw new InvalidOperationException("Error reading " + fileName + ": " + e.Message, e.InnerException ?? e);
+			}
+		}
+
 		/// <summary>The object saved in the named section of a settings file, or null when it is not there.</summary>
 		public static T GetXml<T>(string path, string section) where T : class
 		{
@@ -60,7 +73,7 @@ namespace PtxUtils
 				return (T)CreateXmlSerializer(typeof(T)).Deserialize(reader);
 		}
 
-		public static void SetXml<T>(T obj, string path)
+		public static void SetXml<T>(this T obj, string path)
 		{
 			string folder = Path.GetDirectoryName(path);
 			if (!string.IsNullOrEmpty(folder))

@@ -60,6 +60,12 @@ namespace PtxUtils
 		{
 			return value is T t ? t : default(T);
 		}
+
+		/// <summary>The object still referenced, or null when there is none (or it has been collected).</summary>
+		public static T Target<T>(WeakReference<T> reference) where T : class
+		{
+			return reference != null && reference.TryGetTarget(out T target) ? target : null;
+		}
 	}
 
 	/// <summary>Registry access by full key path ("HKEY_CURRENT_USER\Software\...\ValueName").</summary>

@@ -65,5 +65,21 @@ namespace PtxUtils.UI
 			comboBox.Items.AddRange(this.Cast<object>().ToArray());
 			comboBox.EndUpdate();
 		}
+
+		public void AddToComboBox(ToolStripComboBox comboBox, bool sort = false)
+		{
+			AddToComboBox(comboBox.ComboBox, sort);
+		}
+
+		/// <summary>Fills the list box with the items (sorted by what they show, when sort is set).</summary>
+		public void AddToListBox(ListBox listBox, bool sort = false)
+		{
+			if (sort)
+				Sort();
+			listBox.BeginUpdate();
+			listBox.Items.Clear();
+			listBox.Items.AddRange(this.Cast<object>().ToArray());
+			listBox.EndUpdate();
+		}
 	}
 }

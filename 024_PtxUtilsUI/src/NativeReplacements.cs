@@ -28,9 +28,9 @@ namespace PtxUtils.UI
 			return (IntPtr)xplatUI.GetMethod("GetFocus", Internal, null, Type.EmptyTypes, null).Invoke(null, null);
 		}
 
-		public static IntPtr SendMessage(IntPtr hWnd, int msg, int wParam, int lParam)
+		public static IntPtr SendMessage(IntPtr hWnd, uint msg, int wParam, int lParam)
 		{
-			return SendMessage(hWnd, msg, new IntPtr(wParam), new IntPtr(lParam));
+			return SendMessage(hWnd, (int)msg, new IntPtr(wParam), new IntPtr(lParam));
 		}
 
 		/// <summary>Tells the control it has got the focus from the window previousFocus.</summary>

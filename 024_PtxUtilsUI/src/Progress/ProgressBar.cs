@@ -12,6 +12,7 @@ namespace PtxUtils.UI.Progress
 	public class ProgressBar : Control
 	{
 		private int value;
+		private int minValue;
 		private int maxValue = 100;
 		private int glowPosition = -300;
 		private string barText = "";
@@ -31,15 +32,26 @@ namespace PtxUtils.UI.Progress
 			};
 		}
 
-		/// <summary>Progress, from 0 to <see cref="MaxValue"/>.</summary>
+		/// <summary>Progress, from <see cref="MinValue"/> to <see cref="MaxValue"/>.</summary>
 		[DefaultValue(0)]
 		public int Value
 		{
 			get { return value; }
 			set
 			{
-				this.value = Math.Max(0, Math.Min(value, maxValue));
+				this.value = Math.Max(minValue, Math.Min(value, maxValue));
 				Invalidate();
+			}
+		}
+
+		[DefaultValue(0)]
+		public int MinValue
+		{
+			get { return minValue; }
+			set
+			{
+				minValue = Math.Min(value, maxValue - 1);
+				Value = this.value;
 			}
 		}
 
@@ -49,7 +61,7 @@ namespace PtxUtils.UI.Progress
 			get { return maxValue; }
 			set
 			{
-				maxValue = Math.Max(1, value);
+				maxValue = Math.Max(minValue + 1, value);
 				Value = this.value;
 			}
 		}
@@ -99,7 +111,7 @@ namespace PtxUtils.UI.Progress
 			using (var background = new SolidBrush(BackgroundColor))
 				g.FillRectangle(background, bounds);
 
-			int filled = (int)((long)bounds.Width * value / maxValue);
+			int filled = (int)((long)bounds.Width * (value - minValue) / (maxValue - minValue));
 			if (filled > 0)
 			{
 				var bar = new Rectangle(0, 0, filled, bounds.Height);

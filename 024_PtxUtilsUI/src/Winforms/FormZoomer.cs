@@ -10,7 +10,16 @@ namespace PtxUtils.UI.Winforms
 			Larger,
 			Smaller,
 			Actual,
-			NoAction
+			NoAction,
+			ZoomIn = Larger,
+			IncreaseZoom = Larger,
+			ZoomOut = Smaller,
+			DecreaseZoom = Smaller,
+			ZoomReset = Actual,
+			ZoomNormal = Actual,
+			ResetZoom = Actual,
+			Nothing = NoAction,
+			None = NoAction
 		}
 
 		/// <summary>
