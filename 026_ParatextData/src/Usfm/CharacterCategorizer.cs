@@ -125,6 +125,10 @@ namespace Paratext.Data
 
 		public bool IsLower(char c) => char.IsLower(c);
 
+		public bool ContainsUpper(string text) => text != null && text.Any(IsUpper);
+
+		public static bool IsHighSurrogate(char c) => char.IsHighSurrogate(c);
+
 		public bool IsTitle(char c) => CharUnicodeInfo.GetUnicodeCategory(c) == UnicodeCategory.TitlecaseLetter;
 
 		public string ToLower(string text) => text?.ToLowerInvariant();
@@ -209,9 +213,9 @@ namespace Paratext.Data
 		/// <summary>
 		/// The words of the text
 		/// </summary>
-		public IEnumerable<string> SplitWords(string text)
+		public IEnumerable<string> SplitWords(string text, bool includeNumbers = true)
 		{
-			return WordAndPuncts(text, true, true).Where(w => w.Word.Length > 0).Select(w => w.Word);
+			return WordAndPuncts(text, true, includeNumbers).Where(w => w.Word.Length > 0).Select(w => w.Word);
 		}
 
 		/// <summary>

@@ -31,15 +31,19 @@ namespace Paratext.Data
 		{
 		}
 
-		public NamedAttribute(Enum<AttributeName> name, string value)
+		public NamedAttribute(Enum<AttributeName> name, string value, int offset = 0)
 		{
 			Name = name;
 			Value = value;
+			Offset = offset;
 		}
 
 		public Enum<AttributeName> Name { get; }
 
 		public string Value { get; }
+
+		/// <summary>Offset of the value in the attribute text (after the '|') it was read from</summary>
+		public int Offset { get; }
 
 		public override string ToString()
 		{
@@ -52,13 +56,14 @@ namespace Paratext.Data
 		/// </summary>
 		internal static NamedAttribute[] Parse(string text, string defaultAttribute)
 		{
+			int lead = text.Length - text.TrimStart().Length;
 			text = text.Trim();
 			if (text.Length == 0)
 				return new NamedAttribute[0];
 			if (!text.Contains("="))
 			{
 				return string.IsNullOrEmpty(defaultAttribute) ? null :
-					new[] { new NamedAttribute(defaultAttribute, text) };
+					new[] { new NamedAttribute(new Enum<AttributeName>(defaultAttribute), text, lead) };
 			}
 
 			var result = new List<NamedAttribute>();
@@ -67,7 +72,8 @@ namespace Paratext.Data
 			{
 				if (text.Substring(pos, match.Index - pos).Trim().Length > 0)
 					return null;
-				result.Add(new NamedAttribute(match.Groups[1].Value, match.Groups[2].Value));
+				result.Add(new NamedAttribute(new Enum<AttributeName>(match.Groups[1].Value), match.Groups[2].Value,
+					lead + match.Groups[2].Index));
 				pos = match.Index + match.Length;
 			}
 			return text.Substring(pos).Trim().Length > 0 ? null : result.ToArray();

@@ -16,6 +16,9 @@ namespace Paratext.Data
 		private readonly Dictionary<string, int> tagIndexes = new Dictionary<string, int>();
 		private readonly Dictionary<string, ScrTag> unknownTags = new Dictionary<string, ScrTag>();
 
+		/// <summary>Paragraph styles that go on with the paragraph before them (further lines of poetry or a list)</summary>
+		public static readonly Regex followOnParagraphStylesRegex = new Regex(@"^(q\d*|qm\d*|li\d*|lim\d*|ph\d*|pi\d*|nb|b)$", RegexOptions.Compiled);
+
 		private static readonly Regex rangeMarkerRegex = new Regex(@"^(.*?)(\d+)(-\d+)?$", RegexOptions.Compiled);
 
 		public ScrStylesheet(string fileName)
@@ -111,6 +114,37 @@ namespace Paratext.Data
 		public bool HasTag(string marker)
 		{
 			return GetTag(marker).StyleType != ScrStyleType.Unknown;
+		}
+
+		/// <summary>
+		/// The style of character styles nested in one another ("xt", "nd"): a character style named by joining their
+		/// markers with 'X' ("xtXnd"), with the formatting of the outer style and what the inner ones change.
+		/// </summary>
+		public ScrTag NestedStyle(string[] markers)
+		{
+			string name = string.Join("X", markers);
+			var nested = new ScrTag(name)
+			{
+				Endmarker = name + "*",
+				StyleType = ScrStyleType.Character,
+				Name = name + " - " + string.Join(" + ", markers)
+			};
+			foreach (string marker in markers)
+			{
+				ScrTag tag = GetTag(marker);
+				nested.TextType = tag.TextType;
+				nested.TextProperties |= tag.TextProperties;
+				nested.RawFontname = tag.RawFontname ?? nested.RawFontname;
+				nested.RawFontSize = tag.RawFontSize ?? nested.RawFontSize;
+				nested.RawBold = tag.RawBold ?? nested.RawBold;
+				nested.RawItalic = tag.RawItalic ?? nested.RawItalic;
+				nested.RawUnderline = tag.RawUnderline ?? nested.RawUnderline;
+				nested.RawSuperscript = tag.RawSuperscript ?? nested.RawSuperscript;
+				nested.RawSubscript = tag.RawSubscript ?? nested.RawSubscript;
+				nested.RawSmallCaps = tag.RawSmallCaps ?? nested.RawSmallCaps;
+				nested.RawColor = tag.RawColor ?? nested.RawColor;
+			}
+			return nested;
 		}
 
 		private List<string> Load(string fileName)

@@ -94,7 +94,6 @@ namespace Paratext.Data
 		{
 			Marker = marker;
 			Name = marker;
-			FontSize = 12;
 		}
 
 		public string Marker { get; set; }
@@ -103,7 +102,6 @@ namespace Paratext.Data
 		public string Description { get; set; } = "";
 		public string LocalizedName => Name;
 		public ScrStyleType StyleType { get; set; }
-		public ScrTextType TextType { get; set; }
 		public ScrTextProperties TextProperties { get; set; }
 		public int Rank { get; set; }
 		public string XMLTag { get; set; } = "";
@@ -135,28 +133,62 @@ namespace Paratext.Data
 			}
 		}
 
-		public string Fontname { get; set; } = "";
-		public int FontSize { get; set; }
-		public bool Bold { get; set; }
-		public bool Italic { get; set; }
-		public bool Underline { get; set; }
-		public bool Superscript { get; set; }
-		public bool Subscript { get; set; }
-		public bool SmallCaps { get; set; }
+		// Formatting as the style sheet gives it: null where it gives nothing
+		public string RawFontname { get; set; }
+		public int? RawFontSize { get; set; }
+		public bool? RawBold { get; set; }
+		public bool? RawItalic { get; set; }
+		public bool? RawUnderline { get; set; }
+		public bool? RawSuperscript { get; set; }
+		public bool? RawSubscript { get; set; }
+		public bool? RawSmallCaps { get; set; }
+		/// <summary>The colour as written in the style sheet (0xBBGGRR), or null when it gives none</summary>
+		public int? RawColor { get; set; }
+		public ScrJustificationType? RawJustificationType { get; set; }
+		public int? RawSpaceBefore { get; set; }
+		public int? RawSpaceAfter { get; set; }
+		public int? RawLeftMargin { get; set; }
+		public int? RawRightMargin { get; set; }
+		public int? RawFirstLineIndent { get; set; }
+		public int? RawLineSpacing { get; set; }
+		public ScrTextType? RawTextType { get; set; }
+
+		public ScrTextType TextType
+		{
+			get => RawTextType ?? ScrTextType.Other;
+			set => RawTextType = value;
+		}
+
+		public string Fontname { get => RawFontname ?? ""; set => RawFontname = value; }
+		public int FontSize { get => RawFontSize ?? 12; set => RawFontSize = value; }
+		public bool Bold { get => RawBold ?? false; set => RawBold = value; }
+		public bool Italic { get => RawItalic ?? false; set => RawItalic = value; }
+		public bool Underline { get => RawUnderline ?? false; set => RawUnderline = value; }
+		public bool Superscript { get => RawSuperscript ?? false; set => RawSuperscript = value; }
+		public bool Subscript { get => RawSubscript ?? false; set => RawSubscript = value; }
+		public bool SmallCaps { get => RawSmallCaps ?? false; set => RawSmallCaps = value; }
 		public bool Regular { get; set; }
-		public ScrTagColor Color { get; set; }
-		/// <summary>The colour as written in the style sheet, or null when it gives none</summary>
-		public string RawColor { get; set; }
-		public ScrJustificationType JustificationType { get; set; }
+
+		public ScrTagColor Color
+		{
+			get
+			{
+				// A style sheet colour is 0xBBGGRR
+				int bgr = RawColor ?? 0;
+				return new ScrTagColor(((bgr & 0xFF) << 16) | (bgr & 0xFF00) | ((bgr >> 16) & 0xFF));
+			}
+		}
+
+		public ScrJustificationType JustificationType { get => RawJustificationType ?? ScrJustificationType.Left; set => RawJustificationType = value; }
 		/// <summary>Space before and after the paragraph, in points</summary>
-		public int SpaceBefore { get; set; }
-		public int SpaceAfter { get; set; }
+		public int SpaceBefore { get => RawSpaceBefore ?? 0; set => RawSpaceBefore = value; }
+		public int SpaceAfter { get => RawSpaceAfter ?? 0; set => RawSpaceAfter = value; }
 		/// <summary>Margins and indent, in thousandths of an inch</summary>
-		public int LeftMargin { get; set; }
-		public int RightMargin { get; set; }
-		public int FirstLineIndent { get; set; }
+		public int LeftMargin { get => RawLeftMargin ?? 0; set => RawLeftMargin = value; }
+		public int RightMargin { get => RawRightMargin ?? 0; set => RawRightMargin = value; }
+		public int FirstLineIndent { get => RawFirstLineIndent ?? 0; set => RawFirstLineIndent = value; }
 		/// <summary>0 single, 1 one and a half, 2 double</summary>
-		public int LineSpacing { get; set; }
+		public int LineSpacing { get => RawLineSpacing ?? 0; set => RawLineSpacing = value; }
 
 		/// <summary>Whether the marker belongs to the basic marker set (shown first in marker lists)</summary>
 		public bool IsBasic => (TextProperties & ScrTextProperties.publishable) != 0 && Rank > 0;
@@ -221,18 +253,17 @@ namespace Paratext.Data
 					Bold = Italic = Superscript = false;
 					return true;
 				case "color":
-					RawColor = value;
 					if (value.StartsWith("#"))
 					{
+						// #RRGGBB
 						if (!int.TryParse(value.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out int rgb))
 							return false;
-						Color = new ScrTagColor(rgb);
+						RawColor = ((rgb & 0xFF) << 16) | (rgb & 0xFF00) | ((rgb >> 16) & 0xFF);
 						return true;
 					}
 					if (!int.TryParse(value, out int bgr))
 						return false;
-					// A decimal colour of a style sheet is 0xBBGGRR
-					Color = new ScrTagColor(((bgr & 0xFF) << 16) | (bgr & 0xFF00) | ((bgr >> 16) & 0xFF));
+					RawColor = bgr;
 					return true;
 				case "justification":
 					if (value.Equals("Centre", StringComparison.OrdinalIgnoreCase))
@@ -265,6 +296,42 @@ namespace Paratext.Data
 				return false;
 			set((int)Math.Round(v * 1000));
 			return true;
+		}
+
+		/// <summary>
+		/// The entry of the marker as a style sheet writes it
+		/// </summary>
+		public string AsString()
+		{
+			var lines = new List<string> { "\\Marker " + Marker, "\\Name " + Name };
+			if (Endmarker.Length > 0)
+				lines.Add("\\Endmarker " + Endmarker);
+			if (OccursUnder.Length > 0)
+				lines.Add("\\OccursUnder " + OccursUnder);
+			if (StyleType != ScrStyleType.Unknown)
+				lines.Add("\\StyleType " + StyleType);
+			lines.Add("\\TextType " + TextType);
+			if (TextProperties != ScrTextProperties.None)
+				lines.Add("\\TextProperties " + TextProperties.ToString().Replace(",", ""));
+			if (RawFontname != null)
+				lines.Add("\\Fontname " + RawFontname);
+			if (RawFontSize != null)
+				lines.Add("\\FontSize " + RawFontSize);
+			if (RawBold == true)
+				lines.Add("\\Bold");
+			if (RawItalic == true)
+				lines.Add("\\Italic");
+			if (RawUnderline == true)
+				lines.Add("\\Underline");
+			if (RawSuperscript == true)
+				lines.Add("\\Superscript");
+			if (RawSubscript == true)
+				lines.Add("\\Subscript");
+			if (RawSmallCaps == true)
+				lines.Add("\\Smallcaps");
+			if (RawColor != null)
+				lines.Add("\\Color " + RawColor);
+			return string.Join("\r\n", lines);
 		}
 
 		public override string ToString()

@@ -59,6 +59,15 @@ namespace Paratext.Data
 			return GetAttribute(Attributes, name);
 		}
 
+		/// <summary>
+		/// Offset of the value of the named attribute from the '|' that starts the attributes, or -1
+		/// </summary>
+		public int GetAttributeOffset(Enum<AttributeName> name)
+		{
+			NamedAttribute attribute = Attributes?.FirstOrDefault(a => a.Name == name);
+			return attribute == null ? -1 : attribute.Offset + 1;
+		}
+
 		public string ToAttributeString()
 		{
 			return HasAttributes ? NamedAttribute.ToAttributeString(Attributes) : Text ?? "";
@@ -148,12 +157,6 @@ namespace Paratext.Data
 					// No trailing space before a line break
 					while (sb.Length > 0 && sb[sb.Length - 1] == ' ')
 						sb.Length--;
-				}
-				else if (token.Type == UsfmTokenType.Text && sb.Length > 0 && sb[sb.Length - 1] == ' ' &&
-					token.Text != null && token.Text.StartsWith(" "))
-				{
-					// The separator after a marker is already written
-					usfm = usfm.Substring(1);
 				}
 				sb.Append(usfm);
 			}
@@ -291,9 +294,9 @@ namespace Paratext.Data
 			{
 				text = RegularizeSpaces(text);
 				UsfmToken last = tokens.Count > 0 ? tokens[tokens.Count - 1] : null;
-				// No leading space at the start of the text or after a line-starting marker
-				if (last == null || last.Type == UsfmTokenType.Book || last.Type == UsfmTokenType.Chapter ||
-					last.Type == UsfmTokenType.Paragraph)
+				// No leading space at the start of the text or after the space that ends a marker
+				if (last == null || last.Type != UsfmTokenType.Text && last.Type != UsfmTokenType.End &&
+					last.Type != UsfmTokenType.Attribute && last.Type != UsfmTokenType.MilestoneEnd)
 					text = text.TrimStart(' ');
 			}
 			if (text.Length > 0)
