@@ -16,7 +16,6 @@ namespace SIL.Scripture
 		public enum ValidStatusType
 		{
 			Valid,
-			UnknownVersification,
 			OutOfRange,
 			VerseOutOfOrder,
 			VerseRepeated
@@ -220,6 +219,7 @@ namespace SIL.Scripture
 					return verseNum == 0 && verse == null ? ValidStatusType.Valid : ValidStatusType.OutOfRange;
 				int lastVerse = limited ? vers.GetLastVerse(bookNum, chapterNum) : short.MaxValue;
 				int previous = -1;
+				string previousSegment = "";
 				foreach (string part in Verse.Split(verseSequenceIndicator))
 				{
 					string[] ends = part.Split(verseRangeSeparator);
@@ -230,11 +230,13 @@ namespace SIL.Scripture
 						int num = LeadingNumber(end, out string segment);
 						if (num < 0 || num > lastVerse || (segment.Length > 0 && !segment.All(char.IsLetter)))
 							return ValidStatusType.OutOfRange;
-						if (num == previous)
+						// Segments of one verse may follow each other ("1a,1b"), in order.
+						if (num == previous && segment == previousSegment)
 							return ValidStatusType.VerseRepeated;
-						if (num < previous)
+						if (num < previous || (num == previous && string.CompareOrdinal(segment, previousSegment) < 0))
 							return ValidStatusType.VerseOutOfOrder;
 						previous = num;
+						previousSegment = segment;
 					}
 				}
 				return ValidStatusType.Valid;
@@ -246,8 +248,8 @@ namespace SIL.Scripture
 
 		#region Parsing and printing
 		/// <summary>
-		/// Sets this reference from text such as "GEN 1:1", "MAT 5:3-7" or "ROM 2:1a". A trailing "/N" names the
-		/// versification by its type number. Throws VerseRefException if the text is not a reference.
+		/// Sets this reference from text such as "GEN 1:1", "MAT 5:3-7" or "ROM 2:1a" (the book id in any case).
+		/// Throws VerseRefException if the text is not a reference.
 		/// </summary>
 		public void Parse(string verseStr)
 		{
@@ -274,16 +276,6 @@ namespace SIL.Scripture
 			if (string.IsNullOrWhiteSpace(str))
 				return false;
 			str = str.Trim();
-			ScrVers vers = vref.versification;
-			int slash = str.LastIndexOf('/');
-			if (slash >= 0)
-			{
-				if (!int.TryParse(str.Substring(slash + 1), out int type) || type <= 0 ||
-					!Enum.IsDefined(typeof(ScrVersType), type))
-					return false;
-				vers = new ScrVers((ScrVersType)type);
-				str = str.Substring(0, slash).TrimEnd();
-			}
 			int space = str.IndexOf(' ');
 			int colon = str.IndexOf(':');
 			if (space <= 0 || colon < space)
@@ -298,7 +290,6 @@ namespace SIL.Scripture
 			vref.bookNum = (short)bookNum;
 			vref.chapterNum = chapter;
 			vref.Verse = verseText;
-			vref.versification = vers;
 			return vref.verseNum >= 0;
 		}
 
@@ -306,12 +297,6 @@ namespace SIL.Scripture
 		public override string ToString()
 		{
 			return Book + " " + Chapter + ":" + Verse;
-		}
-
-		/// <summary>The reference as text with the versification type number after it, e.g. "GEN 31:55/4"</summary>
-		public string ToStringWithVersification()
-		{
-			return ToString() + "/" + (int)(versification?.Type ?? ScrVersType.Unknown);
 		}
 
 		/// <summary>The segment of the verse, e.g. "a" for "1a" ("" for none)</summary>
@@ -397,24 +382,6 @@ namespace SIL.Scripture
 						one.verse = num + lastSegment;
 					yield return one;
 				}
-			}
-		}
-
-		/// <summary>
-		/// The ranges and single verses of the reference, e.g. "1-3,5" gives "1-3" and "5"
-		/// </summary>
-		public IEnumerable<VerseRef> GetRanges()
-		{
-			if (verse == null)
-			{
-				yield return this;
-				yield break;
-			}
-			foreach (string part in verse.Split(verseSequenceIndicator))
-			{
-				VerseRef range = this;
-				range.Verse = part;
-				yield return range;
 			}
 		}
 
