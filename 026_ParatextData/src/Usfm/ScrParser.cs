@@ -101,30 +101,62 @@ namespace Paratext.Data
 		/// <param name="allowBridges">a verse inside a bridge (\v 3-4) is found in it</param>
 		public VerseTokens GetVerseTokens(List<UsfmToken> tokens, VerseRef verseRef, bool allowBridges)
 		{
-			var state = new UsfmParserState(scrText.ScrStylesheet(verseRef.BookNum), new VerseRef(verseRef.BookNum, 1, 0, verseRef.Versification));
+			return Verses(tokens, verseRef).FirstOrDefault(v => v.VerseRef.ChapterNum == verseRef.ChapterNum &&
+				(allowBridges ? v.VerseRef.AllVerses().Any(r => r.VerseNum == verseRef.VerseNum) : v.VerseRef.Verse == verseRef.Verse));
+		}
+
+		/// <summary>
+		/// The verses among the tokens from one reference to another
+		/// </summary>
+		/// <param name="tokens">the tokens</param>
+		/// <param name="startRef">the first verse</param>
+		/// <param name="endRef">the last verse</param>
+		/// <param name="allowBridges">a bridge is taken when any of its verses is in the range (otherwise all of them must be)</param>
+		public IEnumerable<VerseTokens> GetVerseTokensList(List<UsfmToken> tokens, VerseRef startRef, VerseRef endRef, bool allowBridges)
+		{
+			foreach (VerseTokens verse in Verses(tokens, startRef))
+			{
+				IEnumerable<bool> inRange = verse.VerseRef.AllVerses().Select(v =>
+					v.ChapterNum * 1000 + v.VerseNum >= startRef.ChapterNum * 1000 + startRef.VerseNum &&
+					v.ChapterNum * 1000 + v.VerseNum <= endRef.ChapterNum * 1000 + endRef.VerseNum);
+				if (allowBridges ? inRange.Any(b => b) : inRange.All(b => b))
+					yield return verse;
+			}
+		}
+
+		/// <summary>
+		/// The USFM of a verse with all its segments (3a, 3b ...)
+		/// </summary>
+		public string GetVerseTextAllSegments(VerseRef verseRef)
+		{
+			return string.Join(" ", Verses(GetUsfmTokens(verseRef, false, false), verseRef)
+				.Where(v => v.VerseRef.ChapterNum == verseRef.ChapterNum && v.VerseRef.VerseNum == verseRef.VerseNum)
+				.Select(v => UsfmToken.Join(v.Tokens, false).Trim()));
+		}
+
+		/// <summary>
+		/// The tokens split into verses (what precedes the first verse of a chapter is its verse 0)
+		/// </summary>
+		private IEnumerable<VerseTokens> Verses(List<UsfmToken> tokens, VerseRef verseRef)
+		{
+			var state = new UsfmParserState(scrText.ScrStylesheet(verseRef.BookNum),
+				new VerseRef(verseRef.BookNum, verseRef.ChapterNum > 0 ? verseRef.ChapterNum : 1, 0, verseRef.Versification));
 			var parser = new UsfmParser(state.ScrStylesheet, tokens, state);
-			var result = new List<UsfmToken>();
-			bool found = false;
+			VerseTokens current = null;
 			while (parser.ProcessToken())
 			{
 				UsfmToken token = parser.Token;
-				if (token.Type == UsfmTokenType.Chapter && found && state.VerseRef.ChapterNum != verseRef.ChapterNum)
-					break;
-				if (token.Type == UsfmTokenType.Verse)
+				if (current == null || token.Type == UsfmTokenType.Verse || token.Type == UsfmTokenType.Chapter &&
+					state.VerseRef.ChapterNum != current.VerseRef.ChapterNum)
 				{
-					bool match = allowBridges ? state.VerseRef.AllVerses().Any(v => v.VerseNum == verseRef.VerseNum) :
-						state.VerseRef.Verse == verseRef.Verse;
-					if (found && !match)
-						break;
-					found = match && state.VerseRef.ChapterNum == verseRef.ChapterNum;
+					if (current != null)
+						yield return current;
+					current = new VerseTokens(state.VerseRef);
 				}
-				else if (!found && verseRef.VerseNum == 0 && state.VerseRef.ChapterNum == verseRef.ChapterNum &&
-					state.VerseRef.VerseNum == 0)
-					found = true;
-				if (found)
-					result.Add(token);
+				current.Tokens.Add(token);
 			}
-			return found ? new VerseTokens(verseRef, result) : null;
+			if (current != null)
+				yield return current;
 		}
 
 		/// <summary>

@@ -158,6 +158,11 @@ namespace Paratext.Data
 					while (sb.Length > 0 && sb[sb.Length - 1] == ' ')
 						sb.Length--;
 				}
+				else if (token.StartsLine && sb.Length > 0 && !char.IsWhiteSpace(sb[sb.Length - 1]))
+				{
+					// A space stands for the line break
+					sb.Append(' ');
+				}
 				sb.Append(usfm);
 			}
 			return sb.ToString();
