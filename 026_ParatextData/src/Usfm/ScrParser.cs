@@ -135,6 +135,104 @@ namespace Paratext.Data
 		}
 
 		/// <summary>
+		/// The USFM of the verses of the chapter of the reference (or of its book)
+		/// </summary>
+		/// <param name="verseRef">the chapter</param>
+		/// <param name="singleChapter">only the chapter (otherwise the whole book)</param>
+		/// <param name="doMapIn">the reference is in its own versification; map it into the project's</param>
+		/// <param name="preserveWhitespace">keep the line breaks and spaces of the text</param>
+		public IEnumerable<VerseUsfm> VerseUsfm(VerseRef verseRef, bool singleChapter = true, bool doMapIn = false,
+			bool preserveWhitespace = false)
+		{
+			if (doMapIn && verseRef.Versification != null && verseRef.Versification != scrText.Settings.Versification)
+			{
+				verseRef = verseRef.Clone();
+				verseRef.ChangeVersification(scrText.Settings.Versification);
+			}
+			string usfm = scrText.GetText(verseRef, singleChapter);
+			List<UsfmToken> tokens = UsfmToken.Tokenize(scrText.ScrStylesheet(verseRef.BookNum), usfm, preserveWhitespace);
+			return Verses(tokens, singleChapter ? verseRef : new VerseRef(verseRef.BookNum, 1, 0, verseRef.Versification))
+				.Select(v => new VerseUsfm(v.VerseRef, UsfmToken.Join(v.Tokens, true)));
+		}
+
+		/// <summary>
+		/// The verses of the book after the reference, in order
+		/// </summary>
+		public IEnumerable<VerseUsfm> VerseUsfmAfter(VerseRef verseRef)
+		{
+			return BookVerses(verseRef).Where(v => v.VerseRef.VerseNum > 0 && Position(v.VerseRef, true) > Position(verseRef, true));
+		}
+
+		/// <summary>
+		/// The verses of the book before the reference, nearest first
+		/// </summary>
+		public IEnumerable<VerseUsfm> VerseUsfmBefore(VerseRef verseRef)
+		{
+			return BookVerses(verseRef).Where(v => v.VerseRef.VerseNum > 0 && Position(v.VerseRef, false) < Position(verseRef, false))
+				.Reverse();
+		}
+
+		/// <summary>
+		/// The USFM of a verse, or null when the text has no such verse
+		/// </summary>
+		/// <param name="verseRef">the verse</param>
+		/// <param name="valid">the verse must stand as given (otherwise a bridge or segment holding it is taken)</param>
+		public VerseUsfm GetVerseUsfm(VerseRef verseRef, bool valid = true)
+		{
+			VerseTokens verse = GetVerseTokens(GetUsfmTokens(verseRef, false, false), verseRef, !valid);
+			return verse == null ? null : new VerseUsfm(verse.VerseRef, UsfmToken.Join(verse.Tokens, true));
+		}
+
+		/// <summary>
+		/// The USFM of a verse on one line (empty when it is not there)
+		/// </summary>
+		public string GetVerseUsfmText(VerseRef verseRef) => GetVerseText(verseRef);
+
+		/// <summary>
+		/// The plain text of each verse of a book or chapter
+		/// </summary>
+		/// <param name="bookNum">the book</param>
+		/// <param name="chapterNum">the chapter (0: all)</param>
+		/// <param name="verseTextOnly">only verse text (no headings, notes or other text)</param>
+		public IEnumerable<VerseText> VerseText(int bookNum, int chapterNum = 0, bool verseTextOnly = true)
+		{
+			List<UsfmToken> tokens = GetUsfmTokens(new VerseRef(bookNum, chapterNum, 0, scrText.Settings.Versification));
+			var state = new UsfmParserState(scrText.ScrStylesheet(bookNum),
+				new VerseRef(bookNum, chapterNum > 0 ? chapterNum : 1, 0, scrText.Settings.Versification));
+			var parser = new UsfmParser(state.ScrStylesheet, tokens, state);
+			var text = new System.Text.StringBuilder();
+			VerseRef current = state.VerseRef;
+			while (parser.ProcessToken())
+			{
+				if (parser.Token.Type == UsfmTokenType.Verse || parser.Token.Type == UsfmTokenType.Chapter)
+				{
+					if (text.Length > 0)
+						yield return new VerseText(current, text.ToString().Trim());
+					text.Clear();
+					current = state.VerseRef;
+				}
+				else if (parser.Token.Type == UsfmTokenType.Text && (verseTextOnly ? state.IsVerseText : state.IsPublishable))
+					text.Append(parser.Token.Text);
+			}
+			if (text.Length > 0)
+				yield return new VerseText(current, text.ToString().Trim());
+		}
+
+		private IEnumerable<VerseUsfm> BookVerses(VerseRef verseRef)
+		{
+			return Verses(GetUsfmTokens(verseRef.BookNum), new VerseRef(verseRef.BookNum, 1, 0, verseRef.Versification))
+				.Select(v => new VerseUsfm(v.VerseRef, UsfmToken.Join(v.Tokens, true)));
+		}
+
+		/// <summary>Where a verse (its first or last verse, for a bridge) stands in its book</summary>
+		private static int Position(VerseRef verseRef, bool last)
+		{
+			IEnumerable<VerseRef> verses = verseRef.AllVerses();
+			VerseRef v = last ? verses.Last() : verses.First();
+			return v.ChapterNum * 1000 + v.VerseNum;
+		}
+
+		/// <summary>
 		/// The tokens split into verses (what precedes the first verse of a chapter is its verse 0)
 		/// </summary>
 		private IEnumerable<VerseTokens> Verses(List<UsfmToken> tokens, VerseRef verseRef)
