@@ -31,9 +31,14 @@ namespace Paratext.Data
 		}
 
 		public int BookNum { get; }
+		public string BookCode => Canon.BookNumberToId(BookNum);
 		public string Abbreviation { get; set; } = "";
 		public string ShortName { get; set; } = "";
 		public string LongName { get; set; } = "";
+
+		public bool AbbreviationSet => Abbreviation.Length > 0;
+		public bool ShortNameSet => ShortName.Length > 0;
+		public bool LongNameSet => LongName.Length > 0;
 
 		public bool AnyNameSet => Abbreviation.Length > 0 || ShortName.Length > 0 || LongName.Length > 0;
 
@@ -132,6 +137,18 @@ namespace Paratext.Data
 		public bool SetShortName(int bookNum, string name) => SetName(bookNum, name, BookNameSource.ShortName);
 
 		public bool SetLongName(int bookNum, string name) => SetName(bookNum, name, BookNameSource.LongName);
+
+		/// <summary>
+		/// The name the book's own \toc line gives when it differs from the project's name, else null
+		/// </summary>
+		public string GetConflictingTocBookName(int bookNum, BookNameSource source)
+		{
+			string tocName = Pairs(UsfmToken.Tokenize(scrText, bookNum, scrText.GetText(bookNum)))
+				.Where(pair => pair[0].Type == UsfmTokenType.Paragraph && pair[0].Marker == tocMarkers[source] &&
+					pair[1].Type == UsfmTokenType.Text)
+				.Select(pair => pair[1].Text.Trim()).FirstOrDefault();
+			return !string.IsNullOrEmpty(tocName) && tocName != GetName(bookNum, source) ? tocName : null;
+		}
 
 		/// <summary>
 		/// Take the names from the \toc lines of the books present

@@ -130,6 +130,12 @@ namespace Paratext.Data
 			}
 		}
 
+		/// <summary>Length of the token's USFM</summary>
+		public int GetLength(bool addSpaces = true)
+		{
+			return ToUsfm(false, addSpaces).Length;
+		}
+
 		private bool StartsLine => Type == UsfmTokenType.Book || Type == UsfmTokenType.Chapter ||
 			Type == UsfmTokenType.Paragraph || Type == UsfmTokenType.Verse;
 
