@@ -51,6 +51,39 @@ namespace Paratext.Data
 
 		public int EndPosition => StartPosition + Length;
 
+		/// <summary>
+		/// Widen a selection to the whole words at its ends: word-forming characters just before it (not reaching into the
+		/// verse reference at the end of the text before) and just after it join the selection.
+		/// </summary>
+		/// <param name="cc">tells the word-forming characters</param>
+		/// <param name="before">length of the text before, updated</param>
+		/// <param name="beforeText">the text before, updated</param>
+		/// <param name="selection">the selection, updated</param>
+		/// <param name="after">the text after, updated</param>
+		/// <param name="verseReferenceLength">length of the end of the text before from its last \v (0: none)</param>
+		public static void ExpandToNearestWord(CharacterCategorizer cc, ref int before, ref string beforeText, ref string selection,
+			ref string after, int verseReferenceLength)
+		{
+			int lowerBound = verseReferenceLength > 0 ? beforeText.Length - verseReferenceLength : 0;
+			if (selection.Length == 0 || cc.IsWordFormingCharacter(selection[0]))
+			{
+				int start = beforeText.Length;
+				while (start > lowerBound && cc.IsWordFormingCharacter(beforeText[start - 1]))
+					start--;
+				selection = beforeText.Substring(start) + selection;
+				beforeText = beforeText.Substring(0, start);
+			}
+			if (selection.Length == 0 || cc.IsWordFormingCharacter(selection[selection.Length - 1]))
+			{
+				int end = 0;
+				while (end < after.Length && cc.IsWordFormingCharacter(after[end]))
+					end++;
+				selection += after.Substring(0, end);
+				after = after.Substring(end);
+			}
+			before = beforeText.Length;
+		}
+
 		public override string ToString()
 		{
 			return VerseRef + " @" + StartPosition + ": " + SelectedText;

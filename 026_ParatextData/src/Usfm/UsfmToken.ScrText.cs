@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -59,6 +60,47 @@ namespace Paratext.Data
 			if (result.Length > 0 && !result.EndsWith("\n"))
 				result += "\r\n";
 			return applyScrTextChanges ? result.Normalize(NormalizationForm.FormC) : result;
+		}
+
+		/// <summary>
+		/// The text in the older form of USFM that programs reading it (e.g. for printing) expect: milestones are left out,
+		/// a character style keeps only the value of its default attribute (\w word|lemma\w*), and with convertFigures a
+		/// figure lists its parts in order (\fig DESC|FILE|SIZE|LOC|COPY|CAPTION|REF\fig*).
+		/// </summary>
+		public static string ConvertToParatext7Format(ScrText scrText, int bookNum, string usfm, bool convertFigures)
+		{
+			ScrStylesheet scrStylesheet = scrText.ScrStylesheet(bookNum);
+			List<UsfmToken> tokens = Tokenize(scrStylesheet, usfm, true);
+			var result = new List<UsfmToken>();
+			for (int i = 0; i < tokens.Count; i++)
+			{
+				UsfmToken token = tokens[i];
+				if (token.Type == UsfmTokenType.Milestone || token.Type == UsfmTokenType.MilestoneEnd)
+					continue;
+				if (token.Type != UsfmTokenType.Attribute)
+				{
+					result.Add(token);
+					continue;
+				}
+				if (convertFigures && token.Marker == "fig")
+				{
+					// The caption is the text before the attributes
+					UsfmToken caption = result.Count > 0 && result[result.Count - 1].Type == UsfmTokenType.Text ? result[result.Count - 1] : null;
+					if (caption != null)
+						result.RemoveAt(result.Count - 1);
+					string figure = string.Join("|", GetAttribute(token.Attributes, AttributeName.AlternateDescription),
+						GetAttribute(token.Attributes, AttributeName.Source), GetAttribute(token.Attributes, AttributeName.Size),
+						GetAttribute(token.Attributes, AttributeName.Location), GetAttribute(token.Attributes, AttributeName.Copyright),
+						caption?.Text ?? "", GetAttribute(token.Attributes, AttributeName.Reference));
+					result.Add(new UsfmToken(UsfmTokenType.Text, null, figure));
+					continue;
+				}
+				string defaultAttribute = scrStylesheet.GetTag(token.Marker).DefaultAttribute;
+				NamedAttribute value = token.Attributes?.FirstOrDefault(a => a.Name.InternalValue == defaultAttribute);
+				if (value != null && result.Count > 0 && result[result.Count - 1].Type == UsfmTokenType.Text)
+					result[result.Count - 1] = new UsfmToken(UsfmTokenType.Text, null, result[result.Count - 1].Text + "|" + value.Value);
+			}
+			return Join(result, false);
 		}
 
 		/// <summary>
