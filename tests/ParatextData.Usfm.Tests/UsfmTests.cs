@@ -77,6 +77,13 @@ namespace ParatextData.Usfm.Tests
 			new UsfmParser(stylesheet, tokens, new VerseRef(40, 1, 0), sink).ProcessTokens();
 			Assert.That(sink.Events, Has.Member("char zz unknown"));
 			Assert.That(sink.Events, Has.Member("unmatched nd*"));
+
+			// An introduction paragraph may not follow a chapter
+			var context = new List<ScrTag>();
+			Assert.That(TagValidator.IsParagraphTagValid(context, stylesheet.GetTag("id"), true), Is.True);
+			Assert.That(TagValidator.IsParagraphTagValid(context, stylesheet.GetTag("ip"), true), Is.True);
+			Assert.That(TagValidator.IsParagraphTagValid(context, stylesheet.GetTag("c"), true), Is.True);
+			Assert.That(TagValidator.IsParagraphTagValid(context, stylesheet.GetTag("ip"), true), Is.False);
 		}
 
 		[Test]
