@@ -30,7 +30,7 @@ namespace Paratext.Data
 		/// <summary>
 		/// Update the state with tokens[index], the token after the last one given (or any other, which then restarts from it)
 		/// </summary>
-		public void UpdateState(List<UsfmToken> tokens, int index, bool preserveWhitespace)
+		public void UpdateState(List<UsfmToken> tokens, int index, bool preserveWhitespace = false)
 		{
 			if (parser == null || parserTokens != tokens)
 			{

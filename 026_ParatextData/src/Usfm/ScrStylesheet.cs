@@ -51,6 +51,9 @@ namespace Paratext.Data
 
 		public int TagCount => tags.Count;
 
+		/// <summary>The tag at an index of Tags</summary>
+		public ScrTag this[int index] => tags[index];
+
 		/// <summary>
 		/// The marker of a table cell spanning columns, e.g. "tc1" over 3 columns is "tc1-3".
 		/// </summary>

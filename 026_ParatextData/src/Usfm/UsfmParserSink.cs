@@ -16,13 +16,13 @@ namespace Paratext.Data
 
 		public virtual void Verse(UsfmParserState state, string number, string marker, string altNumber, string pubNumber) { }
 
-		public virtual void StartPara(UsfmParserState state, string marker, bool unknown, NamedAttribute[] namedAttributes) { }
+		public virtual void StartPara(UsfmParserState state, string marker, bool unknown, NamedAttribute[] namedAttributes = null) { }
 
 		public virtual void EndPara(UsfmParserState state, string marker) { }
 
-		public virtual void StartChar(UsfmParserState state, string markerWithoutPlus, bool closed, bool unknown, NamedAttribute[] namedAttributes) { }
+		public virtual void StartChar(UsfmParserState state, string markerWithoutPlus, bool closed, bool unknown = false, NamedAttribute[] namedAttributes = null) { }
 
-		public virtual void EndChar(UsfmParserState state, string marker, NamedAttribute[] attributes) { }
+		public virtual void EndChar(UsfmParserState state, string marker, NamedAttribute[] attributes = null) { }
 
 		public virtual void StartNote(UsfmParserState state, string marker, string caller, string category, bool closed) { }
 
