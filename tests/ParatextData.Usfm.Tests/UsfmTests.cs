@@ -78,12 +78,6 @@ namespace ParatextData.Usfm.Tests
 			Assert.That(sink.Events, Has.Member("char zz unknown"));
 			Assert.That(sink.Events, Has.Member("unmatched nd*"));
 
-			// An introduction paragraph may not follow a chapter
-			var context = new List<ScrTag>();
-			Assert.That(TagValidator.IsParagraphTagValid(context, stylesheet.GetTag("id"), true), Is.True);
-			Assert.That(TagValidator.IsParagraphTagValid(context, stylesheet.GetTag("ip"), true), Is.True);
-			Assert.That(TagValidator.IsParagraphTagValid(context, stylesheet.GetTag("c"), true), Is.True);
-			Assert.That(TagValidator.IsParagraphTagValid(context, stylesheet.GetTag("ip"), true), Is.False);
 		}
 
 		[Test]

@@ -121,7 +121,7 @@ namespace Paratext.Data
 		/// <summary>Names of the attributes (USFM 3) this marker takes; optional ones start with '?'</summary>
 		public string[] Attributes { get; set; }
 
-		/// <summary>The attribute a value without a name belongs to (the first required one)</summary>
+		/// <summary>The attribute a value without a name belongs to (the only required one; with none required, the first)</summary>
 		public string DefaultAttribute
 		{
 			get
@@ -204,7 +204,7 @@ namespace Paratext.Data
 				case "description": Description = value; return true;
 				case "endmarker": Endmarker = value; return true;
 				case "occursunder": OccursUnder = value; return true;
-				case "rank": return int.TryParse(value, out int rank) && (Rank = rank) == rank;
+				case "rank": return TryPoints(value, v => Rank = v);
 				case "xmltag": XMLTag = value; return true;
 				case "encoding": Encoding = value; return true;
 				case "notrepeatable": NotRepeatable = true; return true;
@@ -241,7 +241,7 @@ namespace Paratext.Data
 					TextProperties = props;
 					return true;
 				case "fontname": Fontname = value; return true;
-				case "fontsize": return int.TryParse(value, out int size) && (FontSize = size) == size;
+				case "fontsize": return TryPoints(value, v => FontSize = v);
 				case "bold": Bold = value != "-"; return true;
 				case "italic": Italic = value != "-"; return true;
 				case "underline": Underline = value != "-"; return true;
@@ -282,6 +282,7 @@ namespace Paratext.Data
 			}
 		}
 
+		/// <summary>A whole number (points, a rank)</summary>
 		private static bool TryPoints(string value, Action<int> set)
 		{
 			if (!int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int v))
