@@ -190,8 +190,9 @@ namespace Paratext.Data
 		/// <summary>0 single, 1 one and a half, 2 double</summary>
 		public int LineSpacing { get => RawLineSpacing ?? 0; set => RawLineSpacing = value; }
 
-		/// <summary>Whether the marker belongs to the basic marker set (shown first in marker lists)</summary>
-		public bool IsBasic => (TextProperties & ScrTextProperties.publishable) != 0 && Rank > 0;
+		/// <summary>Whether the marker is one of the basic ones of scripture text (shown first in marker lists): printed text
+		/// of titles, headings, verses and notes</summary>
+		public bool IsBasic => (TextProperties & ScrTextProperties.publishable) != 0 && TextType != ScrTextType.Other;
 
 		/// <summary>
 		/// Set one property from a line of a style sheet (\Key value). Returns false when the key or value is not understood.
