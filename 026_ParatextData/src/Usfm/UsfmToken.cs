@@ -90,6 +90,18 @@ namespace Paratext.Data
 		}
 
 		/// <summary>
+		/// The glosses of a ruby gloss attribute (gloss="a:b:c"): one for each base character, or one for the whole base text
+		/// </summary>
+		/// <param name="glossText">the value of the attribute</param>
+		/// <param name="htmlEncode">the glosses go into HTML</param>
+		public static string[] ParseRubyGlosses(string glossText, bool htmlEncode)
+		{
+			if (string.IsNullOrEmpty(glossText))
+				return new string[0];
+			return glossText.Split(':').Select(g => htmlEncode ? System.Net.WebUtility.HtmlEncode(g.Trim()) : g.Trim()).ToArray();
+		}
+
+		/// <summary>
 		/// Replace each run of whitespace by one space
 		/// </summary>
 		public static string RegularizeSpaces(string text)
