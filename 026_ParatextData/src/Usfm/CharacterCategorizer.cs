@@ -83,6 +83,9 @@ namespace Paratext.Data
 		/// <summary>Pattern that matches one word-medial punctuation mark</summary>
 		public string WordMedialRegex { get; }
 
+		/// <summary>The diacritics, as the inside of a regular expression character class</summary>
+		public string DiacriticCharacterRegex => @"\p{Mn}\p{Mc}\p{Me}";
+
 		/// <summary>Whether combining marks are written after the letter they belong to</summary>
 		public bool DiacriticsFollowBaseCharacters => true;
 
