@@ -83,6 +83,7 @@ namespace Paratext.Data
 		{
 			private readonly XmlWriter writer;
 			private bool inBook;
+			private bool inCategory;
 			private string bookCode;
 			private string openChapter;
 			private string openVerse;
@@ -163,6 +164,12 @@ namespace Paratext.Data
 			public override void StartChar(UsfmParserState state, string markerWithoutPlus, bool closed, bool unknown, NamedAttribute[] namedAttributes)
 			{
 				CloseBookElement();
+				// A category is written as an attribute of its note or sidebar
+				if (markerWithoutPlus == "cat")
+				{
+					inCategory = true;
+					return;
+				}
 				if (markerWithoutPlus == "fig")
 				{
 					writer.WriteStartElement("figure");
@@ -183,6 +190,11 @@ namespace Paratext.Data
 
 			public override void EndChar(UsfmParserState state, string marker, NamedAttribute[] attributes)
 			{
+				if (inCategory)
+				{
+					inCategory = false;
+					return;
+				}
 				writer.WriteEndElement();
 			}
 
@@ -265,10 +277,8 @@ namespace Paratext.Data
 
 			public override void Text(UsfmParserState state, string text)
 			{
-				// A category is written as an attribute of its note or sidebar
-				if (state.CharTag?.Marker == "cat")
-					return;
-				writer.WriteString(text);
+				if (!inCategory)
+					writer.WriteString(text);
 			}
 
 			public override void OptBreak(UsfmParserState state)
