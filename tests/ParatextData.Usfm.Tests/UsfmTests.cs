@@ -77,6 +77,7 @@ namespace ParatextData.Usfm.Tests
 			new UsfmParser(stylesheet, tokens, new VerseRef(40, 1, 0), sink).ProcessTokens();
 			Assert.That(sink.Events, Has.Member("char zz unknown"));
 			Assert.That(sink.Events, Has.Member("unmatched nd*"));
+
 		}
 
 		[Test]

@@ -59,6 +59,15 @@ namespace Paratext.Data
 			return GetAttribute(Attributes, name);
 		}
 
+		/// <summary>
+		/// Offset of the value of the named attribute from the '|' that starts the attributes, or -1
+		/// </summary>
+		public int GetAttributeOffset(Enum<AttributeName> name)
+		{
+			NamedAttribute attribute = Attributes?.FirstOrDefault(a => a.Name == name);
+			return attribute == null ? -1 : attribute.Offset + 1;
+		}
+
 		public string ToAttributeString()
 		{
 			return HasAttributes ? NamedAttribute.ToAttributeString(Attributes) : Text ?? "";
@@ -78,6 +87,18 @@ namespace Paratext.Data
 		public UsfmToken Clone()
 		{
 			return (UsfmToken)MemberwiseClone();
+		}
+
+		/// <summary>
+		/// The glosses of a ruby gloss attribute (gloss="a:b:c"): one for each base character, or one for the whole base text
+		/// </summary>
+		/// <param name="glossText">the value of the attribute</param>
+		/// <param name="htmlEncode">the glosses go into HTML</param>
+		public static string[] ParseRubyGlosses(string glossText, bool htmlEncode)
+		{
+			if (string.IsNullOrEmpty(glossText))
+				return new string[0];
+			return glossText.Split(':').Select(g => htmlEncode ? System.Net.WebUtility.HtmlEncode(g.Trim()) : g.Trim()).ToArray();
 		}
 
 		/// <summary>
@@ -121,6 +142,12 @@ namespace Paratext.Data
 			}
 		}
 
+		/// <summary>Length of the token's USFM</summary>
+		public int GetLength(bool addSpaces = true)
+		{
+			return ToUsfm(false, addSpaces).Length;
+		}
+
 		private bool StartsLine => Type == UsfmTokenType.Book || Type == UsfmTokenType.Chapter ||
 			Type == UsfmTokenType.Paragraph || Type == UsfmTokenType.Verse;
 
@@ -149,11 +176,10 @@ namespace Paratext.Data
 					while (sb.Length > 0 && sb[sb.Length - 1] == ' ')
 						sb.Length--;
 				}
-				else if (token.Type == UsfmTokenType.Text && sb.Length > 0 && sb[sb.Length - 1] == ' ' &&
-					token.Text != null && token.Text.StartsWith(" "))
+				else if (token.StartsLine && sb.Length > 0 && !char.IsWhiteSpace(sb[sb.Length - 1]))
 				{
-					// The separator after a marker is already written
-					usfm = usfm.Substring(1);
+					// A space stands for the line break
+					sb.Append(' ');
 				}
 				sb.Append(usfm);
 			}
@@ -291,9 +317,9 @@ namespace Paratext.Data
 			{
 				text = RegularizeSpaces(text);
 				UsfmToken last = tokens.Count > 0 ? tokens[tokens.Count - 1] : null;
-				// No leading space at the start of the text or after a line-starting marker
-				if (last == null || last.Type == UsfmTokenType.Book || last.Type == UsfmTokenType.Chapter ||
-					last.Type == UsfmTokenType.Paragraph)
+				// No leading space at the start of the text or after the space that ends a marker
+				if (last == null || last.Type != UsfmTokenType.Text && last.Type != UsfmTokenType.End &&
+					last.Type != UsfmTokenType.Attribute && last.Type != UsfmTokenType.MilestoneEnd)
 					text = text.TrimStart(' ');
 			}
 			if (text.Length > 0)
