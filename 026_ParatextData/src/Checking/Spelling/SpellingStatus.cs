@@ -1,0 +1,27 @@
+namespace Paratext.Data.Checking.Spelling
+{
+	/// <summary>
+	/// Spelling status of one word: whether it is spelled correctly, the case it is spelled in when correct
+	/// (e.g. a name), and its correction when not.
+	/// </summary>
+	public class SpellingStatus
+	{
+		public SpellingStatus(string word, SpellingStates state, string specificCase = null, string correction = null)
+		{
+			Word = word;
+			State = state;
+			SpecificCase = specificCase;
+			Correction = correction;
+		}
+
+		public string Word { get; }
+
+		public SpellingStates State { get; }
+
+		/// <summary>The word as it is spelled when correct (e.g. "Abraham" for "abraham"), or null</summary>
+		public string SpecificCase { get; }
+
+		/// <summary>The correct spelling of an incorrect word, or null</summary>
+		public string Correction { get; }
+	}
+}
