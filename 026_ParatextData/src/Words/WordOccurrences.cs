@@ -27,6 +27,10 @@ namespace Paratext.Data.Words
 		/// <summary>The verse of each occurrence, in the order they were added</summary>
 		public IEnumerable<VerseRef> Verses => occurrences.Select(o => o.Key);
 
+		/// <summary>Each verse the word occurs in, with the number of times it occurs there</summary>
+		public IEnumerable<KeyValuePair<VerseRef, int>> AllVerseCounts =>
+			occurrences.GroupBy(o => o.Key).Select(g => new KeyValuePair<VerseRef, int>(g.Key, g.Count()));
+
 		/// <summary>The forms the word is written in</summary>
 		public IEnumerable<string> CaseForms => occurrences.Select(o => o.Value).Distinct();
 

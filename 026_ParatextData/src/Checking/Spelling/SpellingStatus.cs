@@ -1,3 +1,6 @@
+using System.Linq;
+using Paratext.Data.Words;
+
 namespace Paratext.Data.Checking.Spelling
 {
 	/// <summary>
@@ -23,5 +26,18 @@ namespace Paratext.Data.Checking.Spelling
 
 		/// <summary>The correct spelling of an incorrect word, or null</summary>
 		public string Correction { get; }
+
+		/// <summary>
+		/// True when the word's status is only about its case (it is correct in the case given as its specific case, or
+		/// as the correction of an incorrect word) and every occurrence is written in that case (or in capitals)
+		/// </summary>
+		public bool IsCorrectCase(WordOccurrences occurrences, CharacterCategorizer categorizer)
+		{
+			string correctCase = State == SpellingStates.Incorrect ? Correction : SpecificCase;
+			if (string.IsNullOrEmpty(correctCase) || categorizer.ToLower(correctCase) != categorizer.ToLower(Word))
+				return false;
+			string capitals = categorizer.ToUpper(correctCase);
+			return occurrences.CaseForms.All(form => form == correctCase || form == capitals);
+		}
 	}
 }
