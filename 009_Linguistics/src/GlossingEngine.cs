@@ -9,7 +9,11 @@ namespace Linguistics
 		public enum Algorithms
 		{
 			Simple,
-			Bayes
+			Bayes,
+			/// <summary>Like Simple, but each score is weighed by the share of the source item's
+			/// verses that the target item fills, so a gloss that covers its quota of verses wins
+			/// over one that matches well in a few.</summary>
+			Quota
 		}
 
 		private readonly CatalogSet trgtCatalogSet;
@@ -102,8 +106,16 @@ namespace Linguistics
 
 			// Simple algorithm: score each juncture according to Scorer criteria.
 			// Bayes algorithm: score the junctures with the Bayesian engine.
+			// Quota algorithm: the Simple score times the share of source verses matched.
 			switch (Algorithm)
 			{
+			case Algorithms.Quota:
+				foreach (Juncture juncture in junctures)
+				{
+					double share = juncture.SrcCount == 0 ? 0 : juncture.MatchCount / (double)juncture.SrcCount;
+					scoredJunctures.Add(juncture.TrgtItem, new ScoredJuncture(juncture, scorer.Score(juncture) * share));
+				}
+				break;
 			case Algorithms.Simple:
 				foreach (Juncture juncture in junctures)
 				{

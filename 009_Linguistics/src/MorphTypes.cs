@@ -9,5 +9,8 @@ namespace Linguistics
 		Affix,
 		Prefix,
 		None,
+		/// <summary>No restriction on the morphology: the type found when there is none to apply.</summary>
+		All = None,
+		Unrestricted = None,
 	}
 }
