@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml.Serialization;
+using SIL.Scripture;
+
+namespace Paratext.Data.Terms
+{
+	/// <summary>
+	/// A biblical terms list: the terms of one list file (standard or kept in a project), by id.
+	/// </summary>
+	[XmlRoot("BiblicalTermsList")]
+	public class BiblicalTerms
+	{
+		/// <summary>The list file a project keeps its own terms in</summary>
+		public const string ProjectListFileName = "ProjectBiblicalTerms.xml";
+		/// <summary>The list of terms the user adds to from other lists</summary>
+		public const string MyListFileName = "MyBiblicalTerms.xml";
+
+		private static readonly Dictionary<BiblicalTermsInfo, BiblicalTerms> loadedLists = new Dictionary<BiblicalTermsInfo, BiblicalTerms>();
+		private Dictionary<string, Term> termsById;
+
+		[XmlElement("Term")]
+		public List<Term> TermsList { get; set; } = new List<Term>();
+
+		[XmlIgnore]
+		public BiblicalTermsInfo Info { get; private set; }
+
+		[XmlIgnore]
+		public IEnumerable<Term> Terms => TermsList;
+
+		[XmlIgnore]
+		public string Caption => Info?.Display ?? "";
+
+		[XmlIgnore]
+		public bool IsProjectBiblicalTerms => Info != null && Info.ListType.IsProjectList();
+
+		[XmlIgnore]
+		public bool IsMyBiblicalTerms => Info != null && Info.ListType.IsProjectList() && Path.GetFileName(Info.FileName) == MyListFileName;
+
+		/// <summary>Only project lists can be edited; the standard lists ship read-only.</summary>
+		[XmlIgnore]
+		public bool IsEditable => IsProjectBiblicalTerms;
+
+		/// <summary>A list chosen for checking (the standard lists are the reference ones).</summary>
+		[XmlIgnore]
+		public bool IsCheckListBiblicalTerms => Info != null && !Info.ListType.IsProjectList();
+
+		[XmlIgnore]
+		public bool ContainsDomainsOrCategories => TermsList.Any(t => !string.IsNullOrEmpty(t.SemanticDomain) || t.CategoryIds.Count > 0);
+
+		[XmlIgnore]
+		public WriteScope WriteScope => IsProjectBiblicalTerms ? WriteScope.ProjectFile(Info.ScrText, Info.FileName) : WriteScope.AllProjects();
+
+		#region Getting lists
+		public static BiblicalTerms GetBiblicalTerms(BiblicalTermsInfo info)
+		{
+			lock (loadedLists)
+			{
+				if (!loadedLists.TryGetValue(info, out BiblicalTerms terms))
+				{
+					terms = Load(info);
+					loadedLists[info] = terms;
+				}
+				return terms;
+			}
+		}
+
+		/// <summary>The terms list a project keeps of its own (empty until terms are added).</summary>
+		public static BiblicalTerms GetProjectBiblicalTerms(ScrText scrText)
+		{
+			return GetBiblicalTerms(new BiblicalTermsInfo(ProjectListFileName, scrText, BiblicalTermsListType.Project));
+		}
+
+		/// <summary>The user's own list, kept in the settings folder's "My Biblical Terms" folder.</summary>
+		public static BiblicalTerms GetMyBiblicalTerms()
+		{
+			return GetBiblicalTerms(new BiblicalTermsInfo(Path.Combine(ScrTextCollection.SettingsDirectory, "MyBiblicalTerms", MyListFileName),
+				null, BiblicalTermsListType.Project));
+		}
+
+		/// <summary>The proper names of all terms (category PN).</summary>
+		public static IEnumerable<Term> GetNameTerms()
+		{
+			return GetBiblicalTerms(new BiblicalTermsInfo(BiblicalTermsListType.All)).Terms.Where(t => t.CategoryIds.Contains("PN"));
+		}
+
+		public static bool ListExists(ScrText scrText)
+		{
+			return File.Exists(new BiblicalTermsInfo(ProjectListFileName, scrText, BiblicalTermsListType.Project).FilePath);
+		}
+
+		public static BiblicalTerms CreateEmptyListForExport()
+		{
+			return new BiblicalTerms();
+		}
+
+		public static void SaveExportedList(BiblicalTerms list, string filePath)
+		{
+			list.WriteTo(filePath);
+		}
+
+		private static BiblicalTerms Load(BiblicalTermsInfo info)
+		{
+			BiblicalTerms terms;
+			string path = info.FilePath;
+			if (File.Exists(path))
+			{
+				using (var reader = new StreamReader(path))
+					terms = (BiblicalTerms)new XmlSerializer(typeof(BiblicalTerms)).Deserialize(reader);
+			}
+			else if (info.ListType.IsProjectList())
+				terms = new BiblicalTerms(); // a project's own list starts empty
+			else
+				throw new FileNotFoundException("Biblical terms list not found", path);
+			terms.Info = info;
+			return terms;
+		}
+		#endregion
+
+		#region Terms
+		public Term GetIfPresent(string id)
+		{
+			if (termsById == null)
+			{
+				termsById = new Dictionary<string, Term>();
+				foreach (Term term in TermsList)
+					termsById[term.Id] = term;
+			}
+			termsById.TryGetValue(id, out Term result);
+			return result;
+		}
+
+		public Term Get(string id)
+		{
+			return GetIfPresent(id) ?? throw new ArgumentException("No term " + id + " in " + Caption, nameof(id));
+		}
+
+		public void AddRange(IEnumerable<Term> terms)
+		{
+			TermsList.AddRange(terms);
+			termsById = null;
+		}
+
+		public void Clear()
+		{
+			TermsList.Clear();
+			termsById = null;
+		}
+
+		/// <summary>Whether this list is a project list of another project than the given one.</summary>
+		public bool IsDifferentProjectBiblicalTermsThan(ScrText scrText)
+		{
+			return IsProjectBiblicalTerms && Info.ScrText != scrText;
+		}
+
+		public void Save()
+		{
+			if (!IsEditable)
+				throw new InvalidOperationException("Only project lists can be saved");
+			WriteTo(Info.FilePath);
+		}
+
+		private void WriteTo(string path)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			using (var writer = new StreamWriter(path))
+				new XmlSerializer(typeof(BiblicalTerms)).Serialize(writer, this);
+		}
+		#endregion
+
+		#region Ids and references
+		private static readonly Regex senseNumber = new Regex(@"-\d+$");
+
+		/// <summary>A term id is its lemma, with "-n" appended for the nth sense of a lemma with several.</summary>
+		public static string RemoveSenseNumber(string id)
+		{
+			return senseNumber.Replace(id ?? "", "");
+		}
+
+		/// <summary>The lemmas of a term id: an id of a phrase holds its lemmas separated by spaces.</summary>
+		public static IEnumerable<string> ParseLemmasFromTermId(string id, string language)
+		{
+			return RemoveSenseNumber(id).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		}
+
+		/// <summary>Parses references of the form "GEN 1:1; EXO 2:3" (also "," as separator).</summary>
+		public static List<VerseRef> ParseReferenceList(string references)
+		{
+			var result = new List<VerseRef>();
+			foreach (string reference in (references ?? "").Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				if (VerseRef.TryParse(reference.Trim(), out VerseRef vref))
+					result.Add(vref);
+			}
+			return result;
+		}
+		#endregion
+	}
+}
