@@ -19,6 +19,7 @@ namespace Paratext.LexicalContracts
 		void RemoveLexeme(Lexeme lexeme);
 		/// <summary>The first homograph of the type and form; a new lexeme is created and added if there is none.</summary>
 		Lexeme FindOrCreateLexeme(LexemeType type, string lexicalForm);
+		void Save();
 		event EventHandler<LexemeAddedEventArgs> LexemeAdded;
 	}
 

@@ -18,5 +18,6 @@ namespace Paratext.LexicalContracts
 		WordAnalysis CreateWordAnalysis(string word, IEnumerable<Lexeme> lexemes);
 		void AddWordAnalysis(WordAnalysis lexemes);
 		void RemoveWordAnalysis(WordAnalysis lexemes);
+		void Save();
 	}
 }

@@ -89,7 +89,7 @@ namespace Paratext.Data.Terms
 
 		public static bool ListExists(ScrText scrText)
 		{
-			return File.Exists(new BiblicalTermsInfo(ProjectListFileName, scrText, BiblicalTermsListType.Project).FilePath);
+			return File.Exists(new BiblicalTermsInfo(ProjectListFileName, scrText, BiblicalTermsListType.Project).FullPath);
 		}
 
 		public static BiblicalTerms CreateEmptyListForExport()
@@ -105,7 +105,7 @@ namespace Paratext.Data.Terms
 		private static BiblicalTerms Load(BiblicalTermsInfo info)
 		{
 			BiblicalTerms terms;
-			string path = info.FilePath;
+			string path = info.FullPath;
 			if (File.Exists(path))
 			{
 				using (var reader = new StreamReader(path))
@@ -138,10 +138,41 @@ namespace Paratext.Data.Terms
 			return GetIfPresent(id) ?? throw new ArgumentException("No term " + id + " in " + Caption, nameof(id));
 		}
 
-		public void AddRange(IEnumerable<Term> terms)
+		/// <summary>The versification of the references in the list file</summary>
+		[XmlIgnore]
+		public ScrVers Versification => ScrVers.Original;
+
+		/// <summary>Adds the term, replacing a term of the same id.</summary>
+		public void Add(Term term)
 		{
-			TermsList.AddRange(terms);
+			AddMultiple(new[] { term });
+		}
+
+		/// <summary>Adds the terms, replacing terms of the same ids.</summary>
+		public void AddMultiple(IEnumerable<Term> terms)
+		{
+			foreach (Term term in terms.ToList())
+			{
+				Term existing = GetIfPresent(term.Id); //
+				if (existing != null)
+					TermsList[TermsList.IndexOf(existing)] = term;
+				else
+					TermsList.Add(term);
+				termsById[term.Id] = term;
+			}
+		}
+
+		public void RemoveMultiple(IEnumerable<string> termIds)
+		{
+			var ids = new HashSet<string>(termIds);
+			TermsList.RemoveAll(t => ids.Contains(t.Id));
 			termsById = null;
+		}
+
+		/// <summary>Adds the terms of the other list that this list lacks.</summary>
+		public void MergeWith(BiblicalTerms other)
+		{
+			AddMultiple(other.Terms.Where(t => GetIfPresent(t.Id) == null).Select(t => t.Clone(true)));
 		}
 
 		public void Clear()
@@ -160,7 +191,7 @@ namespace Paratext.Data.Terms
 		{
 			if (!IsEditable)
 				throw new InvalidOperationException("Only project lists can be saved");
-			WriteTo(Info.FilePath);
+			WriteTo(Info.FullPath);
 		}
 
 		private void WriteTo(string path)

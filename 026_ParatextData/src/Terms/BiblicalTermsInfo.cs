@@ -53,7 +53,7 @@ namespace Paratext.Data.Terms
 		public string ScrTextName => ScrText?.Name ?? "";
 
 		/// <summary>Full path of the list file</summary>
-		public string FilePath => Path.IsPathRooted(FileName) ? FileName : ListType.IsProjectList() ? Path.Combine(ScrText.Directory, FileName) : Path.Combine(StandardListsFolder, FileName);
+		public string FullPath => Path.IsPathRooted(FileName) ? FileName : ListType.IsProjectList() ? Path.Combine(ScrText.Directory, FileName) : Path.Combine(StandardListsFolder, FileName);
 
 		/// <summary>The list's name as shown to the user</summary>
 		public string Display => ListType.IsProjectList() ? ScrTextName + ": " + Path.GetFileNameWithoutExtension(FileName) : Path.GetFileNameWithoutExtension(FileName);

@@ -104,11 +104,15 @@ namespace Paratext.Data.Terms
 			return group + LemmaText(transliterate);
 		}
 
-		public Term Clone()
+		/// <summary>A copy of the term; a deep copy has its own category and reference lists.</summary>
+		public Term Clone(bool deep)
 		{
 			var term = (Term)MemberwiseClone();
-			term.CategoryIds = new List<string>(CategoryIds);
-			term.References = new List<Verse>(References);
+			if (deep)
+			{
+				term.CategoryIds = new List<string>(CategoryIds);
+				term.References = new List<Verse>(References);
+			}
 			return term;
 		}
 

@@ -30,6 +30,10 @@ namespace Paratext.Data.Terms
 			set { RenderingsEntries = (value ?? "").Split(new[] { entrySeparator }, StringSplitOptions.RemoveEmptyEntries).Select(r => r.Trim()).ToList(); }
 		}
 
+		/// <summary>The entries as stored (see Renderings)</summary>
+		[XmlIgnore]
+		public string RenderingsInternal => Renderings;
+
 		[XmlIgnore]
 		public IEnumerable<string> RenderingsEntries
 		{

@@ -164,6 +164,25 @@ namespace Paratext.Data.Terms
 			return (TermRenderingsList)serializer.Deserialize(reader);
 		}
 
+		public static TermRenderingsList Deserialize(byte[] xml)
+		{
+			using (var stream = new MemoryStream(xml))
+				return (TermRenderingsList)serializer.Deserialize(stream);
+		}
+
+		/// <summary>Adds the renderings; one of a term already here replaces it only when asked.</summary>
+		public void AddRange(IEnumerable<TermRendering> renderings, bool replaceExisting)
+		{
+			foreach (TermRendering rendering in renderings)
+			{
+				int index = Renderings.FindIndex(r => r.Id == rendering.Id);
+				if (index < 0)
+					Renderings.Add(rendering);
+				else if (replaceExisting)
+					Renderings[index] = rendering;
+			}
+		}
+
 		public void Serialize(TextWriter writer)
 		{
 			serializer.Serialize(writer, this);
