@@ -15,16 +15,10 @@ namespace Paratext.Data
 	{
 		private static readonly Regex chapterMarker = new Regex(@"\\c\s+(\d+)", RegexOptions.Compiled);
 
-		/// <summary>Encoding of the book files (the code page in the settings; UTF-8 when none).</summary>
+		/// <summary>Encoding of the book files.</summary>
 		public Encoding BookEncoding
 		{
-			get
-			{
-				int codePage;
-				return int.TryParse(Settings.GetSetting(Setting.Encoding, "", true), out codePage) && codePage != 65001
-					? Encoding.GetEncoding(codePage)
-					: new UTF8Encoding(false);
-			}
+			get { return Settings.Encoder.Encoding; }
 		}
 
 		public BookSet BooksPresentSet
@@ -119,6 +113,7 @@ namespace Paratext.Data
 				}
 				System.IO.Directory.CreateDirectory(Directory);
 				File.WriteAllText(BookFilePath(bookNum), bookText, BookEncoding);
+				OnBookTextChanged(bookNum);
 				writeLock.NotifyChange(WriteScope.ProjectText(this, bookNum, chapterNum));
 				if (newBook)
 					ScrTextCollection.OnScrTextBooksPresentChanged(this);
@@ -128,6 +123,9 @@ namespace Paratext.Data
 				ownLock?.Release();
 			}
 		}
+
+		/// <summary>Called after the text of a book was written (to drop what was read from it before).</summary>
+		partial void OnBookTextChanged(int bookNum);
 
 		/// <summary>Finds where a chapter stands in the text of a book (length 0 when it is not there).</summary>
 		private static void FindChapter(string bookText, int chapterNum, out int start, out int length)
