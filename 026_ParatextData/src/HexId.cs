@@ -37,6 +37,14 @@ namespace Paratext.Data
 			return new HexId(newBytes);
 		}
 
+		/// <summary>The id in the shorter form the digital bible library uses: its first 8 bytes.</summary>
+		public HexId MakeDBLId()
+		{
+			byte[] dblBytes = new byte[Math.Min(8, bytes.Length)];
+			Array.Copy(bytes, dblBytes, dblBytes.Length);
+			return new HexId(dblBytes);
+		}
+
 		/// <summary>Parses a hexadecimal string; null or empty gives null. Throws on a string that is not hexadecimal.</summary>
 		public static HexId FromStr(string str)
 		{
