@@ -74,7 +74,7 @@ namespace Paratext.Data.ProjectSettingsAccess
 		}
 
 		/// <summary>
-		/// Name of the file of a book: pre part + book part (in the form FileNameBookNameForm gives) + post part.
+		/// Name of the file of a book: pre part + book part (in the form FileNameForm gives) + post part.
 		/// When useNameOnDisk is set and a file of that name exists in another case, its name on disk is given.
 		/// </summary>
 		public string BookFileName(int bookNum, bool useNameOnDisk = true)
@@ -109,7 +109,7 @@ namespace Paratext.Data.ProjectSettingsAccess
 			// Books are numbered in file names as 01-39 (OT), 41-67 (NT: one past the book number), then A0-..., B0-...
 			int fileNum = bookNum < Canon.FirstNTBook ? bookNum : bookNum + 1;
 			string number = fileNum < 100 ? fileNum.ToString("00") : ((char)('A' + (fileNum - 100) / 10)).ToString() + (fileNum % 10);
-			switch (FileNameBookNameForm)
+			switch (FileNameForm)
 			{
 				case "MAT":
 					return bookId;

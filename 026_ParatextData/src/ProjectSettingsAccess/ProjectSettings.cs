@@ -417,10 +417,10 @@ namespace Paratext.Data.ProjectSettingsAccess
 		}
 
 		/// <summary>Form of the book part of file names: "41MAT", "MAT" or "41".</summary>
-		public string FileNameBookNameForm
+		public string FileNameForm
 		{
-			get { return GetSetting(Setting.FileNameBookNameForm, "41MAT"); }
-			set { SetSetting(Setting.FileNameBookNameForm, value); }
+			get { return GetSetting(Setting.FileNameForm, "41MAT"); }
+			set { SetSetting(Setting.FileNameForm, value); }
 		}
 		#endregion
 
