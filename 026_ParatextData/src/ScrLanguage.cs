@@ -1,4 +1,8 @@
+using System;
 using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using Paratext.Data.Languages;
 using Paratext.Data.ProjectSettingsAccess;
 using SIL.WritingSystems;
@@ -143,6 +147,63 @@ namespace Paratext.Data
 		}
 
 		private CharacterCategorizer characterCategorizer;
+
+		/// <summary>Pattern matching one verse segment letter (empty when the project has no verse segments).</summary>
+		public string VerseSegRegexPattern
+		{
+			get
+			{
+				string[] segments = VerseSegmentList;
+				return segments.Length == 0 ? "" : "(?:" + string.Join("|", segments.Select(Regex.Escape)) + ")";
+			}
+		}
+
+		/// <summary>Pattern matching a verse number, with an optional verse segment.</summary>
+		public string VerseRegexPattern
+		{
+			get
+			{
+				string segment = VerseSegRegexPattern;
+				return segment == "" ? @"\d+" : @"\d+" + segment + "?";
+			}
+		}
+
+		/// <summary>
+		/// RTF of a piece of text in the language's font and direction with its middle part bold (a found string shown in
+		/// its context).
+		/// </summary>
+		public string EmphasizeMiddleString(string before, string middle, string after)
+		{
+			var rtf = new StringBuilder();
+			rtf.Append(@"{\rtf1\ansi{\fonttbl{\f0 ").Append(EscapeRtf(FontName ?? "Arial")).Append(";}}");
+			rtf.Append(RightToLeft ? @"\rtlpar\rtlch" : @"\ltrpar").Append(@"\f0\fs").Append(Math.Max(FontSize, 1) * 2).Append(' ');
+			rtf.Append(EscapeRtf(before)).Append(@"{\b ").Append(EscapeRtf(middle)).Append('}').Append(EscapeRtf(after)).Append('}');
+			return rtf.ToString();
+		}
+
+		/// <summary>The found part of a text (start, length) in RTF, bold, with up to contextLength characters around it.</summary>
+		public string StringInContext(string text, int start, int length, int contextLength)
+		{
+			int beforeStart = Math.Max(0, start - contextLength);
+			int afterEnd = Math.Min(text.Length, start + length + contextLength);
+			return EmphasizeMiddleString(text.Substring(beforeStart, start - beforeStart), text.Substring(start, length),
+				text.Substring(start + length, afterEnd - start - length));
+		}
+
+		private static string EscapeRtf(string text)
+		{
+			var sb = new StringBuilder();
+			foreach (char c in text ?? "")
+			{
+				if (c == '\\' || c == '{' || c == '}')
+					sb.Append('\\').Append(c);
+				else if (c > 127)
+					sb.Append(@"\u").Append((short)c).Append('?');
+				else
+					sb.Append(c);
+			}
+			return sb.ToString();
+		}
 
 		/// <summary>Writes the language file of the given project (which takes this language).</summary>
 		public void Save(ScrText scrText)
