@@ -63,6 +63,11 @@ namespace Paratext.Data
 			get { return LanguageId.FromEthnologueCode(WritingSystem.Id); }
 		}
 
+		public string LanguageTag
+		{
+			get { return WritingSystem.LanguageTag; }
+		}
+
 		/// <summary>The tag for the lang attribute of HTML.</summary>
 		public string HtmlLang
 		{
@@ -203,6 +208,39 @@ namespace Paratext.Data
 					sb.Append(c);
 			}
 			return sb.ToString();
+		}
+
+		/// <summary>The combining marks of the language (its "diacritics" character set), separated by spaces.</summary>
+		public string Diacritics
+		{
+			get
+			{
+				return WritingSystem.CharacterSets.Contains("diacritics")
+					? string.Join(" ", WritingSystem.CharacterSets["diacritics"].Characters)
+					: "";
+			}
+		}
+
+		/// <summary>True when diacritics follow the letter they go with (as in Unicode), false when they come before it.</summary>
+		public bool DiacriticsFollow
+		{
+			get { return scrText?.Settings.GetSetting("DiacriticsFollow", "T") != "F"; }
+		}
+
+		/// <summary>Reads the project's language again (after its language file was written).</summary>
+		public void Reload(ScrText scrText)
+		{
+			scrText.OnSettingsChanged();
+		}
+
+		/// <summary>Writes the writing system as the project's language file (an existing one only when overwrite is set).</summary>
+		public static void WriteLdmlFile(ScrText scrText, WritingSystemDefinition writingSystem, bool overwrite)
+		{
+			string path = Path.Combine(scrText.Directory, scrText.Settings.LdmlFileName);
+			if (!overwrite && File.Exists(path))
+				return;
+			writingSystem.Save(path);
+			scrText.OnSettingsChanged();
 		}
 
 		/// <summary>Writes the language file of the given project (which takes this language).</summary>
