@@ -74,7 +74,7 @@ namespace Paratext.Data
 			if (conflict != null)
 			{
 				if (showMessage)
-					MessageBox.Show(string.Format("This data is being edited elsewhere ({0}). Please try again later.", conflict.Owner));
+					PtxUtils.Alert.Show(string.Format(NetLoc.Localizer.Str("This data is being edited elsewhere ({0}). Please try again later."), conflict.Owner));
 				return null;
 			}
 			var writeLock = new WriteLock(this, scope, owner, releaseRequested);
