@@ -227,8 +227,8 @@ namespace PtxUtils
 				if (contextBefore[0] == '\0')
 					for (; last > 0 && currentText[last - 1] == '\0'; last--)
 						;
-				string searchString = new string(contextBefore.ToCharArray().Reverse().ToArray());
-				StringBuilder current = new StringBuilder(new string(currentText.Substring(0, contextBefore.Length - 1).ToCharArray().Reverse().ToArray()));
+				string searchString = new string(Enumerable.Reverse(contextBefore.ToCharArray()).ToArray());
+				StringBuilder current = new StringBuilder(new string(Enumerable.Reverse(currentText.Substring(0, contextBefore.Length - 1).ToCharArray()).ToArray()));
 				for (int i = contextBefore.Length; i <= last; i++)
 				{
 					if (scoresBefore[i] + halfPerfectMatch > 0)
