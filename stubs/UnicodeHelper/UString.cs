@@ -48,6 +48,11 @@ namespace UnicodeHelper
 
 		public override string ToString() => ToString(0, codepoints.Length);
 
+		public static implicit operator string(UString str) => str?.ToString();
+
+		/// <summary>The text from the code point at start on.</summary>
+		public string ToString(int start) => ToString(start, codepoints.Length - start);
+
 		/// <summary>The text of length code points from start.</summary>
 		public string ToString(int start, int length)
 		{
