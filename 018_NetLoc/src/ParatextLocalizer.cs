@@ -25,7 +25,7 @@ namespace NetLoc
 			Initialize();
 		}
 
-		public ParatextLocalizer(string locDataPath, string languageId, bool markMachineTranslations, bool disableWorkingDirectoryLocalizations = false)
+		public ParatextLocalizer(string locDataPath, string languageId, bool markMachineTranslations = false, bool disableWorkingDirectoryLocalizations = false)
 		{
 			this.disableWorkingDirectoryLocalizations = disableWorkingDirectoryLocalizations;
 			// LocDataPath and the directory flag must be set before LanguageId, because the setter
