@@ -24,6 +24,17 @@ namespace PtxUtils.UI.Winforms
 			ProgressUtils.InvokeOnUIThread(() => control.Text = newText);
 		}
 
+		/// <summary>
+		/// Runs the action on a background thread, showing its progress over this control (see
+		/// <see cref="ProgressUtils.ExecuteInBackground(System.ComponentModel.IComponent, string, CancelModes, System.Action{IProgressControl}, System.Threading.ThreadStart, ProgressUtils.ExceptionHandlerDelegate, ProgressBarOptions)"/>).
+		/// </summary>
+		public static BackgroundExecution ExecuteInBackground(this Control control, string title, CancelModes cancelMode,
+			System.Action<IProgressControl> action, System.Threading.ThreadStart cancelAction,
+			ProgressUtils.ExceptionHandlerDelegate exceptionHandler, ProgressBarOptions options = null)
+		{
+			return ProgressUtils.ExecuteInBackground(control, title, cancelMode, action, cancelAction, exceptionHandler, options);
+		}
+
 		public static Form FindTopLevelFormForm(this Control c)
 		{
 			var form = c.FindForm();
