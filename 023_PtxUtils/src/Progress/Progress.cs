@@ -136,7 +136,7 @@ namespace PtxUtils.Progress
 			}
 		}
 
-		/// <summary>Fraction done, 0 to 1; negative while the length of the work is not known.</summary>
+		/// <summary>Fraction done, 0 to 1; negative while the length of the current task is not known.</summary>
 		public double AbsValue
 		{
 			get
@@ -145,11 +145,18 @@ namespace PtxUtils.Progress
 				{
 					if (sessions.Count == 0)
 						return 0;
+					if (sessions[sessions.Count - 1].Indefinite)
+						return -1;
 					double start = 0, width = 1;
 					foreach (var session in sessions)
 					{
+						// A task of unknown length around known ones: the known ones show the progress.
 						if (session.Indefinite)
-							return -1;
+						{
+							start = 0;
+							width = 1;
+							continue;
+						}
 						int range = session.Max - session.Min;
 						if (range <= 0)
 							continue;
