@@ -18,7 +18,7 @@ namespace ParatextData.Checking.Tests
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
 				"<ScriptureText><Name>CHK</Name><Guid>0c0c</Guid><FileNamePostPart>CHK.SFM</FileNamePostPart></ScriptureText>");
-			File.WriteAllText(Path.Combine(folder, "41MATCHK.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 In the beginning.\n\\v 2 The end.\n");
+			File.WriteAllText(Path.Combine(folder, "41MATCHK.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 In the beginning was the other word.\n\\v 2 Then the end.\n");
 			ScrTextCollection.Initialize(projectsFolder, false);
 		}
 

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using NUnit.Framework;
+using Paratext.Data;
+using Paratext.Data.Filters;
+using Paratext.Data.Find;
+using SIL.Scripture;
+
+namespace ParatextData.Checking.Tests
+{
+	[TestFixture]
+	public class FindTests : CheckingTestBase
+	{
+		[Test]
+		public void FindWithAndWithoutWholeWords()
+		{
+			ScrText scrText = ScrTextCollection.Get("CHK");
+			var find = new FindReplaceInFiles(scrText, false, false);
+			var passages = new SelectedPassages(scrText.BooksPresentSet);
+
+			var items = new List<VerseListItem>();
+			Assert.That(find.DoFind("the", passages, new FindReplaceOptions(), false, items), Is.EqualTo(5));
+			Assert.That(items.Select(i => i.Selection.SelectedText), Is.EqualTo(new[] { "the", "the", "the", "The", "the" }));
+
+			items.Clear();
+			var wholeWords = new FindReplaceOptions { MatchAtBeginningOfWord = true, MatchAtEndOfWord = true };
+			Assert.That(find.DoFind("the", passages, wholeWords, false, items), Is.EqualTo(3));
+			Assert.That(items.Select(i => i.Selection.VerseRef.ToString() + "@" + i.Selection.StartPosition),
+				Is.EqualTo(new[] { "MAT 1:1@8", "MAT 1:1@26", "MAT 1:2@10" }));
+
+			Assert.That(FindReplaceInFiles.DoReplaceOperation(scrText, "the", "a", wholeWords, false, passages, false, false), Is.EqualTo(3));
+			Assert.That(File.ReadAllText(Path.Combine(projectsFolder, "CHK", "41MATCHK.SFM")),
+				Does.Contain("\\v 1 In a beginning was a other word.").And.Contain("\\v 2 Then a end."));
+		}
+	}
+}
