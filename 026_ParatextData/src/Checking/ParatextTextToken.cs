@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using SIL.Scripture;
 
 namespace Paratext.Data
@@ -79,6 +81,90 @@ namespace Paratext.Data
 					return true;
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// The text tokens of USFM (given as USFM tokens starting at the given reference): the text of each element with
+		/// its kind, and the chapter and verse numbers as tokens of their own.
+		/// </summary>
+		public static List<ParatextTextToken> FromUsfmTokens(ScrStylesheet stylesheet, List<UsfmToken> usfmTokens, VerseRef startRef)
+		{
+			var result = new List<ParatextTextToken>();
+			var parser = new UsfmParser(stylesheet, usfmTokens, startRef);
+			bool paragraphStart = false, noteStart = false, cellStart = false;
+			while (parser.ProcessToken())
+			{
+				UsfmParserState state = parser.State;
+				UsfmToken token = parser.Token;
+				ParatextTextToken textToken = null;
+				switch (token.Type)
+				{
+					case UsfmTokenType.Paragraph:
+						paragraphStart = true;
+						break;
+					case UsfmTokenType.Note:
+						noteStart = true;
+						break;
+					case UsfmTokenType.Character:
+						cellStart |= state.Stack.Count > 0 && state.Stack[state.Stack.Count - 1].Type == UsfmElementTypes.Cell;
+						break;
+					case UsfmTokenType.Chapter:
+						textToken = new ParatextTextToken(token.Data ?? "", state.VerseRef.Clone(), state.VerseOffset, null, null,
+							stylesheet.GetTag(token.Marker), TextType.ChapterNumber, true);
+						paragraphStart = false;
+						break;
+					case UsfmTokenType.Verse:
+						textToken = new ParatextTextToken(token.Data ?? "", state.VerseRef.Clone(), state.VerseOffset, null, null,
+							stylesheet.GetTag(token.Marker), TextType.VerseNumber, paragraphStart);
+						break;
+					case UsfmTokenType.Text:
+						// The text of the \id line is no text of the book
+						if (string.IsNullOrEmpty(token.Text) || state.Stack.Count > 0 && state.Stack[state.Stack.Count - 1].Type == UsfmElementTypes.Book)
+							break;
+						ScrTag tag = state.Stack.LastOrDefault(e => e.Tag != null && e.Type != UsfmElementTypes.Cell &&
+							e.Type != UsfmElementTypes.Table && e.Type != UsfmElementTypes.Row)?.Tag;
+						textToken = new ParatextTextToken(token.Text, state.VerseRef.Clone(), state.VerseOffset, null, null, tag,
+							TextTypeOf(state, tag), paragraphStart, noteStart, cellStart,
+							state.Stack.Any(e => e.Type == UsfmElementTypes.Sidebar));
+						paragraphStart = noteStart = cellStart = false;
+						break;
+				}
+				if (textToken == null)
+					continue;
+				textToken.IsStudyBibleContent = state.InStudyBibleContent;
+				if (result.Count > 0)
+				{
+					textToken.PrevToken = result[result.Count - 1];
+					result[result.Count - 1].NextToken = textToken;
+				}
+				result.Add(textToken);
+			}
+			return result;
+		}
+
+		private static TextType TextTypeOf(UsfmParserState state, ScrTag tag)
+		{
+			if (state.NoteTag != null)
+				return TextType.NoteText;
+			if (state.IsFigure)
+				return TextType.Figure;
+			switch (tag?.TextType)
+			{
+				case null:
+					return TextType.Unknown;
+				case ScrTextType.VerseText:
+					return state.VerseRef.VerseNum == 0 ? TextType.NoVerse : TextType.VerseText;
+				case ScrTextType.Section:
+					return TextType.Section;
+				case ScrTextType.NoteText:
+					return TextType.NoteText;
+				case ScrTextType.ChapterNumber:
+					return TextType.ChapterNumber;
+				case ScrTextType.VerseNumber:
+					return TextType.VerseNumber;
+				default:
+					return tag.StyleType == ScrStyleType.Unknown ? TextType.Unknown : TextType.Other;
+			}
 		}
 
 		public override string ToString()
