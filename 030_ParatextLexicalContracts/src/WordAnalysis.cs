@@ -8,6 +8,8 @@ namespace Paratext.LexicalContracts
 	public interface WordAnalysis : IEnumerable<Lexeme>
 	{
 		string Word { get; }
+		/// <summary>The gloss of the analysed word as a whole in the language, or null</summary>
+		LanguageText GetAnalysisGloss(string language);
 	}
 
 	/// <summary>The word analyses of a project.</summary>

@@ -356,6 +356,12 @@ namespace Paratext.Data.Linguistics
 
 		public string Word { get; }
 
+		/// <summary>The project's lexicon keeps glosses of lexemes only, none of whole analyses.</summary>
+		public LanguageText GetAnalysisGloss(string language)
+		{
+			return null;
+		}
+
 		public IEnumerator<Lexeme> GetEnumerator()
 		{
 			return lexemes.GetEnumerator();

@@ -148,12 +148,14 @@ namespace Paratext.Data.Terms
 			AddMultiple(new[] { term });
 		}
 
-		/// <summary>Adds the terms, replacing terms of the same ids.</summary>
-		public void AddMultiple(IEnumerable<Term> terms)
+		/// <summary>Adds the terms; a term of an id already here replaces the one here only when asked.</summary>
+		public void AddMultiple(IEnumerable<Term> terms, bool replaceExisting = true)
 		{
 			foreach (Term term in terms.ToList())
 			{
 				Term existing = GetIfPresent(term.Id); //
+				if (existing != null && !replaceExisting)
+					continue;
 				if (existing != null)
 					TermsList[TermsList.IndexOf(existing)] = term;
 				else

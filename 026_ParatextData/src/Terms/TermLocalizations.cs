@@ -18,6 +18,12 @@ namespace Paratext.Data.Terms
 
 		public string Notes { get; set; } = "";
 
+		/// <summary>The text of a tooltip: what precedes the notes, then the notes</summary>
+		public string NotesPopup(string prefix)
+		{
+			return prefix + Notes;
+		}
+
 		public override string ToString()
 		{
 			return Gloss;
@@ -42,6 +48,10 @@ namespace Paratext.Data.Terms
 		/// <summary>The name of the language, as shown to the user</summary>
 		[XmlAttribute]
 		public string Language { get; set; } = "";
+
+		/// <summary>The language's code (as in the file name, e.g. "en")</summary>
+		[XmlIgnore]
+		public string LanguageCode { get; private set; }
 
 		[XmlArrayItem("Localization")]
 		public List<TermLocalization> Categories { get; set; } = new List<TermLocalization>();
@@ -81,6 +91,7 @@ namespace Paratext.Data.Terms
 					{
 						using (var reader = new StreamReader(path))
 							localizations = (TermLocalizations)serializer.Deserialize(reader);
+						localizations.LanguageCode = id.ToLowerInvariant();
 						loaded[id] = localizations;
 						return localizations;
 					}
@@ -102,6 +113,13 @@ namespace Paratext.Data.Terms
 		{
 			TermLocalization category = Categories.FirstOrDefault(c => c.Id == categoryId);
 			return string.IsNullOrEmpty(category?.Gloss) ? categoryId : category.Gloss;
+		}
+
+		/// <summary>The gloss of the semantic domain, or its id when it has none</summary>
+		public string GetDomainLocalization(string domainId)
+		{
+			TermLocalization domain = Domains.FirstOrDefault(d => d.Id == domainId);
+			return string.IsNullOrEmpty(domain?.Gloss) ? domainId : domain.Gloss;
 		}
 
 		/// <summary>Saves the localizations as those of the language (language code as in the file names, e.g. "En")</summary>
