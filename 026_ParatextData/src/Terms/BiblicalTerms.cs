@@ -219,16 +219,10 @@ namespace Paratext.Data.Terms
 			return RemoveSenseNumber(id).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		}
 
-		/// <summary>Parses references of the form "GEN 1:1; EXO 2:3" (also "," as separator).</summary>
-		public static List<VerseRef> ParseReferenceList(string references)
+		/// <summary>Splits a list of reference ids (as in the list files, e.g. "04000200200008") separated by spaces, ',' or ';'.</summary>
+		public static string[] ParseReferenceList(string references)
 		{
-			var result = new List<VerseRef>();
-			foreach (string reference in (references ?? "").Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries))
-			{
-				if (VerseRef.TryParse(reference.Trim(), out VerseRef vref))
-					result.Add(vref);
-			}
-			return result;
+			return (references ?? "").Split(new[] { ' ', ',', ';', '\t', '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
 		}
 		#endregion
 	}

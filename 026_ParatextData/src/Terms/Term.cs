@@ -7,7 +7,8 @@ using SIL.Scripture;
 namespace Paratext.Data.Terms
 {
 	/// <summary>
-	/// One occurrence of a term: a verse, kept in the list file as its BBBCCCVVV number.
+	/// One occurrence of a term, kept in the list file as a reference id: the verse's BBBCCCVVV
+	/// number, which may be followed by the position of the word in the verse.
 	/// </summary>
 	public class Verse
 	{
@@ -20,15 +21,31 @@ namespace Paratext.Data.Terms
 			VerseRef = verseRef;
 		}
 
+		/// <summary>The reference id as in the list file</summary>
 		[XmlText]
-		public string Id
+		public string VerseText
 		{
-			get { return VerseRef.BBBCCCVVV.ToString("000000000"); }
-			set { VerseRef = new VerseRef(int.Parse(value.Trim().Substring(0, 9)), ScrVers.Original); }
+			get { return verseText ?? VerseRef.BBBCCCVVV.ToString("000000000"); }
+			set
+			{
+				string text = value.Trim();
+				VerseRef = new VerseRef(int.Parse(text.Substring(0, 9)), ScrVers.Original);
+				verseText = text;
+			}
 		}
+		private string verseText;
 
 		[XmlIgnore]
-		public VerseRef VerseRef { get; set; }
+		public VerseRef VerseRef
+		{
+			get { return verseRef; }
+			set
+			{
+				verseRef = value;
+				verseText = null;
+			}
+		}
+		private VerseRef verseRef;
 
 		public override string ToString()
 		{
