@@ -6,6 +6,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Serialization;
 using Paratext.Data.Linguistics;
+using Paratext.LexicalContracts;
 using PtxUtils;
 
 namespace Paratext.Data.Interlinear
@@ -106,12 +107,16 @@ namespace Paratext.Data.Interlinear
 		private static readonly XmlSerializer serializer = new XmlSerializer(typeof(List<VerseEntry>), new XmlRootAttribute("InterlinearData"));
 
 		private readonly ScrText scrText;
-		private readonly string relativePath;
+		private readonly string book;
+		private string glossLanguage;
+		private string relativePath;
 		private readonly SortedDictionary<int, VerseData> verses = new SortedDictionary<int, VerseData>();
 
 		private InterlinearDataFile(ScrText scrText, string glossLanguage, string book)
 		{
 			this.scrText = scrText;
+			this.book = book;
+			this.glossLanguage = glossLanguage;
 			relativePath = GetRelativePath(glossLanguage, book);
 			if (scrText.FileManager.Exists(relativePath))
 			{
@@ -156,6 +161,76 @@ namespace Paratext.Data.Interlinear
 			{
 				return verses.Select(kvp => new KeyValuePair<SIL.Scripture.VerseRef, VerseData>(
 					new SIL.Scripture.VerseRef(kvp.Key, scrText.Settings.Versification), kvp.Value)).ToList();
+			}
+		}
+
+		/// <summary>
+		/// Runs the action holding the write lock of the file, then saves the file. Throws
+		/// LockNotObtainedException when the file is being written elsewhere.
+		/// </summary>
+		public void DoActionDuringWriteLockThenSave(Action action)
+		{
+			WriteScope scope = WriteScope.ProjectFile(scrText, relativePath);
+			WriteLock writeLock = WriteLockManager.Default.ObtainLock(scope, relativePath, null, false);
+			if (writeLock == null)
+				throw new LockNotObtainedException("Interlinear data is being written elsewhere: " + relativePath);
+			try
+			{
+				action();
+				Save();
+			}
+			finally
+			{
+				writeLock.ReleaseAndNotify(scope);
+			}
+		}
+
+		/// <summary>
+		/// Points chosen senses at their replacements; the map is keyed by lexeme id followed by
+		/// sense id (a null replacement leaves the lexeme with no sense chosen).
+		/// </summary>
+		public void FixGlossIds(Dictionary<string, string> senseReplacementMap)
+		{
+			lock (verses)
+			{
+				foreach (LexemeData lexeme in verses.Values.SelectMany(v => v.Clusters).SelectMany(c => c.Lexemes))
+				{
+					if (lexeme.SenseId != null && senseReplacementMap.TryGetValue(lexeme.LexemeId + lexeme.SenseId, out string replacement))
+						lexeme.SenseId = replacement;
+				}
+			}
+		}
+
+		/// <summary>Keeps the data under the new gloss language from now on (it is saved to that language's file).</summary>
+		public void RenameGlossLanguage(string oldLanguage, string newLanguage)
+		{
+			if (!string.Equals(glossLanguage, oldLanguage, StringComparison.OrdinalIgnoreCase))
+				return;
+			glossLanguage = newLanguage;
+			relativePath = GetRelativePath(newLanguage, book);
+		}
+
+		/// <summary>
+		/// Takes the verses of the other file (of the same book) that this one has no choices
+		/// for; chosen senses the lexicon no longer holds are dropped.
+		/// </summary>
+		public void MergeWith(InterlinearDataFile other, Lexicon lexicon)
+		{
+			lock (verses)
+			{
+				foreach (KeyValuePair<int, VerseData> verse in other.verses)
+				{
+					if (verses.TryGetValue(verse.Key, out VerseData existing) && existing.Clusters.Count > 0)
+						continue;
+					VerseData data = verse.Value.Clone();
+					foreach (LexemeData lexeme in data.Clusters.SelectMany(c => c.Lexemes))
+					{
+						Lexeme known = lexicon[lexeme.LexemeId];
+						if (known == null || !known.Senses.Any(s => s.Id == lexeme.SenseId))
+							lexeme.SenseId = null;
+					}
+					verses[verse.Key] = data;
+				}
 			}
 		}
 
