@@ -43,6 +43,7 @@ namespace ParatextData.Terms.Tests
 				TermRendering rendering = renderings.GetRendering(king.Id);
 				rendering.RenderingsEntries = new[] { "rey (title)", "monarca" };
 				rendering.Denials.Add(40001006);
+				rendering.Glossary = "rey";
 			}
 			Assert.That(renderings.IsModified);
 			renderings.Save();
@@ -58,6 +59,10 @@ namespace ParatextData.Terms.Tests
 			Assert.That(note, Is.EqualTo("title"));
 			VerseRef verse = king.VerseRefs().Single(v => !saved.Denials.Contains(v.BBBCCCVVV));
 			Assert.That(scrText.GetText(verse, false), Does.Contain(" " + entry + " "));
+
+			File.WriteAllText(scrText.BookFilePath(Canon.BookIdToNumber("GLO")),
+				"\\id GLO\n\\p \\k rey\\k* Gobernante de un reino.\n\\p Lo hereda.\n\\p \\k reina\\k* Esposa del rey.\n");
+			Assert.That(new GlossaryParser(scrText).GetDefinition(saved.Glossary), Is.EqualTo("Gobernante de un reino.\n\\p Lo hereda."));
 		}
 
 		[Test]

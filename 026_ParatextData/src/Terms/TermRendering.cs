@@ -62,7 +62,7 @@ namespace Paratext.Data.Terms
 
 		/// <summary>The matcher made from the entries (by the code that matches text); dropped when they change.</summary>
 		[XmlIgnore]
-		public object RenderingMatcherInternal { get; set; }
+		public IRenderingMatcher RenderingMatcherInternal { get; set; }
 
 		/// <summary>Whether a rendering uses a wildcard pattern</summary>
 		public static bool RenderingUsesPatterns(string rendering)
@@ -96,6 +96,11 @@ namespace Paratext.Data.Terms
 			clone.RenderingMatcherInternal = null;
 			return clone;
 		}
+	}
+
+	/// <summary>What finds a term's renderings in text (made from the rendering by the code that matches text)</summary>
+	public interface IRenderingMatcher
+	{
 	}
 
 	/// <summary>A change of a term's renderings: the entries before and after, who made it and when.</summary>
