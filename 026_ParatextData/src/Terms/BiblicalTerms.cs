@@ -183,6 +183,44 @@ namespace Paratext.Data.Terms
 			termsById = null;
 		}
 
+		/// <summary>The first term with one of the reference ids (as in the list file, e.g. "04000200200008")</summary>
+		public Term GetTermByReference(string[] referenceIds)
+		{
+			var ids = new HashSet<string>(referenceIds);
+			return TermsList.FirstOrDefault(t => t.References.Any(v => ids.Contains(v.VerseText)));
+		}
+
+		/// <summary>
+		/// The term of the lemma that occurs in the verse (null when there is none); lemmaFound
+		/// tells whether the list has the lemma at all. A lemma from a resource has no sense
+		/// number and is compared with the terms' lemmas, another one is a term id.
+		/// </summary>
+		public Term GetMatchingTerm(string lemma, VerseRef verseRef, out bool lemmaFound, bool lemmaIsFromER)
+		{
+			List<Term> terms = TermsOfLemma(lemma, lemmaIsFromER);
+			lemmaFound = terms.Count > 0;
+			var vref = new VerseRef(verseRef);
+			vref.ChangeVersification(Versification);
+			return terms.FirstOrDefault(t => t.References.Any(v => v.VerseRef.BBBCCCVVV == vref.BBBCCCVVV));
+		}
+
+		/// <summary>
+		/// The term of the lemma at one of the reference ids, else the term of the lemma that
+		/// occurs in the verse (see GetMatchingTerm).
+		/// </summary>
+		public Term GetTerm(string[] referenceIds, string lemma, VerseRef verseRef, out bool lemmaFound, bool lemmaIsFromER)
+		{
+			var ids = new HashSet<string>(referenceIds);
+			Term term = TermsOfLemma(lemma, lemmaIsFromER).FirstOrDefault(t => t.References.Any(v => ids.Contains(v.VerseText)));
+			Term matching = GetMatchingTerm(lemma, verseRef, out lemmaFound, lemmaIsFromER);
+			return term ?? matching;
+		}
+
+		private List<Term> TermsOfLemma(string lemma, bool lemmaIsFromER)
+		{
+			return TermsList.Where(t => (lemmaIsFromER ? t.Lemma : t.Id) == lemma).ToList();
+		}
+
 		/// <summary>Whether this list is a project list of another project than the given one.</summary>
 		public bool IsDifferentProjectBiblicalTermsThan(ScrText scrText)
 		{
