@@ -1,0 +1,41 @@
+using System.Linq;
+using NUnit.Framework;
+using Paratext.Data;
+using Paratext.Data.ProjectComments;
+using SIL.Scripture;
+
+namespace ParatextData.Notes.Tests
+{
+	[TestFixture]
+	public class CommentManagerTests : TestProjectBase
+	{
+		[Test]
+		public void ThreadIsSavedAndReadBackWithItsStatus()
+		{
+			CommentManager manager = CommentManager.Get(scrText);
+			CommentThread thread = manager.CreateThread(scrText, new ScriptureSelection(new VerseRef(40, 1, 1), "One", 7),
+				NoteStatus.Todo, "Ann");
+			Comment first = thread.Comments[0];
+			first.AddTextToContent("Check this word");
+			manager.AddComment(first);
+			Comment reply = manager.FindThread(thread.Id).AddNewComment("Bob");
+			reply.DateTime = first.DateTime.AddMinutes(1);
+			reply.Status = NoteStatus.Resolved;
+			reply.AssignedUser = "Ann";
+			manager.AddComment(reply);
+			manager.Save();
+
+			Assert.That(CommentManager.UsersWithComments(scrText), Is.EquivalentTo(new[] { "Ann", "Bob" }));
+			CommentManager.RemoveCommentManager(scrText);
+			CommentThread read = CommentManager.Get(scrText).FindThread(thread.Id);
+
+			Assert.That(read.Comments.Select(c => c.User), Is.EqualTo(new[] { "Ann", "Bob" }));
+			Assert.That(read.Status, Is.EqualTo(NoteStatus.Resolved));
+			Assert.That(read.AssignedUser, Is.EqualTo("Ann"));
+			Assert.That(read.Comments[0].Text, Is.EqualTo("Check this word"));
+			Assert.That(read.ScriptureSelection.SelectedText, Is.EqualTo("One"));
+			Assert.That(read.VerseRef, Is.EqualTo(new VerseRef(40, 1, 1)));
+			Assert.That(CommentManager.Get(scrText).FindThreads(activeOnly: true), Is.Empty);
+		}
+	}
+}
