@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Paratext.Data.Repository
+{
+	/// <summary>The revisions of a project's repository, newest first.</summary>
+	public class HgRevisionCollection : List<HgRevision>
+	{
+		private static readonly Dictionary<string, HgRevisionCollection> collections = new Dictionary<string, HgRevisionCollection>();
+
+		private HgRevisionCollection(VersionedText versionedText, IEnumerable<HgRevision> revisions) : base(revisions)
+		{
+			VersionedText = versionedText;
+		}
+
+		public VersionedText VersionedText { get; }
+
+		/// <summary>The revisions of the project (null for a project without a repository); read again when refresh
+		/// or when the repository has changed.</summary>
+		public static HgRevisionCollection Get(ScrText scrText, bool refresh = false)
+		{
+			if (!VersioningManager.IsTextVersioned(scrText))
+				return null;
+			VersionedText versionedText = VersioningManager.Get(scrText);
+			string tip = Hg.Default.GetTipId(versionedText.Repository);
+			lock (collections)
+			{
+				HgRevisionCollection collection;
+				if (refresh || !collections.TryGetValue(versionedText.Repository, out collection) ||
+					collection.FirstOrDefault()?.Id != tip)
+				{
+					var revisions = Hg.Default.GetLog(versionedText.Repository);
+					revisions.Reverse();
+					collections[versionedText.Repository] = collection = new HgRevisionCollection(versionedText, revisions);
+				}
+				return collection;
+			}
+		}
+
+		public HgRevision FindById(string id)
+		{
+			return this.FirstOrDefault(r => r.Id == id);
+		}
+	}
+}

@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Text;
+using Paratext.Data.ProjectSettingsAccess;
+using Paratext.Data.Repository.Mergers;
+
+namespace Paratext.Data.Repository
+{
+	/// <summary>Kinds of files in a project folder.</summary>
+	public enum ProjectFileType
+	{
+		Other,
+		Book,
+		SFM,
+		Text,
+		ProjectSettings,
+		Notes,
+		Style,
+		StyleFile,
+		Figure,
+		FontFile,
+		MapFile,
+		ListOfChapterVerses,
+		BiblicalTerms,
+		Biblical_Terms_List,
+		UserStats,
+		ChangeList
+	}
+
+	/// <summary>
+	/// A file of a project (path relative to the project folder), what kind it is, and (for merges) its contents and the
+	/// merger that joins two changed copies of it.
+	/// </summary>
+	public class ProjectFileClassifier
+	{
+		private ProjectFileClassifier(string filePath, ScrText scrText, ProjectSettings settings)
+		{
+			FilePath = filePath.Replace('\\', '/');
+			ScrText = scrText;
+			FileType = Classify(FilePath, settings);
+		}
+
+		/// <param name="relFilePath">path relative to the project folder</param>
+		/// <param name="readData">true to read the file's contents from the project folder</param>
+		public static ProjectFileClassifier Get(string relFilePath, ScrText scrText, bool readData = true)
+		{
+			var file = new ProjectFileClassifier(relFilePath, scrText, scrText.Settings);
+			if (readData && scrText.FileManager.Exists(relFilePath))
+				file.Data = scrText.FileManager.ReadAllBytes(relFilePath);
+			return file;
+		}
+
+		/// <summary>The file of the project whose settings are given (for a project not yet opened).</summary>
+		public static ProjectFileClassifier Get(string relFilePath, ProjectSettings settings, bool classifyOnly)
+		{
+			return new ProjectFileClassifier(relFilePath, null, settings);
+		}
+
+		public string FilePath { get; }
+		public ScrText ScrText { get; }
+		public ProjectFileType FileType { get; }
+
+		/// <summary>Name of the file as shown to the user.</summary>
+		public string FileTitle => FileType == ProjectFileType.Book && ScrText != null
+			? SIL.Scripture.Canon.BookNumberToId(ScrText.Settings.GetBookNumberFromFilename(Path.GetFileName(FilePath)))
+			: Path.GetFileName(FilePath);
+
+		/// <summary>False for files that are not part of the project (the repository's own, backups, temporary files).</summary>
+		public bool IsProjectFile => !FilePath.StartsWith(".hg", StringComparison.Ordinal) && !FilePath.EndsWith("~", StringComparison.Ordinal) &&
+			!FilePath.EndsWith(".bak", StringComparison.OrdinalIgnoreCase) && !FilePath.EndsWith(".tmp", StringComparison.OrdinalIgnoreCase);
+
+		/// <summary>True for files of an older project format (left behind by an upgrade).</summary>
+		public bool IsLegacyFile => FilePath.EndsWith(".ssf", StringComparison.OrdinalIgnoreCase) ||
+			Path.GetFileName(FilePath).StartsWith("Comments_", StringComparison.OrdinalIgnoreCase);
+
+		/// <summary>Contents of the file.</summary>
+		public byte[] Data { get; set; }
+
+		/// <summary>Contents of the file as text (UTF-8).</summary>
+		public string Text
+		{
+			get { return Data == null ? "" : new UTF8Encoding(false).GetString(Data); }
+			set { Data = new UTF8Encoding(false).GetBytes(value ?? ""); }
+		}
+
+		/// <summary>The merger of two changed copies of the file.</summary>
+		public IProjectFileMerger GetMerger()
+		{
+			return FileType == ProjectFileType.Notes ? (IProjectFileMerger)new NotesFileMerger() : new TextFileMerger();
+		}
+
+		private static ProjectFileType Classify(string path, ProjectSettings settings)
+		{
+			string name = Path.GetFileName(path);
+			string ext = Path.GetExtension(name).ToLowerInvariant();
+			if (path.StartsWith("figures/", StringComparison.OrdinalIgnoreCase))
+				return ProjectFileType.Figure;
+			if (name.Equals(ProjectSettings.SettingsFileName, StringComparison.OrdinalIgnoreCase))
+				return ProjectFileType.ProjectSettings;
+			if (settings != null && !path.Contains("/") && settings.GetBookNumberFromFilename(name) > 0)
+				return ProjectFileType.Book;
+			if (name.StartsWith("Notes_", StringComparison.OrdinalIgnoreCase) && ext == ".xml")
+				return ProjectFileType.Notes;
+			if (name.Equals("custom.sty", StringComparison.OrdinalIgnoreCase))
+				return ProjectFileType.Style;
+			if (name.Equals("ProjectBiblicalTerms.xml", StringComparison.OrdinalIgnoreCase))
+				return ProjectFileType.Biblical_Terms_List;
+			if (name.StartsWith("BiblicalTerms", StringComparison.OrdinalIgnoreCase) || name.Equals("TermRenderings.xml", StringComparison.OrdinalIgnoreCase))
+				return ProjectFileType.BiblicalTerms;
+			if (name.StartsWith("UserStats", StringComparison.OrdinalIgnoreCase))
+				return ProjectFileType.UserStats;
+			if (name.Equals("ChangeList.xml", StringComparison.OrdinalIgnoreCase))
+				return ProjectFileType.ChangeList;
+			switch (ext)
+			{
+				case ".sty": return ProjectFileType.StyleFile;
+				case ".sfm": case ".usfm": return ProjectFileType.SFM;
+				case ".txt": return ProjectFileType.Text;
+				case ".ttf": case ".otf": case ".woff": return ProjectFileType.FontFile;
+				case ".map": case ".tec": return ProjectFileType.MapFile;
+				case ".vrs": return ProjectFileType.ListOfChapterVerses;
+				default: return ProjectFileType.Other;
+			}
+		}
+
+		public override string ToString()
+		{
+			return FilePath;
+		}
+	}
+}

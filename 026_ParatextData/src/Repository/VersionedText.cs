@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Paratext.Data.ProjectComments;
+using Paratext.Data.Repository.Mergers;
+using SIL.Scripture;
+
+namespace Paratext.Data.Repository
+{
+	/// <summary>
+	/// The history of a project: its folder is a Mercurial repository, and each commit marks a point in the project's
+	/// history. Merges of the heads that a Send/Receive brings in go through the project's file mergers.
+	/// </summary>
+	public partial class VersionedText
+	{
+		/// <summary>User shown for commits made when no user is known.</summary>
+		private const string unknownUser = "Unknown";
+
+		public VersionedText(ScrText scrText)
+		{
+			ScrText = scrText;
+		}
+
+		/// <summary>While true (e.g. while projects are being restored) no commits are made.</summary>
+		public static bool AllCommitsDisabled { get; set; }
+
+		public ScrText ScrText { get; }
+
+		/// <summary>The repository folder: the project folder.</summary>
+		public string Repository => ScrText.Directory;
+
+		/// <summary>Name commits of this project are made under.</summary>
+		public string UserName
+		{
+			get
+			{
+				string name = null;
+				GetUserName(ref name);
+				return string.IsNullOrEmpty(name) ? unknownUser : name;
+			}
+		}
+
+		partial void GetUserName(ref string name);
+
+		public bool HasUncommittedChanges => Hg.Default.GetStatuses(Repository, null, null)
+			.Any(s => s.Value != Hg.FileStatus.Ignored && s.Value != Hg.FileStatus.Clean);
+
+		#region Commits
+		/// <summary>Marks a point in the project's history: commits the changes in the project folder.</summary>
+		/// <param name="forceCommit">true to commit even while commits are disabled</param>
+		/// <param name="approveChanges">true to take in new files and files deleted from the folder as well; false
+		/// to commit only changes to files already in the history</param>
+		/// <returns>false when nothing was committed</returns>
+		public bool Commit(string comment, bool forceCommit = false, bool approveChanges = true)
+		{
+			return Commit(new RevisionSummary { Comment = comment ?? "" }, forceCommit, approveChanges);
+		}
+
+		private bool Commit(RevisionSummary summary, bool forceCommit, bool approveChanges)
+		{
+			if (AllCommitsDisabled && !forceCommit)
+				return false;
+			summary.ApplicationVersion = ParatextInfo.ParatextVersion.ToString();
+			using (WriteLock writeLock = WriteLockManager.Default.ObtainLock(WriteScope.ProjectRepository(ScrText), "Commit", null, false))
+			{
+				bool committed = approveChanges ? Hg.Default.Commit(Repository, UserName, summary.ToString())
+					: CommitTracked(summary.ToString());
+				if (committed)
+					writeLock.NotifyChange();
+				return committed;
+			}
+		}
+
+		private bool CommitTracked(string message)
+		{
+			string messageFile = Path.Combine(Hg.TemporaryFolder, Guid.NewGuid().ToString("N") + ".txt");
+			File.WriteAllText(messageFile, message);
+			try
+			{
+				HgResult result = Hg.Default.RunCommand(Repository, "commit -u \"" + UserName.Replace("\"", "") + "\" -l \"" +
+					messageFile + "\"", true);
+				return result.ErrorCode == 0;
+			}
+			finally
+			{
+				File.Delete(messageFile);
+			}
+		}
+
+		/// <summary>Commits now, even while commits are disabled.</summary>
+		public bool AlwaysCommit(string comment)
+		{
+			return Commit(comment, true);
+		}
+
+		/// <summary>Commits once a day: when the newest revision is from an earlier day.</summary>
+		public bool CommitDaily()
+		{
+			HgRevision tip = Hg.Default.GetRevision(Repository, "tip");
+			if (tip != null && tip.CommitTimeStamp.LocalDateTime.Date == DateTime.Today)
+				return false;
+			return Commit(NetLoc.Localizer.Str("Daily commit"));
+		}
+		#endregion
+
+		#region History
+		/// <summary>Numbers of the books whose files the revision changed.</summary>
+		public IEnumerable<int> GetChangedBooks(HgRevision revision)
+		{
+			return revision.AffectedFileNames.Select(f => ScrText.Settings.GetBookNumberFromFilename(f)).Where(b => b > 0).Distinct();
+		}
+
+		/// <summary>Books whose files are in the project's history.</summary>
+		public BookSet GetKnownBooks()
+		{
+			return new BookSet(Hg.Default.GetFilesAvailableAtRevision(Repository, "tip")
+				.Select(f => ScrText.Settings.GetBookNumberFromFilename(f)).Where(b => b > 0));
+		}
+
+		/// <summary>Puts the files of the books back as they were at the revision, and commits that.</summary>
+		public void RestoreRevision(HgRevision revision, BookSet books)
+		{
+			Commit(NetLoc.Localizer.Str("Before restoring an earlier version"));
+			var summary = new RevisionSummary
+			{
+				Comment = string.Format(NetLoc.Localizer.Str("Restored books to the version of {0}"), revision.CommitTimeStampString)
+			};
+			foreach (int bookNum in books.SelectedBookNumbers)
+			{
+				string fileName = ScrText.Settings.BookFileName(bookNum, false);
+				byte[] data = Hg.Default.GetFileRevision(Repository, revision.Id, fileName);
+				string path = Path.Combine(Repository, fileName);
+				if (data == null)
+					File.Delete(path);
+				else
+					File.WriteAllBytes(path, data);
+				summary.RevertedFiles.Add(new RevertedFile(fileName, revision.Id));
+			}
+			Commit(summary, true, true);
+			ScrText.Reload();
+		}
+		#endregion
+
+		#region Merging
+		/// <summary>Merges the heads of the repository into one (after revisions were pulled in), and commits the merge.
+		/// Files changed on both sides are merged by their project file mergers; a conflict they settle in favour of
+		/// this side is written as a conflict note.</summary>
+		/// <returns>the messages of the mergers</returns>
+		public List<MergeMessage> PerformMerges(string otherUser)
+		{
+			var messages = new List<MergeMessage>();
+			Commit(NetLoc.Localizer.Str("Before merging changes"), true);
+			List<HgRevision> heads = Hg.Default.GetHeads(Repository);
+			while (heads.Count > 1)
+			{
+				string local = Hg.Default.GetId(Repository, null, true, true);
+				HgRevision other = heads.First(h => h.Id != local);
+				HgRevision ancestor = Hg.Default.GetCommonAncestor(Repository, local, other.Id);
+				foreach (string fileName in Hg.Default.Merge(Repository, other.Id, true))
+					MergeFile(fileName, ancestor?.Id, other, messages);
+				var summary = new RevisionSummary { Comment = NetLoc.Localizer.Str("Merged changes") };
+				summary.MergeMessages.AddRange(messages);
+				Commit(summary, true, true);
+				heads = Hg.Default.GetHeads(Repository);
+			}
+			if (messages.Count > 0)
+				WriteConflictNotes(messages, otherUser);
+			return messages;
+		}
+
+		private void MergeFile(string fileName, string ancestorId, HgRevision other, List<MergeMessage> messages)
+		{
+			var encoding = new UTF8Encoding(false);
+			ProjectFileClassifier mine = ProjectFileClassifier.Get(fileName, ScrText, false);
+			mine.Data = File.ReadAllBytes(Path.Combine(Repository, fileName));
+			ProjectFileClassifier theirs = ProjectFileClassifier.Get(fileName, ScrText, false);
+			theirs.Data = Hg.Default.GetFileRevision(Repository, other.Id, fileName) ?? new byte[0];
+			ProjectFileClassifier parent = ProjectFileClassifier.Get(fileName, ScrText, false);
+			parent.Data = (ancestorId != null ? Hg.Default.GetFileRevision(Repository, ancestorId, fileName) : null) ?? new byte[0];
+
+			mine.GetMerger().Merge(new ProjectFileMergeData(mine, parent, theirs, UserName, other.User, messages));
+			File.WriteAllBytes(Path.Combine(Repository, fileName), mine.Data);
+			Hg.Default.MarkResolved(Repository, fileName);
+		}
+
+		private void WriteConflictNotes(List<MergeMessage> messages, string otherUser)
+		{
+			CommentManager notes = CommentManager.Get(ScrText);
+			foreach (MergeMessage message in messages)
+			{
+				var comment = new Comment(UserName)
+				{
+					Type = NoteType.Conflict,
+					ConflictType = NoteConflictType.VerseTextConflict,
+					ConflictMessageDetails = message.Message,
+					Status = NoteStatus.Todo,
+					TagsAdded = new[] { CommentTag.ConflictTagId.ToString() },
+					ReplyToUser = otherUser
+				};
+				comment.AddTextToContent(message.ToString());
+				notes.AddComment(comment);
+			}
+			notes.SaveUser(UserName);
+			Commit(NetLoc.Localizer.Str("Conflict notes"), true);
+		}
+		#endregion
+	}
+}

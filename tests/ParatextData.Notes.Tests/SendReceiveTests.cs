@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.IO;
+using NUnit.Framework;
+using Paratext.Data.Repository;
+using Paratext.Data.Users;
+
+namespace ParatextData.Notes.Tests
+{
+	/// <summary>Needs Mercurial ("hg", Debian package mercurial).</summary>
+	[TestFixture]
+	public class SendReceiveTests : TestProjectBase
+	{
+		[Test]
+		public void CommitThenSendReceiveMergesChangesOfAnotherRepository()
+		{
+			string book = Path.Combine(scrText.Directory, "41MATABC.SFM");
+			File.WriteAllText(book, "\\id MAT\n\\c 1\n\\v 1 One\n\\v 2 Two\n\\v 3 Three\n");
+			VersionedText text = VersioningManager.Get(scrText);
+			var source = new InternetSharedRepositorySource(new ParatextUser("Ann"), Path.Combine(projectsFolder, "server"));
+			var project = SharingLogic.CreateSharedProject(scrText.Guid, scrText.Name, source,
+				new[] { source.CreateRepository(scrText) });
+			List<SendReceiveResult> results;
+			Assert.That(SharingLogic.ShareChanges(new List<SharedProject> { project }, source, out results), Is.True, () => "" + results[0].Error);
+
+			// another user's copy of the project changes verse 3 and sends it
+			string other = Path.Combine(projectsFolder, "other");
+			string serverRepo = source.GetHgUri(project.Repository);
+			Hg.Default.Clone(serverRepo, other);
+			File.WriteAllText(Path.Combine(other, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\v 1 One\n\\v 2 Two\n\\v 3 Trois\n");
+			Assert.That(Hg.Default.Commit(other, "Bob", "verse 3"), Is.True);
+			Hg.Default.Push(other, serverRepo);
+
+			// this copy changes verse 1, commits, then sends and receives
+			File.WriteAllText(book, "\\id MAT\n\\c 1\n\\v 1 Un\n\\v 2 Two\n\\v 3 Three\n");
+			Assert.That(text.Commit("verse 1"), Is.True);
+			Assert.That(text.HasUncommittedChanges, Is.False);
+			Assert.That(SharingLogic.ShareChanges(new List<SharedProject> { project }, source, out results), Is.True, () => "" + results[0].Error);
+
+			Assert.That(results[0].RevisionsReceived, Has.Length.EqualTo(1));
+			Assert.That(results[0].MergeMessages, Is.Empty);
+			Assert.That(File.ReadAllText(book), Is.EqualTo("\\id MAT\n\\c 1\n\\v 1 Un\n\\v 2 Two\n\\v 3 Trois\n"));
+			Assert.That(Hg.Default.GetTipId(serverRepo), Is.EqualTo(Hg.Default.GetTipId(text.Repository)));
+			Assert.That(HgRevisionCollection.Get(scrText)[0].ParentRevNumbers, Has.Count.EqualTo(2));
+		}
+	}
+}
