@@ -1,0 +1,79 @@
+using PtxUtils;
+
+namespace Paratext.Data.ProjectProgress
+{
+	/// <summary>Kinds of tasks and checks of a progress plan (held by name in the plan files).</summary>
+	public sealed class TaskType : EnumType
+	{
+		public static readonly Enum<TaskType> ManualByProject = new Enum<TaskType>("ManualByProject");
+		public static readonly Enum<TaskType> ManualByBook = new Enum<TaskType>("ManualByBook");
+		public static readonly Enum<TaskType> ManualByChapter = new Enum<TaskType>("ManualByChapter");
+		public static readonly Enum<TaskType> BasicCheck = new Enum<TaskType>("BasicCheck");
+		public static readonly Enum<TaskType> NoteCheck = new Enum<TaskType>("NoteCheck");
+		public static readonly Enum<TaskType> NotesAssignedToMeCheck = new Enum<TaskType>("NotesAssignedToMeCheck");
+		public static readonly Enum<TaskType> SpellingNoteCheck = new Enum<TaskType>("SpellingNoteCheck");
+		public static readonly Enum<TaskType> RenderingNoteCheck = new Enum<TaskType>("RenderingNoteCheck");
+		public static readonly Enum<TaskType> DerivedProjectNoteCheck = new Enum<TaskType>("DerivedProjectNoteCheck");
+		public static readonly Enum<TaskType> SpellCheckUnknown = new Enum<TaskType>("SpellCheckUnknown");
+		public static readonly Enum<TaskType> SpellCheckIncorrect = new Enum<TaskType>("SpellCheckIncorrect");
+		public static readonly Enum<TaskType> BiblicalTermRenderings = new Enum<TaskType>("BiblicalTermRenderings");
+		public static readonly Enum<TaskType> InterlinearGlosses = new Enum<TaskType>("InterlinearGlosses");
+		public static readonly Enum<TaskType> PassageCheck = new Enum<TaskType>("PassageCheck");
+		public static readonly Enum<TaskType> BackTranslationStatus = new Enum<TaskType>("BackTranslationStatus");
+		public static readonly Enum<TaskType> BackTranslationChapterVerse = new Enum<TaskType>("BackTranslationChapterVerse");
+		public static readonly Enum<TaskType> DerivedStatus = new Enum<TaskType>("DerivedStatus");
+	}
+
+	/// <summary>What the kinds of tasks imply.</summary>
+	public static class TaskTypeExtensions
+	{
+		/// <summary>True for tasks the user marks complete (the rest are checks the program runs).</summary>
+		public static bool IsManual(this Enum<TaskType> type)
+		{
+			return type == TaskType.ManualByProject || type == TaskType.ManualByBook || type == TaskType.ManualByChapter;
+		}
+	}
+
+	/// <summary>When a task can be started.</summary>
+	public sealed class AvailabilityType : EnumType
+	{
+		public static readonly Enum<AvailabilityType> WhenProjectStarts = new Enum<AvailabilityType>("WhenProjectStarts");
+		public static readonly Enum<AvailabilityType> WhenBookStarts = new Enum<AvailabilityType>("WhenBookStarts");
+		public static readonly Enum<AvailabilityType> WhenStageIsComplete = new Enum<AvailabilityType>("WhenStageIsComplete");
+		public static readonly Enum<AvailabilityType> WhenStageIsCompleteByChapter = new Enum<AvailabilityType>("WhenStageIsCompleteByChapter");
+		public static readonly Enum<AvailabilityType> AfterPreviousTaskForBook = new Enum<AvailabilityType>("AfterPreviousTaskForBook");
+		public static readonly Enum<AvailabilityType> AfterPreviousTaskForChapter = new Enum<AvailabilityType>("AfterPreviousTaskForChapter");
+	}
+
+	/// <summary>What a project's plan is based on.</summary>
+	public sealed class BasePlanType : EnumType
+	{
+		public static readonly Enum<BasePlanType> None = new Enum<BasePlanType>("None");
+		public static readonly Enum<BasePlanType> StandardPlan = new Enum<BasePlanType>("StandardPlan");
+		public static readonly Enum<BasePlanType> ProjectPlan = new Enum<BasePlanType>("ProjectPlan");
+	}
+
+	/// <summary>How much of a task is done.</summary>
+	public enum TaskCompleteStatus
+	{
+		Incomplete,
+		Partial,
+		Complete
+	}
+
+	/// <summary>How hard a book is to translate (the plan's verses per day differ by it).</summary>
+	public enum BookDifficultyLevel
+	{
+		Easiest,
+		Easy,
+		Moderate,
+		Difficult
+	}
+
+	/// <summary>What a task needs to be able to edit.</summary>
+	public enum EditingRequiredType
+	{
+		None,
+		ScriptureText
+	}
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Paratext.Data.ProjectProgress
+{
+	/// <summary>A stage of a progress plan: its tasks and the checks that must pass before it is complete.</summary>
+	public class Stage
+	{
+		public Stage(string id = null)
+		{
+			Id = string.IsNullOrEmpty(id) ? Guid.NewGuid().ToString("N") : id;
+		}
+
+		public string Id { get; set; }
+		public Dictionary<string, string> Names { get; } = new Dictionary<string, string>();
+		public Dictionary<string, string> Descriptions { get; } = new Dictionary<string, string>();
+		public string BestName => ProjectProgressUtils.GetBestString(Names);
+		public string BestDescription => ProjectProgressUtils.GetBestString(Descriptions);
+
+		public List<Task> Tasks { get; } = new List<Task>();
+		public List<Check> Checks { get; } = new List<Check>();
+
+		/// <summary>Tasks, then checks.</summary>
+		public IEnumerable<TaskBase> TasksAndChecks => Tasks.Cast<TaskBase>().Concat(Checks);
+
+		public void AddTask(TaskBase task, int index = -1)
+		{
+			task.Stage = this;
+			var check = task as Check;
+			if (check != null)
+				Checks.Insert(index < 0 ? Checks.Count : index, check);
+			else
+				Tasks.Insert(index < 0 ? Tasks.Count : index, (Task)task);
+		}
+
+		public void RemoveTask(TaskBase task)
+		{
+			if (task is Check)
+				Checks.Remove((Check)task);
+			else
+				Tasks.Remove((Task)task);
+		}
+
+		/// <summary>True when every task of the stage is complete for the chapter.</summary>
+		public bool IsComplete(int bookNum, int chapterNum)
+		{
+			return Tasks.All(t => t.IsComplete(bookNum, chapterNum));
+		}
+
+		public override string ToString()
+		{
+			return BestName;
+		}
+	}
+}
