@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
 
-using Paratext.InternalShared.Services;
 using Paratext.Data.Themes;
 
 namespace Paratext.InternalShared

@@ -24,8 +24,9 @@ function isIncluded(node) {
 	return true;
 }
 
+// Reverses XsltExtensions.EscapeComment: every character but an ASCII letter is written %XXXX.
 function unescapeComment(text) {
-	return text.replace(/&#45;/g, "-").replace(/&amp;/g, "&");
+	return text.replace(/%([0-9A-Fa-f]{4})/g, function (all, hex) { return String.fromCharCode(parseInt(hex, 16)); });
 }
 
 // Walks the body and builds its USFM. For every text node, marks[] holds the node and the USFM offset

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Paratext.Data.Linguistics;
 using Paratext.LexicalContracts;
 
-namespace Paratext.InternalShared.Lingustics
+namespace Paratext.Data.Linguistics
 {
 	/// <summary>
 	/// Word analyses plus text analysis and guessing. allowOnlyOne limits a word to a single

@@ -6,7 +6,7 @@ using Paratext.Data;
 using Paratext.Data.Terms;
 using Paratext.LexicalContracts;
 
-namespace Paratext.InternalShared.Lingustics
+namespace Paratext.Data.Linguistics
 {
     public static class LexiconExtensions
     {

@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using Paratext.Data;
 using Paratext.Data.Linguistics;
 using Paratext.LexicalContracts;
+using Paratext.InternalShared;
 
-namespace Paratext.InternalShared.Lingustics;
+namespace Paratext.Data.Linguistics;
 
 #pragma warning disable 8618
 

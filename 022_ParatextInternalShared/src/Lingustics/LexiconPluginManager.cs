@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Paratext.LexicalContracts;
 
-namespace Paratext.InternalShared.Lingustics;
+namespace Paratext.Data.Linguistics;
 
 #pragma warning disable IDE1006
 

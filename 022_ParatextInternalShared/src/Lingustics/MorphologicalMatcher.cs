@@ -9,7 +9,7 @@ using Paratext.Data.Linguistics;
 using Paratext.LexicalContracts;
 using PtxUtils;
 
-namespace Paratext.InternalShared.Lingustics;
+namespace Paratext.Data.Linguistics;
 
 /// <summary>
 /// Searches for the occurrences of a phrase, using lexical analysis if available.
@@ -248,7 +248,7 @@ public sealed class MorphologicalMatcher
 		var sb = new StringBuilder();
 		// A leading single-character word, for example in scripts without spaces, gets a plain
 		// escaped pattern with "*" meaning any run of words and no word-boundary checks.
-		if (searchString.Length > 0 && cc.IsSingleCharacterWord(searchString[0]))
+		if (searchString.Length > 0 && CharacterCategorizer.IsSingleCharacterWord(searchString[0]))
 		{
 			sb.Append(Regex.Escape(searchString).Replace(@"\*", $"({cc.WordRegex})*"));
 			return new Regex(sb.ToString(), RegexOptions.Compiled);

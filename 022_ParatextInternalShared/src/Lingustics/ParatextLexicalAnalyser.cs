@@ -14,7 +14,7 @@ using SIL.Scripture;
 using Linguistics;
 using PtxUtils.Progress;
 
-namespace Paratext.InternalShared.Lingustics
+namespace Paratext.Data.Linguistics
 {
 	public class ParatextLexicalAnalyser : LexicalAnalyser, WordAnalyses
 	{

@@ -1,7 +1,7 @@
 using System;
 using Paratext.LexicalContracts;
 
-namespace Paratext.InternalShared.Lingustics
+namespace Paratext.Data.Linguistics
 {
 	public enum RelatedLexemeType
 	{

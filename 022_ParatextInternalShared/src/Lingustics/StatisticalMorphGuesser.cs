@@ -6,7 +6,7 @@ using Paratext.Data;
 using PtxUtils;
 using Paratext.Data.Linguistics;
 
-namespace Paratext.InternalShared.Lingustics
+namespace Paratext.Data.Linguistics
 {
     // == Statistical Guesser ==
     public static class StatisticalMorphGuesser

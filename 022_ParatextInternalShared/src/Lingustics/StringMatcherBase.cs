@@ -4,7 +4,7 @@ using System.Linq;
 using Paratext.Data;
 using PtxUtils;
 
-namespace Paratext.InternalShared.Lingustics
+namespace Paratext.Data.Linguistics
 {
 	public abstract class StringMatcherBase
 	{

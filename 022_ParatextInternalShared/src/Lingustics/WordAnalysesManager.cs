@@ -3,8 +3,9 @@ using Paratext.Data;
 using Paratext.Data.Linguistics;
 using Paratext.LexicalContracts;
 using PtxUtils;
+using Paratext.InternalShared;
 
-namespace Paratext.InternalShared.Lingustics
+namespace Paratext.Data.Linguistics
 {
 	public static class WordAnalysesManager
 	{

@@ -57,11 +57,11 @@ namespace Paratext.InternalShared.ScriptureEditor
         /// <summary>Footnotes displayed.</summary>
         Footnotes = 1,
         /// <summary>Crossrefs displayed.</summary>
-        Crossrefs = 2,
+        CrossReferences = 2,
         /// <summary>Extra footnotes displayed.</summary>
-        ExFootnotes = 4,
+        ExtendedFootnotes = 4,
         /// <summary>Extra crossrefs displayed.</summary>
-        ExCrossrefs = 8,
+        ExtendedCrossReferences = 8,
         /// <summary>All notes displayed.</summary>
         All = 15,
     }

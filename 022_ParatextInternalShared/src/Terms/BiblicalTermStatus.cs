@@ -1,7 +1,6 @@
-using Paratext.Data.Repository;
 using Paratext.Data.Terms;
 
-namespace Paratext.InternalShared.Terms
+namespace Paratext.Data.Terms
 {
 	// === enum
 	public enum BiblicalTermStatus

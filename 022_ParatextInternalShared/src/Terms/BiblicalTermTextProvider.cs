@@ -1,8 +1,7 @@
-using Paratext.Data.Repository;
 using Paratext.Data.Terms;
 using System.Collections.Generic;
 
-namespace Paratext.InternalShared.Terms
+namespace Paratext.Data.Terms
 {
 	public interface BiblicalTermTextProvider
 	{

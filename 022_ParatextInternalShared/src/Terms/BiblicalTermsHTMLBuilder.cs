@@ -274,10 +274,10 @@ namespace Paratext.InternalShared.Terms
 						// The created-books test comes before the verse-range test. A state whose
 						// "show" flag is set falls through and the reference is shown.
 						var referenceAcceptableResult = filterAdapter.AcceptOccurrenceReference(vrefClone);
-						if (referenceAcceptableResult != OccurrenceAcceptanceState.Good) // Test for possible suppression
+						if (referenceAcceptableResult != OccurrenceAcceptanceState.Accepted) // Test for possible suppression
 						{
 							if (!showReferencesOutsideOfCreatedBooks &&
-								referenceAcceptableResult == OccurrenceAcceptanceState.OutsideOfCreatedBooksFilter)
+								referenceAcceptableResult == OccurrenceAcceptanceState.OutsideCreatedBooks)
 							{
 								++outsideOfCreatedBooks;
 								// Breaking skips all cells of this reference, but the row begun
@@ -286,14 +286,14 @@ namespace Paratext.InternalShared.Terms
 							}
 
 							if (!showReferencesOutsideOfVerseRange &&
-								referenceAcceptableResult == OccurrenceAcceptanceState.OutsideOfVerseRange)
+								referenceAcceptableResult == OccurrenceAcceptanceState.OutsideVerseRange)
 							{
 								++outsideOfVerseRange;
 								break;
 							}
 
 							// Now know that the state actually is suppression-worthy
-							if (referenceAcceptableResult == OccurrenceAcceptanceState.Suppress)
+							if (referenceAcceptableResult == OccurrenceAcceptanceState.Rejected)
 								break;
 						}
 					}

@@ -1,8 +1,7 @@
 using Paratext.Data.Terms;
-using Paratext.Data.ProjectComments;
-using Paratext.InternalShared.Terms.Filters;
+using Paratext.Data.Terms.Filters;
 
-namespace Paratext.InternalShared.Terms
+namespace Paratext.Data.Terms
 {
     public sealed class RenderingCounts
     {

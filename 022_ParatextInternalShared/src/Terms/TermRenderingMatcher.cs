@@ -5,11 +5,12 @@ using System.Linq;
 using NetLoc;
 using Paratext.Data;
 using Paratext.Data.Terms;
-using Paratext.InternalShared.Lingustics;
-using Paratext.InternalShared.Terms.Filters;
+using Paratext.Data.Linguistics;
+using Paratext.Data.Terms.Filters;
 using SIL.Scripture;
+using Paratext.InternalShared.Terms;
 
-namespace Paratext.InternalShared.Terms
+namespace Paratext.Data.Terms
 {
     #region Rendering counts and status
 

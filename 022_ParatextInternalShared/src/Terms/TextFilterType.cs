@@ -1,6 +1,5 @@
-using Paratext.Data.Repository;
 
-namespace Paratext.InternalShared.Terms
+namespace Paratext.Data.Terms
 {
 	// === enum
 	public enum TextFilterType

@@ -1,6 +1,6 @@
 using NetLoc;
 
-namespace Paratext.InternalShared.Terms
+namespace Paratext.Data.Terms
 {
     public static class TextFilterTypeExtensions
     {

@@ -8,7 +8,7 @@ using System.Linq;
 using Paratext.Data.ProjectComments;
 using PtxUtils;
 
-namespace Paratext.InternalShared.Terms.Filters
+namespace Paratext.Data.Terms.Filters
 {
 	/// <summary> Standard filters as described in Table 5: Default Filters in 2.2.16.3. </summary>
 	public class MissingRenderingsFilter : RenderingsFilter

@@ -8,7 +8,7 @@ using Paratext.Data.Terms;
 using SIL.Scripture;
 
 // ReSharper disable once CheckNamespace
-namespace Paratext.InternalShared.Terms.Filters
+namespace Paratext.Data.Terms.Filters
 {
 /// <summary>Filters to show only a set of categories (UN, Key Terms, etc)</summary>
 public class CategoryFilter : BiblicalTermsFilter

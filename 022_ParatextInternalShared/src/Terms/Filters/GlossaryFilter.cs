@@ -5,7 +5,7 @@ using Paratext.Data.Terms;
 using SIL.Scripture;
 
 // ReSharper disable once CheckNamespace
-namespace Paratext.InternalShared.Terms.Filters
+namespace Paratext.Data.Terms.Filters
 {
 /// <summary>Filters items not in the Glossary</summary>
 public class GlossaryFilter : BiblicalTermsFilter

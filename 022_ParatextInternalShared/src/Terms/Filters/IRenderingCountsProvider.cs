@@ -1,8 +1,7 @@
 using System.Runtime.CompilerServices;
-using Paratext.Data.Repository;
 using Paratext.Data.Terms;
 
-namespace Paratext.InternalShared.Terms.Filters
+namespace Paratext.Data.Terms.Filters
 {
 	/// <summary>
 	/// Implementations supply rendering counts per term for filters.

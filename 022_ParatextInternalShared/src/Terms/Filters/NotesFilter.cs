@@ -4,7 +4,7 @@ using Paratext.Data.Terms;
 using SIL.Scripture;
 
 // ReSharper disable once CheckNamespace
-namespace Paratext.InternalShared.Terms.Filters
+namespace Paratext.Data.Terms.Filters
 {
 /// <summary>Filters to show items with notes</summary>
 public class NotesFilter : RenderingsFilter

@@ -1,7 +1,7 @@
 using Paratext.Data.Terms;
 using PtxUtils;
 
-namespace Paratext.InternalShared.Terms.Filters
+namespace Paratext.Data.Terms.Filters
 {
 	public enum ReloadState
 	{

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using Paratext.Data;
 using Paratext.Data.Terms;
-using Paratext.InternalShared.Lingustics;
+using Paratext.Data.Linguistics;
 
-namespace Paratext.InternalShared.Terms.Filters
+namespace Paratext.Data.Terms.Filters
 {
 /// <summary>
 /// Calculates and caches the rendering counts for each term
@@ -63,7 +63,7 @@ public sealed class RenderingCountsProvider : IRenderingCountsProvider
     {
         // Counting goes through the filter adapter, so its current location filter decides which
         // references contribute.
-        RenderingMatch matcher = renderings.GetRendering(term.Id.Normalize()).GetMatcher();
+        TermRenderingMatcher matcher = renderings.GetRendering(term.Id.Normalize()).GetMatcher();
         return matcher.RecheckItem(scrText, lexicalAnalyser, term.VerseRefs(), filterAdapter);
     }
 }

@@ -9,7 +9,7 @@ using Paratext.Data.Terms;
 using PtxUtils;
 using SIL.Scripture;
 
-namespace Paratext.InternalShared.Terms.Filters
+namespace Paratext.Data.Terms.Filters
 {
     /// <summary>
     /// Represents an adapter between the FilterSelectionControl class and the Term Filtering

@@ -5,7 +5,7 @@ using Paratext.Data.Filters;
 using Paratext.Data.Terms;
 
 // ReSharper disable once CheckNamespace
-namespace Paratext.InternalShared.Terms.Filters
+namespace Paratext.Data.Terms.Filters
 {
 /// <summary>
 /// Handles setting RenderingsListFilters from UI initiated from the control(s).

@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
-using Paratext.Data.Repository;
 
-namespace Paratext.InternalShared.Terms.Filters
+namespace Paratext.Data.Terms.Filters
 {
 	public enum OccurrenceAcceptanceState
 	{
