@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using PtxUtils;
 
 namespace Paratext.InternalShared.ScriptureEditor
 {
