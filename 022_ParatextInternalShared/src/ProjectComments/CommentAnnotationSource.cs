@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Paratext.Data;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.ProjectComments.TagIcons;
-using Paratext.Data.UsfmParsing;
 using Paratext.InternalShared.ScriptureEditor;
 using SIL.Scripture;
 

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.IO;
+using NUnit.Framework;
+using Paratext.Data;
+using Paratext.InternalShared;
+using Paratext.InternalShared.ScriptureEditor;
+
+namespace ParatextInternalShared.Tests
+{
+	[TestFixture]
+	public class InternalSharedTests
+	{
+		[Test]
+		public void TagValidator_RejectsIntroductionParagraphAfterChapter()
+		{
+			var stylesheet = new ScrStylesheet(Path.Combine(TestContext.CurrentContext.TestDirectory, "usfm.sty"));
+			var stack = new List<ScrTag>();
+			Assert.That(TagValidator.IsParagraphTagValid(stack, stylesheet.GetTag("id"), true), Is.True);
+			Assert.That(TagValidator.IsParagraphTagValid(stack, stylesheet.GetTag("c"), true), Is.True);
+			Assert.That(TagValidator.IsParagraphTagValid(stack, stylesheet.GetTag("s1"), true), Is.True);
+
+			// \ip belongs to the book introduction: once a chapter has begun it may no longer come
+			Assert.That(TagValidator.IsParagraphTagValid(stack, stylesheet.GetTag("ip"), false), Is.False);
+			// \p closes the section heading and goes under the chapter
+			Assert.That(TagValidator.IsParagraphTagValid(stack, stylesheet.GetTag("p"), true), Is.True);
+			Assert.That(stack.ConvertAll(t => t.Marker), Is.EqualTo(new[] { "id", "c", "p" }));
+		}
+
+		[Test]
+		public void UsfmKeptInHtmlComment_ReadBackByEditor()
+		{
+			string comment = "usfm:" + "\n\\v 12 ".EscapeComment();
+			Assert.That(comment, Does.Not.Contain("\\"));
+
+			string usfm = UsfmHtmlUtilities.ExtractEncodedUsfmComment(comment, true, UsfmHtmlUtilities.LegacyPostprocessUsfm);
+
+			Assert.That(usfm, Is.EqualTo(" \\v 12 "));
+			Assert.That(UsfmHtmlUtilities.ExtractEncodedUsfmComment("note", true, s => s), Is.Empty);
+		}
+
+		[Test]
+		public void PageScript_IsLoadedFromTheAssembly()
+		{
+			Assert.That(JavascriptUtils.UsfmUtils, Does.Contain("function getUsfmOfDocument("));
+		}
+	}
+}
