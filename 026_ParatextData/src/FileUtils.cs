@@ -149,13 +149,13 @@ namespace Paratext.Data
 		}
 
 		/// <summary>The MD5 of each block of the stream in order, followed by the MD5 of the whole stream.</summary>
-		public static List<byte[]> CalculateMd5PerBlockAndTotal(Stream stream, int blockSize)
+		public static List<byte[]> CalculateMd5PerBlockAndTotal(Stream stream, long blockSize)
 		{
 			var hashes = new List<byte[]>();
 			using (var total = MD5.Create())
 			using (var block = MD5.Create())
 			{
-				var buffer = new byte[blockSize];
+				var buffer = new byte[checked((int)blockSize)];
 				int read;
 				while ((read = ReadBlock(stream, buffer)) > 0)
 				{

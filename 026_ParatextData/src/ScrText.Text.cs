@@ -31,9 +31,14 @@ namespace Paratext.Data
 			get { return Settings.BooksPresentSet; }
 		}
 
-		public bool BookPresent(int bookNum)
+		/// <summary>True when the project has a file of the book (or, for study Bible additions with includeBaseProject,
+		/// when their base project has one).</summary>
+		public bool BookPresent(int bookNum, bool includeBaseProject = true)
 		{
-			return File.Exists(BookFilePath(bookNum));
+			if (File.Exists(BookFilePath(bookNum)))
+				return true;
+			ScrText baseScrText = includeBaseProject && Settings.IsStudyBibleAdditions ? Settings.TranslationInfo.BaseScrText : null;
+			return baseScrText != null && baseScrText.BookPresent(bookNum, false);
 		}
 
 		/// <summary>Full path of the file of a book.</summary>
