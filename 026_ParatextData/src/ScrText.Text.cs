@@ -33,7 +33,12 @@ namespace Paratext.Data
 
 		/// <summary>True when the project has a file of the book (or, for study Bible additions with includeBaseProject,
 		/// when their base project has one).</summary>
-		public bool BookPresent(int bookNum, bool includeBaseProject = true)
+		public bool BookPresent(int bookNum)
+		{
+			return BookPresent(bookNum, true);
+		}
+
+		public bool BookPresent(int bookNum, bool includeBaseProject)
 		{
 			if (File.Exists(BookFilePath(bookNum)))
 				return true;
