@@ -40,7 +40,7 @@ namespace Paratext.Data
 
 		public bool BookPresent(int bookNum, bool includeBaseProject)
 		{
-			if (File.Exists(BookFilePath(bookNum)))
+			if (FileManager.Exists(Settings.BookFileName(bookNum)))
 				return true;
 			ScrText baseScrText = includeBaseProject && Settings.IsStudyBibleAdditions ? Settings.TranslationInfo.BaseScrText : null;
 			return baseScrText != null && baseScrText.BookPresent(bookNum, false);
@@ -110,8 +110,11 @@ namespace Paratext.Data
 		/// <summary>The whole text of a book; empty when the book is not present.</summary>
 		public string GetText(int bookNum)
 		{
-			string path = BookFilePath(bookNum);
-			return File.Exists(path) ? File.ReadAllText(path, BookEncoding) : "";
+			string fileName = Settings.BookFileName(bookNum);
+			if (!FileManager.Exists(fileName))
+				return "";
+			using (TextReader reader = FileManager.OpenFileForRead(fileName, BookEncoding))
+				return reader.ReadToEnd();
 		}
 
 		/// <summary>
@@ -169,8 +172,8 @@ namespace Paratext.Data
 						start = InsertionPoint(bookText, chapterNum);
 					bookText = bookText.Substring(0, start) + text + bookText.Substring(start + length);
 				}
-				System.IO.Directory.CreateDirectory(Directory);
-				File.WriteAllText(BookFilePath(bookNum), bookText, BookEncoding);
+				using (TextWriter writer = FileManager.OpenFileForWrite(Settings.BookFileName(bookNum), BookEncoding))
+					writer.Write(bookText);
 				OnBookTextChanged(bookNum);
 				writeLock.NotifyChange(WriteScope.ProjectText(this, bookNum, chapterNum));
 				TextChanged?.Invoke(this, new TextChangedEventArgs(bookNum, chapterNum));
