@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using Paratext.Checks.CMS;
 using Paratext.Data;
+using Paratext.Data.Checking;
 using Paratext.Data.Filters;
 using Paratext.Data.Languages;
 using Paratext.Data.ProjectFileAccess;

@@ -1,6 +1,7 @@
 using System;
 using Paratext.Data;
 using Paratext.Data.Checking;
+using PtxUtils;
 
 namespace Paratext.Checks
 {

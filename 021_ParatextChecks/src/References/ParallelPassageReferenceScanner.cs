@@ -9,7 +9,7 @@ using Paratext.Data.ProjectSettingsAccess;
 using PtxUtils;
 using SIL.Extensions;
 using static Paratext.Checks.ScannedCheckSettingsCache;
-using static SIL.Scripture.BCVRefs;
+using SIL.Scripture;
 using static SIL.Scripture.VerseRef;
 
 namespace Paratext.Checks.References

@@ -1,4 +1,4 @@
-namespace Paratext.Checking
+namespace Paratext.Checks
 {
 	/// <summary>
 	/// The type of text that should be used when comparing project-wide character or letter inventories.

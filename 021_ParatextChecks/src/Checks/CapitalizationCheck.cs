@@ -4,7 +4,7 @@ using NetLoc;
 using Paratext.Data.Checking;
 using PtxUtils;
 
-namespace Paratext.Checking.Checks
+namespace Paratext.Checks.Checks
 {
     /// <summary>
     /// Capitalization Check abstraction - just combines all of the different kinds of capitalization

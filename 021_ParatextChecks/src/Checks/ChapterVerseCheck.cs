@@ -3,13 +3,14 @@ using Paratext.Data;
 using Paratext.Data.Checking;
 using Paratext.Data.Find;
 using Paratext.Data.Languages;
+using PtxUtils;
 using SIL.Scripture;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 
-namespace Paratext.Checking.Checks
+namespace Paratext.Checks.Checks
 {
 	/// <summary>
 	/// Implement IParatextCheck to perform any check requested on a <see cref="ScrText"/>

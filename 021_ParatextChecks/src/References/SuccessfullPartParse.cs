@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using SIL.Scripture;
 
-namespace Paratext.Checking.Reference
+namespace Paratext.Checks.References
 {
     /// <summary>
     /// Provides the information necessary to determine where a match of a given reference was found and make decisions based on the

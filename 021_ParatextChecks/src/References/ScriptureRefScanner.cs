@@ -1,4 +1,3 @@
-using Paratext.Base.Checking;
 using Paratext.Data;
 using Paratext.Data.Checking;
 using Paratext.Data.Languages;
@@ -11,7 +10,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using NetLoc;
 
-namespace Paratext.Checking.Reference
+namespace Paratext.Checks.References
 {
 	/// -----------------------------------------------------------------------------
 	/// <summary>

@@ -1,4 +1,4 @@
-namespace Paratext.Checking.Reference
+namespace Paratext.Checks.References
 {
     /// <summary>
     /// Use to handle failed parse attempts, for instance in ParseReference()

@@ -1,6 +1,6 @@
 using Paratext.Data;
 
-namespace Paratext.ToolsMenu
+namespace Paratext.Checks.CMS
 {
 	// ---------------------
 	// Structure for holding CMS option information.

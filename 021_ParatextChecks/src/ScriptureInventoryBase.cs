@@ -3,10 +3,10 @@ using System.Linq;
 using System.Text;
 using Paratext.Data;
 using Paratext.Data.Checking;
-using Paratext.ToolsMenu;
+using Paratext.Checks.CMS;
 using PtxUtils;
 
-namespace Paratext.Checking
+namespace Paratext.Checks
 {
     /// <summary>
     /// The base class for includes the code which is common to all scripture inventory checks.
@@ -101,6 +101,20 @@ namespace Paratext.Checking
 
         public virtual IEnumerable<string> AlwaysValidItems => Enumerable.Empty<string>();
 
+        /// <summary>
+        /// Indicates whether an inventory view's settings dialog should include the SetSeparateInventories checkbox
+        /// </summary>
+        public virtual bool SupportsSeparateInventories => false;
+
+        /// <summary>
+        /// The value of the SetSeparateInventories checkbox; null where the check keeps one inventory.
+        /// </summary>
+        public virtual bool? SetVerseAndNonVerseSeparately
+        {
+            get { return null; }
+            set { }
+        }
+
         public override void Initialize(ChecksDataSource source)
         {
             checksDataSource = source;
@@ -124,7 +138,7 @@ namespace Paratext.Checking
         /// distinct items marked valid or invalid. When at least 90% of the distinct items
         /// have been marked, the setup is determined to be complete.
         /// </summary>
-        public List<TextTokenSubstring> GetReferences(IEnumerable<ITextToken> tokens, string desiredKey)
+        public List<TextTokenSubstring> GetReferences(IEnumerable<ITextToken> tokens, string desiredKey = null)
         {
             List<TextTokenSubstring> result = GetReferencesInternal(tokens, desiredKey);
 
@@ -159,6 +173,14 @@ namespace Paratext.Checking
         public bool IsValid(string item)
         {
             return validItemsHashSet.Contains(item);
+        }
+
+        /// <summary>
+        /// Test if the inventory text of a found item is in the set of valid items
+        /// </summary>
+        public bool IsValid(TextTokenSubstring tts)
+        {
+            return IsValid(tts.InventoryText);
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using Paratext.Data;
 using Paratext.Data.Checking;
 using SIL.Scripture;
 
-namespace Paratext.Checking
+namespace Paratext.Checks
 {
 	/// <summary>
 	/// This interface should be implemented by AddInControllers for ValidationAddins
@@ -20,9 +20,9 @@ namespace Paratext.Checking
 
 		/// <summary>
 		/// Locates the error by an offset and length within a text token, attributed to the given
-		/// check.
+		/// check type.
 		/// </summary>
-		void RecordError(ITextToken token, int offset, int length, ScriptureCheckBase check, string message,
+		void RecordError(ITextToken token, int offset, int length, PtxUtils.Enum<CheckType> check, string message,
 			PtxUtils.Enum<MessageId> messageId, Paratext.Data.Find.VerseListItemType type = Paratext.Data.Find.VerseListItemType.Note);
 	}
 
