@@ -94,7 +94,7 @@ namespace Paratext.Checks.References
 
 		public abstract ReferenceError ValidateRef(string xref, string marker, bool inSidebar);
 
-		protected abstract BookNameSource ScannerSource { get; }
+		public abstract BookNameSource ScannerSource { get; }
 
 		protected ScriptureRefScanner(ScrText scrText, ReferenceRegexHelper regexHelper)
 		{
@@ -1115,7 +1115,7 @@ namespace Paratext.Checks.References
 		/// <summary>
 		/// The current ref is usually set when setting Scr.Text, normally from the top of the package.
 		/// </summary>
-		public VerseRef CurrentRef
+		public virtual VerseRef CurrentRef
 		{
 			get { return currentRef; }
 			set
