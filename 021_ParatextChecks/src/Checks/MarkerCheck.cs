@@ -68,7 +68,9 @@ namespace Paratext.Checks.Checks
 		public override void Run(int bookNum, ChecksDataSource source, IRecordCheckError recordError)
 		{
 			string errorMsg = Localizer.Str("MarkerCheck_3", "Invalid marker: {0}");
-			foreach (TextTokenSubstring tts in GetReferences(source.TextTokens, "").Where(tts => !IsValid(tts)))
+			// A combination of markers is an error only where its own marker is not valid.
+			foreach (TextTokenSubstring tts in GetReferences(source.TextTokens, "").Where(tts => !IsValid(tts) &&
+				!IsValid(tts.InventoryText.Substring(tts.InventoryText.LastIndexOf(' ') + 1))))
 			{
 				recordError.RecordError(tts.Token, tts.Offset, tts.Length, Type, string.Format(errorMsg, "||" + tts.InventoryText + "||"),
 					MessageId.Mark_Unknown, VerseListItemType.Context);
