@@ -28,6 +28,12 @@ namespace Paratext.Data.Languages
 			get { return Code.Length == 3 ? Code : ""; }
 		}
 
+		/// <summary>The English name of the language (the code when the language is not known).</summary>
+		public string Iso639Name
+		{
+			get { return LanguageIdHelper.FindLanguage(Code)?.EnglishName ?? Code; }
+		}
+
 		/// <summary>The script part of the tag (four letters), or empty.</summary>
 		public string Script
 		{
