@@ -69,6 +69,12 @@ namespace Paratext.Data.Filters
 			return ids.Count == 0 ? null : new SelectedPassages(new BookSet(ids));
 		}
 
+		/// <summary>The books with a selection</summary>
+		public static implicit operator BookSet(SelectedPassages passages)
+		{
+			return passages == null ? null : new BookSet(passages.books);
+		}
+
 		public SelectedPassages Clone()
 		{
 			return new SelectedPassages(books);
