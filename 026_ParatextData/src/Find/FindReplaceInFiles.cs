@@ -214,7 +214,7 @@ namespace Paratext.Data.Find
 		}
 
 		/// <summary>Text found: where it starts in the text searched, its length and the text itself</summary>
-		private sealed class FoundText
+		internal sealed class FoundText
 		{
 			public FoundText(string text, int index, int length)
 			{
@@ -233,7 +233,7 @@ namespace Paratext.Data.Find
 		/// <summary>
 		/// Matches a search text in text the way the options say: case, diacritics, white space and word boundaries.
 		/// </summary>
-		private sealed class Matcher
+		internal sealed class Matcher
 		{
 			private readonly Regex regex;
 			private readonly FindReplaceOptions options;
