@@ -17,10 +17,16 @@ namespace Paratext.Data.Filters
 
 		public List<FilterSetting> Settings { get; set; } = new List<FilterSetting>();
 
+		/// <summary>True when the other filter has the same conditions (and the same name, if asked)</summary>
+		public bool Equals(CustomCompoundFilter other, bool compareDescription)
+		{
+			return other != null && other.IsFactoryFilter == IsFactoryFilter && other.Settings.SequenceEqual(Settings) &&
+				(!compareDescription || other.Description == Description);
+		}
+
 		public override bool Equals(object obj)
 		{
-			return obj is CustomCompoundFilter other && other.Description == Description && other.IsFactoryFilter == IsFactoryFilter &&
-				other.Settings.SequenceEqual(Settings);
+			return Equals(obj as CustomCompoundFilter, true);
 		}
 
 		public override int GetHashCode()
