@@ -108,6 +108,26 @@ namespace Paratext.Data.Filters
 			set => SetCompoundFilter(ConvertToFilter(value), false);
 		}
 
+		/// <summary>The current compound filter as it is saved (null: no conditions)</summary>
+		public CustomCompoundFilter CompoundFilterState
+		{
+			get => CustomCompoundFilter;
+			set => SetCompoundFilter(value == null ? new CompoundFilter<T>() : ConvertToFilter(value), false);
+		}
+
+		/// <summary>The current location filter as it is saved (null: every reference)</summary>
+		public CustomLocationFilterBase LocationFilterState
+		{
+			get => CurrentLocationFilter.FilterState;
+			set => SetLocationFilter(value == null ? GetFactoryLocationFilter(FactoryLocationFilterType.WholeBook) : ConvertToLocationFilter(value));
+		}
+
+		/// <summary>Sets one of the built-in location filters</summary>
+		public FactoryLocationFilterType FactoryLocationFilter
+		{
+			set => SetLocationFilter(GetFactoryLocationFilter(value));
+		}
+
 		/// <summary>Whether the user may choose a range of verses</summary>
 		public virtual bool AllowVerseRangeFilters => true;
 
@@ -178,6 +198,27 @@ namespace Paratext.Data.Filters
 			PushHistory();
 			CurrentLocationFilter = filter;
 			CurrentLocationFilter.Update(CurrentVerseRef, false);
+			OnFilterChanged();
+		}
+
+		/// <summary>Sets the location filter accepting the references in the books</summary>
+		public void UpdateBookFilter(BookSet books)
+		{
+			SetLocationFilter(ConvertToLocationFilter(new CustomBookFilter(false, books, "")));
+		}
+
+		/// <summary>Sets the location filter accepting the references from one verse to another</summary>
+		public void UpdateVerseRangeFilter(VerseRef firstRef, VerseRef lastRef)
+		{
+			SetLocationFilter(ConvertToLocationFilter(new CustomVerseRangeFilter(false, firstRef.BBBCCCVVV, lastRef.BBBCCCVVV, "")));
+		}
+
+		/// <summary>Sets the filters accepting every item</summary>
+		public void ClearAllFilters()
+		{
+			PushHistory();
+			CurrentCompoundFilter = new CompoundFilter<T>();
+			CurrentLocationFilter = GetFactoryLocationFilter(FactoryLocationFilterType.WholeBook);
 			OnFilterChanged();
 		}
 
