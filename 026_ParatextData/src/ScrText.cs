@@ -176,6 +176,91 @@ namespace Paratext.Data
 			return !IsProtectedText;
 		}
 
+		/// <summary>True for a project that goes with another and is not listed among the texts (notes, study Bible additions).</summary>
+		public bool IsSecondaryText
+		{
+			get { return Settings.TranslationInfo.Type.IsNoteType() || Settings.IsStudyBibleAdditions; }
+		}
+
+		/// <summary>Sets the font of the project's language (and, with asDefault, of the project settings).</summary>
+		/// <param name="htmlLang">language tag the font is chosen for in HTML (empty: the project's language)</param>
+		public void SetFont(bool asDefault, string fontName, float fontSize, string fontFeatures, string htmlLang)
+		{
+			Language.FontName = fontName;
+			Language.FontSize = (int)Math.Round(fontSize);
+			Language.FontFeatures = fontFeatures ?? "";
+			Language.WritingSystem.DefaultFont.Language = htmlLang ?? "";
+			if (asDefault)
+			{
+				Settings.DefaultFont = fontName;
+				Settings.DefaultFontSize = (int)Math.Round(fontSize);
+			}
+		}
+
+		/// <summary>True when the user may edit the project's text (an editable project, not a resource, not generated).</summary>
+		public bool IsEditableText()
+		{
+			return Settings.Editable && !IsResourceProject && Settings.TranslationInfo.Type != ProjectType.TransliterationWithEncoder &&
+				!Settings.TranslationInfo.Type.IsNoteType();
+		}
+
+		/// <summary>Tells the user, and gives true, when the project is a resource (which can't be changed).</summary>
+		public bool WarnIfResource()
+		{
+			if (!IsResourceProject)
+				return false;
+			PtxUtils.Alert.Show(string.Format(NetLoc.Localizer.Str("{0} is a resource and cannot be changed."), Name));
+			return true;
+		}
+
+		/// <summary>Tells the user, and gives true, when the project's text is generated from its base by transliteration.</summary>
+		public bool WarnIfTransliteration()
+		{
+			if (Settings.TranslationInfo.Type != ProjectType.TransliterationWithEncoder)
+				return false;
+			PtxUtils.Alert.Show(string.Format(NetLoc.Localizer.Str("{0} is made by transliterating {1}; make changes there."),
+				Name, Settings.TranslationInfo.BaseProjectName));
+			return true;
+		}
+
+		/// <summary>
+		/// Makes sure the project's data may use features of the given data version: raises the project's version when
+		/// the project can be written (telling the user when it can't), false when it can't be raised.
+		/// </summary>
+		public bool ProjectSupportsVersion(System.Windows.Forms.IWin32Window owner, int minRequiredVersion)
+		{
+			if (Settings.MinParatextDataVersion >= minRequiredVersion)
+				return true;
+			if (minRequiredVersion > ParatextInfo.MaxSupportedParatextDataVersion || !FileManager.IsWritable)
+			{
+				PtxUtils.Alert.Show(string.Format(NetLoc.Localizer.Str("{0} cannot be changed to use this feature."), Name));
+				return false;
+			}
+			Settings.MinParatextDataVersion = minRequiredVersion;
+			Settings.Save();
+			return true;
+		}
+
+		/// <summary>True when the project folder still holds settings in the form of an older program version (*.ssf).</summary>
+		public bool NeedsMigration
+		{
+			get
+			{
+				return Directory != null && System.IO.Directory.Exists(Directory) &&
+					System.IO.Directory.GetFiles(Directory, "*.ssf").Length > 0;
+			}
+		}
+
+		/// <summary>The short copyright shown on the project's windows (the full copyright when there is no short one).</summary>
+		public string CopyrightBannerText
+		{
+			get
+			{
+				string shortCopyright = Settings.GetSetting("ShortCopyright", "", true);
+				return shortCopyright != "" ? shortCopyright : Settings.Copyright;
+			}
+		}
+
 		/// <summary>The project holding this project's notes (when the settings name one).</summary>
 		public ScrText NotesScrText
 		{
@@ -237,9 +322,23 @@ namespace Paratext.Data
 		}
 
 		/// <summary>Obtains a write lock on the text of a book and chapter (0 = all) of this project.</summary>
-		public WriteLock ObtainLock(int bookNum = 0, int chapterNum = 0, EventHandler releaseRequested = null, bool showMessage = true)
+		public WriteLock ObtainLock(int bookNum = 0, int chapterNum = 0, LockRequestHandler releaseRequested = null, bool showMessage = true)
 		{
 			return WriteLockManager.Default.ObtainLock(WriteScope.ProjectText(this, bookNum, chapterNum), "", releaseRequested, showMessage);
+		}
+
+		/// <summary>
+		/// Has pending changes to the project's text saved: whoever holds a write lock on it (an open editor) is asked to
+		/// save and release it. False when a holder keeps its lock.
+		/// </summary>
+		/// <param name="trackHistory">whether the changes saved are to be recorded in the project history</param>
+		public bool PersistChanges(bool trackHistory = true)
+		{
+			WriteLock writeLock = WriteLockManager.Default.ObtainLock(WriteScope.ProjectText(this), Name, null, false, trackHistory);
+			if (writeLock == null)
+				return false;
+			writeLock.Release();
+			return true;
 		}
 
 		/// <summary>Holds back change notifications made through this project until ResumeNotifications.</summary>

@@ -65,5 +65,38 @@ namespace ParatextData.Tests
 			}
 			Assert.That(scrText.GetText(40), Does.Contain("Zwei").And.Contain("Three"));
 		}
+
+		[Test]
+		public void PersistChangesAsksTheEditorHoldingTheTextToRelease()
+		{
+			WriteProject("ABC", settings, "41MATABC.SFM", matthew);
+			ScrTextCollection.Initialize(projectsFolder, false);
+			ScrText scrText = ScrTextCollection.Get("ABC");
+
+			WriteLock editorLock = null;
+			bool? historyAsked = null;
+			editorLock = scrText.ObtainLock(40, 1, (sender, e) => { historyAsked = e.TrackHistory; editorLock.Release(); }, false);
+			Assert.That(scrText.PersistChanges(false), Is.True);
+			Assert.That(historyAsked, Is.False);
+			Assert.That(editorLock.Active, Is.False);
+
+			WriteLock stubbornLock = scrText.ObtainLock(40, 1, (sender, e) => e.LockResult = LockRequestResult.RequestForeLockHolders, false);
+			Assert.That(scrText.PersistChanges(), Is.False);
+			stubbornLock.Release();
+		}
+
+		[Test]
+		public void ProjectCustomVersificationIsLaidOverItsBase()
+		{
+			string folder = WriteProject("ABC", settings, "41MATABC.SFM", matthew);
+			File.WriteAllText(Path.Combine(folder, "custom.vrs"), "MAT 1:30\n");
+			ScrTextCollection.Initialize(projectsFolder, false);
+
+			ScrVers versification = ScrTextCollection.Get("ABC").Settings.Versification;
+
+			Assert.That(versification.Name, Is.EqualTo("English-ABC"));
+			Assert.That(versification.GetLastVerse(40, 1), Is.EqualTo(30));
+			Assert.That(versification.GetLastChapter(1), Is.EqualTo(ScrVers.English.GetLastChapter(1)));
+		}
 	}
 }
