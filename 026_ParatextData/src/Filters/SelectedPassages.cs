@@ -1,93 +1,117 @@
 using System.Collections.Generic;
 using System.Linq;
+using Paratext.Data.ProjectProgress;
 using SIL.Scripture;
 
 namespace Paratext.Data.Filters
 {
 	/// <summary>
-	/// The passages chosen for a job (checks, inventories, find, tasks): a set of whole books.
+	/// The passages chosen for a job (checks, inventories, find, tasks): whole books, or some chapters of books.
 	/// </summary>
 	public class SelectedPassages
 	{
-		private readonly BookSet books;
+		private readonly List<BookPriority> passages;
 
 		public SelectedPassages(BookSet books)
+			: this((books ?? BookSet.Empty).SelectedBookNumbers.Select(b => new BookPriority(b)))
 		{
-			this.books = new BookSet(books ?? BookSet.Empty);
+		}
+
+		public SelectedPassages(BookPriority passage)
+			: this(new[] { passage })
+		{
+		}
+
+		public SelectedPassages(IEnumerable<BookPriority> passages)
+		{
+			this.passages = passages.ToList();
 		}
 
 		/// <summary>Number of books with a selection</summary>
-		public int Count => books.Count;
+		public int Count => BooksWithSelection.Count();
 
-		public IEnumerable<int> BooksWithSelection => books.SelectedBookNumbers;
+		public IEnumerable<int> BooksWithSelection => passages.Select(p => p.BookNum).Distinct().OrderBy(b => b);
 
-		public IEnumerable<string> BooksIdsWithSelection => books.SelectedBookIds;
+		public IEnumerable<string> BooksIdsWithSelection => BooksWithSelection.Select(b => Canon.BookNumberToId(b));
 
-		public bool IsSingleBook => books.Count == 1;
+		public bool IsSingleBook => Count == 1;
 
-		/// <summary>True when some books are selected in part (only whole books are selected here)</summary>
-		public bool HasPartialBooks => false;
+		/// <summary>The passages as chosen</summary>
+		public IEnumerable<BookPriority> AllPassages => passages;
+
+		/// <summary>One passage per book, holding all the chapters chosen of it</summary>
+		public IEnumerable<BookPriority> CombinedPassages => passages.GroupBy(p => p.BookNum).OrderBy(g => g.Key).Select(g =>
+			g.Any(p => p.IsWholeBook) ? new BookPriority(g.Key) : new BookPriority(g.Key, string.Join(",", g.Select(p => p.SelectedChapters))));
+
+		/// <summary>True when some books are chosen in part</summary>
+		public bool HasPartialBooks => CombinedPassages.Any(p => !p.IsWholeBook);
 
 		/// <summary>True when the passages are chosen by translation priority (here they are chosen by book)</summary>
 		public bool HasTranslationPriorities => false;
 
 		/// <summary>The selected chapters, chapter 0 standing for a whole book</summary>
-		public IEnumerable<SelectedChapter> SelectedChapters => books.SelectedBookNumbers.Select(b => new SelectedChapter(b, 0));
+		public IEnumerable<SelectedChapter> SelectedChapters => CombinedPassages.SelectMany(p => p.IsWholeBook
+			? new[] { new SelectedChapter(p.BookNum, 0) }
+			: ChapterAssignment.ParseChapters(p.SelectedChapters).Distinct().OrderBy(c => c).Select(c => new SelectedChapter(p.BookNum, c)));
 
 		/// <summary>Accepts the references in the selected passages</summary>
 		public SelectedPassageFilter PassageFilter => new SelectedPassageFilter(this);
 
 		public bool IsBookSelected(int bookNum)
 		{
-			return books.IsSelected(bookNum);
+			return passages.Any(p => p.BookNum == bookNum);
 		}
 
 		public bool IsChapterSelected(VerseRef verseRef)
 		{
-			return books.IsSelected(verseRef.BookNum);
+			return passages.Any(p => p.BookNum == verseRef.BookNum &&
+				(p.IsWholeBook || ChapterAssignment.ParseChapters(p.SelectedChapters).Contains(verseRef.ChapterNum)));
 		}
 
-		/// <summary>Short description of the selected books, e.g. "GEN-DEU, MAT"</summary>
+		/// <summary>Short description of the selection, e.g. "GEN-DEU, MAT" or "GEN 1-3, EXO"</summary>
 		public string Summary(BookSet availableBooks = null)
 		{
-			return books.Summary(availableBooks);
+			return HasPartialBooks ? string.Join(", ", CombinedPassages) : ((BookSet)this).Summary(availableBooks);
 		}
 
-		/// <summary>The selection as kept in a setting (the book ids separated by spaces)</summary>
+		/// <summary>The selection as kept in a setting: the passages separated by ';', e.g. "GEN;EXO 1-3"</summary>
 		public string AsSettingString()
 		{
-			return string.Join(" ", books.SelectedBookIds);
+			return string.Join(";", CombinedPassages);
 		}
 
 		/// <summary>The selection kept in a setting; null when the setting holds none</summary>
 		public static SelectedPassages FromSettingString(string setting)
 		{
-			if (string.IsNullOrWhiteSpace(setting))
-				return null;
-			var ids = setting.Split(new[] { ' ', ',', ';' }, System.StringSplitOptions.RemoveEmptyEntries)
-				.Where(id => Canon.IsBookIdValid(id)).ToList();
-			return ids.Count == 0 ? null : new SelectedPassages(new BookSet(ids));
+			var passages = new List<BookPriority>();
+			foreach (string part in (setting ?? "").Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] bookAndChapters = part.Trim().Split(new[] { ' ' }, 2);
+				if (Canon.IsBookIdValid(bookAndChapters[0]))
+					passages.Add(new BookPriority(Canon.BookIdToNumber(bookAndChapters[0]), bookAndChapters.Length > 1 ? bookAndChapters[1].Trim() : null));
+			}
+			return passages.Count == 0 ? null : new SelectedPassages(passages);
 		}
 
 		/// <summary>The books with a selection</summary>
 		public static implicit operator BookSet(SelectedPassages passages)
 		{
-			return passages == null ? null : new BookSet(passages.books);
+			return passages == null ? null : new BookSet(passages.BooksWithSelection);
 		}
 
 		public SelectedPassages Clone()
 		{
-			return new SelectedPassages(books);
+			return new SelectedPassages(passages);
 		}
 
 		public override bool Equals(object obj)
 		{
-			return obj is SelectedPassages other && other.books.Equals(books);
+			return obj is SelectedPassages other && other.AsSettingString() == AsSettingString();
 		}
 
 		public override int GetHashCode()
 		{
-			return books.GetHashCode();
+			return AsSettingString().GetHashCode();
 		}
 	}
 
