@@ -169,6 +169,27 @@ namespace Paratext.Data.ProjectComments
 			ThreadUpdated?.Invoke(thread);
 		}
 
+		/// <summary>Removes the comments the function accepts (threads left without comments go too).</summary>
+		public void RemoveComments(Func<Comment, bool> shouldRemove)
+		{
+			List<CommentThread> changed;
+			lock (syncObject)
+			{
+				changed = threads.Values.Where(t => t.Comments.RemoveAll(c => shouldRemove(c)) > 0).ToList();
+				foreach (CommentThread thread in changed.Where(t => t.Comments.Count == 0))
+					threads.Remove(thread.Id);
+			}
+			foreach (CommentThread thread in changed)
+				ThreadUpdated?.Invoke(thread);
+		}
+
+		/// <summary>Users who wrote comments.</summary>
+		public List<string> FindUniqueUsers()
+		{
+			lock (syncObject)
+				return AllComments().Select(c => c.User).Distinct().ToList();
+		}
+
 		private CommentThread AddToThread(Comment comment)
 		{
 			if (string.IsNullOrEmpty(comment.Thread))

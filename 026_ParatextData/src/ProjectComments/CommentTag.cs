@@ -28,6 +28,8 @@ namespace Paratext.Data.ProjectComments
 		public string Icon { get; set; }
 		/// <summary>Only the note's creator may resolve notes with this tag.</summary>
 		public bool CreatorResolve { get; set; }
+		/// <summary>Id of the tag for use in CSS class names.</summary>
+		public string CssId => "tag" + Id.ToString().Replace('-', 'n');
 
 		public static CommentTag ConflictTag { get; } = new CommentTag(ConflictTagId, Localizer.Str("Conflict"), "conflict1");
 		public static CommentTag BiblicalTermTag { get; } = new CommentTag(BiblicalTermTagId, Localizer.Str("Biblical Term"), "biblicalterm1");

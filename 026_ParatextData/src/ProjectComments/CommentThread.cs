@@ -40,6 +40,12 @@ namespace Paratext.Data.ProjectComments
 
 		public Comment LastComment => comments.LastOrDefault();
 
+		/// <summary>When the newest comment was written.</summary>
+		public DateTimeOffset ModifiedDate => LastComment?.DateTime ?? DateTimeOffset.MinValue;
+
+		/// <summary>Name of the project the thread is in.</summary>
+		public string ScrTextName => ScrText.Name;
+
 		public Enum<NoteStatus> Status
 		{
 			get

@@ -7,26 +7,32 @@ namespace Paratext.Data.ProjectProgress
 	/// book.</summary>
 	public class ChapterAssignment
 	{
-		public ChapterAssignment(string userName, string chapters)
+		public ChapterAssignment(string paratextUser, string chapters)
 		{
-			UserName = userName ?? "";
+			ParatextUser = paratextUser ?? "";
 			Chapters = ParseChapters(chapters).ToList();
 		}
 
 		/// <summary>Chapters 1 to lastChapter.</summary>
-		public ChapterAssignment(string userName, int lastChapter)
-			: this(userName, Enumerable.Range(1, System.Math.Max(0, lastChapter)))
+		public ChapterAssignment(string paratextUser, int lastChapter)
+			: this(paratextUser, Enumerable.Range(1, System.Math.Max(0, lastChapter)))
 		{
 		}
 
-		public ChapterAssignment(string userName, IEnumerable<int> chapters)
+		public ChapterAssignment(string paratextUser, IEnumerable<int> chapters)
 		{
-			UserName = userName ?? "";
+			ParatextUser = paratextUser ?? "";
 			Chapters = chapters.Distinct().OrderBy(c => c).ToList();
 		}
 
-		public string UserName { get; set; }
+		public string ParatextUser { get; set; }
 		public List<int> Chapters { get; }
+
+		/// <summary>Chapters of this assignment the other one lacks (for the same user).</summary>
+		public ChapterAssignment GetMissingChapters(ChapterAssignment other)
+		{
+			return new ChapterAssignment(ParatextUser, other == null ? Chapters : Chapters.Except(other.Chapters));
+		}
 
 		/// <summary>The chapters as text: "1-3,5".</summary>
 		public string ChaptersStr => FormatChapters(Chapters);
@@ -63,7 +69,7 @@ namespace Paratext.Data.ProjectProgress
 
 		public override string ToString()
 		{
-			return UserName + ": " + ChaptersStr;
+			return ParatextUser + ": " + ChaptersStr;
 		}
 	}
 
@@ -79,25 +85,25 @@ namespace Paratext.Data.ProjectProgress
 		public List<ChapterAssignment> ChapterAssignments { get; } = new List<ChapterAssignment>();
 
 		/// <summary>Gives the user these chapters (taking them from anyone else).</summary>
-		public void SetChapterAssignment(string userName, IEnumerable<int> chapters)
+		public void SetChapterAssignment(string paratextUser, IEnumerable<int> chapters)
 		{
 			var set = new HashSet<int>(chapters);
 			foreach (ChapterAssignment other in ChapterAssignments)
 				other.Chapters.RemoveAll(set.Contains);
-			ChapterAssignments.RemoveAll(a => a.Chapters.Count == 0 || a.UserName == userName);
-			ChapterAssignments.Add(new ChapterAssignment(userName, set));
+			ChapterAssignments.RemoveAll(a => a.Chapters.Count == 0 || a.ParatextUser == paratextUser);
+			ChapterAssignments.Add(new ChapterAssignment(paratextUser, set));
 		}
 
 		/// <summary>Adds the chapters to the user's assignment (made when the user has none).</summary>
-		public void UpdateOrCreateAssignment(string userName, IEnumerable<int> chapters)
+		public void UpdateOrCreateAssignment(string paratextUser, IEnumerable<int> chapters)
 		{
-			ChapterAssignment assignment = ChapterAssignments.FirstOrDefault(a => a.UserName == userName);
+			ChapterAssignment assignment = ChapterAssignments.FirstOrDefault(a => a.ParatextUser == paratextUser);
 			if (assignment == null)
-				ChapterAssignments.Add(new ChapterAssignment(userName, chapters));
+				ChapterAssignments.Add(new ChapterAssignment(paratextUser, chapters));
 			else
 			{
 				ChapterAssignments.Remove(assignment);
-				ChapterAssignments.Add(new ChapterAssignment(userName, assignment.Chapters.Concat(chapters)));
+				ChapterAssignments.Add(new ChapterAssignment(paratextUser, assignment.Chapters.Concat(chapters)));
 			}
 		}
 
@@ -123,6 +129,10 @@ namespace Paratext.Data.ProjectProgress
 		/// <summary>Chapters as "1-3,5"; empty for the whole book.</summary>
 		public string SelectedChapters { get; }
 		public bool IsWholeBook => SelectedChapters.Length == 0;
+		public bool AllChaptersSelected => IsWholeBook;
+		public string BookId => SIL.Scripture.Canon.BookNumberToId(BookNum);
+		/// <summary>Identifies the portion: book number and chapters.</summary>
+		public string IdNumber => BookNum + (IsWholeBook ? "" : "_" + SelectedChapters.Replace(',', '_'));
 
 		/// <summary>The chapters of the portion (all of the book's when it is the whole book).</summary>
 		public List<int> GetChapterList(int numChapters)

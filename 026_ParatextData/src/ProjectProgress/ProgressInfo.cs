@@ -82,6 +82,11 @@ namespace Paratext.Data.ProjectProgress
 			return Stages.FindIndex(s => s.Id == id);
 		}
 
+		public int GetStageIndex(Stage stage)
+		{
+			return Stages.IndexOf(stage);
+		}
+
 		public Stage GetStageFromTaskId(string taskId)
 		{
 			return Stages.FirstOrDefault(s => s.TasksAndChecks.Any(t => t.Id == taskId));
@@ -117,6 +122,77 @@ namespace Paratext.Data.ProjectProgress
 		{
 			Stages.Remove(stage);
 		}
+
+		public void RemoveStage(int index)
+		{
+			Stages.RemoveAt(index);
+		}
+
+		/// <summary>True when a task of the plan assigns chapters of the book to the user.</summary>
+		public bool HasAssignmentInBook(int bookNum, string userName, bool includeCompleted)
+		{
+			return Stages.SelectMany(s => s.TasksAndChecks).Any(t => t.GetBookAssignments(bookNum)?.ChapterAssignments
+				.Any(a => a.ParatextUser == userName && (includeCompleted || !(t is Task) ||
+					a.Chapters.Any(c => !((Task)t).IsComplete(bookNum, c)))) ?? false);
+		}
+
+		#region Changes
+		/// <summary>Starts a change of the plan or progress; changes are written when the returned object is disposed.
+		/// Updates may nest.</summary>
+		/// <param name="bulkMode">true when many changes are made at once: a nested update then leaves the writing to the
+		/// outermost one (otherwise each update writes when it ends)</param>
+		public IDisposable UpdateLock(bool bulkMode = false)
+		{
+			WriteLock writeLock = updateDepth == 0 ? ObtainLock() : null;
+			updateDepth++;
+			return new Update(this, writeLock, bulkMode);
+		}
+
+		private int updateDepth;
+
+		/// <summary>The lock of the file the plan is kept in (null for a plan not kept in a file).</summary>
+		protected virtual WriteLock ObtainLock()
+		{
+			return null;
+		}
+
+		/// <summary>Writes the plan and progress (where they are kept).</summary>
+		public virtual void Save()
+		{
+		}
+
+		/// <summary>Throws away changes not yet written.</summary>
+		public virtual void CancelChanges()
+		{
+		}
+
+		private sealed class Update : IDisposable
+		{
+			private readonly ProgressInfo owner;
+			private readonly WriteLock writeLock;
+			private readonly bool bulkMode;
+			private bool disposed;
+
+			public Update(ProgressInfo owner, WriteLock writeLock, bool bulkMode)
+			{
+				this.owner = owner;
+				this.writeLock = writeLock;
+				this.bulkMode = bulkMode;
+			}
+
+			public void Dispose()
+			{
+				if (disposed)
+					return;
+				disposed = true;
+				owner.updateDepth--;
+				if (owner.updateDepth > 0 && bulkMode)
+					return;
+				owner.Save();
+				writeLock?.ReleaseAndNotify();
+			}
+		}
+		#endregion
 
 		#region Plan files
 		/// <summary>Folder of the standard plans (beside the program).</summary>
@@ -154,6 +230,32 @@ namespace Paratext.Data.ProjectProgress
 
 		public ScrText ScrText { get; }
 
+		private int ChaptersInBook(int bookNum)
+		{
+			return ScrText.Settings.Versification.GetLastChapter(bookNum);
+		}
+
+		/// <summary>True when every task of every stage is complete for the chapter (for every chapter of the book when
+		/// chapterNum is 0).</summary>
+		public bool IsCompleteAtAllStages(int bookNum, int chapterNum = 0)
+		{
+			if (chapterNum > 0)
+				return IsCompleteAtStage(StageCount - 1, bookNum, chapterNum);
+			return Enumerable.Range(1, ChaptersInBook(bookNum)).All(c => IsCompleteAtStage(StageCount - 1, bookNum, c));
+		}
+
+		/// <summary>Tasks of the stage not complete for any chapter of the book.</summary>
+		public IEnumerable<Task> GetIncompleteTasks(Stage stage, int bookNum)
+		{
+			return stage.Tasks.Where(t => t.TaskStatus(bookNum, ChaptersInBook(bookNum)) == TaskCompleteStatus.Incomplete);
+		}
+
+		/// <summary>Tasks of the stage complete for some but not all chapters of the book.</summary>
+		public IEnumerable<Task> GetInProgressTasks(Stage stage, int bookNum)
+		{
+			return stage.Tasks.Where(t => t.TaskStatus(bookNum, ChaptersInBook(bookNum)) == TaskCompleteStatus.Partial);
+		}
+
 		/// <summary>The plan a project's plan is based on (null when there is none or it can't be found).</summary>
 		public static ProjectProgressData GetBasePlanData(Enum<BasePlanType> basePlanType, string basePlanId)
 		{
@@ -176,8 +278,6 @@ namespace Paratext.Data.ProjectProgress
 	{
 		public const string FileName = "ProjectProgress.xml";
 
-		private int updateDepth;
-
 		public ProjectProgressInfo(ScrText scrText) : base(scrText, Load(scrText))
 		{
 		}
@@ -192,55 +292,20 @@ namespace Paratext.Data.ProjectProgress
 				: new ProjectProgressData();
 		}
 
-		/// <summary>Starts a change of the plan or progress: the project's progress file is locked until the returned
-		/// object is disposed, and then written. Updates may nest (the outermost writes).</summary>
-		/// <param name="bulkMode">true when many changes are made at once: a nested update then leaves the writing to the
-		/// outermost one (otherwise each update writes the file when it ends)</param>
-		public IDisposable UpdateLock(bool bulkMode = false)
+		protected override WriteLock ObtainLock()
 		{
-			WriteLock writeLock = updateDepth == 0
-				? WriteLockManager.Default.ObtainLock(WriteScope.ProjectFile(ScrText, FileName), "Progress", null, false)
-				: null;
-			updateDepth++;
-			return new Update(this, writeLock, bulkMode);
-		}
-
-		private sealed class Update : IDisposable
-		{
-			private readonly ProjectProgressInfo owner;
-			private readonly WriteLock writeLock;
-			private readonly bool bulkMode;
-			private bool disposed;
-
-			public Update(ProjectProgressInfo owner, WriteLock writeLock, bool bulkMode)
-			{
-				this.owner = owner;
-				this.writeLock = writeLock;
-				this.bulkMode = bulkMode;
-			}
-
-			public void Dispose()
-			{
-				if (disposed)
-					return;
-				disposed = true;
-				owner.updateDepth--;
-				if (writeLock == null && bulkMode)
-					return;
-				owner.Save();
-				writeLock?.ReleaseAndNotify();
-			}
+			return WriteLockManager.Default.ObtainLock(WriteScope.ProjectFile(ScrText, FileName), "Progress", null, false);
 		}
 
 		/// <summary>Writes the project's progress file.</summary>
-		public void Save()
+		public override void Save()
 		{
 			Data.IncludeExtendedData = true;
 			Data.SetXml(Path.Combine(ScrText.Directory, FileName));
 		}
 
 		/// <summary>Throws away changes not yet written (reads the file again).</summary>
-		public void CancelChanges()
+		public override void CancelChanges()
 		{
 			Data = Load(ScrText);
 		}

@@ -27,10 +27,11 @@ namespace Paratext.Data.ProjectProgress
 	/// <summary>What the kinds of tasks imply.</summary>
 	public static class TaskTypeExtensions
 	{
-		/// <summary>True for tasks the user marks complete (the rest are checks the program runs).</summary>
-		public static bool IsManual(this Enum<TaskType> type)
+		/// <summary>True for tasks and checks assigned (and done) chapter by chapter; false for those done for a whole
+		/// book or the whole project.</summary>
+		public static bool AssignedByChapters(this Enum<TaskType> type)
 		{
-			return type == TaskType.ManualByProject || type == TaskType.ManualByBook || type == TaskType.ManualByChapter;
+			return type != TaskType.ManualByProject && type != TaskType.ManualByBook;
 		}
 	}
 

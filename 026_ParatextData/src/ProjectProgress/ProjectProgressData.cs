@@ -143,7 +143,7 @@ namespace Paratext.Data.ProjectProgress
 			if (IncludeExtendedData)
 			{
 				contents.AddRange(task.Assignments.SelectMany(book => book.ChapterAssignments.Select(a => new XElement("Assignment",
-					new XAttribute("Book", book.BookNum), new XAttribute("User", a.UserName), new XAttribute("Chapters", a.ChaptersStr)))));
+					new XAttribute("Book", book.BookNum), new XAttribute("User", a.ParatextUser), new XAttribute("Chapters", a.ChaptersStr)))));
 			}
 			return contents.ToArray();
 		}

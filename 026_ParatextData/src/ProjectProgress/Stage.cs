@@ -34,6 +34,13 @@ namespace Paratext.Data.ProjectProgress
 				Tasks.Insert(index < 0 ? Tasks.Count : index, (Task)task);
 		}
 
+		/// <summary>Index of the task among the stage's tasks (or checks); -1 when it is not in the stage.</summary>
+		public int GetTaskIndex(string taskId)
+		{
+			int index = Tasks.FindIndex(t => t.Id == taskId);
+			return index >= 0 ? index : Checks.FindIndex(c => c.Id == taskId);
+		}
+
 		public void RemoveTask(TaskBase task)
 		{
 			if (task is Check)

@@ -38,6 +38,11 @@ namespace Paratext.Data.ProjectProgress
 			return Assignments.FirstOrDefault(a => a.BookNum == bookNum);
 		}
 
+		public BookAssignments GetBookAssignments(BookPriority portion)
+		{
+			return GetBookAssignments(portion.BookNum);
+		}
+
 		public BookAssignments GetOrCreateBookAssignments(int bookNum)
 		{
 			BookAssignments assignments = GetBookAssignments(bookNum);
@@ -52,7 +57,7 @@ namespace Paratext.Data.ProjectProgress
 		{
 			BookAssignments book = GetBookAssignments(portion.BookNum);
 			var portionChapters = portion.GetChapterList(numChapters);
-			var chapters = book?.ChapterAssignments.Where(a => a.UserName == userName)
+			var chapters = book?.ChapterAssignments.Where(a => a.ParatextUser == userName)
 				.SelectMany(a => a.Chapters.Count == 0 ? portionChapters : a.Chapters.Intersect(portionChapters)).ToList();
 			if (chapters != null && chapters.Count > 0)
 				return new ChapterAssignment(userName, chapters);
@@ -68,7 +73,7 @@ namespace Paratext.Data.ProjectProgress
 
 		public void RemoveChapterAssignment(int bookNum, string userName)
 		{
-			GetBookAssignments(bookNum)?.ChapterAssignments.RemoveAll(a => a.UserName == userName);
+			GetBookAssignments(bookNum)?.ChapterAssignments.RemoveAll(a => a.ParatextUser == userName);
 		}
 
 		public override string ToString()
@@ -210,12 +215,19 @@ namespace Paratext.Data.ProjectProgress
 			return -1;
 		}
 
-		/// <summary>Clears the completion of the last complete chapter of the book.</summary>
-		public void ClearLastCompletedChapter(int bookNum, int numChapters)
+		/// <summary>Clears the completion of the last complete chapter of the book (within the assignment).</summary>
+		/// <returns>the chapter cleared, 0 when none was complete</returns>
+		public int ClearLastCompletedChapter(int bookNum, int numChapters, ChapterAssignment assignment = null)
 		{
-			int last = GetCompletedChapters(bookNum, numChapters).DefaultIfEmpty(0).Max();
+			return ClearLastCompletedChapter(new BookPriority(bookNum), numChapters, assignment);
+		}
+
+		public int ClearLastCompletedChapter(BookPriority portion, int numChapters, ChapterAssignment assignment = null)
+		{
+			int last = GetCompletedChapters(portion, numChapters, assignment).DefaultIfEmpty(0).Max();
 			if (last > 0)
-				SetCompleteStatus(bookNum, last, false);
+				SetCompleteStatus(portion.BookNum, last, false);
+			return last;
 		}
 		#endregion
 	}
@@ -248,7 +260,7 @@ namespace Paratext.Data.ProjectProgress
 		/// <summary>Key of the check in the project's check settings.</summary>
 		public string CheckMarkSettingsKey => Type.InternalValue + (string.IsNullOrEmpty(BasicCheckType) ? "" : "." + BasicCheckType);
 
-		public string GetDescription()
+		public string GetDescription(ScrText scrText = null)
 		{
 			string description = BestDescription;
 			return string.IsNullOrEmpty(description) ? Localizer.Str(Type.InternalValue) : description;

@@ -42,6 +42,15 @@ namespace Paratext.Data.Repository
 		public string Branch { get; }
 		public string Description { get; }
 
+		/// <summary>Names of the files the revision changed, joined by "|" (may be set for an aggregate of revisions).</summary>
+		public string Filenames
+		{
+			get { return filenames ?? (filenames = string.Join("|", AffectedFileNames)); }
+			set { filenames = value; }
+		}
+
+		private string filenames;
+
 		/// <summary>What the commit message records (comment, restored files, merge messages).</summary>
 		public RevisionSummary Summary => summary ?? (summary = RevisionSummary.Parse(Description));
 

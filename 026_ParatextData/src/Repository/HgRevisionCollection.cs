@@ -37,9 +37,14 @@ namespace Paratext.Data.Repository
 			}
 		}
 
-		public HgRevision FindById(string id)
+		/// <summary>The revision of the local number (null when there is none); read from the repository when it is not in
+		/// the collection and searchRepository.</summary>
+		public HgRevision GetRevisionByLocalId(int localRevisionNumber, bool searchRepository)
 		{
-			return this.FirstOrDefault(r => r.Id == id);
+			HgRevision revision = this.FirstOrDefault(r => r.LocalRevisionNumber == localRevisionNumber);
+			if (revision == null && searchRepository && VersionedText != null)
+				revision = Hg.Default.GetRevision(VersionedText.Repository, localRevisionNumber.ToString());
+			return revision;
 		}
 	}
 }

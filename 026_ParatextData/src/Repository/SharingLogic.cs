@@ -48,6 +48,8 @@ namespace Paratext.Data.Repository
 		public string[] RevisionsSent { get; set; }
 		public List<MergeMessage> MergeMessages { get; set; } = new List<MergeMessage>();
 		public Exception Error { get; set; }
+		/// <summary>Why the Send/Receive failed (null when it did not, or no reason is known).</summary>
+		public string FailureMessage => Error?.Message;
 	}
 
 	/// <summary>
