@@ -95,6 +95,48 @@ namespace Paratext.Data.Repository
 			return Commit(comment, true);
 		}
 
+		/// <summary>Takes new files into the history and drops deleted ones (they go with the next commit).</summary>
+		public void AddRemoveFiles()
+		{
+			Hg.Default.RunCommand(Repository, "addremove");
+		}
+
+		/// <summary>Commits without taking the repository lock (for callers that hold it), as the user given (this
+		/// project's user when null) at the date given (now when null).</summary>
+		/// <returns>false when nothing was committed</returns>
+		public bool QuickCommit(string comment, string userName, DateTimeOffset? date, bool approveChanges)
+		{
+			var summary = new RevisionSummary { Comment = comment ?? "", ApplicationVersion = ParatextInfo.ParatextVersion.ToString() };
+			if (!approveChanges)
+				return CommitTracked(summary.ToString());
+			return Hg.Default.Commit(Repository, userName ?? UserName, summary.ToString(), date ?? default(DateTimeOffset));
+		}
+
+		/// <summary>Puts the files back as they were before the revision changed them, and commits that.</summary>
+		/// <returns>false when the revision is not in the history</returns>
+		public bool UndoChange(string revisionId, string[] files, string description)
+		{
+			HgRevision revision = Hg.Default.GetRevision(Repository, revisionId);
+			if (revision == null)
+				return false;
+			Commit(NetLoc.Localizer.Str("Before undoing a change"), true);
+			string parent = revision.ParentRevNumbers.Count > 0 ? revision.ParentRevNumbers[0].ToString() : "null";
+			var summary = new RevisionSummary { Comment = description ?? "" };
+			foreach (string file in files)
+			{
+				byte[] data = parent == "null" ? null : Hg.Default.GetFileRevision(Repository, parent, file);
+				string path = Path.Combine(Repository, file);
+				if (data == null)
+					File.Delete(path);
+				else
+					File.WriteAllBytes(path, data);
+				summary.RevertedFiles.Add(new RevertedFile(file, parent));
+			}
+			Commit(summary, true, true);
+			ScrText.Reload();
+			return true;
+		}
+
 		/// <summary>Commits once a day: when the newest revision is from an earlier day.</summary>
 		public bool CommitDaily()
 		{
@@ -150,8 +192,18 @@ namespace Paratext.Data.Repository
 		/// <returns>the messages of the mergers</returns>
 		public List<MergeMessage> PerformMerges(string otherUser)
 		{
-			var messages = new List<MergeMessage>();
 			Commit(NetLoc.Localizer.Str("Before merging changes"), true);
+			List<MergeMessage> messages = PerformMergesAbridged(otherUser);
+			if (messages.Count > 0)
+				WriteConflictNotes(messages, otherUser);
+			return messages;
+		}
+
+		/// <summary>Merges the heads (as PerformMerges) without committing the working folder first and without writing
+		/// conflict notes (for callers that hold the repository lock and report conflicts themselves).</summary>
+		public List<MergeMessage> PerformMergesAbridged(string otherUser)
+		{
+			var messages = new List<MergeMessage>();
 			List<HgRevision> heads = Hg.Default.GetHeads(Repository);
 			while (heads.Count > 1)
 			{
@@ -165,9 +217,22 @@ namespace Paratext.Data.Repository
 				Commit(summary, true, true);
 				heads = Hg.Default.GetHeads(Repository);
 			}
-			if (messages.Count > 0)
-				WriteConflictNotes(messages, otherUser);
 			return messages;
+		}
+
+		/// <summary>Closes the heads other than the one the project is at (left by merges that were not finished).</summary>
+		/// <returns>what was done, for the user</returns>
+		public string CloseExtraHeads()
+		{
+			string current = Hg.Default.GetId(Repository, null, true, true);
+			List<HgRevision> extra = Hg.Default.GetHeads(Repository).Where(h => h.Id != current).ToList();
+			foreach (HgRevision head in extra)
+			{
+				Hg.Default.Update(Repository, head.Id);
+				Hg.Default.RunCommand(Repository, "commit --close-branch -u \"" + UserName.Replace("\"", "") + "\" -m \"Closed extra head\"");
+			}
+			Hg.Default.Update(Repository, current);
+			return string.Format(NetLoc.Localizer.Str("{0} extra head(s) closed."), extra.Count);
 		}
 
 		private void MergeFile(string fileName, string ancestorId, HgRevision other, List<MergeMessage> messages)
