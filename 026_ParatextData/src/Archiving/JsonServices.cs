@@ -12,9 +12,11 @@ namespace Paratext.Data.Archiving
 			string GetString(string key);
 		}
 
-		/// <summary>An object holding the one key and value.</summary>
-		public static JObject CreateKeyValue(string key, object value)
+		/// <summary>An object holding the one key and value (an empty object for a null value unless includeNull).</summary>
+		public static JObject CreateKeyValue(string key, object value, bool includeNull = true)
 		{
+			if (value == null && !includeNull)
+				return new JObject();
 			return new JObject { [key] = value == null ? JValue.CreateNull() : JToken.FromObject(value) };
 		}
 

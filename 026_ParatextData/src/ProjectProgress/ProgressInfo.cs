@@ -97,12 +97,13 @@ namespace Paratext.Data.ProjectProgress
 			return Stages.SelectMany(s => s.TasksAndChecks).FirstOrDefault(t => t.Id == taskId);
 		}
 
-		/// <summary>The task before this one in the plan (in its stage or the stages before); null for the first.</summary>
-		public Task GetPreviousTask(Task task)
+		/// <summary>The task before the stage's task of the index: the one before it in the stage, or the last task of
+		/// an earlier stage; null for the first task of the plan.</summary>
+		public Task GetPreviousTask(Stage stage, int taskIndex)
 		{
-			List<Task> all = Stages.SelectMany(s => s.Tasks).ToList();
-			int index = all.IndexOf(task);
-			return index > 0 ? all[index - 1] : null;
+			if (taskIndex > 0 && taskIndex <= stage.Tasks.Count)
+				return stage.Tasks[taskIndex - 1];
+			return Stages.Take(GetStageIndex(stage)).SelectMany(s => s.Tasks).LastOrDefault();
 		}
 
 		/// <summary>True when every task of the stage and the stages before it is complete for the chapter.</summary>

@@ -129,7 +129,7 @@ namespace Paratext.Data.ProjectProgress
 
 		private XElement CheckToXml(Check check)
 		{
-			return new XElement("Check", TaskBaseContents(check), Attr("BasicCheckType", check.BasicCheckType),
+			return new XElement("Check", TaskBaseContents(check), Attr("BasicCheckType", check.BasicCheckType), Attr("Details", check.Details),
 				new XAttribute("PostponedBooks", string.Join(" ", check.PostponedBooks)));
 		}
 
@@ -182,7 +182,8 @@ namespace Paratext.Data.ProjectProgress
 		{
 			var check = new Check(new Enum<TaskType>((string)elem.Attribute("Type")), (string)elem.Attribute("Id"), null, null)
 			{
-				BasicCheckType = (string)elem.Attribute("BasicCheckType")
+				BasicCheckType = (string)elem.Attribute("BasicCheckType"),
+				Details = (string)elem.Attribute("Details")
 			};
 			ReadTaskBase(elem, check);
 			foreach (string book in ((string)elem.Attribute("PostponedBooks") ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))

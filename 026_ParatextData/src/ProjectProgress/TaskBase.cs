@@ -252,6 +252,8 @@ namespace Paratext.Data.ProjectProgress
 		{
 		}
 
+		/// <summary>What the check looks at: for note checks the tag, for notes of another project "project|tag".</summary>
+		public string Details { get; set; }
 		/// <summary>For basic checks, which check.</summary>
 		public string BasicCheckType { get; set; }
 		/// <summary>Books the check is put off for.</summary>

@@ -114,10 +114,9 @@ namespace Paratext.Data.Repository
 
 		/// <summary>Puts the files back as they were before the revision changed them, and commits that.</summary>
 		/// <returns>false when the revision is not in the history</returns>
-		public bool UndoChange(string revisionId, string[] files, string description)
+		public bool UndoChange(HgRevision revision, string[] files, string description)
 		{
-			HgRevision revision = Hg.Default.GetRevision(Repository, revisionId);
-			if (revision == null)
+			if (revision == null || Hg.Default.GetRevision(Repository, revision.Id) == null)
 				return false;
 			Commit(NetLoc.Localizer.Str("Before undoing a change"), true);
 			string parent = revision.ParentRevNumbers.Count > 0 ? revision.ParentRevNumbers[0].ToString() : "null";
@@ -154,11 +153,12 @@ namespace Paratext.Data.Repository
 			return revision.AffectedFileNames.Select(f => ScrText.Settings.GetBookNumberFromFilename(f)).Where(b => b > 0).Distinct();
 		}
 
-		/// <summary>Books whose files are in the project's history.</summary>
-		public BookSet GetKnownBooks()
+		/// <summary>Ids of the books whose files are in the project's history at the revision (the newest when null).</summary>
+		public IEnumerable<string> GetKnownBooks(HgRevision revision = null)
 		{
-			return new BookSet(Hg.Default.GetFilesAvailableAtRevision(Repository, "tip")
-				.Select(f => ScrText.Settings.GetBookNumberFromFilename(f)).Where(b => b > 0));
+			return Hg.Default.GetFilesAvailableAtRevision(Repository, revision?.Id ?? "tip")
+				.Select(f => ScrText.Settings.GetBookNumberFromFilename(f)).Where(b => b > 0).Distinct().OrderBy(b => b)
+				.Select(b => Canon.BookNumberToId(b)).ToList();
 		}
 
 		/// <summary>Puts the files of the books back as they were at the revision, and commits that.</summary>
