@@ -62,6 +62,10 @@ namespace Paratext.InternalShared.ScriptureEditor
         ExtendedFootnotes = 4,
         /// <summary>Extra crossrefs displayed.</summary>
         ExtendedCrossReferences = 8,
+        /// <summary>Footnotes and crossrefs displayed.</summary>
+        FootnotesAndCrossRefs = Footnotes | CrossReferences,
+        /// <summary>Study notes (extra footnotes and crossrefs) displayed.</summary>
+        StudyNotes = ExtendedFootnotes | ExtendedCrossReferences,
         /// <summary>All notes displayed.</summary>
         All = 15,
     }

@@ -11,14 +11,14 @@ namespace Paratext.InternalShared.ScriptureEditor
     public enum ViewEditMode : int
     {
         /// <summary>Fully editable</summary>
-        Editable,
+        Edit,
         /// <summary>readonly only</summary>
         ReadOnly,
         /// <summary>Body is readonly (footnotes and headings) only</summary>
         BodyReadOnly,
-        /// <summary>Body isn't readonly, but footnotes aren't editable (may be where some verse
-        /// texts are used)</summary>
-        PartiallyEditableText,
+        /// <summary>Read-only except in the regions hidden from the body text, which stay editable
+        /// (PartiallyEditableEditHandler)</summary>
+        ReadOnlyOutsideHiddenRegions,
     }
 
     /// <summary>
@@ -30,10 +30,10 @@ namespace Paratext.InternalShared.ScriptureEditor
         Normal,
         /// <summary>A secondary view component for notes of one kind or another (Footnotes,
         /// Endnotes, Crossrefs, etc.)</summary>
-        Notes,
+        Footnotes,
         /// <summary>A secondary view component in a sidebar (including all the Translation Notes
         /// components)</summary>
-        Sidebars
+        FloatingSuggestion
     }
 
     /// <summary>

@@ -15,8 +15,6 @@ using Paratext.Data.Ruby;
 using Paratext.Data.StudyBible;
 using Paratext.Data.Users;
 using Paratext.InternalShared.StudyBible;
-using Paratext.Data.FileAccess;
-using XmlUtils;
 using Paratext.Data.Themes;
 using SIL.Scripture;
 using UsfmTokenType = Paratext.Data.UsfmTokenType;
