@@ -383,6 +383,15 @@ namespace Paratext.InternalShared.Terms
 		}
 
 		/// <summary>
+		/// Where the verse texts of term references are read from: the project's parser, which keeps
+		/// the parsed books (as GetRenderingStatus reads them).
+		/// </summary>
+		public static ScrParser GetVerseCache(ScrText scrText)
+		{
+			return scrText.Parser;
+		}
+
+		/// <summary>
 		/// Determines if a reference is in the text and bold marks it if found.
 		/// </summary>
 		private static void GetRenderingStatus(ScrText scrText,
