@@ -1,0 +1,97 @@
+<?xml version="1.0" encoding="utf-8"?>
+<!--
+The standard scripture view: USX to the XHTML the scripture editors show and edit. The editors read the
+USFM back from it (UsfmHtmlUtilitiesUI, UsfmUtils.js, Standard-Reverse.xslt): markers without visible form
+are kept in comments "usfm:" + XsltExtensions.EscapeComment, character styles are spans of class
+"usfm_TAG usfmclosed" (or "usfmopen" for the parts of a note that are not closed), shown text that is not
+USFM is in elements of class "exclude".
+-->
+<xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform"
+	xmlns:ext="urn:extensions" exclude-result-prefixes="ext">
+	<xsl:output method="xml" omit-xml-declaration="yes" indent="no" encoding="utf-8"/>
+
+	<xsl:param name="showFootnotes" select="true()"/>
+	<xsl:param name="showCrossReferences" select="true()"/>
+
+	<xsl:template match="/usx">
+		<div class="usfm">
+			<xsl:apply-templates/>
+		</div>
+	</xsl:template>
+
+	<xsl:template name="usfm">
+		<xsl:param name="text"/>
+		<xsl:comment>usfm:<xsl:value-of select="ext:EscapeComment($text)"/></xsl:comment>
+	</xsl:template>
+
+	<xsl:template match="book">
+		<div class="usfm_id">
+			<xsl:call-template name="usfm">
+				<xsl:with-param name="text" select="concat('\id ', @code, ' ')"/>
+			</xsl:call-template>
+			<span class="exclude"><xsl:value-of select="@code"/><xsl:text> </xsl:text></span>
+			<xsl:apply-templates/>
+		</div>
+	</xsl:template>
+
+	<xsl:template match="chapter[@number]">
+		<div class="usfm_c">
+			<xsl:call-template name="usfm">
+				<xsl:with-param name="text" select="'\c '"/>
+			</xsl:call-template>
+			<span class="chapter"><xsl:value-of select="@number"/></span>
+		</div>
+	</xsl:template>
+
+	<xsl:template match="para">
+		<div class="usfm_{@style}">
+			<xsl:call-template name="usfm">
+				<xsl:with-param name="text" select="concat('\', @style, ' ')"/>
+			</xsl:call-template>
+			<xsl:apply-templates/>
+		</div>
+	</xsl:template>
+
+	<xsl:template match="verse[@number]">
+		<span class="verse usfm_v">
+			<xsl:call-template name="usfm">
+				<xsl:with-param name="text" select="'\v '"/>
+			</xsl:call-template>
+			<xsl:value-of select="@number"/>
+		</span>
+		<xsl:text> </xsl:text>
+	</xsl:template>
+
+	<!-- the ends of chapters and verses (USX 3 milestones) have no USFM of their own -->
+	<xsl:template match="chapter[not(@number)] | verse[not(@number)]"/>
+
+	<xsl:template match="note">
+		<xsl:if test="(@style != 'x' and @style != 'ex' and $showFootnotes) or ((@style = 'x' or @style = 'ex') and $showCrossReferences)">
+			<span class="usfm_{@style} usfmclosed note">
+				<xsl:call-template name="usfm">
+					<xsl:with-param name="text" select="concat(@caller, ' ')"/>
+				</xsl:call-template>
+				<xsl:apply-templates/>
+			</span>
+		</xsl:if>
+	</xsl:template>
+
+	<xsl:template match="char">
+		<xsl:variable name="nested">
+			<xsl:if test="parent::char"> nested</xsl:if>
+		</xsl:variable>
+		<xsl:variable name="form">
+			<xsl:choose>
+				<xsl:when test="parent::note and not(following-sibling::node()[1][self::text()])">usfmopen</xsl:when>
+				<xsl:otherwise>usfmclosed</xsl:otherwise>
+			</xsl:choose>
+		</xsl:variable>
+		<span class="usfm_{@style} {$form}{$nested}">
+			<xsl:apply-templates/>
+		</span>
+	</xsl:template>
+
+	<xsl:template match="text()">
+		<xsl:value-of select="."/>
+	</xsl:template>
+</xsl:stylesheet>
