@@ -75,7 +75,7 @@ namespace Paratext.Data.Find
 		{
 			var matcher = new Matcher(findText, options, isRegex, scrText.CharacterCategorizer);
 			var books = passages.BooksWithSelection.Where(b => scrText.BookPresent(b) &&
-				(scrText.Writable(b) || options.AdminRunWithEditPermissions)).ToList();
+				(scrText.Writable(b) || options.AdminRunWithEditPermissions && !scrText.IsResourceProject)).ToList();
 			int replaced = 0;
 			IProgressSession progress = showProgress ? Progress.Mgr.StartTask(0, books.Count) : null;
 			if (suspendNotifications)
