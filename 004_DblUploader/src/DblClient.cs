@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Paratext.Data;
+using Paratext.Data.RegistryServerAccess;
 using System.Security.Authentication;
 using System.Windows.Forms;
 
@@ -119,7 +120,7 @@ namespace DblUploader
 
 			// Endpoint paths are relative to RequestsBaseUrl, which ends in "/v1/", so they take
 			// no leading slash.
-			var client = new RESTClient(DblConnectionInfo.RequestsBaseUrl, RegistryServerAccess.ApplicationProduct.DefaultVersion)
+			var client = new RESTClient(DblConnectionInfo.RequestsBaseUrl, ApplicationProduct.DefaultVersion)
 			{
 				JwtToken = token.TokenId
 			};
