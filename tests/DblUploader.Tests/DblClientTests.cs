@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using DblUploader;
+using NUnit.Framework;
+using ServerStandIns;
+
+namespace DblUploader.Tests
+{
+	[TestFixture]
+	public class DblClientTests
+	{
+		[Test]
+		public void UploadJobStart_ReachesLocalServer_AndAnswerIsRead()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "DblTests" + Guid.NewGuid().ToString("N"));
+			var portFinder = new TcpListener(IPAddress.Loopback, 0);
+			portFinder.Start();
+			int port = ((IPEndPoint)portFinder.LocalEndpoint).Port;
+			portFinder.Stop();
+			using (var server = new StandInServer(port, folder))
+			{
+				// The upload host is named "upload." + the DBL base, which an address of this
+				// machine can't carry, so the requests base is pointed at the stand-in's DBL path.
+				typeof(DblConnectionInfo).GetField("RequestsBaseUrl", BindingFlags.Static | BindingFlags.NonPublic)
+					.SetValue(null, server.BaseAddress + "dblnext/v1/");
+				var token = new DblToken { TokenId = "id", ExpiresIn = 3600 };
+
+				var result = new DblClient(token).PostJsonRequest("upload-job", "{\"project\":\"ABC\"}");
+
+				string received = (string)result["received"];
+				Assert.That(received, Does.EndWith("upload-job.txt"));
+				Assert.That(File.ReadAllText(Path.Combine(server.ReceivedFolder, received)), Is.EqualTo("{\"project\":\"ABC\"}"));
+			}
+			Directory.Delete(folder, true);
+		}
+	}
+}
