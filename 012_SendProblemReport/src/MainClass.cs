@@ -74,10 +74,12 @@ namespace SendProblemReport
 
 			if (!success)
 			{
-				// The extra ".txt" makes a new name, so the empty file made by GetTempFileName is
-				// left as it is and the report goes to a second file.
-				string path = Path.GetTempFileName() + ".txt";
+				// The report goes to a ".txt" file named after the temp file GetTempFileName makes,
+				// which is then removed so no empty file is left behind.
+				string tempFile = Path.GetTempFileName();
+				string path = tempFile + ".txt";
 				File.WriteAllText(path, contents);
+				File.Delete(tempFile);
 				Alert.Show(String.Format(Localizer.Str("Program_2_1", "Please email the feedback report file {0} to \"{1}\""), path, trackerManager.SupportEmailAddress));
 			}
 		}
