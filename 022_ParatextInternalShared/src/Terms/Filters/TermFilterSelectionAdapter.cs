@@ -473,8 +473,8 @@ namespace Paratext.Data.Terms.Filters
                             break;
                         filterParts.Add(
                             new FindTextFilter(
-                                text: vals[0],
-                                filterTextType: EnumUtils.ParseString<TextFilterType>(
+                                filterText: vals[0],
+                                filterType: EnumUtils.ParseString<TextFilterType>(
                                     vals[1]
                                 ),
                                 scrText: scrText
