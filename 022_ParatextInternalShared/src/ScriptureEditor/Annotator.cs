@@ -4,6 +4,7 @@ using System.Linq;
 using System.Security;
 using System.Xml;
 using System.Xml.XPath;
+using JetBrains.Annotations;
 using Paratext.Data;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.StudyBible;
