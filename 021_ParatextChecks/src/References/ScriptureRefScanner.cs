@@ -1,4 +1,3 @@
-using Paratext.Base.Checking;
 using Paratext.Data;
 using Paratext.Data.Checking;
 using Paratext.Data.Languages;
@@ -11,7 +10,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using NetLoc;
 
-namespace Paratext.Checking.Reference
+namespace Paratext.Checks.References
 {
 	/// -----------------------------------------------------------------------------
 	/// <summary>
@@ -95,7 +94,7 @@ namespace Paratext.Checking.Reference
 
 		public abstract ReferenceError ValidateRef(string xref, string marker, bool inSidebar);
 
-		protected abstract BookNameSource ScannerSource { get; }
+		public abstract BookNameSource ScannerSource { get; }
 
 		protected ScriptureRefScanner(ScrText scrText, ReferenceRegexHelper regexHelper)
 		{
@@ -1116,7 +1115,7 @@ namespace Paratext.Checking.Reference
 		/// <summary>
 		/// The current ref is usually set when setting Scr.Text, normally from the top of the package.
 		/// </summary>
-		public VerseRef CurrentRef
+		public virtual VerseRef CurrentRef
 		{
 			get { return currentRef; }
 			set
