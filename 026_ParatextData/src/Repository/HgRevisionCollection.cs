@@ -8,6 +8,8 @@ namespace Paratext.Data.Repository
 	{
 		private static readonly Dictionary<string, HgRevisionCollection> collections = new Dictionary<string, HgRevisionCollection>();
 
+		private readonly Dictionary<string, RevisionChangeInfo> summaries = new Dictionary<string, RevisionChangeInfo>();
+
 		private HgRevisionCollection(VersionedText versionedText, IEnumerable<HgRevision> revisions) : base(revisions)
 		{
 			VersionedText = versionedText;
@@ -34,6 +36,24 @@ namespace Paratext.Data.Repository
 					collections[versionedText.Repository] = collection = new HgRevisionCollection(versionedText, revisions);
 				}
 				return collection;
+			}
+		}
+
+		/// <summary>The revisions the function accepts (in the same order).</summary>
+		public HgRevisionCollection FilterRevisions(System.Func<HgRevision, bool> include)
+		{
+			return new HgRevisionCollection(VersionedText, this.Where(include));
+		}
+
+		/// <summary>What the revision changed (worked out once per revision).</summary>
+		public RevisionChangeInfo GetSummaryFor(HgRevision revision)
+		{
+			lock (summaries)
+			{
+				RevisionChangeInfo info;
+				if (!summaries.TryGetValue(revision.Id, out info))
+					summaries[revision.Id] = info = new RevisionChangeInfo(VersionedText, revision);
+				return info;
 			}
 		}
 

@@ -38,6 +38,8 @@ namespace Paratext.Data.Repository
 			FilePath = filePath.Replace('\\', '/');
 			ScrText = scrText;
 			FileType = Classify(FilePath, settings);
+			if (FileType == ProjectFileType.Book)
+				BookNum = settings.GetBookNumberFromFilename(Path.GetFileName(FilePath));
 		}
 
 		/// <param name="relFilePath">path relative to the project folder</param>
@@ -59,11 +61,11 @@ namespace Paratext.Data.Repository
 		public string FilePath { get; }
 		public ScrText ScrText { get; }
 		public ProjectFileType FileType { get; }
+		/// <summary>Number of the book of a book file (0 for other files).</summary>
+		public int BookNum { get; }
 
 		/// <summary>Name of the file as shown to the user.</summary>
-		public string FileTitle => FileType == ProjectFileType.Book && ScrText != null
-			? SIL.Scripture.Canon.BookNumberToId(ScrText.Settings.GetBookNumberFromFilename(Path.GetFileName(FilePath)))
-			: Path.GetFileName(FilePath);
+		public string FileTitle => BookNum > 0 ? SIL.Scripture.Canon.BookNumberToId(BookNum) : Path.GetFileName(FilePath);
 
 		/// <summary>False for files that are not part of the project (the repository's own, backups, temporary files).</summary>
 		public bool IsProjectFile => !FilePath.StartsWith(".hg", StringComparison.Ordinal) && !FilePath.EndsWith("~", StringComparison.Ordinal) &&
