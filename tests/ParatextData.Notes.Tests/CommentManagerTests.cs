@@ -23,13 +23,17 @@ namespace ParatextData.Notes.Tests
 			reply.Status = NoteStatus.Resolved;
 			reply.AssignedUser = "Ann";
 			manager.AddComment(reply);
+			Comment laterReply = thread.AddNewComment("Ann");
+			laterReply.DateTime = first.DateTime.AddMinutes(2);
+			manager.AddComment(laterReply);
+			Assert.That(manager.FindThread(thread.Id).Status, Is.EqualTo(NoteStatus.Resolved));
 			manager.Save();
 
 			Assert.That(CommentManager.UsersWithComments(scrText), Is.EquivalentTo(new[] { "Ann", "Bob" }));
 			CommentManager.RemoveCommentManager(scrText);
 			CommentThread read = CommentManager.Get(scrText).FindThread(thread.Id);
 
-			Assert.That(read.Comments.Select(c => c.User), Is.EqualTo(new[] { "Ann", "Bob" }));
+			Assert.That(read.Comments.Select(c => c.User), Is.EqualTo(new[] { "Ann", "Bob", "Ann" }));
 			Assert.That(read.Status, Is.EqualTo(NoteStatus.Resolved));
 			Assert.That(read.AssignedUser, Is.EqualTo("Ann"));
 			Assert.That(read.Comments[0].Text, Is.EqualTo("Check this word"));

@@ -20,6 +20,8 @@ namespace Paratext.Data.ProjectComments
 		{
 			Contents = contentsOwner.CreateElement("Contents");
 			Date = DateTimeOffset.Now.ToString("o", CultureInfo.InvariantCulture);
+			Status = NoteStatus.Unspecified;
+			Type = NoteType.Normal;
 		}
 
 		/// <summary>A new comment by the user.</summary>
