@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using NUnit.Framework;
+using Paratext.Data.ProjectComments;
 using Paratext.Data.Repository;
 using Paratext.Data.Users;
 
@@ -41,6 +43,20 @@ namespace ParatextData.Notes.Tests
 			Assert.That(File.ReadAllText(book), Is.EqualTo("\\id MAT\n\\c 1\n\\v 1 Un\n\\v 2 Two\n\\v 3 Trois\n"));
 			Assert.That(Hg.Default.GetTipId(serverRepo), Is.EqualTo(Hg.Default.GetTipId(text.Repository)));
 			Assert.That(HgRevisionCollection.Get(scrText)[0].ParentRevNumbers, Has.Count.EqualTo(2));
+
+			// both change verse 2: this side's text is kept and a conflict note tells of the other
+			Hg.Default.Pull(other, serverRepo);
+			Hg.Default.Update(other, "tip");
+			File.WriteAllText(Path.Combine(other, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\v 1 Un\n\\v 2 Deux\n\\v 3 Trois\n");
+			Hg.Default.Commit(other, "Bob", "verse 2");
+			Hg.Default.Push(other, serverRepo);
+			File.WriteAllText(book, "\\id MAT\n\\c 1\n\\v 1 Un\n\\v 2 Dos\n\\v 3 Trois\n");
+			Assert.That(SharingLogic.ShareChanges(new List<SharedProject> { project }, source, out results), Is.True);
+
+			Assert.That(File.ReadAllText(book), Does.Contain("Dos").And.Not.Contain("Deux"));
+			Assert.That(results[0].MergeMessages, Has.Count.EqualTo(1));
+			Assert.That(CommentManager.Get(scrText).FindThreads(t => t.Type == NoteType.Conflict).Single().Comments[0].Text,
+				Does.Contain("Deux"));
 		}
 	}
 }
