@@ -112,6 +112,49 @@ namespace Paratext.Data.ProjectProgress
 			return Stages.Take(stageIndex + 1).All(s => s.IsComplete(bookNum, chapterNum));
 		}
 
+		/// <summary>Marks the plan as changed from the plan it is based on.</summary>
+		public void SetBasePlanModified()
+		{
+			if (BasePlanType != ProjectProgress.BasePlanType.None)
+				BasePlanModified = true;
+		}
+
+		/// <summary>Books of the plan at the difficulty (none when not set).</summary>
+		public BookSet GetBooksAtDifficulty(BookDifficultyLevel level)
+		{
+			BookSet books;
+			return Data.BooksAtDifficulty.TryGetValue(level, out books) ? books : new BookSet();
+		}
+
+		public void MoveStage(int fromIndex, int toIndex)
+		{
+			Stage stage = Stages[fromIndex];
+			Stages.RemoveAt(fromIndex);
+			Stages.Insert(toIndex, stage);
+		}
+
+		/// <summary>Moves the task of the stage one place up or down; past the first or last task of its stage it goes to
+		/// the end or start of the stage before or after.</summary>
+		public void MoveTask(int stageIndex, int taskIndex, bool up, out Stage newStage, out Task task)
+		{
+			Stage stage = Stages[stageIndex];
+			task = stage.Tasks[taskIndex];
+			newStage = stage;
+			int newIndex = taskIndex + (up ? -1 : 1);
+			if (newIndex >= 0 && newIndex < stage.Tasks.Count)
+			{
+				stage.Tasks.RemoveAt(taskIndex);
+				stage.Tasks.Insert(newIndex, task);
+				return;
+			}
+			int newStageIndex = stageIndex + (up ? -1 : 1);
+			if (newStageIndex < 0 || newStageIndex >= Stages.Count)
+				return;
+			stage.RemoveTask(task);
+			newStage = Stages[newStageIndex];
+			newStage.AddTask(task, up ? newStage.Tasks.Count : 0);
+		}
+
 		public Stage AddStage(int index = -1)
 		{
 			var stage = new Stage();

@@ -29,6 +29,9 @@ namespace Paratext.Data.ProjectProgress
 		public bool IncludeExtendedData { get; set; } = true;
 		public BookSet PlannedBooks { get; set; } = new BookSet();
 		public List<Stage> Stages { get; } = new List<Stage>();
+		public int StageCount => Stages.Count;
+		/// <summary>Books of the plan by how hard they are to translate.</summary>
+		public Dictionary<BookDifficultyLevel, BookSet> BooksAtDifficulty { get; } = new Dictionary<BookDifficultyLevel, BookSet>();
 
 		#region Files
 		/// <summary>Writes the data to the file.</summary>
@@ -73,6 +76,8 @@ namespace Paratext.Data.ProjectProgress
 				Attr("BasePlanType", BasePlanType.InternalValue), Attr("BasePlanId", BasePlanId), Attr("BasePlanName", BasePlanName),
 				new XAttribute("BasePlanModified", BasePlanModified), new XAttribute("BasePlanTaskMovedStage", BasePlanTaskMovedStage),
 				new XAttribute("PlannedBooks", string.Join(" ", PlannedBooks.SelectedBookIds)),
+				BooksAtDifficulty.Select(d => new XElement("Difficulty", new XAttribute("Level", d.Key),
+					new XAttribute("Books", string.Join(" ", d.Value.SelectedBookIds)))),
 				Stages.Select(StageToXml));
 		}
 
@@ -90,6 +95,12 @@ namespace Paratext.Data.ProjectProgress
 				BasePlanTaskMovedStage = (bool?)root.Attribute("BasePlanTaskMovedStage") ?? false,
 				PlannedBooks = new BookSet(((string)root.Attribute("PlannedBooks") ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
 			};
+			BookDifficultyLevel level;
+			foreach (XElement difficulty in root.Elements("Difficulty"))
+			{
+				if (Enum.TryParse((string)difficulty.Attribute("Level"), out level))
+					data.BooksAtDifficulty[level] = new BookSet(((string)difficulty.Attribute("Books") ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+			}
 			foreach (XElement stageElem in root.Elements("Stage"))
 			{
 				var stage = new Stage((string)stageElem.Attribute("Id"));
@@ -142,7 +153,7 @@ namespace Paratext.Data.ProjectProgress
 			};
 			if (IncludeExtendedData)
 			{
-				contents.AddRange(task.Assignments.SelectMany(book => book.ChapterAssignments.Select(a => new XElement("Assignment",
+				contents.AddRange(task.BookAssignments.SelectMany(book => book.ChapterAssignments.Select(a => new XElement("Assignment",
 					new XAttribute("Book", book.BookNum), new XAttribute("User", a.ParatextUser), new XAttribute("Chapters", a.ChaptersStr)))));
 			}
 			return contents.ToArray();

@@ -31,11 +31,11 @@ namespace Paratext.Data.ProjectProgress
 		public Stage Stage { get; internal set; }
 
 		/// <summary>Assignments of the task, by book.</summary>
-		public List<BookAssignments> Assignments { get; } = new List<BookAssignments>();
+		public List<BookAssignments> BookAssignments { get; } = new List<BookAssignments>();
 
 		public BookAssignments GetBookAssignments(int bookNum)
 		{
-			return Assignments.FirstOrDefault(a => a.BookNum == bookNum);
+			return BookAssignments.FirstOrDefault(a => a.BookNum == bookNum);
 		}
 
 		public BookAssignments GetBookAssignments(BookPriority portion)
@@ -47,7 +47,7 @@ namespace Paratext.Data.ProjectProgress
 		{
 			BookAssignments assignments = GetBookAssignments(bookNum);
 			if (assignments == null)
-				Assignments.Add(assignments = new BookAssignments(bookNum));
+				BookAssignments.Add(assignments = new BookAssignments(bookNum));
 			return assignments;
 		}
 
