@@ -249,6 +249,14 @@ namespace Paratext.Data.ProjectComments
 			return clone;
 		}
 
+		/// <summary>A new thread (not yet in the manager) with a first comment by the project's user attached to the
+		/// selection.</summary>
+		public CommentThread CreateThread(ScrText textScrText, ScriptureSelection selection, Enum<NoteStatus> status,
+			CommentTag tagToApply = null, string biblicalTermId = null, bool hideNoteInText = false)
+		{
+			return CreateThread(textScrText, selection, status, ScrText.User.Name, tagToApply, biblicalTermId, hideNoteInText);
+		}
+
 		/// <summary>A new thread (not yet in the manager) with a first comment by the user attached to the selection.</summary>
 		public CommentThread CreateThread(ScrText textScrText, ScriptureSelection selection, Enum<NoteStatus> status,
 			string user, CommentTag tagToApply = null, string biblicalTermId = null, bool hideNoteInText = false)

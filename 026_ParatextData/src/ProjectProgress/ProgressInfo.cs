@@ -135,24 +135,31 @@ namespace Paratext.Data.ProjectProgress
 
 		/// <summary>Moves the task of the stage one place up or down; past the first or last task of its stage it goes to
 		/// the end or start of the stage before or after.</summary>
-		public void MoveTask(int stageIndex, int taskIndex, bool up, out Stage newStage, out Task task)
+		/// <param name="newStageIndex">index of the stage the task is in afterwards</param>
+		/// <param name="newTaskIndex">index of the task in that stage afterwards</param>
+		public void MoveTask(int stageIndex, int taskIndex, bool up, out int newStageIndex, out int newTaskIndex)
 		{
 			Stage stage = Stages[stageIndex];
-			task = stage.Tasks[taskIndex];
-			newStage = stage;
-			int newIndex = taskIndex + (up ? -1 : 1);
-			if (newIndex >= 0 && newIndex < stage.Tasks.Count)
+			Task task = stage.Tasks[taskIndex];
+			newStageIndex = stageIndex;
+			newTaskIndex = taskIndex + (up ? -1 : 1);
+			if (newTaskIndex >= 0 && newTaskIndex < stage.Tasks.Count)
 			{
 				stage.Tasks.RemoveAt(taskIndex);
-				stage.Tasks.Insert(newIndex, task);
+				stage.Tasks.Insert(newTaskIndex, task);
 				return;
 			}
-			int newStageIndex = stageIndex + (up ? -1 : 1);
+			newStageIndex = stageIndex + (up ? -1 : 1);
 			if (newStageIndex < 0 || newStageIndex >= Stages.Count)
+			{
+				newStageIndex = stageIndex;
+				newTaskIndex = taskIndex;
 				return;
+			}
 			stage.RemoveTask(task);
-			newStage = Stages[newStageIndex];
-			newStage.AddTask(task, up ? newStage.Tasks.Count : 0);
+			Stage newStage = Stages[newStageIndex];
+			newTaskIndex = up ? newStage.Tasks.Count : 0;
+			newStage.AddTask(task, newTaskIndex);
 		}
 
 		public Stage AddStage(int index = -1)

@@ -47,7 +47,7 @@ namespace Paratext.Data.Repository
 		/// <summary>Status of a file, as "hg status" reports it.</summary>
 		public enum FileStatus
 		{
-			Clean,
+			Normal,
 			Modified,
 			Added,
 			Removed,
@@ -245,7 +245,7 @@ namespace Paratext.Data.Repository
 					case '!': status = FileStatus.Missing; break;
 					case '?': status = FileStatus.Uncommitted; break;
 					case 'I': status = FileStatus.Ignored; break;
-					default: status = FileStatus.Clean; break;
+					default: status = FileStatus.Normal; break;
 				}
 				statuses[line.Substring(2)] = status;
 			}

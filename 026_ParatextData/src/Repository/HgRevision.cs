@@ -95,6 +95,8 @@ namespace Paratext.Data.Repository
 	{
 		public string Comment { get; set; } = "";
 		public string ApplicationVersion { get; set; } = "";
+		/// <summary>What the revision is marked with (e.g. the revision of an upload); null for none.</summary>
+		public string Tag { get; set; }
 		public List<RevertedFile> RevertedFiles { get; } = new List<RevertedFile>();
 		public List<MergeMessage> MergeMessages { get; } = new List<MergeMessage>();
 
@@ -109,6 +111,7 @@ namespace Paratext.Data.Repository
 					XElement root = XElement.Parse(description);
 					summary.Comment = (string)root.Element("Comment") ?? "";
 					summary.ApplicationVersion = (string)root.Attribute("Version") ?? "";
+					summary.Tag = (string)root.Attribute("Tag");
 					foreach (XElement reverted in root.Elements("Reverted"))
 						summary.RevertedFiles.Add(new RevertedFile((string)reverted.Attribute("File"), (string)reverted.Attribute("Revision")));
 					foreach (XElement message in root.Elements("MergeMessage"))
@@ -123,9 +126,10 @@ namespace Paratext.Data.Repository
 			return summary;
 		}
 
-		public override string ToString()
+		/// <summary>The summary as a commit message (see Parse).</summary>
+		public string ToXmlString()
 		{
-			return new XElement("Summary", new XAttribute("Version", ApplicationVersion ?? ""),
+			return new XElement("Summary", new XAttribute("Version", ApplicationVersion ?? ""), Tag == null ? null : new XAttribute("Tag", Tag),
 				new XElement("Comment", Comment ?? ""),
 				RevertedFiles.Select(f => new XElement("Reverted", new XAttribute("File", f.FileName), new XAttribute("Revision", f.RevisionId))),
 				MergeMessages.Select(m => new XElement("MergeMessage", new XAttribute("File", m.FileName ?? ""), m.Message))).ToString();

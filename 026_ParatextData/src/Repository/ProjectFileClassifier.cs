@@ -27,6 +27,15 @@ namespace Paratext.Data.Repository
 		ChangeList
 	}
 
+	public static class ProjectFileTypeExtensions
+	{
+		/// <summary>Name of the kind of file as shown to the user.</summary>
+		public static string ToLocalizedString(this ProjectFileType type)
+		{
+			return NetLoc.Localizer.Str("ProjectFileType_" + type, type.ToString());
+		}
+	}
+
 	/// <summary>
 	/// A file of a project (path relative to the project folder), what kind it is, and (for merges) its contents and the
 	/// merger that joins two changed copies of it.

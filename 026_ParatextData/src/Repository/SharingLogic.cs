@@ -50,6 +50,10 @@ namespace Paratext.Data.Repository
 		public Exception Error { get; set; }
 		/// <summary>Why the Send/Receive failed (null when it did not, or no reason is known).</summary>
 		public string FailureMessage => Error?.Message;
+		/// <summary>True when the whole history of the project was sent (the shared repository had none of it).</summary>
+		public bool InitialSend { get; set; }
+		/// <summary>True when the whole history of the project was received.</summary>
+		public bool InitialReceive { get; set; }
 	}
 
 	/// <summary>
@@ -111,6 +115,9 @@ namespace Paratext.Data.Repository
 			result.RevisionsSent = source.Outgoing(text.Repository, repository);
 			source.Push(text.Repository, repository);
 			result.RevisionsReceived = received;
+			string firstRevision = Hg.Default.GetRevision(text.Repository, "0")?.Id;
+			result.InitialSend = result.RevisionsSent.Contains(firstRevision);
+			result.InitialReceive = received.Contains(firstRevision);
 			repository.TipId = Hg.Default.GetTipId(text.Repository);
 			if (received.Length > 0)
 				scrText.Reload();

@@ -44,8 +44,10 @@ namespace Paratext.Data.Repository
 
 		partial void GetUserName(ref string name);
 
-		public bool HasUncommittedChanges => Hg.Default.GetStatuses(Repository, null, null)
-			.Any(s => s.Value != Hg.FileStatus.Ignored && s.Value != Hg.FileStatus.Clean);
+		public bool HasUncommittedChanges()
+		{
+			return Hg.Default.GetStatuses(Repository, null, null).Any(s => s.Value != Hg.FileStatus.Ignored && s.Value != Hg.FileStatus.Normal);
+		}
 
 		#region Commits
 		/// <summary>Marks a point in the project's history: commits the changes in the project folder.</summary>
@@ -58,28 +60,35 @@ namespace Paratext.Data.Repository
 			return Commit(new RevisionSummary { Comment = comment ?? "" }, forceCommit, approveChanges);
 		}
 
-		private bool Commit(RevisionSummary summary, bool forceCommit, bool approveChanges)
+		/// <summary>Commits as Commit(comment, forceCommit, approveChanges) does, marking the revision with the tag (e.g.
+		/// the revision of an upload; may be null) and making it under the user given (the project's user when null).</summary>
+		public bool Commit(string comment, string versionTag, bool forceCommit, string userName, bool approveChanges = true)
+		{
+			return Commit(new RevisionSummary { Comment = comment ?? "", Tag = versionTag }, forceCommit, approveChanges, userName);
+		}
+
+		private bool Commit(RevisionSummary summary, bool forceCommit, bool approveChanges, string userName = null)
 		{
 			if (AllCommitsDisabled && !forceCommit)
 				return false;
 			summary.ApplicationVersion = ParatextInfo.ParatextVersion.ToString();
 			using (WriteLock writeLock = WriteLockManager.Default.ObtainLock(WriteScope.ProjectRepository(ScrText), "Commit", null, false))
 			{
-				bool committed = approveChanges ? Hg.Default.Commit(Repository, UserName, summary.ToString())
-					: CommitTracked(summary.ToString());
+				bool committed = approveChanges ? Hg.Default.Commit(Repository, userName ?? UserName, summary.ToXmlString())
+					: CommitTracked(summary.ToXmlString(), userName ?? UserName);
 				if (committed)
 					writeLock.NotifyChange();
 				return committed;
 			}
 		}
 
-		private bool CommitTracked(string message)
+		private bool CommitTracked(string message, string userName)
 		{
 			string messageFile = Path.Combine(Hg.TemporaryFolder, Guid.NewGuid().ToString("N") + ".txt");
 			File.WriteAllText(messageFile, message);
 			try
 			{
-				HgResult result = Hg.Default.RunCommand(Repository, "commit -u \"" + UserName.Replace("\"", "") + "\" -l \"" +
+				HgResult result = Hg.Default.RunCommand(Repository, "commit -u \"" + userName.Replace("\"", "") + "\" -l \"" +
 					messageFile + "\"", true);
 				return result.ErrorCode == 0;
 			}
@@ -108,8 +117,8 @@ namespace Paratext.Data.Repository
 		{
 			var summary = new RevisionSummary { Comment = comment ?? "", ApplicationVersion = ParatextInfo.ParatextVersion.ToString() };
 			if (!approveChanges)
-				return CommitTracked(summary.ToString());
-			return Hg.Default.Commit(Repository, userName ?? UserName, summary.ToString(), date ?? default(DateTimeOffset));
+				return CommitTracked(summary.ToXmlString(), userName ?? UserName);
+			return Hg.Default.Commit(Repository, userName ?? UserName, summary.ToXmlString(), date ?? default(DateTimeOffset));
 		}
 
 		/// <summary>Puts the files back as they were before the revision changed them, and commits that.</summary>
