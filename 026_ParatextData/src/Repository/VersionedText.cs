@@ -49,6 +49,22 @@ namespace Paratext.Data.Repository
 			return Hg.Default.GetStatuses(Repository, null, null).Any(s => s.Value != Hg.FileStatus.Ignored && s.Value != Hg.FileStatus.Normal);
 		}
 
+		/// <summary>Makes a new project from a history got elsewhere: makes the project's folder a repository, lets
+		/// fillRepository put the history in it (given the folder), brings the working folder to the newest revision and
+		/// adds the project to the collection.</summary>
+		/// <returns>false when a project of the name exists already or the history holds no project</returns>
+		public static bool PullNewProject(string name, Action<string> fillRepository)
+		{
+			string folder = Path.Combine(ScrTextCollection.SettingsDirectory, name);
+			if (Directory.Exists(folder))
+				return false;
+			Hg.Default.Init(folder);
+			fillRepository(folder);
+			Hg.Default.Update(folder, "tip");
+			ScrTextCollection.RefreshScrTexts();
+			return ScrTextCollection.IsPresent(name, false);
+		}
+
 		#region Commits
 		/// <summary>Marks a point in the project's history: commits the changes in the project folder.</summary>
 		/// <param name="forceCommit">true to commit even while commits are disabled</param>
