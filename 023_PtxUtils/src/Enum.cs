@@ -120,6 +120,16 @@ namespace PtxUtils
 		}
 
 		/// <summary>
+		/// The value as the user sees it: localized under the key "Type.Value", its default the value split into words
+		/// </summary>
+		public string ToLocalizedString()
+		{
+			string name = InternalValue ?? "";
+			return global::NetLoc.Localizer.Str(new global::NetLoc.LocKey(typeof(T).FullName + "." + name,
+				System.Text.RegularExpressions.Regex.Replace(name, "(?<=[a-z0-9])(?=[A-Z])", " ")));
+		}
+
+		/// <summary>
 		/// Enums are equal if they amount to the same string
 		/// </summary>
 		[StableAPI]

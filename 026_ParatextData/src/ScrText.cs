@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Text;
+using Paratext.Data.AutoCorrect;
 using Paratext.Data.ProjectFileAccess;
 using Paratext.Data.ProjectSettingsAccess;
 
@@ -15,6 +17,7 @@ namespace Paratext.Data
 		protected readonly CachedValue<ProjectFileManager> cachedFileManager;
 		protected readonly CachedValue<ProjectSettings> cachedSettings;
 		protected readonly CachedValue<ScrLanguage> cachedLanguageEngine;
+		protected readonly CachedValue<AutoCorrectAdapter> cachedAutoCorrect;
 		protected readonly ProjectName projectName = new ProjectName();
 
 		private int notificationsSuspended;
@@ -26,6 +29,7 @@ namespace Paratext.Data
 			cachedFileManager = new CachedValue<ProjectFileManager>(() => new ProjectFileManager(this, Directory));
 			cachedSettings = new CachedValue<ProjectSettings>(LoadSettings);
 			cachedLanguageEngine = new CachedValue<ScrLanguage>(() => new ScrLanguage(this));
+			cachedAutoCorrect = new CachedValue<AutoCorrectAdapter>(() => new AutoCorrectAdapter(this));
 		}
 
 		/// <summary>
@@ -318,7 +322,31 @@ namespace Paratext.Data
 		{
 			cachedGuid = null;
 			cachedLanguageEngine.Reset();
+			cachedAutoCorrect.Reset();
 			ReloadStylesheet();
+		}
+
+		/// <summary>The autocorrect rules of the project (its AutoCorrect.txt), read once until the project is reloaded</summary>
+		public AutoCorrectAdapter AutoCorrect => cachedAutoCorrect.Value;
+
+		/// <summary>
+		/// Text in the Unicode normalization form of the project
+		/// </summary>
+		/// <param name="text">the text</param>
+		/// <param name="alwaysNormalize">a project that sets no form gets the composed form (so that words compare alike)</param>
+		public string Normalize(string text, bool alwaysNormalize = false)
+		{
+			if (string.IsNullOrEmpty(text))
+				return text;
+			switch (Settings.NormalizationForm)
+			{
+				case ProjectNormalization.NFC:
+					return text.Normalize(NormalizationForm.FormC);
+				case ProjectNormalization.NFD:
+					return text.Normalize(NormalizationForm.FormD);
+				default:
+					return alwaysNormalize ? text.Normalize(NormalizationForm.FormC) : text;
+			}
 		}
 
 		/// <summary>Obtains a write lock on the text of a book and chapter (0 = all) of this project.</summary>

@@ -44,6 +44,8 @@ namespace UnicodeHelper
 
 		public UString SubString(int start, int length) => new UString(codepoints.Skip(start).Take(length));
 
+		public UString SubString(int start) => new UString(codepoints.Skip(start));
+
 		public static bool IsNullOrEmpty(UString str) => str == null || str.Length == 0;
 
 		public override string ToString() => ToString(0, codepoints.Length);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using NUnit.Framework;
 using Paratext.Data;
 using SIL.Scripture;
@@ -41,6 +42,30 @@ namespace ParatextData.Tests
 			ScrTextCollection.RefreshScrTexts(true);
 			Assert.That(ScrTextCollection.GetById(HexId.FromStr("00FF")).GetText(new VerseRef(40, 2, 1), true),
 				Is.EqualTo("\\c 2\n\\v 1 Deux\n"));
+		}
+
+		[Test]
+		public void TextTokensAndVersesOfAChapterAreRead()
+		{
+			WriteProject("ABC", settings, "41MATABC.SFM", "\\id MAT\n\\c 1\n\\s Head\n\\p\n\\v 1 One\n\\v 2-3 Two\n\\rem Note\n\\c 2\n\\p\n\\v 1 X\n");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			ScrText scrText = ScrTextCollection.Get("ABC");
+
+			List<ParatextTextToken> tokens = scrText.Parser.GetTextTokens(40, 1);
+			Assert.That(tokens.Where(t => t.TextType == TextType.VerseText).Select(t => t.Text.Trim()), Is.EqualTo(new[] { "One", "Two" }));
+			Assert.That(tokens.Single(t => t.TextType == TextType.Section).Text.Trim(), Is.EqualTo("Head"));
+			Assert.That(scrText.Parser.GetVersesInText(new VerseRef(40, 1, 0), true).Select(v => v.ToString()),
+				Is.EqualTo(new[] { "MAT 1:1", "MAT 1:2-3" }));
+
+			// Text in the book is printed, but not a remark (the \id element stays open all through the book)
+			var printed = new List<string>();
+			var parser = new UsfmParser(scrText.ScrStylesheet(40), scrText.Parser.GetUsfmTokens(40), new VerseRef(40, 1, 0));
+			while (parser.ProcessToken())
+			{
+				if (parser.Token.Type == UsfmTokenType.Text && parser.State.IsPublishableVernacular)
+					printed.Add(parser.Token.Text.Trim());
+			}
+			Assert.That(printed, Is.EqualTo(new[] { "Head", "One", "Two", "X" }));
 		}
 
 		[Test]

@@ -159,7 +159,7 @@ namespace Paratext.Data.Find
 		/// <summary>Whether the text the parser is at is searched, given the options</summary>
 		private static bool InScope(UsfmParserState state, FindReplaceOptions options)
 		{
-			if (options.MatchOnlyInPublishableText && !PrintedText.IsPrinted(state, false))
+			if (options.MatchOnlyInPublishableText && !state.IsPublishable)
 				return false;
 			switch (options.MatchOnlyIn)
 			{

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using UnicodeHelper;
 
 namespace Paratext.Data
 {
@@ -141,6 +142,37 @@ namespace Paratext.Data
 		public char ToUpper(char c) => char.ToUpperInvariant(c);
 
 		public char ToLower(char c) => char.ToLowerInvariant(c);
+
+		#region Code points (a character outside the basic plane is judged by its Unicode category)
+		public bool IsWordFormingCharacter(UCodepoint c, bool includeNumbers = false) =>
+			c.CharLength == 1 ? IsWordFormingCharacter((char)c.Value, includeNumbers) :
+				UCodepoint.IsLetter(c) || IsMark(c) || includeNumbers && UCodepoint.IsDigit(c);
+
+		public bool IsPunctuation(UCodepoint c)
+		{
+			if (c.CharLength == 1)
+				return IsPunctuation((char)c.Value);
+			UnicodeCategory cat = UCodepoint.GetUnicodeCategory(c);
+			return cat >= UnicodeCategory.ConnectorPunctuation && cat <= UnicodeCategory.OtherSymbol;
+		}
+
+		public bool IsPunctuationOrSpace(UCodepoint c) => IsPunctuation(c) || UCodepoint.IsWhiteSpace(c);
+
+		public bool IsUpper(UCodepoint c) => UCodepoint.GetUnicodeCategory(c) == UnicodeCategory.UppercaseLetter;
+
+		public bool IsLower(UCodepoint c) => UCodepoint.GetUnicodeCategory(c) == UnicodeCategory.LowercaseLetter;
+
+		public bool IsTitle(UCodepoint c) => UCodepoint.GetUnicodeCategory(c) == UnicodeCategory.TitlecaseLetter;
+
+		public UString ToLower(UString text) => text == null ? null : new UString(ToLower(text.ToString()));
+
+		private static bool IsMark(UCodepoint c)
+		{
+			UnicodeCategory cat = UCodepoint.GetUnicodeCategory(c);
+			return cat == UnicodeCategory.NonSpacingMark || cat == UnicodeCategory.SpacingCombiningMark ||
+				cat == UnicodeCategory.EnclosingMark;
+		}
+		#endregion
 
 		/// <summary>Each word starts with a capital</summary>
 		public string ToTitleCase(string text)

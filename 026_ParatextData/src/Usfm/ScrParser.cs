@@ -218,6 +218,54 @@ namespace Paratext.Data
 				yield return new VerseText(current, text.ToString().Trim());
 		}
 
+		/// <summary>
+		/// The text tokens of a book or chapter
+		/// </summary>
+		/// <param name="bookNum">the book</param>
+		/// <param name="chapterNum">the chapter (0: the whole book)</param>
+		/// <param name="includeBookIntroduction">with chapter 1, include the \id line and introduction</param>
+		/// <param name="includeChapterMarker">include the chapter number</param>
+		/// <param name="markStudyBibleContent">mark the tokens of study bible content (sidebars, extended notes)</param>
+		public List<ParatextTextToken> GetTextTokens(int bookNum, int chapterNum = 0, bool includeBookIntroduction = true,
+			bool includeChapterMarker = true, bool markStudyBibleContent = false)
+		{
+			return GetTextTokens(new VerseRef(bookNum, chapterNum, 0, scrText.Settings.Versification), null,
+				includeBookIntroduction, includeChapterMarker, markStudyBibleContent);
+		}
+
+		/// <summary>
+		/// The text tokens of USFM tokens of a book or chapter
+		/// </summary>
+		/// <param name="verseRef">the book or chapter the tokens start at</param>
+		/// <param name="tokens">the USFM tokens (null: the project's tokens of the book or chapter)</param>
+		/// <param name="includeBookIntroduction">when the tokens are read here: with chapter 1, include the \id line and introduction</param>
+		/// <param name="includeChapterMarker">when the tokens are read here: include the chapter number</param>
+		/// <param name="markStudyBibleContent">mark the tokens of study bible content (sidebars, extended notes)</param>
+		public List<ParatextTextToken> GetTextTokens(VerseRef verseRef, List<UsfmToken> tokens, bool includeBookIntroduction,
+			bool includeChapterMarker, bool markStudyBibleContent = false)
+		{
+			if (tokens == null)
+				tokens = GetUsfmTokens(verseRef, includeBookIntroduction, includeChapterMarker);
+			List<ParatextTextToken> textTokens = ParatextTextToken.FromUsfmTokens(scrText.ScrStylesheet(verseRef.BookNum), tokens,
+				new VerseRef(verseRef.BookNum, verseRef.ChapterNum > 0 ? verseRef.ChapterNum : 1, 0, verseRef.Versification));
+			if (!markStudyBibleContent)
+				textTokens.ForEach(t => t.IsStudyBibleContent = false);
+			return textTokens;
+		}
+
+		/// <summary>
+		/// The verses the text of a chapter (or book) has, as written (a bridge or segment as one reference), in order
+		/// </summary>
+		/// <param name="verseRef">the chapter</param>
+		/// <param name="singleChapter">only the chapter (otherwise the whole book)</param>
+		public List<VerseRef> GetVersesInText(VerseRef verseRef, bool singleChapter)
+		{
+			VerseRef start = singleChapter ? verseRef : new VerseRef(verseRef.BookNum, 1, 0, verseRef.Versification);
+			List<UsfmToken> tokens = GetUsfmTokens(singleChapter ? verseRef : new VerseRef(verseRef.BookNum, 0, 0, verseRef.Versification));
+			return Verses(tokens, start).Where(v => v.Tokens.Count > 0 && v.Tokens[0].Type == UsfmTokenType.Verse)
+				.Select(v => v.VerseRef).ToList();
+		}
+
 		private IEnumerable<VerseUsfm> BookVerses(VerseRef verseRef)
 		{
 			return Verses(GetUsfmTokens(verseRef.BookNum), new VerseRef(verseRef.BookNum, 1, 0, verseRef.Versification))

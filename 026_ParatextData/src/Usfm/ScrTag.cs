@@ -15,6 +15,8 @@ namespace Paratext.Data
 		Character,
 		Note,
 		Paragraph,
+		/// <summary>A paragraph (of printed text, a heading or verse text)</summary>
+		Publishable = Paragraph,
 		EndMarker,
 		Milestone
 	}
@@ -300,6 +302,13 @@ namespace Paratext.Data
 			return true;
 		}
 
+		/// <summary>The first name an enum value is declared with (some values have a second name callers use)</summary>
+		private static string DeclaredName<T>(T value) where T : struct
+		{
+			return typeof(T).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+				.First(f => f.GetValue(null).Equals(value)).Name;
+		}
+
 		/// <summary>
 		/// The entry of the marker as a style sheet writes it
 		/// </summary>
@@ -311,8 +320,8 @@ namespace Paratext.Data
 			if (OccursUnder.Length > 0)
 				lines.Add("\\OccursUnder " + OccursUnder);
 			if (StyleType != ScrStyleType.Unknown)
-				lines.Add("\\StyleType " + StyleType);
-			lines.Add("\\TextType " + TextType);
+				lines.Add("\\StyleType " + DeclaredName(StyleType));
+			lines.Add("\\TextType " + DeclaredName(TextType));
 			if (TextProperties != ScrTextProperties.None)
 				lines.Add("\\TextProperties " + TextProperties.ToString().Replace(",", ""));
 			if (RawFontname != null)

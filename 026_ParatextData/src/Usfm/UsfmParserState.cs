@@ -141,12 +141,20 @@ namespace Paratext.Data
 		}
 
 		/// <summary>Whether the text is printed</summary>
-		public bool IsPublishable => !SpecialToken &&
-			!Stack.Any(e => e.Tag != null && (e.Tag.TextProperties & ScrTextProperties.nonpublishable) != 0);
+		public bool IsPublishable => !SpecialToken && !OpenElementHas(ScrTextProperties.nonpublishable);
 
 		/// <summary>Whether the text is printed and in the language of the project</summary>
-		public bool IsPublishableVernacular => IsPublishable &&
-			!Stack.Any(e => e.Tag != null && (e.Tag.TextProperties & ScrTextProperties.nonvernacular) != 0);
+		public bool IsPublishableVernacular => IsPublishable && !OpenElementHas(ScrTextProperties.nonvernacular);
+
+		/// <summary>
+		/// Whether an open element's style has the property. The book element (\id) stays open through the whole
+		/// book, so it counts only for the text of its own line.
+		/// </summary>
+		private bool OpenElementHas(ScrTextProperties property)
+		{
+			return Stack.Where((e, i) => e.Type != UsfmElementTypes.Book || i == Stack.Count - 1)
+				.Any(e => e.Tag != null && (e.Tag.TextProperties & property) != 0);
+		}
 
 		/// <summary>Whether the text is in a character style that is not plain verse text (e.g. a label or a reference)</summary>
 		public bool IsSpecialText => Stack.Any(e => e.Type == UsfmElementTypes.Char && e.Tag.TextType != ScrTextType.VerseText);

@@ -67,7 +67,7 @@ namespace Paratext.Data.Words
 				while (parser.ProcessToken())
 				{
 					UsfmToken token = parser.Token;
-					if (token.Type != UsfmTokenType.Text || !PrintedText.IsPrinted(parser.State, true) || string.IsNullOrEmpty(token.Text))
+					if (token.Type != UsfmTokenType.Text || !parser.State.IsPublishableVernacular || string.IsNullOrEmpty(token.Text))
 						continue;
 					foreach (WordAndPunct wordAndPunct in categorizer.WordAndPuncts(token.Text, true, false))
 					{
