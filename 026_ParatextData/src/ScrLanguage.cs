@@ -119,6 +119,7 @@ namespace Paratext.Data
 		public string VerseSegments
 		{
 			get { return scrText?.Settings.GetSetting(Setting.VerseSegments, "") ?? ""; }
+			set { scrText?.Settings.SetSetting(Setting.VerseSegments, value); }
 		}
 
 		public string[] VerseSegmentList

@@ -326,6 +326,12 @@ namespace Paratext.Data
 			ReloadStylesheet();
 		}
 
+		/// <summary>
+		/// The quotation rules of the project; throws an InvalidQuoteSettingsException when it sets no quotation marks or
+		/// a level's marks are incomplete
+		/// </summary>
+		public QuotationMarkInfo QuotationMarkInfo => new QuotationMarkInfo(Settings, true, true);
+
 		/// <summary>The autocorrect rules of the project (its AutoCorrect.txt), read once until the project is reloaded</summary>
 		public AutoCorrectAdapter AutoCorrect => cachedAutoCorrect.Value;
 

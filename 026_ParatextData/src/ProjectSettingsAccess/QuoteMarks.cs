@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace Paratext.Data.ProjectSettingsAccess
 {
@@ -48,6 +49,15 @@ namespace Paratext.Data.ProjectSettingsAccess
 			get { return Join(End, AltEnd); }
 		}
 
+		/// <summary>True when the level has marks</summary>
+		public bool IsSet => Begin != "" || End != "";
+
+		/// <summary>True when the level has an alternate opening or closing mark</summary>
+		public bool HasAlternate => AltBegin != "" || AltEnd != "";
+
+		/// <summary>True when a mark of the level is more than one character</summary>
+		public bool HasLongQuote => new[] { Begin, AltBegin, End, AltEnd }.Any(m => m.Length > 1);
+
 		/// <summary>True when the text is one of the marks of this level.</summary>
 		public bool Matches(string text)
 		{
@@ -82,6 +92,12 @@ namespace Paratext.Data.ProjectSettingsAccess
 		public string Continuer { get; }
 
 		public string AltContinuer { get; }
+
+		/// <summary>The continuer, or its alternative</summary>
+		public string Get(bool alternate) => alternate ? AltContinuer : Continuer;
+
+		/// <summary>True when a continuer is more than one character</summary>
+		public bool HasLongContinuer => Continuer.Length > 1 || AltContinuer.Length > 1;
 
 		/// <summary>The marks as shown and entered: "mark alt".</summary>
 		public override string ToString()

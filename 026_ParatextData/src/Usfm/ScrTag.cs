@@ -56,7 +56,8 @@ namespace Paratext.Data
 		Left,
 		Center,
 		Right,
-		Both
+		Both,
+		Justified = Both
 	}
 
 	/// <summary>
