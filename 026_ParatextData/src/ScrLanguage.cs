@@ -175,6 +175,27 @@ namespace Paratext.Data
 		}
 
 		/// <summary>
+		/// The characters of a text in order, each with what joins it (a surrogate pair as one character); with
+		/// showCombinations a character and the combining marks after it are one sequence
+		/// </summary>
+		public System.Collections.Generic.IEnumerable<string> CharacterSequences(string text, bool showCombinations)
+		{
+			if (showCombinations)
+			{
+				System.Globalization.TextElementEnumerator elements = System.Globalization.StringInfo.GetTextElementEnumerator(text);
+				while (elements.MoveNext())
+					yield return elements.GetTextElement();
+				yield break;
+			}
+			for (int i = 0; i < text.Length; i++)
+			{
+				int length = char.IsSurrogatePair(text, i) ? 2 : 1;
+				yield return text.Substring(i, length);
+				i += length - 1;
+			}
+		}
+
+		/// <summary>
 		/// RTF of a piece of text in the language's font and direction with its middle part bold (a found string shown in
 		/// its context).
 		/// </summary>

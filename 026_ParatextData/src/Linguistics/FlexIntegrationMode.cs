@@ -1,13 +1,15 @@
+using PtxUtils;
+
 namespace Paratext.Data.Linguistics
 {
 	/// <summary>How the interlinearizer uses the lexicon of an associated lexical project</summary>
-	public enum FlexIntegrationMode
+	public sealed class FlexIntegrationMode : EnumType
 	{
 		/// <summary>Only the project's own lexicon</summary>
-		ParatextOnly,
+		public static readonly Enum<FlexIntegrationMode> ParatextOnly = new Enum<FlexIntegrationMode>("ParatextOnly");
 		/// <summary>Glosses are read from the associated lexicon</summary>
-		FlexRead,
+		public static readonly Enum<FlexIntegrationMode> FlexRead = new Enum<FlexIntegrationMode>("FlexRead");
 		/// <summary>Glosses are read from and written to the associated lexicon</summary>
-		FlexWrite,
+		public static readonly Enum<FlexIntegrationMode> FlexWrite = new Enum<FlexIntegrationMode>("FlexWrite");
 	}
 }

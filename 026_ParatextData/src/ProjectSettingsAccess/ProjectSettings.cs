@@ -175,10 +175,47 @@ namespace Paratext.Data.ProjectSettingsAccess
 			set { SetSetting(Setting.Copyright, value); }
 		}
 
-		public string AssociatedLexicalProject
+		/// <summary>The lexical project (of a lexicon plug-in) the project uses in place of its own lexicon</summary>
+		public Linguistics.AssociatedLexicalProject AssociatedLexicalProject
 		{
-			get { return GetSetting(Setting.AssociatedLexicalProject, ""); }
-			set { SetSetting(Setting.AssociatedLexicalProject, value); }
+			get { return new Linguistics.AssociatedLexicalProject(GetSetting(Setting.AssociatedLexicalProject, "")); }
+			set { SetSetting(Setting.AssociatedLexicalProject, value?.ToString() ?? ""); }
+		}
+
+		/// <summary>How the interlinearizer uses the associated lexical project</summary>
+		public PtxUtils.Enum<Linguistics.FlexIntegrationMode> FlexIntegration
+		{
+			get
+			{
+				string value = GetSetting("FlexIntegration", "");
+				return value == "" ? Linguistics.FlexIntegrationMode.ParatextOnly : new PtxUtils.Enum<Linguistics.FlexIntegrationMode>(value);
+			}
+			set { SetSetting("FlexIntegration", value.InternalValue); }
+		}
+
+		/// <summary>
+		/// The biblical terms list the project uses (the major list when none is set), kept as "type:project:file"
+		/// (the project and file only for a list of a project)
+		/// </summary>
+		public Terms.BiblicalTermsInfo BiblicalTermsListInfo
+		{
+			get
+			{
+				string[] parts = GetSetting("BiblicalTermsListSetting", "").Split(new[] { ':' }, 3);
+				if (!Enum.TryParse(parts[0], out Terms.BiblicalTermsListType listType))
+					return new Terms.BiblicalTermsInfo(Terms.BiblicalTermsListType.Major);
+				if (listType != Terms.BiblicalTermsListType.Project)
+					return new Terms.BiblicalTermsInfo(listType);
+				ScrText listScrText = parts.Length < 3 || parts[1] == "" || parts[1] == scrText.Name ? scrText : ScrTextCollection.Find(parts[1]);
+				if (listScrText == null || parts.Length < 3)
+					return new Terms.BiblicalTermsInfo(Terms.BiblicalTermsListType.Major);
+				return new Terms.BiblicalTermsInfo(parts[2], listScrText, listType);
+			}
+			set
+			{
+				SetSetting("BiblicalTermsListSetting", value.ListType != Terms.BiblicalTermsListType.Project ? value.ListType.ToString() :
+					value.ListType + ":" + value.ScrTextName + ":" + value.FileName);
+			}
 		}
 
 		/// <summary>What kind of project this is, and the project it is based on.</summary>
