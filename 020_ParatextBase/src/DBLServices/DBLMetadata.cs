@@ -9,7 +9,7 @@ using Paratext.Data;
 using PtxUtils;
 using SIL.Xml;
 
-namespace Paratext.Base.DBLServices
+namespace Paratext.Data.DBLServices
 {
    public class DBLMetadata
    {

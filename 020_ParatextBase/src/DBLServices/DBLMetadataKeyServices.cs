@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using Paratext.Data;
 
-namespace Paratext.Base.DBLServices
+namespace Paratext.Data.DBLServices
 {
     public static class DBLMetadataKeyServices
     {

@@ -9,7 +9,7 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using Paratext.Data;
 
-namespace Paratext.Base.DBLServices
+namespace Paratext.Data.DBLServices
 {
     public static class DBLSchemaProvider
     {

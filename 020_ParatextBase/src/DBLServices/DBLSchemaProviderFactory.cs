@@ -1,6 +1,6 @@
 using System;
 
-namespace Paratext.Base.DBLServices
+namespace Paratext.Data.DBLServices
 {
     /// <summary>
     /// Only TextBundleMetadata and Shared also have metadata keys CSV providers.

@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Xsl;
 
-namespace Paratext.Base.DBLServices
+namespace Paratext.Data.DBLServices
 {
     /// <summary>
     /// This class contains imlprovements to 

@@ -1,4 +1,4 @@
-namespace Paratext.Base.DBLServices
+namespace Paratext.Data.DBLServices
 {
     /// <summary>
     /// Read-only here; implementers decide how Checksum and Size are computed.

@@ -1,4 +1,4 @@
-namespace Paratext.Base.DBLServices
+namespace Paratext.Data.DBLServices
 {
     /// <summary>
     /// Adds the resource's Uri and MimeType to the checksum and size.

@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace Paratext.Base.DBLServices
+namespace Paratext.Data.DBLServices
 {
     /// <summary>
     /// The stream must start with the expected header line; GetDBLMetadataKeys disposes it after

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Paratext.Base.DBLServices
+namespace Paratext.Data.DBLServices
 {
     /// <summary>
     /// Read-only description of a publication; the book codes and content structure are sequences

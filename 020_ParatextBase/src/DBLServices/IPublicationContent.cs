@@ -1,4 +1,4 @@
-namespace Paratext.Base.DBLServices
+namespace Paratext.Data.DBLServices
 {
     /// <summary>
     /// One entry of a publication's structure; every member is a read-only string.

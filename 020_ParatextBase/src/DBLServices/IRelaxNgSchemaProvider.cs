@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace Paratext.Base.DBLServices
+namespace Paratext.Data.DBLServices
 {
     /// <summary>
     /// The providers shown here return a new stream per get; callers dispose it.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Paratext.Base.DBLServices
+namespace Paratext.Data.DBLServices
 {
     public static class MetadataKeysCsvProviderFactory
     {

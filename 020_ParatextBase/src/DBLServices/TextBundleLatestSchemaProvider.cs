@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace Paratext.Base.DBLServices
+namespace Paratext.Data.DBLServices
 {
     /// <summary>
     /// Schema pinned to 2.2.1; keys come from the "text" CSV entry.

@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace Paratext.Base.DBLServices
+namespace Paratext.Data.DBLServices
 {
     public class UsxLatestSchemaProvider: IRelaxNgSchemaProvider
     {
