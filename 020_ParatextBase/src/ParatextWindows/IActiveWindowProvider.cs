@@ -1,7 +1,6 @@
 using Paratext.Data;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.Repository;
-using Paratext.Data.UsfmToken;
 using SIL.Scripture;
 using SIL.Windows.Forms.Scripture;
 

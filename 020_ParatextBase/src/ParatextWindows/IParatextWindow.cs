@@ -3,7 +3,6 @@ using Paratext.Data;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.ProjectFileAccess;
 using Paratext.Data.Repository;
-using Paratext.Data.UsfmToken;
 using Paratext.Data.Users;
 using Paratext.SubsystemInterfaces;
 using SIL.Scripture;

@@ -1,7 +1,6 @@
 using Paratext.Data;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.UsfmMarkers;
-using Paratext.Data.UsfmToken;
 using SIL.Scripture;
 using quavitra;
 

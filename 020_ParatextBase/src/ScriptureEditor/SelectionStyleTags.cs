@@ -1,7 +1,6 @@
 using Paratext.Data;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.UsfmMarkers;
-using Paratext.Data.UsfmToken;
 using System.Collections.Generic;
 
 namespace Paratext.Base.ScriptureEditor
