@@ -150,7 +150,7 @@ namespace Paratext.Base
 			{
 				string remotePath = UpdateUrl.Substring(0, UpdateUrl.LastIndexOf('/') + 1);
 				string fileName = UpdateFileName;
-				RESTClient client = new RESTClient(remotePath, RegistryServerAccess.ApplicationProduct.DefaultVersion);
+				RESTClient client = new RESTClient(remotePath, Paratext.Data.RegistryServerAccess.ApplicationProduct.DefaultVersion);
 				client.RetryOnFaillure = false;
 				byte[] retVal = client.GetStreaming(fileName);
 				if (retVal == null || retVal.Length == 0)

@@ -11,7 +11,6 @@ using Paratext.Data;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.RegistryServerAccess;
 using PtxUtils;
-using PtxUtils.Extensions;
 using SIL.IO;
 using static Paratext.Data.RESTClient;
 

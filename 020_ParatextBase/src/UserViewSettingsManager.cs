@@ -1,7 +1,6 @@
 using System;
 using Paratext.Base.SharedSettings;
 using Paratext.Data;
-using PtxUtils.Extensions;
 
 namespace Paratext.Base
 {

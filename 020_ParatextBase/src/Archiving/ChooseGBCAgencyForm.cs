@@ -53,7 +53,7 @@ namespace Paratext.Base.Archiving
 				uiSearch.Text = searchFilter;
 			}
 
-			restClient = new RESTClient(baseUri, RegistryServerAccess.ApplicationProduct.DefaultVersion);
+			restClient = new RESTClient(baseUri, Paratext.Data.RegistryServerAccess.ApplicationProduct.DefaultVersion);
 			// Loading happens before the form is shown. Failures are only recorded in forceClose,
 			// and the Shown handler acts on them.
 			UILoadAgenciesCancelable();

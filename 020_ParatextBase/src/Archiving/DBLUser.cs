@@ -88,7 +88,7 @@ namespace Paratext.Base.Archiving
             try
             {
                 // get DBL key
-                var paratextClient = new RESTClient(InternetAccess.ParatextDBLServer + "api/", RegistryServerAccess.ApplicationProduct.DefaultVersion);
+                var paratextClient = new RESTClient(InternetAccess.ParatextDBLServer + "api/", Paratext.Data.RegistryServerAccess.ApplicationProduct.DefaultVersion);
                 // UnsafeTraceField names the field kept out of request traces, here the password.
                 DBLKey = paratextClient.Get(new RESTClient.CgiCallOptions { UnsafeTraceField = "password" },
                     "user_token",
@@ -96,7 +96,7 @@ namespace Paratext.Base.Archiving
                     "password", Password);
 
                 // get JWT auth token
-                var authClient = new RESTClient(InternetAccess.DBLApiServer, RegistryServerAccess.ApplicationProduct.DefaultVersion);
+                var authClient = new RESTClient(InternetAccess.DBLApiServer, Paratext.Data.RegistryServerAccess.ApplicationProduct.DefaultVersion);
                 string loginJsonResponse = authClient.Post(new RESTClient.CgiCallOptions { UnsafeTraceField = "password" },
                     "auth/login",
                     "email", Username,
@@ -152,7 +152,7 @@ namespace Paratext.Base.Archiving
         public JArray GetUserArchivistRoles()
         {
             // The client has an empty base, so archivist_roles from whoami must be a full url.
-            var orgClient = new RESTClient("", RegistryServerAccess.ApplicationProduct.DefaultVersion);
+            var orgClient = new RESTClient("", Paratext.Data.RegistryServerAccess.ApplicationProduct.DefaultVersion);
             var callOptions = new RESTClient.CgiCallOptions { UnsafeTraceField = "key" };
             string archivistRolesUrl = WhoAmIUser.GetString("archivist_roles", "");
             string archivistRolesResponse = orgClient.Get(callOptions, archivistRolesUrl,
@@ -188,7 +188,7 @@ namespace Paratext.Base.Archiving
         private JObject GetWhoAmIUser()
         {
             var callOptions = new RESTClient.CgiCallOptions { UnsafeTraceField = "key" };
-            var paratextClient = new RESTClient(InternetAccess.ParatextDBLServer + "api/", RegistryServerAccess.ApplicationProduct.DefaultVersion);
+            var paratextClient = new RESTClient(InternetAccess.ParatextDBLServer + "api/", Paratext.Data.RegistryServerAccess.ApplicationProduct.DefaultVersion);
             string  whoAmIJson = paratextClient.Get(callOptions, "whoami",
                 "email", Username,
                 "key", DBLKey);
@@ -212,7 +212,7 @@ namespace Paratext.Base.Archiving
         public DBLOrg GetOrg(string orgUrl)
         {
             var callOptions = new RESTClient.CgiCallOptions { UnsafeTraceField = "key" };
-            var orgClient = new RESTClient("", RegistryServerAccess.ApplicationProduct.DefaultVersion);
+            var orgClient = new RESTClient("", Paratext.Data.RegistryServerAccess.ApplicationProduct.DefaultVersion);
             string orgJsonResponse = orgClient.Get(callOptions, orgUrl,
                 "email", Username,
                 "key", DBLKey);

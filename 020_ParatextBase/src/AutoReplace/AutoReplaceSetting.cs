@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Paratext.Data;
-using PtxUtils.Extensions;
 
 namespace Paratext.Base.AutoReplace
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using Logos4Lib;
 using Paratext.Data;
 using SIL.Scripture;
-using PtxUtils.Extensions;
 
 namespace Paratext.Base.LogosResources
 {

@@ -75,45 +75,6 @@ namespace Paratext.Base.StudyBible
 	}
 }
 
-namespace Paratext.Base.Themes.HtmlUI
-{
-	using System;
-
-	/// <summary>
-	/// Interface to be implemented by label span classes.
-	/// </summary>
-	public interface ILabelSpan
-	{
-		/// <summary>
-		/// adding extra CSS tags to section heading
-		/// </summary>
-		void AddExtraCSS(System.Text.StringBuilder strBldr);
-
-		/// <summary>
-		/// Add Html to the label span
-		/// </summary>
-		/// <param name="strBldr">usfm string</param>
-		void AddHtml(System.Text.StringBuilder strBldr);
-	}
-
-	/// <summary>
-	/// enumeration for text alignment
-	/// </summary>
-	public enum TextAlign
-	{
-		/// <summary>no text alignment information</summary>
-		None = 0x00,
-		/// <summary>align the text to the left side</summary>
-		Left = 0x01,
-		/// <summary>align the text in the center</summary>
-		Center = 0x02,
-		/// <summary>align the text to the right side</summary>
-		Right = 0x03,
-		/// <summary>justify the text over the space</summary>
-		Justify = 0x04
-	}
-}
-
 namespace Paratext.Base.UsfmDiff
 {
 	using Adaptor = Paratext.Base.Adaptor;
