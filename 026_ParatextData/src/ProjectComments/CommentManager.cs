@@ -169,6 +169,27 @@ namespace Paratext.Data.ProjectComments
 			ThreadUpdated?.Invoke(thread);
 		}
 
+		/// <summary>Removes the comments the function accepts (threads left without comments go too).</summary>
+		public void RemoveComments(Func<Comment, bool> shouldRemove)
+		{
+			List<CommentThread> changed;
+			lock (syncObject)
+			{
+				changed = threads.Values.Where(t => t.Comments.RemoveAll(c => shouldRemove(c)) > 0).ToList();
+				foreach (CommentThread thread in changed.Where(t => t.Comments.Count == 0))
+					threads.Remove(thread.Id);
+			}
+			foreach (CommentThread thread in changed)
+				ThreadUpdated?.Invoke(thread);
+		}
+
+		/// <summary>Users who wrote comments.</summary>
+		public List<string> FindUniqueUsers()
+		{
+			lock (syncObject)
+				return AllComments().Select(c => c.User).Distinct().ToList();
+		}
+
 		private CommentThread AddToThread(Comment comment)
 		{
 			if (string.IsNullOrEmpty(comment.Thread))
@@ -226,6 +247,14 @@ namespace Paratext.Data.ProjectComments
 			foreach (Comment comment in thread.Comments)
 				clone.Add((Comment)comment.Clone());
 			return clone;
+		}
+
+		/// <summary>A new thread (not yet in the manager) with a first comment by the project's user attached to the
+		/// selection.</summary>
+		public CommentThread CreateThread(ScrText textScrText, ScriptureSelection selection, Enum<NoteStatus> status,
+			CommentTag tagToApply = null, string biblicalTermId = null, bool hideNoteInText = false)
+		{
+			return CreateThread(textScrText, selection, status, ScrText.User.Name, tagToApply, biblicalTermId, hideNoteInText);
 		}
 
 		/// <summary>A new thread (not yet in the manager) with a first comment by the user attached to the selection.</summary>

@@ -8,6 +8,8 @@ namespace Paratext.Data.Repository
 	{
 		private static readonly Dictionary<string, HgRevisionCollection> collections = new Dictionary<string, HgRevisionCollection>();
 
+		private readonly Dictionary<string, RevisionChangeInfo> summaries = new Dictionary<string, RevisionChangeInfo>();
+
 		private HgRevisionCollection(VersionedText versionedText, IEnumerable<HgRevision> revisions) : base(revisions)
 		{
 			VersionedText = versionedText;
@@ -37,9 +39,32 @@ namespace Paratext.Data.Repository
 			}
 		}
 
-		public HgRevision FindById(string id)
+		/// <summary>The revisions the function accepts (in the same order).</summary>
+		public HgRevisionCollection FilterRevisions(System.Func<HgRevision, bool> include)
 		{
-			return this.FirstOrDefault(r => r.Id == id);
+			return new HgRevisionCollection(VersionedText, this.Where(include));
+		}
+
+		/// <summary>What the revision changed (worked out once per revision).</summary>
+		public RevisionChangeInfo GetSummaryFor(HgRevision revision)
+		{
+			lock (summaries)
+			{
+				RevisionChangeInfo info;
+				if (!summaries.TryGetValue(revision.Id, out info))
+					summaries[revision.Id] = info = new RevisionChangeInfo(VersionedText, revision);
+				return info;
+			}
+		}
+
+		/// <summary>The revision of the local number (null when there is none); read from the repository when it is not in
+		/// the collection and searchRepository.</summary>
+		public HgRevision GetRevisionByLocalId(int localRevisionNumber, bool searchRepository)
+		{
+			HgRevision revision = this.FirstOrDefault(r => r.LocalRevisionNumber == localRevisionNumber);
+			if (revision == null && searchRepository && VersionedText != null)
+				revision = Hg.Default.GetRevision(VersionedText.Repository, localRevisionNumber.ToString());
+			return revision;
 		}
 	}
 }

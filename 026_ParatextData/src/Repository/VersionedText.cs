@@ -44,8 +44,26 @@ namespace Paratext.Data.Repository
 
 		partial void GetUserName(ref string name);
 
-		public bool HasUncommittedChanges => Hg.Default.GetStatuses(Repository, null, null)
-			.Any(s => s.Value != Hg.FileStatus.Ignored && s.Value != Hg.FileStatus.Clean);
+		public bool HasUncommittedChanges()
+		{
+			return Hg.Default.GetStatuses(Repository, null, null).Any(s => s.Value != Hg.FileStatus.Ignored && s.Value != Hg.FileStatus.Normal);
+		}
+
+		/// <summary>Makes a new project from a history got elsewhere: makes the project's folder a repository, lets
+		/// fillRepository put the history in it (given the folder), brings the working folder to the newest revision and
+		/// adds the project to the collection.</summary>
+		/// <returns>false when a project of the name exists already or the history holds no project</returns>
+		public static bool PullNewProject(string name, Action<string> fillRepository)
+		{
+			string folder = Path.Combine(ScrTextCollection.SettingsDirectory, name);
+			if (Directory.Exists(folder))
+				return false;
+			Hg.Default.Init(folder);
+			fillRepository(folder);
+			Hg.Default.Update(folder, "tip");
+			ScrTextCollection.RefreshScrTexts();
+			return ScrTextCollection.IsPresent(name, false);
+		}
 
 		#region Commits
 		/// <summary>Marks a point in the project's history: commits the changes in the project folder.</summary>
@@ -58,28 +76,35 @@ namespace Paratext.Data.Repository
 			return Commit(new RevisionSummary { Comment = comment ?? "" }, forceCommit, approveChanges);
 		}
 
-		private bool Commit(RevisionSummary summary, bool forceCommit, bool approveChanges)
+		/// <summary>Commits as Commit(comment, forceCommit, approveChanges) does, marking the revision with the tag (e.g.
+		/// the revision of an upload; may be null) and making it under the user given (the project's user when null).</summary>
+		public bool Commit(string comment, string versionTag, bool forceCommit, string userName, bool approveChanges = true)
+		{
+			return Commit(new RevisionSummary { Comment = comment ?? "", Tag = versionTag }, forceCommit, approveChanges, userName);
+		}
+
+		private bool Commit(RevisionSummary summary, bool forceCommit, bool approveChanges, string userName = null)
 		{
 			if (AllCommitsDisabled && !forceCommit)
 				return false;
 			summary.ApplicationVersion = ParatextInfo.ParatextVersion.ToString();
 			using (WriteLock writeLock = WriteLockManager.Default.ObtainLock(WriteScope.ProjectRepository(ScrText), "Commit", null, false))
 			{
-				bool committed = approveChanges ? Hg.Default.Commit(Repository, UserName, summary.ToString())
-					: CommitTracked(summary.ToString());
+				bool committed = approveChanges ? Hg.Default.Commit(Repository, userName ?? UserName, summary.ToXmlString())
+					: CommitTracked(summary.ToXmlString(), userName ?? UserName);
 				if (committed)
 					writeLock.NotifyChange();
 				return committed;
 			}
 		}
 
-		private bool CommitTracked(string message)
+		private bool CommitTracked(string message, string userName)
 		{
 			string messageFile = Path.Combine(Hg.TemporaryFolder, Guid.NewGuid().ToString("N") + ".txt");
 			File.WriteAllText(messageFile, message);
 			try
 			{
-				HgResult result = Hg.Default.RunCommand(Repository, "commit -u \"" + UserName.Replace("\"", "") + "\" -l \"" +
+				HgResult result = Hg.Default.RunCommand(Repository, "commit -u \"" + userName.Replace("\"", "") + "\" -l \"" +
 					messageFile + "\"", true);
 				return result.ErrorCode == 0;
 			}
@@ -93,6 +118,47 @@ namespace Paratext.Data.Repository
 		public bool AlwaysCommit(string comment)
 		{
 			return Commit(comment, true);
+		}
+
+		/// <summary>Takes new files into the history and drops deleted ones (they go with the next commit).</summary>
+		public void AddRemoveFiles()
+		{
+			Hg.Default.RunCommand(Repository, "addremove");
+		}
+
+		/// <summary>Commits without taking the repository lock (for callers that hold it), as the user given (this
+		/// project's user when null) at the date given (now when null).</summary>
+		/// <returns>false when nothing was committed</returns>
+		public bool QuickCommit(string comment, string userName, DateTimeOffset? date, bool approveChanges)
+		{
+			var summary = new RevisionSummary { Comment = comment ?? "", ApplicationVersion = ParatextInfo.ParatextVersion.ToString() };
+			if (!approveChanges)
+				return CommitTracked(summary.ToXmlString(), userName ?? UserName);
+			return Hg.Default.Commit(Repository, userName ?? UserName, summary.ToXmlString(), date ?? default(DateTimeOffset));
+		}
+
+		/// <summary>Puts the files back as they were before the revision changed them, and commits that.</summary>
+		/// <returns>false when the revision is not in the history</returns>
+		public bool UndoChange(HgRevision revision, string[] files, string description)
+		{
+			if (revision == null || Hg.Default.GetRevision(Repository, revision.Id) == null)
+				return false;
+			Commit(NetLoc.Localizer.Str("Before undoing a change"), true);
+			string parent = revision.ParentRevNumbers.Count > 0 ? revision.ParentRevNumbers[0].ToString() : "null";
+			var summary = new RevisionSummary { Comment = description ?? "" };
+			foreach (string file in files)
+			{
+				byte[] data = parent == "null" ? null : Hg.Default.GetFileRevision(Repository, parent, file);
+				string path = Path.Combine(Repository, file);
+				if (data == null)
+					File.Delete(path);
+				else
+					File.WriteAllBytes(path, data);
+				summary.RevertedFiles.Add(new RevertedFile(file, parent));
+			}
+			Commit(summary, true, true);
+			ScrText.Reload();
+			return true;
 		}
 
 		/// <summary>Commits once a day: when the newest revision is from an earlier day.</summary>
@@ -112,11 +178,12 @@ namespace Paratext.Data.Repository
 			return revision.AffectedFileNames.Select(f => ScrText.Settings.GetBookNumberFromFilename(f)).Where(b => b > 0).Distinct();
 		}
 
-		/// <summary>Books whose files are in the project's history.</summary>
-		public BookSet GetKnownBooks()
+		/// <summary>Ids of the books whose files are in the project's history at the revision (the newest when null).</summary>
+		public IEnumerable<string> GetKnownBooks(HgRevision revision = null)
 		{
-			return new BookSet(Hg.Default.GetFilesAvailableAtRevision(Repository, "tip")
-				.Select(f => ScrText.Settings.GetBookNumberFromFilename(f)).Where(b => b > 0));
+			return Hg.Default.GetFilesAvailableAtRevision(Repository, revision?.Id ?? "tip")
+				.Select(f => ScrText.Settings.GetBookNumberFromFilename(f)).Where(b => b > 0).Distinct().OrderBy(b => b)
+				.Select(b => Canon.BookNumberToId(b)).ToList();
 		}
 
 		/// <summary>Puts the files of the books back as they were at the revision, and commits that.</summary>
@@ -150,8 +217,18 @@ namespace Paratext.Data.Repository
 		/// <returns>the messages of the mergers</returns>
 		public List<MergeMessage> PerformMerges(string otherUser)
 		{
-			var messages = new List<MergeMessage>();
 			Commit(NetLoc.Localizer.Str("Before merging changes"), true);
+			List<MergeMessage> messages = PerformMergesAbridged(otherUser);
+			if (messages.Count > 0)
+				WriteConflictNotes(messages, otherUser);
+			return messages;
+		}
+
+		/// <summary>Merges the heads (as PerformMerges) without committing the working folder first and without writing
+		/// conflict notes (for callers that hold the repository lock and report conflicts themselves).</summary>
+		public List<MergeMessage> PerformMergesAbridged(string otherUser)
+		{
+			var messages = new List<MergeMessage>();
 			List<HgRevision> heads = Hg.Default.GetHeads(Repository);
 			while (heads.Count > 1)
 			{
@@ -165,9 +242,22 @@ namespace Paratext.Data.Repository
 				Commit(summary, true, true);
 				heads = Hg.Default.GetHeads(Repository);
 			}
-			if (messages.Count > 0)
-				WriteConflictNotes(messages, otherUser);
 			return messages;
+		}
+
+		/// <summary>Closes the heads other than the one the project is at (left by merges that were not finished).</summary>
+		/// <returns>what was done, for the user</returns>
+		public string CloseExtraHeads()
+		{
+			string current = Hg.Default.GetId(Repository, null, true, true);
+			List<HgRevision> extra = Hg.Default.GetHeads(Repository).Where(h => h.Id != current).ToList();
+			foreach (HgRevision head in extra)
+			{
+				Hg.Default.Update(Repository, head.Id);
+				Hg.Default.RunCommand(Repository, "commit --close-branch -u \"" + UserName.Replace("\"", "") + "\" -m \"Closed extra head\"");
+			}
+			Hg.Default.Update(Repository, current);
+			return string.Format(NetLoc.Localizer.Str("{0} extra head(s) closed."), extra.Count);
 		}
 
 		private void MergeFile(string fileName, string ancestorId, HgRevision other, List<MergeMessage> messages)
