@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 using PtxUtils.Progress;
 
 namespace CBUtilities
@@ -15,6 +16,14 @@ namespace CBUtilities
 		public CBException(string message, Exception innerException) : base(message, innerException)
 		{
 		}
+
+		/// <summary>
+		/// Shows the message of the error to the user.
+		/// </summary>
+		public virtual void ReportToUser()
+		{
+			MessageBox.Show(Message, CBGlobal.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+		}
 	}
 
 	/// <summary>
@@ -23,6 +32,13 @@ namespace CBUtilities
 	public class CBCancelledException : CBException
 	{
 		public CBCancelledException() : base("The operation was cancelled.")
+		{
+		}
+
+		/// <summary>
+		/// The user cancelled the job himself, so there is nothing to tell him.
+		/// </summary>
+		public override void ReportToUser()
 		{
 		}
 

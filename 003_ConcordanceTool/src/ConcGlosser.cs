@@ -6,6 +6,7 @@ using CBUtilities;
 using CBUtilities.Data;
 using Paratext.Data;
 using Paratext.Data.Linguistics;
+using Linguistics;
 using ConcordanceTool.Data;
 using SIL.Scripture;
 using System;

@@ -18,6 +18,7 @@
 #endregion
 
 using System;
+using System.Drawing;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
