@@ -7,6 +7,7 @@ using PtxUtils.Progress;
 using SIL.Scripture;
 using Paratext.Data;
 using Paratext.Data.Linguistics;
+using Linguistics;
 using PtxUtils;
 using NetLoc;
 
