@@ -9,49 +9,22 @@ using System.Runtime.Remoting;
 using System.Security.Permissions;
 using System.Windows.Forms;
 using IronPython.Compiler;
-using Paratext.Archives;
-using Paratext.Autosuggestion;
-using Paratext.AutosuggestModel;
-using Paratext.Backup;
 using Paratext.Base;
 using Paratext.Base.CommonForms;
 using Paratext.Base.MegaMenu;
-using Paratext.Base.Remote;
 using Paratext.Base.SafeMode;
 using Paratext.Base.Themes.HtmlUI;
-using Paratext.Base.Utils;
 using Paratext.BackupRestore;
-using Paratext.BiblicalTermsEd;
 using Paratext.Data;
 using Paratext.Data.Users;
-using Paratext.DataSchema;
 using Paratext.FileMenu;
-using Paratext.Help;
-using Paratext.LiftUtils;
 using Paratext.Marble;
-using Paratext.Network;
 using Paratext.PluginInterfaces;
-using Paratext.Print;
-using Paratext.Print.PrintForms;
-using Paratext.PrintForms;
 using Paratext.ProjectMenu;
 using Paratext.Repository;
-using Paratext.Resources.Images;
-using Paratext.ScriptureUtils;
-using Paratext.Settings;
-using Paratext.SharpEnchantUtils;
 using Paratext.SourceLanguageTools;
-using Paratext.SpellingEditor;
-using Paratext.SRClientBrowserLib;
-using Paratext.Tabbed;
-using Paratext.Themes.HtmlUI;
-using Paratext.Tools;
-using Paratext.VerseControlLib;
 using Paratext.WindowMenu;
-using PluginMenuProviders;
 using Microsoft.CSharp.RuntimeBinder;
-using Paratext.AdaptItUtils;
-using Paratext.AdaptItGuesser;
 using Paratext.PTLive;
 using PtxUtils;
 using PtxUtils.Progress;
@@ -60,37 +33,21 @@ using PtxUtils.UI.Winforms;
 using SIL.Scripture;
 using SIL.Windows.Forms.Scripture;
 using SIL.WritingSystems;
-using PtxUtils.Collections;
 using System.Web;
-using Paratext.AdaptItUtils.AIXML;
 using SIL.IO;
 using static Paratext.Data.Repository.Common;
 using Paratext.Base.ParatextWindows;
-using UtilityPlugins;
 
 using ParatextInternalShared;
-using Paratext.StyleEditor;
 using NetLoc;
 using Paratext.LexicalContracts;
-using Paratext.DblUploaderProject;
-using Paratext.AccessControl;
-using Paratext.DialogAdapters;
 using Localizer = NetLoc.Localizer;
 using System.Drawing;
-using Paratext.PluginInterfaces.UpdateCommunicationObjects;
-using Paratext.Base.Themes.Docking;
-using SIL.Core.ClientServer;
 using Microsoft.Scripting.Utils;
 using Segment = Paratext.Base.Segment;
-using SIL.UniversalEmbedding;
-using Paratext.Services;
-using Paratext.Translation;
 using WeifenLuo.WinFormsUI.Docking;
-using Paratext.ToDo;
-using Paratext.Settings.SharedSettings;
 using System.Security.AccessControl;
 using System.Security.Principal;
-using Paratext.Help.UI;
 using System.Xml.Linq;
 #if !__MonoCS__
 using System.Management;
@@ -206,6 +163,46 @@ namespace Paratext
             installResourcesToolStripMenuItem.PillText = (resourcesWithUpdatesAvailableCount > 0) ? resourcesWithUpdatesAvailableCount.ToString() : "";
 
             UpdateState();
+        }
+
+        /// <summary>
+        /// Brings forward the window chosen from the list of open windows in the Window menu.
+        /// </summary>
+        private void windowToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            var item = (KeyValuePair<string, WeakReference<ParatextWindow>>)((ToolStripItem)sender).Tag;
+            if (item.Value.TryGetTarget(out ParatextWindow window) && !window.IsDisposed)
+                Windows.ShowWindow(window);
+        }
+
+        /// <summary>
+        /// Opens the layout (saved, legacy, shared or recently used) chosen from the Layout menu
+        /// at the current reference, and makes it the most recently used one.
+        /// </summary>
+        private void windowCollectionToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            object tag = ((ToolStripItem)sender).Tag;
+            WindowCollectionMemento memento;
+            if (tag is KeyValuePair<string, RecentLayout> recent)
+            {
+                memento = recent.Value.Memento;
+                recentlyUsedLayouts.Update(recent.Value);
+            }
+            else if (tag is KeyValuePair<string, SharedWindowCollection> shared)
+            {
+                memento = shared.Value.Memento;
+                recentlyUsedLayouts.Update(shared.Value);
+            }
+            else
+            {
+                var saved = (KeyValuePair<string, WindowCollectionMemento>)tag;
+                memento = saved.Value;
+                recentlyUsedLayouts.Update(saved.Key, saved.Value);
+            }
+
+            Windows.SetState(memento, Reference, true);
+            SaveState();
+            UpdateMenuStatus();
         }
 
         public void SetAllMenus(bool enabled)

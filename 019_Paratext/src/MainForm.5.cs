@@ -11,9 +11,6 @@ namespace Paratext
     public partial class MainForm : ParatextSnappingForm, ParatextMainWindow, IMessageFilter, IUpdateMenus, IWindowMenuProvider,
         IActiveWindowProvider, IWindowLayoutHandler
     {
-
-        public WindowCollection Windows { get; }
-
         /// <summary>
         /// The five function keys each cycle through one window group; the array position is the
         /// group's index, so reordering or inserting keys shifts which group every key opens.
