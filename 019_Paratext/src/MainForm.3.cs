@@ -488,7 +488,7 @@ namespace Paratext
             // ready, and all progress-bar calls are marshalled to the UI thread.
             if (InternetAccess.Status != InternetUse.Unnecessary)
             {
-                UpdateManager.DownloadStarted += (o, args) => ProgressUtils.InvokeOnUIThread(DownloadProgressBarForm.Display);
+                UpdateManager.DownloadStarted += (o, args) => ProgressUtils.InvokeOnUIThread(() => DownloadProgressBarForm.Display());
                 UpdateManager.DownloadCancelled += (o, args) => ProgressUtils.InvokeOnUIThread(() => DownloadProgressBarForm.CloseProgressBar(false));
                 UpdateManager.DownloadCompleted += (o, args) =>
                     {

@@ -833,14 +833,14 @@ namespace Paratext
             this.arrangeIntoColumnsToolStripMenuItem.Name = "arrangeIntoColumnsToolStripMenuItem";
             this.arrangeIntoColumnsToolStripMenuItem.Text = "Arrange into columns";
             this.theme.SetThemeForeColor(this.arrangeIntoColumnsToolStripMenuItem, "text_normal");
-            this.arrangeIntoColumnsToolStripMenuItem.Orientation = System.Windows.Forms.Orientation.Horizontal;
+            this.arrangeIntoColumnsToolStripMenuItem.Orientation = Paratext.Base.MegaMenu.Orientation.Column;
             // 
             // arrangeIntoRowsToolStripMenuItem
             // 
             this.arrangeIntoRowsToolStripMenuItem.Name = "arrangeIntoRowsToolStripMenuItem";
             this.arrangeIntoRowsToolStripMenuItem.Text = "Arrange into rows";
             this.theme.SetThemeForeColor(this.arrangeIntoRowsToolStripMenuItem, "text_normal");
-            this.arrangeIntoRowsToolStripMenuItem.Orientation = System.Windows.Forms.Orientation.Vertical;
+            this.arrangeIntoRowsToolStripMenuItem.Orientation = Paratext.Base.MegaMenu.Orientation.Row;
             // 
             // toolStripMenuItem5
             // 

@@ -140,7 +140,7 @@ namespace Paratext
 
 		internal RecentLayout(string layoutName, WindowCollectionMemento memento)
 		{
-			layoutType = memento.IsLegacy ? LayoutType.Legacy : LayoutType.Regular;
+			layoutType = memento.IsLegacy ? LayoutType.Legacy : LayoutType.Standard;
 			this.layoutName = layoutName;
 			this.memento = memento;
 		}
