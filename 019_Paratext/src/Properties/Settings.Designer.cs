@@ -65,6 +65,102 @@ namespace Paratext.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
+        public bool Check_CurrentBook {
+            get {
+                return ((bool)(this["Check_CurrentBook"]));
+            }
+            set {
+                this["Check_CurrentBook"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("-1")]
+        public int Check_FirstChapter {
+            get {
+                return ((int)(this["Check_FirstChapter"]));
+            }
+            set {
+                this["Check_FirstChapter"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int Check_LastBookNum {
+            get {
+                return ((int)(this["Check_LastBookNum"]));
+            }
+            set {
+                this["Check_LastBookNum"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("-1")]
+        public int Check_LastChapter {
+            get {
+                return ((int)(this["Check_LastChapter"]));
+            }
+            set {
+                this["Check_LastChapter"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string Check_SelectedBooks {
+            get {
+                return ((string)(this["Check_SelectedBooks"]));
+            }
+            set {
+                this["Check_SelectedBooks"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string Check_SelectedPassages {
+            get {
+                return ((string)(this["Check_SelectedPassages"]));
+            }
+            set {
+                this["Check_SelectedPassages"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string Check_SelectedPassagesSummary {
+            get {
+                return ((string)(this["Check_SelectedPassagesSummary"]));
+            }
+            set {
+                this["Check_SelectedPassagesSummary"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int CmbxSearchText_SelectedIndex {
+            get {
+                return ((int)(this["CmbxSearchText_SelectedIndex"]));
+            }
+            set {
+                this["CmbxSearchText_SelectedIndex"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("BlueGray")]
         public string CompareChangeStyle {
             get {
@@ -84,6 +180,17 @@ namespace Paratext.Properties {
             }
             set {
                 this["ContextToLogos"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public global::Paratext.Data.HexId CreateBooksModelId {
+            get {
+                return ((global::Paratext.Data.HexId)(this["CreateBooksModelId"]));
+            }
+            set {
+                this["CreateBooksModelId"] = value;
             }
         }
         
@@ -125,6 +232,18 @@ namespace Paratext.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string DisabledSurveryId {
+            get {
+                return ((string)(this["DisabledSurveryId"]));
+            }
+            set {
+                this["DisabledSurveryId"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("False")]
         public bool DisableHardwareAcceleration {
             get {
@@ -144,18 +263,6 @@ namespace Paratext.Properties {
             }
             set {
                 this["DisableSurvey"] = value;
-            }
-        }
-        
-        [global::System.Configuration.UserScopedSettingAttribute()]
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("")]
-        public string DisabledSurveryId {
-            get {
-                return ((string)(this["DisabledSurveryId"]));
-            }
-            set {
-                this["DisabledSurveryId"] = value;
             }
         }
         
@@ -399,6 +506,54 @@ namespace Paratext.Properties {
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("True")]
+        public bool MarbleShowGreekScript {
+            get {
+                return ((bool)(this["MarbleShowGreekScript"]));
+            }
+            set {
+                this["MarbleShowGreekScript"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool MarbleShowGreekTransliteration {
+            get {
+                return ((bool)(this["MarbleShowGreekTransliteration"]));
+            }
+            set {
+                this["MarbleShowGreekTransliteration"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
+        public bool MarbleShowHebrewScript {
+            get {
+                return ((bool)(this["MarbleShowHebrewScript"]));
+            }
+            set {
+                this["MarbleShowHebrewScript"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool MarbleShowHebrewTransliteration {
+            get {
+                return ((bool)(this["MarbleShowHebrewTransliteration"]));
+            }
+            set {
+                this["MarbleShowHebrewTransliteration"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool MarbleSortForward {
             get {
                 return ((bool)(this["MarbleSortForward"]));
@@ -434,13 +589,13 @@ namespace Paratext.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
-        public bool PTLiveAutoSaveWarningSuppressed {
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string OverridePTLiveInternetURL {
             get {
-                return ((bool)(this["PTLiveAutoSaveWarningSuppressed"]));
+                return ((string)(this["OverridePTLiveInternetURL"]));
             }
             set {
-                this["PTLiveAutoSaveWarningSuppressed"] = value;
+                this["OverridePTLiveInternetURL"] = value;
             }
         }
         
@@ -513,6 +668,18 @@ namespace Paratext.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool PTLiveAutoSaveWarningSuppressed {
+            get {
+                return ((bool)(this["PTLiveAutoSaveWarningSuppressed"]));
+            }
+            set {
+                this["PTLiveAutoSaveWarningSuppressed"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("")]
         public string RecentlyUsedLayouts {
             get {
@@ -532,6 +699,90 @@ namespace Paratext.Properties {
             }
             set {
                 this["RegExPalFormSize"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
+        public bool ShowMarbleGuide {
+            get {
+                return ((bool)(this["ShowMarbleGuide"]));
+            }
+            set {
+                this["ShowMarbleGuide"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool SimplifiedUi {
+            get {
+                return ((bool)(this["SimplifiedUi"]));
+            }
+            set {
+                this["SimplifiedUi"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public global::System.Drawing.Color SLTCallerColor {
+            get {
+                return ((global::System.Drawing.Color)(this["SLTCallerColor"]));
+            }
+            set {
+                this["SLTCallerColor"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int SLTDistance {
+            get {
+                return ((int)(this["SLTDistance"]));
+            }
+            set {
+                this["SLTDistance"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public global::System.Drawing.Color SLTFormColor {
+            get {
+                return ((global::System.Drawing.Color)(this["SLTFormColor"]));
+            }
+            set {
+                this["SLTFormColor"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public global::System.Drawing.Color SLTGloss2Color {
+            get {
+                return ((global::System.Drawing.Color)(this["SLTGloss2Color"]));
+            }
+            set {
+                this["SLTGloss2Color"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public global::System.Drawing.Color SLTGlossColor {
+            get {
+                return ((global::System.Drawing.Color)(this["SLTGlossColor"]));
+            }
+            set {
+                this["SLTGlossColor"] = value;
             }
         }
         
@@ -581,6 +832,162 @@ namespace Paratext.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public global::System.Drawing.Color SLTHighlightColor {
+            get {
+                return ((global::System.Drawing.Color)(this["SLTHighlightColor"]));
+            }
+            set {
+                this["SLTHighlightColor"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public global::System.Drawing.Color SLTHighlightSelectColor {
+            get {
+                return ((global::System.Drawing.Color)(this["SLTHighlightSelectColor"]));
+            }
+            set {
+                this["SLTHighlightSelectColor"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public global::System.Drawing.Color SLTItemColor {
+            get {
+                return ((global::System.Drawing.Color)(this["SLTItemColor"]));
+            }
+            set {
+                this["SLTItemColor"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public global::System.Drawing.Color SLTLemmaColor {
+            get {
+                return ((global::System.Drawing.Color)(this["SLTLemmaColor"]));
+            }
+            set {
+                this["SLTLemmaColor"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public global::System.Drawing.Color SLTSelectColor {
+            get {
+                return ((global::System.Drawing.Color)(this["SLTSelectColor"]));
+            }
+            set {
+                this["SLTSelectColor"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public ushort SLTShowTagElements {
+            get {
+                return ((ushort)(this["SLTShowTagElements"]));
+            }
+            set {
+                this["SLTShowTagElements"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool SLTSplitAtnah {
+            get {
+                return ((bool)(this["SLTSplitAtnah"]));
+            }
+            set {
+                this["SLTSplitAtnah"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool SLTSplitOleYored {
+            get {
+                return ((bool)(this["SLTSplitOleYored"]));
+            }
+            set {
+                this["SLTSplitOleYored"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool SLTSplitRevia {
+            get {
+                return ((bool)(this["SLTSplitRevia"]));
+            }
+            set {
+                this["SLTSplitRevia"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool SLTSplitSegoltaAndShalshelet {
+            get {
+                return ((bool)(this["SLTSplitSegoltaAndShalshelet"]));
+            }
+            set {
+                this["SLTSplitSegoltaAndShalshelet"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool SLTSplitTifha {
+            get {
+                return ((bool)(this["SLTSplitTifha"]));
+            }
+            set {
+                this["SLTSplitTifha"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool SLTSplitZaqefMagnum {
+            get {
+                return ((bool)(this["SLTSplitZaqefMagnum"]));
+            }
+            set {
+                this["SLTSplitZaqefMagnum"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool SLTSplitZaqefParvum {
+            get {
+                return ((bool)(this["SLTSplitZaqefParvum"]));
+            }
+            set {
+                this["SLTSplitZaqefParvum"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         public global::System.Drawing.Font SLTStandardFont {
             get {
                 return ((global::System.Drawing.Font)(this["SLTStandardFont"]));
@@ -614,25 +1021,133 @@ namespace Paratext.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("True")]
-        public bool ShowMarbleGuide {
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public global::System.Drawing.Color SLTTransColor {
             get {
-                return ((bool)(this["ShowMarbleGuide"]));
+                return ((global::System.Drawing.Color)(this["SLTTransColor"]));
             }
             set {
-                this["ShowMarbleGuide"] = value;
+                this["SLTTransColor"] = value;
             }
         }
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("False")]
-        public bool SimplifiedUi {
+        public bool SLTUseByzantineText {
             get {
-                return ((bool)(this["SimplifiedUi"]));
+                return ((bool)(this["SLTUseByzantineText"]));
             }
             set {
-                this["SimplifiedUi"] = value;
+                this["SLTUseByzantineText"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool SLTUseTABs {
+            get {
+                return ((bool)(this["SLTUseTABs"]));
+            }
+            set {
+                this["SLTUseTABs"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool SLTViewFullChapter {
+            get {
+                return ((bool)(this["SLTViewFullChapter"]));
+            }
+            set {
+                this["SLTViewFullChapter"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool SLTViewInterlinearARM {
+            get {
+                return ((bool)(this["SLTViewInterlinearARM"]));
+            }
+            set {
+                this["SLTViewInterlinearARM"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
+        public bool SLTViewInterlinearGRK {
+            get {
+                return ((bool)(this["SLTViewInterlinearGRK"]));
+            }
+            set {
+                this["SLTViewInterlinearGRK"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
+        public bool SLTViewInterlinearHEB {
+            get {
+                return ((bool)(this["SLTViewInterlinearHEB"]));
+            }
+            set {
+                this["SLTViewInterlinearHEB"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool SLTViewInterlinearLXX {
+            get {
+                return ((bool)(this["SLTViewInterlinearLXX"]));
+            }
+            set {
+                this["SLTViewInterlinearLXX"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool SLTViewInterlinearSYR {
+            get {
+                return ((bool)(this["SLTViewInterlinearSYR"]));
+            }
+            set {
+                this["SLTViewInterlinearSYR"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
+        public bool SLTViewToolbar {
+            get {
+                return ((bool)(this["SLTViewToolbar"]));
+            }
+            set {
+                this["SLTViewToolbar"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
+        public bool SLTViewWordInfo {
+            get {
+                return ((bool)(this["SLTViewWordInfo"]));
+            }
+            set {
+                this["SLTViewWordInfo"] = value;
             }
         }
         
