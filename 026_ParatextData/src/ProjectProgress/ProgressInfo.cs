@@ -112,6 +112,56 @@ namespace Paratext.Data.ProjectProgress
 			return Stages.Take(stageIndex + 1).All(s => s.IsComplete(bookNum, chapterNum));
 		}
 
+		/// <summary>Marks the plan as changed from the plan it is based on.</summary>
+		public void SetBasePlanModified()
+		{
+			if (BasePlanType != ProjectProgress.BasePlanType.None)
+				BasePlanModified = true;
+		}
+
+		/// <summary>Books of the plan at the difficulty (none when not set).</summary>
+		public BookSet GetBooksAtDifficulty(BookDifficultyLevel level)
+		{
+			BookSet books;
+			return Data.BooksAtDifficulty.TryGetValue(level, out books) ? books : new BookSet();
+		}
+
+		public void MoveStage(int fromIndex, int toIndex)
+		{
+			Stage stage = Stages[fromIndex];
+			Stages.RemoveAt(fromIndex);
+			Stages.Insert(toIndex, stage);
+		}
+
+		/// <summary>Moves the task of the stage one place up or down; past the first or last task of its stage it goes to
+		/// the end or start of the stage before or after.</summary>
+		/// <param name="newStageIndex">index of the stage the task is in afterwards</param>
+		/// <param name="newTaskIndex">index of the task in that stage afterwards</param>
+		public void MoveTask(int stageIndex, int taskIndex, bool up, out int newStageIndex, out int newTaskIndex)
+		{
+			Stage stage = Stages[stageIndex];
+			Task task = stage.Tasks[taskIndex];
+			newStageIndex = stageIndex;
+			newTaskIndex = taskIndex + (up ? -1 : 1);
+			if (newTaskIndex >= 0 && newTaskIndex < stage.Tasks.Count)
+			{
+				stage.Tasks.RemoveAt(taskIndex);
+				stage.Tasks.Insert(newTaskIndex, task);
+				return;
+			}
+			newStageIndex = stageIndex + (up ? -1 : 1);
+			if (newStageIndex < 0 || newStageIndex >= Stages.Count)
+			{
+				newStageIndex = stageIndex;
+				newTaskIndex = taskIndex;
+				return;
+			}
+			stage.RemoveTask(task);
+			Stage newStage = Stages[newStageIndex];
+			newTaskIndex = up ? newStage.Tasks.Count : 0;
+			newStage.AddTask(task, newTaskIndex);
+		}
+
 		public Stage AddStage(int index = -1)
 		{
 			var stage = new Stage();

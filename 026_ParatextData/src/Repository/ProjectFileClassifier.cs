@@ -27,6 +27,15 @@ namespace Paratext.Data.Repository
 		ChangeList
 	}
 
+	public static class ProjectFileTypeExtensions
+	{
+		/// <summary>Name of the kind of file as shown to the user.</summary>
+		public static string ToLocalizedString(this ProjectFileType type)
+		{
+			return NetLoc.Localizer.Str("ProjectFileType_" + type, type.ToString());
+		}
+	}
+
 	/// <summary>
 	/// A file of a project (path relative to the project folder), what kind it is, and (for merges) its contents and the
 	/// merger that joins two changed copies of it.
@@ -38,6 +47,8 @@ namespace Paratext.Data.Repository
 			FilePath = filePath.Replace('\\', '/');
 			ScrText = scrText;
 			FileType = Classify(FilePath, settings);
+			if (FileType == ProjectFileType.Book)
+				BookNum = settings.GetBookNumberFromFilename(Path.GetFileName(FilePath));
 		}
 
 		/// <param name="relFilePath">path relative to the project folder</param>
@@ -59,11 +70,11 @@ namespace Paratext.Data.Repository
 		public string FilePath { get; }
 		public ScrText ScrText { get; }
 		public ProjectFileType FileType { get; }
+		/// <summary>Number of the book of a book file (0 for other files).</summary>
+		public int BookNum { get; }
 
 		/// <summary>Name of the file as shown to the user.</summary>
-		public string FileTitle => FileType == ProjectFileType.Book && ScrText != null
-			? SIL.Scripture.Canon.BookNumberToId(ScrText.Settings.GetBookNumberFromFilename(Path.GetFileName(FilePath)))
-			: Path.GetFileName(FilePath);
+		public string FileTitle => BookNum > 0 ? SIL.Scripture.Canon.BookNumberToId(BookNum) : Path.GetFileName(FilePath);
 
 		/// <summary>False for files that are not part of the project (the repository's own, backups, temporary files).</summary>
 		public bool IsProjectFile => !FilePath.StartsWith(".hg", StringComparison.Ordinal) && !FilePath.EndsWith("~", StringComparison.Ordinal) &&
