@@ -184,6 +184,11 @@ namespace Adaptor
 
         internal string LoadingDocumentsURL { get; private set; }
 
+        /// <summary>
+        /// Told when a navigation of this editor has finished; dropped with the window handle.
+        /// </summary>
+        internal EventHandler NavigateFinishedNotifier { get; set; }
+
         static FirefoxHtmlEditor()
         {
             PromptFactory.PromptServiceCreator = () =>
@@ -1245,7 +1250,7 @@ namespace Adaptor
         /// <summary>
         /// Not Implemented for firefox, in IE returns the Browser doucment
         /// </summary>
-        public OC.HTMLDocument Document => null;
+        OC.HTMLDocument IHtmlEditorAdaptor.Document => null;
 
         #endregion
         #endregion

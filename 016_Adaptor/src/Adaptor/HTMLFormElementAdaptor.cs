@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using Gecko;
 using Gecko.DOM;
 
 namespace Adaptor 

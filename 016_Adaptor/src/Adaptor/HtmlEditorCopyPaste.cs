@@ -7,7 +7,6 @@ using Adaptor;
 using Gecko;
 using Gecko.DOM;
 using Gecko.Events;
-using HTML;
 using quavitra;
 using quavitra.Extensions;
 using PtxUtils;

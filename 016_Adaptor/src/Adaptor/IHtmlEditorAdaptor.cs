@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Paratext.DiagnosticTracing;
 using PtxUtils.UI;
 using quavitra;
 

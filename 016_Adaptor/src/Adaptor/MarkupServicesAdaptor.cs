@@ -1,6 +1,5 @@
 using quavitra;
 using Gecko;
-using HTML;
 using System;
 using System.Runtime.InteropServices;
 using Gecko.DOM;

@@ -34,7 +34,7 @@ namespace quavitra
 		}
 
 		/// <summary>The key of a typed character: letters and digits map to their keys, others to the character code.</summary>
-		public static Keys ConvertKeyCharCodeToKeys(uint keyChar)
+		public static Keys ConvertKeyCharCodeToKeys(int keyChar)
 		{
 			var c = (char)keyChar;
 			if (char.IsLetter(c) && c < 128)

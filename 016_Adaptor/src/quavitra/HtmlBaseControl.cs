@@ -31,6 +31,9 @@ namespace quavitra
 		/// <summary>Whether the page has loaded and OnControlReady has run.</summary>
 		public bool ControlReady { get; private set; }
 
+		/// <summary>Raised once OnControlReady has run.</summary>
+		public event EventHandler AfterControlReady;
+
 		/// <summary>Applies to the loaded page what was set on the control before.</summary>
 		protected virtual void OnControlReady()
 		{
@@ -42,6 +45,7 @@ namespace quavitra
 				return;
 			ControlReady = true;
 			OnControlReady();
+			AfterControlReady?.Invoke(this, EventArgs.Empty);
 		}
 
 		protected IHTMLElement GetElementById(string id)

@@ -9,7 +9,6 @@ using Gecko.Events;
 using Gecko.DOM;
 
 using Adaptor;
-using mshtml;
 
 namespace quavitra
 {

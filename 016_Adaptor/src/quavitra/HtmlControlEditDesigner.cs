@@ -62,13 +62,13 @@ namespace quavitra
 			{
 				switch (PtxUtils.UI.Winforms.FormZoomer.InterpretKeyCode((Keys)e.keyCode))
 				{
-					case PtxUtils.UI.Winforms.FormZoomer.ZoomAction.ZoomIn:
+					case PtxUtils.UI.Winforms.FormZoomer.ZoomAction.Larger:
 						_target.ZoomLarger();
 						return S_OK;
-					case PtxUtils.UI.Winforms.FormZoomer.ZoomAction.ZoomOut:
+					case PtxUtils.UI.Winforms.FormZoomer.ZoomAction.Smaller:
 						_target.ZoomSmaller();
 						return S_OK;
-					case PtxUtils.UI.Winforms.FormZoomer.ZoomAction.ZoomReset:
+					case PtxUtils.UI.Winforms.FormZoomer.ZoomAction.Actual:
 						_target.ZoomActual();
 						return S_OK;
 				}

@@ -1,6 +1,6 @@
 using Gecko;
 using Gecko.DOM;
-using quavitra.Adaptor;
+using Adaptor;
 using NetLoc;
 using PtxUtils;
 using PtxUtils.AutoReplace;

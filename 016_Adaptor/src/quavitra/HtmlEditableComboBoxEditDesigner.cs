@@ -44,13 +44,13 @@ namespace quavitra
 					// falls through to the checks below.
 					switch(FormZoomer.InterpretKeyCode((Keys)e.keyCode))
 					{
-						case FormZoomer.ZoomAction.ZoomIn:
+						case FormZoomer.ZoomAction.Larger:
 							_comboBox.ZoomLarger();
 							return S_OK;
-						case FormZoomer.ZoomAction.ZoomOut:
+						case FormZoomer.ZoomAction.Smaller:
 							_comboBox.ZoomSmaller();
 							return S_OK;
-						case FormZoomer.ZoomAction.ZoomReset:
+						case FormZoomer.ZoomAction.Actual:
 							_comboBox.ZoomActual();
 							return S_OK;
 					}

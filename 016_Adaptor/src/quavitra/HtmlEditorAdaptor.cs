@@ -1,4 +1,4 @@
-using quavitra.Adaptor;
+using Adaptor;
 using System;
 
 namespace quavitra

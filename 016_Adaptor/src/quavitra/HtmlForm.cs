@@ -18,12 +18,12 @@ namespace quavitra
 		// Pass this to the constructor of a derived class if the derived class wants to supply its own HTML.
 		protected HtmlForm()
 		{
-			_.Ctrl(this);
+			Localizer.Ctrl(this);
 		}
 
 		public HtmlForm(string html)
 		{
-			_.Ctrl(this);
+			Localizer.Ctrl(this);
 			const bool isEditable = false;
 			var options = new HtmlEditorAdaptorOptions
 			{
@@ -52,7 +52,7 @@ namespace quavitra
 		{
 			var menu = new ContextMenuStrip();
 			var item = new ToolStripMenuItem();
-			item.Text = _.Str("HtmlForm_1", "Open In System Browser");
+			item.Text = Localizer.Str("HtmlForm_1", "Open In System Browser");
 			// Passes the document source to the system browser, not a URL.
 			item.Click += (sender, args) => SystemTools.OpenInSystemBrowser(editor.GetDocumentSource());
 			menu.Items.Add(item);

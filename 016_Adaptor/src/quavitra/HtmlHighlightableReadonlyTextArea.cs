@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 
-using mshtml;
 using System.Security;
 using System.Text;
 

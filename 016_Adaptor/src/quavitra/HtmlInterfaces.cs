@@ -16,10 +16,13 @@ namespace quavitra
 		IHTMLDOMNode previousSibling { get; }
 		IHTMLDOMNode nextSibling { get; }
 		bool hasChildNodes();
+		IHTMLDOMNode removeChild(IHTMLDOMNode oldChild);
 	}
 
 	public interface IHTMLDOMChildrenCollection : IEnumerable
 	{
+		int length { get; }
+		object item(int lIndex);
 	}
 
 	public interface IHTMLAttributeCollection
@@ -43,14 +46,15 @@ namespace quavitra
 		string InnerText { get; set; }
 		string innerTextLegacy { get; set; }
 		string outerHTML { get; set; }
-		object GetAttribute(string strAttributeName, int lFlags);
-		void SetAttribute(string strAttributeName, object attributeValue, int lFlags);
-		bool RemoveAttribute(string strAttributeName, int lFlags);
+		object GetAttribute(string strAttributeName, int lFlags = 0);
+		void SetAttribute(string strAttributeName, object attributeValue, int lFlags = 1);
+		bool RemoveAttribute(string strAttributeName, int lFlags = 1);
 		void insertAdjacentHTML(string where, string html);
 	}
 
 	public interface IHTMLElement2
 	{
+		int GetScrollTop();
 		int GetScrollLeft();
 		void SetScrollLeft(int p);
 		void SetScrollTop(int p);
@@ -58,6 +62,7 @@ namespace quavitra
 
 	public interface IHTMLElementCollection : IEnumerable
 	{
+		int length { get; }
 	}
 
 	public interface IHTMLBodyElement
@@ -105,8 +110,24 @@ namespace quavitra
 	{
 	}
 
+	/// <summary>An element's inline style, one getter and setter per property used.</summary>
 	public interface IHTMLStyle
 	{
+		void SetFontFamily(string p);
+		void SetFontSize(object p);
+		void SetFontWeight(string p);
+		void SetBackgroundColor(object p);
+		void SetWidth(object p);
+		void SetHeight(object p);
+		void SetTop(object p);
+		void SetLeft(object p);
+		void SetPosTop(float p);
+		void SetDisplay(string p);
+		string GetDisplay();
+		void SetVisibility(string p);
+		string GetVisibility();
+		void SetAttribute(string strAttributeName, object AttributeValue, int lFlags = 1);
+		object GetAttribute(string strAttributeName, int lFlags = 0);
 	}
 
 	public interface IHTMLCurrentStyle
@@ -130,6 +151,7 @@ namespace quavitra
 
 	public interface IHTMLWindow2
 	{
+		void scrollTo(int x, int y);
 	}
 
 	public interface IHTMLFramesCollection2
@@ -168,6 +190,7 @@ namespace quavitra
 
 	public interface IHTMLSelectionObject
 	{
+		string SelectionType { get; }
 		object createRange();
 	}
 
@@ -185,6 +208,7 @@ namespace quavitra
 		void pasteHTML(string html);
 		void moveToElementText(IHTMLElement element);
 		string getBookmark();
+		bool moveToBookMark(string bookmark);
 	}
 
 	public interface IHTMLTextRangeMetrics
@@ -238,6 +262,7 @@ namespace quavitra
 		string EventType { get; }
 		IHTMLElement SrcElement { get; }
 		int keyCode { get; set; }
+		string Qualifier { get; }
 		bool AltKey { get; }
 		bool CtrlKey { get; }
 		bool ShiftKey { get; }

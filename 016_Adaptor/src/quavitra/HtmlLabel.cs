@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Security;
 using System.Text;
 using System.Windows.Forms;
-using mshtml;
 using PtxUtils.AutoReplace;
 
 namespace quavitra

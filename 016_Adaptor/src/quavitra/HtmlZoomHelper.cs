@@ -79,7 +79,7 @@ namespace quavitra
 				return 1;
 			// A zero delta falls through to DecreaseZoom, because only a positive delta zooms in.
 			int scroll = ((IHTMLEventObj4)e).wheelDelta;
-			return ZoomAction(scroll > 0 ? FormZoomer.ZoomAction.IncreaseZoom : FormZoomer.ZoomAction.DecreaseZoom);
+			return ZoomAction(scroll > 0 ? FormZoomer.ZoomAction.Larger : FormZoomer.ZoomAction.Smaller);
 		}
 
 		public virtual int PostHandleEvent(int inEvtDispId, IHTMLEventObj e)
@@ -110,18 +110,18 @@ namespace quavitra
 		{
 			switch (action)
 			{
-				case FormZoomer.ZoomAction.IncreaseZoom:
+				case FormZoomer.ZoomAction.Larger:
 					// Steps are multiplicative. For example, 1.0 becomes 1.1 and then 1.21, and
 					// dividing by the same factor walks back down.
 					zoomable.Zoom *= 1.1;
 					ZoomChanged(this, EventArgs.Empty);
 					// Suppress browser zoom
 					return 0;
-				case FormZoomer.ZoomAction.DecreaseZoom:
+				case FormZoomer.ZoomAction.Smaller:
 					zoomable.Zoom /= 1.1;
 					ZoomChanged(this, EventArgs.Empty);
 					return 0;
-				case FormZoomer.ZoomAction.ResetZoom:
+				case FormZoomer.ZoomAction.Actual:
 					zoomable.Zoom = 1.0;
 					ZoomChanged(this, EventArgs.Empty);
 					return 0;

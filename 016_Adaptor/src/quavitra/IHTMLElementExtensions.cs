@@ -1,5 +1,4 @@
 using System.Linq;
-using mshtml;
 using Adaptor;
 
 namespace quavitra

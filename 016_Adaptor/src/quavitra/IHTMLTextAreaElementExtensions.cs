@@ -1,4 +1,3 @@
-using mshtml;
 
 namespace quavitra
 {

@@ -101,14 +101,14 @@ namespace Gecko
 
 	public class DomKeyEventArgs : DomUIEventArgs
 	{
-		public DomKeyEventArgs(GeckoNode target, string type, uint keyCode, uint keyChar = 0) : base(target, type)
+		public DomKeyEventArgs(GeckoNode target, string type, uint keyCode, int keyChar = 0) : base(target, type)
 		{
 			KeyCode = keyCode;
 			KeyChar = keyChar;
 		}
 
 		public uint KeyCode { get; }
-		public uint KeyChar { get; }
+		public int KeyChar { get; }
 		public bool CtrlKey { get; set; }
 		public bool AltKey { get; set; }
 		public bool ShiftKey { get; set; }

@@ -50,6 +50,10 @@ namespace Gecko
 
 		public GeckoHtmlElement GetHtmlElementById(string id) => GetElementById(id);
 
+		/// <summary>The document's style elements, in document order.</summary>
+		public GeckoStyleSheetCollection StyleSheets =>
+			new GeckoStyleSheetCollection(TreeOrder.Descendants(this).OfType<GeckoHtmlElement>().Where(e => e.LocalName == "style").Select(e => new GeckoStyleSheet(e)).ToList());
+
 		/// <summary>Nothing is laid out, so no element is found at a point.</summary>
 		public GeckoHtmlElement ElementFromPoint(int x, int y) => null;
 
@@ -162,6 +166,31 @@ namespace Gecko
 		}
 
 		#endregion
+	}
+
+	/// <summary>A style sheet given by a style element of the document.</summary>
+	public class GeckoStyleSheet
+	{
+		internal GeckoStyleSheet(GeckoHtmlElement ownerNode)
+		{
+			OwnerNode = ownerNode;
+		}
+
+		public GeckoHtmlElement OwnerNode { get; }
+	}
+
+	public class GeckoStyleSheetCollection
+	{
+		private readonly List<GeckoStyleSheet> m_sheets;
+
+		internal GeckoStyleSheetCollection(List<GeckoStyleSheet> sheets)
+		{
+			m_sheets = sheets;
+		}
+
+		public uint Count => (uint)m_sheets.Count;
+
+		public GeckoStyleSheet this[uint index] => index < m_sheets.Count ? m_sheets[(int)index] : null;
 	}
 
 	public class GeckoDocument : GeckoDomDocument

@@ -279,7 +279,7 @@ namespace Gecko
 	}
 
 	/// <summary>The browser's window: its document, selection and scroll position.</summary>
-	public class GeckoWindow : mozIDOMWindowProxy, mozIDOMWindow
+	public class GeckoWindow : mozIDOMWindowProxy, mozIDOMWindow, nsIWebBrowserPrint
 	{
 		private readonly GeckoWebBrowser m_browser;
 		private GeckoSelection m_selection;
@@ -321,6 +321,13 @@ namespace Gecko
 		{
 			ScrollX = x;
 			ScrollY = y;
+		}
+
+		/// <summary>Nothing is drawn, so nothing goes to a printer; the listener hears at once that printing stopped.</summary>
+		public void Print(nsIPrintSettings settings, nsIWebProgressListener listener)
+		{
+			const uint STATE_STOP = 0x00000010, STATE_IS_DOCUMENT = 0x00020000;
+			listener?.OnStateChange(null, null, STATE_STOP | STATE_IS_DOCUMENT, 0);
 		}
 
 		public void ScrollBy(int x, int y) => ScrollTo(ScrollX + x, ScrollY + y);

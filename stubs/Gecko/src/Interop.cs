@@ -68,6 +68,37 @@ namespace Gecko
 		float GetFullZoomAttribute();
 	}
 
+	public interface nsIPrintSettingsService : nsISupports
+	{
+		nsIPrintSettings GetGlobalPrintSettingsAttribute();
+	}
+
+	public interface nsIPrintSettings : nsISupports
+	{
+		void SetPrintBGColorsAttribute(bool value);
+		void SetPrintBGImagesAttribute(bool value);
+		void SetHeaderStrRightAttribute(nsAString value);
+	}
+
+	public interface nsIWebBrowserPrint : nsISupports
+	{
+		void Print(nsIPrintSettings settings, nsIWebProgressListener listener);
+	}
+
+	public interface nsITextInputProcessor : nsISupports
+	{
+		bool BeginInputTransaction(mozIDOMWindow window, nsITextInputProcessorCallback callback);
+		bool Keydown(Gecko.Interop.nsIDOMEvent keyEvent, uint keyFlags, int optionalArgc);
+		bool Keyup(Gecko.Interop.nsIDOMEvent keyEvent, uint keyFlags, int optionalArgc);
+	}
+
+	public interface nsITextInputProcessorCallback : nsISupports
+	{
+		bool OnNotify(nsITextInputProcessor aTextInputProcessor, nsITextInputProcessorNotification aNotification);
+	}
+
+	public interface nsITextInputProcessorNotification : nsISupports { }
+
 	public interface nsIMemory : nsISupports
 	{
 		void HeapMinimize(bool immediate);
@@ -92,6 +123,8 @@ namespace Gecko
 		public string Path { get; private set; }
 
 		public void Append(nsAString name) => Path = System.IO.Path.Combine(Path, name.ToString());
+
+		public nsIFile Clone() => new nsIFile(Path);
 	}
 
 	/// <summary>A string handed to the engine.</summary>
@@ -144,7 +177,10 @@ namespace Gecko
 
 		public static T GetService<T>(string contractId) where T : class => Services.TryGetValue(contractId, out var service) ? service as T : null;
 
-		public static T CreateInstance<T>(string contractId) where T : class => null;
+		public static T CreateInstance<T>(string contractId) where T : class
+		{
+			return contractId == "@mozilla.org/text-input-processor;1" ? new StandInTextInputProcessor() as T : null;
+		}
 
 		/// <summary>A file or folder as the engine names it.</summary>
 		public static nsIFile NewNativeLocalFile(string path) => new nsIFile(path);
@@ -166,11 +202,36 @@ namespace Gecko
 		private static readonly Dictionary<string, object> Services = new Dictionary<string, object>
 		{
 			{ "@mozilla.org/xpcom/memory-service;1", new StandInMemory() },
+			{ "@mozilla.org/gfx/printsettings-service;1", new StandInPrintSettings() },
 		};
 
 		private class StandInMemory : nsIMemory
 		{
 			public void HeapMinimize(bool immediate) => GC.Collect();
+		}
+
+		private class StandInPrintSettings : nsIPrintSettingsService, nsIPrintSettings
+		{
+			public nsIPrintSettings GetGlobalPrintSettingsAttribute() => this;
+			public void SetPrintBGColorsAttribute(bool value) { }
+			public void SetPrintBGImagesAttribute(bool value) { }
+			public void SetHeaderStrRightAttribute(nsAString value) { }
+		}
+
+		/// <summary>Sends key events into a window; the events come from script, which the stand-in does not run.</summary>
+		private class StandInTextInputProcessor : nsITextInputProcessor
+		{
+			private mozIDOMWindow m_window;
+
+			public bool BeginInputTransaction(mozIDOMWindow window, nsITextInputProcessorCallback callback)
+			{
+				m_window = window;
+				return true;
+			}
+
+			public bool Keydown(nsIDOMEvent keyEvent, uint keyFlags, int optionalArgc) => keyEvent != null && m_window != null;
+
+			public bool Keyup(nsIDOMEvent keyEvent, uint keyFlags, int optionalArgc) => keyEvent != null && m_window != null;
 		}
 	}
 

@@ -58,7 +58,7 @@ namespace Adaptor.GeckoExtensions
     /// <summary>
     /// The conversion keeps the element as the node and carries its start offset across.
     /// </summary>
-    public static explicit operator GeckoNodeInfo(GeckoHtmlElementInfo f)
+    public static implicit operator GeckoNodeInfo(GeckoHtmlElementInfo f)
     {
       return new GeckoNodeInfo(f.Element, f.startOffset);
     }

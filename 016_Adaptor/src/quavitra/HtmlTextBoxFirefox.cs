@@ -1,0 +1,7 @@
+namespace quavitra
+{
+	/// <summary>The HtmlTextBox drawn by the Firefox-based editor.</summary>
+	public class HtmlTextBoxFirefox : HtmlTextBox
+	{
+	}
+}
