@@ -289,6 +289,14 @@ namespace quavitra
 		int PostEditorEventNotify(int inEvtDispId, IHTMLEventObj pIEventObj);
 	}
 
+	/// <summary>What an edit designer returns: 0 (S_OK) when it dealt with the event, 1 (S_FALSE) to let the editor go on.</summary>
+	public enum HTML_ED_RETVAL
+	{
+		HTML_ED_HANDLED = 0,
+		HTML_ED_CANCEL_BROWSE = 0,
+		HTML_ED_CONTINUE_BROWSE = 1
+	}
+
 	public interface IHTMLChangeSink
 	{
 		void Notify();

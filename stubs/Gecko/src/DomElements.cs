@@ -13,9 +13,17 @@ namespace Gecko.DOM
 		{
 		}
 
+		/// <summary>The link's address, made absolute against the document's address.</summary>
 		public string Href
 		{
-			get { return GetAttribute("href") ?? ""; }
+			get
+			{
+				var href = GetAttribute("href");
+				if (string.IsNullOrEmpty(href))
+					return "";
+				var baseUri = OwnerDocument?.Browser?.Url;
+				return baseUri != null && Uri.TryCreate(baseUri, href, out var absolute) ? absolute.AbsoluteUri : href;
+			}
 			set { SetAttribute("href", value); }
 		}
 

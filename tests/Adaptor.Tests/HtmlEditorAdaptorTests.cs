@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Gecko;
+using Gecko.DOM;
+using NUnit.Framework;
+using quavitra;
+
+namespace Adaptor.Tests
+{
+	[TestFixture]
+	public class HtmlEditorAdaptorTests
+	{
+		private Form _form;
+		private HtmlEditorAdaptor _adaptor;
+
+		[SetUp]
+		public void SetUp()
+		{
+			_form = new Form();
+			_adaptor = new HtmlEditorAdaptor { Dock = DockStyle.Fill };
+			_form.Controls.Add(_adaptor);
+		}
+
+		[TearDown]
+		public void TearDown()
+		{
+			_form.Dispose();
+		}
+
+		/// <summary>Shows the editor with the page and lets the idle-time checks bring it to "complete".</summary>
+		private void Load(string html)
+		{
+			_adaptor.LoadDocument(html);
+			_form.Show();
+			for (int i = 0; i < 100 && !_adaptor.IsReady; i++)
+			{
+				Application.DoEvents();
+				Application.RaiseIdle(EventArgs.Empty);
+			}
+			Assert.That(_adaptor.IsReady, Is.True, "the document did not finish loading");
+		}
+
+		[Test]
+		public void TextChangedThroughTheAdaptorIsReadBackInTheDocument()
+		{
+			Load("<html><head></head><body><p id=\"v1\">In the beginning</p><p id=\"v2\">was the Word</p></body></html>");
+
+			_adaptor.DocumentHTML.GetElementByID("v2").InnerText = "was the Light";
+
+			var document = _adaptor.GetDocument();
+			StringAssert.Contains("<p id=\"v1\">In the beginning</p>", document);
+			StringAssert.Contains("<p id=\"v2\">was the Light</p>", document);
+		}
+
+		[Test]
+		public void ClickOnALinkRaisesBeforeNavigateWithItsAddress()
+		{
+			Load("<html><head></head><body><p>See <a id=\"link\" href=\"file:///tmp/notes/note1.html\">the note</a>.</p></body></html>");
+			string target = null;
+			_adaptor.BeforeNavigate += (s, e) =>
+			{
+				target = e.Target;
+				e.Cancel = true;
+			};
+
+			var browser = (GeckoWebBrowser)((IHtmlEditorAdaptor)_adaptor).Control;
+			((GeckoAnchorElement)browser.Document.GetElementById("link")).Click();
+
+			Assert.That(target, Is.EqualTo("file:///tmp/notes/note1.html"));
+		}
+	}
+}
