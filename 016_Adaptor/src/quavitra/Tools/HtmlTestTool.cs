@@ -1,4 +1,3 @@
-using Paratext.Utils;
 using System;
 using System.ComponentModel;
 using System.Drawing;
