@@ -84,8 +84,9 @@ namespace Gecko
 			return range;
 		}
 
-		internal GeckoHtmlElement CreateHtmlElement(string localName)
+		public GeckoHtmlElement CreateHtmlElement(string tagName)
 		{
+			var localName = tagName.ToLowerInvariant();
 			switch (localName)
 			{
 				case "a": return new GeckoAnchorElement(this, localName);

@@ -84,6 +84,8 @@ namespace Gecko
 			m_document = document;
 			Url = uri;
 			m_editor.OnEdited();
+			if (IsHandleCreated)
+				Invalidate();
 			Navigated?.Invoke(this, new GeckoNavigatedEventArgs(uri));
 			DocumentCompleted?.Invoke(this, new GeckoDocumentCompletedEventArgs(uri));
 		}
@@ -174,6 +176,17 @@ namespace Gecko
 		internal void OnDocumentModified()
 		{
 			m_editor.OnEdited();
+			if (IsHandleCreated)
+				Invalidate();
+		}
+
+		/// <summary>Times the control has been painted; the page itself draws nothing.</summary>
+		internal ulong PaintCount { get; private set; }
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			PaintCount++;
 		}
 
 		/// <summary>Focus, window and docshell object of the browser: it shows nothing and is never busy.</summary>
@@ -314,8 +327,8 @@ namespace Gecko
 
 		public int ScrollY { get; private set; }
 
-		/// <summary>Times the window was painted; nothing is drawn, so it never changes.</summary>
-		public ulong MozPaintCount => 0;
+		/// <summary>Times the window was painted.</summary>
+		public ulong MozPaintCount => m_browser?.PaintCount ?? 0;
 
 		public void ScrollTo(int x, int y)
 		{
@@ -342,5 +355,30 @@ namespace Gecko
 		public override bool Equals(object obj) => obj is GeckoWindow w && w.m_browser == m_browser;
 
 		public override int GetHashCode() => m_browser?.GetHashCode() ?? 0;
+	}
+}
+
+namespace Gecko
+{
+	/// <summary>Takes pictures of the browser's page. Nothing is drawn, so a picture is blank.</summary>
+	public class ImageCreator
+	{
+		private readonly GeckoWebBrowser m_browser;
+
+		public ImageCreator(GeckoWebBrowser browser)
+		{
+			m_browser = browser;
+		}
+
+		/// <summary>A PNG picture of the given part of the page.</summary>
+		public byte[] CanvasGetPngImage(uint xOffset, uint yOffset, uint width, uint height)
+		{
+			using (var bitmap = new System.Drawing.Bitmap((int)Math.Max(1, width), (int)Math.Max(1, height)))
+			using (var stream = new System.IO.MemoryStream())
+			{
+				bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+				return stream.ToArray();
+			}
+		}
 	}
 }

@@ -4,6 +4,9 @@
 using System;
 using Gecko.Interop;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Runtime.Remoting.Proxies;
 
 namespace Gecko
 {
@@ -18,6 +21,7 @@ namespace Gecko
 	public interface nsIRequest : nsISupports { }
 	public interface nsIWebProgress : nsISupports { }
 
+	[ComImport, Guid("1c773b30-d1cf-11d2-bd95-00805f8ae3f4"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 	public interface nsIDOMEventTarget : nsISupports
 	{
 		void AddEventListener(nsAString type, nsIDOMEventListener listener, bool useCapture, bool wantsUntrusted, int argc);
@@ -68,6 +72,7 @@ namespace Gecko
 		float GetFullZoomAttribute();
 	}
 
+	[ComImport, Guid("841387c8-72e6-484b-9296-bf6eea80d58a"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 	public interface nsIPrintSettingsService : nsISupports
 	{
 		nsIPrintSettings GetGlobalPrintSettingsAttribute();
@@ -85,6 +90,7 @@ namespace Gecko
 		void Print(nsIPrintSettings settings, nsIWebProgressListener listener);
 	}
 
+	[ComImport, Guid("47ffb9d7-f6f4-4d83-a0b4-f5e8f58c1ec3"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 	public interface nsITextInputProcessor : nsISupports
 	{
 		bool BeginInputTransaction(mozIDOMWindow window, nsITextInputProcessorCallback callback);
@@ -172,14 +178,38 @@ namespace Gecko
 		{
 		}
 
-		/// <summary>The interface of an engine object: the object itself when it has that interface, else null.</summary>
-		public static T QueryInterface<T>(object obj) where T : class => obj as T;
+		/// <summary>The interface of an engine object, or null when it lacks it.</summary>
+		public static T QueryInterface<T>(object obj) where T : class => AsComObject<T>(obj);
 
-		public static T GetService<T>(string contractId) where T : class => Services.TryGetValue(contractId, out var service) ? service as T : null;
+		public static T GetService<T>(string contractId) where T : class => Services.TryGetValue(contractId, out var service) ? AsComObject<T>(service) : null;
 
 		public static T CreateInstance<T>(string contractId) where T : class
 		{
-			return contractId == "@mozilla.org/text-input-processor;1" ? new StandInTextInputProcessor() as T : null;
+			return contractId == "@mozilla.org/text-input-processor;1" ? AsComObject<T>(new StandInTextInputProcessor()) : null;
+		}
+
+		/// <summary>
+		/// Hands out an engine object as the engine does, as a COM object its user may release, for the interfaces the
+		/// engine declares as COM interfaces. Under Mono that is a runtime-callable wrapper around the object's COM
+		/// callable wrapper, so calls still reach the object; elsewhere it is the object itself.
+		/// </summary>
+		private static T AsComObject<T>(object obj) where T : class
+		{
+			if (!(obj is T) || !typeof(T).IsImport)
+				return obj as T;
+			var proxyType = Type.GetType("Mono.Interop.ComInteropProxy");
+			var constructor = proxyType?.GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(IntPtr) }, null);
+			if (constructor == null)
+				return (T)obj;
+			var unknown = Marshal.GetComInterfaceForObject(obj, typeof(T));
+			try
+			{
+				return (T)((RealProxy)constructor.Invoke(new object[] { unknown })).GetTransparentProxy();
+			}
+			finally
+			{
+				Marshal.Release(unknown);
+			}
 		}
 
 		/// <summary>A file or folder as the engine names it.</summary>
