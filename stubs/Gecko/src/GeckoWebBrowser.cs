@@ -1,9 +1,10 @@
 // Stand-in for the Gecko HTML engine: the browser control and its window. It holds the document tree, loads HTML
-// into it, and raises the navigation and DOM events; it draws nothing and runs no script.
+// into it, runs scripts with a script interpreter, and raises the navigation and DOM events; it draws nothing.
 using System;
 using Gecko.Interop;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 using Gecko.Events;
 
@@ -83,11 +84,28 @@ namespace Gecko
 				m_document.Browser = null;
 			m_document = document;
 			Url = uri;
+			RunPageScripts();
 			m_editor.OnEdited();
 			if (IsHandleCreated)
 				Invalidate();
 			Navigated?.Invoke(this, new GeckoNavigatedEventArgs(uri));
 			DocumentCompleted?.Invoke(this, new GeckoDocumentCompletedEventArgs(uri));
+		}
+
+		/// <summary>Runs the page's inline scripts in order; a failing script is reported to the trace, as a console would.</summary>
+		private void RunPageScripts()
+		{
+			foreach (var script in m_document.GetElementsByTagName("script").Where(e => !e.HasAttribute("src")).ToList())
+			{
+				try
+				{
+					Window.ScriptEngine.Execute(script.TextContent ?? "");
+				}
+				catch (Exception e) when (e is Jint.Runtime.JavaScriptException || e is Acornima.ParseErrorException)
+				{
+					System.Diagnostics.Trace.TraceWarning("Script error in page {0}: {1}", Url, e.Message);
+				}
+			}
 		}
 
 		/// <summary>Loads a file address into the document; any other address ends in a navigation error.</summary>
@@ -310,6 +328,33 @@ namespace Gecko
 		}
 
 		public GeckoDocument Document => m_browser?.Document;
+
+		private Jint.Engine m_scriptEngine;
+		private GeckoDocument m_scriptDocument;
+
+		/// <summary>The script engine of the window's current document, made when first needed.</summary>
+		internal Jint.Engine ScriptEngine
+		{
+			get
+			{
+				var document = Document;
+				if (document == null)
+					return null;
+				if (m_scriptEngine == null || m_scriptDocument != document)
+				{
+					m_scriptDocument = document;
+					m_scriptEngine = new Jint.Engine(options => options.Interop.TypeResolver = new Jint.Runtime.Interop.TypeResolver
+					{
+						MemberNameComparer = StringComparer.OrdinalIgnoreCase
+					});
+					m_scriptEngine.SetValue("window", this);
+					m_scriptEngine.SetValue("document", document);
+				}
+				return m_scriptEngine;
+			}
+		}
+
+		public GeckoSelection GetSelection() => Selection;
 
 		public GeckoSelection Selection => Document == null ? null : (m_selection ?? (m_selection = new GeckoSelection(this)));
 

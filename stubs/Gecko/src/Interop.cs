@@ -1,8 +1,8 @@
 // Stand-in for the Gecko HTML engine: its component layer (XPCOM interfaces, strings, preferences, the script
-// context). Objects of the stand-in DOM are their own interface objects. No script engine is present: script
-// evaluation reports failure and gives undefined.
+// context). Objects of the stand-in DOM are their own interface objects; scripts run in a script interpreter (Jint).
 using System;
 using Gecko.Interop;
+using Jint;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -305,43 +305,74 @@ namespace Gecko
 		}
 	}
 
-	/// <summary>A script value; with no script engine present it is always undefined.</summary>
+	/// <summary>A script value.</summary>
 	public struct JsVal
 	{
-		public bool IsUndefined => true;
-		public bool IsNull => false;
-		public bool IsObject => false;
-		public bool IsString => false;
-		public int ToInteger() => 0;
-		public object ToObject() => null;
-		public T ToObject<T>() where T : class => null;
-		public override string ToString() => "undefined";
+		internal JsVal(Jint.Native.JsValue value)
+		{
+			Value = value ?? Jint.Native.JsValue.Undefined;
+		}
+
+		internal Jint.Native.JsValue Value { get; }
+
+		private Jint.Native.JsValue Safe => Value ?? Jint.Native.JsValue.Undefined;
+
+		public bool IsUndefined => Safe.IsUndefined();
+		public bool IsNull => Safe.IsNull();
+		public bool IsObject => Safe.IsObject();
+		public bool IsString => Safe.IsString();
+		public int ToInteger() => Safe.IsNumber() ? (int)Safe.AsNumber() : 0;
+		public object ToObject() => Safe.IsObject() ? Safe.ToObject() : null;
+		public T ToObject<T>() where T : class => ToObject() as T;
+		public override string ToString() => Safe.ToString();
 	}
 
-	/// <summary>A script context on a window. No script engine is present: evaluation fails.</summary>
+	/// <summary>
+	/// A script context on a window: scripts run in the window's script engine, with document and window defined and
+	/// the DOM objects' members reachable under their script names.
+	/// </summary>
 	public class AutoJSContext : IDisposable
 	{
+		private readonly GeckoWindow m_window;
+
 		public AutoJSContext(GeckoWindow window, bool system = false)
 		{
+			m_window = window;
 		}
 
 		public IntPtr ContextPointer => IntPtr.Zero;
 
+		/// <summary>Runs the script; the result is its value as text, or the error when it fails.</summary>
 		public bool EvaluateScript(string script, object thisObject, out string result)
 		{
-			result = null;
-			return false;
+			try
+			{
+				result = Evaluate(script, thisObject).ToString();
+				return true;
+			}
+			catch (Exception e) when (e is Jint.Runtime.JavaScriptException || e is Acornima.ParseErrorException || e is InvalidOperationException)
+			{
+				result = e.Message;
+				return false;
+			}
 		}
 
-		public bool EvaluateScript(string script, out string result)
+		public bool EvaluateScript(string script, out string result) => EvaluateScript(script, null, out result);
+
+		public JsVal EvaluateScript(string script) => new JsVal(Evaluate(script, null));
+
+		public JsVal EvaluateScript(string script, object window, nsISupports thisObject) => new JsVal(Evaluate(script, thisObject));
+
+		/// <summary>Top-level declarations stay in the window's engine; a script run on another object sees it as this.</summary>
+		private Jint.Native.JsValue Evaluate(string script, object thisObject)
 		{
-			result = null;
-			return false;
+			var engine = m_window?.ScriptEngine ?? throw new InvalidOperationException("The window has no document.");
+			if (thisObject == null || thisObject == m_window)
+				return engine.Evaluate(script);
+			engine.SetValue("__standInThis", thisObject);
+			engine.SetValue("__standInScript", script);
+			return engine.Evaluate("(function () { return eval(__standInScript); }).call(__standInThis)");
 		}
-
-		public JsVal EvaluateScript(string script) => new JsVal();
-
-		public JsVal EvaluateScript(string script, object window, nsISupports thisObject) => new JsVal();
 
 		public void Dispose()
 		{
@@ -358,11 +389,20 @@ namespace Gecko
 		{
 		}
 
-		public static IntPtr JS_ValueToObject(IntPtr context, JsVal value) => IntPtr.Zero;
+		/// <summary>A handle to the script object of the value.</summary>
+		public static IntPtr JS_ValueToObject(IntPtr context, JsVal value)
+		{
+			return GCHandle.ToIntPtr(GCHandle.Alloc(value.Value, GCHandleType.Weak));
+		}
 
-		public static JsVal JS_GetProperty(IntPtr context, IntPtr obj, string name) => new JsVal();
+		public static JsVal JS_GetProperty(IntPtr context, IntPtr obj, string name)
+		{
+			var target = GCHandle.FromIntPtr(obj).Target as Jint.Native.Object.ObjectInstance;
+			return new JsVal(target?.Get(name));
+		}
 	}
 }
+
 
 namespace Gecko.Interop
 {
