@@ -52,9 +52,7 @@ namespace quavitra
 			}
 		}
 
-		private string _cachedText = string.Empty;
-		private int _cachedSelectionStart;
-		private int _cachedSelectionLength;
+		private readonly HtmlInputText _input;
 
 		/// <summary>Raised when Alt+X is pressed in the box.</summary>
 		public event EventHandler AltXDown;
@@ -62,6 +60,7 @@ namespace quavitra
 		public HtmlEditableComboBox()
 		{
 			Items = new ObjectCollection(this);
+			_input = new HtmlInputText(() => ControlReady, () => InputElement);
 			if (_htmlEditor == null)
 				return;
 			_htmlEditor.LoadDocument(_htmlPage.Replace("DIRECTION", OptionsAreRTL ? "direction: rtl;" : ""));
@@ -105,7 +104,7 @@ namespace quavitra
 			(GeckoInputElement)((HTMLElementAdaptor)GetElementById("combobox")).m_wrappedElement;
 
 		/// <summary>The text as it stands in the box.</summary>
-		public string RawText => ControlReady ? InputElement.Value : _cachedText;
+		public string RawText => _input.Text;
 
 		public override string Text
 		{
@@ -119,52 +118,28 @@ namespace quavitra
 			text = text ?? string.Empty;
 			if (RawText == text)
 				return;
-			if (ControlReady)
-				InputElement.Value = text;
-			else
-				_cachedText = text;
+			_input.Text = text;
 			OnTextChanged(EventArgs.Empty);
 		}
 
 		public int SelectionStart
 		{
-			get { return ControlReady ? (int)InputElement.SelectionStart : _cachedSelectionStart; }
-			set
-			{
-				var length = SelectionLength;
-				if (ControlReady)
-				{
-					InputElement.SelectionStart = (uint)Math.Max(0, Math.Min(value, RawText.Length));
-					InputElement.SelectionEnd = (uint)Math.Min(InputElement.SelectionStart + length, RawText.Length);
-				}
-				else
-					_cachedSelectionStart = value;
-			}
+			get { return _input.SelectionStart; }
+			set { _input.SelectionStart = value; }
 		}
 
 		public int SelectionLength
 		{
-			get { return ControlReady ? (int)(InputElement.SelectionEnd - InputElement.SelectionStart) : _cachedSelectionLength; }
-			set
-			{
-				if (ControlReady)
-					InputElement.SelectionEnd = (uint)Math.Min(InputElement.SelectionStart + Math.Max(0, value), RawText.Length);
-				else
-					_cachedSelectionLength = value;
-			}
+			get { return _input.SelectionLength; }
+			set { _input.SelectionLength = value; }
 		}
 
-		public void Select(int start, int length)
-		{
-			SelectionStart = start;
-			SelectionLength = length;
-		}
+		public void Select(int start, int length) => _input.Select(start, length);
 
 		protected override void OnControlReady()
 		{
 			_htmlEditor.SetEditDesigner(new HtmlEditableComboBoxEditDesigner(this));
-			InputElement.Value = _cachedText;
-			Select(_cachedSelectionStart, _cachedSelectionLength);
+			_input.Apply();
 			WriteOptions();
 		}
 
@@ -186,8 +161,7 @@ namespace quavitra
 
 		private void HtmlComboBox_HtmlEvent(object sender, HtmlEventArgs e)
 		{
-			var keys = (Keys)e.Event.keyCode | (e.Event.CtrlKey ? Keys.Control : Keys.None) |
-				(e.Event.ShiftKey ? Keys.Shift : Keys.None) | (e.Event.AltKey ? Keys.Alt : Keys.None);
+			var keys = HtmlInputText.KeysOf(e.Event);
 			switch (e.Event.EventType)
 			{
 				case "keydown":

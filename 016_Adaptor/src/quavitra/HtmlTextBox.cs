@@ -28,9 +28,7 @@ namespace quavitra
 				</head>
 				<body contentEditable=""false"" class=""fillpage"" tabindex=""-1"">TEXTBOX</body></html>";
 
-		private string _cachedText = string.Empty;
-		private int _cachedSelectionStart;
-		private int _cachedSelectionLength;
+		private readonly HtmlInputText _input;
 		private bool _pageLoaded;
 		private bool _readOnly;
 		private int _maxLength = 32767;
@@ -41,6 +39,7 @@ namespace quavitra
 
 		public HtmlTextBox()
 		{
+			_input = new HtmlInputText(() => ControlReady, () => TextBoxElement);
 			if (_htmlEditor != null)
 				_htmlEditor.HtmlEvent += HtmlTextBox_HtmlEvent;
 		}
@@ -125,53 +124,30 @@ namespace quavitra
 
 		public override string Text
 		{
-			get { return ControlReady ? TextBoxElement.Value : _cachedText; }
+			get { return _input.Text; }
 			set
 			{
 				value = value ?? string.Empty;
 				if (Text == value)
 					return;
-				if (ControlReady)
-					TextBoxElement.Value = value;
-				else
-					_cachedText = value;
+				_input.Text = value;
 				OnTextChanged(EventArgs.Empty);
 			}
 		}
 
 		public int SelectionStart
 		{
-			get { return ControlReady ? (int)TextBoxElement.SelectionStart : _cachedSelectionStart; }
-			set
-			{
-				var length = SelectionLength;
-				if (ControlReady)
-				{
-					TextBoxElement.SelectionStart = (uint)Math.Max(0, Math.Min(value, Text.Length));
-					TextBoxElement.SelectionEnd = (uint)Math.Min(TextBoxElement.SelectionStart + length, Text.Length);
-				}
-				else
-					_cachedSelectionStart = value;
-			}
+			get { return _input.SelectionStart; }
+			set { _input.SelectionStart = value; }
 		}
 
 		public int SelectionLength
 		{
-			get { return ControlReady ? (int)(TextBoxElement.SelectionEnd - TextBoxElement.SelectionStart) : _cachedSelectionLength; }
-			set
-			{
-				if (ControlReady)
-					TextBoxElement.SelectionEnd = (uint)Math.Min(TextBoxElement.SelectionStart + Math.Max(0, value), Text.Length);
-				else
-					_cachedSelectionLength = value;
-			}
+			get { return _input.SelectionLength; }
+			set { _input.SelectionLength = value; }
 		}
 
-		public void Select(int start, int length)
-		{
-			SelectionStart = start;
-			SelectionLength = length;
-		}
+		public void Select(int start, int length) => _input.Select(start, length);
 
 		public void Clear()
 		{
@@ -186,15 +162,14 @@ namespace quavitra
 		protected override void OnLayout(LayoutEventArgs e)
 		{
 			base.OnLayout(e);
-			if (!_pageLoaded && _htmlEditor != null && !ReallyInDesignMode)
+			if (!_pageLoaded && _input != null && _htmlEditor != null && !ReallyInDesignMode)
 				Reload();
 		}
 
 		/// <summary>Loads the page of the box, keeping its text.</summary>
 		protected virtual void Reload()
 		{
-			if (ControlReady)
-				_cachedText = Text;
+			var text = Text;
 			_pageLoaded = true;
 			var whiteSpaceCss = new StringBuilder();
 			PtxUtils.CSS.StringBuilderUtils.AppendCssForWhitespace(whiteSpaceCss, "");
@@ -202,24 +177,26 @@ namespace quavitra
 			var box = Multiline ? @"<textarea id=""textbox"" class=""textbox""></textarea>" : @"<input id=""textbox"" class=""textbox"" type=""text""/>";
 			_htmlEditor.LoadDocument(_htmlPage.Replace("WHITESPACECSS", css)
 				.Replace("WRAP", IsTextWrapped ? "" : "white-space: nowrap;").Replace("TEXTBOX", box));
+			_input.Text = text;
+			// Loading clears the editor's designers; a first load gets its designer in OnControlReady.
+			if (ControlReady)
+				_htmlEditor.SetEditDesigner(new HtmlControlEditDesigner(this));
 		}
 
 		protected override void OnControlReady()
 		{
 			_htmlEditor.SetEditDesigner(new HtmlControlEditDesigner(this));
+			_input.Apply();
 			var element = TextBoxElement;
-			element.Value = _cachedText;
 			element.ReadOnly = _readOnly;
 			element.SetAttribute("maxlength", _maxLength.ToString());
 			if (_title != null)
 				element.Title = _title;
-			Select(_cachedSelectionStart, _cachedSelectionLength);
 		}
 
 		private void HtmlTextBox_HtmlEvent(object sender, HtmlEventArgs e)
 		{
-			var keys = (Keys)e.Event.keyCode | (e.Event.CtrlKey ? Keys.Control : Keys.None) |
-				(e.Event.ShiftKey ? Keys.Shift : Keys.None) | (e.Event.AltKey ? Keys.Alt : Keys.None);
+			var keys = HtmlInputText.KeysOf(e.Event);
 			switch (e.Event.EventType)
 			{
 				case "keydown":
