@@ -11,7 +11,6 @@ using quavitra;
 using quavitra.Extensions;
 using PtxUtils;
 using UnicodeHelper;
-using PtxUtils.Extensions;
 using Adaptor.GeckoExtensions;
 using PtxUtils.UI.Winforms;
 using System.Runtime.InteropServices;
@@ -495,7 +494,7 @@ namespace Adaptor
 			if (_textBox.SelectionLength == 0)
 				return false;
 
-			return ClipboardEx.SetText(_textBox.Text.SafeSubstring(_textBox.SelectionStart, _textBox.SelectionLength), TextDataFormat.UnicodeText);
+			return ClipboardEx.SetText(_textBox.Text.SubstringSafe(_textBox.SelectionStart, _textBox.SelectionLength), TextDataFormat.UnicodeText);
 		}
 
 		public bool Paste()

@@ -2,7 +2,6 @@ using System;
 using System.Text.RegularExpressions;
 
 using Gecko;
-using PtxUtils.Text;
 
 
 namespace Adaptor.GeckoExtensions
