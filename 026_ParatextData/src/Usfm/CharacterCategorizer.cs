@@ -83,6 +83,9 @@ namespace Paratext.Data
 		/// <summary>Pattern that matches one word-medial punctuation mark</summary>
 		public string WordMedialRegex { get; }
 
+		/// <summary>The diacritics, as the inside of a regular expression character class</summary>
+		public string DiacriticCharacterRegex => @"\p{Mn}\p{Mc}\p{Me}";
+
 		/// <summary>Whether combining marks are written after the letter they belong to</summary>
 		public bool DiacriticsFollowBaseCharacters => true;
 
@@ -124,6 +127,10 @@ namespace Paratext.Data
 		public bool IsUpper(char c) => char.IsUpper(c);
 
 		public bool IsLower(char c) => char.IsLower(c);
+
+		public bool ContainsUpper(string text) => text != null && text.Any(IsUpper);
+
+		public static bool IsHighSurrogate(char c) => char.IsHighSurrogate(c);
 
 		public bool IsTitle(char c) => CharUnicodeInfo.GetUnicodeCategory(c) == UnicodeCategory.TitlecaseLetter;
 
@@ -209,9 +216,9 @@ namespace Paratext.Data
 		/// <summary>
 		/// The words of the text
 		/// </summary>
-		public IEnumerable<string> SplitWords(string text)
+		public IEnumerable<string> SplitWords(string text, bool includeNumbers = true)
 		{
-			return WordAndPuncts(text, true, true).Where(w => w.Word.Length > 0).Select(w => w.Word);
+			return WordAndPuncts(text, true, includeNumbers).Where(w => w.Word.Length > 0).Select(w => w.Word);
 		}
 
 		/// <summary>
