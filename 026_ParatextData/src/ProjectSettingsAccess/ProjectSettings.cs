@@ -7,6 +7,18 @@ using System.Xml.Linq;
 
 namespace Paratext.Data.ProjectSettingsAccess
 {
+	/// <summary>Thrown when a project was written by a newer version of the program than this one reads.</summary>
+	public class UnsupportedProjectVersionException : Exception
+	{
+		public UnsupportedProjectVersionException(string projectName, HexId projectId)
+			: base(string.Format("{0} needs a newer version of the program.", projectName))
+		{
+			ProjectId = projectId;
+		}
+
+		public HexId ProjectId { get; }
+	}
+
 	/// <summary>
 	/// The settings of one project, kept in the file "Settings.xml" in the project folder: a root element
 	/// &lt;ScriptureText&gt; holding one element per setting, named by the setting, with its value as text.
@@ -31,7 +43,7 @@ namespace Paratext.Data.ProjectSettingsAccess
 				return;
 			Load(path);
 			if (throwExceptionOnVersionError && MinParatextDataVersion > ParatextInfo.MaxSupportedParatextDataVersion)
-				throw new InvalidDataException(string.Format("{0} needs a newer version of the program.", scrText.Name));
+				throw new UnsupportedProjectVersionException(scrText.Name, Guid);
 		}
 
 		public ScrText ScrText
@@ -82,15 +94,12 @@ namespace Paratext.Data.ProjectSettingsAccess
 
 		private bool GetBool(Setting key, bool defaultValue)
 		{
-			string value = GetSetting(key, null, true);
-			if (string.IsNullOrEmpty(value))
-				return defaultValue;
-			return value == "T" || value.Equals("true", StringComparison.OrdinalIgnoreCase);
+			return GetFlag(key.ToString(), defaultValue);
 		}
 
 		private void SetBool(Setting key, bool value)
 		{
-			SetSetting(key, value ? "T" : "F");
+			SetFlag(key.ToString(), value);
 		}
 
 		private int GetInt(Setting key, int defaultValue)
@@ -244,22 +253,22 @@ namespace Paratext.Data.ProjectSettingsAccess
 		/// <summary>True once the user has reviewed the reference settings.</summary>
 		public bool ReferenceSettingsHaveBeenReviewed
 		{
-			get { return GetSetting("ReferenceSettingsHaveBeenReviewed", "F") == "T"; }
-			set { SetSetting("ReferenceSettingsHaveBeenReviewed", value ? "T" : "F"); }
+			get { return GetFlag("ReferenceSettingsHaveBeenReviewed", false); }
+			set { SetFlag("ReferenceSettingsHaveBeenReviewed", value); }
 		}
 
 		/// <summary>True when biblical term renderings are matched on word stems.</summary>
 		public bool MatchBasedOnStems
 		{
-			get { return GetSetting("MatchBasedOnStems", "F") == "T"; }
-			set { SetSetting("MatchBasedOnStems", value ? "T" : "F"); }
+			get { return GetFlag("MatchBasedOnStems", false); }
+			set { SetFlag("MatchBasedOnStems", value); }
 		}
 
 		/// <summary>True when the text is written vertically.</summary>
 		public bool Vertical
 		{
-			get { return GetSetting("Vertical", "F") == "T"; }
-			set { SetSetting("Vertical", value ? "T" : "F"); }
+			get { return GetFlag("Vertical", false); }
+			set { SetFlag("Vertical", value); }
 		}
 
 		/// <summary>Name of the project holding this project's notes.</summary>
@@ -299,6 +308,55 @@ namespace Paratext.Data.ProjectSettingsAccess
 				return new Encodings.StringEncoder(codePage);
 			}
 			set { value.InstallInProject(scrText); }
+		}
+
+		/// <summary>True when the project's characters were set from the language's defaults.</summary>
+		public bool AlreadyAppliedDefaultChars
+		{
+			get { return GetFlag("AlreadyAppliedDefaultChars", false); }
+			set { SetFlag("AlreadyAppliedDefaultChars", value); }
+		}
+
+		/// <summary>True once the biblical terms renderings of an older program version were imported.</summary>
+		public bool P6TermsImported
+		{
+			get { return GetFlag("P6TermsImported", false); }
+			set { SetFlag("P6TermsImported", value); }
+		}
+
+		/// <summary>True when the project's text is given by its base project (edited there).</summary>
+		public bool DelegatedText
+		{
+			get { return GetFlag("DelegatedText", false); }
+			set { SetFlag("DelegatedText", value); }
+		}
+
+		public bool IsMarbleResource
+		{
+			get { return TranslationInfo.Type == ProjectType.MarbleResource; }
+		}
+
+		/// <summary>Prefixes (space separated) that words of the language may take.</summary>
+		public string WordPrefixes
+		{
+			get { return GetSetting("WordPrefixes", ""); }
+			set { SetSetting("WordPrefixes", value); }
+		}
+
+		public string WordSuffixes
+		{
+			get { return GetSetting("WordSuffixes", ""); }
+			set { SetSetting("WordSuffixes", value); }
+		}
+
+		public List<string> WordPrefixesList
+		{
+			get { return WordPrefixes.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList(); }
+		}
+
+		public List<string> WordSuffixesList
+		{
+			get { return WordSuffixes.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList(); }
 		}
 
 		#region Language and font
