@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Windows.Forms;
 using Gecko;
 using Gecko.DOM;
@@ -46,7 +45,10 @@ namespace Adaptor.Tests
 		{
 			Load("<html><head></head><body><p id=\"v1\">In the beginning</p><p id=\"v2\">was the Word</p></body></html>");
 
-			_adaptor.DocumentHTML.GetElementByID("v2").InnerText = "was the Light";
+			var range = ((IHTMLBodyElement)_adaptor.HtmlDocument2.GetBody()).createTextRange();
+			range.moveToElementText(_adaptor.DocumentHTML.GetElementByID("v2"));
+			Assert.That(range.text, Is.EqualTo("was the Word"));
+			range.text = "was the Light";
 
 			var document = _adaptor.GetDocument();
 			StringAssert.Contains("<p id=\"v1\">In the beginning</p>", document);

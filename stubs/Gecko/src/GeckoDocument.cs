@@ -32,6 +32,9 @@ namespace Gecko
 
 		public GeckoHtmlElement ActiveElement { get; internal set; }
 
+		/// <summary>"on" when the whole document is editable.</summary>
+		public string DesignMode { get; set; } = "off";
+
 		public string Title
 		{
 			get { return Head?.GetElementsByTagName("title").FirstOrDefault()?.TextContent ?? ""; }

@@ -124,6 +124,20 @@ namespace Gecko
 			}
 		}
 
+		/// <summary>InnerHtml under the name scripts use.</summary>
+		public string innerHTML
+		{
+			get { return InnerHtml; }
+			set { InnerHtml = value; }
+		}
+
+		/// <summary>OuterHtml under the name scripts use.</summary>
+		public string outerHTML
+		{
+			get { return OuterHtml; }
+			set { OuterHtml = value; }
+		}
+
 		public string OuterHtml
 		{
 			get

@@ -8,7 +8,7 @@ using System.Text;
 
 namespace Gecko
 {
-	public enum NodeType : ushort
+	public enum NodeType
 	{
 		Element = 1,
 		Attribute = 2,

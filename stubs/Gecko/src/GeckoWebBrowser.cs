@@ -101,7 +101,7 @@ namespace Gecko
 				{
 					Window.ScriptEngine.Execute(script.TextContent ?? "");
 				}
-				catch (Exception e) when (e is Jint.Runtime.JavaScriptException || e is Acornima.ParseErrorException)
+				catch (Exception e) when (e is Jint.Runtime.JavaScriptException || e is Jint.Parser.ParserException)
 				{
 					System.Diagnostics.Trace.TraceWarning("Script error in page {0}: {1}", Url, e.Message);
 				}
@@ -238,7 +238,10 @@ namespace Gecko
 			public float GetFullZoomAttribute() => m_zoom;
 		}
 
-		/// <summary>The document's editor: tells observers of each edit and keeps the states before edits for undo.</summary>
+		/// <summary>
+		/// The document's editor. The changes made before the program next goes idle make one edit: its observers hear
+		/// of it once, and one undo step returns the document to the state before it.
+		/// </summary>
 		private class StandInEditor : nsIEditor
 		{
 			private readonly GeckoWebBrowser m_browser;
@@ -247,6 +250,7 @@ namespace Gecko
 			private string m_current;
 			private GeckoDocument m_document;
 			private bool m_undoing;
+			private bool m_editOpen;
 
 			public StandInEditor(GeckoWebBrowser browser)
 			{
@@ -263,17 +267,31 @@ namespace Gecko
 			{
 				if (m_document != m_browser.Document)
 				{
+					CloseEdit(null, EventArgs.Empty);
 					m_document = m_browser.Document;
 					m_undo.Clear();
 					m_current = Snapshot();
 					return;
 				}
-				if (m_undoing)
+				if (m_undoing || m_editOpen)
 					return;
-				var now = Snapshot();
-				if (now == m_current)
-					return;
+				m_editOpen = true;
 				m_undo.Push(m_current);
+				Application.Idle += CloseEdit;
+			}
+
+			private void CloseEdit(object sender, EventArgs e)
+			{
+				Application.Idle -= CloseEdit;
+				if (!m_editOpen)
+					return;
+				m_editOpen = false;
+				var now = Snapshot();
+				if (now == m_undo.Peek())
+				{
+					m_undo.Pop();
+					return;
+				}
 				m_current = now;
 				foreach (var observer in m_observers.ToArray())
 					observer.EditAction();
@@ -287,6 +305,7 @@ namespace Gecko
 
 			public void Undo(uint count)
 			{
+				CloseEdit(null, EventArgs.Empty);
 				var body = m_browser.Document?.Body;
 				if (body == null || m_document != m_browser.Document)
 					return;
@@ -332,7 +351,10 @@ namespace Gecko
 		private Jint.Engine m_scriptEngine;
 		private GeckoDocument m_scriptDocument;
 
-		/// <summary>The script engine of the window's current document, made when first needed.</summary>
+		/// <summary>
+		/// The script engine of the window's current document, made when first needed. Scripts reach the DOM objects'
+		/// members under their names with a lower-case first letter (childNodes, cloneContents, ...).
+		/// </summary>
 		internal Jint.Engine ScriptEngine
 		{
 			get
@@ -343,12 +365,12 @@ namespace Gecko
 				if (m_scriptEngine == null || m_scriptDocument != document)
 				{
 					m_scriptDocument = document;
-					m_scriptEngine = new Jint.Engine(options => options.Interop.TypeResolver = new Jint.Runtime.Interop.TypeResolver
-					{
-						MemberNameComparer = StringComparer.OrdinalIgnoreCase
-					});
+					m_scriptEngine = new Jint.Engine();
 					m_scriptEngine.SetValue("window", this);
 					m_scriptEngine.SetValue("document", document);
+					m_scriptEngine.Execute("var Node = { ELEMENT_NODE: 1, TEXT_NODE: 3, COMMENT_NODE: 8, DOCUMENT_NODE: 9, DOCUMENT_FRAGMENT_NODE: 11, " +
+						"DOCUMENT_POSITION_DISCONNECTED: 1, DOCUMENT_POSITION_PRECEDING: 2, DOCUMENT_POSITION_FOLLOWING: 4, " +
+						"DOCUMENT_POSITION_CONTAINS: 8, DOCUMENT_POSITION_CONTAINED_BY: 16 };");
 				}
 				return m_scriptEngine;
 			}

@@ -2,7 +2,6 @@
 // context). Objects of the stand-in DOM are their own interface objects; scripts run in a script interpreter (Jint).
 using System;
 using Gecko.Interop;
-using Jint;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -317,6 +316,7 @@ namespace Gecko
 
 		private Jint.Native.JsValue Safe => Value ?? Jint.Native.JsValue.Undefined;
 
+
 		public bool IsUndefined => Safe.IsUndefined();
 		public bool IsNull => Safe.IsNull();
 		public bool IsObject => Safe.IsObject();
@@ -350,7 +350,7 @@ namespace Gecko
 				result = Evaluate(script, thisObject).ToString();
 				return true;
 			}
-			catch (Exception e) when (e is Jint.Runtime.JavaScriptException || e is Acornima.ParseErrorException || e is InvalidOperationException)
+			catch (Exception e) when (e is Jint.Runtime.JavaScriptException || e is Jint.Parser.ParserException || e is InvalidOperationException)
 			{
 				result = e.Message;
 				return false;
@@ -368,10 +368,10 @@ namespace Gecko
 		{
 			var engine = m_window?.ScriptEngine ?? throw new InvalidOperationException("The window has no document.");
 			if (thisObject == null || thisObject == m_window)
-				return engine.Evaluate(script);
+				return engine.Execute(script).GetCompletionValue();
 			engine.SetValue("__standInThis", thisObject);
 			engine.SetValue("__standInScript", script);
-			return engine.Evaluate("(function () { return eval(__standInScript); }).call(__standInThis)");
+			return engine.Execute("(function () { return eval(__standInScript); }).call(__standInThis)").GetCompletionValue();
 		}
 
 		public void Dispose()
@@ -397,8 +397,8 @@ namespace Gecko
 
 		public static JsVal JS_GetProperty(IntPtr context, IntPtr obj, string name)
 		{
-			var target = GCHandle.FromIntPtr(obj).Target as Jint.Native.Object.ObjectInstance;
-			return new JsVal(target?.Get(name));
+			var target = GCHandle.FromIntPtr(obj).Target as Jint.Native.JsValue;
+			return new JsVal(target != null && target.IsObject() ? target.AsObject().Get(name) : null);
 		}
 	}
 }
