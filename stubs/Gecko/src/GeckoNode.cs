@@ -40,6 +40,9 @@ namespace Gecko
 			m_data = data;
 		}
 
+		/// <summary>The node object for a DOM node the engine handed out: the node itself.</summary>
+		internal static GeckoNode Create(mozIDOMWindowProxy window, nsIDOMNode node) => node as GeckoNode;
+
 		public NodeType NodeType => m_nodeType;
 
 		public virtual string NodeName
