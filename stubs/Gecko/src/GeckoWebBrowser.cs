@@ -1,9 +1,10 @@
 // Stand-in for the Gecko HTML engine: the browser control and its window. It holds the document tree, loads HTML
-// into it, and raises the navigation and DOM events; it draws nothing and runs no script.
+// into it, runs scripts with a script interpreter, and raises the navigation and DOM events; it draws nothing.
 using System;
 using Gecko.Interop;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 using Gecko.Events;
 
@@ -83,9 +84,28 @@ namespace Gecko
 				m_document.Browser = null;
 			m_document = document;
 			Url = uri;
+			RunPageScripts();
 			m_editor.OnEdited();
+			if (IsHandleCreated)
+				Invalidate();
 			Navigated?.Invoke(this, new GeckoNavigatedEventArgs(uri));
 			DocumentCompleted?.Invoke(this, new GeckoDocumentCompletedEventArgs(uri));
+		}
+
+		/// <summary>Runs the page's inline scripts in order; a failing script is reported to the trace, as a console would.</summary>
+		private void RunPageScripts()
+		{
+			foreach (var script in m_document.GetElementsByTagName("script").Where(e => !e.HasAttribute("src")).ToList())
+			{
+				try
+				{
+					Window.ScriptEngine.Execute(script.TextContent ?? "");
+				}
+				catch (Exception e) when (e is Jint.Runtime.JavaScriptException || e is Jint.Parser.ParserException)
+				{
+					System.Diagnostics.Trace.TraceWarning("Script error in page {0}: {1}", Url, e.Message);
+				}
+			}
 		}
 
 		/// <summary>Loads a file address into the document; any other address ends in a navigation error.</summary>
@@ -174,6 +194,17 @@ namespace Gecko
 		internal void OnDocumentModified()
 		{
 			m_editor.OnEdited();
+			if (IsHandleCreated)
+				Invalidate();
+		}
+
+		/// <summary>Times the control has been painted; the page itself draws nothing.</summary>
+		internal ulong PaintCount { get; private set; }
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			PaintCount++;
 		}
 
 		/// <summary>Focus, window and docshell object of the browser: it shows nothing and is never busy.</summary>
@@ -207,7 +238,10 @@ namespace Gecko
 			public float GetFullZoomAttribute() => m_zoom;
 		}
 
-		/// <summary>The document's editor: tells observers of each edit and keeps the states before edits for undo.</summary>
+		/// <summary>
+		/// The document's editor. The changes made before the program next goes idle make one edit: its observers hear
+		/// of it once, and one undo step returns the document to the state before it.
+		/// </summary>
 		private class StandInEditor : nsIEditor
 		{
 			private readonly GeckoWebBrowser m_browser;
@@ -216,6 +250,7 @@ namespace Gecko
 			private string m_current;
 			private GeckoDocument m_document;
 			private bool m_undoing;
+			private bool m_editOpen;
 
 			public StandInEditor(GeckoWebBrowser browser)
 			{
@@ -232,17 +267,31 @@ namespace Gecko
 			{
 				if (m_document != m_browser.Document)
 				{
+					CloseEdit(null, EventArgs.Empty);
 					m_document = m_browser.Document;
 					m_undo.Clear();
 					m_current = Snapshot();
 					return;
 				}
-				if (m_undoing)
+				if (m_undoing || m_editOpen)
 					return;
-				var now = Snapshot();
-				if (now == m_current)
-					return;
+				m_editOpen = true;
 				m_undo.Push(m_current);
+				Application.Idle += CloseEdit;
+			}
+
+			private void CloseEdit(object sender, EventArgs e)
+			{
+				Application.Idle -= CloseEdit;
+				if (!m_editOpen)
+					return;
+				m_editOpen = false;
+				var now = Snapshot();
+				if (now == m_undo.Peek())
+				{
+					m_undo.Pop();
+					return;
+				}
 				m_current = now;
 				foreach (var observer in m_observers.ToArray())
 					observer.EditAction();
@@ -256,6 +305,7 @@ namespace Gecko
 
 			public void Undo(uint count)
 			{
+				CloseEdit(null, EventArgs.Empty);
 				var body = m_browser.Document?.Body;
 				if (body == null || m_document != m_browser.Document)
 					return;
@@ -279,7 +329,7 @@ namespace Gecko
 	}
 
 	/// <summary>The browser's window: its document, selection and scroll position.</summary>
-	public class GeckoWindow : mozIDOMWindowProxy, mozIDOMWindow
+	public class GeckoWindow : mozIDOMWindowProxy, mozIDOMWindow, nsIWebBrowserPrint
 	{
 		private readonly GeckoWebBrowser m_browser;
 		private GeckoSelection m_selection;
@@ -298,6 +348,36 @@ namespace Gecko
 
 		public GeckoDocument Document => m_browser?.Document;
 
+		private Jint.Engine m_scriptEngine;
+		private GeckoDocument m_scriptDocument;
+
+		/// <summary>
+		/// The script engine of the window's current document, made when first needed. Scripts reach the DOM objects'
+		/// members under their names with a lower-case first letter (childNodes, cloneContents, ...).
+		/// </summary>
+		internal Jint.Engine ScriptEngine
+		{
+			get
+			{
+				var document = Document;
+				if (document == null)
+					return null;
+				if (m_scriptEngine == null || m_scriptDocument != document)
+				{
+					m_scriptDocument = document;
+					m_scriptEngine = new Jint.Engine();
+					m_scriptEngine.SetValue("window", this);
+					m_scriptEngine.SetValue("document", document);
+					m_scriptEngine.Execute("var Node = { ELEMENT_NODE: 1, TEXT_NODE: 3, COMMENT_NODE: 8, DOCUMENT_NODE: 9, DOCUMENT_FRAGMENT_NODE: 11, " +
+						"DOCUMENT_POSITION_DISCONNECTED: 1, DOCUMENT_POSITION_PRECEDING: 2, DOCUMENT_POSITION_FOLLOWING: 4, " +
+						"DOCUMENT_POSITION_CONTAINS: 8, DOCUMENT_POSITION_CONTAINED_BY: 16 };");
+				}
+				return m_scriptEngine;
+			}
+		}
+
+		public GeckoSelection GetSelection() => Selection;
+
 		public GeckoSelection Selection => Document == null ? null : (m_selection ?? (m_selection = new GeckoSelection(this)));
 
 		public mozIDOMWindowProxy DomWindow => this;
@@ -314,13 +394,20 @@ namespace Gecko
 
 		public int ScrollY { get; private set; }
 
-		/// <summary>Times the window was painted; nothing is drawn, so it never changes.</summary>
-		public ulong MozPaintCount => 0;
+		/// <summary>Times the window was painted.</summary>
+		public ulong MozPaintCount => m_browser?.PaintCount ?? 0;
 
 		public void ScrollTo(int x, int y)
 		{
 			ScrollX = x;
 			ScrollY = y;
+		}
+
+		/// <summary>Nothing is drawn, so nothing goes to a printer; the listener hears at once that printing stopped.</summary>
+		public void Print(nsIPrintSettings settings, nsIWebProgressListener listener)
+		{
+			const uint STATE_STOP = 0x00000010, STATE_IS_DOCUMENT = 0x00020000;
+			listener?.OnStateChange(null, null, STATE_STOP | STATE_IS_DOCUMENT, 0);
 		}
 
 		public void ScrollBy(int x, int y) => ScrollTo(ScrollX + x, ScrollY + y);
@@ -335,5 +422,30 @@ namespace Gecko
 		public override bool Equals(object obj) => obj is GeckoWindow w && w.m_browser == m_browser;
 
 		public override int GetHashCode() => m_browser?.GetHashCode() ?? 0;
+	}
+}
+
+namespace Gecko
+{
+	/// <summary>Takes pictures of the browser's page. Nothing is drawn, so a picture is blank.</summary>
+	public class ImageCreator
+	{
+		private readonly GeckoWebBrowser m_browser;
+
+		public ImageCreator(GeckoWebBrowser browser)
+		{
+			m_browser = browser;
+		}
+
+		/// <summary>A PNG picture of the given part of the page.</summary>
+		public byte[] CanvasGetPngImage(uint xOffset, uint yOffset, uint width, uint height)
+		{
+			using (var bitmap = new System.Drawing.Bitmap((int)Math.Max(1, width), (int)Math.Max(1, height)))
+			using (var stream = new System.IO.MemoryStream())
+			{
+				bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+				return stream.ToArray();
+			}
+		}
 	}
 }

@@ -1,9 +1,11 @@
 // Stand-in for the Gecko HTML engine: its component layer (XPCOM interfaces, strings, preferences, the script
-// context). Objects of the stand-in DOM are their own interface objects. No script engine is present: script
-// evaluation reports failure and gives undefined.
+// context). Objects of the stand-in DOM are their own interface objects; scripts run in a script interpreter (Jint).
 using System;
 using Gecko.Interop;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Runtime.Remoting.Proxies;
 
 namespace Gecko
 {
@@ -18,6 +20,7 @@ namespace Gecko
 	public interface nsIRequest : nsISupports { }
 	public interface nsIWebProgress : nsISupports { }
 
+	[ComImport, Guid("1c773b30-d1cf-11d2-bd95-00805f8ae3f4"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 	public interface nsIDOMEventTarget : nsISupports
 	{
 		void AddEventListener(nsAString type, nsIDOMEventListener listener, bool useCapture, bool wantsUntrusted, int argc);
@@ -68,6 +71,39 @@ namespace Gecko
 		float GetFullZoomAttribute();
 	}
 
+	[ComImport, Guid("841387c8-72e6-484b-9296-bf6eea80d58a"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+	public interface nsIPrintSettingsService : nsISupports
+	{
+		nsIPrintSettings GetGlobalPrintSettingsAttribute();
+	}
+
+	public interface nsIPrintSettings : nsISupports
+	{
+		void SetPrintBGColorsAttribute(bool value);
+		void SetPrintBGImagesAttribute(bool value);
+		void SetHeaderStrRightAttribute(nsAString value);
+	}
+
+	public interface nsIWebBrowserPrint : nsISupports
+	{
+		void Print(nsIPrintSettings settings, nsIWebProgressListener listener);
+	}
+
+	[ComImport, Guid("47ffb9d7-f6f4-4d83-a0b4-f5e8f58c1ec3"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+	public interface nsITextInputProcessor : nsISupports
+	{
+		bool BeginInputTransaction(mozIDOMWindow window, nsITextInputProcessorCallback callback);
+		bool Keydown(Gecko.Interop.nsIDOMEvent keyEvent, uint keyFlags, int optionalArgc);
+		bool Keyup(Gecko.Interop.nsIDOMEvent keyEvent, uint keyFlags, int optionalArgc);
+	}
+
+	public interface nsITextInputProcessorCallback : nsISupports
+	{
+		bool OnNotify(nsITextInputProcessor aTextInputProcessor, nsITextInputProcessorNotification aNotification);
+	}
+
+	public interface nsITextInputProcessorNotification : nsISupports { }
+
 	public interface nsIMemory : nsISupports
 	{
 		void HeapMinimize(bool immediate);
@@ -92,6 +128,8 @@ namespace Gecko
 		public string Path { get; private set; }
 
 		public void Append(nsAString name) => Path = System.IO.Path.Combine(Path, name.ToString());
+
+		public nsIFile Clone() => new nsIFile(Path);
 	}
 
 	/// <summary>A string handed to the engine.</summary>
@@ -139,12 +177,39 @@ namespace Gecko
 		{
 		}
 
-		/// <summary>The interface of an engine object: the object itself when it has that interface, else null.</summary>
-		public static T QueryInterface<T>(object obj) where T : class => obj as T;
+		/// <summary>The interface of an engine object, or null when it lacks it.</summary>
+		public static T QueryInterface<T>(object obj) where T : class => AsComObject<T>(obj);
 
-		public static T GetService<T>(string contractId) where T : class => Services.TryGetValue(contractId, out var service) ? service as T : null;
+		public static T GetService<T>(string contractId) where T : class => Services.TryGetValue(contractId, out var service) ? AsComObject<T>(service) : null;
 
-		public static T CreateInstance<T>(string contractId) where T : class => null;
+		public static T CreateInstance<T>(string contractId) where T : class
+		{
+			return contractId == "@mozilla.org/text-input-processor;1" ? AsComObject<T>(new StandInTextInputProcessor()) : null;
+		}
+
+		/// <summary>
+		/// Hands out an engine object as the engine does, as a COM object its user may release, for the interfaces the
+		/// engine declares as COM interfaces. Under Mono that is a runtime-callable wrapper around the object's COM
+		/// callable wrapper, so calls still reach the object; elsewhere it is the object itself.
+		/// </summary>
+		private static T AsComObject<T>(object obj) where T : class
+		{
+			if (!(obj is T) || !typeof(T).IsImport)
+				return obj as T;
+			var proxyType = Type.GetType("Mono.Interop.ComInteropProxy");
+			var constructor = proxyType?.GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(IntPtr) }, null);
+			if (constructor == null)
+				return (T)obj;
+			var unknown = Marshal.GetComInterfaceForObject(obj, typeof(T));
+			try
+			{
+				return (T)((RealProxy)constructor.Invoke(new object[] { unknown })).GetTransparentProxy();
+			}
+			finally
+			{
+				Marshal.Release(unknown);
+			}
+		}
 
 		/// <summary>A file or folder as the engine names it.</summary>
 		public static nsIFile NewNativeLocalFile(string path) => new nsIFile(path);
@@ -166,11 +231,36 @@ namespace Gecko
 		private static readonly Dictionary<string, object> Services = new Dictionary<string, object>
 		{
 			{ "@mozilla.org/xpcom/memory-service;1", new StandInMemory() },
+			{ "@mozilla.org/gfx/printsettings-service;1", new StandInPrintSettings() },
 		};
 
 		private class StandInMemory : nsIMemory
 		{
 			public void HeapMinimize(bool immediate) => GC.Collect();
+		}
+
+		private class StandInPrintSettings : nsIPrintSettingsService, nsIPrintSettings
+		{
+			public nsIPrintSettings GetGlobalPrintSettingsAttribute() => this;
+			public void SetPrintBGColorsAttribute(bool value) { }
+			public void SetPrintBGImagesAttribute(bool value) { }
+			public void SetHeaderStrRightAttribute(nsAString value) { }
+		}
+
+		/// <summary>Sends key events into a window; the events come from script, which the stand-in does not run.</summary>
+		private class StandInTextInputProcessor : nsITextInputProcessor
+		{
+			private mozIDOMWindow m_window;
+
+			public bool BeginInputTransaction(mozIDOMWindow window, nsITextInputProcessorCallback callback)
+			{
+				m_window = window;
+				return true;
+			}
+
+			public bool Keydown(nsIDOMEvent keyEvent, uint keyFlags, int optionalArgc) => keyEvent != null && m_window != null;
+
+			public bool Keyup(nsIDOMEvent keyEvent, uint keyFlags, int optionalArgc) => keyEvent != null && m_window != null;
 		}
 	}
 
@@ -214,43 +304,75 @@ namespace Gecko
 		}
 	}
 
-	/// <summary>A script value; with no script engine present it is always undefined.</summary>
+	/// <summary>A script value.</summary>
 	public struct JsVal
 	{
-		public bool IsUndefined => true;
-		public bool IsNull => false;
-		public bool IsObject => false;
-		public bool IsString => false;
-		public int ToInteger() => 0;
-		public object ToObject() => null;
-		public T ToObject<T>() where T : class => null;
-		public override string ToString() => "undefined";
+		internal JsVal(Jint.Native.JsValue value)
+		{
+			Value = value ?? Jint.Native.JsValue.Undefined;
+		}
+
+		internal Jint.Native.JsValue Value { get; }
+
+		private Jint.Native.JsValue Safe => Value ?? Jint.Native.JsValue.Undefined;
+
+
+		public bool IsUndefined => Safe.IsUndefined();
+		public bool IsNull => Safe.IsNull();
+		public bool IsObject => Safe.IsObject();
+		public bool IsString => Safe.IsString();
+		public int ToInteger() => Safe.IsNumber() ? (int)Safe.AsNumber() : 0;
+		public object ToObject() => Safe.IsObject() ? Safe.ToObject() : null;
+		public T ToObject<T>() where T : class => ToObject() as T;
+		public override string ToString() => Safe.ToString();
 	}
 
-	/// <summary>A script context on a window. No script engine is present: evaluation fails.</summary>
+	/// <summary>
+	/// A script context on a window: scripts run in the window's script engine, with document and window defined and
+	/// the DOM objects' members reachable under their script names.
+	/// </summary>
 	public class AutoJSContext : IDisposable
 	{
+		private readonly GeckoWindow m_window;
+
 		public AutoJSContext(GeckoWindow window, bool system = false)
 		{
+			m_window = window;
 		}
 
 		public IntPtr ContextPointer => IntPtr.Zero;
 
+		/// <summary>Runs the script; the result is its value as text, or the error when it fails.</summary>
 		public bool EvaluateScript(string script, object thisObject, out string result)
 		{
-			result = null;
-			return false;
+			try
+			{
+				result = Evaluate(script, thisObject).ToString();
+				return true;
+			}
+			catch (Exception e) when (e is Jint.Runtime.JavaScriptException || e is Jint.Parser.ParserException || e is InvalidOperationException)
+			{
+				result = e.Message;
+				return false;
+			}
 		}
 
-		public bool EvaluateScript(string script, out string result)
+		public bool EvaluateScript(string script, out string result) => EvaluateScript(script, null, out result);
+
+		public JsVal EvaluateScript(string script) => new JsVal(Evaluate(script, null));
+
+		public JsVal EvaluateScript(string script, object window, nsISupports thisObject) => new JsVal(Evaluate(script, thisObject));
+
+		/// <summary>Top-level declarations stay in the window's engine; a script run on another object sees it as this.</summary>
+		private Jint.Native.JsValue Evaluate(string script, object thisObject)
 		{
-			result = null;
-			return false;
+			var engine = m_window?.ScriptEngine ?? throw new InvalidOperationException("The window has no document.");
+			if (thisObject == null || thisObject == m_window)
+				return engine.Execute(script).GetCompletionValue();
+			engine.SetValue("__standInThis", thisObject);
+			engine.SetValue("__standInScript", script);
+			return engine.Execute("(function () { return eval(__standInScript); }).call(__standInThis)").GetCompletionValue();
 		}
-
-		public JsVal EvaluateScript(string script) => new JsVal();
-
-		public JsVal EvaluateScript(string script, object window, nsISupports thisObject) => new JsVal();
 
 		public void Dispose()
 		{
@@ -267,11 +389,20 @@ namespace Gecko
 		{
 		}
 
-		public static IntPtr JS_ValueToObject(IntPtr context, JsVal value) => IntPtr.Zero;
+		/// <summary>A handle to the script object of the value.</summary>
+		public static IntPtr JS_ValueToObject(IntPtr context, JsVal value)
+		{
+			return GCHandle.ToIntPtr(GCHandle.Alloc(value.Value, GCHandleType.Weak));
+		}
 
-		public static JsVal JS_GetProperty(IntPtr context, IntPtr obj, string name) => new JsVal();
+		public static JsVal JS_GetProperty(IntPtr context, IntPtr obj, string name)
+		{
+			var target = GCHandle.FromIntPtr(obj).Target as Jint.Native.JsValue;
+			return new JsVal(target != null && target.IsObject() ? target.AsObject().Get(name) : null);
+		}
 	}
 }
+
 
 namespace Gecko.Interop
 {
