@@ -513,6 +513,33 @@ namespace Paratext.Data.ProjectSettingsAccess
 			get { return ListOf(Setting.ChapterRangeSeparator, "\u2014"); }
 		}
 
+		/// <summary>The separator between references to chapters of one book (the first of <see cref="ChapterSeparatorList"/>)</summary>
+		public string ChapterSequenceSeparator
+		{
+			get { return FirstOf(Setting.ChapterNumberSeparator, ";"); }
+		}
+
+		/// <summary>Which book names the references of cross references (\xt) use</summary>
+		public BookNameSource XtSource
+		{
+			get { return Enum.TryParse(GetSetting("XtSource", ""), out BookNameSource source) ? source : BookNameSource.Abbreviation; }
+			set { SetSetting("XtSource", value.ToString()); }
+		}
+
+		/// <summary>Which book names the references of parallel passages (\r) use</summary>
+		public BookNameSource RSource
+		{
+			get { return Enum.TryParse(GetSetting("RSource", ""), out BookNameSource source) ? source : BookNameSource.ShortName; }
+			set { SetSetting("RSource", value.ToString()); }
+		}
+
+		/// <summary>Each segment of a list of references ends with the final punctuation (not only the last)</summary>
+		public bool SegmentsMustHaveFinalPunctuation
+		{
+			get { return GetFlag("SegmentsMustHaveFinalPunctuation", false); }
+			set { SetFlag("SegmentsMustHaveFinalPunctuation", value); }
+		}
+
 		public List<string> ChapterSeparatorList
 		{
 			get { return ListOf(Setting.ChapterNumberSeparator, ";"); }

@@ -8,13 +8,16 @@ using SIL.Scripture;
 namespace Paratext.Data.ProjectSettingsAccess
 {
 	/// <summary>
-	/// Which of a book's names: its abbreviation (\toc3), short name (\toc2) or long name (\toc1)
+	/// Which of a book's names: its abbreviation (\toc3), short name (\toc2) or long name (\toc1). Callers name some
+	/// kinds in two ways; the names of one kind share its value.
 	/// </summary>
 	public enum BookNameSource
 	{
 		Abbreviation,
 		ShortName,
-		LongName
+		SHORT = ShortName,
+		LongName,
+		LONG = LongName
 	}
 }
 

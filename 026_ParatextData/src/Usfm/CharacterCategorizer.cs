@@ -164,6 +164,14 @@ namespace Paratext.Data
 
 		public bool IsTitle(UCodepoint c) => UCodepoint.GetUnicodeCategory(c) == UnicodeCategory.TitlecaseLetter;
 
+		public bool IsDiacritic(UCodepoint c) => IsMark(c);
+
+		public bool IsWordMedialPunctuation(UCodepoint c) => c.CharLength == 1 && IsWordMedialPunctuation((char)c.Value);
+
+		/// <summary>A character that is a word by itself (Chinese and Japanese script; the CJK extensions beyond the basic plane)</summary>
+		public static bool IsSingleCharacterWord(UCodepoint c) =>
+			c.CharLength == 1 ? IsSingleCharacterWord((char)c.Value) : c.Value >= 0x20000 && c.Value <= 0x3134F;
+
 		public UString ToLower(UString text) => text == null ? null : new UString(ToLower(text.ToString()));
 
 		private static bool IsMark(UCodepoint c)
