@@ -9,10 +9,8 @@ using NetLoc;
 using Paratext.Data;
 using Paratext.Data.Checking;
 using Paratext.Data.ProjectSettingsAccess;
-using Paratext.Data.Quotations;
 using SIL.Extensions;
 using SIL.Scripture;
-using SIL.Scripture.Native;
 using UnicodeHelper;
 
 namespace Paratext.Checks

@@ -184,6 +184,17 @@ namespace Paratext.Checks
         }
 
         /// <summary>
+        /// Marks an item valid (and no longer invalid), saving the inventory when it changes
+        /// </summary>
+        protected void InsertValidToken(string item)
+        {
+            bool changed = invalidItemsHashSet.Remove(item);
+            changed |= validItemsHashSet.Add(item);
+            if (changed)
+                Save();
+        }
+
+        /// <summary>
         /// Save the inventory data to the project settings
         /// </summary>
         public void Save()

@@ -205,7 +205,7 @@ namespace PtxUtils
 		}
 
 		/// <summary>Removes characters matching isTrimmable from the end.</summary>
-		public static string TrimEnd(string str, Func<char, bool> isTrimmable)
+		public static string TrimEnd(this string str, Func<char, bool> isTrimmable)
 		{
 			int end = str.Length;
 			while (end > 0 && isTrimmable(str[end - 1]))

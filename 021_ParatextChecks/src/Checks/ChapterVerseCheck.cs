@@ -3,6 +3,7 @@ using Paratext.Data;
 using Paratext.Data.Checking;
 using Paratext.Data.Find;
 using Paratext.Data.Languages;
+using ProjectSettingsAccess = Paratext.Data.ProjectSettingsAccess;
 using PtxUtils;
 using SIL.Scripture;
 using System;

@@ -104,18 +104,18 @@ namespace Paratext.Data.ProjectSettingsAccess
 		#endregion
 
 		#region Characters and punctuation
-		/// <summary>The valid and invalid characters of the project are its own (not taken from its language)</summary>
-		public bool CharacterCheckSetSeparately
+		/// <summary>The valid and invalid characters of the project are its own (not taken from its language); null when not chosen</summary>
+		public bool? CharacterCheckSetSeparately
 		{
-			get { return GetFlag("CharacterCheckSetSeparately", false); }
-			set { SetFlag("CharacterCheckSetSeparately", value); }
+			get { return GetOptionalFlag("CharacterCheckSetSeparately"); }
+			set { SetOptionalFlag("CharacterCheckSetSeparately", value); }
 		}
 
-		/// <summary>The valid and invalid punctuation of the project are its own (not taken from its language)</summary>
-		public bool PunctuationCheckSetSeparately
+		/// <summary>The valid and invalid punctuation of the project are its own (not taken from its language); null when not chosen</summary>
+		public bool? PunctuationCheckSetSeparately
 		{
-			get { return GetFlag("PunctuationCheckSetSeparately", false); }
-			set { SetFlag("PunctuationCheckSetSeparately", value); }
+			get { return GetOptionalFlag("PunctuationCheckSetSeparately"); }
+			set { SetOptionalFlag("PunctuationCheckSetSeparately", value); }
 		}
 
 		/// <summary>The punctuation check shows the spaces between adjacent quotation marks</summary>
@@ -123,6 +123,17 @@ namespace Paratext.Data.ProjectSettingsAccess
 		{
 			get { return GetFlag("PunctuationShowWhitespaceBetweenQuotes", false); }
 			set { SetFlag("PunctuationShowWhitespaceBetweenQuotes", value); }
+		}
+
+		private bool? GetOptionalFlag(string key)
+		{
+			string value = GetSetting(key, null, true);
+			return value == null ? (bool?)null : value == "T" || value.Equals("true", StringComparison.OrdinalIgnoreCase);
+		}
+
+		private void SetOptionalFlag(string key, bool? value)
+		{
+			SetSetting(key, value == null ? null : value.Value ? "T" : "F");
 		}
 		#endregion
 	}
