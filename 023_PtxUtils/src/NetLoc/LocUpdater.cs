@@ -15,6 +15,25 @@ namespace NetLoc
 		bool Update(Localizer localizer);
 	}
 
+	/// <summary>An updater that runs an action (e.g. filling static strings) each time the language changes.</summary>
+	public sealed class SimpleLocUpdater : LocUpdater
+	{
+		private readonly Action<Localizer> update;
+
+		public SimpleLocUpdater(Action<Localizer> update)
+		{
+			this.update = update;
+		}
+
+		public LocKey LocKey => null;
+
+		public bool Update(Localizer localizer)
+		{
+			update(localizer);
+			return true;
+		}
+	}
+
 	/// <summary>Action that localizes an object of type T.</summary>
 	public delegate void LocUpdateActionDelegate<in T>(T obj, Localizer localizer);
 
