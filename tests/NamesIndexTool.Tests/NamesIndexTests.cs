@@ -1,0 +1,70 @@
+using System.IO;
+using System.Linq;
+using NamesIndexTool.Data;
+using NUnit.Framework;
+using Paratext.Data;
+
+namespace NamesIndexTool.Tests
+{
+	[TestFixture]
+	public class NamesIndexTests
+	{
+		private string folder;
+
+		[SetUp]
+		public void SetUp()
+		{
+			folder = Path.Combine(Path.GetTempPath(), "NamesIndexTests" + System.Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+		}
+
+		[TearDown]
+		public void TearDown()
+		{
+			Directory.Delete(folder, true);
+		}
+
+		private static NamesIndex MakeIndex()
+		{
+			return new NamesIndex { TextName = "ABC", Canon = new CustomCanon(new[] { "EXO", "MAT" }) };
+		}
+
+		[Test]
+		public void ImportLst_GroupsVersesByNameAndDropsBooksOutsideTheCanon()
+		{
+			File.WriteAllLines(Path.Combine(folder, "NAMES.LST"), new[]
+			{
+				"1 Aaron##02004014",
+				"1 Aaron##40001003",
+				"1 Abel##01004002",
+			});
+			File.WriteAllLines(Path.Combine(folder, "NAMES.DES"), new[] { "1 Aaron**brother of Moses" });
+			NamesIndex ni = MakeIndex();
+
+			new LSTFileImporter(ni).ImportDirectory(folder);
+
+			NIEntry aaron = ni.Entries.Single();
+			Assert.That(aaron.Name, Is.EqualTo("Aaron"));
+			Assert.That(aaron.Verses, Is.EqualTo(new[] { "002004014", "040001003" }));
+			Assert.That(aaron.Description, Is.EqualTo("brother of Moses"));
+		}
+
+		[Test]
+		public void SaveAndLoad_KeepsEntries()
+		{
+			NamesIndex ni = MakeIndex();
+			var entry = new NIEntry { Id = ni.CreateTopicId(), Name = "Aaron", Category = "person" };
+			entry.Verses.Add("002004014");
+			ni.AddEntry(entry);
+			string path = Path.Combine(folder, "test.nix");
+
+			NamesIndex.Save(ni, path);
+			NamesIndex loaded = NamesIndex.Load(path);
+
+			Assert.That(loaded.Entries.Single().Name, Is.EqualTo("Aaron"));
+			Assert.That(loaded.Entries.Single().Verses, Is.EqualTo(new[] { "002004014" }));
+			Assert.That(loaded.Canon.Books, Is.EqualTo(new[] { "EXO", "MAT" }));
+			Assert.That(loaded.CreateTopicId(), Is.EqualTo(1));
+		}
+	}
+}
