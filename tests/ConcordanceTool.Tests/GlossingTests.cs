@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Linq;
+using CBUtilities;
+using ConcordanceTool.Data;
+using NUnit.Framework;
+using Paratext.Data;
+
+namespace ConcordanceTool.Tests
+{
+	/// <summary>
+	/// Jobs that read project texts: a model and a project in a temporary projects folder.
+	/// </summary>
+	[TestFixture]
+	public class GlossingTests
+	{
+		private string projectsFolder;
+
+		[SetUp]
+		public void SetUp()
+		{
+			projectsFolder = Path.Combine(Path.GetTempPath(), "ConcordanceToolTests-" + Guid.NewGuid().ToString("N"));
+			WriteProject("MDL", "0a0a", "en", "\\id MAT\n\\c 1\n\\p\n\\v 1 The love of God.\n\\v 2 God is good.\n\\v 3 Love your friend.\n\\v 4 The good man.\n");
+			WriteProject("PRJ", "0b0b", "xx", "\\id MAT\n\\c 1\n\\p\n\\v 1 Ka amor na Dios.\n\\v 2 Dios bueno.\n\\v 3 Amor ka amigo.\n\\v 4 Ka hombre bueno.\n");
+			ScrTextCollection.Initialize(projectsFolder, false);
+		}
+
+		[TearDown]
+		public void TearDown()
+		{
+			Directory.Delete(projectsFolder, true);
+		}
+
+		private void WriteProject(string name, string guid, string language, string matthew)
+		{
+			string folder = Path.Combine(projectsFolder, name);
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"), "<ScriptureText><Name>" + name + "</Name><Guid>" + guid +
+				"</Guid><LanguageID>" + language + "</LanguageID><FileNamePostPart>" + name + ".SFM</FileNamePostPart></ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, "41MAT" + name + ".SFM"), matthew);
+		}
+
+		/// <summary>Adds a topic with entries given as "BBBCCCVVV:start"; the selection is the title's length.</summary>
+		private static ConcTopic AddTopic(Concordance conc, string title, params string[] entries)
+		{
+			var topic = new ConcTopic { Id = conc.CreateTopicId(), Title = title };
+			foreach (string entry in entries)
+				topic.Entries.Add(new ConcEntry { VerseRef = entry.Substring(0, 9), SelStart = int.Parse(entry.Substring(10)), SelLen = title.Length });
+			conc.AddTopic(topic);
+			return topic;
+		}
+
+		[Test]
+		public void TextSource_ReadsVersesAndWords()
+		{
+			var source = new TextSource(ScrTextCollection.Get("PRJ"));
+
+			Assert.That(source.GetVerse("040001003"), Is.EqualTo("Amor ka amigo."));
+			Assert.That(source.GetVerse("040001009"), Is.Null);
+			Assert.That(source.GetWordRanges("040001003").Select(r => r.First), Is.EqualTo(new[] { 0, 5, 8 }));
+			Assert.That(source.GetGeneralizedForm("040001003", 0, 7), Is.EqualTo("amor ka"));
+			Assert.That(source.GetVerseRefsContaining(new SIL.Scripture.BookSet("MAT"), "BUENO", IndexDataCulture),
+				Is.EqualTo(new[] { "040001002", "040001004" }));
+		}
+
+		private static System.Globalization.CultureInfo IndexDataCulture => CBUtilities.Data.IndexData.CultureInfo;
+
+		[Test]
+		[Ignore("Waits for ScrParser.GetVerseText (026) to give a verse's text without its \\v marker: the glosser compares it with the plain verse text")]
+		public void GlossModel_BuildsProjectConcordance()
+		{
+			var mdl = new Concordance { TextName = "MDL", TextId = HexId.FromStr("0a0a") };
+			AddTopic(mdl, "love", "040001001:4", "040001003:0");
+			AddTopic(mdl, "good", "040001002:7", "040001004:4");
+
+			Concordance conc = ConcordanceUtilities.CreateConcordance(HexId.FromStr("0b0b"), "PRJ",
+				new CustomCanon(new[] { "MAT" }), mdl, 1, true);
+
+			Assert.That(conc.TextName, Is.EqualTo("PRJ"));
+			Assert.That(conc.ModelTextName, Is.EqualTo("MDL"));
+			var verses = conc.Topics.SelectMany(t => t.Entries).Select(e => e.VerseRef).OrderBy(v => v);
+			Assert.That(verses, Is.EqualTo(new[] { "040001001", "040001002", "040001003", "040001004" }));
+			ConcEntry entry = conc.Topics.SelectMany(t => t.Entries).First(e => e.VerseRef == "040001003");
+			Assert.That(entry.SelLen, Is.GreaterThan(0));
+			Assert.That(entry.SelText, Is.EqualTo("Amor ka amigo.".Substring(entry.SelStart, entry.SelLen)));
+		}
+
+		[Test]
+		public void ImportLst_PlacesTopicsOnTheirWords()
+		{
+			string lstFolder = Path.Combine(projectsFolder, "lst");
+			Directory.CreateDirectory(lstFolder);
+			File.WriteAllLines(Path.Combine(lstFolder, "CONC.LST"), new[] { "1 amor##40001001$$amor", "1 amor##40001003$$Amor" });
+			File.WriteAllLines(Path.Combine(lstFolder, "CONC.DES"), new[] { "1 amor**love" });
+			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
+
+			new LSTFileImporter(conc, new TextSource(ScrTextCollection.Get("PRJ"))).ImportDirectory(lstFolder);
+
+			ConcTopic topic = conc.Topics.Single();
+			Assert.That(topic.Description, Is.EqualTo("love"));
+			Assert.That(topic.GeneralizedForm, Is.EqualTo("amor"));
+			Assert.That(topic.Entries.Select(e => e.VerseRef + ":" + e.SelStart + ":" + e.SelText),
+				Is.EqualTo(new[] { "040001001:3:amor", "040001003:0:Amor" }));
+		}
+	}
+}
