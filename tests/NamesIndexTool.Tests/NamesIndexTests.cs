@@ -66,5 +66,40 @@ namespace NamesIndexTool.Tests
 			Assert.That(loaded.Canon.Books, Is.EqualTo(new[] { "EXO", "MAT" }));
 			Assert.That(loaded.CreateTopicId(), Is.EqualTo(1));
 		}
+	
+
+		[Test]
+		public void MainForm_OpenMergeAndUndoRedo()
+		{
+			NamesIndex ni = MakeIndex();
+			var aaron = new NIEntry { Id = ni.CreateTopicId(), Name = "Aaron", AlwaysShow = true };
+			ni.AddEntry(aaron);
+			string path = Path.Combine(folder, "a.nix");
+			NamesIndex.Save(ni, path);
+			NamesIndex other = MakeIndex();
+			var abel = new NIEntry { Id = other.CreateTopicId(), Name = "Abel", AlwaysShow = true };
+			var cain = new NIEntry { Id = other.CreateTopicId(), Name = "Cain", AlwaysShow = true };
+			cain.See.Add(abel.Id);
+			other.AddEntry(abel);
+			other.AddEntry(cain);
+			string otherPath = Path.Combine(folder, "b.nix");
+			NamesIndex.Save(other, otherPath);
+
+			using (var form = new MainForm(path))
+			{
+				form.MergeFile(otherPath);
+				NamesIndex merged = form.NamesIndex;
+				Assert.That(merged.Entries.Select(e => e.Name), Is.EqualTo(new[] { "Aaron", "Abel", "Cain" }));
+				NIEntry mergedAbel = merged.Entries.Single(e => e.Name == "Abel");
+				Assert.That(merged.Entries.Single(e => e.Name == "Cain").See, Is.EqualTo(new[] { mergedAbel.Id }));
+
+				form.ActionManager.DoAction(new DeleteEntryAction(merged, mergedAbel), form, "Delete name");
+				Assert.That(merged.Entries.Select(e => e.Name), Is.EqualTo(new[] { "Aaron", "Cain" }));
+				form.ActionManager.Undo();
+				Assert.That(merged.Entries.Select(e => e.Name), Does.Contain("Abel"));
+				form.ActionManager.Redo();
+				Assert.That(merged.Entries.Select(e => e.Name), Does.Not.Contain("Abel"));
+			}
+		}
 	}
 }
