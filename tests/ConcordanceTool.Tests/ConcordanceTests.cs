@@ -44,20 +44,35 @@ namespace ConcordanceTool.Tests
 		}
 
 		[Test]
-		public void UndoRedo_OfAddedTopic()
+		public void MainForm_OpenUndoRedoAndSave()
 		{
-			Concordance conc = MakeConcordance();
-			var actions = new ActionManager();
-			var topic = new ConcTopic { Id = conc.CreateTopicId(), Title = "peace" };
+			string path = Path.GetTempFileName();
+			string savedPath = path + ".cnc";
+			try
+			{
+				Concordance.Save(MakeConcordance(), path);
+				using (var form = new MainForm(path))
+				{
+					Concordance conc = form.Concordance;
+					var topic = new ConcTopic { Id = conc.CreateTopicId(), Title = "peace" };
 
-			actions.DoAction(new AddTopicAction(conc, topic), null, "Add heading");
-			Assert.That(conc.Topics.Length, Is.EqualTo(2));
-			actions.Undo();
-			Assert.That(conc.Topics.Length, Is.EqualTo(1));
-			Assert.That(actions.RedoDescription, Is.EqualTo("Add heading"));
-			actions.Redo();
-			Assert.That(conc.Topics.Select(t => t.Title), Is.EqualTo(new[] { "love", "peace" }));
-			Assert.That(actions.CanRedo, Is.False);
+					form.PerformAction(new AddTopicAction(conc, topic), "Add heading");
+					Assert.That(conc.Topics.Length, Is.EqualTo(2));
+					form.ActionManager.Undo();
+					Assert.That(conc.Topics.Length, Is.EqualTo(1));
+					Assert.That(form.ActionManager.RedoDescription, Is.EqualTo("Add heading"));
+					form.ActionManager.Redo();
+					Assert.That(form.ActionManager.CanRedo, Is.False);
+
+					form.SaveFile(savedPath);
+				}
+				Assert.That(Concordance.Load(savedPath).Topics.Select(t => t.Title), Is.EqualTo(new[] { "love", "peace" }));
+			}
+			finally
+			{
+				File.Delete(path);
+				File.Delete(savedPath);
+			}
 		}
 
 		[Test]
