@@ -258,6 +258,29 @@ namespace PtxUtils
 			return Regex.Replace(str, @"\s+", " ");
 		}
 
+		/// <summary>Turns every run of white space into one space, keeping a leading or trailing one.</summary>
+		public static string NormalizeSpacesWithoutTrim(this string str)
+		{
+			return str == null ? null : NormalizeWhitespace(str);
+		}
+
+		/// <summary>As <see cref="NormalizeSpacesWithoutTrim"/>, in one pass without a regular expression.</summary>
+		public static string FastNormalizeSpacesWithoutTrim(this string str)
+		{
+			if (str == null)
+				return null;
+			var result = new StringBuilder(str.Length);
+			bool inSpace = false;
+			foreach (char c in str)
+			{
+				bool isSpace = char.IsWhiteSpace(c);
+				if (!isSpace || !inSpace)
+					result.Append(isSpace ? ' ' : c);
+				inSpace = isSpace;
+			}
+			return result.ToString();
+		}
+
 		public static string RemoveDirectionMarkers(this string str)
 		{
 			if (str == null || str.IndexOfAny(directionMarks) < 0)
