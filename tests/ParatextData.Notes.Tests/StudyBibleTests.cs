@@ -1,0 +1,66 @@
+using System.IO;
+using NUnit.Framework;
+using Paratext.Data;
+using Paratext.Data.StudyBible;
+using SIL.Scripture;
+
+namespace ParatextData.Notes.Tests
+{
+	[TestFixture]
+	public class StudyBibleTests : TestProjectBase
+	{
+		private ScrText additionsText;
+
+		[SetUp]
+		public void CreateAdditionsProject()
+		{
+			string folder = Path.Combine(projectsFolder, "SBA");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"), "<ScriptureText><Name>SBA</Name><Guid>00cd</Guid>" +
+				"<FileNamePostPart>SBA.SFM</FileNamePostPart><TranslationInfo>StudyBibleAdditions:ABC:00ab</TranslationInfo></ScriptureText>");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			additionsText = ScrTextCollection.Get("SBA");
+		}
+
+		private static UsfmModify Addition(ModificationType type, AttachmentType attachment, string selected, string usfm)
+		{
+			var modify = new UsfmModify { Type = type };
+			modify.Attachment.Type = attachment;
+			modify.Attachment.VerseRefStr = "MAT 1:1";
+			modify.Attachment.SelectedText = selected;
+			modify.SetUsfmContent(usfm, null, 40, false);
+			return modify;
+		}
+
+		[Test]
+		public void AdditionSavedAndAppliedToItsVerse()
+		{
+			additionsText.StudyBibleOperations.AddAddition(
+				Addition(ModificationType.AddUsfm, AttachmentType.Word, "One", @"\ef - \fr 1:1 \ft A note.\ef*"));
+			additionsText.StudyBibleOperations.AddAddition(
+				Addition(ModificationType.AddSidebar, AttachmentType.VerseEnd, null, @"\esb \p Aside. \esbe"));
+			additionsText.StudyBibleOperations.Save(-1, true);
+			additionsText.StudyBibleOperations.Reload();
+
+			var modifier = new UsfmModifier(additionsText, additionsText.StudyBibleOperations.GetAdditionsForBook(40))
+				{ AddUsfm = true, AddSidebar = true };
+			string merged = modifier.Apply(scrText.GetText(40), 40, false);
+
+			Assert.That(merged, Is.EqualTo("\\id MAT\n\\c 1\n\\v 1 One\\ef - \\fr 1:1 \\ft A note.\\ef*\n\\esb \\p Aside. \\esbe\n"));
+			Assert.That(new MergedStudyBible(additionsText).GetText(new VerseRef("MAT 1:1"), true), Is.EqualTo(merged));
+		}
+
+		[Test]
+		public void AdditionWhoseWordIsGoneIsDisconnected()
+		{
+			UsfmModify modify = Addition(ModificationType.AddUsfm, AttachmentType.Word, "Two", @"\ef - \ft A note.\ef*");
+			additionsText.StudyBibleOperations.AddAddition(modify);
+
+			Assert.That(additionsText.StudyBibleOperations.IsConnected(modify), Is.False);
+			var modifier = new UsfmModifier(additionsText, new[] { modify }) { AddUsfm = true };
+			Assert.That(modifier.Apply(scrText.GetText(40), 40, false), Is.EqualTo("\\id MAT\n\\c 1\n\\v 1 One\n"));
+			modifier.ApplyDisconnectedItems = true;
+			Assert.That(modifier.Apply(scrText.GetText(40), 40, false), Is.EqualTo("\\id MAT\n\\c 1\n\\v 1 One\\ef - \\ft A note.\\ef*\n"));
+		}
+	}
+}
