@@ -3,6 +3,8 @@ using System.Globalization;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
+using Paratext.Data.Plugins;
+using Paratext.Data.StudyBible;
 using PtxUtils;
 using SIL.Scripture;
 
@@ -57,6 +59,10 @@ namespace Paratext.Data.ProjectComments
 		public bool HideInTextWindow { get; set; }
 		public string Shared { get; set; }
 		public bool Deleted { get; set; }
+		/// <summary>Extra heading of a note on a biblical term.</summary>
+		public TermNoteHeadingInfo ExtraHeadingInfo { get; set; }
+		/// <summary>The study Bible addition the conflict note offers to accept.</summary>
+		public UsfmModify AcceptedUsfmModify { get; set; }
 		/// <summary>Body of the comment: p elements holding text and bold/italic/language elements.</summary>
 		public XmlElement Contents { get; set; }
 
@@ -154,6 +160,9 @@ namespace Paratext.Data.ProjectComments
 			AddElement(elem, "Shared", Shared);
 			if (Deleted)
 				elem.Add(new XElement("Deleted", true));
+			AddElement(elem, "ExtraHeadingInfo", ExtraHeadingInfo?.Text);
+			if (AcceptedUsfmModify != null)
+				elem.Add(new XElement("AcceptedChangeXml", AcceptedUsfmModify.ToXml()));
 			elem.Add(XElement.Parse(Contents.OuterXml));
 			return elem;
 		}
@@ -189,6 +198,12 @@ namespace Paratext.Data.ProjectComments
 				Shared = (string)elem.Element("Shared"),
 				Deleted = (bool?)elem.Element("Deleted") ?? false
 			};
+			string heading = (string)elem.Element("ExtraHeadingInfo");
+			if (heading != null)
+				comment.ExtraHeadingInfo = new TermNoteHeadingInfo(heading);
+			XElement accepted = elem.Element("AcceptedChangeXml")?.Element("Addition");
+			if (accepted != null)
+				comment.AcceptedUsfmModify = UsfmModify.FromXml(accepted);
 			NoteConflictType conflict;
 			if (Enum.TryParse((string)elem.Element("ConflictType") ?? "", out conflict))
 				comment.ConflictType = conflict;

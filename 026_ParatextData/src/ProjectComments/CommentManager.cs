@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Paratext.Data.Plugins;
+using Paratext.Data.Terms;
 using PtxUtils;
 
 namespace Paratext.Data.ProjectComments
@@ -255,6 +257,22 @@ namespace Paratext.Data.ProjectComments
 			CommentTag tagToApply = null, string biblicalTermId = null, bool hideNoteInText = false)
 		{
 			return CreateThread(textScrText, selection, status, ScrText.User.Name, tagToApply, biblicalTermId, hideNoteInText);
+		}
+
+		/// <summary>A new thread (not yet in the manager) by the project's user; extraHeadingInfo is kept with its first
+		/// comment for the heading of a note on a biblical term.</summary>
+		public CommentThread CreateThread(ScrText textScrText, ScriptureSelection selection, Enum<NoteStatus> status,
+			CommentTag tagToApply, TermNoteHeadingInfo extraHeadingInfo, string biblicalTermId, bool hideNoteInText)
+		{
+			CommentThread thread = CreateThread(textScrText, selection, status, tagToApply, biblicalTermId, hideNoteInText);
+			thread.Comments[0].ExtraHeadingInfo = extraHeadingInfo;
+			return thread;
+		}
+
+		/// <summary>A new note (not yet in the manager) on a biblical term, attached to no verse.</summary>
+		public CommentThread CreateBiblicalTermNote(Term term)
+		{
+			return CreateThread(ScrText, new ScriptureSelection(), NoteStatus.Todo, null, term.Id);
 		}
 
 		/// <summary>A new thread (not yet in the manager) with a first comment by the user attached to the selection.</summary>

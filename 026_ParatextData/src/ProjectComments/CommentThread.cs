@@ -122,6 +122,18 @@ namespace Paratext.Data.ProjectComments
 			return last == null || last.User == reader ? TagReadStatus.Read : TagReadStatus.Unread;
 		}
 
+		/// <summary>True for a note of a global anthropology notes project.</summary>
+		public bool IsGlobalAnthroNote => ScrText.Settings.TranslationInfo.Type == ProjectType.GlobalAnthropologyNotes;
+
+		/// <summary>The places the comments of the note are attached to, one per verse, the first comment's first
+		/// (deleted comments only with includeDeleted).</summary>
+		public IEnumerable<ScriptureSelection> AllReferencedScriptureSelections(bool includeDeleted)
+		{
+			return (includeDeleted ? comments : ActiveComments)
+				.Select(c => new ScriptureSelection(c.VerseRef, c.SelectedText, c.StartPosition, c.ContextBefore, c.ContextAfter))
+				.GroupBy(s => s.VerseRef.BBBCCCVVV).Select(g => g.First());
+		}
+
 		/// <summary>Verses the note refers to: the verse it is attached to.</summary>
 		public IEnumerable<VerseRef> AllReferencedVerses()
 		{
