@@ -151,8 +151,10 @@ namespace Paratext.Data.StudyBible
 				}
 				case AttachmentType.Paragraph:
 				{
+					string marker = attachment.UsfmMarker;
+					StudyBibleUtils.GetMarkers(ref marker);
 					Match para = paragraphStart.Matches(verse).Cast<Match>()
-						.Where(m => m.Groups[1].Value == attachment.UsfmMarker).ElementAtOrDefault((int)attachment.DuplicatesIndex);
+						.Where(m => marker == null || m.Groups[1].Value == marker).ElementAtOrDefault((int)attachment.DuplicatesIndex);
 					if (para == null)
 						return null;
 					int start = verseStart + para.Index + (verse[para.Index] == '\n' ? 1 : 0);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml.Linq;
 using SIL.Scripture;
 
@@ -51,8 +52,45 @@ namespace Paratext.Data.StudyBible
 		public string BeforeContext { get; set; }
 		public string AfterContext { get; set; }
 		public bool? PlaceCallerBeforeSelection { get; set; }
-		public uint DuplicatesIndex { get; set; }
-		public uint DuplicatesTotal { get; set; } = 1;
+		/// <summary>For an attachment to several markers (UsfmMarker "p q1"), the index of each among the equal ones
+		/// (space-separated); otherwise one number.</summary>
+		public string DuplicatesIndexs { get; set; } = "0";
+		/// <summary>How many equal places each marker has (space-separated, like DuplicatesIndexs).</summary>
+		public string DuplicatesTotals { get; set; } = "1";
+
+		public bool MultipleMarkerAttachment
+		{
+			get { return UsfmMarker != null && UsfmMarker.Trim().Contains(" "); }
+		}
+
+		/// <summary>Which of the equal places (of the first marker) the attachment is.</summary>
+		public uint DuplicatesIndex
+		{
+			get { return First(DuplicatesIndexs); }
+			set { DuplicatesIndexs = ReplaceFirst(DuplicatesIndexs, value); }
+		}
+
+		public uint DuplicatesTotal
+		{
+			get { return First(DuplicatesTotals); }
+			set { DuplicatesTotals = ReplaceFirst(DuplicatesTotals, value); }
+		}
+
+		private static string[] Numbers(string list)
+		{
+			return (list ?? "").Split(new char[0], StringSplitOptions.RemoveEmptyEntries);
+		}
+
+		private static uint First(string list)
+		{
+			uint value;
+			return uint.TryParse(Numbers(list).FirstOrDefault(), out value) ? value : 0;
+		}
+
+		private static string ReplaceFirst(string list, uint value)
+		{
+			return string.Join(" ", new[] { value.ToString() }.Concat(Numbers(list).Skip(1)));
+		}
 		public int InsertPosition { get; set; }
 		public int StartPosition { get; set; }
 		public string VerseUsfmAtCreation { get; set; }
@@ -89,8 +127,8 @@ namespace Paratext.Data.StudyBible
 				new XAttribute("VerseRef", VerseRefStr ?? ""),
 				Attr("Marker", UsfmMarker), Attr("Selected", SelectedText), Attr("Before", BeforeContext), Attr("After", AfterContext),
 				PlaceCallerBeforeSelection.HasValue ? new XAttribute("CallerBefore", PlaceCallerBeforeSelection.Value) : null,
-				new XAttribute("DuplicatesIndex", DuplicatesIndex),
-				new XAttribute("DuplicatesTotal", DuplicatesTotal),
+				new XAttribute("DuplicatesIndex", DuplicatesIndexs ?? "0"),
+				new XAttribute("DuplicatesTotal", DuplicatesTotals ?? "1"),
 				new XAttribute("InsertPosition", InsertPosition),
 				new XAttribute("StartPosition", StartPosition),
 				VerseUsfmAtCreation == null ? null : new XElement("VerseUsfm", VerseUsfmAtCreation));
@@ -108,8 +146,8 @@ namespace Paratext.Data.StudyBible
 				BeforeContext = (string)element.Attribute("Before"),
 				AfterContext = (string)element.Attribute("After"),
 				PlaceCallerBeforeSelection = callerBefore == null ? (bool?)null : bool.Parse(callerBefore),
-				DuplicatesIndex = (uint?)element.Attribute("DuplicatesIndex") ?? 0,
-				DuplicatesTotal = (uint?)element.Attribute("DuplicatesTotal") ?? 1,
+				DuplicatesIndexs = (string)element.Attribute("DuplicatesIndex") ?? "0",
+				DuplicatesTotals = (string)element.Attribute("DuplicatesTotal") ?? "1",
 				InsertPosition = (int?)element.Attribute("InsertPosition") ?? 0,
 				StartPosition = (int?)element.Attribute("StartPosition") ?? 0,
 				VerseUsfmAtCreation = (string)element.Element("VerseUsfm")
