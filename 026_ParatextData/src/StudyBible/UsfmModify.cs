@@ -32,7 +32,6 @@ namespace Paratext.Data.StudyBible
 	/// <summary>Why an addition no longer attaches to the place it was made for.</summary>
 	public enum DisconnectReason
 	{
-		None,
 		NotFound,
 		MultipleVerses,
 		MultipleVersesAtWordOrSelectionLevel,
