@@ -21,6 +21,10 @@ namespace Gecko
 		{
 			m_editor = new StandInEditor(this);
 			m_focus = new StandInWebBrowserFocus(this);
+			// Like the engine, a new browser starts on an empty page before its first load.
+			m_document = new GeckoDocument { Browser = this };
+			m_document.Load("<html><head></head><body></body></html>");
+			Url = new Uri("about:blank");
 		}
 
 		public GeckoDocument Document => m_document;
