@@ -53,7 +53,7 @@ namespace Paratext.FormattedEditor
         {
             RightToLeft = RightToLeft.No;
             InitializeComponent();
-            this.Ctrl();
+            ParatextLocalizer.Ctrl(this);
             
             uiHtmlEditor = new HtmlEditorAdaptorWithoutWsPreWrap (new FirefoxHtmlEditorOptions { CopyPasteImplementation = new HtmlFormCopyPasteImplementation() });
             uiHtmlEditor.Dock = DockStyle.Fill;

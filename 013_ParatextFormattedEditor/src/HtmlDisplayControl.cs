@@ -22,7 +22,7 @@ namespace Paratext.FormattedEditor
             base (handleZoom)
 		{
 			InitializeComponent();
-			this.Ctrl();
+			ParatextLocalizer.Ctrl(this);
 		}
 		#endregion
 

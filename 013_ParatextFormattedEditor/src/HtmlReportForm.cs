@@ -57,7 +57,7 @@ namespace Paratext.FormattedEditor
             uiHtmlDisplayControl.Dock = DockStyle.Fill;
             saveToolStripButton.Visible = displaySaveAsHtmlBtn;
             toolStripSeparator1.Visible = displaySaveAsHtmlBtn;
-            this.Ctrl();
+            ParatextLocalizer.Ctrl(this);
         }
         #endregion
 

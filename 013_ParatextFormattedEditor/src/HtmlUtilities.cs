@@ -311,11 +311,11 @@ namespace Paratext.FormattedEditor
 		  var fetchText = (pcch >= 0); // we're going to request some text
 		  // The native call needs at least one char slot even when no text is requested.
 		  var charArray = new char[pcch > 0 ? pcch : 1];
-		  int hr = pointer.Left(fMove, out pContext, out ppElement, ref pcch, out charArray[0]);
+		  int hr = pointer.Left(fMove, out pContext, out ppElement, ref pcch, ref charArray[0]);
 		  // Text is built from the pcch value written back by the call, so only the characters
 		  // actually read are used.
 		  pchText = fetchText ? new string(charArray, 0, pcch) : null;
-		  if (hr != VSConstants.S_OK)
+		  if (hr != HRESULT.S_OK)
 		  {
 			 throw new InvalidOperationException();
 		  }
@@ -326,9 +326,9 @@ namespace Paratext.FormattedEditor
 	   {
 		  var fetchText = (pcch >= 0); // we're going to request some text
 		  var charArray = new char[pcch > 0 ? pcch : 1];
-		  int hr = pointer.Right(fMove, out pContext, out ppElement, ref pcch, out charArray[0]);
+		  int hr = pointer.Right(fMove, out pContext, out ppElement, ref pcch, ref charArray[0]);
 		  pchText = fetchText ? new string(charArray, 0, pcch) : null;
-		  if (hr != VSConstants.S_OK)
+		  if (hr != HRESULT.S_OK)
 		  {
 			 throw new InvalidOperationException();
 		  }
@@ -590,7 +590,7 @@ namespace Paratext.FormattedEditor
 			for (int i = 0; i < maxMovesToTry; i++)
 			{
 				IHTMLElement scope;
-				if (duppointer.CurrentScope(out scope) != VSConstants.S_OK)
+				if (duppointer.CurrentScope(out scope) != HRESULT.S_OK)
 					throw new InvalidOperationException();
 
 				if (scope == null)
@@ -622,7 +622,7 @@ namespace Paratext.FormattedEditor
 			for (int i = 0; i < maxMovesToTry; i++)
 			{
 				IHTMLElement scope;
-				if (duppointer.CurrentScope(out scope) != VSConstants.S_OK)
+				if (duppointer.CurrentScope(out scope) != HRESULT.S_OK)
 					throw new InvalidOperationException();
 
 				if (scope == null)

@@ -1,4 +1,5 @@
 using Adaptor;
+using quavitra;
 
 namespace Paratext.FormattedEditor
 {
@@ -31,7 +32,7 @@ namespace Paratext.FormattedEditor
 		public override int PreHandleEvent(int inEvtDispId, quavitra.IHTMLEventObj e)
 		{
 			if (lockHeld)
-				return (int)CONSTANTS.S_FALSE;
+				return HRESULT.S_FALSE;
 
 			// before the event completes - editable checks should be in the prehandle so we get raised
 			// before anything gets screwed up - doing it on active would often be too late
@@ -49,10 +50,10 @@ namespace Paratext.FormattedEditor
 					// lockHeld is read again because a BeforeLockingEnforced handler may have set
 					// it.
 					if (!lockHeld)
-						return (int)CONSTANTS.S_OK;	// this event is BLOCKED
+						return HRESULT.S_OK;	// this event is BLOCKED
 				}
 			}
-			return (int)CONSTANTS.S_FALSE;
+			return HRESULT.S_FALSE;
 		}
 
 		public override int TranslateAccelerator(int inEvtDispId, quavitra.IHTMLEventObj e)
@@ -60,7 +61,7 @@ namespace Paratext.FormattedEditor
 			// the keydown event will break on IME input occasionally. But if a key actually makes it to
 			// the document, then it's likely to mean something else.
 			if (lockHeld || (e.EventType=="keydown")) 
-				return (int) CONSTANTS.S_FALSE;
+				return HRESULT.S_FALSE;
 
 			// This is the second earliest edit handle event (keydown is raised before it)
 			if (ReadOnlyEditHandler.IsEditEvent(e))
@@ -69,9 +70,9 @@ namespace Paratext.FormattedEditor
 					BeforeLockingEnforced(this, new LockingEnforcedEventArgs());
 
 				if (!lockHeld)
-					return (int) CONSTANTS.S_OK;	// this event is BLOCKED
+					return HRESULT.S_OK;	// this event is BLOCKED
 			}
-			return (int) CONSTANTS.S_FALSE;
+			return HRESULT.S_FALSE;
 		}
 
 		private void CopyPasteBehaviour_BeforePasteOrCut(object sender, System.ComponentModel.HandledEventArgs handledEventArgs)

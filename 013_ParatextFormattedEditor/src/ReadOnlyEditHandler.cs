@@ -4,7 +4,6 @@ using quavitra;
 using PtxUtils;
 using PtxUtils.Progress;
 using PtxUtils.UI.Winforms;
-using Adaptor = PtxUtils.Html;
 
 namespace Paratext.FormattedEditor
 {

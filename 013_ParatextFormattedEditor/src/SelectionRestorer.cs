@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using quavitra;
-using Adaptor = PtxUtils.Html;
 using PtxUtils;
 
 namespace Paratext.FormattedEditor

@@ -185,4 +185,12 @@ namespace Paratext.FormattedEditor
 		#endregion
 	}
 
+	internal static class XmlStringExtensions
+	{
+		/// <summary>The text without the byte order mark (U+FEFF) it may start with.</summary>
+		public static string RemoveBOM(this string text)
+		{
+			return text.TrimStart('\uFEFF');
+		}
+	}
 }
