@@ -84,7 +84,13 @@ namespace Paratext.FormattedEditor
 			KeepNeither = 0x0,
 			KeepUndo = 0x1,
 			KeepSelection = 0x2,
-			KeepSelectionAndUndo = 0x3
+			KeepSelectionAndUndo = 0x3,
+			// The names the scripture panes use for the same choices.
+			AsNewUsfm = KeepNeither,
+			PreserveCurrentScrollPosition = KeepSelection,
+			preserveUndoStack = KeepUndo,
+			CursorAtBookmark = KeepUndo,
+			ReplaceAll = KeepSelectionAndUndo
 		}
 
 		public delegate void MarkerInsertedHandler(IHTMLTxtRange range, string marker);
