@@ -21,7 +21,7 @@ namespace ParatextData.Checking.Tests
 			Assert.That(tokens.Select(t => t.TextType), Is.EqualTo(new[] { TextType.ChapterNumber, TextType.Section,
 				TextType.VerseNumber, TextType.VerseText, TextType.NoteText, TextType.VerseText, TextType.VerseText }));
 			Assert.That(tokens.Where(t => t.IsParagraphStart).Select(t => t.Text.Trim()),
-				Is.EqualTo(new[] { "1", "Heading", "1", "First", "Second line." }));
+				Is.EqualTo(new[] { "1", "Heading", "1", "Second line." }));
 			Assert.That(tokens[4].IsNoteStart && tokens[4].VerseRef.ToString() == "MAT 1:1", Is.True);
 			Assert.That(tokens[5].PrevToken, Is.SameAs(tokens[4]));
 		}

@@ -281,7 +281,7 @@ namespace Paratext.Checks.Checks
 			List<TextTokenSubstring> characterSequences = new List<TextTokenSubstring>();
 			// An empty key means every sequence is collected. Any other value keeps only the
 			// sequences equal to it.
-			bool lookingForASpecificKey = desiredKey != "";
+			bool lookingForASpecificKey = !string.IsNullOrEmpty(desiredKey);
 
 			HandleSequences(tokens, (token, key, offset) =>
 			{

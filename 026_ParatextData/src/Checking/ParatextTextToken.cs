@@ -114,8 +114,10 @@ namespace Paratext.Data
 						paragraphStart = false;
 						break;
 					case UsfmTokenType.Verse:
+						// A verse number has the style of the paragraph it stands in (a verse in a heading is found so)
 						textToken = new ParatextTextToken(token.Data ?? "", state.VerseRef.Clone(), state.VerseOffset, null, null,
-							stylesheet.GetTag(token.Marker), TextType.VerseNumber, paragraphStart);
+							state.ParaTag ?? stylesheet.GetTag(token.Marker), TextType.VerseNumber, paragraphStart);
+						paragraphStart = false;
 						break;
 					case UsfmTokenType.Text:
 						// The text of the \id line is no text of the book

@@ -8,7 +8,7 @@ namespace Paratext.Data.Find
 	/// One item of a list of verses (find results, check results, ...): the text selected in a verse and a
 	/// message about it, or a message alone (a message shown as a heading starts with '#').
 	/// </summary>
-	public class VerseListItem
+	public class VerseListItem : System.IComparable<VerseListItem>
 	{
 		public VerseListItem()
 			: this(null, "", MessageId.None, VerseListItemType.Message)
@@ -71,6 +71,15 @@ namespace Paratext.Data.Find
 		public int BBBCCCVVV()
 		{
 			return ValidVerseRef ? Selection.VerseRef.BBBCCCVVV : 0;
+		}
+
+		/// <summary>Items in the order of their references (items without one first), then of where they start in the verse</summary>
+		public int CompareTo(VerseListItem other)
+		{
+			int result = BBBCCCVVV().CompareTo(other.BBBCCCVVV());
+			if (result == 0 && ValidVerseRef && other.ValidVerseRef)
+				result = Selection.StartPosition.CompareTo(other.Selection.StartPosition);
+			return result;
 		}
 
 		public override string ToString()
