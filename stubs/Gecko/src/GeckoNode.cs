@@ -8,7 +8,7 @@ using System.Text;
 
 namespace Gecko
 {
-	public enum NodeType : ushort
+	public enum NodeType
 	{
 		Element = 1,
 		Attribute = 2,
@@ -39,6 +39,9 @@ namespace Gecko
 			m_nodeType = nodeType;
 			m_data = data;
 		}
+
+		/// <summary>The node object for a DOM node the engine handed out: the node itself.</summary>
+		internal static GeckoNode Create(mozIDOMWindowProxy window, nsIDOMNode node) => node as GeckoNode;
 
 		public NodeType NodeType => m_nodeType;
 
