@@ -1,6 +1,9 @@
 using System.IO;
+using System.Linq;
 using NUnit.Framework;
+using Paratext.Checks;
 using Paratext.Data;
+using Paratext.Data.Checking;
 using Paratext.Data.StudyBible;
 using SIL.Scripture;
 
@@ -17,7 +20,7 @@ namespace ParatextData.Notes.Tests
 			string folder = Path.Combine(projectsFolder, "SBA");
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "Settings.xml"), "<ScriptureText><Name>SBA</Name><Guid>00cd</Guid>" +
-				"<FileNamePostPart>SBA.SFM</FileNamePostPart><TranslationInfo>StudyBibleAdditions:ABC:00ab</TranslationInfo></ScriptureText>");
+				"<FileNamePostPart>SBA.SFM</FileNamePostPart><StyleSheet>usfm_sb.sty</StyleSheet><TranslationInfo>StudyBibleAdditions:ABC:00ab</TranslationInfo></ScriptureText>");
 			ScrTextCollection.Initialize(projectsFolder, false);
 			additionsText = ScrTextCollection.Get("SBA");
 		}
@@ -61,6 +64,19 @@ namespace ParatextData.Notes.Tests
 			Assert.That(modifier.Apply(scrText.GetText(40), 40, false), Is.EqualTo("\\id MAT\n\\c 1\n\\v 1 One\n"));
 			modifier.ApplyDisconnectedItems = true;
 			Assert.That(modifier.Apply(scrText.GetText(40), 40, false), Is.EqualTo("\\id MAT\n\\c 1\n\\v 1 One\\ef - \\ft A note.\\ef*\n"));
+		}
+
+		[Test]
+		public void ChecksOfStudyBibleContentSeeOnlyTheAdditions()
+		{
+			additionsText.StudyBibleOperations.AddAddition(
+				Addition(ModificationType.AddSidebar, AttachmentType.VerseEnd, null, @"\esb \p Aside. \esbe"));
+			additionsText.StudyBibleOperations.Save(-1, true);
+
+			var dataSource = new ChecksDataSource(additionsText) { SbaContentOnly = true };
+			dataSource.GetText(40, 1, CheckDataFormat.TextTokens);
+
+			Assert.That(dataSource.TextTokens.Select(t => t.Text.Trim()), Is.EqualTo(new[] { "Aside." }));
 		}
 	}
 }
