@@ -20,7 +20,7 @@ namespace PtxUtils.UI
         }
     }
 
-    public class Colors
+    public static class Colors
     {
         /// <summary>
         /// When not null, it must hold at least one set, because an unmatched label falls back to
@@ -52,7 +52,7 @@ namespace PtxUtils.UI
 
         // Convert this color to its RGB value in the form rgb(R,G,B), where R, G, and B are decimal numbers
         // in accordance with HTML 4 (see http://www.w3.org/TR/REC-CSS1#color-units). http://www.w3.org/TR/1999/WD-css3-color-20010305/#rgb-color
-        public static string ConvertToRgbString(System.Drawing.Color color)
+        public static string ConvertToRgbString(this System.Drawing.Color color)
         {
             // Alpha is dropped: Color.FromArgb(128, 255, 0, 0) gives "rgb(255,0,0)".
             return string.Format("rgb({0},{1},{2})", color.R, color.G, color.B);
