@@ -13,7 +13,7 @@ namespace ParatextChecks.Tests
 {
 	/// <summary>The basic checks run over a small project through RunBasicChecks, as the checks window runs them.</summary>
 	[TestFixture]
-	public class BasicChecksTests
+	public partial class BasicChecksTests
 	{
 		private const string matthew = "\\id MAT\n\\c 1\n\\s Heading\n\\p\n\\v 1 In the the beginning (was the wOrd.\n" +
 			"\\v 3 \\zz strange\\zz* text \u00A7.\n";
@@ -61,18 +61,6 @@ namespace ParatextChecks.Tests
 			Assert.That(Run(new MarkerCheck()), Is.EqualTo(new[] { "MAT 1:3 Invalid marker: ||\\zz||" }));
 			Assert.That(Run(new RepeatedWordsCheck()), Is.EqualTo(new[] { "MAT 1:1 Repeated word: ||the||" }));
 			Assert.That(Run(new MixedCapitalizationCheck()), Is.EqualTo(new[] { "MAT 1:1 Mixed capitalization: ||wOrd||" }));
-			Assert.That(Run(new CharactersCheck()), Has.One.StartsWith("MAT 1:3").And.Contain("\u00A7"));
-		}
-
-		[Test]
-		public void QuotationCheckReportsUnclosedAndUnopenedQuotes()
-		{
-			File.WriteAllText(Path.Combine(scrText.Directory, "41MATCHK.SFM"), "\\id MAT\n\\c 1\n\\p\n" +
-				"\\v 1 He said, \u201CGo \u2018now.\u201D\n\\v 2 She said \u201Cyes.\n\\p\n\\v 3 Done.\u201D \u201D\n");
-			List<string> results = Run(new QuotationCheck());
-			Assert.That(results, Has.Count.EqualTo(2));
-			Assert.That(results[0], Does.StartWith("MAT 1:1").And.Contain("||\u2018||"));
-			Assert.That(results[1], Does.StartWith("MAT 1:3").And.Contain("||\u201D||"));
 		}
 
 		[Test]
