@@ -10,7 +10,7 @@ namespace Paratext.Checks
 		/// Interruption shares the "Normal" label; any value not listed throws, so a new QuoteType
 		/// needs its own case here.
 		/// </summary>
-		public static string GetLocalizedString(QuoteType type)
+		public static string GetLocalizedString(this QuoteType type)
 		{
 			switch (type)
 			{

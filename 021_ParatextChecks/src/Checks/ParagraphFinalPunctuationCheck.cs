@@ -273,6 +273,12 @@ namespace Paratext.Checks.Checks
 
 		public override CheckDataFormat NeededFormat => CheckDataFormat.TextTokens;
 
+		// Run as part of the punctuation check, which has the check mark.
+		public override string CheckMarkSettingsKey => "";
+
+		public override string LocalizedSetupCommand =>
+			Localizer.Str("ParagraphFinalPunctuationCheck_19", "'Tools > Checking inventories > Markers missing final sentence punctuation'");
+
 		public override void Initialize(ChecksDataSource source)
 		{
 			var quoteCharsToTrim = new[] {
@@ -365,12 +371,11 @@ namespace Paratext.Checks.Checks
 
 		private static string DefaultMarkersToCheck(ChecksDataSource source)
 		{
-			const ScrTextTypeFlags requiredProperties = ScrTextTypeFlags.Bold | ScrTextTypeFlags.Italic | ScrTextTypeFlags.Underline;
+			const ScrTextProperties requiredProperties = ScrTextProperties.paragraph | ScrTextProperties.publishable;
 			StringBuilder sb = new StringBuilder();
 			foreach (ScrTag tag in source.ScrText.ScrStylesheet(1).Tags)
 			{
-				// Requiring all three flags selects only tags that have bold, italic and underline
-				// properties, and tags listed as never ending with sentence punctuation are
+				// Requiring both flags selects only publishable paragraph tags, and tags listed as never ending with sentence punctuation are
 				// excluded.
 				if (tag.StyleType == ScrStyleType.Paragraph && (tag.TextType == ScrTextType.VerseText || tag.TextType == ScrTextType.Other) &&
 					(tag.TextProperties & requiredProperties) == requiredProperties && !Enumerable.Contains(ignoreMissingFinalPunctuationTags, tag.Marker))
@@ -419,7 +424,7 @@ namespace Paratext.Checks.Checks
 
 		private static string DefaultSentenceEndingMarkers(ChecksDataSource source)
 		{
-			const ScrTextTypeFlags requiredProperties = ScrTextTypeFlags.Bold | ScrTextTypeFlags.Italic | ScrTextTypeFlags.Underline;
+			const ScrTextProperties requiredProperties = ScrTextProperties.paragraph | ScrTextProperties.publishable;
 			StringBuilder sb = new StringBuilder(defaultSentenceEndingMarkers);
 
 			// Stylesheet 1 is used here, while parsing uses the current book's stylesheet.
@@ -570,7 +575,7 @@ namespace Paratext.Checks.Checks
 				var token = new ParatextTextToken(prevToken.Text, prevVerse, prevVerseOffset);
 				// The offset is the trimmed length, so the error points just after the last
 				// character that is neither whitespace nor a trimmed quote or closing bracket.
-				var ttSubstring = new TextTokenSubstring(token, trimmedWord.Length);
+				var ttSubstring = new TextTokenSubstring(token, trimmedWord.Length, 0);
 
 				// include problem punctuation as part of the inventory entry, unless standard punctuation
 				ttSubstring.InventoryText = prevParaTag.Marker;
