@@ -13,7 +13,7 @@ namespace ParatextChecks.Tests
 {
 	/// <summary>The basic checks run over a small project through RunBasicChecks, as the checks window runs them.</summary>
 	[TestFixture]
-	public partial class BasicChecksTests
+	public class BasicChecksTests
 	{
 		private const string matthew = "\\id MAT\n\\c 1\n\\s Heading\n\\p\n\\v 1 In the the beginning (was the wOrd.\n" +
 			"\\v 3 \\zz strange\\zz* text \u00A7.\n";
@@ -67,6 +67,41 @@ namespace ParatextChecks.Tests
 		public void MatchedPairsCheckReportsAnUnclosedPair()
 		{
 			Assert.That(Run(new MatchedPairsCheck()), Has.One.StartsWith("MAT 1:1").And.Contain("("));
+		}
+
+		[Test]
+		public void CharactersCheckReportsAnInvalidCharacter()
+		{
+			Assert.That(Run(new CharactersCheck()), Has.One.StartsWith("MAT 1:3").And.Contain("\u00A7"));
+		}
+
+		[Test]
+		public void QuotationCheckReportsUnclosedAndUnopenedQuotes()
+		{
+			WriteMatthew("\\v 1 He said, \u201CGo \u2018now.\u201D\n\\v 2 She said \u201Cyes.\n\\p\n\\v 3 Done.\u201D \u201D\n");
+			List<string> results = Run(new QuotationCheck());
+			Assert.That(results, Has.Count.EqualTo(2));
+			Assert.That(results[0], Does.StartWith("MAT 1:1").And.Contain("||\u2018||"));
+			Assert.That(results[1], Does.StartWith("MAT 1:3").And.Contain("||\u201D||"));
+		}
+
+		[Test]
+		public void TextChecksReportQuotesCapitalsAndPunctuation()
+		{
+			WriteMatthew("\\v 1 In the beginning\\f + \\fr 1:2-3 \\fq zebra\\f* was the word. the end.\n" +
+				"\\v 2 He came, ,to them\n\\p\n\\v 3 Done.\n");
+			Assert.That(Run(new QuotedTextCheck()), Is.EqualTo(new[] { "MAT 1:1 Quoted text not found in verse: ||zebra||" }));
+			List<string> capitals = Run(new CapitalizationCheck());
+			Assert.That(capitals, Does.Contain("MAT 1:1 Missing capital after sentence final punctuation: ||.||"));
+			Assert.That(capitals, Does.Contain("MAT 1:1 Text of marker/style does not begin with a capital: ||fq||"));
+			Assert.That(Run(new PunctuationCheck()), Is.EqualTo(new[] { "MAT 1:2 Invalid or unknown punctuation: ||,_||",
+				"MAT 1:2 Invalid or unknown punctuation: ||_,||", "MAT 1:2 #Punctuation missing at end of paragraph" }));
+		}
+
+		/// <summary>Replaces Matthew chapter 1's paragraph and verses</summary>
+		private void WriteMatthew(string verses)
+		{
+			File.WriteAllText(Path.Combine(scrText.Directory, "41MATCHK.SFM"), "\\id MAT\n\\c 1\n\\p\n" + verses);
 		}
 	}
 }
