@@ -1,6 +1,6 @@
 namespace Paratext.Base.ProjectComments
 {
-	public class CommentCopyPasteImplementation : PtxUtils.UI.Adaptor.DefaultCopyPasteImplementation
+	public class CommentCopyPasteImplementation : global::Adaptor.DefaultCopyPasteImplementation
 	{
 		protected override string GetHtml(string insertingText, string contentLangId)
 		{

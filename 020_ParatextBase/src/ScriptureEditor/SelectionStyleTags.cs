@@ -1,6 +1,5 @@
 using Paratext.Data;
 using Paratext.Data.ProjectComments;
-using Paratext.Data.UsfmMarkers;
 using System.Collections.Generic;
 
 namespace Paratext.Base.ScriptureEditor

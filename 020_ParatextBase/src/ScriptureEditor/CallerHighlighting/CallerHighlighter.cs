@@ -4,7 +4,7 @@ using System.Threading;
 using quavitra;
 using PtxUtils.Progress;
 using PtxUtils.UI;
-using Paratext.Base.ScriptureEditor.Adaptor;
+using Adaptor;
 using Paratext.Base.StudyBible;
 using Paratext.FormattedEditor;
 

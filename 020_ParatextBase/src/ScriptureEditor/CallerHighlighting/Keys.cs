@@ -77,7 +77,7 @@ namespace Paratext.Base.StudyBible
 
 namespace Paratext.Base.UsfmDiff
 {
-	using Adaptor = Paratext.Base.Adaptor;
+	using Adaptor = global::Adaptor;
 	using Paratext.Data.StudyBible;
 
 	public interface IGetAdditions

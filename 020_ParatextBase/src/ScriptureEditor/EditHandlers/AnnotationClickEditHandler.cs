@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using quavitra;
-using Paratext.Adaptor;
+using Adaptor;
 using Paratext.FormattedEditor;
 using Paratext.InternalShared.ScriptureEditor;
 using PtxUtils;

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using quavitra;
 using Paratext.FormattedEditor;
 using Paratext.InternalShared.ScriptureEditor;
-using Paratext.Adaptor;
+using Adaptor;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,5 +1,5 @@
 using System;
-using Paratext.Adaptor;
+using Adaptor;
 using Paratext.Base.AutoCorrect;
 using Paratext.Data;
 using Paratext.Data.AutoCorrect;

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using NetLoc;
 using quavitra;
-using Paratext.Adaptor;
+using Adaptor;
 using Paratext.Data;
 using Paratext.FormattedEditor;
 using Paratext.InternalShared.ScriptureEditor;

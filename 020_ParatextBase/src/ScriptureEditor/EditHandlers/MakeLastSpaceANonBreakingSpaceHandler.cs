@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Paratext.Adaptor;
+using Adaptor;
 using Paratext.FormattedEditor;
 
 namespace Paratext.Base.ScriptureEditor.EditHandlers

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Windows.Forms;
 using NetLoc;
 using quavitra;
-using Paratext.Adaptor;
+using Adaptor;
 using Paratext.Data;
 using Paratext.Data.BooksAndScriptLoc;
 using Paratext.FormattedEditor;

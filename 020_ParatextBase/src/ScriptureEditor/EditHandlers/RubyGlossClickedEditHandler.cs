@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using quavitra;
-using Paratext.Base.ScriptureEditor.Adaptor;
+using Adaptor;
 using Paratext.FormattedEditor;
 
 namespace Paratext.Base.ScriptureEditor.EditHandlers

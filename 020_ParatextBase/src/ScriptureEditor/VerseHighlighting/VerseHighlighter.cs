@@ -5,7 +5,7 @@ using quavitra;
 using SIL.Scripture;
 using PtxUtils.UI;
 using Paratext.Base.ParatextWindows;
-using Paratext.Base.ScriptureEditor.Adaptor;
+using Adaptor;
 using Paratext.FormattedEditor;
 
 namespace Paratext.Base.ScriptureEditor.VerseHighlighting
