@@ -243,6 +243,34 @@ namespace Paratext.Data
 			}
 		}
 
+		/// <summary>
+		/// For each word-break character of the language (its "wordBreaks" character set), the non-breaking character
+		/// that is shown for it, so the editor does not break a line there: a zero-width break becomes a word joiner,
+		/// a narrow space a narrow no-break space, any other space a no-break space.
+		/// </summary>
+		public System.Collections.Generic.Dictionary<char, char> WordBreakCharMapping
+		{
+			get
+			{
+				var mapping = new System.Collections.Generic.Dictionary<char, char>();
+				if (!WritingSystem.CharacterSets.Contains("wordBreaks"))
+					return mapping;
+				foreach (string chars in WritingSystem.CharacterSets["wordBreaks"].Characters)
+				{
+					if (chars.Length != 1)
+						continue;
+					char c = chars[0];
+					if (c == '\u200B')
+						mapping[c] = '\u2060';
+					else if (c == '\u2009' || c == '\u200A')
+						mapping[c] = '\u202F';
+					else if (char.IsWhiteSpace(c) && c != '\u00A0' && c != '\u202F')
+						mapping[c] = '\u00A0';
+				}
+				return mapping;
+			}
+		}
+
 		/// <summary>True when diacritics follow the letter they go with (as in Unicode), false when they come before it.</summary>
 		public bool DiacriticsFollow
 		{

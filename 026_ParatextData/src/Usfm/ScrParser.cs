@@ -186,7 +186,35 @@ namespace Paratext.Data
 		/// <summary>
 		/// The USFM of a verse on one line (empty when it is not there)
 		/// </summary>
-		public string GetVerseUsfmText(VerseRef verseRef) => GetVerseText(verseRef);
+		/// <param name="verseRef">the verse</param>
+		/// <param name="includeFigures">keep the figures (\fig ...\fig*) of the verse</param>
+		/// <param name="quoteAttributes">write each attribute as name="value" (otherwise a lone default attribute is
+		/// written as its value alone: \w word|lemma\w*)</param>
+		public string GetVerseUsfmText(VerseRef verseRef, bool includeFigures = true, bool quoteAttributes = true)
+		{
+			VerseTokens verseTokens = GetVerseTokens(verseRef, false, false);
+			if (verseTokens == null)
+				return "";
+			ScrStylesheet scrStylesheet = scrText.ScrStylesheet(verseRef.BookNum);
+			var tokens = new List<UsfmToken>();
+			bool inFigure = false;
+			foreach (UsfmToken token in verseTokens.Tokens)
+			{
+				if (!includeFigures && (inFigure || token.Marker == "fig"))
+				{
+					inFigure = token.Type != UsfmTokenType.End || token.Marker != "fig*";
+					continue;
+				}
+				if (!quoteAttributes && token.Type == UsfmTokenType.Attribute && token.Attributes?.Length == 1 &&
+					token.Attributes[0].Name.InternalValue == scrStylesheet.GetTag(token.Marker).DefaultAttribute)
+				{
+					tokens.Add(new UsfmToken(UsfmTokenType.Attribute, token.Marker, token.Attributes[0].Value));
+					continue;
+				}
+				tokens.Add(token);
+			}
+			return UsfmToken.Join(tokens, false).Trim();
+		}
 
 		/// <summary>
 		/// The plain text of each verse of a book or chapter

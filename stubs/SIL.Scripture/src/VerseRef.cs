@@ -396,6 +396,27 @@ namespace SIL.Scripture
 			return verseRef2.AllVerses().Any(v => verses.Contains(v.verseNum));
 		}
 
+		/// <summary>True if the two verse texts (e.g. "3", "2-4", "1a,5") of one chapter share a verse number</summary>
+		public static bool AreOverlappingVersesRanges(string verse1, string verse2)
+		{
+			HashSet<int> verses = new HashSet<int>(VerseNumbers(verse1));
+			return VerseNumbers(verse2).Any(verses.Contains);
+		}
+
+		private static IEnumerable<int> VerseNumbers(string verseText)
+		{
+			foreach (string part in (verseText ?? "").Split(verseSequenceIndicators, StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] ends = part.Split(verseRangeSeparators, StringSplitOptions.RemoveEmptyEntries);
+				if (ends.Length == 0)
+					continue;
+				int first = LeadingNumber(ends[0], out _);
+				int last = LeadingNumber(ends[ends.Length - 1], out _);
+				for (int num = first; num <= last; num++)
+					yield return num;
+			}
+		}
+
 		/// <summary>True if this reference shares a verse with any of the given ones</summary>
 		public bool OverlapsAny(params VerseRef[] verseRefs)
 		{
