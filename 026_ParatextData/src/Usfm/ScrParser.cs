@@ -334,12 +334,13 @@ namespace Paratext.Data
 		}
 
 		/// <summary>
-		/// The USFM of a verse (empty when it is not there)
+		/// The USFM of a verse after its \v marker (empty when it is not there)
 		/// </summary>
 		public string GetVerseText(VerseRef verseRef)
 		{
 			VerseTokens verseTokens = GetVerseTokens(verseRef, false, false);
-			return verseTokens == null ? "" : UsfmToken.Join(verseTokens.Tokens, false).Trim();
+			return verseTokens == null ? "" :
+				UsfmToken.Join(verseTokens.Tokens.SkipWhile(t => t.Type == UsfmTokenType.Verse), false).Trim();
 		}
 
 		/// <summary>
