@@ -160,6 +160,25 @@ namespace SIL.Scripture
 			Remove(Canon.BookIdToNumber(bookId));
 		}
 
+		/// <summary>Removes every book of the other set</summary>
+		public void Remove(BookSet other)
+		{
+			foreach (int bookNum in other?.SelectedBookNumbers.ToList() ?? new List<int>())
+				selected[bookNum] = false;
+		}
+
+		/// <summary>The first selected book after the given one, or the given one when there is none</summary>
+		public int NextSelected(int bookNum)
+		{
+			return SelectedBookNumbers.Where(b => b > bookNum).DefaultIfEmpty(bookNum).First();
+		}
+
+		/// <summary>The last selected book before the given one, or the given one when there is none</summary>
+		public int PreviousSelected(int bookNum)
+		{
+			return SelectedBookNumbers.Where(b => b < bookNum).DefaultIfEmpty(bookNum).Last();
+		}
+
 		public void Clear()
 		{
 			Array.Clear(selected, 0, selected.Length);
