@@ -1,0 +1,5 @@
+using System.Runtime.CompilerServices;
+
+// The help editor (014) builds on the help system's internal classes (HelpManagerBase, HelpDataItem, ...).
+[assembly: InternalsVisibleTo("HelpEditor")]
+[assembly: InternalsVisibleTo("HelpSystem.Tests")]

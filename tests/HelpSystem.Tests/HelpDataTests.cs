@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using HelpSystem.Internal;
+using NUnit.Framework;
+using Paratext.SubsystemInterfaces;
+using PtxUtils;
+
+namespace HelpSystem.Tests
+{
+	[TestFixture]
+	public class HelpDataTests
+	{
+		/// <summary>The help data shipped beside the program reads as the help manager reads it, topics and guides apart.</summary>
+		[Test]
+		public void ShippedHelpData_ReadsTopicsAndGuide()
+		{
+			string path = Path.Combine(Path.GetDirectoryName(typeof(HelpDataItem).Assembly.Location), "HelpData.xml");
+			List<HelpDataItem> items = Memento.GetXml<List<HelpDataItem>>(path);
+
+			HelpDataItem topic = items.First(i => i.TranslationLink == "Find text");
+			Assert.That(topic.Type, Is.EqualTo(HelpTopicType.HelpTopic));
+			Assert.That(topic.Language, Is.EqualTo("en"));
+			HelpDataItem guide = items.Single(i => i.Type == HelpTopicType.Guide);
+			Assert.That(guide.IsGuide(), Is.True);
+			Assert.That(guide.Dialogs, Is.EqualTo("ConvertProjectForm"));
+		}
+	}
+}
