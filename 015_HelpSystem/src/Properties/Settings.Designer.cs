@@ -89,6 +89,8 @@ namespace HelpSystem.Properties {
 
         void Settings_SettingsLoaded(object sender, global::System.Configuration.SettingsLoadedEventArgs e)
         {
+            // Mono raises SettingsLoaded again when a value is read here, before loading completes; once is enough.
+            this.SettingsLoaded -= this.Settings_SettingsLoaded;
             if (UpgradeNeeded)
             {
                 PtxUtils.ErrorUtils.IgnoreErrors("Upgrading help settings is not critical", Upgrade);
