@@ -98,6 +98,18 @@ namespace ParatextChecks.Tests
 				"MAT 1:2 Invalid or unknown punctuation: ||_,||", "MAT 1:2 #Punctuation missing at end of paragraph" }));
 		}
 
+		[Test]
+		public void QuotationTypesCheckReportsUnexpectedAndMissingQuotes()
+		{
+			// The character data has a speaker in MAT 1:20-21 only
+			scrText.Settings.ExpectedQuoteTypes = "Normal";
+			WriteMatthew("\\v 1 He said, \u201CGo now.\u201D\n\\v 20 An angel came.\n\\v 21 \u201CYou will call him Jesus.\u201D\n");
+			List<string> results = Run(new QuotationTypesCheck());
+			Assert.That(results, Has.Count.EqualTo(2));
+			Assert.That(results[0], Does.StartWith("MAT 1:1 ").And.Contain("||\u201C||"));
+			Assert.That(results[1], Does.StartWith("MAT 1:20 ").And.Contain("[Normal]"));
+		}
+
 		/// <summary>Replaces Matthew chapter 1's paragraph and verses</summary>
 		private void WriteMatthew(string verses)
 		{

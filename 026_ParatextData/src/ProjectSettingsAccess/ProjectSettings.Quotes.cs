@@ -67,17 +67,17 @@ namespace Paratext.Data.ProjectSettingsAccess
 			set { SetSetting("QuoteThirdLevelSpace", value); }
 		}
 
-		/// <summary>The quotation types expected in the text (as the quotation rules write them); null when none are set.</summary>
+		/// <summary>The quotation types expected in the text (as the quotation rules write them); empty when none are set.</summary>
 		public string ExpectedQuoteTypes
 		{
-			get { return GetSetting("ExpectedQuoteTypes", null); }
+			get { return GetSetting("ExpectedQuoteTypes", ""); }
 			set { SetSetting("ExpectedQuoteTypes", value); }
 		}
 
-		/// <summary>The quotation types not expected in the text; null when none are set.</summary>
+		/// <summary>The quotation types not expected in the text; empty when none are set.</summary>
 		public string UnexpectedQuoteTypes
 		{
-			get { return GetSetting("UnexpectedQuoteTypes", null); }
+			get { return GetSetting("UnexpectedQuoteTypes", ""); }
 			set { SetSetting("UnexpectedQuoteTypes", value); }
 		}
 
