@@ -66,7 +66,6 @@ namespace ConcordanceTool.Tests
 		private static System.Globalization.CultureInfo IndexDataCulture => CBUtilities.Data.IndexData.CultureInfo;
 
 		[Test]
-		[Ignore("Waits for ScrParser.GetVerseText (026) to give a verse's text without its \\v marker: the glosser compares it with the plain verse text")]
 		public void GlossModel_BuildsProjectConcordance()
 		{
 			var mdl = new Concordance { TextName = "MDL", TextId = HexId.FromStr("0a0a") };
