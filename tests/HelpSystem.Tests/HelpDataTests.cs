@@ -25,5 +25,17 @@ namespace HelpSystem.Tests
 			Assert.That(guide.IsGuide(), Is.True);
 			Assert.That(guide.Dialogs, Is.EqualTo("ConvertProjectForm"));
 		}
+
+		/// <summary>The title-bar search through the help manager finds the topic about finding text first.</summary>
+		[Test]
+		public void HelpManagerSearch_FindsTopic()
+		{
+			string path = Path.Combine(Path.GetDirectoryName(typeof(HelpDataItem).Assembly.Location), "HelpData.xml");
+			HelpManager manager = new HelpManager("Paratext", path);
+
+			List<IHelpItem> found = manager.Search("find", false);
+
+			Assert.That(found.First().Id, Is.EqualTo("2"));
+		}
 	}
 }
