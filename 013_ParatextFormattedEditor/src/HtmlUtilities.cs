@@ -44,7 +44,7 @@ namespace Paratext.FormattedEditor
 		/// Builds both pointers from the range but hands back only the start one; each call creates
 		/// fresh pointers.
 		/// </summary>
-		public static IMarkupPointer GetStartPointer(IHTMLTxtRange txtRange)
+		public static IMarkupPointer GetStartPointer(this IHTMLTxtRange txtRange)
 		{
 			IMarkupServices2 markupServices = (IMarkupServices2)txtRange.parentElement().document;
 			IMarkupPointer start;
@@ -55,7 +55,7 @@ namespace Paratext.FormattedEditor
 			return start;
 		}
 
-		public static IMarkupPointer GetEndPointer(IHTMLTxtRange txtRange)
+		public static IMarkupPointer GetEndPointer(this IHTMLTxtRange txtRange)
 		{
 			IMarkupServices2 markupServices = (IMarkupServices2)txtRange.parentElement().document;
 			IMarkupPointer start;
@@ -66,11 +66,21 @@ namespace Paratext.FormattedEditor
 			return end;
 		}
 
+		public static IMarkupPointer GetStartPointer(this IHTMLSelectionObject selection)
+		{
+			return ((IHTMLTxtRange)selection.createRange()).GetStartPointer();
+		}
+
+		public static IMarkupPointer GetEndPointer(this IHTMLSelectionObject selection)
+		{
+			return ((IHTMLTxtRange)selection.createRange()).GetEndPointer();
+		}
+
 		/// <summary>
 		/// Both pointers must belong to the same document; the range is created from the body and
 		/// then moved onto them.
 		/// </summary>
-		public static IHTMLTxtRange GetRangeFromPointers(IMarkupPointer start, IMarkupPointer end)
+		public static IHTMLTxtRange GetRangeFromPointers(this IMarkupPointer start, IMarkupPointer end)
 		{
 			IHTMLDocument2 doc;
 			start.OwningDoc(out doc);
@@ -80,7 +90,7 @@ namespace Paratext.FormattedEditor
 			return range;
 		}
 
-		public static IMarkupPointer GetStartPointer(IHTMLElement elem)
+		public static IMarkupPointer GetStartPointer(this IHTMLElement elem)
 		{
 			IMarkupServices2 markupServices = (IMarkupServices2)elem.document;
 			IMarkupPointer startPtr;
@@ -89,7 +99,7 @@ namespace Paratext.FormattedEditor
 			return startPtr;
 		}
 
-		public static IMarkupPointer GetEndPointer(IHTMLElement elem)
+		public static IMarkupPointer GetEndPointer(this IHTMLElement elem)
 		{
 			IMarkupServices2 markupServices = (IMarkupServices2)elem.document;
 			IMarkupPointer endPtr;
@@ -168,7 +178,7 @@ namespace Paratext.FormattedEditor
 		/// Defaults to not skipping comments, unlike GetNextElement which defaults to skipping
 		/// them.
 		/// </summary>
-		public static IHTMLElement GetPreviousElement(IHTMLTxtRange range)
+		public static IHTMLElement GetPreviousElement(this IHTMLTxtRange range)
 		{
 			return GetPreviousElement(range, false);
 		}
@@ -177,7 +187,7 @@ namespace Paratext.FormattedEditor
 		/// Works on a private pointer at the range start, so the range itself is never moved.
 		/// Returns null if the document start is reached first.
 		/// </summary>
-		public static IHTMLElement GetPreviousElement(IHTMLTxtRange range, bool skipComments)
+		public static IHTMLElement GetPreviousElement(this IHTMLTxtRange range, bool skipComments)
 		{
 			IMarkupServices2 markupServices = (IMarkupServices2)range.parentElement().document;
 			IMarkupPointer start;
@@ -212,14 +222,14 @@ namespace Paratext.FormattedEditor
 		/// <summary>
 		/// Defaults to skipping comments, unlike GetPreviousElement.
 		/// </summary>
-		public static IHTMLElement GetNextElement(IHTMLTxtRange range)
+		public static IHTMLElement GetNextElement(this IHTMLTxtRange range)
 		{
 			return GetNextElement(range, true);
 		}
 
 		// skipComments indicates that comments should be skipped
 		// not that if nothing is found that it should be skipped to
-		public static IHTMLElement GetNextElement(IHTMLTxtRange range, bool skipComments)
+		public static IHTMLElement GetNextElement(this IHTMLTxtRange range, bool skipComments)
 		{
 			IMarkupServices2 markupServices = (IMarkupServices2)range.parentElement().document;
 			IMarkupPointer start;
@@ -274,7 +284,7 @@ namespace Paratext.FormattedEditor
 		/// Starts just before the element's opening tag and walks left in document order. Empty for
 		/// a null start.
 		/// </summary>
-		public static IEnumerable<IHTMLElement> Reverse(IHTMLElement start, bool includeSelf)
+		public static IEnumerable<IHTMLElement> Reverse(this IHTMLElement start, bool includeSelf = false)
 		{
 			if (start == null)
 				yield break;
@@ -337,7 +347,7 @@ namespace Paratext.FormattedEditor
 	   /// <summary>
 	   /// Starts just inside the opening tag, so the element's own children come first.
 	   /// </summary>
-	   public static IEnumerable<IHTMLElement> Forward(IHTMLElement start, bool includeSelf)
+	   public static IEnumerable<IHTMLElement> Forward(this IHTMLElement start, bool includeSelf = false)
 		{
 			if (start == null)
 				yield break;
@@ -369,7 +379,7 @@ namespace Paratext.FormattedEditor
 		/// Pre-order DOM walk to the end of the document, not just the subtree of start: after the
 		/// last child it climbs to the nearest ancestor with a next sibling.
 		/// </summary>
-		public static IEnumerable<IHTMLDOMNode> ForwardDOM(IHTMLDOMNode start, bool includeSelf)
+		public static IEnumerable<IHTMLDOMNode> ForwardDOM(this IHTMLDOMNode start, bool includeSelf)
 		{
 			IHTMLDOMNode node = start;
 			do
@@ -394,7 +404,7 @@ namespace Paratext.FormattedEditor
 		/// Reverse document order: the previous sibling's deepest last descendant comes before the
 		/// sibling, and then the parent.
 		/// </summary>
-		public static IEnumerable<IHTMLDOMNode> ReverseDOM(IHTMLDOMNode start, bool includeSelf)
+		public static IEnumerable<IHTMLDOMNode> ReverseDOM(this IHTMLDOMNode start, bool includeSelf)
 		{
 			IHTMLDOMNode node = start;
 			do
@@ -418,7 +428,7 @@ namespace Paratext.FormattedEditor
 		/// Selects exactly the given text node. Offsets are counted from the nearest preceding
 		/// element sibling, or from the parent's start if there is none.
 		/// </summary>
-		public static void MoveRangeToTextNode(IHTMLTxtRange range, IHTMLDOMNode node)
+		public static void MoveRangeToTextNode(this IHTMLTxtRange range, IHTMLDOMNode node)
 		{
 			if (node.nodeType != (int) NODE_TYPE.NODE_TYPE_TEXT)
 				throw new ArgumentException("Not a text node");

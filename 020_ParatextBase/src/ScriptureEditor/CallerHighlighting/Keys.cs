@@ -47,17 +47,6 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 		// remapping of additions.
 		string PostProcessUsfm(string htmlUsfm);
 	}
-
-	// Wraps the values for "additionsupdate" element in edit request
-	enum AdditionUpdateAction
-	{
-		/// <summary>
-		/// Each member stands for one value of the additionsupdate element in an edit request.
-		/// </summary>
-		UpdateFromHtml,
-		Delete,
-		ReplaceContent,
-	}
 }
 
 namespace Paratext.Base.StudyBible

@@ -5,7 +5,7 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 	/// <summary>
 	/// An enumeration of possible updates to an addition
 	/// </summary>
-	internal enum AdditionUpdateAction { Hide, Show, ReplaceContent }
+	internal enum AdditionUpdateAction { Hide, Show, ReplaceContent, UpdateFromHtml, Delete }
 
 	/// <summary>
 	/// A class representing an update to an addition

@@ -41,8 +41,8 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 			if (range.text == null)
 				return 1;
 			var before = UsfmHtmlUtilitiesUI.GetUsfmAfter(
-				GetStartPointer(range),
-				GetEndPointer(range),
+				range.GetStartPointer(),
+				range.GetEndPointer(),
 				context.PostProcessUsfm);
 
 			// Matches a trailing number with optional letter suffix and ranges such as "12", "3a"

@@ -10,10 +10,7 @@ using Paratext.Data;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.Users;
 using Paratext.FormattedEditor;
-using Paratext.FormattedEditor.Infrastructure;
-using Paratext.Infrastructure;
 using Paratext;
-using PtxUtils.Extensions;
 using UnicodeHelper;
 using PtxUtils;
 
