@@ -241,6 +241,15 @@ namespace Paratext.Data.ProjectSettingsAccess
 			set { SetBool(Setting.Editable, value); }
 		}
 
+		/// <summary>
+		/// Whether the text (a resource) must be checked against the DBL before use.
+		/// </summary>
+		public bool RequiresDBLCheck
+		{
+			get { return GetBool(Setting.RequiresDBLCheck, false); }
+			set { SetBool(Setting.RequiresDBLCheck, value); }
+		}
+
 		public int MinParatextDataVersion
 		{
 			get { return GetInt(Setting.MinParatextDataVersion, ParatextInfo.MinSupportedParatextDataVersion); }

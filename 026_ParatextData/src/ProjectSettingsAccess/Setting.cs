@@ -38,6 +38,7 @@ namespace Paratext.Data.ProjectSettingsAccess
 		StyleSheet,
 		Copyright,
 		DBLId,
+		RequiresDBLCheck,
 		AssociatedLexicalProject,
 		Format,
 		MarkerFlagDeprecatedMarkers,
