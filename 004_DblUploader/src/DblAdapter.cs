@@ -4,6 +4,7 @@ using Paratext.Data;
 using Paratext.Data.Archiving;
 using Paratext.Data.Languages;
 using System;
+using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Net;

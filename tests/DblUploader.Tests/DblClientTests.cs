@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using DblUploader;
+using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 using ServerStandIns;
 
@@ -28,11 +29,11 @@ namespace DblUploader.Tests
 					.SetValue(null, server.BaseAddress + "dblnext/v1/");
 				var token = new DblToken { TokenId = "id", ExpiresIn = 3600 };
 
-				var result = new DblClient(token).PostJsonRequest("upload-job", "{\"project\":\"ABC\"}");
+				var result = new DblAdapter(token).PostUploadJobStart(new JObject { ["project"] = "ABC" });
 
 				string received = (string)result["received"];
 				Assert.That(received, Does.EndWith("upload-job.txt"));
-				Assert.That(File.ReadAllText(Path.Combine(server.ReceivedFolder, received)), Is.EqualTo("{\"project\":\"ABC\"}"));
+				Assert.That(File.ReadAllText(Path.Combine(server.ReceivedFolder, received)), Is.EqualTo(new JObject { ["project"] = "ABC" }.ToString()));
 			}
 			Directory.Delete(folder, true);
 		}

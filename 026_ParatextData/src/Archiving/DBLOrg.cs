@@ -1,8 +1,8 @@
 using System;
 using System.Text;
-using Paratext.Data.Archiving.JsonServices;
+using static Paratext.Data.Archiving.JsonServices;
 
-namespace Paratext.Base.Archiving
+namespace Paratext.Data.Archiving
 {
     /// <summary>
     /// Represents an organization as defined by the rights_holders or responsible_orgs in a

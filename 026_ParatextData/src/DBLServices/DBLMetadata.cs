@@ -4,7 +4,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using Paratext.Base.Archiving;
+using Paratext.Data.Archiving;
 using Paratext.Data;
 using PtxUtils;
 using SIL.Xml;
