@@ -112,6 +112,71 @@ namespace Paratext.Data.ProjectProgress
 			return Stages.Take(stageIndex + 1).All(s => s.IsComplete(bookNum, chapterNum));
 		}
 
+		/// <summary>True when the plan may be changed here (tasks and stages added, moved or edited).</summary>
+		public bool AllowPlanToBeModified => !IsReadOnly;
+
+		/// <summary>The name to show for the plan: the name of the standard plan it is based on, or the plan of the
+		/// project it was copied from, else a plan of the named project.</summary>
+		/// <param name="projectName">project whose own plan this is (null or "" for none)</param>
+		/// <param name="showModified">true to tell a changed copy of a base plan from the base plan</param>
+		public string GetProjectPlanName(string projectName = null, bool showModified = false)
+		{
+			string name = null;
+			if (BasePlanType == ProjectProgress.BasePlanType.StandardPlan)
+			{
+				StandardPlanInfo plan = GetStandardPlans().Concat(GetCustomPlans()).FirstOrDefault(p => p.PlanId == BasePlanId);
+				name = plan == null ? BasePlanName : ProjectProgressUtils.RemoveVersionWordAndNumbersFromFileName(plan.PlanName);
+			}
+			else if (BasePlanType == ProjectProgress.BasePlanType.ProjectPlan)
+				name = ScrTextCollection.FindById(HexId.FromStrSafe(BasePlanId))?.Name ?? BasePlanName;
+
+			if (string.IsNullOrEmpty(projectName))
+				return name ?? NetLoc.Localizer.Str("ProgressInfo_1", "Custom plan");
+			string projectPlan = string.Format(NetLoc.Localizer.Str("ProgressInfo_2", "{0} plan"), projectName);
+			if (name == null || showModified && BasePlanModified)
+				return name == null ? projectPlan : string.Format(NetLoc.Localizer.Str("ProgressInfo_3", "{0} (modified {1})"), projectPlan, name);
+			return name;
+		}
+
+		/// <summary>Mends the start settings of tasks that can't hold: the first task of the plan can't wait for an
+		/// earlier task or stage, and a task can't wait for a stage that is missing or not before its own.</summary>
+		/// <param name="isError">true when a setting the plan's author chose was changed (the user should check it)</param>
+		/// <returns>true when a setting was changed</returns>
+		public bool FixTaskAvailability(out bool isError)
+		{
+			bool changed = false;
+			isError = false;
+			for (int stageIndex = 0; stageIndex < Stages.Count; stageIndex++)
+			{
+				Stage stage = Stages[stageIndex];
+				for (int taskIndex = 0; taskIndex < stage.Tasks.Count; taskIndex++)
+				{
+					Task task = stage.Tasks[taskIndex];
+					if (GetPreviousTask(stage, taskIndex) == null && task.Availability != AvailabilityType.WhenProjectStarts &&
+						task.Availability != AvailabilityType.WhenBookStarts)
+					{
+						task.Availability = AvailabilityType.WhenBookStarts;
+						changed = true;
+						isError |= task.FirstTaskManuallySet;
+						continue;
+					}
+					if (task.Availability != AvailabilityType.WhenStageIsComplete && task.Availability != AvailabilityType.WhenStageIsCompleteByChapter)
+						continue;
+					int prerequisite = task.PrerequisiteStageId == null ? stageIndex - 1 : GetStageIndex(task.PrerequisiteStageId);
+					if (prerequisite < 0 || prerequisite >= stageIndex)
+					{
+						if (stageIndex == 0)
+							task.Availability = AvailabilityType.AfterPreviousTaskForBook;
+						else
+							task.PrerequisiteStageId = Stages[stageIndex - 1].Id;
+						changed = true;
+						isError = true;
+					}
+				}
+			}
+			return changed;
+		}
+
 		/// <summary>Marks the plan as changed from the plan it is based on.</summary>
 		public void SetBasePlanModified()
 		{

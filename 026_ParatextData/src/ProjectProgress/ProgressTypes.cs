@@ -71,10 +71,40 @@ namespace Paratext.Data.ProjectProgress
 		Difficult
 	}
 
-	/// <summary>What a task needs to be able to edit.</summary>
-	public enum EditingRequiredType
+	/// <summary>What a task needs to be able to edit (held by name in the plan files).</summary>
+	public sealed class EditingRequiredType : EnumType
 	{
-		None,
-		ScriptureText
+		public static readonly Enum<EditingRequiredType> None = new Enum<EditingRequiredType>("None");
+		public static readonly Enum<EditingRequiredType> ScriptureText = new Enum<EditingRequiredType>("ScriptureText");
+		public static readonly Enum<EditingRequiredType> BackTranslation = new Enum<EditingRequiredType>("BackTranslation");
+	}
+
+	/// <summary>What a task needs to edit, and in which project (by name).</summary>
+	public class EditingRequiredItem
+	{
+		public EditingRequiredItem(Enum<EditingRequiredType> type, string project)
+		{
+			Type = type;
+			Project = project;
+		}
+
+		public Enum<EditingRequiredType> Type { get; }
+		public string Project { get; set; }
+	}
+
+	/// <summary>A check put off for a book until a later stage, and why.</summary>
+	public class PostponedBook
+	{
+		public PostponedBook(int bookNum, string stageId, string reason)
+		{
+			BookNum = bookNum;
+			StageId = stageId;
+			Reason = reason;
+		}
+
+		public int BookNum { get; }
+		/// <summary>The stage the check is done at for the book instead.</summary>
+		public string StageId { get; }
+		public string Reason { get; }
 	}
 }

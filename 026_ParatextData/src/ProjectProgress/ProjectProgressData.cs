@@ -110,6 +110,10 @@ namespace Paratext.Data.ProjectProgress
 					stage.AddTask(ReadTask(taskElem));
 				foreach (XElement checkElem in stageElem.Elements("Check"))
 					stage.AddTask(ReadCheck(checkElem));
+				foreach (XElement checkElem in stageElem.Elements("OptionalCheck"))
+					stage.OptionalChecks.Add(ReadCheck(checkElem));
+				foreach (XElement target in stageElem.Elements("TargetDate"))
+					stage.SetTargetDate((int)target.Attribute("Book"), DateTimeOffset.Parse(target.Value, CultureInfo.InvariantCulture));
 				data.Stages.Add(stage);
 			}
 			return data;
@@ -118,7 +122,10 @@ namespace Paratext.Data.ProjectProgress
 		private XElement StageToXml(Stage stage)
 		{
 			return new XElement("Stage", new XAttribute("Id", stage.Id), Strings("Name", stage.Names), Strings("Description", stage.Descriptions),
-				stage.Tasks.Select(TaskToXml), stage.Checks.Select(CheckToXml));
+				stage.Tasks.Select(TaskToXml), stage.Checks.Select(CheckToXml),
+				stage.OptionalChecks.Select(c => { XElement e = CheckToXml(c); e.Name = "OptionalCheck"; return e; }),
+				IncludeExtendedData ? stage.TargetDates.Select(d => new XElement("TargetDate", new XAttribute("Book", d.Key),
+					d.Value.ToString("o", CultureInfo.InvariantCulture))) : null);
 		}
 
 		private XElement TaskToXml(Task task)
@@ -129,7 +136,7 @@ namespace Paratext.Data.ProjectProgress
 				new XAttribute("FirstTaskManuallySet", task.FirstTaskManuallySet),
 				new XElement("VersesPerDay", Number("Easiest", task.EasiestBooksVPD), Number("Easy", task.EasyBooksVPD),
 					Number("Moderate", task.ModerateBooksVPD), Number("Difficult", task.DifficultBooksVPD)),
-				task.EditingRequiredList.Select(e => new XElement("EditingRequired", e)));
+				task.EditingRequiredList.Select(e => new XElement("EditingRequired", Attr("Project", e.Project), e.Type.InternalValue)));
 			if (IncludeExtendedData)
 			{
 				elem.Add(task.Completions.Select(c => new XElement("Completed", new XAttribute("Key", c.Key),
@@ -141,7 +148,8 @@ namespace Paratext.Data.ProjectProgress
 		private XElement CheckToXml(Check check)
 		{
 			return new XElement("Check", TaskBaseContents(check), Attr("BasicCheckType", check.BasicCheckType), Attr("Details", check.Details),
-				new XAttribute("PostponedBooks", string.Join(" ", check.PostponedBooks)));
+				check.PostponedBooks.Values.Select(p => new XElement("Postponed", new XAttribute("Book", p.BookNum),
+					Attr("StageId", p.StageId), Attr("Reason", p.Reason))));
 		}
 
 		private object[] TaskBaseContents(TaskBase task)
@@ -177,10 +185,8 @@ namespace Paratext.Data.ProjectProgress
 				task.ModerateBooksVPD = (double?)vpd.Attribute("Moderate") ?? 0;
 				task.DifficultBooksVPD = (double?)vpd.Attribute("Difficult") ?? 0;
 			}
-			EditingRequiredType editing;
 			foreach (XElement e in elem.Elements("EditingRequired"))
-				if (Enum.TryParse(e.Value, out editing))
-					task.EditingRequiredList.Add(editing);
+				task.EditingRequiredList.Add(new EditingRequiredItem(new Enum<EditingRequiredType>(e.Value), (string)e.Attribute("Project")));
 			foreach (XElement completed in elem.Elements("Completed"))
 			{
 				task.Completions[(string)completed.Attribute("Key") ?? ""] = new TaskCompletion((string)completed.Attribute("User") ?? "",
@@ -197,8 +203,11 @@ namespace Paratext.Data.ProjectProgress
 				Details = (string)elem.Attribute("Details")
 			};
 			ReadTaskBase(elem, check);
-			foreach (string book in ((string)elem.Attribute("PostponedBooks") ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-				check.PostponedBooks.Add(int.Parse(book, CultureInfo.InvariantCulture));
+			foreach (XElement postponed in elem.Elements("Postponed"))
+			{
+				int book = (int)postponed.Attribute("Book");
+				check.PostponedBooks[book] = new PostponedBook(book, (string)postponed.Attribute("StageId"), (string)postponed.Attribute("Reason"));
+			}
 			return check;
 		}
 

@@ -20,6 +20,26 @@ namespace Paratext.Data.ProjectProgress
 
 		public List<Task> Tasks { get; } = new List<Task>();
 		public List<Check> Checks { get; } = new List<Check>();
+		/// <summary>Checks the team may choose to do at this stage.</summary>
+		public List<Check> OptionalChecks { get; } = new List<Check>();
+		/// <summary>Dates by which the stage is to be complete, by book number.</summary>
+		public Dictionary<int, DateTimeOffset> TargetDates { get; } = new Dictionary<int, DateTimeOffset>();
+
+		/// <summary>The date by which the stage is to be complete for the book (null when none is set).</summary>
+		public DateTimeOffset? GetTargetDate(int bookNum)
+		{
+			DateTimeOffset date;
+			return TargetDates.TryGetValue(bookNum, out date) ? date : (DateTimeOffset?)null;
+		}
+
+		/// <summary>Sets (or with null clears) the date by which the stage is to be complete for the book.</summary>
+		public void SetTargetDate(int bookNum, DateTimeOffset? date)
+		{
+			if (date.HasValue)
+				TargetDates[bookNum] = date.Value;
+			else
+				TargetDates.Remove(bookNum);
+		}
 
 		/// <summary>Tasks, then checks.</summary>
 		public IEnumerable<TaskBase> TasksAndChecks => Tasks.Cast<TaskBase>().Concat(Checks);

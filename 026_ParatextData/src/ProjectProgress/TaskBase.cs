@@ -107,7 +107,7 @@ namespace Paratext.Data.ProjectProgress
 		public double ModerateBooksVPD { get; set; }
 		public double DifficultBooksVPD { get; set; }
 		/// <summary>What the task needs to edit.</summary>
-		public List<EditingRequiredType> EditingRequiredList { get; } = new List<EditingRequiredType>();
+		public List<EditingRequiredItem> EditingRequiredList { get; } = new List<EditingRequiredItem>();
 
 		/// <summary>Completions recorded (key "" for the project, "BBB" for a book, "BBB:C" for a chapter).</summary>
 		public IDictionary<string, TaskCompletion> Completions => completions;
@@ -256,8 +256,8 @@ namespace Paratext.Data.ProjectProgress
 		public string Details { get; set; }
 		/// <summary>For basic checks, which check.</summary>
 		public string BasicCheckType { get; set; }
-		/// <summary>Books the check is put off for.</summary>
-		public List<int> PostponedBooks { get; } = new List<int>();
+		/// <summary>Books the check is put off for, by book number.</summary>
+		public Dictionary<int, PostponedBook> PostponedBooks { get; } = new Dictionary<int, PostponedBook>();
 
 		/// <summary>Key of the check in the project's check settings.</summary>
 		public string CheckMarkSettingsKey => Type.InternalValue + (string.IsNullOrEmpty(BasicCheckType) ? "" : "." + BasicCheckType);

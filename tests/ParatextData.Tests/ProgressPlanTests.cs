@@ -1,0 +1,56 @@
+using NUnit.Framework;
+using Paratext.Data;
+using Paratext.Data.ProjectProgress;
+
+namespace ParatextData.Tests
+{
+	[TestFixture]
+	public class ProgressPlanTests : ProjectFolderTestBase
+	{
+		private const string settings = "<ScriptureText><Name>PRG</Name><Guid>00aa</Guid><FileNamePostPart>PRG.SFM</FileNamePostPart></ScriptureText>";
+
+		private ScrText Project()
+		{
+			string folder = WriteProject("PRG", settings, "41MATPRG.SFM", "\\id MAT\n\\c 1\n\\v 1 A\n");
+			System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "42MRKPRG.SFM"), "\\id MRK\n\\c 1\n\\v 1 B\n");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			return ScrTextCollection.Get("PRG");
+		}
+
+		[Test]
+		public void PrioritiesAreKeptAndTheOtherBooksAreUnprioritized()
+		{
+			ScrText scrText = Project();
+			TranslationPriorities priorities = TranslationPriorities.Get(scrText);
+			using (priorities.UpdateLock())
+			{
+				var first = new TranslationPriority();
+				first.Names["en"] = "Gospel";
+				first.BookPriorities.Add(new BookPriority(41, "1-3"));
+				priorities.AllPriorities.Add(first);
+			}
+
+			TranslationPriorities reread = TranslationPriorities.Get(scrText);
+			Assert.That(reread.AllPriorities[0].DisplayName, Is.EqualTo("Gospel"));
+			Assert.That(reread.AllPriorities[0].BookPriorities[0].SelectedChapters, Is.EqualTo("1-3"));
+			// MRK is prioritized only in part, so it still counts as unprioritized.
+			Assert.That(reread.UnprioritizedBooks.BookPriorities.ConvertAll(b => b.BookNum), Is.EqualTo(new[] { 40, 41 }));
+		}
+
+		[Test]
+		public void TaskWaitingForALaterStageIsMendedAndReported()
+		{
+			ScrText scrText = Project();
+			ProjectProgressInfo progress = scrText.Progress;
+			Stage drafting = progress.AddStage();
+			Stage checking = progress.AddStage();
+			drafting.AddTask(new Task(TaskType.ManualByChapter, "draft", "Draft", "en") { Availability = AvailabilityType.WhenBookStarts });
+			checking.AddTask(new Task(TaskType.ManualByChapter, "check", "Check", "en") { PrerequisiteStageId = checking.Id });
+
+			Assert.That(progress.FixTaskAvailability(out bool isError), Is.True);
+			Assert.That(isError, Is.True);
+			Assert.That(((Task)progress.GetTask("check")).PrerequisiteStageId, Is.EqualTo(drafting.Id));
+			Assert.That(progress.FixTaskAvailability(out isError), Is.False);
+		}
+	}
+}
