@@ -38,12 +38,10 @@ using SIL.IO;
 using static Paratext.Data.Repository.Common;
 using Paratext.Base.ParatextWindows;
 
-using ParatextInternalShared;
 using NetLoc;
 using Paratext.LexicalContracts;
 using Localizer = NetLoc.Localizer;
 using System.Drawing;
-using Microsoft.Scripting.Utils;
 using Segment = Paratext.Base.Segment;
 using WeifenLuo.WinFormsUI.Docking;
 using System.Security.AccessControl;

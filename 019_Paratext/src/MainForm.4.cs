@@ -51,8 +51,6 @@ using WeifenLuo.WinFormsUI.Docking;
 
 namespace Paratext
 {
-	using FmtForm = FormattedEditor.FormattedEditorForm;
-	using SendReceiveForm = BasePlugin.Forms.SendReceiveForm;
 
 	/// <summary>
 	/// The main container for the Paratext application

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using NetLoc;
 using Paratext.Base;
 using Paratext.Data;
-using Paratext.Data.RESTClient;
+using static Paratext.Data.RESTClient;
 using Paratext.Base.Themes;
 
 namespace Paratext
@@ -174,7 +174,7 @@ namespace Paratext
 								downloadableUpdateDescription = String.Format(Localizer.Str("UpdateStatusForm_8", "Beta version {0} is available."), 
 									versionOfAvailableUpdate);
 							}
-							else if (releaseType == ReleaseType.StableRelease)
+							else if (releaseType == ReleaseType.Release)
 							{
 								downloadableUpdateDescription = String.Format(Localizer.Str("UpdateStatusForm_9", "Paratext version {0} is available for download.\r\n\r\nThis significant update is recommended."),
 									TruncateStageAndRevisionNumbers(versionOfAvailableUpdate));
@@ -317,7 +317,7 @@ namespace Paratext
 			if (nVer.Length != 4)
 				return ReleaseType.Alpha;
 			if (nVer[2] >= 100 && nVer[2] < 200)
-				return ReleaseType.StableRelease;
+				return ReleaseType.Release;
 			if (nVer[2] >= 50 && nVer[2] <= 99)
 				return ReleaseType.Beta;
 			return ReleaseType.Alpha;
