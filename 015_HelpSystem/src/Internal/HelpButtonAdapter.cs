@@ -11,7 +11,6 @@ using System.Xml.Serialization;
 using NetLoc;
 using PtxUtils.UI;
 using PtxUtils.UI.Winforms;
-using FormattedEditor;
 
 namespace HelpSystem.Internal
 {
@@ -198,7 +197,7 @@ namespace HelpSystem.Internal
 	                    Localizer.Str("HelpButtonAdapter_2", "Paratext"));
 					return;
                 }
-				guideForm = new GuideForm(owningForm, owningFormName, floating: true);
+				guideForm = new GuideForm(owningForm, owningFormName, allowResizeGuidedForm: true);
 				guideForm.FormClosed += guideForm_FormClosed;
 				guideForm.Show(owningForm);
 				HelpBoxControl.SetGuideHidden(owningFormName, false);

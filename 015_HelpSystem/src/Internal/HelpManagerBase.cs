@@ -93,7 +93,7 @@ namespace HelpSystem.Internal
 		public Icon FormIcon { get; set; }
 
 		/// <inheritdoc />
-		public IHelpItem FindHelpItemByLink(string translationLink, string language, bool fallback)
+		public IHelpItem FindHelpItemByLink(string translationLink, string language, bool fallback = true)
 		{
 			return FindHelpItem( hi => hi.TranslationLink == translationLink, language, fallback );
 		}
@@ -312,7 +312,7 @@ namespace HelpSystem.Internal
 		}
 
 		/// <inheritdoc />
-		public string HelpXmlToBrowserHtml(string xml, string initialSelection, bool canEdit, bool includeHtmlDeclaration = true, bool includeUserFeedback = true)
+		public string HelpXmlToBrowserHtml(string xml, string initialSelection, bool canEdit = false, bool includeHtmlDeclaration = true, bool includeUserFeedback = true)
 		{
 			XsltArgumentList arguments = new XsltArgumentList();
 			arguments.AddExtensionObject( "urn:extensions", new HelpXsltExtensions( this ) );
