@@ -326,7 +326,7 @@ namespace Paratext.BackupRestore
                 string description = txtGeneralDescription.Text + " - " + txtUserComment.Text;
                 // When unchecked, the figures directory is still passed, but without the full-size
                 // pictures.
-                Backup.BackupScrText(scrText, txtTo.Text, backupFolder, selectedBooks, chkIncludeFullSizeFigures.Checked ? Backup.IncludeFiguresFlags.IncludePictures : Backup.IncludeFiguresFlags.IncludeDirectory, description);
+                Backup.BackupScrText(scrText, txtTo.Text, backupFolder, selectedBooks, chkIncludeFullSizeFigures.Checked ? Backup.IncludeFiguresFlags.Figures : Backup.IncludeFiguresFlags.LocalFigures, description, true);
             }
             catch (Exception ex)
             {

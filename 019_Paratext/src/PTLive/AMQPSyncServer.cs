@@ -118,7 +118,7 @@ namespace Paratext.PTLive
         {
             AMQPSessionMessage message = new AMQPSessionMessage
             {
-                Type = AMQPSessionMessageType.JOIN,
+                Type = AMQPSessionMessageType.JoinSession,
                 ProjectId = projectId,
                 UserName = userName,
                 HgRev = hgRev,
@@ -178,7 +178,7 @@ namespace Paratext.PTLive
                     }
 
                     response.LockStatus = ConvertIdToLockStatus(sessionLockHolder);
-                    HaveSessionLock = response.LockStatus == ServerLockStatus.LOCK_HELD;
+                    HaveSessionLock = response.LockStatus == ServerLockStatus.Yours;
                     response.CloseHgRev = closeHgRev;
                     response.CloseBundle = closeBundle;
                     ClearPendingUpdates();
@@ -186,7 +186,7 @@ namespace Paratext.PTLive
                     return response;
                 }
 
-                message.Type = AMQPSessionMessageType.SYNC;
+                message.Type = AMQPSessionMessageType.Sync;
                 message.BaseOrdinal = request.BaseOrdinal;
                 message.LastKVPState = request.LastKVPState;
                 message.ClientId = clientId;
@@ -258,7 +258,7 @@ namespace Paratext.PTLive
                 }
 
                 response.LockStatus = ConvertIdToLockStatus(sessionLockHolder);
-                HaveSessionLock = response.LockStatus == ServerLockStatus.LOCK_HELD;
+                HaveSessionLock = response.LockStatus == ServerLockStatus.Yours;
                 response.CloseHgRev = closeHgRev;
                 response.CloseBundle = closeBundle;
                 ClearPendingUpdates();
@@ -272,7 +272,7 @@ namespace Paratext.PTLive
             AMQPSessionMessage message = new AMQPSessionMessage();
             message.ClientId = clientId;
             message.SequenceNbr = sequenceNumber++;
-            message.Type = AMQPSessionMessageType.END;
+            message.Type = AMQPSessionMessageType.CloseSession;
             message.CloseHgRev = updateHgRev;
             message.CloseBundle = bundle;
 
@@ -298,7 +298,7 @@ namespace Paratext.PTLive
             AMQPSessionMessage message = new AMQPSessionMessage();
             message.ClientId = clientId;
             message.SequenceNbr = sequenceNumber++;
-            message.Type = userLeaving ? AMQPSessionMessageType.LEAVE : AMQPSessionMessageType.SUSPEND;
+            message.Type = userLeaving ? AMQPSessionMessageType.LeaveSessionAndRemove : AMQPSessionMessageType.LeaveSession;
             // No response is waited for here, and the local state is cleared right away.
             SendRequest(message);
             currentHgRev = null;
@@ -311,7 +311,7 @@ namespace Paratext.PTLive
             AMQPSessionMessage message = new AMQPSessionMessage();
             message.ClientId = clientId;
             message.SequenceNbr = sequenceNumber++;
-            message.Type = AMQPSessionMessageType.RELEASELOCK;
+            message.Type = AMQPSessionMessageType.ReleaseLock;
             SendRequest(message);
             HaveSessionLock = false;
         }
@@ -363,7 +363,7 @@ namespace Paratext.PTLive
             Trace.TraceInformation("AMQPSyncServer - sending Ping request");
             SendRequest(new AMQPSessionMessage
             {
-                Type = AMQPSessionMessageType.PING,
+                Type = AMQPSessionMessageType.Ping,
                 UserName = userName
             });
 
@@ -389,6 +389,15 @@ namespace Paratext.PTLive
         }
 
         public int Version { get; private set; }
+
+        /// <summary>
+        /// The AMQP messages carry no status request, so no client list is known (callers read a
+        /// null Clients as "status not available").
+        /// </summary>
+        public ServerStatusResponse Status()
+        {
+            return new ServerStatusResponse();
+        }
 
         public void Dispose()
         {
@@ -536,19 +545,19 @@ namespace Paratext.PTLive
         {
             if (lockedById == 0)
             {
-                return ServerLockStatus.LOCK_NONE;
+                return ServerLockStatus.None;
             }
             else if (lockedById == -1)
             {
-                return ServerLockStatus.LOCK_CLOSED;
+                return ServerLockStatus.Closed;
             }
             else if (lockedById == clientId)
             {
-                return ServerLockStatus.LOCK_HELD;
+                return ServerLockStatus.Yours;
             }
             else
             {
-                return ServerLockStatus.LOCK_DENIED;
+                return ServerLockStatus.Other;
             }
         }
 

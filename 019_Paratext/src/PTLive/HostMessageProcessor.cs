@@ -32,7 +32,7 @@ namespace Paratext.PTLive
         {
             Trace.TraceInformation(string.Format("Received request for {0}: {1}", projectId, request));
 
-            if (request.Type == AMQPSessionMessageType.ping)
+            if (request.Type == AMQPSessionMessageType.Ping)
             {
                 SendPingResponse(request);
                 return null;
@@ -42,7 +42,7 @@ namespace Paratext.PTLive
 
             if (response == false)
             {
-                if (request.Type == AMQPSessionMessageType.leave || request.Type == AMQPSessionMessageType.obsolete_force_leave)
+                if (request.Type == AMQPSessionMessageType.LeaveSession || request.Type == AMQPSessionMessageType.LeaveSessionAndRemove)
                 {
                     if (error == "Error 403 client not found")
                         return null;    // we still have messages stuck in the queue after we restarted completely
@@ -53,21 +53,21 @@ namespace Paratext.PTLive
             string responseMessage = null;
             switch (request.Type)
             {
-                case AMQPSessionMessageType.join:
+                case AMQPSessionMessageType.JoinSession:
                     user = JoinSession(request);
                     SendJoinResponse(user);
                     break;
-                case AMQPSessionMessageType.sync:
+                case AMQPSessionMessageType.Sync:
                     responseMessage = ProcessSyncMessage(request, user);
                     break;
-                case AMQPSessionMessageType.close:
+                case AMQPSessionMessageType.CloseSession:
                     responseMessage = ProcessCloseMessage(request, user);
                     break;
-                case AMQPSessionMessageType.leave:
-                case AMQPSessionMessageType.obsolete_force_leave:
+                case AMQPSessionMessageType.LeaveSession:
+                case AMQPSessionMessageType.LeaveSessionAndRemove:
                     ProcessLeaveMessage(request, user);
                     break;
-                case AMQPSessionMessageType.release_lock:
+                case AMQPSessionMessageType.ReleaseLock:
                     responseMessage = ProcessReleaseLockMessage(request, user);
                     break;
             }
@@ -224,7 +224,7 @@ namespace Paratext.PTLive
             user.ForceLeave = true;
             UpdateActiveUsers();
             
-            if (message.Type != AMQPSessionMessageType.obsolete_force_leave)
+            if (message.Type != AMQPSessionMessageType.LeaveSessionAndRemove)
                 return;
 
             // remove user and remove session if it is the last client in the session
@@ -362,7 +362,7 @@ namespace Paratext.PTLive
         bool VerifyUserPacket(AMQPSessionMessage request, out string error, out UserSession user)
         {
             error = "";
-            if (request.Type == AMQPSessionMessageType.join)
+            if (request.Type == AMQPSessionMessageType.JoinSession)
             {
                 user = null;
                 return true;

@@ -311,7 +311,7 @@ namespace Paratext.PTLive
 			}
 			// Lock ownership is taken from every sync response, so a sync that did not ask for the
 			// lock can still report it lost.
-			HaveSessionLock = sRequest.LockStatus == ServerLockStatus.OK;
+			HaveSessionLock = sRequest.LockStatus == ServerLockStatus.Yours;
 			return sRequest;
 		}
 

@@ -210,7 +210,7 @@ namespace Paratext.PTLive
 				if (response_Obj.Shutdown > 0)
 					PTLiveControlCentre.PTLivePrintDebugWithID(projectId, "Rcvd", "Shutdown = " + response_Obj.Shutdown);
 			}
-			HaveSessionLock = response_Obj.LockStatus == ServerLockStatus.Obtained;
+			HaveSessionLock = response_Obj.LockStatus == ServerLockStatus.Yours;
 
 			Trace.TraceInformation("{0}", "LANSyncServer (" + traceProjectName + ") Sync (stop) 54 (149)"); 
 			return response_Obj;

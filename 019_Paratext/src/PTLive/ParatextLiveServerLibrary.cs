@@ -434,15 +434,15 @@ namespace Paratext.PTLive
 					}
 					else if (user.Session.LockedBy == null)
 					{
-						response.LockStatus = ServerLockStatus.Free;
+						response.LockStatus = ServerLockStatus.None;
 					}
 					else if (user.Session.LockedBy == user)
 					{
-						response.LockStatus = ServerLockStatus.LockedByYou;
+						response.LockStatus = ServerLockStatus.Yours;
 					}
 					else
 					{
-						response.LockStatus = ServerLockStatus.LockedByOthers;
+						response.LockStatus = ServerLockStatus.Other;
 					}
 					return "";
 				}

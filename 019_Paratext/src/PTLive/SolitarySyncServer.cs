@@ -187,7 +187,7 @@ namespace Paratext.PTLive
 			// must take in the partner's edits before it can send its own.
 			if (request.ObtainLock && cachedChangeSets.Count == 0)
 			{
-				response.LockStatus = ServerLockStatus.Granted;
+				response.LockStatus = ServerLockStatus.Yours;
 				HaveSessionLock = true;
 			}
 			else

@@ -22,17 +22,6 @@ namespace Paratext.ProjectProgress
 	{
 		protected partial class MyRowInfo : RowInfo
 		{
-			public enum MyRowStatus
-			{
-				None, Completed, Available, WaitingOthers, WaitingOthersPartial, WaitingSelf, WaitingSelfPartial
-			}
-
-			public enum MyRowType
-			{
-				NoTasksRow, BookNotInPlan, BlockedTasksRow, TaskRow, CheckRow, BorderRow, MoreRow,
-				FewerRow, NoMoreRow, FooterRow, PreFooterRow
-			}
-
 			private Task GetBlockingTask(Task task, out List<ChapterAssignment> blockingAssignments, out List<int> commonChapters)
 			{
 				blockingAssignments = null;

@@ -224,19 +224,6 @@ namespace Paratext.ProjectProgress
         private readonly TasksSettingsMemento settings;
 
         private System.ComponentModel.IContainer components;
-        private TableLayoutPanel tableLayoutPanel;
-        private HtmlVirtualListControl lstTasksAndChecks;
-        private ThemeExtender theme;
-
-        protected class RowInfo
-        {
-            public int Indent;
-            public string Col1;
-            public string Col2;
-            public string Col3;
-            public string Col4;
-            public string HoverInfo;
-        }
 
         private static readonly string loadMessageStr = Localizer.Str(
             "TasksControl_1", "Loading results for {0}");

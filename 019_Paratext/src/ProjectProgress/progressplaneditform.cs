@@ -9,8 +9,6 @@ namespace Paratext.ProjectProgress
 {
 	public partial class ProgressPlanEditorForm : Form, IModalWindow
 	{
-		private readonly ScrText scrText;
-
 		private bool isBt(ScrText s) => s.Settings.TranslationInfo.IsBackTranslationFor(scrText);
 
         private IEnumerable<ScrText> detail

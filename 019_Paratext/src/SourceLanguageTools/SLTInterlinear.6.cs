@@ -6,19 +6,19 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using Synozo.Base.SynozoWindows;
-using Synozo.Data;
-using Synozo.Data.Themes;
-using Synozo.EditMenu;
-using Synozo.InternalShared.ProjectComments;
-using Synozo.InternalShared.ScriptureEditor;
+using Paratext.Base.ParatextWindows;
+using Paratext.Data;
+using Paratext.Data.Themes;
+using Paratext.EditMenu;
+using Paratext.InternalShared.ProjectComments;
+using Paratext.InternalShared.ScriptureEditor;
 using PtxUtils;
 using PtxUtils.UI;
 using SIL.Scripture;
 #endregion
 
-namespace Synozo.SourceLanguageTools {
-	public partial class SLTInterlinear : SynozoWindowWithMenus, IHandleListSelection, IZoomable {
+namespace Paratext.SourceLanguageTools {
+	public partial class SLTInterlinear : ParatextWindowWithMenus, IHandleListSelection, IZoomable {
 		/// <summary>
 		/// Builds one HTML page for the chapter (or only the current verse when "show full chapter"
 		/// is off) and loads it into the main or the alternate interlinear view. Each displayed
@@ -26,7 +26,7 @@ namespace Synozo.SourceLanguageTools {
 		/// second-gloss rows get a cell in the same column. A new table starts whenever a line
 		/// break is forced. A null or default reference returns without loading anything.
 		/// </summary>
-		private void DisplayChapter(SLT tSLT, bool tAlternate)
+		private void DisplayChapter(SLT tSLT, bool tAlternate = false)
 		{
 			if (tSLT == null || tSLT.Reference.IsDefault)
 			{
@@ -295,7 +295,7 @@ namespace Synozo.SourceLanguageTools {
 							{
 								newoVerse.Verse = sTempVerseNumber;
 								var scrText = ScrTextCollection.GetById(hexid);
-								var commentManager = SynozoCommentManager.Get(scrText);
+								var commentManager = ParatextCommentManager.Get(scrText);
 								//send commentManager the full VerseRefCollection
 								commentManager.AssignVerses(chapterVerses);
 								notesForBook = commentManager.GetAnnotations(newoVerse).ToList();
