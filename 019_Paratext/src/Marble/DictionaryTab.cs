@@ -152,6 +152,22 @@ namespace Paratext.Marble
             base.RedrawContent(dataChanged, redrawHeader);
         }
 
+        /// <summary>
+        /// Dictionary entries show no images, so none are in scope.
+        /// </summary>
+        public override List<List<string>> GetImageIdsInScope(int parentDisplayIndex, string currImageId,
+            MediaViewer viewer)
+        {
+            return new List<List<string>>();
+        }
+
+        /// <summary>
+        /// Dictionary rows have no image links; there is no viewer to launch.
+        /// </summary>
+        protected override void LaunchImageViewer(string imageId)
+        {
+        }
+
         internal override void LaunchArticleViewer(string entryRef)
         {
             var parts = entryRef.Split(':');

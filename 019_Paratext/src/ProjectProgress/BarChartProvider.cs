@@ -251,6 +251,16 @@ div.percent
             return "";
         }
 
+        public override int GetValueForKey(string rowName, string columnName)
+        {
+            throw new NotSupportedException();  // This is a cell grid only method.
+        }
+
+        public override void ToggleCell(string rowName, string columnName)
+        {
+            throw new NotSupportedException();  // The bar chart has no cells to toggle.
+        }
+
         public override int GetRowIndex(string rowName)
         {
             return RowLabels.IndexOf(rowName);

@@ -244,6 +244,22 @@ namespace Paratext.ProjectProgress
         }
 
         /// <summary>
+        /// The step of plan editing the form is opened for.
+        /// </summary>
+        public enum Phase
+        {
+            ReorderBooks
+        }
+
+        /// <summary>
+        /// Opens the plan editor of the project for the given phase; the editor shows the whole
+        /// plan from its first stage in every phase.
+        /// </summary>
+        public ProgressPlanEditorForm(ScrText scrText, Phase phase) : this(scrText)
+        {
+        }
+
+        /// <summary>
         /// Common constructor from which the public constructors are layered.
         /// </summary>
         /// <param name="scrText">Optional ScrText of the project to edit</param>
