@@ -1,14 +1,12 @@
 using ICSharpCode.SharpZipLib.Zip;
 using NetLoc;
 using Paratext.Base;
-using Paratext.Base.Encodings;
 using Paratext.Data;
 using Paratext.Data.Checking;
 using Paratext.Data.ProjectFileAccess;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.Repository;
 using Paratext.FileMenu;
-using Paratext.LexicalContractsV2.Interfaces;
 using PtxUtils;
 using SIL.Scripture;
 using System;

@@ -8,7 +8,6 @@ using System.Threading;
 using System.Windows.Forms;
 using NetLoc;
 using Paratext.Base;
-using Paratext.Base.Commands;
 using Paratext.Base.CommonForms;
 using Paratext.Base.Help;
 using Paratext.Base.ParatextWindows;

@@ -5,7 +5,6 @@ using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
 using NetLoc;
 using Paratext.Data;
-using Paratext.Data.Embedded;
 using Paratext.Data.ProjectFileAccess;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.Repository;

@@ -11,7 +11,6 @@ using Paratext.Data.Checking;
 using Paratext.Data.Filters;
 using Paratext.Data.Find;
 using Paratext.Data.Themes;
-using Paratext.UI.MainWindow;
 using PtxUtils;
 using PtxUtils.Progress;
 using PtxUtils.UI;

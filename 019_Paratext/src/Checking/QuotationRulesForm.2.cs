@@ -16,25 +16,13 @@ using Paratext.Checks;
 using Paratext.Controls;
 using Paratext.Data;
 using Paratext.Data.ProjectSettingsAccess;
-using Paratext.Data.RegularExpressions;
-using Paratext.Drawing.Fonts;
-using Paratext.Language;
 using Paratext.LexicalContracts;
-using Paratext.Marketplace;
-using Paratext.ParatextChecksLib;
-using Paratext.ScrStylePane;
-using Paratext.ScriptureEditor;
-using Paratext.ScriptureRenderer;
 using Paratext.ToolsMenu;
-using Paratext.Utils;
 using PtxUtils;
 using PtxUtils.UI;
 using SIL.Extensions;
-using SIL.Windows.Forms.FontTesting;
 using SIL.Windows.Forms.Scripture;
-using Paratext.Implementation.Language;
 using static Paratext.Checking.QuotationMarkAnalyzer;
-using static PtxUtils.CheckSumCalculator;
 
 namespace Paratext.Checking
 {

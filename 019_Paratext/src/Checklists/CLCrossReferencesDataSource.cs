@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NetLoc;
-using Paratext.Checks.Checking;
 using Paratext.Checks.References;
 using Paratext.Data;
 using Paratext.SubsystemInterfaces;

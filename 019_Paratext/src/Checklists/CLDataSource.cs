@@ -5,7 +5,6 @@ using System.Text;
 using Paratext.Data;
 using Paratext.SubsystemInterfaces;
 using NetLoc;
-using Paratext.TextCollections;
 using PtxUtils;
 using SIL.Scripture;
 

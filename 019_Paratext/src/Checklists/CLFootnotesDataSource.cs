@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Paratext.Checks.Checking;
 using Paratext.Data;
 using Paratext.SubsystemInterfaces;
 using SIL.Scripture;

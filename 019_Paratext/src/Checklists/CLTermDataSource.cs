@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using NetLoc;
 using Paratext.Data;
-using Paratext.Data.Matching;
 using Paratext.Data.Languages;
 using Paratext.Data.Linguistics;
 using Paratext.Data.ProjectSettingsAccess;

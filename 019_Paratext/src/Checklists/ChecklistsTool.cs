@@ -22,7 +22,6 @@ using Paratext.FormattedEditor;
 using Paratext.InternalShared;
 using Paratext.InternalShared.ScriptureEditor;
 using Paratext.Properties;
-using Paratext.Subsystems;
 using PtxUtils;
 using PtxUtils.Progress;
 using PtxUtils.UI;

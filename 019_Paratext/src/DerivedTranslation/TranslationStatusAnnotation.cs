@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 using PtxUtils;
-using PtxUtils.UI.Interfaces;
 using SIL.Scripture;
 using Paratext.Data;
 using Paratext.Data.DerivedTranslation;

@@ -5,7 +5,6 @@ using Paratext.Data;
 using Paratext.Data.Linguistics;
 using Paratext.LexicalContracts;
 using Paratext.Linguistics;
-using Paratext.InternalShared.Lingustics;
 using PtxUtils;
 
 namespace Paratext.Interlinear

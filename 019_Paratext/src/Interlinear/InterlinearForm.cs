@@ -16,7 +16,6 @@ using Paratext.Base;
 using Paratext.Base.CommonForms;
 using Paratext.Base.MegaMenu;
 using Paratext.Base.ParatextWindows;
-using Paratext.Base.RibbonMessaging;
 using Paratext.Base.ScriptureEditor;
 using Paratext.Base.Themes;
 using Paratext.Base.Themes.HtmlUI;
@@ -30,7 +29,6 @@ using Paratext.Data.ProjectFileAccess;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.Users;
 using Paratext.EditMenu;
-using Paratext.Data.Resources;
 using Paratext.FormattedEditor;
 using Paratext.InternalShared;
 using Paratext.InternalShared.ScriptureEditor;
@@ -47,7 +45,6 @@ using SIL.Extensions;
 using SIL.IO;
 using SIL.Scripture;
 using IParatextWindow = Paratext.SubsystemInterfaces.IParatextWindow;
-using Paratext.Data.Identity;
 
 namespace Paratext.Interlinear
 {

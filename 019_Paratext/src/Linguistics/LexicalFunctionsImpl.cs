@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using NetLoc;
 using Paratext.Base.CommonForms;
-using Paratext.Data.Lexicon;
-using Paratext.Data.Lexicon.LexicalParser;
 using Paratext.Data.Linguistics;
 using Paratext.Data.UsfmToken.BCV;
 using Paratext.LexicalContracts;

@@ -21,7 +21,6 @@ using Paratext.SourceLanguageTools;
 using quavitra;
 using PtxUtils;
 using PtxUtils.UI;
-using SIL.Core;
 using SIL.Scripture;
 
 namespace Paratext.Marble

@@ -22,7 +22,6 @@ using Paratext.EditMenu;
 using Paratext.Properties;
 using Paratext.SubsystemInterfaces;
 using Paratext.Terms;
-using Paratext.Utilities.AppDomainComm;
 using PtxUtils;
 using PtxUtils.UI;
 using SIL.Scripture;

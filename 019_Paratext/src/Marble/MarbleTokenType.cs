@@ -3,7 +3,6 @@ using Paratext.Marble;
 
 using Paratext.Data.ProjectFileAccess;
 using Paratext.LexicalContracts;
-using Paratext.LexicalContractsV2;
 using PtxUtils;
 using SIL.Scripture;
 using Paratext.Checking;

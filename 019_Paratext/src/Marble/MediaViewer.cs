@@ -10,7 +10,6 @@ using Paratext.Base;
 using Paratext.Base.ParatextWindows;
 using Paratext.Data;
 using Paratext.Data.Themes;
-using Paratext.Extension;
 using Paratext.FormattedEditor;
 using PtxUtils;
 
@@ -18,7 +17,6 @@ using quavitra;
 
 using Adaptor;
 using System.Linq;
-using Paratext.Data.MCIAdapter;
 
 
 namespace Paratext.Marble 

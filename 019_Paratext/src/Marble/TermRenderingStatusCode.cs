@@ -2,7 +2,6 @@ using Paratext.Data;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.Users;
 using Paratext.LexicalContracts;
-using Paratext.LexicalContractsV2;
 using PtxUtils;
 using SIL.Scripture;
 

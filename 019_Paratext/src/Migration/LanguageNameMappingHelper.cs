@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using NetLoc;
-using Paratext.Base.Keyboarding;
 using Paratext.Base.Languages;
 using Paratext.Data;
 using Paratext.Data.Languages;

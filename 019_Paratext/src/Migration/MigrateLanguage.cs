@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Paratext.Base;
-using Paratext.Base.Keyboarding;
 using Paratext.Checks.Checks;
 using Paratext.Data;
 using Paratext.Data.Languages;

@@ -9,7 +9,6 @@ using Paratext.Data.ProjectFileAccess;
 using Paratext.Data.ProblemReporter;
 using Paratext.Data.Repository;
 using Paratext.Data.Users;
-using Paratext.Data.Synchronizer;
 using PtxUtils;
 using PtxUtils.Progress;
 using System.Windows.Forms;

@@ -8,7 +8,6 @@ using Paratext.Data;
 using Paratext.Data.Users;
 using SIL.Scripture;
 using PTLiveBase;
-using Paratext.Data.History;
 
 namespace Paratext.PTLive
 {

@@ -2,10 +2,8 @@ using Paratext.Base;
 using Paratext.Base.CommonForms;
 using Paratext.Base.Filters;
 using Paratext.Base.Help;
-using Paratext.Base.Keyboarding;
 using Paratext.Base.MegaMenu;
 using Paratext.Base.ParatextWindows;
-using Paratext.Base.RemainingWorkControls;
 using Paratext.Base.ScriptureEditor;
 using Paratext.Base.Themes;
 using Paratext.Base.Themes.DockingTheme;
@@ -18,7 +16,6 @@ using Paratext.Data.Repository;
 using Paratext.Data.Themes;
 using Paratext.Data.Users;
 using Paratext.FormattedEditor;
-using Paratext.FormattedEditor.Xsl;
 using Paratext.InternalShared.ScriptureEditor;
 using Paratext.ParallelPassages.Filter;
 using Paratext.Properties;
@@ -44,7 +41,6 @@ using System.Xml;
 using System.Xml.Xsl;
 using Adaptor;
 using quavitra;
-using Paratext.Base.Extensions;
 
 namespace Paratext.ParallelPassages
 {

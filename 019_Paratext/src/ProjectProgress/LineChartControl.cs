@@ -11,7 +11,6 @@ using Paratext.Data.RegistryServerAccess;
 using Paratext.Data.Repository;
 using Paratext.Data.Themes;
 using Paratext.FormattedEditor;
-using Paratext.ParatextWindows.ProjectSetup;
 using Paratext.SubsystemInterfaces;
 using System.Linq;
 using System.Text;

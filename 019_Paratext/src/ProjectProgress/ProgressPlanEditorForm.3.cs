@@ -4,23 +4,16 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using NetLoc;
-using Paratext.ComponentAdapters;
 using Paratext.Data;
 using Paratext.Data.ProjectProgress;
 using Paratext.Data.Repository;
-using Paratext.Data.UserAccess;
-using Paratext.Infrastructure;
-using Checks.Infrastructure;
-using Paratext.Infrastructure.Eventing;
 using Paratext.Checks;
-using Paratext.ScriptureUtils;
 using Paratext.SubsystemInterfaces;
 using SIL.Xml;
 using WeifenLuo.WinFormsUI.Docking;
 using PtxUtils;
 using PtxUtils.Progress;
 using PtxUtils.UI;
-using Paratext.UI;
 
 namespace Paratext.ProjectProgress
 {

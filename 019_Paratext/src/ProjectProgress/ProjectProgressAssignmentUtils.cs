@@ -6,9 +6,7 @@ using Paratext.Data;
 using Paratext.Data.Filters;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.ProjectComments.Filters;
-using Paratext.Data.ProjectComments.QueryExtensions;
 using Paratext.Data.ProjectProgress;
-using Paratext.Data.ProjectProgress.Reports;
 using Paratext.Data.Users;
 using static Paratext.ProjectProgress.TasksChartControl;
 

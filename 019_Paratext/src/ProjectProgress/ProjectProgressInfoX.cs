@@ -8,7 +8,6 @@ using Paratext.Checks;
 using Paratext.Data;
 using Paratext.Data.ProjectProgress;
 using Paratext.Data.Repository;
-using Paratext.ProjectProgress.Checks;
 using PtxUtils;
 using PtxUtils.Progress;
 using SIL.Scripture;

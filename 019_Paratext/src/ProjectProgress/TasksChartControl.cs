@@ -13,7 +13,6 @@ using quavitra;
 using Paratext.Base;
 using Paratext.Data;
 using Paratext.Data.Filters;
-using Paratext.Data.Projects;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.ProjectComments.Filters;
 using Paratext.Data.ProjectProgress;

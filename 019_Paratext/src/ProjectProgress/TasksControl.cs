@@ -18,35 +18,20 @@ using Paratext.Data.ProjectFileAccess;
 using Paratext.Data.ProjectProgress;
 using Paratext.Data.Terms;
 using Paratext.Data.Themes;
-using Paratext.Data.WebServices;
-using Paratext.Data.WebServices.ProxyHandling;
-using Paratext.Data.Workflow;
 using Paratext.Base.CommonForms;
-using Paratext.PluginsAndAddins.CommonForms;
-using Paratext.PluginsAndAddins.Workflow;
 using Paratext.SubsystemInterfaces;
-using Paratext.UI;
-using Paratext.ViewModels;
 using ProgressInfo = Paratext.Data.ProjectProgress.ProgressInfo;
 using Task = Paratext.Data.ProjectProgress.Task;
 using PtxUtils;
-using PtxUtils.Threading;
 using PtxUtils.UI;
 using PtxUtils.UndoRedo;
 using PtxUtils.Progress;
-using PtxUtils.Web;
-using SIL.Core.Desktop;
 using SIL.Scripture;
 using IWin32Window = System.Windows.Forms.IWin32Window;
 using static System.String;
-using PtxUtils.Utilities;
 using static Paratext.Data.ProjectProgress.BasicAssignmentModel;
-using Paratext.PluginsAndAddins.CorePlugins;
-using PlanState;
 using DialogAdapters;
-using Paratext.Data.Resources;
 using Paratext.Base.Themes;
-using Paratext.Data.ProgressScripture;
 
 namespace Paratext.ProjectProgress
 {

@@ -1,5 +1,5 @@
 using Paratext.RegExPal;
-using Paratext.Data.Repository.Hg;
+using static Paratext.Data.Repository.Hg;
 
 namespace Paratext.Repository
 {

@@ -9,7 +9,7 @@ using Paratext.Adaptor;
 using Paratext.Data;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.Repository;
-using Paratext.Data.Repository.Hg;
+using static Paratext.Data.Repository.Hg;
 using PtxUtils;
 using PtxUtils.Progress;
 

@@ -11,8 +11,6 @@ using HelpSystem;
 using NetLoc;
 using quavitra;
 using Paratext.Base;
-using Paratext.Base.AutoCorrect;
-using Paratext.Base.Keyboarding;
 using Paratext.Base.ScriptureEditor;
 using Paratext.Data;
 using Paratext.Data.Ruby;

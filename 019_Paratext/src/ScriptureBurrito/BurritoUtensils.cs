@@ -12,7 +12,6 @@ using Paratext.Data;
 using Paratext.Data.Languages;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.ProjectMenu;
-using Paratext.ScriptureBurrito.Ingredients;
 using Paratext.ScriptureBurrito.Metadata;
 using Paratext.ToolsMenu;
 using PtxUtils;

@@ -1,7 +1,6 @@
 using System;
 using PtxUtils;
 using Paratext.ScriptureBurrito.Metadata;
-using Paratext.ScriptureBurrito.Utility;
 using Newtonsoft.Json;
 
 namespace Paratext.ScriptureBurrito

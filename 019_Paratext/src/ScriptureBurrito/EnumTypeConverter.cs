@@ -1,5 +1,4 @@
 using Paratext.ScriptureBurrito.Metadata;
-using Paratext.ScriptureBurrito.Utility;
 using System;
 using System.ComponentModel;
 using System.Globalization;

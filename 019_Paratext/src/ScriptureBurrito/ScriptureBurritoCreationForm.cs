@@ -1,14 +1,11 @@
 using HeyRed.Mime;
-using ISO3166;
 using NetLoc;
 using Newtonsoft.Json.Linq;
 using Paratext.Base.Themes.HtmlUI;
 using Paratext.Data;
 using Paratext.Data.RegistryServerAccess;
 using Paratext.Data.Users;
-using Paratext.ScriptureBurrito.Ingredients;
 using Paratext.ScriptureBurrito.Metadata;
-using Paratext.ScriptureBurrito.Utility;
 using Paratext.SubsystemInterfaces;
 using PtxUtils;
 using PtxUtils.Progress;

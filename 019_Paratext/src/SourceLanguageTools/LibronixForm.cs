@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using PtxUtils.UI;
 using Paratext.Base;
 using Paratext.Data;
-using Paratext.Base.KeyboardsEditor;
 
 namespace Paratext.SourceLanguageTools
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using NetLoc;
 using Paratext.Base.ParatextWindows;
-using Paratext.Base.Utilities;
 using Paratext.Data;
 using Paratext.Data.Languages;
 using quavitra;

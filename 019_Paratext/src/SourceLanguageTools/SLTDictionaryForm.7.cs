@@ -4,8 +4,6 @@ using Paratext.Base.ParatextWindows;
 using PtxUtils;
 using PtxUtils.UI;
 using SIL.Scripture;
-using SIL.Windows.Forms.Keyboarding;
-using SubsystemInterfaces;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace Paratext.SourceLanguageTools;

@@ -7,22 +7,14 @@ using JetBrains.Annotations;
 using Paratext.Base;
 using Paratext.Base.MegaMenu;
 using Paratext.Base.ParatextWindows;
-using Paratext.Collaboration;
 using Paratext.Data;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.Users;
-using Paratext.Data.Web;
-using Paratext.Dialogs;
 using Paratext.EditMenu;
-using Paratext.InternetConnection;
 using Paratext.Properties;
-using Paratext.Scripture;
-using Paratext.Services;
 using quavitra;
 using PtxUtils;
 using PtxUtils.UI;
-using SILUBS.SharedScrUtils;
-using RTEnvironment = PtxUtils.RTEnvironment;
 using StringBuilder = System.Text.StringBuilder;
 
 // ReSharper disable LocalizableElement

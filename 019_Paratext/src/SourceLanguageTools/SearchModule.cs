@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Paratext.Data;
 using Paratext.Data.AutoCorrect;
 using Paratext.Data.Languages;
-using Paratext.Data.ParatextData;
 using Paratext.Properties;
 using PtxUtils;
 using SIL.Scripture;

@@ -7,7 +7,6 @@ using Paratext.Base;
 using Paratext.Data;
 using Paratext.Data.Linguistics;
 using Paratext.Data.Repository;
-using Paratext.InternalShared.Progress;
 
 using PtxUtils;
 using PtxUtils.Progress;

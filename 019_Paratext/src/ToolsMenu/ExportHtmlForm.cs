@@ -7,7 +7,6 @@ using System.Drawing;
 using System.IO;
 using NetLoc;
 using SIL.IO;
-using Paratext.UsxOutput;
 using Paratext.Data;
 using SIL.Scripture;
 using ScrVers = SIL.Scripture.ScrVers;

@@ -7,7 +7,6 @@ using Paratext.Data.Filters;
 using Paratext.Data.Languages;
 using Paratext.Data.Repository;
 using Paratext.EditMenu;
-using Paratext.UI;
 using PtxUtils;
 using PtxUtils.Progress;
 using SIL.Scripture;

@@ -5,14 +5,12 @@ using NetLoc;
 using Paratext.Data;
 using Paratext.Data.Checking;
 using Paratext.Data.Find;
-using Paratext.UI.Windows;
 using Paratext.Base.ParatextWindows;
 using Paratext.SubsystemInterfaces;
 
 using PtxUtils.Progress;
 using SIL.Scripture;
 using Paratext.Data.Languages;
-using Paratext.UI;
 using System.Text.RegularExpressions;
 using static PtxUtils.Progress.Progress;
 

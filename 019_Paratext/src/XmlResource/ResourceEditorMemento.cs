@@ -1,4 +1,3 @@
-using NetLoc = Paratext.LocalizationService.NetLoc;
 
 namespace Paratext.XmlResource
 {

@@ -6,12 +6,10 @@ using System.Xml.Linq;
 using Paratext.Data;
 using Paratext.SourceLanguageTools;
 using SIL.Xml;
-using Paratext.Utils;
 using System.Text;
 using SIL.Scripture;
 using PtxUtils;
 using PtxUtils.Xml;
-using NetLoc = Paratext.LocalizationService.NetLoc;
 
 namespace Paratext.XmlResource
 {

@@ -7,7 +7,6 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using Chorus.Utilities;
 using NetLoc;
-using Paratext.Archiving.Releases;
 using Paratext.Base.Archiving;
 using Paratext.Checking;
 using Paratext.Checks;
@@ -20,10 +19,8 @@ using Paratext.Data.ProjectFileAccess;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.RegistryServerAccess;
 using PtxUtils;
-using PtxUtils.Archiving;
 using PtxUtils.Progress;
 using SIL.Extensions;
-using SIL.Progress;
 using SIL.Scripture;
 
 namespace Paratext.Archiving.Projects

@@ -6,7 +6,6 @@ using Paratext.Base.Archiving;
 using Paratext.Data;
 using Paratext.Data.DBLServices;
 using Paratext.Data.ProjectSettingsAccess;
-using PtxUtils.Fonts;
 using SIL.Scripture;
 using SIL.Windows.Forms.Scripture;
 

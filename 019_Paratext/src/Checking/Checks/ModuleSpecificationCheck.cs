@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Paratext.Data;
-using Paratext.Data.BibleModule;
 using Paratext.Data.Find;
 using NetLoc;
 using PtxUtils;

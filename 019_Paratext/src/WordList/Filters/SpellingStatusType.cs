@@ -1,4 +1,3 @@
-using Paratext.Data.Wordforms;
 using PtxUtils;
 using System;
 
