@@ -45,6 +45,17 @@ namespace Paratext.Data.ProjectComments
 		{
 			return Name;
 		}
+
+		/// <summary>Tags are the same when their id and name are (a tag read back from a saved filter is a copy).</summary>
+		public override bool Equals(object obj)
+		{
+			return obj is CommentTag other && other.Id == Id && other.Name == Name;
+		}
+
+		public override int GetHashCode()
+		{
+			return Id;
+		}
 	}
 
 	/// <summary>

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 using NetLoc;
+using Paratext.Data.Filters;
 
 namespace Paratext.Data.ProjectComments.Filters
 {
@@ -10,9 +13,54 @@ namespace Paratext.Data.ProjectComments.Filters
 		WithoutResolved
 	}
 
-	/// <summary>Users in the filters of note threads.</summary>
-	public static class UserFilter
+	/// <summary>Accepts the note threads the users have done something to (assigned to them, commented on, ...).</summary>
+	public class UserFilter : FilterComponent<CommentThread>
 	{
+		public UserFilter(UserActionType actionType, IEnumerable<string> users)
+		{
+			ActionType = actionType;
+			Users = users.ToList();
+		}
+
+		public UserActionType ActionType { get; }
+		/// <summary>User names; "" for nobody (unassigned), "Team" for the team.</summary>
+		public List<string> Users { get; }
+
+		public override int Priority => 2;
+
+		public override string Description => string.Join(", ", Users.Select(GetLocalizedUsername));
+
+		public override FilterComponent<CommentThread> Clone()
+		{
+			return new UserFilter(ActionType, Users);
+		}
+
+		public override bool Accept(CommentThread thread)
+		{
+			List<Comment> comments = thread.ActiveComments;
+			switch (ActionType)
+			{
+				case UserActionType.Equal:
+					return Users.Contains(thread.AssignedUser ?? "");
+				case UserActionType.AnyAction:
+					return comments.Any(c => Users.Contains(c.User)) || thread.AssignedUser != null && Users.Contains(thread.AssignedUser);
+				case UserActionType.CommentsBy:
+					return comments.Any(c => Users.Contains(c.User));
+				case UserActionType.CreatedBy:
+					return comments.Count > 0 && Users.Contains(comments[0].User);
+				case UserActionType.ResolvedBy:
+					return comments.Any(c => c.Status == NoteStatus.Resolved && Users.Contains(c.User));
+				default:
+					return true;
+			}
+		}
+
+		protected override bool Equals(FilterComponent<CommentThread> other)
+		{
+			var filter = (UserFilter)other;
+			return filter.ActionType == ActionType && filter.Users.SequenceEqual(Users);
+		}
+
 		/// <summary>What the users of the filter must have done to a thread (in the order the filter form lists them).</summary>
 		public enum UserActionType
 		{
