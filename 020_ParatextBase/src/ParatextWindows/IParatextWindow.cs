@@ -154,6 +154,9 @@ namespace Paratext.Base.ParatextWindows
         /// </summary>
         WindowCollectionBase BaseWindows { get; }
 
+        /// <summary>True once the main window was closed</summary>
+        bool IsDisposed { get; }
+
 		/// <summary>
 		/// The main window bounds
 		/// </summary>
@@ -270,7 +273,13 @@ namespace Paratext.Base.ParatextWindows
 		/// <summary>
 		/// A tab was opened.
 		/// </summary>
-		OpenedTab
+		OpenedTab,
+		// The names other callers use: an undock (no tab opened or closed) is a tab move.
+		MoveTab = MovedTab,
+		CloseTab = ClosedTab,
+		Close = ClosedTab,
+		OpenTab = OpenedTab,
+		Undock = MovedTab
 	}
 
 	/// <summary>

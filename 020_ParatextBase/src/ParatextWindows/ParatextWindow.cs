@@ -4,7 +4,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Paratext.Base.Plugins;
 using Paratext.Data;
+using Paratext.PluginInterfaces;
 using Paratext.SubsystemInterfaces;
 using PtxUtils;
 using SIL.Scripture;
@@ -142,6 +144,26 @@ namespace Paratext.Base.ParatextWindows
 		/// <summary>Enables and checks the menu items as the window's state allows</summary>
 		public virtual void UpdateMenuStatus()
 		{
+		}
+
+		/// <summary>The window's state as plug-ins see it</summary>
+		public virtual IParatextChildState CurrentState => new ParatextWindowState(this);
+
+		/// <summary>Enables (or disables) every item of the window's menus, before its menu status is updated</summary>
+		public void SetAllMenus(bool enabled)
+		{
+			foreach (MenuStrip menu in Menus)
+				SetEnabled(menu.Items, enabled);
+		}
+
+		private static void SetEnabled(ToolStripItemCollection items, bool enabled)
+		{
+			foreach (ToolStripItem item in items)
+			{
+				item.Enabled = enabled;
+				if (item is ToolStripDropDownItem dropDownItem)
+					SetEnabled(dropDownItem.DropDownItems, enabled);
+			}
 		}
 
 		/// <summary>Shows another project in the window</summary>

@@ -63,7 +63,7 @@ namespace Paratext.Base.ParatextWindows
 				if (prevState.OpenedContent?.Content is {} contentWeAreRemoving)
 				{
 					// Close any tab that was opened as part of the layout change
-					contentWeAreRemoving.DockHandler.Pane.CloseContent(contentWeAreRemoving);
+					contentWeAreRemoving.DockHandler.Close();
 				}
 
 				// Restore nested panes. Build the new list here in order to keep track of the

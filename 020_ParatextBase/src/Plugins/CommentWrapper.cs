@@ -6,6 +6,7 @@ using Paratext.Data;
 using Paratext.Data.ProjectComments;
 using Paratext.PluginInterfaces;
 using PtxUtils;
+using Style = Paratext.PluginInterfaces.TextStyle;
 
 namespace Paratext.Base.Plugins
 {

@@ -34,9 +34,9 @@ namespace Paratext.Base.Plugins
 	/// </summary>
 	internal class LanguageWrapper : Paratext.PluginInterfaces.ILanguage, IFont
 	{
-		protected readonly Paratext.Data.Languages.ILanguage language;
+		protected readonly ScrLanguage language;
 
-		public LanguageWrapper(Paratext.Data.Languages.ILanguage language)
+		public LanguageWrapper(ScrLanguage language)
 		{
 			this.language = language;
 		}

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Paratext.CorePluginInterfaces;
 
 namespace Paratext.Base.Plugins
 {

@@ -18,7 +18,8 @@ using System.Linq;
 using ECInterfaces;
 using Paratext.Data.ProjectFileAccess;
 using Paratext.Data.ProjectSettingsAccess;
-using Paratext.PluginInterfaces.ParatextInternal;
+using ParatextPluginUtils = Paratext.Base.Plugins.PluginUtils;
+using ProblemReporter = Paratext.Data.ProblemReporter;
 using SIL.Scripture;
 
 namespace Paratext.Base.Plugins
@@ -33,7 +34,7 @@ namespace Paratext.Base.Plugins
 		protected List<IParatextPlugin> plugins;
 		private HashSet<string> foldersWithPlugins;
 		protected List<IParatextPlugin> pluginsWithRestrictedResourceAccess;
-		private static readonly AssemblyName paratextDataAssemblyName = typeof(ParatextData).Assembly.GetName();
+		private static readonly AssemblyName paratextDataAssemblyName = typeof(ScrText).Assembly.GetName();
 
 		private readonly Dictionary<string, Type> pluginEmbeddedControlTypes
 			= new Dictionary<string, Type>();
@@ -56,7 +57,7 @@ namespace Paratext.Base.Plugins
 			/// run first.
 			/// </summary>
 			public bool Enabled => Default.GetIsPluginEnabled(this);
-			public void SetEnabledState(bool enabled, IComponent owner)
+			public void SetEnabledState(bool enabled, Form owner)
 			{
 				Default.SetPluginEnabledState(this, enabled);
 			}

@@ -1,7 +1,7 @@
 using PtxUtils.Progress;
 using System;
 using PI = Paratext.PluginInterfaces;
-using PU = Paratext.Data.Plugins.PluginUtils;
+using PU = Paratext.Base.Plugins.PluginUtils;
 
 namespace Paratext.Base.Plugins
 {

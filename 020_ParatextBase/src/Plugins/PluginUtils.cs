@@ -14,9 +14,9 @@ using Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.Terms;
 using Paratext.Data.Users;
 using Paratext.PluginInterfaces;
-using Paratext.PluginInterfaces.ParatextInternal;
 using Paratext.SubsystemInterfaces;
 using PtxUtils;
+using JetBrains.Annotations;
 using SIL.Scripture;
 
 namespace Paratext.Base.Plugins
@@ -24,6 +24,52 @@ namespace Paratext.Base.Plugins
 	public static class PluginUtils
 	{
 		public const string pluginMenuNamePrefix = @"pluginMenuItem";
+
+		internal static IKeyboardHelper KeyboardHelper { get; private set; }
+		internal static IPluginInfoProvider PluginInfoProvider { get; private set; }
+		internal static Func<ScrText, Paratext.Data.Plugins.ICommentManager> GetCommentManager { get; private set; }
+		internal static Func<ScrText, IRenderingsGuesser> RenderingsGuesserFactory { get; private set; }
+		internal static Func<ScrStylesheet, List<IMarkerInfo>> GetMarkerInfo { get; private set; }
+
+		/// <summary>
+		/// Gives the plug-in system what it takes from the program: keyboards, the installed plug-ins, the notes of a
+		/// project, the guesser of term renderings (null: none) and the marker information of a stylesheet.
+		/// </summary>
+		public static void InitializePluginSystem(IKeyboardHelper keyboardHelper, IPluginInfoProvider pluginInfoProvider,
+			Func<ScrText, Paratext.Data.Plugins.ICommentManager> getCommentManager,
+			Func<ScrText, IRenderingsGuesser> renderingsGuesserFactory,
+			Func<ScrStylesheet, List<IMarkerInfo>> getMarkerInfo)
+		{
+			KeyboardHelper = keyboardHelper;
+			PluginInfoProvider = pluginInfoProvider;
+			GetCommentManager = getCommentManager;
+			RenderingsGuesserFactory = renderingsGuesserFactory;
+			GetMarkerInfo = getMarkerInfo;
+		}
+
+		/// <summary>The project as plug-ins see it (null for no project)</summary>
+		public static IProject Convert(this ScrText scrText)
+		{
+			return scrText == null ? null : new ProjectWrapper(scrText);
+		}
+
+		/// <summary>The reference as plug-ins see it</summary>
+		public static IVerseRef Convert(this VerseRef verseRef)
+		{
+			return new VerseRefWrapper(verseRef);
+		}
+
+		/// <summary>The selection as plug-ins see it</summary>
+		public static IScriptureTextSelection Convert(this ScriptureSelection selection)
+		{
+			return new ScriptureSelectionWrapper(selection);
+		}
+
+		/// <summary>The term as plug-ins see it</summary>
+		public static IBiblicalTerm Convert(this Term term)
+		{
+			return new BiblicalTermWrapper(term);
+		}
 
 		/// <summary>
 		/// Gets the full path of the dll containing a plugin
@@ -399,7 +445,7 @@ namespace Paratext.Base.Plugins
 			}
 		}
 
-		public static Enum<BiblicalTermsListType> Convert(this BiblicalTermListType type)
+		public static BiblicalTermsListType Convert(this BiblicalTermListType type)
 		{
 			switch (type)
 			{
@@ -415,7 +461,7 @@ namespace Paratext.Base.Plugins
 		/// <summary>
 		/// Converts a plugin render selection into an actual selection.
 		/// </summary>
-		public static ScriptureSelection ConvertToSelection(this IScriptureTextSelection selection)
+		public static ScriptureSelection Convert(this IScriptureTextSelection selection)
 		{
 			var start = selection.VerseRefStart.Convert();
 			var end = selection.VerseRefEnd.Convert();
@@ -698,7 +744,7 @@ namespace Paratext.Base.Plugins
 		/// <summary>
 		/// Dynamically creates an xml data tree from an array of Comment or Rendering paragraphs
 		/// </summary>
-		public static XmlElement CreateXMLDocumentFromParagraphs(IReadOnlyList<CommentParagraph> contentParagraphs)
+		public static XmlElement CreateXMLDocumentFromParagraphs(this IReadOnlyList<CommentParagraph> contentParagraphs)
 		{
 			// Create the XML data that holds the rendering or comment.
 			var docXML = new XmlDocument();

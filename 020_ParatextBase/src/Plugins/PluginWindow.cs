@@ -15,6 +15,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using static NetLoc.Localizer;
+using ParatextPluginUtils = Paratext.Base.Plugins.PluginUtils;
 
 namespace Paratext.Base.Plugins
 {

@@ -1,5 +1,5 @@
 using Paratext.Data;
-using PU = Paratext.Data.Plugins.PluginUtils;
+using PU = Paratext.Base.Plugins.PluginUtils;
 using System.Drawing;
 using Paratext.PluginInterfaces;
 

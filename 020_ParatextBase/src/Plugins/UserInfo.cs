@@ -7,7 +7,7 @@ namespace Paratext.Base.Plugins
 {
 	internal class UserInfo : IUserInfo, IEquatable<string>
 	{
-		public UserInfo(IUser user)
+		public UserInfo(ParatextUser user)
 			: this(user.Name)
 		{
 		}

@@ -17,7 +17,11 @@ namespace Paratext.Data.ProjectSettingsAccess
 		ShortName,
 		SHORT = ShortName,
 		LongName,
-		LONG = LongName
+		LONG = LongName,
+		// The plug-in interface's names (taken as: standard = short name, long = long name, custom = abbreviation).
+		Standard = ShortName,
+		Long = LongName,
+		Custom = Abbreviation
 	}
 }
 

@@ -18,7 +18,9 @@ namespace Paratext.Data
 		/// <summary>A paragraph (of printed text, a heading or verse text)</summary>
 		Publishable = Paragraph,
 		EndMarker,
-		Milestone
+		Milestone,
+		scCharacterStyle = Character,
+		scParagraphStyle = Paragraph
 	}
 
 	/// <summary>
@@ -57,7 +59,11 @@ namespace Paratext.Data
 		Center,
 		Right,
 		Both,
-		Justified = Both
+		Justified = Both,
+		scjLeft = Left,
+		scjCenter = Center,
+		scjRight = Right,
+		scjBoth = Both
 	}
 
 	/// <summary>

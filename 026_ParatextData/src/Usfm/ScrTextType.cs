@@ -13,6 +13,7 @@ namespace Paratext.Data
 		VerseText,
 		Versetext = VerseText,
 		NoteText,
+		scNoteText = NoteText,
 		BackTranslation,
 		TranslationNote,
 		ChapterNumber,

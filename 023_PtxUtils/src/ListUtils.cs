@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace PtxUtils
+{
+	public static class ListUtils
+	{
+		/// <summary>
+		/// Writes numbers as ranges of consecutive numbers, e.g. 1, 2, 3, 5 as "1-3, 5" (each number formatted by
+		/// format; the numbers are sorted and repeats dropped).
+		/// </summary>
+		public static string CreateRangeString(this IEnumerable<int> numbers, Func<int, string> format)
+		{
+			var ranges = new List<string>();
+			int[] sorted = numbers.Distinct().OrderBy(n => n).ToArray();
+			for (int i = 0; i < sorted.Length; i++)
+			{
+				int start = sorted[i];
+				while (i + 1 < sorted.Length && sorted[i + 1] == sorted[i] + 1)
+					i++;
+				ranges.Add(start == sorted[i] ? format(start) : format(start) + "-" + format(sorted[i]));
+			}
+			return string.Join(", ", ranges);
+		}
+	}
+}
