@@ -186,6 +186,11 @@ namespace Paratext.Base.ParatextWindows
 		/// <summary>Sets the window's state from a memento; throws RestoreMementoException when it can't</summary>
 		protected abstract void SetState(ParatextWindowMemento memento);
 
+		/// <summary>Starts loading the window's content when the window is loaded (before it is shown)</summary>
+		protected virtual void BeginInitialLoad()
+		{
+		}
+
 		/// <summary>Loads the window's content once it is first shown</summary>
 		protected virtual void FinalizeInitialLoad()
 		{
@@ -285,6 +290,13 @@ namespace Paratext.Base.ParatextWindows
 		protected void OnSelectionChanged()
 		{
 			SelectionChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			if (!InitialLoadFinished)
+				BeginInitialLoad();
 		}
 
 		protected override void OnShown(EventArgs e)
