@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Paratext.Base.Keyboarding;
 using PtxUtils.Progress;
 using Paratext.Base.Themes;
-using Paratext.Base.UI;
 using Paratext.Data;
 using Paratext.Data.Themes;
 using Paratext.SubsystemInterfaces;
