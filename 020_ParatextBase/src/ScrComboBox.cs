@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Paratext.Data;
+using Paratext.Base.ScriptureEditor;
 
 namespace Paratext.Base
 {

@@ -6,6 +6,7 @@ using System.Windows.Forms.Design;
 using NetLoc;
 using Paratext.Base.Themes;
 using Paratext.Data;
+using Paratext.Base.ScriptureEditor;
 using Paratext.Data.Themes;
 using PtxUtils.UI;
 

@@ -4,7 +4,6 @@ using PtxUtils.UI.Winforms;
 using System.Drawing;
 using System.Text;
 
-using ToolStripControlHost = PtxUtils.UI.ToolStripControlHost;
 
 namespace Paratext.Base.MegaMenu
 {

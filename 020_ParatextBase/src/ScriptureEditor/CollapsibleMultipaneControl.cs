@@ -210,7 +210,7 @@ namespace Paratext.Base.ScriptureEditor
 			// Resets the shared button's offset so a change made for an earlier pane does not
 			// carry over.
 			footnoteMenuButton.Offset = defaultFootnoteButtonOffset;
-			if (!isPreviewPane && setting.Category == SecondaryViewCategories.Footnote)
+			if (!isPreviewPane && setting.Category == SecondaryViewCategories.Footnotes)
 			{
 				if (this.ParentForm is MultipaneForm mpForm)
 				{
@@ -282,7 +282,7 @@ namespace Paratext.Base.ScriptureEditor
 								mpForm.PreviewSidebarClosed = true;
 							else if (category == SecondaryViewCategories.FloatingSuggestion)
 								mpForm.SidebarClosed = true;
-							else if (category == SecondaryViewCategories.Footnote)
+							else if (category == SecondaryViewCategories.Footnotes)
 								mpForm.CloseFootnotes();
 						}
 					}

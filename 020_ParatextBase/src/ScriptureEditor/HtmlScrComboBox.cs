@@ -7,7 +7,6 @@ using Paratext.Data;
 using Paratext.Data.AutoReplace;
 using PtxUtils;
 using quavitra;
-using Paratext.Data.Controls;
 
 namespace Paratext.Base.ScriptureEditor
 {

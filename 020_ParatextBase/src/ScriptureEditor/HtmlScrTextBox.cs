@@ -5,9 +5,7 @@ using NetLoc;
 using quavitra;
 using Paratext.Data;
 using Paratext.Data.AutoReplace;
-using SIL.Reporting;
 using SIL.WritingSystems;
-using SIL.Windows.Forms.Keyboarding;
 
 namespace Paratext.Base.ScriptureEditor
 {

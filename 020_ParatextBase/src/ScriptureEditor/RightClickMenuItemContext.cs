@@ -1,6 +1,5 @@
 using Paratext.Data;
 using Paratext.Data.ProjectComments;
-using Paratext.Data.UsfmMarkers;
 using SIL.Scripture;
 using quavitra;
 

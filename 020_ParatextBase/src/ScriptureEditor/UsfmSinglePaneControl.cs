@@ -11,6 +11,7 @@ using NetLoc;
 using Paratext.Base.Keyboarding;
 using Paratext.Base.ScriptureEditor.CallerHighlighting;
 using Paratext.Base.ScriptureEditor.EditHandlers;
+using LinkClickedEventArgs = Paratext.Base.ScriptureEditor.EditHandlers.LinkClickedEventArgs;
 using Paratext.Base.ScriptureEditor.VerseHighlighting;
 using Paratext.Base.Themes;
 using Paratext.Data;

@@ -34,8 +34,8 @@ namespace Paratext.Base.UsfmDiff
 		/// </summary>
 		public DiffToXml(bool addDominant, string addOpName = "add", string removeOpName = "remove")
 		{
-			dominantOp = addDominant ? DiffTokenOps.Add : DiffTokenOps.Remove;
-			recessiveOp = addDominant ? DiffTokenOps.Remove : DiffTokenOps.Add;
+			dominantOp = addDominant ? DiffTokenOps.Added : DiffTokenOps.Deleted;
+			recessiveOp = addDominant ? DiffTokenOps.Deleted : DiffTokenOps.Added;
 			dominantOpName = addDominant ? addOpName : removeOpName;
 			recessiveOpName = addDominant ? removeOpName : addOpName;
 		}

@@ -1,6 +1,5 @@
 using System;
 using Adaptor;
-using Paratext.Base.AutoCorrect;
 using Paratext.Data;
 using Paratext.Data.AutoCorrect;
 using Paratext.FormattedEditor;

@@ -4,10 +4,8 @@ using NetLoc;
 using quavitra;
 using Adaptor;
 using Paratext.Data;
-using Paratext.Data.BooksAndScriptLoc;
 using Paratext.FormattedEditor;
 using Paratext.InternalShared;
-using Paratext.InternalShared.Notes;
 using Paratext.InternalShared.ScriptureEditor;
 using PtxUtils;
 
