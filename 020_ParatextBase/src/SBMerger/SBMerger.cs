@@ -76,7 +76,7 @@ namespace Paratext.Base.SBMerger
 			// Replaces the default paragraph markers with every paragraph style in the book's
 			// stylesheet.
 			paragraphMarkers = scrText.ScrStylesheet(bookNum).Tags
-				.Where(tag => tag.StyleType == ScrStyleType.scParagraphStyle)
+				.Where(tag => tag.StyleType == ScrStyleType.Paragraph)
 				.Select(tag => tag.Marker).ToList();
 		}
 

@@ -101,7 +101,7 @@ namespace Paratext.Base.ScriptureEditor
 				// but drops paragraph style "b".
 				if (marker.Marker.StartsWith(markerText.TrimStart('+'), StringComparison.Ordinal) ||
 				    marker.Marker.StartsWith(markerText, StringComparison.Ordinal))
-					if (!markerText.StartsWith('+') || marker.Tag.StyleType == ScrStyleType.USFM_CharacterStyle || marker.Marker.StartsWith('+'))
+					if (!markerText.StartsWith('+') || marker.Tag.StyleType == ScrStyleType.Character || marker.Marker.StartsWith('+'))
 						displayedMarkerItems.Add(marker);
 			}
 
@@ -241,7 +241,7 @@ namespace Paratext.Base.ScriptureEditor
 			ScrTag tag, bool nextCharSpace, Action insertFigure, Func<IHTMLTxtRange> getSelectionRange)
 		{
 			// For notes, just collapse the selection
-			if (tag.StyleType == ScrStyleType.USFM_Note)
+			if (tag.StyleType == ScrStyleType.Note)
 			{
 				// Notes are only collapsed here. The note itself is inserted later by Close
 				// through insertNote, after reformatting.
@@ -267,13 +267,13 @@ namespace Paratext.Base.ScriptureEditor
 
 			// Insert endmarker when there is an endmarker in either a character run or end run and the user
 			// has selected some text.
-			if (!string.IsNullOrEmpty(selectedText.text) && (tag.Endmarker.Length > 0 || tag.StyleType == ScrStyleType.USFM_Unknown))
+			if (!string.IsNullOrEmpty(selectedText.text) && (tag.Endmarker.Length > 0 || tag.StyleType == ScrStyleType.Unknown))
 			{
 				// Wraps the selection in start and end markers. For example, "bd" around "word"
 				// with end marker "bd*" gives \bd word\bd*. An unknown style uses its marker plus
 				// '*' as the end marker. A double space, such as from a selection that begins with
 				// a space, becomes a single one.
-				string endMarker = tag.StyleType == ScrStyleType.USFM_Unknown ?
+				string endMarker = tag.StyleType == ScrStyleType.Unknown ?
 					string.Concat(tag.Marker, "*") :
 					tag.Endmarker;
 				string replacementText = @"\" + markerText + " " + selectedText.text + @"\" + endMarker;
@@ -329,7 +329,7 @@ namespace Paratext.Base.ScriptureEditor
 
 				// A note is inserted only for a marker from the offered list, and only after the
 				// popup has closed and the editor has reformatted.
-				if (tag.StyleType == ScrStyleType.USFM_Note && allMarkerItems.Any(x => x.Marker == markerText))
+				if (tag.StyleType == ScrStyleType.Note && allMarkerItems.Any(x => x.Marker == markerText))
 				{
 					// Try to insert a "default" note later on the UI thread.
 					ProgressUtils.AlwaysInvokeLaterOnUiThread(() =>

@@ -4,6 +4,7 @@ using System.Linq;
 using Paratext.Data;
 using Paratext.Data.Checking;
 using Paratext.Data.StudyBible;
+using Paratext.InternalShared;
 using Paratext.InternalShared.ScriptureEditor;
 
 namespace Paratext.Base.ScriptureEditor
@@ -131,19 +132,19 @@ namespace Paratext.Base.ScriptureEditor
 			List<ScrTag> tags = new List<ScrTag>();
 			// Inside a note, only character styles allowed under that note are offered.
 			if (noteStyle != null)
-				tags.AddRange(scrStylesheet.Tags.Where(tag => tag.StyleType == ScrStyleType.USFM_CharacterStyle
+				tags.AddRange(scrStylesheet.Tags.Where(tag => tag.StyleType == ScrStyleType.Character
 					&& tag.OccursUnderList.Contains(noteStyle.Marker)));
 			else if (paraStyle != null)
 			{
 				// We are in the main Scripture editor
 				foreach (ScrTag tag in scrStylesheet.Tags)
 				{
-					if (tag.StyleType == ScrStyleType.USFM_Note)
+					if (tag.StyleType == ScrStyleType.Note)
 					{
 						if (includeNotes || allowExtendedNotes && StudyBibleUtils.IsExtendedFootnoteMarker(tag.Marker))
 							tags.Add(tag);
 					}
-					else if (tag.StyleType == ScrStyleType.USFM_CharacterStyle)
+					else if (tag.StyleType == ScrStyleType.Character)
 					{
 						List<string> occursUnderList = tag.OccursUnderList;
 						// An empty OccursUnder list means the style is allowed under any
@@ -202,7 +203,7 @@ namespace Paratext.Base.ScriptureEditor
 			// runs when the caller enumerates the result.
 			List<ScrTag> prevTags = new List<ScrTag>(previousTags);
 			prevTags = prevTags.FindAll(
-				test => test.StyleType == ScrStyleType.USFM_ParagraphStyle);
+				test => test.StyleType == ScrStyleType.Paragraph);
 			prevTags.Reverse();
 			List<ScrTag> stack = new List<ScrTag>();
 			foreach (ScrTag tag in prevTags)
@@ -210,7 +211,7 @@ namespace Paratext.Base.ScriptureEditor
 			return
 				scrStylesheet.Tags.Where(
 					tag =>
-						tag.StyleType == ScrStyleType.USFM_ParagraphStyle &&
+						tag.StyleType == ScrStyleType.Paragraph &&
 						TagValidator.IsParagraphTagValid(stack, tag, false));
 		}
 

@@ -161,7 +161,7 @@ namespace Paratext.Base.ScriptureEditor
 			// Book id, chapter, verse and note styles are never shown as the current style,
 			// because the combo box does not apply them.
 			if (style != null)
-				if (style.Marker == "id" || style.Marker == "c" || style.Marker == "v" || style.StyleType == ScrStyleType.scNoteStyle)
+				if (style.Marker == "id" || style.Marker == "c" || style.Marker == "v" || style.StyleType == ScrStyleType.Note)
 					style = null;
 
 			try
@@ -282,7 +282,7 @@ namespace Paratext.Base.ScriptureEditor
 
 					if (rtl)
 					{
-						if (style.StyleType == ScrStyleType.scParagraphStyle)
+						if (style.StyleType == ScrStyleType.Paragraph)
 						{
 							// In right-to-left layout the paragraph mark goes near the far side.
 							// This uses the item width rather than bounds.X, with a fixed 28-pixel
@@ -305,7 +305,7 @@ namespace Paratext.Base.ScriptureEditor
 					else
 					{
 						e.Graphics.DrawLine(grayPen, bounds.X + 55, bounds.Y, bounds.X + 55, bounds.Bottom);
-						if (style.StyleType == ScrStyleType.scParagraphStyle)
+						if (style.StyleType == ScrStyleType.Paragraph)
 						{
 							markerRect.X = markerRect.Right - TextRenderer.MeasureText("¶", e.Font).Width - 3;
 							TextRenderer.DrawText(e.Graphics, "¶", e.Font, markerRect, e.ForeColor, flags);

@@ -479,7 +479,7 @@ namespace Paratext.Base.ScriptureEditor
 		/// Seek to the position in the document given. This assumes USFM output has the iterator stop condition
 		/// When the length is overstepped; exact should be true if this is the case else false
 		/// </summary>
-		public static bool SeekUsfmPosition(IMarkupPointer pointer, int pos, IMarkupPointer stopAt, Func<string, bool?> userClassNameFilter = null)
+		public static bool SeekUsfmPosition(IMarkupPointer pointer, int pos, IMarkupPointer stopAt = null, Func<string, bool?> userClassNameFilter = null)
 		{
 			// Builds USFM only up to pos characters, which leaves the pointer at that USFM offset.
 			// The string that is built is thrown away.

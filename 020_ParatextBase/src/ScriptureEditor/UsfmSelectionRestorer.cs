@@ -34,7 +34,7 @@ namespace Paratext.Base.ScriptureEditor
 				return;
 			scrollPositionRestorer = new ScrollPositionRestorer(editor);
 			this.postProcessUsfm = postProcessUsfm;
-			IHTMLTxtRange selection = editor.HtmlDocument2.GetSelection();
+			IHTMLTxtRange selection = HtmlUtilities.GetSelection(editor.HtmlDocument2);
 			if (selection == null)
 				return;
 			IHTMLTxtRange forStart = (IHTMLTxtRange)selection.duplicate();

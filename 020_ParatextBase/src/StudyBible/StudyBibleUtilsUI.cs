@@ -423,7 +423,7 @@ namespace Paratext.Base.StudyBible
 		/// <param name="attachmentType">Type of the attachment.</param>
 		/// <returns>The selected study bible elements</returns>
 		public static IEnumerable<IHTMLElement> GetSelectedStudyBibleElements(IHtmlEditorAdaptor editorAdaptor,
-			StudyBibleSourceObject studyBibleSourceObject, Enum<AttachmentType> attachmentType)
+			StudyBibleSourceObject studyBibleSourceObject, AttachmentType attachmentType)
 		{
 			var selectionDetails = editorAdaptor.GetSelectionDetails();
 			// Every selected element is mapped to its enclosing addition element. Distinct removes
@@ -839,7 +839,7 @@ namespace Paratext.Base.StudyBible
 				editor.ScriptureText.Parser.GetVerseUsfmText(scriptureSelection.VerseRef, true, true);
 
 			UsfmModify result = null;
-			Enum<AttachmentType> targetAttachmentType = additionToPaste.Attachment.Type;
+			AttachmentType targetAttachmentType = additionToPaste.Attachment.Type;
 
 			// Word additions in split file format need before and after context, so they are
 			// pasted as a selection.

@@ -1,6 +1,7 @@
 using System;
 using Adaptor;
 using Paratext.Data;
+using Paratext.Base.AutoCorrect;
 using Paratext.Data.AutoCorrect;
 using Paratext.FormattedEditor;
 

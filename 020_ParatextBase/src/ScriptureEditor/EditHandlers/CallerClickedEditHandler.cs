@@ -150,9 +150,9 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 			switch (marker)
 			{
 				case @"f": return ShowNotes.Footnotes;
-				case @"x": return ShowNotes.CrossRefs;
-				case @"ef": return ShowNotes.ExtraFootnotes;
-				case @"ex": return ShowNotes.ExtraCrossRefs;
+				case @"x": return ShowNotes.CrossReferences;
+				case @"ef": return ShowNotes.ExtendedFootnotes;
+				case @"ex": return ShowNotes.ExtendedCrossReferences;
 				default: return ShowNotes.None;
 			}
 		}
