@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Paratext.Base;
 using Paratext.Base.ParatextWindows;
-using Paratext.Base.Utils;
 using Paratext.Data;
 using Paratext.Data.Filters;
 using Paratext.Data.Languages;

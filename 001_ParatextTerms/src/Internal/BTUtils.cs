@@ -10,7 +10,7 @@ namespace Paratext.Terms.Internal
         /// </summary>
         public static string GetUILanguageName(LanguageId languageId)
         {
-            string localizedLanguageName = ParatextLocalizer.LanguageIdToFullName(languageId.Id);
+            string localizedLanguageName = ParatextLocalizer.Default.LanguageIdToFullName(languageId.Id);
             // LanguageIdToFullName hands back the code itself when it has no localized name, so
             // equality means no localization.
             if (localizedLanguageName == languageId.Id)

@@ -3,24 +3,13 @@ using Paratext.Base.Themes;
 using Paratext.Base.Themes.HtmlUI;
 using Paratext.Data;
 using Paratext.Data.Languages;
-using Paratext.Base.Themes.Docking;
 using Paratext.PluginInterfaces.Features;
 using Paratext.Base;
-using Paratext.Base.Icons;
 using Paratext.Base.ParatextWindows;
 using Paratext.Data.Terms.Filters;
-using Paratext.Data.Terms.ImportTransformers;
-using Paratext.Resources;
 using Paratext.SubsystemInterfaces;
-using Paratext.Terms.Controllers;
-using Paratext.Terms.Datatypes.EquivDataViews.Delegates;
-using Paratext.Terms.Datatypes.EquivDataViews.EquivGridView;
 using Paratext.Terms.Internal.UI;
-using Paratext.Utils;
 using System.Windows.Forms;
-using NetLoc.NetLocDB;
-using Paratext.Utils.ExtensionMethods;
-using SimpleComponents;
 using PtxUtils.UI;
 
 namespace Paratext.Terms.Internal

@@ -3,22 +3,14 @@ using System.Windows.Forms;
 using Paratext.Base.Themes;
 using Paratext.Data;
 using Paratext.Data.Themes;
-using Paratext.Data.Projects.LocationTracking;
-using Paratext.Data.Projects.Notes;
 using Paratext.Data.Terms;
 using Paratext.Data.Repository;
 using Paratext.Data.ProjectSettingsAccess;
-using Paratext.Base.UI;
 using Paratext.SubsystemInterfaces;
-using Paratext.Tools;
 using SIL.Scripture;
 using PtxUtils;
 using PtxUtils.UI;
 using Paratext.Base.ParatextWindows;
-using Paratext.Collaboration;
-using Paratext.Language;
-using Paratext.Resources.UI;
-using Paratext.SubsystemImplementations;
 
 namespace Paratext.Terms.Internal
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Paratext.Data;
-using Paratext.Data.Lexicon;
 using Paratext.Data.Terms;
 using Paratext.SubsystemInterfaces;
 

@@ -14,7 +14,6 @@ using Paratext.Data.Languages;
 using Paratext.Data.Linguistics;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.ProjectSettingsAccess;
-using Paratext.Data.RegistryServices;
 using Paratext.Data.Repository;
 using Paratext.Data.Terms;
 using Paratext.Data.Terms.Filters;

@@ -685,7 +685,7 @@ namespace Paratext.Terms.Internal
 				if (i < index)
 					continue;
 
-				if (token.Type == UsfmTokenType.CharacterMarker && token.NestlessMarker == "w")
+				if (token.Type == UsfmTokenType.Character && token.NestlessMarker == "w")
 				{
 					string innerText;
 					int endMarkerIndex = FindEndMarker(oldTokens, i + 1, out innerText);
@@ -698,7 +698,7 @@ namespace Paratext.Terms.Internal
 							UsfmToken innerToken = oldTokens[j];
 							// Nested character markers inside the link are unnested. Attributes,
 							// such as the citation form, are dropped.
-							if (innerToken.Type == UsfmTokenType.CharacterMarker || innerToken.Type == UsfmTokenType.EndCharacterMarker)
+							if (innerToken.Type == UsfmTokenType.Character || innerToken.Type == UsfmTokenType.End)
 								newTokens.Add(innerToken.CreateUnnestedCharacterMarker());
 							else if (innerToken.Type != UsfmTokenType.Attribute)
 								newTokens.Add(innerToken);
@@ -745,13 +745,13 @@ namespace Paratext.Terms.Internal
 			for (; i < tokens.Count; i++)
 			{
 				UsfmToken token = tokens[i];
-				if (token.Type == UsfmTokenType.EndCharacterMarker && token.NestlessMarker == "w*")
+				if (token.Type == UsfmTokenType.End && token.NestlessMarker == "w*")
 				{
 					innerText = word.ToString();
 					return i;
 				}
 				if (token.Type != UsfmTokenType.Text && token.Type != UsfmTokenType.Attribute &&
-					((token.Type != UsfmTokenType.CharacterMarker && token.Type != UsfmTokenType.EndCharacterMarker) ||
+					((token.Type != UsfmTokenType.Character && token.Type != UsfmTokenType.End) ||
 					token.NestlessMarker == token.Marker))
 				{
 					return -1;
@@ -840,7 +840,7 @@ namespace Paratext.Terms.Internal
 				ScrTag tag = state.ScrStylesheet.GetTag(marker);
 				// A paragraph whose style is a section heading also counts as the start of a new
 				// section.
-				StartOfSection = tag != null && tag.TextType == ScrTextType.scrSection;
+				StartOfSection = tag != null && tag.TextType == ScrTextType.Section;
 			}
 		}
 	}

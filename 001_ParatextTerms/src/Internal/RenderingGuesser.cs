@@ -41,9 +41,9 @@ namespace Paratext.Terms.Internal
 			Corpus otCorpus = corpus.FilterVerses(IsOTVerse);
 			Corpus dcCorpus = corpus.FilterVerses(IsDCVerse);
 			var textLoader = new TextLoader();
-			textLoader.LoadText(ntCorpus, null, 2, scrText, ref ntCatSet, ref morphologyType);
-			textLoader.LoadText(otCorpus, null, 2, scrText, ref otCatSet, ref morphologyType);
-			textLoader.LoadText(dcCorpus, null, 2, scrText, ref dcCatSet, ref morphologyType);
+			textLoader.LoadText(ntCorpus, null, 2, scrText, out ntCatSet, out morphologyType);
+			textLoader.LoadText(otCorpus, null, 2, scrText, out otCatSet, out morphologyType);
+			textLoader.LoadText(dcCorpus, null, 2, scrText, out dcCatSet, out morphologyType);
 			// A single scorer is shared by all engines and by the name glosser, so they use the
 			// same PhrasePenalty.
 			scorer = new BetaInvScorer {PhrasePenalty = 0.5 };
@@ -60,7 +60,7 @@ namespace Paratext.Terms.Internal
 
 		public void GuessAll(List<string> categories)
 		{
-			var terms = BiblicalTerms.GetBiblicalTerms(scrText.Settings).Terms.ToList();
+			var terms = BiblicalTerms.GetBiblicalTerms(scrText.Settings.BiblicalTermsListInfo).Terms.ToList();
 			// The update lock is held for the whole pass and released before Save, so the guesses
 			// are written once at the end. A cancelled pass still saves what it has guessed.
 			using (renderings.UpdateLock(true))
@@ -131,7 +131,7 @@ namespace Paratext.Terms.Internal
 			{
 				// if the term is a numbered person or place, then include all other terms
 				// with the same base lemma in the gloss ref list
-				foreach (Term t in BiblicalTerms.GetBiblicalTerms(scrText.Settings).Terms)
+				foreach (Term t in BiblicalTerms.GetBiblicalTerms(scrText.Settings.BiblicalTermsListInfo).Terms)
 				{
 					// A numbered name pools verses with its siblings sharing the base lemma (for
 					// example "Mary-1" with "Mary-2"), so the name glosser sees more occurrences
@@ -334,15 +334,15 @@ namespace Paratext.Terms.Internal
 			}
 			else if (item is MorphGroup)
 			{
-				// The '*' wildcard marks where affixes may attach. Prefixing puts it after the
-				// stem and suffixing before it. Any other morphology type leaves the rendering
+				// The '*' wildcard marks where affixes may attach. Prefix puts it after the
+				// stem and Suffix before it. Any other morphology type leaves the rendering
 				// null, and callers drop it.
 				var root = (StemRoot) (item as MorphGroup).Root;
-				if (morphologyType == MorphTypes.Prefixing)
+				if (morphologyType == MorphTypes.Prefix)
 					rendering = root.Stem + "*";
-				else if (morphologyType == MorphTypes.Both)
+				else if (morphologyType == MorphTypes.Affix)
 					rendering = "*" + root.Stem + "*";
-				else if (morphologyType == MorphTypes.Suffixing)
+				else if (morphologyType == MorphTypes.Suffix)
 					rendering = "*" + root.Stem;
 			}
 			return rendering;

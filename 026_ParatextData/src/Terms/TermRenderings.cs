@@ -152,7 +152,7 @@ namespace Paratext.Data.Terms
 
 	/// <summary>The content of a TermRenderings.xml file</summary>
 	[XmlRoot("TermRenderingsList")]
-	public class TermRenderingsList
+	public partial class TermRenderingsList
 	{
 		private static readonly XmlSerializer serializer = new XmlSerializer(typeof(TermRenderingsList));
 

@@ -9,7 +9,6 @@ using NetLoc;
 using Paratext.Base.Keyboarding;
 using Paratext.Data;
 using Paratext.Data.Terms;
-using Paratext.Data.Terms.TermLocalizations;
 using Paratext.Terms.Internal.UI;
 
 namespace Paratext.Terms.Internal.RenderingDifferences

@@ -11,7 +11,6 @@ using PtxUtils;
 using PtxUtils.Progress;
 using PtxUtils.UI;
 // ReSharper disable EmptyNamespace
-using PtxUtils.UI.RegistryExtension;
 // ReSharper restore EmptyNamespace
 using Paratext.Data;
 using NetLoc;

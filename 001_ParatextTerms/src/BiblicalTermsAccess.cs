@@ -1,0 +1,26 @@
+using System;
+using Paratext.Terms.Internal;
+
+namespace Paratext.Terms
+{
+	/// <summary>
+	/// The entry to the Biblical Terms tool for the rest of the program: the shared display settings (zoom
+	/// factors) of the terms grids and the notice that they changed.
+	/// </summary>
+	public static partial class BiblicalTermsAccess
+	{
+		private static IBiblicalTermsZoomFactors zoomFactors;
+
+		/// <summary>Raised when the display settings (zoom factors) of the terms grids change.</summary>
+		public static event Action DisplaySettingsChanged;
+
+		/// <summary>The zoom factors shared by all terms grids (read from the saved settings once).</summary>
+		internal static IBiblicalTermsZoomFactors ZoomFactors => zoomFactors ?? (zoomFactors = new ZoomFactors());
+
+		/// <summary>Tells every listener that the display settings changed.</summary>
+		internal static void OnDisplaySettingsChanged()
+		{
+			DisplaySettingsChanged?.Invoke();
+		}
+	}
+}
