@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Linq;
+using NUnit.Framework;
+using Paratext.Data;
+using Paratext.Data.Terms;
+using Paratext.Terms.Internal;
+using Paratext.Terms.Internal.RenderingDifferences;
+
+namespace ParatextTerms.Tests
+{
+	[TestFixture]
+	public class TermRenderingsToolTests
+	{
+		private string projectsFolder;
+		private ScrText scrText;
+
+		[SetUp]
+		public void CreateProject()
+		{
+			projectsFolder = Path.Combine(Path.GetTempPath(), "BTToolTests-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(projectsFolder, "ABC");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
+				"<ScriptureText><Name>ABC</Name><Guid>00ff</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart></ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 2\n\\v 1 Llegaron unos magos.\n\\v 2 ¿Dónde está el rey?\n");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			scrText = ScrTextCollection.Get("ABC");
+		}
+
+		[TearDown]
+		public void DeleteProject()
+		{
+			Directory.Delete(projectsFolder, true);
+		}
+
+		[Test]
+		public void OldRenderingsAreImportedOnce()
+		{
+			File.WriteAllText(Path.Combine(ScrTextCollection.SettingsDirectory, "ABC.kb2"),
+				"<KeyTerms><KeyTerm Id=\"βασιλεύς\" Renderings=\"rey,monarca\" Denials=\"MAT 2:1,3-4\">old note</KeyTerm></KeyTerms>");
+
+			Pt6TermRenderingSupport.ImportPt6RenderingsIfNeeded("ABC");
+
+			TermRendering king = TermRenderings.GetTermRenderings(scrText).GetRendering("βασιλεύς");
+			Assert.That(king.RenderingsEntries, Is.EqualTo(new[] { "rey", "monarca" }));
+			Assert.That(king.Denials, Is.EqualTo(new[] { 40002001, 40002003, 40002004 }));
+			Assert.That(king.Notes, Is.EqualTo("old note"));
+			Assert.That(scrText.Settings.P6TermsImported);
+		}
+
+		[Test]
+		public void ChangeHistoryShowsLatestChangeAndRevertsIt()
+		{
+			TermRenderings renderings = TermRenderings.GetTermRenderings(scrText);
+			using (renderings.UpdateLock())
+			{
+				TermRendering king = renderings.GetRendering("βασιλεύς");
+				king.Changes.Add(new TermRenderingChange(new string[0], new[] { "rey" }, "first", scrText) { DateTime = DateTimeOffset.Now.AddDays(-1) });
+				king.Changes.Add(new TermRenderingChange(new[] { "rey" }, new[] { "monarca" }, "second", scrText));
+				king.RenderingsEntries = new[] { "monarca" };
+			}
+			var logic = new TermRenderingDifferencesControlLogic();
+			logic.Setup(scrText, BiblicalTerms.GetBiblicalTerms(new BiblicalTermsInfo(BiblicalTermsListType.Major)), null, null);
+			logic.ReloadList(true);
+			Assert.That(logic.ItemCount, Is.EqualTo(1));
+			Assert.That(logic.GetItemAt(0).Change.Description, Is.EqualTo("second"));
+
+			logic.RevertChanges(new[] { logic.GetItemAt(0) }, true);
+
+			TermRendering reverted = renderings.GetRendering("βασιλεύς");
+			Assert.That(reverted.RenderingsEntries, Is.EqualTo(new[] { "rey" }));
+			Assert.That(reverted.Changes.Last().After, Is.EqualTo("rey"));
+			Assert.That(logic.GetItemAt(0).Change, Is.SameAs(reverted.Changes.Last()));
+		}
+	}
+}
