@@ -6,6 +6,8 @@ using Paratext.Data;
 using Paratext.Data.Terms;
 using Paratext.Terms.Internal;
 using Paratext.Terms.Internal.RenderingDifferences;
+using Paratext.Terms.Internal.UI;
+using System.Windows.Forms;
 
 namespace ParatextTerms.Tests
 {
@@ -72,6 +74,27 @@ namespace ParatextTerms.Tests
 			Assert.That(reverted.RenderingsEntries, Is.EqualTo(new[] { "rey" }));
 			Assert.That(reverted.Changes.Last().After, Is.EqualTo("rey"));
 			Assert.That(logic.GetItemAt(0).Change, Is.SameAs(reverted.Changes.Last()));
+		}
+	
+		[Test]
+		public void ProjectListCanBeChosenForTheTermsWindow()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<SelectTermsListForm>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				var list = form.Controls.OfType<ListBox>().Single();
+				list.SelectedItem = list.Items.Cast<BiblicalTermsInfo>().Single(i => i.ListType == BiblicalTermsListType.Project);
+				((Button)form.AcceptButton).PerformClick();
+			};
+			timer.Start();
+
+			BiblicalTermsInfo chosen = SelectTermsListForm.SelectTermsList(scrText, new BiblicalTermsInfo(BiblicalTermsListType.Major));
+
+			Assert.That(chosen.FullPath, Is.EqualTo(Path.Combine(scrText.Directory, BiblicalTerms.ProjectListFileName)));
 		}
 	}
 }

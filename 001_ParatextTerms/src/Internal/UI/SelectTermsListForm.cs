@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using NetLoc;
+using Paratext.Data;
+using Paratext.Data.Terms;
+using PtxUtils;
+
+namespace Paratext.Terms.Internal.UI
+{
+	/// <summary>
+	/// Chooses the biblical terms list a terms window shows: a standard list shipped with the program, the
+	/// project list of any project that has one, or the user's own list. Also exports lists to a file.
+	/// </summary>
+	internal sealed class SelectTermsListForm : Form
+	{
+		private readonly ListBox lists = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
+
+		private SelectTermsListForm(ScrText scrText, BiblicalTermsInfo current)
+		{
+			Text = Localizer.Str("SelectTermsListForm_1", "Select Biblical Terms List");
+			StartPosition = FormStartPosition.CenterParent;
+			ClientSize = new System.Drawing.Size(360, 260);
+			MinimizeBox = MaximizeBox = false;
+
+			var choices = new List<BiblicalTermsInfo>();
+			foreach (BiblicalTermsListType type in new[] { BiblicalTermsListType.Major, BiblicalTermsListType.All, BiblicalTermsListType.Pt, BiblicalTermsListType.Pt6 })
+			{
+				var info = new BiblicalTermsInfo(type);
+				if (File.Exists(info.FullPath))
+					choices.Add(info);
+			}
+			foreach (ScrText project in ScrTextCollection.ScrTexts(IncludeProjects.ScriptureOnly))
+			{
+				if (project == scrText || BiblicalTerms.ListExists(project))
+					choices.Add(BiblicalTerms.GetProjectBiblicalTerms(project).Info);
+			}
+			if (current != null && !choices.Contains(current))
+				choices.Add(current);
+			lists.DisplayMember = nameof(BiblicalTermsInfo.Display);
+			lists.Items.AddRange(choices.ToArray());
+			lists.SelectedItem = current;
+			lists.DoubleClick += (s, e) => { if (lists.SelectedItem != null) DialogResult = DialogResult.OK; };
+
+			var ok = new Button { Text = Localizer.Str("SelectTermsListForm_2", "OK"), DialogResult = DialogResult.OK };
+			var cancel = new Button { Text = Localizer.Str("SelectTermsListForm_3", "Cancel"), DialogResult = DialogResult.Cancel };
+			var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true, FlowDirection = FlowDirection.RightToLeft };
+			buttons.Controls.Add(cancel);
+			buttons.Controls.Add(ok);
+			Controls.Add(lists);
+			Controls.Add(buttons);
+			AcceptButton = ok;
+			CancelButton = cancel;
+		}
+
+		/// <summary>The list chosen (null if none)</summary>
+		public BiblicalTermsInfo SelectedList => lists.SelectedItem as BiblicalTermsInfo;
+
+		/// <summary>
+		/// Lets the user choose a terms list for the project; null when cancelled or when the current list was kept.
+		/// </summary>
+		public static BiblicalTermsInfo SelectTermsList(ScrText scrText, BiblicalTermsInfo current)
+		{
+			using (var form = new SelectTermsListForm(scrText, current))
+			{
+				if (form.ShowDialog() != DialogResult.OK || form.SelectedList == null || form.SelectedList.Equals(current))
+					return null;
+				return form.SelectedList;
+			}
+		}
+
+		/// <summary>Asks for the file to export to; null when cancelled.</summary>
+		public static string GetExportFile(IWin32Window owner, SaveFileDialog saveFileDialog)
+		{
+			saveFileDialog.Filter = Localizer.Str("SelectTermsListForm_4", "Biblical terms lists") + " (*.xml)|*.xml";
+			saveFileDialog.DefaultExt = "xml";
+			return saveFileDialog.ShowDialog(owner) == DialogResult.OK ? saveFileDialog.FileName : null;
+		}
+
+		/// <summary>Runs the save and tells the user whether it worked.</summary>
+		public static void SaveWithMessage(IWin32Window owner, string filePath, Action save)
+		{
+			try
+			{
+				save();
+				Alert.Show(string.Format(Localizer.Str("SelectTermsListForm_5", "The biblical terms list was saved to {0}."), filePath),
+					Localizer.Str("SelectTermsListForm_6", "Export Biblical Terms List"));
+			}
+			catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+			{
+				Alert.Show(string.Format(Localizer.Str("SelectTermsListForm_7", "The biblical terms list could not be saved to {0}:"), filePath) +
+					Environment.NewLine + e.Message, Localizer.Str("SelectTermsListForm_6", "Export Biblical Terms List"), AlertLevel.Error);
+			}
+		}
+
+		/// <summary>Exports a copy of a whole terms list to a file the user chooses.</summary>
+		public static void CopyBiblicalTermsList(BiblicalTermsInfo info, IWin32Window owner, SaveFileDialog saveFileDialog)
+		{
+			string exportFilePath = GetExportFile(owner, saveFileDialog);
+			if (exportFilePath == null)
+				return;
+			SaveWithMessage(owner, exportFilePath, () => File.Copy(info.FullPath, exportFilePath, true));
+		}
+	}
+}
