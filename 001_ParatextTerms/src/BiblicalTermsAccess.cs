@@ -1,5 +1,7 @@
 using System;
+using Paratext.Data.Terms;
 using Paratext.Terms.Internal;
+using Paratext.Terms.Internal.UI;
 
 namespace Paratext.Terms
 {
@@ -16,6 +18,15 @@ namespace Paratext.Terms
 
 		/// <summary>The zoom factors shared by all terms grids (read from the saved settings once).</summary>
 		internal static IBiblicalTermsZoomFactors ZoomFactors => zoomFactors ?? (zoomFactors = new ZoomFactors());
+
+		/// <summary>
+		/// The window that adds a term to a (project) terms list (isNew) or edits one; gloss and term fill
+		/// it in beforehand when given.
+		/// </summary>
+		public static ITermEditWindow CreateTermEditWindow(bool isNew, string gloss, Term term, BiblicalTerms list)
+		{
+			return new EditBiblicalTermForm(isNew, gloss, term, list);
+		}
 
 		/// <summary>Tells every listener that the display settings changed.</summary>
 		internal static void OnDisplaySettingsChanged()

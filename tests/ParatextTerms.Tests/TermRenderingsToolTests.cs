@@ -4,6 +4,7 @@ using System.Linq;
 using NUnit.Framework;
 using Paratext.Data;
 using Paratext.Data.Terms;
+using Paratext.Terms;
 using Paratext.Terms.Internal;
 using Paratext.Terms.Internal.RenderingDifferences;
 using Paratext.Terms.Internal.UI;
@@ -16,18 +17,21 @@ namespace ParatextTerms.Tests
 	{
 		private string projectsFolder;
 		private ScrText scrText;
+		private static int projectCount;
 
 		[SetUp]
 		public void CreateProject()
 		{
 			projectsFolder = Path.Combine(Path.GetTempPath(), "BTToolTests-" + Guid.NewGuid().ToString("N"));
-			string folder = Path.Combine(projectsFolder, "ABC");
+			// A new project name each time: the terms lists loaded stay cached by project name.
+			string name = "BT" + ++projectCount;
+			string folder = Path.Combine(projectsFolder, name);
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
-				"<ScriptureText><Name>ABC</Name><Guid>00ff</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart></ScriptureText>");
-			File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 2\n\\v 1 Llegaron unos magos.\n\\v 2 ¿Dónde está el rey?\n");
+				"<ScriptureText><Name>" + name + "</Name><Guid>00ff</Guid><FileNamePostPart>" + name + ".SFM</FileNamePostPart></ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, "41MAT" + name + ".SFM"), "\\id MAT\n\\c 2\n\\v 1 Llegaron unos magos.\n\\v 2 ¿Dónde está el rey?\n");
 			ScrTextCollection.Initialize(projectsFolder, false);
-			scrText = ScrTextCollection.Get("ABC");
+			scrText = ScrTextCollection.Get(name);
 		}
 
 		[TearDown]
@@ -39,10 +43,10 @@ namespace ParatextTerms.Tests
 		[Test]
 		public void OldRenderingsAreImportedOnce()
 		{
-			File.WriteAllText(Path.Combine(ScrTextCollection.SettingsDirectory, "ABC.kb2"),
+			File.WriteAllText(Path.Combine(ScrTextCollection.SettingsDirectory, scrText.Name + ".kb2"),
 				"<KeyTerms><KeyTerm Id=\"βασιλεύς\" Renderings=\"rey,monarca\" Denials=\"MAT 2:1,3-4\">old note</KeyTerm></KeyTerms>");
 
-			Pt6TermRenderingSupport.ImportPt6RenderingsIfNeeded("ABC");
+			Pt6TermRenderingSupport.ImportPt6RenderingsIfNeeded(scrText.Name);
 
 			TermRendering king = TermRenderings.GetTermRenderings(scrText).GetRendering("βασιλεύς");
 			Assert.That(king.RenderingsEntries, Is.EqualTo(new[] { "rey", "monarca" }));
@@ -95,6 +99,33 @@ namespace ParatextTerms.Tests
 			BiblicalTermsInfo chosen = SelectTermsListForm.SelectTermsList(scrText, new BiblicalTermsInfo(BiblicalTermsListType.Major));
 
 			Assert.That(chosen.FullPath, Is.EqualTo(Path.Combine(scrText.Directory, BiblicalTerms.ProjectListFileName)));
+		}
+	
+		[Test]
+		public void TermIsAddedToTheProjectList()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f is ITermEditWindow);
+				if (form == null)
+					return;
+				timer.Stop();
+				((Button)form.AcceptButton).PerformClick();
+			};
+			timer.Start();
+
+			BiblicalTerms list = BiblicalTerms.GetProjectBiblicalTerms(scrText);
+			using (ITermEditWindow window = BiblicalTermsAccess.CreateTermEditWindow(true, "magos", new Term { Id = "μάγος", CategoryIds = { "PN" } }, list))
+			{
+				window.References = new[] { new SIL.Scripture.VerseRef("MAT 2:1") };
+				Assert.That(window.ShowModalWindow(), Is.EqualTo(PtxUtils.AlertResult.OK));
+			}
+
+			Term added = list.Get("μάγος");
+			Assert.That(added.LocalGloss, Is.EqualTo("magos"));
+			Assert.That(added.VerseRefs().Single().BBBCCCVVV, Is.EqualTo(40002001));
+			Assert.That(BiblicalTerms.ListExists(scrText));
 		}
 	}
 }
