@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Paratext.Data;
 using Paratext.Data.Terms;
 using Paratext.Terms.Internal;
 using Paratext.Terms.Internal.UI;
@@ -26,6 +29,16 @@ namespace Paratext.Terms
 		public static ITermEditWindow CreateTermEditWindow(bool isNew, string gloss, Term term, BiblicalTerms list)
 		{
 			return new EditBiblicalTermForm(isNew, gloss, term, list);
+		}
+
+		/// <summary>
+		/// The window that edits a project's renderings of a term (read only in preview); the caller saves the
+		/// renderings after OK.
+		/// </summary>
+		public static Form CreateRenderingsEditWindow(TermRenderings renderings, Term term, IEnumerable<string> renderingsEntries,
+			TermRendering rendering, BiblicalTerms biblicalTerms, ScrText scrText, TermLocalization localization, bool showGlossaryTab, bool preview)
+		{
+			return new EditRenderingsForm(renderings, term, renderingsEntries, rendering, biblicalTerms, scrText, localization, showGlossaryTab, preview);
 		}
 
 		/// <summary>Tells every listener that the display settings changed.</summary>

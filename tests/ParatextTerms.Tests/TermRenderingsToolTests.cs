@@ -127,5 +127,31 @@ namespace ParatextTerms.Tests
 			Assert.That(added.VerseRefs().Single().BBBCCCVVV, Is.EqualTo(40002001));
 			Assert.That(BiblicalTerms.ListExists(scrText));
 		}
+	
+		[Test]
+		public void RenderingIsAddedWithItsHistory()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<EditRenderingsForm>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				form.Controls.OfType<TableLayoutPanel>().Single().Controls.OfType<TextBox>().First().Lines = new[] { "rey", "monarca (title)" };
+				form.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+			};
+			timer.Start();
+
+			TermRenderings renderings = TermRenderings.GetTermRenderings(scrText);
+			BiblicalTerms major = BiblicalTerms.GetBiblicalTerms(new BiblicalTermsInfo(BiblicalTermsListType.Major));
+			TermRendering king = renderings.GetRendering("βασιλεύς");
+			using (var window = BiblicalTermsAccess.CreateRenderingsEditWindow(renderings, major.Get("βασιλεύς"), king.RenderingsEntries, king, major, scrText, null, false, false))
+				Assert.That(window.ShowDialog(), Is.EqualTo(DialogResult.OK));
+
+			Assert.That(king.RenderingsEntries, Is.EqualTo(new[] { "rey", "monarca (title)" }));
+			Assert.That(king.Changes.Single().After, Is.EqualTo("rey||monarca (title)"));
+			Assert.That(renderings.IsModified);
+		}
 	}
 }
