@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Paratext.Data;
 
@@ -26,7 +27,7 @@ namespace Paratext.SubsystemInterfaces
 	}
 
 	/// <summary>A menu command, with the window (null for the main window) and project it belongs to.</summary>
-	public sealed class WindowMenuItem
+	public sealed class WindowMenuItem : IComparable<WindowMenuItem>
 	{
 		public WindowMenuItem(IParatextWindow window, string projectName, HexId projectId, IMenuItem menuItem,
 			string menuPrefix, bool isActive)
@@ -50,5 +51,11 @@ namespace Paratext.SubsystemInterfaces
 		public string MenuText => MenuItem.Text;
 		/// <summary>The name the window is shown under: its project's name</summary>
 		public string DisplayName => ProjectName;
+
+		/// <summary>The search lists the active window's items first, then each window's items together.</summary>
+		public int CompareTo(WindowMenuItem other)
+		{
+			return IsActive != other.IsActive ? (IsActive ? -1 : 1) : string.CompareOrdinal(DisplayName, other.DisplayName);
+		}
 	}
 }

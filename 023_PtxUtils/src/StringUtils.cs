@@ -622,13 +622,16 @@ namespace PtxUtils
 			}
 		}
 
-		/// <summary>Reverses <see cref="EncryptStringToBase64"/>.</summary>
+		/// <summary>Reverses <see cref="EncryptStringToBase64"/>; a wrong password or a text that is not one this
+		/// encrypted throws a CryptographicException (callers catch that).</summary>
 		public static string DecryptStringFromBase64(string password, string cipherText)
 		{
 			using (var aes = CreateAes(password))
 			using (var decryptor = aes.CreateDecryptor())
 			{
-				byte[] bytes = Convert.FromBase64String(cipherText);
+				byte[] bytes;
+				try { bytes = Convert.FromBase64String(cipherText); }
+				catch (FormatException e) { throw new CryptographicException("Not an encrypted text", e); }
 				return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(bytes, 0, bytes.Length));
 			}
 		}

@@ -1,0 +1,50 @@
+using System.Linq;
+using System.Security.Cryptography;
+using System.Threading;
+using System.Windows.Forms;
+using NUnit.Framework;
+using PtxUtils;
+
+namespace HelpEditor.Tests
+{
+	[TestFixture, Apartment(ApartmentState.STA)]
+	public class HelpEditorTests
+	{
+		/// <summary>
+		/// The help editor opens only behind its password check: a password that is not one for the help database
+		/// is refused in the dialog (the SQL Server behind it is not reached), and cancelling keeps the editor shut.
+		/// </summary>
+		[Test]
+		public void PasswordCheck_RefusesWrongPassword()
+		{
+			var manager = new EditorHelpManager("Paratext");
+			string message = null;
+			var timer = new System.Windows.Forms.Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				timer.Stop();
+				Form dialog = Application.OpenForms.OfType<HelpEditorPasswordForm>().Single();
+				dialog.Controls.OfType<TextBox>().Single().Text = "not the password";
+				((Button) dialog.AcceptButton).PerformClick();
+				message = dialog.Controls.OfType<Label>().ElementAt(1).Text;
+				((Button) dialog.CancelButton).PerformClick();
+			};
+			timer.Start();
+
+			bool opened = manager.GetConnectionPasswordFromUser(null);
+
+			Assert.That(opened, Is.False);
+			Assert.That(message, Is.EqualTo("This is not a valid help database password."));
+		}
+
+		/// <summary>The stored password's encoding: the key given decrypts it, another key does not.</summary>
+		[Test]
+		public void EncryptedText_DecryptsOnlyWithItsKey()
+		{
+			string encrypted = StringUtils.EncryptStringToBase64("db secret", "test key");
+
+			Assert.That(StringUtils.DecryptStringFromBase64("test key", encrypted), Is.EqualTo("db secret"));
+			Assert.Throws<CryptographicException>(() => StringUtils.DecryptStringFromBase64("other key", encrypted));
+		}
+	}
+}
