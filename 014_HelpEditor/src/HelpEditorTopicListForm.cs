@@ -20,7 +20,6 @@ using Paratext.Data.Themes;
 using Paratext.SubsystemInterfaces;
 using PtxUtils;
 using PtxUtils.Progress;
-using Resources;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace HelpEditor
