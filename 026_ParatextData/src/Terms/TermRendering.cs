@@ -12,7 +12,7 @@ namespace Paratext.Data.Terms
 	/// a missing rendering is accepted (denials), notes, a glossary entry and the history of
 	/// changes.
 	/// </summary>
-	public class TermRendering
+	public partial class TermRendering
 	{
 		private const string entrySeparator = "||";
 
