@@ -1,3 +1,4 @@
+using Paratext.Data;
 using System;
 using PtxUtils;
 
@@ -8,7 +9,7 @@ namespace Paratext.InternalShared
 		/// <summary>
 		/// Gives uppercase "#RRGGBB"; for example, (255, 128, 0) becomes "#FF8000".
 		/// </summary>
-		public static object ToHtml(RgbColor tagColor)
+		public static object ToHtml(ScrTagColor tagColor)
 		{
 			return String.Format("#{0:X2}{1:X2}{2:X2}", tagColor.R, tagColor.G, tagColor.B);
 		}

@@ -38,6 +38,22 @@ namespace PtxUtils
 			}
 		}
 
+		/// <summary>The keys and values still alive in the cache.</summary>
+		public List<KeyValuePair<TKey, TValue>> Entries
+		{
+			get
+			{
+				lock (sync)
+				{
+					var entries = new List<KeyValuePair<TKey, TValue>>();
+					foreach (var pair in values)
+						if (pair.Value.Target is TValue value)
+							entries.Add(new KeyValuePair<TKey, TValue>(pair.Key, value));
+					return entries;
+				}
+			}
+		}
+
 		public void RemoveKey(TKey key)
 		{
 			lock (sync)

@@ -16,7 +16,7 @@ namespace Paratext.Data.Linguistics
         {
             // One loader both reads the cached morphology and builds a new one, so the cache path
             // it exposes is the one the corpus uses below.
-            Linguistics.TextLoader textLoader = new Linguistics.TextLoader();
+            global::Linguistics.TextLoader textLoader = new global::Linguistics.TextLoader();
             using (var progress = PtxUtils.Progress.Progress.Mgr.StartTask(0, 3))
             {
                 // Starts ten years back so any book written since then raises it. If no book file
@@ -29,27 +29,27 @@ namespace Paratext.Data.Linguistics
                         latestModTime = scrText.FileManager.GetLastWriteTime(bookName);
                 }
 
-                Linguistics.MorphTypes morphTypes = default(Linguistics.MorphTypes);
+                global::Linguistics.MorphTypes morphTypes = default(global::Linguistics.MorphTypes);
                 // The request carries a time 21 days before the newest book write. A null result
                 // means nothing usable was loaded, and the text is parsed below.
                 var morphGroups = textLoader
-                    .LoadMorphology(scrText.Guid, latestModTime.AddDays(-21), ref morphTypes);
+                    .LoadMorphology(scrText.Guid, latestModTime.AddDays(-21), out morphTypes);
                 progress.Incr(1);
 
                 // failed to load -> parse it
                 if (morphGroups == null)
                 {
-                    var corpus = Linguistics.Paratext.CreateCorpus(scrText, textLoader.CorpusCacheBasePath);
+                    var corpus = global::Linguistics.Paratext.CreateCorpus(scrText, textLoader.CorpusCacheBasePath);
                     // Parse
-                    var wordItemizer = new Linguistics.WordItemizer();
-                    var catalogSet = new Linguistics.CatalogSet(corpus);
+                    var wordItemizer = new global::Linguistics.WordItemizer();
+                    var catalogSet = new global::Linguistics.CatalogSet(corpus);
                     wordItemizer.Itemize(catalogSet);
 
                     Profiling.Mark();
 
                     // Only the word items from the catalog feed the morphology; the itemizer must
                     // run first to fill them.
-                    morphGroups = textLoader.CreateMorphology(corpus, catalogSet[typeof(Linguistics.WordItem)], ref morphTypes);
+                    morphGroups = textLoader.CreateMorphology(corpus, catalogSet[typeof(global::Linguistics.WordItem)], out morphTypes);
                     Profiling.Mark("create morphology");
                 }
                 progress.Incr(1);
@@ -83,10 +83,10 @@ namespace Paratext.Data.Linguistics
                                 List<Lexeme> lexemes = new List<Lexeme>();
                                 foreach (var infl in morphGroupInfl.InflSet.Infls)
                                 {
-                                    if (infl is Linguistics.Morph.PrefixInfl && (infl as Linguistics.Morph.PrefixInfl).Prefix.Length > 0)
+                                    if (infl is global::Linguistics.Morph.PrefixInfl && (infl as global::Linguistics.Morph.PrefixInfl).Prefix.Length > 0)
                                     {
                                         lexemes.Add(lexicon.FindOrCreateLexeme(LexemeType.Prefix,
-                                            scrText.Normalize((infl as Linguistics.Morph.PrefixInfl).Prefix)));
+                                            scrText.Normalize((infl as global::Linguistics.Morph.PrefixInfl).Prefix)));
                                     }
                                 }
 
@@ -95,10 +95,10 @@ namespace Paratext.Data.Linguistics
 
                                 foreach (var infl in morphGroupInfl.InflSet.Infls)
                                 {
-                                    if (infl is Linguistics.Morph.SuffixInfl && (infl as Linguistics.Morph.SuffixInfl).Suffix.Length > 0)
+                                    if (infl is global::Linguistics.Morph.SuffixInfl && (infl as global::Linguistics.Morph.SuffixInfl).Suffix.Length > 0)
                                     {
                                         lexemes.Add(lexicon.FindOrCreateLexeme(LexemeType.Suffix,
-                                            scrText.Normalize((infl as Linguistics.Morph.SuffixInfl).Suffix)));
+                                            scrText.Normalize((infl as global::Linguistics.Morph.SuffixInfl).Suffix)));
                                     }
                                 }
 

@@ -135,7 +135,7 @@ body::before {
                         tag.XMLTag.Length > 0 ? tag.XMLTag : tag.Marker,
                         !string.IsNullOrEmpty(languageName) ? "_" + languageName : "");
                     if (tag.Bold) css.AppendLine(" font-weight:bold;");
-                    if (tag.Color.ARGB != RgbColor.Black.ARGB) css.AppendFormat(" color:{0};\n",
+                    if (tag.Color.ToColor().ToArgb() != RgbColor.Black.ARGB) css.AppendFormat(" color:{0};\n",
                         ColorTranslator.ToHtml(tag.Color));
                     if (tag.FirstLineIndent != 0) css.AppendFormat(" text-indent:{0}vw;\n", FormatScaledIntForVW(tag.FirstLineIndent, zoom));
                     if (tag.Fontname.Length > 0) css.AppendFontFamily(tag.Fontname, " ");
@@ -205,7 +205,7 @@ body::before {
                     }
                     if (tag.Underline) css.AppendLine(" text-decoration:underline;");
                     // Only paragraph styles flagged unbreakable get nowrap and bidi embedding.
-                    if ((tag.TextProperties & ScrTextProperty.Unbreakable) > 0)
+                    if ((tag.TextProperties & ScrTextProperties.unbreakable) > 0)
                     {
                         css.AppendLine(" white-space:nowrap;");
 
@@ -249,7 +249,7 @@ body::before {
                     css.AppendFormat("div:not([attachmentId]) > div.readonly.usfm_{0}, div:not([attachmentId]) > div.readOnly > .usfm_{0} {{ \n",
                         tag.XMLTag.Length > 0 ? tag.XMLTag : tag.Marker);
 
-                    if (tag.Color.ARGB != RgbColor.Black.ARGB) css.AppendFormat(" color:rgba({0}, {1}, {2}, .4);\n",
+                    if (tag.Color.ToColor().ToArgb() != RgbColor.Black.ARGB) css.AppendFormat(" color:rgba({0}, {1}, {2}, .4);\n",
                         tag.Color.R, tag.Color.G, tag.Color.B);
 
                     css.AppendLine("}");

@@ -18,7 +18,9 @@ namespace Paratext.Data
 		/// <summary>A paragraph (of printed text, a heading or verse text)</summary>
 		Publishable = Paragraph,
 		EndMarker,
-		Milestone
+		Milestone,
+		/// <summary>A character style of a word list (glossary, index)</summary>
+		WordList
 	}
 
 	/// <summary>
@@ -45,7 +47,9 @@ namespace Paratext.Data
 		nonvernacular = 1 << 14,
 		book = 1 << 15,
 		nonscripture = 1 << 16,
-		sidebar = 1 << 17
+		sidebar = 1 << 17,
+		/// <summary>The text is kept on one line</summary>
+		unbreakable = 1 << 18
 	}
 
 	/// <summary>
