@@ -223,7 +223,7 @@ namespace Paratext.Checks
 
 			// Book names should never have been empty, but they somhow got that way in ProjectInfo's bookNames,
 			// so just skip empty book names here as they may have been added inadvertently...
-			var bookNamePattern = "(" + GetNonEmptySeparators(bookNames.GetCanonicalBookNames(BookNameSource.Project).Concat(bookNames.GetCanonicalBookNames(BookNameSource.User)).Where(name => name.Length > 0)) + ")";
+			var bookNamePattern = "(" + GetNonEmptySeparators(bookNames.GetCanonicalBookNames(BookNameSource.Abbreviation).Concat(bookNames.GetCanonicalBookNames(BookNameSource.ShortName)).Concat(bookNames.GetCanonicalBookNames(BookNameSource.LongName)).Where(name => name.Length > 0)) + ")";
 			if (settings.NoSpaceBetweenBookAndChapter)
 				bookNamePattern += "(?>(?>" + VerseLookahead + chapterSequence +")|" + verseSequence + ")?";
 			else

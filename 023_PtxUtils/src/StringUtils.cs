@@ -39,14 +39,21 @@ namespace PtxUtils
 			return str != null && str.IndexOf(c) >= 0;
 		}
 
-		public static bool StartsWith(string str, char c)
+		public static bool StartsWith(this string str, char c)
 		{
 			return !string.IsNullOrEmpty(str) && str[0] == c;
 		}
 
-		public static bool EndsWith(string str, char c)
+		public static bool EndsWith(this string str, char c)
 		{
 			return !string.IsNullOrEmpty(str) && str[str.Length - 1] == c;
+		}
+
+		/// <summary>Whether two strings are the same where any whitespace stands for any other (";\u00A0" and "; ").</summary>
+		public static bool SameIgnoringTypesOfWhitespace(this string str, string other)
+		{
+			return str.Length == other.Length &&
+				str.Zip(other, (a, b) => a == b || (char.IsWhiteSpace(a) && char.IsWhiteSpace(b))).All(same => same);
 		}
 
 		/// <summary>Ordinal IndexOf in a StringBuilder (-1 when not found).</summary>

@@ -4,6 +4,7 @@ using Paratext.Checks.CMS;
 using Paratext.Checks.References;
 using Paratext.Data;
 using Paratext.Data.Checking;
+using Paratext.Data.Find;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.Repository;
 using SIL.Scripture;
@@ -99,8 +100,8 @@ namespace Paratext.Checks.Checks
 		{
 			// Stray-part detection is turned off for this pass, so only references that have been
 			// found are validated.
-			CrossReferencesManager.ParseProjectXRefs(scrText, bookNum, crs, contentOnly: source.SbaContentOnly, usfmTokens: source.UsfmTokens, checkForStrayParts: false,
-				foundXRef: (refOffset, xref, marker, standAloneXt, isFootnoteRef, inSidebar) =>
+			CrossReferencesManager.ParseProjectXRefs(scrText, bookNum, crs, source.SbaContentOnly, source.UsfmTokens, false,
+				(refOffset, xref, marker, standAloneXt, isFootnoteRef, inSidebar) =>
 				{
 					// Each found reference resets the scanner state, so nothing carries over from
 					// the previous reference. CurrentRef is used below when the error is recorded.
@@ -113,13 +114,12 @@ namespace Paratext.Checks.Checks
 					// the normalization defaults and type warnings turned on. All other references
 					// go through ValidateRef.
 					if (isFootnoteRef)
-						err = crs.ValidateXoMarkerText(xref, offset: 0, verseMarkerFound: true);
+						err = crs.ValidateXoMarkerText(xref, 0, true, marker == "fr");
 					else if (standAloneXt)
-						err = crs.ParseXtMarkerText(xref, anyRef: false, offset: 0,
-							marker: marker, inCrossReference: false, rangeStart: false, standAloneMode: true,
-							settings: new CrossRefScannerSettings(xrNormalizeDefaults: true, showTypeWarnings: true, nonStandard: true));
+						err = crs.ParseXtMarkerText(xref, false, 0, marker, false, false, false,
+							new CrossRefScannerSettings(true, true, true, false));
 					else
-						err = crs.ValidateRef(xref, marker: marker, inSidebar: inSidebar);
+						err = crs.ValidateRef(xref, marker, inSidebar);
 					// err.Offset is relative to the reference text, so refOffset is added to place
 					// the error in the token.
 					if (err != null)
@@ -137,15 +137,15 @@ namespace Paratext.Checks.Checks
 		private void RunCheck(ParallelPassageReferenceScanner pprs, int bookNum, ChecksDataSource source, IRecordCheckError recordError)
 		{
 			var tokens = source.UsfmTokens;
-			CrossReferencesManager.ParseProjectParallelRefs(scrText, bookNum, pprs, tokens, contentOnly: source.SbaContentOnly, checkForStrayParts: false,
-				foundRef: (refOffset, xref, marker) =>
+			CrossReferencesManager.ParseProjectParallelRefs(scrText, bookNum, pprs, tokens, source.SbaContentOnly, false,
+				(refOffset, xref, marker) =>
 				{
 					var err = pprs.ValidateRef(xref, marker, false);
 					if (err != null)
 						recordError.RecordError(pprs.CurrentRef, err.ErrorText, refOffset + err.Offset, AddHashCharacterIfNeeded(err.ErrorMessage),
 							Type, err.MessageID, VerseListItemType.Verse);
 				},
-				refPartOrSourceError: (ppRef, refOffset, refStr, errorMessage, messageId) =>
+				(ppRef, refOffset, refStr, errorMessage, messageId) =>
 				{
 					// Errors in parallel-passage parts or sources already arrive located and
 					// formatted, so they are recorded as they are, without the '#' prefix.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using SIL.Scripture;
+using ProjectSettingsAccess = Paratext.Data.ProjectSettingsAccess;
 
 namespace Paratext.Checks.References
 {
@@ -29,7 +30,7 @@ namespace Paratext.Checks.References
 
 			// Unless the project asks for the full origin range, the origin shown is the first
 			// part's origin.
-			if (scrText.Settings.OriginRangeSetting != ProjectSettingsAccess.OriginRangeOption.FullRange &&
+			if (scrText.Settings.OriginRangeSetting != ProjectSettingsAccess.OriginRangeOption.ExactVerseInRange &&
 				Parts.Count > 0)
 			{
 				// Only the first group gets the origin reference and xoPunctuation.

@@ -193,7 +193,7 @@ namespace Paratext.Checks.References
             var refParts = new List<XRefPart>();
             var partTargets = new List<VerseRange>();
             var xRefOrigin = origin;
-            var scannerSettings = new CrossRefScannerSettings(handleFailedParse: true, handleSuccessfulParse: true,
+            var scannerSettings = new CrossRefScannerSettings(true, true, false, false,
                 handleSuccessfulMatch: (matches, refs, offset, isRefBookOnly, linkHrefProvided) =>
                 {
                     // A book-only target becomes a range over chapter 0, verse 0 of the first book
@@ -244,8 +244,7 @@ namespace Paratext.Checks.References
         public override List<VerseRef> GetScrRefListFromRef(string xref, out ReferenceError error)
         {
             var bodyVerses = new List<VerseRef>();
-            var scannerSettings = new CrossRefScannerSettings(handleFailedParse: true,
-                handleSuccessfulParse: true, stopOnFailure: true,
+            var scannerSettings = new CrossRefScannerSettings(true, true, false, false,
                 handleSuccessfulMatch: (matches, refs, offset, isBookOnly, linkHrefProvided) => bodyVerses.Add(refs[0]));
             error = ParseXref(xref, 0, scannerSettings, xRefFromCheckList);
             if (error != null)
@@ -455,7 +454,7 @@ namespace Paratext.Checks.References
             // no real markup - so use xt
             return ParseXtMarkerText(crossRefSplits[1], true, offset, "xt",
                 nextFieldIsXo: false, isInCrossRef: true, stopOnError: true,
-                xrefSettings: new CrossRefScannerSettings(handleFailedParse: true, handleSuccessfulParse: true));
+                xrefSettings: new CrossRefScannerSettings(true, true, false, false));
         }
 
         private ReferenceError ValidateXrefBody(string body, int bodyOffset, bool inSidebar)
@@ -519,7 +518,7 @@ namespace Paratext.Checks.References
                         bool isFinalSegmentInBody = nextMarker == null || !IsBodyMarker(nextMarker) && !nextPartIsXo;
                         error = ParseXtMarkerText(xoParts[x + 1], isFinalSegmentInBody, nextPartOffset, marker,
                             nextPartIsXo, isInCrossRef: true, stopOnError: true,
-                            xrefSettings: new CrossRefScannerSettings(handleFailedParse: true, handleSuccessfulParse: true));
+                            xrefSettings: new CrossRefScannerSettings(true, true, false, false));
 
                         if (error != null)
                             return error;
@@ -676,7 +675,7 @@ namespace Paratext.Checks.References
         {
             originRef = default;
             var marker = inFootnote ? "fr" : "xo";
-            var state = new RefScannerState(text.TrimEnd(), offsetInCrossRef, isFirstXo ? PositionStatus.FirstOrSoleTarget: PositionStatus.ElementOfMultiple, marker, ExpectedReferencePattern.ExpectChapter);
+            var state = new RefScannerState(text.TrimEnd(), offsetInCrossRef, isFirstXo ? PositionStatus.First : PositionStatus.NonFinal, marker, ExpectedReferencePattern.ExpectChapter);
             inOriginRef = true;
             try
             {
@@ -810,7 +809,7 @@ namespace Paratext.Checks.References
                     match.Book = GroupInfo.NotMatched;
                 }
                 // A segment-only origin after the first takes the whole current reference.
-                if (((OriginMatchInfo)match).SegmentOnly && state.Position != PositionStatus.FirstOrSoleTarget)
+                if (((OriginMatchInfo)match).SegmentOnly && state.Position != PositionStatus.First)
                     verseRef.CopyFrom(CurrentRef);
                 else
                     verseRef.BookNum = CurrentRef.BookNum;

@@ -11,6 +11,7 @@ using Paratext.Data.Checking;
 using Paratext.Data.Find;
 using Paratext.Data.Users;
 using SIL.Scripture;
+using ProjectSettingsAccess = Paratext.Data.ProjectSettingsAccess;
 
 namespace Paratext.Checks.References
 {
@@ -187,7 +188,7 @@ namespace Paratext.Checks.References
 
 					// if this is a subtitle and we have to, "use the first verse that it precedes" (TARGET.txt line 497)
 					// we can get this by calling this function, which finds the first verserText in this section.
-					crs.ExpectedRef = state.ParaTag?.TextType != ScrTextType.scrIntro ? state.VerseRef : GetNextVerseRef(tokens, i, state, tokensPreserveWhitespace);
+					crs.ExpectedRef = state.ParaTag?.TextType != ScrTextType.Section ? state.VerseRef : GetNextVerseRef(tokens, i, state, tokensPreserveWhitespace);
 
 					StringBuilder result = new StringBuilder();
 					if (tokens[i].HasData) // we don't want to miss anything in the token that we've started reading from
@@ -659,13 +660,13 @@ namespace Paratext.Checks.References
 					// verse in the range.
 					switch (scrText.Settings.OriginRangeSetting)
 					{
-						case ProjectSettingsAccess.OriginRangeOption.first:
-						case ProjectSettingsAccess.OriginRangeOption.none:
+						case ProjectSettingsAccess.OriginRangeOption.FirstVerseRefInRange:
+						case ProjectSettingsAccess.OriginRangeOption.None:
 							// Only the origin of the first part is used to place the whole cross
 							// reference.
 							originRefs = new[] { crossReference.Parts[0].Origin.AllVerses(false).First() };
 							break;
-						case ProjectSettingsAccess.OriginRangeOption.last:
+						case ProjectSettingsAccess.OriginRangeOption.LastVerseRefInRange:
 							originRefs = new[] { crossReference.Parts[0].Origin.AllVerses(false).Last() };
 							break;
 						default:

@@ -190,7 +190,7 @@ namespace Paratext.Checks.References
                         continue;
 
                     int refStartOffset = offset + offsetAdj + i;
-                    var position = (m == 0) ? PositionStatus.StartReference : PositionStatus.MiddleReference;
+                    var position = (m == 0) ? PositionStatus.First : PositionStatus.NonFinal;
                     var refState = new RefScannerState(scrRef, refStartOffset, position);
 
                     error = ParseMajorReference(refState, scannerSettings);

@@ -10,7 +10,7 @@ namespace Paratext.Checks.References
         public readonly int Offset;
         public readonly string ErrorText;
 
-        public ReferenceError(string message, Enum<MessageId> messageId, int offset, string errorText)
+        public ReferenceError(string message, Enum<MessageId> messageId, int offset = 0, string errorText = null)
         {
             // The leading '#' sets this message apart from the formatted ones built by the other
             // constructors.
@@ -20,7 +20,7 @@ namespace Paratext.Checks.References
             ErrorText = errorText;
         }
 
-        public ReferenceError(string message, string messageParam, Enum<MessageId> messageId, bool isRtl, int offset, string errorText)
+        public ReferenceError(string message, string messageParam, Enum<MessageId> messageId, bool isRtl, int offset, string errorText = null)
         {
             // A null parameter leaves the message unformatted, so any placeholders stay as literal
             // text.
@@ -29,7 +29,7 @@ namespace Paratext.Checks.References
             Offset = offset;
             ErrorText = errorText;
         }
-        public ReferenceError(string message, string messageParam1, string messageParam2, Enum<MessageId> messageId, bool isRtl, int offset, string errorText)
+        public ReferenceError(string message, string messageParam1, string messageParam2, Enum<MessageId> messageId, bool isRtl, int offset, string errorText = null)
         {
             // The right-to-left marker always fills the slot after the last parameter, here {2}.
             ErrorMessage = string.Format(message, messageParam1, messageParam2, GetRtlStr(isRtl));
@@ -38,7 +38,7 @@ namespace Paratext.Checks.References
             ErrorText = errorText;
         }
 
-        public ReferenceError(string message, string messageParam1, string messageParam2, string messageParam3, Enum<MessageId> messageId, bool isRtl, int offset, string errorText)
+        public ReferenceError(string message, string messageParam1, string messageParam2, string messageParam3, Enum<MessageId> messageId, bool isRtl, int offset, string errorText = null)
         {
             // Here the right-to-left marker fills {3}, after the three parameters.
             ErrorMessage = string.Format(message, new object[] { messageParam1, messageParam2, messageParam3, GetRtlStr(isRtl) });

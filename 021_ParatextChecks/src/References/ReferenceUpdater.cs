@@ -507,7 +507,7 @@ namespace Paratext.Checks.References
 
 		/// ------------------------------------------------------------------------------------
 		public RefScannerSettings(bool checkVersification, bool allowStandAloneChapter,
-			SuccessfullPartParse handleSuccessfullPartParse, FailedParse handleFailedParse)
+			SuccessfullPartParse handleSuccessfullPartParse = null, FailedParse handleFailedParse = null)
 		{
 			CheckVersification = checkVersification;
 			AllowStandAloneChapter = allowStandAloneChapter;
@@ -524,8 +524,8 @@ namespace Paratext.Checks.References
 
 		/// ------------------------------------------------------------------------------------
 		public CrossRefScannerSettings(bool checkVersification, bool allowStandAloneChapter, bool isStandAloneXt, bool isNormalFootnote,
-			SuccessfullPartParse handleSuccessfullPartParse, FailedParse handleFailedParse, Action<string, int> handleOrigin)
-			: base(checkVersification, allowStandAloneChapter, handleSuccessfullPartParse, handleFailedParse)
+			SuccessfullPartParse handleSuccessfulMatch = null, FailedParse handleFailedParse = null, Action<string, int> handleOrigin = null)
+			: base(checkVersification, allowStandAloneChapter, handleSuccessfulMatch, handleFailedParse)
 		{
 			IsStandAloneXt = isStandAloneXt;
 			HandleOrigin = handleOrigin;

@@ -61,6 +61,7 @@ namespace Paratext.Checks.References
 		private readonly string errUnexpectedVerseSep = Localizer.Str("Invalid verse separator: {1}{0}{1}");
 		private readonly string errMissingVerseAfterSep = Localizer.Str("Missing verse after verse separator: {1}{0}{1}");
 		private readonly string errMissingSpaceBetweenBookChap = Localizer.Str("Missing space between book and chapter");
+		private readonly string errUnexpectedWhitespace = Localizer.Str("Unexpected whitespace: U+{1}{0}{1}");
 		protected readonly string errUnexpectedIsolatedChap = Localizer.Str("Unexpected isolated chapter number: {1}{0}{1}");
 		private readonly string errUnexpectedIsolatedBook = Localizer.Str("Book-only reference is not allowed for {0}: {2}{1}{2}");
 		private readonly string errRepeatedVerse = Localizer.Str("Verse repeated: {1}{0}{1}");
@@ -96,14 +97,18 @@ namespace Paratext.Checks.References
 
 		public abstract BookNameSource ScannerSource { get; }
 
-		protected ScriptureRefScanner(ScrText scrText, ReferenceRegexHelper regexHelper)
+		/// <summary>
+		/// When earlier settings or book names are passed, references are read by them instead of the current ones.
+		/// </summary>
+		protected ScriptureRefScanner(ScrText scrText, ReferenceRegexHelper regexHelper,
+			ProjectSettings prevProjectSettings = null, BookNames prevBookNames = null)
 		{
 			this.regexHelper = regexHelper;
-			settings = scrText.Settings;
-			bookNames = scrText.BookNames;
+			settings = prevProjectSettings ?? scrText.Settings;
+			bookNames = prevBookNames ?? scrText.BookNames;
 			versification = settings.Versification;
 			scrLanguage = scrText.Language;
-			hasComplexCapitalization = scrText.BookNames.HasComplexCapitalization;
+			hasComplexCapitalization = bookNames.HasComplexCapitalization;
 
 			// Create the initial currentRef
 			CurrentRef = new VerseRef(settings.Versification);
@@ -132,7 +137,8 @@ namespace Paratext.Checks.References
 			/// </summary>
 			public bool DeterminingErrorState;
 
-			public RefScannerState(string reference, int offset, PositionStatus position, string marker, ExpectedReferencePattern expectedRefPattern)
+			public RefScannerState(string reference, int offset, PositionStatus position, string marker = "",
+				ExpectedReferencePattern expectedRefPattern = ExpectedReferencePattern.ExpectEither)
 			{
 				OriginalReference = reference;
 				Reference = reference.RemoveDirectionMarkers();
@@ -288,7 +294,7 @@ namespace Paratext.Checks.References
 					// On this path the success callback receives the matches from the partial
 					// regex match together with the reference parsed from the extra material.
 					scannerSettings.HandleSuccessfullPartParse?.Invoke(matches,
-						new VerseRef[] { badPubScrRef }, state.Offset, false);
+						new VerseRef[] { badPubScrRef }, state.Offset, false, true);
 					return null;
 				}
 				catch (VerseRefException)
@@ -362,8 +368,29 @@ namespace Paratext.Checks.References
 
 		protected ReferenceError ValidateRegexMatch(Match match, RefScannerState state, RefScannerSettings scannerSettings)
 		{
-			return ValidateMatches(GetBookChapterVerse(match), state, scannerSettings, out _);
+			whitespaceError = null;
+			if (ReportWhitespaceErrors)
+			{
+				// The reference patterns take any whitespace where the settings have a space, so
+				// other kinds of whitespace (no-break space, tab, ...) not in a separator are reported here.
+				string separators = settings.ChapterVerseSeparator + string.Concat(chapterSeparators) + string.Concat(bookSeparators) +
+					string.Concat(settings.VerseSequenceSeparatorList) + string.Concat(settings.VerseRangeSeparatorList) +
+					string.Concat(settings.ChapterRangeSeparatorList);
+				int i = Array.FindIndex(state.Reference.TrimEnd().ToCharArray(),
+					c => char.IsWhiteSpace(c) && c != ' ' && separators.IndexOf(c) < 0);
+				if (i >= 0)
+					whitespaceError = new ReferenceError(errUnexpectedWhitespace,
+						"||" + ((int)state.Reference[i]).ToString("X4") + "||", MessageId.Ref_WhitespaceInvalid,
+						scrLanguage.RightToLeft, state.Offset + i, state.Reference.Substring(i, 1));
+			}
+			return ValidateMatches(GetBookChapterVerse(match), state, scannerSettings, out _) ?? whitespaceError;
 		}
+
+		/// <summary>Whether whitespace other than a space in a reference is reported</summary>
+		public bool ReportWhitespaceErrors { get; set; }
+
+		/// <summary>The whitespace problem of the reference being matched (null: none)</summary>
+		protected ReferenceError whitespaceError;
 
 		/// <summary>
 		/// A chain of ranges is read as chapter:verse only when every range separator is valid both
@@ -561,7 +588,7 @@ namespace Paratext.Checks.References
 			// Callbacks are suppressed while HandleExtraMaterial is only probing for
 			// sub-references, so that rejected candidates are not reported as parsed.
 			if (!state.DeterminingErrorState)
-				scannerSettings.HandleSuccessfullPartParse?.Invoke(matches, verseRefs, state.Offset, bookOnly);
+				scannerSettings.HandleSuccessfullPartParse?.Invoke(matches, verseRefs, state.Offset, bookOnly, false);
 
 			matchedReferences = verseRefs;
 			return null;

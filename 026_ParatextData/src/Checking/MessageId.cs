@@ -137,6 +137,7 @@ namespace Paratext.Data.Checking
 		public static readonly Enum<MessageId> Ref_VerseOutOfOrder = new Enum<MessageId>("Ref_VerseOutOfOrder");
 		public static readonly Enum<MessageId> Ref_VerseRepeated = new Enum<MessageId>("Ref_VerseRepeated");
 		public static readonly Enum<MessageId> Ref_VerseSegInvalid = new Enum<MessageId>("Ref_VerseSegInvalid");
+		public static readonly Enum<MessageId> Ref_WhitespaceInvalid = new Enum<MessageId>("Ref_WhitespaceInvalid");
 		public static readonly Enum<MessageId> Ref_VerseSepInvalid = new Enum<MessageId>("Ref_VerseSepInvalid");
 		public static readonly Enum<MessageId> Ref_XtMarkerMissing = new Enum<MessageId>("Ref_XtMarkerMissing");
 		public static readonly Enum<MessageId> Ref_XtRefMissing = new Enum<MessageId>("Ref_XtRefMissing");
