@@ -8,7 +8,6 @@ using Paratext.Data;
 using Paratext.Data.Users;
 using SIL.Scripture;
 using PTLiveBase;
-using Paratext.Data.History;
 
 namespace Paratext.PTLive
 {
@@ -187,7 +186,7 @@ namespace Paratext.PTLive
 			// must take in the partner's edits before it can send its own.
 			if (request.ObtainLock && cachedChangeSets.Count == 0)
 			{
-				response.LockStatus = ServerLockStatus.Granted;
+				response.LockStatus = ServerLockStatus.Yours;
 				HaveSessionLock = true;
 			}
 			else

@@ -8,10 +8,8 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using NetLoc;
 using Paratext.Data;
-using Paratext.Data.Bible;
 using Paratext.Data.ProjectProgress;
 using Paratext.Data.Users;
-using Paratext.Support;
 using PtxUtils;
 using SIL.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
@@ -22,17 +20,6 @@ namespace Paratext.ProjectProgress
 	{
 		protected partial class MyRowInfo : RowInfo
 		{
-			public enum MyRowStatus
-			{
-				None, Completed, Available, WaitingOthers, WaitingOthersPartial, WaitingSelf, WaitingSelfPartial
-			}
-
-			public enum MyRowType
-			{
-				NoTasksRow, BookNotInPlan, BlockedTasksRow, TaskRow, CheckRow, BorderRow, MoreRow,
-				FewerRow, NoMoreRow, FooterRow, PreFooterRow
-			}
-
 			private Task GetBlockingTask(Task task, out List<ChapterAssignment> blockingAssignments, out List<int> commonChapters)
 			{
 				blockingAssignments = null;
