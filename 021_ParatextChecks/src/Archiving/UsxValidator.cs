@@ -24,7 +24,7 @@ namespace Paratext.Checks.Archiving
 		/// Do standard initialization.
 		/// </summary>
 		public UsxValidator()
-			: base(DBLSchemaProviderFactory.Create(DBLSchemaSelections.SchemaRefOnly).SchemaRng)
+			: base(DBLSchemaProviderFactory.Create(DBLSchemaSelections.Usx).SchemaRng)
 		{
 		}
 

@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using NUnit.Framework;
+using Paratext.Checks;
+using Paratext.Checks.Checks;
+using Paratext.Data;
+using SIL.Scripture;
+
+namespace ParatextChecks.Tests
+{
+	/// <summary>The reference, number and USX schema checks run over a small project through RunBasicChecks.</summary>
+	[TestFixture]
+	public class ReferenceChecksTests
+	{
+		private string projectsFolder;
+		private ScrText scrText;
+
+		[SetUp]
+		public void CreateProject()
+		{
+			projectsFolder = Path.Combine(Path.GetTempPath(), "ReferenceChecksTests-" + System.Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(projectsFolder, "REF"));
+			File.WriteAllText(Path.Combine(projectsFolder, "REF", "Settings.xml"), "<ScriptureText><Name>REF</Name><Guid>0d0d</Guid>" +
+				"<FileNamePostPart>REF.SFM</FileNamePostPart><ReferenceSettingsHaveBeenReviewed>T</ReferenceSettingsHaveBeenReviewed></ScriptureText>");
+			File.WriteAllText(Path.Combine(projectsFolder, "REF", "BookNames.xml"),
+				"<BookNames><book code=\"MAT\" abbr=\"Mt\" short=\"Matthew\" long=\"Matthew\" /><book code=\"MRK\" abbr=\"Mk\" short=\"Mark\" long=\"Mark\" /></BookNames>");
+			if (NetLoc.Localizer.Default == null)
+				NetLoc.Localizer.Default = new NetLoc.ParatextLocalizer(projectsFolder, "en");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			scrText = ScrTextCollection.Get("REF");
+		}
+
+		[TearDown]
+		public void DeleteProject()
+		{
+			Directory.Delete(projectsFolder, true);
+		}
+
+		private List<string> Run(ScriptureCheckBase check, string verses)
+		{
+			File.WriteAllText(Path.Combine(scrText.Directory, "41MATREF.SFM"), "\\id MAT\n\\c 1\n\\p\n" + verses);
+			return RunBasicChecks.Run(new List<ScriptureCheckBase> { check }, scrText, new BookSet(40), false)
+				.Where(item => item.ValidVerseRef).Select(item => item.ToString()).ToList();
+		}
+
+		[Test]
+		public void CrossReferencesCheckReportsABadTarget()
+		{
+			List<string> results = Run(new CrossReferencesCheck(), "\\v 1 Text\\x - \\xo 1:1 \\xt Mk 1:2.\\x*\n" +
+				"\\v 2 Text\\x - \\xo 1:2 \\xt Mk 99:2.\\x*\n");
+			Assert.That(results, Has.Count.EqualTo(1));
+			Assert.That(results[0], Does.StartWith("MAT 1:2 ").And.Contain("99"));
+		}
+
+		[Test]
+		public void NumberCheckReportsABadNumber()
+		{
+			List<string> results = Run(new NumberCheck(), "\\v 1 They were 1,000 men.\n\\v 2 They were 10,00 men.\n");
+			Assert.That(results, Is.EqualTo(new[] { "MAT 1:2 Invalid use of thousands separator: ||10,00||" }));
+		}
+
+		[Test]
+		public void UsxSchemaCheckReportsAnUnknownStyle()
+		{
+			List<string> results = Run(new UsxSchemaCheck(), "\\v 1 Text.\n\\v 2 Text \\zz odd\\zz*.\n");
+			Assert.That(results, Is.EqualTo(new[] { "MAT 1:2 #Invalid attribute value is found. Value = 'zz'" }));
+		}
+	}
+}
