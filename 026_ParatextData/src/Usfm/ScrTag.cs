@@ -19,6 +19,8 @@ namespace Paratext.Data
 		Publishable = Paragraph,
 		EndMarker,
 		Milestone,
+		/// <summary>A character style of a word list (glossary, index)</summary>
+		WordList,
 		scCharacterStyle = Character,
 		scParagraphStyle = Paragraph
 	}
@@ -47,7 +49,9 @@ namespace Paratext.Data
 		nonvernacular = 1 << 14,
 		book = 1 << 15,
 		nonscripture = 1 << 16,
-		sidebar = 1 << 17
+		sidebar = 1 << 17,
+		/// <summary>The text is kept on one line</summary>
+		unbreakable = 1 << 18
 	}
 
 	/// <summary>
