@@ -160,7 +160,7 @@ namespace Paratext.FileMenu
 			EndChar(state, "v");
 		}
 
-		public override void StartPara(UsfmParserState state, string marker, bool unknown, NamedAttribute[] namedAttributes)
+		public override void StartPara(UsfmParserState state, string marker, bool unknown, NamedAttribute[] namedAttributes = null)
 		{
 			anyTtextInParagraphYet = false;
 			ScrTag tag = scrText.ScrStylesheet(bookNum).GetTag(marker);
@@ -175,7 +175,7 @@ namespace Paratext.FileMenu
 		{
 		}
 
-		public override void StartChar(UsfmParserState state, string markerWithoutPlus, bool closed, bool unknown, NamedAttribute[] namedAttributes)
+		public override void StartChar(UsfmParserState state, string markerWithoutPlus, bool closed, bool unknown = false, NamedAttribute[] namedAttributes = null)
 		{
 			// "rb" is neither pushed nor popped, so nestedMarkers stays balanced with EndChar.
 			if (markerWithoutPlus == "rb")
@@ -211,7 +211,7 @@ namespace Paratext.FileMenu
 			return nestedMarkers.Count - (idxF + 1) >= 2;
 		}
 
-		public override void EndChar(UsfmParserState state, string marker, NamedAttribute[] attributes)
+		public override void EndChar(UsfmParserState state, string marker, NamedAttribute[] attributes = null)
 		{
 			if (marker == "rb")
 				return;
