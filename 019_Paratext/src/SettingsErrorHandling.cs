@@ -252,7 +252,7 @@ namespace Paratext
 					// again below.
 					//
 					Settings.Default.Reset();
-					SharedSettings.Settings.Default.Reset();
+					Base.SharedSettings.Settings.Default.Reset();
 				}
 				catch
 				{
@@ -287,7 +287,7 @@ namespace Paratext
 
 				ErrorUtils.IgnoreErrors("Resetting Paratext settings is not critical", () =>
 				{
-					SharedSettings.Settings.Default.Reset();
+					Base.SharedSettings.Settings.Default.Reset();
 				});
 			}
 		}
