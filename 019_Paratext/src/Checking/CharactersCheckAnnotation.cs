@@ -1,5 +1,6 @@
 using Paratext.Checks;
 using Paratext.Checks.Checks;
+using Paratext.Data.Checking;
 
 namespace Paratext.Checking
 {

@@ -1,4 +1,5 @@
 using Paratext.Checks;
+using Paratext.Data.Checking;
 
 namespace Paratext.Checking
 {

@@ -6,6 +6,7 @@ using Paratext.Data;
 using Paratext.Data.Checking;
 using Paratext.ToolsMenu;
 using PtxUtils;
+using Paratext.Checks;
 
 namespace Paratext.Checking
 {

@@ -7,6 +7,7 @@ using Paratext.LexicalContracts;
 using PtxUtils;
 using PtxUtils.Progress;
 using SIL.Scripture;
+using Linguistics;
 
 namespace Paratext.Linguistics
 {

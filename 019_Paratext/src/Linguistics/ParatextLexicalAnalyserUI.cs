@@ -6,6 +6,7 @@ using Paratext.Base.CommonForms;
 using Paratext.Data;
 using Paratext.Data.Linguistics;
 using Paratext.LexicalContracts;
+using Linguistics;
 
 namespace Paratext.Linguistics
 {

@@ -26,6 +26,7 @@ using PtxUtils;
 using PtxUtils.UI;
 using SIL.Scripture;
 using SIL.WritingSystems;
+using Paratext.Data.Terminology;
 
 namespace Paratext.Marble
 {

@@ -19,8 +19,8 @@ namespace Paratext.RegExPal
         private readonly ScriptEngine engine;
         private readonly ScriptScope scope;
 
-        private List matches;
-        private List replacements;
+        private PythonList matches;
+        private PythonList replacements;
 
         public RegExMatchingEngine()
         {
@@ -75,7 +75,7 @@ namespace Paratext.RegExPal
             if (!String.IsNullOrEmpty(error))
                 return false;
 
-            matches = scope.GetVariable<List>("result");
+            matches = scope.GetVariable<PythonList>("result");
             return true;
         }
 
@@ -137,8 +137,8 @@ namespace Paratext.RegExPal
             if (!String.IsNullOrEmpty(error))
                 return false;
 
-            matches = scope.GetVariable<List>("result");
-            replacements = scope.GetVariable<List>("replacements");
+            matches = scope.GetVariable<PythonList>("result");
+            replacements = scope.GetVariable<PythonList>("replacements");
             return true;
         }
 

@@ -12,6 +12,7 @@ using Paratext.Data.Repository;
 using static Paratext.Data.Repository.Hg;
 using PtxUtils;
 using PtxUtils.Progress;
+using Adaptor;
 
 namespace Paratext.Repository
 {

@@ -9,6 +9,7 @@ using NetLoc;
 using Paratext.Base;
 using Paratext.Base.Help;
 using Paratext.Base.ParatextWindows;
+using Paratext.BackupRestore;
 using Paratext.Base.Themes;
 using Paratext.Data;
 using Paratext.Data.ProjectProgress;
@@ -388,10 +389,10 @@ namespace Paratext.ToolsMenu
 			menu = new ContextMenu();
 			switch (sourceAndDestFiles[index].ComparisonResult)
 			{
-				case PtwFileComparisonStates.Identical:
+				case PtwFileComparisonStates.FilesAreIdentical:
 					menu.MenuItems.Add("[" + Localizer.Str("CopyBooksForm_6", "Books are identical") + "]");
 					break;
-				case PtwFileComparisonStates.MissingDest:
+				case PtwFileComparisonStates.DestinationFileNotFound:
 					// no menu
 					break;
 				default:
@@ -462,7 +463,7 @@ namespace Paratext.ToolsMenu
 					fromSc.StudyBibleOperations.GetAdditionsForBook(sdfi.SourceFile.BookNum).Count ==
 					toSc.StudyBibleOperations.GetAdditionsForBook(sdfi.SourceFile.BookNum).Count))
 			{
-				sdfi.ComparisonResult = PtwFileComparisonStates.Identical;
+				sdfi.ComparisonResult = PtwFileComparisonStates.FilesAreIdentical;
 				sdfi.ToolTipInfo = Localizer.Str("CopyBooksForm_8", "\"From\" and \"To\" books are identical");
 				return;
 			}
@@ -472,7 +473,7 @@ namespace Paratext.ToolsMenu
 				fromSc.Settings.IsStudyBibleAdditions &&
 				!fromSc.StudyBibleOperations.GetAdditionsForBook(sdfi.SourceFile.BookNum).Any())
 			{
-				sdfi.ComparisonResult = PtwFileComparisonStates.MissingSource;
+				sdfi.ComparisonResult = PtwFileComparisonStates.SourceFileNotFound;
 				sdfi.ToolTipInfo = Localizer.Str("CopyBooksForm_9", "Book does not exist in the \"From\" project");
 				return;
 			}
@@ -480,7 +481,7 @@ namespace Paratext.ToolsMenu
 			// check for missing dest
 			if (string.IsNullOrEmpty(sdfi.DestFile.Text))
 			{
-				sdfi.ComparisonResult = PtwFileComparisonStates.MissingDest;
+				sdfi.ComparisonResult = PtwFileComparisonStates.DestinationFileNotFound;
 				sdfi.ToolTipInfo = Localizer.Str("CopyBooksForm_10", "The book does not exist in the \"To\" project");
 				return;
 			}
@@ -488,7 +489,7 @@ namespace Paratext.ToolsMenu
 			// source is newer
 			if (sdfi.SourceFile.ModificationDateTime > sdfi.DestFile.ModificationDateTime)
 			{
-				sdfi.ComparisonResult = PtwFileComparisonStates.SourceNewer;
+				sdfi.ComparisonResult = PtwFileComparisonStates.SourceFileIsNewer;
 				sdfi.ToolTipInfo = Localizer.Str("CopyBooksForm_11", "The book in the \"From\" project is newer");
 				return;
 			}
@@ -496,7 +497,7 @@ namespace Paratext.ToolsMenu
 			// source is older; warn the user
 			if (sdfi.SourceFile.ModificationDateTime < sdfi.DestFile.ModificationDateTime)
 			{
-				sdfi.ComparisonResult = PtwFileComparisonStates.SourceOlder;
+				sdfi.ComparisonResult = PtwFileComparisonStates.DestinationFileIsNewer;
 				sdfi.ToolTipInfo = Localizer.Str("CopyBooksForm_12", "The book in the \"From\" project is older!!!");
 				return;
 			}
@@ -531,7 +532,7 @@ namespace Paratext.ToolsMenu
 				// so rows must stay in list order.
 				dgvFiles.Rows[rowNumber].Tag = i;
 
-				var fileNotInSourceProject = file.ComparisonResult == PtwFileComparisonStates.MissingSource;
+				var fileNotInSourceProject = file.ComparisonResult == PtwFileComparisonStates.SourceFileNotFound;
 				bool inBaseProject = false;
 
 				string checkBoxTooltip;
@@ -559,7 +560,7 @@ namespace Paratext.ToolsMenu
 				// additions can only be copied for books in the base project
 				var notInBookScope = showAddition && !inBaseProject;
 
-				var addLegend = file.ComparisonResult != PtwFileComparisonStates.MissingDest && !fileNotInSourceProject;
+				var addLegend = file.ComparisonResult != PtwFileComparisonStates.DestinationFileNotFound && !fileNotInSourceProject;
 				ImportBooksForm.SetupDataGridRow(file, dgvFiles, rowNumber, addLegend ? legend : "", checkBoxTooltip,
 					notInBookScope, notInBookScope | fileNotInSourceProject);
 				// The non-short-circuit | is evaluated as (!notInBookScope) |

@@ -11,6 +11,7 @@ using Paratext.Base.DBLServices;
 using PtxUtils;
 using SIL.Scripture;
 using Paratext.Data;
+using Paratext.Data.DBLServices;
 
 namespace Paratext.Archiving.Audio
 {

@@ -22,6 +22,7 @@ using PtxUtils;
 using PtxUtils.Progress;
 using SIL.Extensions;
 using SIL.Scripture;
+using Paratext.Data.Find;
 
 namespace Paratext.Archiving.Projects
 {
