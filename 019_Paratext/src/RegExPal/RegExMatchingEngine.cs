@@ -24,7 +24,7 @@ namespace Paratext.RegExPal
 
         public RegExMatchingEngine()
         {
-            engine = Python.CreateEngine();
+            engine = IronPython.Hosting.Python.CreateEngine();
             ICollection<string> searchPaths = engine.GetSearchPaths();
             // PythonLib.zip next to this assembly goes on the search path so the script's imports
             // can resolve.
