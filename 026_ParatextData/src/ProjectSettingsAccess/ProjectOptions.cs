@@ -17,15 +17,3 @@ namespace Paratext.Data.ProjectSettingsAccess
 		HostOnly
 	}
 }
-
-namespace Paratext.Data.ProjectSettingsAccess
-{
-	/// <summary>The verse a note's origin reference names when the note stands in a verse bridge.</summary>
-	public enum OriginRangeOption
-	{
-		/// <summary>The whole bridge (e.g. 3-5)</summary>
-		EntireVerseBridge,
-		/// <summary>The verse of the translation the note is spread to</summary>
-		SpreadTranslationVerse
-	}
-}

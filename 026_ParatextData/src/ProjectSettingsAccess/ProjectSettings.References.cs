@@ -19,7 +19,11 @@ namespace Paratext.Data.ProjectSettingsAccess
 		/// <summary>The origin gives the caller's whole range</summary>
 		ExactVerseInRange,
 		/// <summary>The origin gives any verse within the caller's range</summary>
-		SpecifiedVerseInCallerRange
+		SpecifiedVerseInCallerRange,
+		/// <summary>A note in a verse bridge names the whole bridge (e.g. 3-5)</summary>
+		EntireVerseBridge,
+		/// <summary>A note in a verse bridge names the verse of the translation it is spread to</summary>
+		SpreadTranslationVerse
 	}
 
 	/// <summary>
