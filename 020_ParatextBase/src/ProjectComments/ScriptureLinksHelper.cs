@@ -1,5 +1,6 @@
 using SIL.Scripture;
 using Paratext.Data;
+using ProjectSettingsAccess = Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.ProjectComments;
 using System;
 using System.Collections.Generic;

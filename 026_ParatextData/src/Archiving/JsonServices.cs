@@ -49,25 +49,25 @@ namespace Paratext.Data.Archiving
 		}
 
 		/// <summary>The text of the key (defaultValue when it is missing or null).</summary>
-		public static string GetString(JToken obj, string key, string defaultValue)
+		public static string GetString(this JToken obj, string key, string defaultValue)
 		{
 			JToken value = obj?[key];
 			return value == null || value.Type == JTokenType.Null ? defaultValue : (string)value;
 		}
 
-		public static bool GetBool(JToken obj, string key, bool defaultValue = false)
+		public static bool GetBool(this JToken obj, string key, bool defaultValue = false)
 		{
 			JToken value = obj?[key];
 			return value == null || value.Type == JTokenType.Null ? defaultValue : (bool)value;
 		}
 
 		/// <summary>The array of the key (null when it is missing or not an array).</summary>
-		public static JArray GetArray(JToken obj, string key)
+		public static JArray GetArray(this JToken obj, string key)
 		{
 			return obj?[key] as JArray;
 		}
 
-		public static JObject GetObject(JToken obj, string key)
+		public static JObject GetObject(this JToken obj, string key)
 		{
 			return obj?[key] as JObject;
 		}
