@@ -33,6 +33,12 @@ namespace Paratext.Data.ProjectProgress
 		{
 			return type != TaskType.ManualByProject && type != TaskType.ManualByBook;
 		}
+
+		/// <summary>True for tasks the team marks complete (not checks the program runs).</summary>
+		public static bool IsManual(this Enum<TaskType> type)
+		{
+			return type == TaskType.ManualByProject || type == TaskType.ManualByBook || type == TaskType.ManualByChapter;
+		}
 	}
 
 	/// <summary>When a task can be started.</summary>
