@@ -331,6 +331,24 @@ namespace Paratext.Data.ProjectSettingsAccess
 			set { SetSetting("SidebarsTextName", value); }
 		}
 
+		/// <summary>Merging notes into the text for printing: whether footnotes are merged.</summary>
+		public bool IncludeFootnotes => GetFlag("IncludeFootnotes", true);
+
+		/// <summary>Merging notes into the text for printing: whether cross references are merged.</summary>
+		public bool IncludeCrossReferences => GetFlag("IncludeCrossReferences", true);
+
+		/// <summary>Merging notes: a note goes to the text it quotes (otherwise to the start of its verse).</summary>
+		public bool PlaceNotesAtQuotedText => GetFlag("PlaceNotesAtQuotedText", true);
+
+		/// <summary>Merging notes: a note goes after (otherwise before) the text it quotes.</summary>
+		public bool PlaceNotesAtEndOfQuotedText => GetFlag("PlaceNotesAtEndOfQuotedText", true);
+
+		/// <summary>Merging notes: text ignored in a note's quotation when it is looked for.</summary>
+		public string IgnoreInQuotedText => GetSetting("IgnoreInQuotedText", "");
+
+		/// <summary>Merging notes: text ignored in the verse text when a quotation is looked for.</summary>
+		public string IgnoreInText => GetSetting("IgnoreInText", "");
+
 		/// <summary>Name of the project of the model text of interlinear glossing.</summary>
 		public string InterlinearModelText
 		{
