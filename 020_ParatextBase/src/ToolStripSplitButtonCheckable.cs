@@ -4,8 +4,8 @@ using System.Windows.Forms;
 namespace Paratext.Base
 {
 	/// <summary>
-	/// A split button that shows an on/off state (Checked: its button part drawn pressed), with a tool tip for each
-	/// state.
+	/// A split button that shows an on/off state (Checked: its button part drawn pressed, switched by a click on it),
+	/// with a tool tip for each state.
 	/// </summary>
 	public class ToolStripSplitButtonCheckable : ToolStripSplitButton
 	{
@@ -34,6 +34,13 @@ namespace Paratext.Base
 		{
 			get { return toolTipTextUnchecked; }
 			set { toolTipTextUnchecked = value; UpdateToolTip(); }
+		}
+
+		/// <summary>A click on the button part switches the state.</summary>
+		protected override void OnButtonClick(System.EventArgs e)
+		{
+			Checked = !Checked;
+			base.OnButtonClick(e);
 		}
 
 		protected override void OnPaint(PaintEventArgs e)

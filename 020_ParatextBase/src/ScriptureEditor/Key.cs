@@ -23,7 +23,7 @@ namespace Paratext.Base.ScriptureEditor
 		/// Returns whether the selection could be placed; offset and length are counted within the
 		/// verse given by verseRef.
 		/// </summary>
-		bool SetSelection(VerseRef verseRef, int offset, int length, bool allowPaneFocus, bool scrollIntoView);
+		bool SetSelection(VerseRef verseRef, int offset, int length, bool allowPaneFocus = true, bool scrollIntoView = true);
 		void ScrollSelectionIntoView();
 		/// <summary>
 		/// atStart chooses whether the caret lands at the start or the end of the item.

@@ -101,7 +101,7 @@ namespace Paratext.Base.ScriptureEditor
 				// but drops paragraph style "b".
 				if (marker.Marker.StartsWith(markerText.TrimStart('+'), StringComparison.Ordinal) ||
 				    marker.Marker.StartsWith(markerText, StringComparison.Ordinal))
-					if (!markerText.StartsWith('+') || marker.Tag.StyleType == ScrStyleType.Character || marker.Marker.StartsWith('+'))
+					if (!markerText.StartsWith("+", StringComparison.Ordinal) || marker.Tag.StyleType == ScrStyleType.Character || marker.Marker.StartsWith("+", StringComparison.Ordinal))
 						displayedMarkerItems.Add(marker);
 			}
 

@@ -49,6 +49,10 @@ namespace Paratext.Base.ScriptureEditor
 
 		public ScrText ScriptureText => scrText;
 
+		/// <summary>The view of the pane that has the focus (the main pane's when none has).</summary>
+		public ScriptureView FocusedPaneView =>
+			(secondaryPanes.Select(p => p.Item2).FirstOrDefault(p => p.ContainsFocus) ?? UsfmPane).View;
+
 		public ScrStylesheet ScrStylesheet => UsfmPane.ScrStylesheet;
 
 		/// <summary>Whether a single chapter (rather than the whole book) is loaded.</summary>

@@ -74,8 +74,8 @@ namespace Paratext.Base.ScriptureEditor
 					// formatting. A bare caret gets paragraph or block styles instead.
 					var itemSource = new MarkerItemSource(scriptureEditorControl.ScrStylesheet,
 						selection.SelectedText != ""
-							? MarkerItemSource.Modes.ForCharacterSelection
-							: MarkerItemSource.Modes.ForLineOrBlock
+							? MarkerItemSource.Modes.Character
+							: MarkerItemSource.Modes.Paragraph
 					)
 					{
 						IncludeSpecialStyles = false,

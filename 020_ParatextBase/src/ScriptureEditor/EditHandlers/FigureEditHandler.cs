@@ -49,7 +49,7 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 				if (figureElement == null || (context.ScriptureText.Settings.IsStudyBibleAdditions && figureElement.parentElement == null))
 					return 1;
 
-				var usfm = UsfmSelection.CreateFromPointers(GetStartPointer(figureElement), GetStartPointer(figureElement),
+				var usfm = UsfmSelection.CreateFromPointers(figureElement.GetStartPointer(), figureElement.GetStartPointer(),
 					context.PostProcessUsfm);
 
 				// Keep a leading "\fig " with the text before the figure data.
@@ -164,7 +164,7 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 				element.InnerText.Contains("src=") && element.InnerText.Contains("size=") && element.InnerText.Contains("ref="))
 			{
 				// This must be the attributes part of a figure - we need to find the figure.
-				foreach (var preceding in PreviousElements(GetStartPointer(element)))
+				foreach (var preceding in PreviousElements(element.GetStartPointer()))
 				{
 					var innerHTML = preceding.innerHTML;
 					if (innerHTML == null)

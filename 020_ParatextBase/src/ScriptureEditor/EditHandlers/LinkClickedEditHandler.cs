@@ -1,6 +1,7 @@
 namespace Paratext.Base.ScriptureEditor.EditHandlers
 {
 	using System;
+	using System.Linq;
 	using System.Windows.Forms;
 	using Data;
 	using FormattedEditor;

@@ -4,8 +4,10 @@ using NetLoc;
 using quavitra;
 using Adaptor;
 using Paratext.Data;
+using Paratext.Data.BooksAndScriptLoc;
 using Paratext.FormattedEditor;
 using Paratext.InternalShared;
+using Paratext.InternalShared.Notes;
 using Paratext.InternalShared.ScriptureEditor;
 using PtxUtils;
 
@@ -119,7 +121,7 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 		{
 			var domElement = element as IHTMLDOMNode;
 			// Node type 8 is a comment node.
-			return HtmlUtilities.ForwardDOM(domElement).FirstOrDefault(node => node.nodeType == 8);
+			return HtmlUtilities.ForwardDOM(domElement, false).FirstOrDefault(node => node.nodeType == 8);
 		}
 
 		private string[] GetCallerUSFM(IHTMLDOMNode callerUSFMNode)
