@@ -27,7 +27,7 @@ namespace Paratext.Base.Keyboarding
 		{
 			this.control = control;
 			this.scrText = scrText;
-			control.GotFocus += Control_GotFocus;
+			control.Enter += Control_Enter;
 		}
 
 		public static void Initialize()
@@ -69,14 +69,14 @@ namespace Paratext.Base.Keyboarding
 			ActivateKeyboard(GetKeyboard(scrText, false));
 		}
 
-		private void Control_GotFocus(object sender, EventArgs e)
+		private void Control_Enter(object sender, EventArgs e)
 		{
 			ActivateKeyboard();
 		}
 
 		public void Dispose()
 		{
-			control.GotFocus -= Control_GotFocus;
+			control.Enter -= Control_Enter;
 		}
 	}
 }
