@@ -339,7 +339,7 @@ namespace Paratext.Base.ScriptureEditor
 		/// Returns a selection whose edges are moved out of verse, note, figure and style markers;
 		/// returns this when nothing changed, so callers can compare references.
 		/// </summary>
-		public UsfmSelection MoveOffMarker(CharacterCategorizer cc, bool callerBeforeText)
+		public UsfmSelection MoveOffMarker(CharacterCategorizer cc, bool callerBeforeText = false)
 		{
 			bool updated = false;
 			var before = Before;
