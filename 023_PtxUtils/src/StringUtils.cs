@@ -164,7 +164,7 @@ namespace PtxUtils
 		/// Substring from start to end that does not split a surrogate pair; start and end are moved outwards
 		/// to whole characters (and clipped to the string).
 		/// </summary>
-		public static string SubstringWithSurrogates(string str, ref int start, ref int end)
+		public static string SubstringWithSurrogates(this string str, ref int start, ref int end)
 		{
 			start = Math.Max(0, Math.Min(start, str.Length));
 			end = Math.Max(start, Math.Min(end, str.Length));

@@ -417,7 +417,8 @@ namespace Paratext.InternalShared.ScriptureEditor
             }
 
             // Offset and length may be adjusted so a surrogate pair is never split.
-            var annSubstring = fragment.Text.SubstringWithSurrogates(ref offsetInFragment, ref lenInFragment);
+            int endInFragment = offsetInFragment + lenInFragment;
+            var annSubstring = fragment.Text.SubstringWithSurrogates(ref offsetInFragment, ref endInFragment);
 
             var nav = fragment.Nav.CreateNavigator();
 
