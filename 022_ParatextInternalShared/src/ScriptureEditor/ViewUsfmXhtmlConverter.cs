@@ -250,7 +250,7 @@ namespace Paratext.InternalShared.ScriptureEditor
 				if (existingUsfm == null) //Save As operation
 				{
 					List<UsfmModify> usfmUpdates = scrText.StudyBibleOperations.GetSelectedAdditions(
-						x => x.Attachment.GetBookId() == _sbInserter.BookNum);
+						x => x.Attachment.BookNum == _sbInserter.BookNum);
 					return new StudyBibleSourceObject(_sbInserter.OriginalUsfm, usfmUpdates);
 				}
 				return existingUsfm;

@@ -28,7 +28,7 @@ namespace Paratext.Data.StudyBible
 	/// The study Bible additions of a study Bible additions project: read from and saved to one file per book in the
 	/// Additions folder (older projects: one file, StudyBibleAdditions.xml, for all books).
 	/// </summary>
-	public class StudyBibleOperations
+	public partial class StudyBibleOperations
 	{
 		internal const string SingleFileName = "StudyBibleAdditions.xml";
 		internal const string AdditionsFolder = "Additions";

@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using NUnit.Framework;
+using Paratext.Data;
+using Paratext.InternalShared.ScriptureEditor;
+using SIL.Scripture;
+
+namespace ParatextInternalShared.Tests
+{
+	[TestFixture]
+	public class ViewConverterTests
+	{
+		[Test]
+		public void DefaultViewOfAProject_ShowsItsUsfmAsHtmlAndReadsItBack()
+		{
+			string projectsFolder = Path.Combine(Path.GetTempPath(), "ViewConverterTests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(projectsFolder, "VUE"));
+			File.WriteAllText(Path.Combine(projectsFolder, "VUE", "Settings.xml"),
+				"<ScriptureText><Name>VUE</Name><Guid>0e1f</Guid><FileNamePostPart>VUE.SFM</FileNamePostPart></ScriptureText>");
+			const string usfm = "\\c 1\r\n\\p\r\n\\v 1 In the \\wj beginning\\wj* God.\r\n";
+			try
+			{
+				ScrTextCollection.Initialize(projectsFolder, false);
+				ScrText scrText = ScrTextCollection.Get("VUE");
+				var vref = new VerseRef(40, 1, 1, scrText.Settings.Versification);
+				ScriptureView view = ScriptureViewSource.Instance.GetDefaultScriptureView(scrText, vref);
+				var converter = new ViewUsfmXhtmlConverter(view, scrText, vref, new List<AnnotationSource>(), ShowNotes.Footnotes);
+
+				string html = converter.UsfmToXhtml(usfm);
+
+				Assert.That(view.Name, Is.EqualTo("Standard"));
+				Assert.That(html, Does.Contain("<span class=\"usfm_wj usfmclosed\">beginning</span>"));
+				Assert.That(converter.XhtmlToUsfm(html, usfm), Is.EqualTo(usfm));
+			}
+			finally
+			{
+				Directory.Delete(projectsFolder, true);
+			}
+		}
+	}
+}
