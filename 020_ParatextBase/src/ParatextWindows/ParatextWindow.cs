@@ -4,7 +4,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Paratext.Base.Plugins;
 using Paratext.Data;
+using Paratext.PluginInterfaces;
 using Paratext.SubsystemInterfaces;
 using PtxUtils;
 using SIL.Scripture;
@@ -144,6 +146,26 @@ namespace Paratext.Base.ParatextWindows
 		{
 		}
 
+		/// <summary>The window's state as plug-ins see it</summary>
+		public virtual IParatextChildState CurrentState => new ParatextWindowState(this);
+
+		/// <summary>Enables (or disables) every item of the window's menus, before its menu status is updated</summary>
+		public void SetAllMenus(bool enabled)
+		{
+			foreach (MenuStrip menu in Menus)
+				SetEnabled(menu.Items, enabled);
+		}
+
+		private static void SetEnabled(ToolStripItemCollection items, bool enabled)
+		{
+			foreach (ToolStripItem item in items)
+			{
+				item.Enabled = enabled;
+				if (item is ToolStripDropDownItem dropDownItem)
+					SetEnabled(dropDownItem.DropDownItems, enabled);
+			}
+		}
+
 		/// <summary>Shows another project in the window</summary>
 		public virtual void ChangeProject(ScrText newScrText)
 		{
@@ -163,6 +185,11 @@ namespace Paratext.Base.ParatextWindows
 
 		/// <summary>Sets the window's state from a memento; throws RestoreMementoException when it can't</summary>
 		protected abstract void SetState(ParatextWindowMemento memento);
+
+		/// <summary>Starts loading the window's content when the window is loaded (before it is shown)</summary>
+		protected virtual void BeginInitialLoad()
+		{
+		}
 
 		/// <summary>Loads the window's content once it is first shown</summary>
 		protected virtual void FinalizeInitialLoad()
@@ -263,6 +290,13 @@ namespace Paratext.Base.ParatextWindows
 		protected void OnSelectionChanged()
 		{
 			SelectionChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			if (!InitialLoadFinished)
+				BeginInitialLoad();
 		}
 
 		protected override void OnShown(EventArgs e)

@@ -20,7 +20,9 @@ namespace Paratext.Data
 		EndMarker,
 		Milestone,
 		/// <summary>A character style of a word list (glossary, index)</summary>
-		WordList
+		WordList,
+		scCharacterStyle = Character,
+		scParagraphStyle = Paragraph
 	}
 
 	/// <summary>
@@ -61,7 +63,11 @@ namespace Paratext.Data
 		Center,
 		Right,
 		Both,
-		Justified = Both
+		Justified = Both,
+		scjLeft = Left,
+		scjCenter = Center,
+		scjRight = Right,
+		scjBoth = Both
 	}
 
 	/// <summary>
