@@ -1,0 +1,157 @@
+using System;
+using System.IO;
+using System.Linq;
+using NUnit.Framework;
+using Paratext.Data;
+using Paratext.Data.Terms;
+using Paratext.Terms;
+using Paratext.Terms.Internal;
+using Paratext.Terms.Internal.RenderingDifferences;
+using Paratext.Terms.Internal.UI;
+using System.Windows.Forms;
+
+namespace ParatextTerms.Tests
+{
+	[TestFixture]
+	public class TermRenderingsToolTests
+	{
+		private string projectsFolder;
+		private ScrText scrText;
+		private static int projectCount;
+
+		[SetUp]
+		public void CreateProject()
+		{
+			projectsFolder = Path.Combine(Path.GetTempPath(), "BTToolTests-" + Guid.NewGuid().ToString("N"));
+			// A new project name each time: the terms lists loaded stay cached by project name.
+			string name = "BT" + ++projectCount;
+			string folder = Path.Combine(projectsFolder, name);
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
+				"<ScriptureText><Name>" + name + "</Name><Guid>00ff</Guid><FileNamePostPart>" + name + ".SFM</FileNamePostPart></ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, "41MAT" + name + ".SFM"), "\\id MAT\n\\c 2\n\\v 1 Llegaron unos magos.\n\\v 2 ¿Dónde está el rey?\n");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			scrText = ScrTextCollection.Get(name);
+		}
+
+		[TearDown]
+		public void DeleteProject()
+		{
+			Directory.Delete(projectsFolder, true);
+		}
+
+		[Test]
+		public void OldRenderingsAreImportedOnce()
+		{
+			File.WriteAllText(Path.Combine(ScrTextCollection.SettingsDirectory, scrText.Name + ".kb2"),
+				"<KeyTerms><KeyTerm Id=\"βασιλεύς\" Renderings=\"rey,monarca\" Denials=\"MAT 2:1,3-4\">old note</KeyTerm></KeyTerms>");
+
+			Pt6TermRenderingSupport.ImportPt6RenderingsIfNeeded(scrText.Name);
+
+			TermRendering king = TermRenderings.GetTermRenderings(scrText).GetRendering("βασιλεύς");
+			Assert.That(king.RenderingsEntries, Is.EqualTo(new[] { "rey", "monarca" }));
+			Assert.That(king.Denials, Is.EqualTo(new[] { 40002001, 40002003, 40002004 }));
+			Assert.That(king.Notes, Is.EqualTo("old note"));
+			Assert.That(scrText.Settings.P6TermsImported);
+		}
+
+		[Test]
+		public void ChangeHistoryShowsLatestChangeAndRevertsIt()
+		{
+			TermRenderings renderings = TermRenderings.GetTermRenderings(scrText);
+			using (renderings.UpdateLock())
+			{
+				TermRendering king = renderings.GetRendering("βασιλεύς");
+				king.Changes.Add(new TermRenderingChange(new string[0], new[] { "rey" }, "first", scrText) { DateTime = DateTimeOffset.Now.AddDays(-1) });
+				king.Changes.Add(new TermRenderingChange(new[] { "rey" }, new[] { "monarca" }, "second", scrText));
+				king.RenderingsEntries = new[] { "monarca" };
+			}
+			var logic = new TermRenderingDifferencesControlLogic();
+			logic.Setup(scrText, BiblicalTerms.GetBiblicalTerms(new BiblicalTermsInfo(BiblicalTermsListType.Major)), null, null);
+			logic.ReloadList(true);
+			Assert.That(logic.ItemCount, Is.EqualTo(1));
+			Assert.That(logic.GetItemAt(0).Change.Description, Is.EqualTo("second"));
+
+			logic.RevertChanges(new[] { logic.GetItemAt(0) }, true);
+
+			TermRendering reverted = renderings.GetRendering("βασιλεύς");
+			Assert.That(reverted.RenderingsEntries, Is.EqualTo(new[] { "rey" }));
+			Assert.That(reverted.Changes.Last().After, Is.EqualTo("rey"));
+			Assert.That(logic.GetItemAt(0).Change, Is.SameAs(reverted.Changes.Last()));
+		}
+	
+		[Test]
+		public void ProjectListCanBeChosenForTheTermsWindow()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<SelectTermsListForm>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				var list = form.Controls.OfType<ListBox>().Single();
+				list.SelectedItem = list.Items.Cast<BiblicalTermsInfo>().Single(i => i.ListType == BiblicalTermsListType.Project);
+				((Button)form.AcceptButton).PerformClick();
+			};
+			timer.Start();
+
+			BiblicalTermsInfo chosen = SelectTermsListForm.SelectTermsList(scrText, new BiblicalTermsInfo(BiblicalTermsListType.Major));
+
+			Assert.That(chosen.FullPath, Is.EqualTo(Path.Combine(scrText.Directory, BiblicalTerms.ProjectListFileName)));
+		}
+	
+		[Test]
+		public void TermIsAddedToTheProjectList()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f is ITermEditWindow);
+				if (form == null)
+					return;
+				timer.Stop();
+				((Button)form.AcceptButton).PerformClick();
+			};
+			timer.Start();
+
+			BiblicalTerms list = BiblicalTerms.GetProjectBiblicalTerms(scrText);
+			using (ITermEditWindow window = BiblicalTermsAccess.CreateTermEditWindow(true, "magos", new Term { Id = "μάγος", CategoryIds = { "PN" } }, list))
+			{
+				window.References = new[] { new SIL.Scripture.VerseRef("MAT 2:1") };
+				Assert.That(window.ShowModalWindow(), Is.EqualTo(PtxUtils.AlertResult.OK));
+			}
+
+			Term added = list.Get("μάγος");
+			Assert.That(added.LocalGloss, Is.EqualTo("magos"));
+			Assert.That(added.VerseRefs().Single().BBBCCCVVV, Is.EqualTo(40002001));
+			Assert.That(BiblicalTerms.ListExists(scrText));
+		}
+	
+		[Test]
+		public void RenderingIsAddedWithItsHistory()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<EditRenderingsForm>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				form.Controls.OfType<TableLayoutPanel>().Single().Controls.OfType<TextBox>().First().Lines = new[] { "rey", "monarca (title)" };
+				form.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+			};
+			timer.Start();
+
+			TermRenderings renderings = TermRenderings.GetTermRenderings(scrText);
+			BiblicalTerms major = BiblicalTerms.GetBiblicalTerms(new BiblicalTermsInfo(BiblicalTermsListType.Major));
+			TermRendering king = renderings.GetRendering("βασιλεύς");
+			using (var window = BiblicalTermsAccess.CreateRenderingsEditWindow(renderings, major.Get("βασιλεύς"), king.RenderingsEntries, king, major, scrText, null, false, false))
+				Assert.That(window.ShowDialog(), Is.EqualTo(DialogResult.OK));
+
+			Assert.That(king.RenderingsEntries, Is.EqualTo(new[] { "rey", "monarca (title)" }));
+			Assert.That(king.Changes.Single().After, Is.EqualTo("rey||monarca (title)"));
+			Assert.That(renderings.IsModified);
+		}
+	}
+}
