@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Paratext.Data;
 using Paratext.Data.Terms;
 using Paratext.Terms.Internal;
-using Paratext.Terms.Internal.UI;
 
 namespace Paratext.Terms
 {

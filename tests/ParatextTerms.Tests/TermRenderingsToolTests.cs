@@ -7,7 +7,6 @@ using Paratext.Data.Terms;
 using Paratext.Terms;
 using Paratext.Terms.Internal;
 using Paratext.Terms.Internal.RenderingDifferences;
-using Paratext.Terms.Internal.UI;
 using System.Windows.Forms;
 
 namespace ParatextTerms.Tests

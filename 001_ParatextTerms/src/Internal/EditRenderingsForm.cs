@@ -9,7 +9,7 @@ using Paratext.Data.Terms;
 using PtxUtils;
 using PtxUtils.UI.Winforms;
 
-namespace Paratext.Terms.Internal.UI
+namespace Paratext.Terms.Internal
 {
 	/// <summary>
 	/// Edits how a project renders one biblical term: its rendering entries (one a line; '*' for affixes,

@@ -8,7 +8,7 @@ using Paratext.Data.Terms;
 using PtxUtils;
 using PtxUtils.UI.Winforms;
 
-namespace Paratext.Terms.Internal.UI
+namespace Paratext.Terms.Internal
 {
 	/// <summary>
 	/// Guesses renderings for the terms of the project's list that have none yet (RenderingGuesser), for the

@@ -9,7 +9,7 @@ using PtxUtils;
 using PtxUtils.UI.Winforms;
 using SIL.Scripture;
 
-namespace Paratext.Terms.Internal.UI
+namespace Paratext.Terms.Internal
 {
 	/// <summary>
 	/// Adds a term to an editable (project) biblical terms list, or edits one: its lemma, transliteration,

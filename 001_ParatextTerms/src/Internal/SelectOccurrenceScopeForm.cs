@@ -5,7 +5,7 @@ using NetLoc;
 using PtxUtils;
 using PtxUtils.UI.Winforms;
 
-namespace Paratext.Terms.Internal.UI
+namespace Paratext.Terms.Internal
 {
 	/// <summary>
 	/// Asks which occurrences of the selected terms to mark for the glossary (first in each paragraph,

@@ -8,7 +8,7 @@ using Paratext.Data;
 using Paratext.Data.Terms;
 using PtxUtils;
 
-namespace Paratext.Terms.Internal.UI
+namespace Paratext.Terms.Internal
 {
 	/// <summary>
 	/// Chooses the biblical terms list a terms window shows: a standard list shipped with the program, the
