@@ -152,5 +152,26 @@ namespace ParatextTerms.Tests
 			Assert.That(king.Changes.Single().After, Is.EqualTo("rey||monarca (title)"));
 			Assert.That(renderings.IsModified);
 		}
+	
+		[Test]
+		public void AffixesAreSetForMatching()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<WordPrefixesAndSuffixesForm>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				form.Controls.OfType<TextBox>().Last().Text = "des  re";
+				((Button)form.AcceptButton).PerformClick();
+			};
+			timer.Start();
+
+			using (var form = new WordPrefixesAndSuffixesForm(scrText))
+				Assert.That(form.ShowModalWindow(), Is.EqualTo(PtxUtils.AlertResult.OK));
+
+			Assert.That(scrText.Settings.WordPrefixesList, Is.EqualTo(new[] { "des", "re" }));
+		}
 	}
 }
