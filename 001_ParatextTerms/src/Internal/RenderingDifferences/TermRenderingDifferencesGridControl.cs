@@ -9,6 +9,7 @@ using NetLoc;
 using Paratext.Base.Keyboarding;
 using Paratext.Data;
 using Paratext.Data.Terms;
+using static Paratext.Data.Terms.TermLocalizations;
 using Paratext.Terms.Internal.UI;
 
 namespace Paratext.Terms.Internal.RenderingDifferences
