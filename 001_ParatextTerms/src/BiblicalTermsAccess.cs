@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Windows.Forms;
 using Paratext.Data;
 using Paratext.Data.Terms;
+using Paratext.SubsystemInterfaces;
 using Paratext.Terms.Internal;
 
 namespace Paratext.Terms
@@ -34,7 +34,7 @@ namespace Paratext.Terms
 		/// The window that edits a project's renderings of a term (read only in preview); the caller saves the
 		/// renderings after OK.
 		/// </summary>
-		public static Form CreateRenderingsEditWindow(TermRenderings renderings, Term term, IEnumerable<string> renderingsEntries,
+		public static IModalWindow CreateRenderingsEditWindow(TermRenderings renderings, Term term, IEnumerable<string> renderingsEntries,
 			TermRendering rendering, BiblicalTerms biblicalTerms, ScrText scrText, TermLocalization localization, bool showGlossaryTab, bool preview)
 		{
 			return new EditRenderingsForm(renderings, term, renderingsEntries, rendering, biblicalTerms, scrText, localization, showGlossaryTab, preview);

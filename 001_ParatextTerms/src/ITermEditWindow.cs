@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.ComponentModel;
-using PtxUtils;
+using Paratext.SubsystemInterfaces;
 using SIL.Scripture;
 
 namespace Paratext.Terms
@@ -9,11 +7,9 @@ namespace Paratext.Terms
 	/// <summary>
 	/// The window that adds a term to a biblical terms list or edits one (see BiblicalTermsAccess.CreateTermEditWindow).
 	/// </summary>
-	public interface ITermEditWindow : IDisposable
+	public interface ITermEditWindow : IModalWindow
 	{
 		/// <summary>The verses the term occurs in</summary>
 		IEnumerable<VerseRef> References { get; set; }
-
-		AlertResult ShowModalWindow(IComponent owningControl = null);
 	}
 }

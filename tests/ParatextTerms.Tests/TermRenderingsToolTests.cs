@@ -146,7 +146,7 @@ namespace ParatextTerms.Tests
 			BiblicalTerms major = BiblicalTerms.GetBiblicalTerms(new BiblicalTermsInfo(BiblicalTermsListType.Major));
 			TermRendering king = renderings.GetRendering("βασιλεύς");
 			using (var window = BiblicalTermsAccess.CreateRenderingsEditWindow(renderings, major.Get("βασιλεύς"), king.RenderingsEntries, king, major, scrText, null, false, false))
-				Assert.That(window.ShowDialog(), Is.EqualTo(DialogResult.OK));
+				Assert.That(window.ShowModalWindow(), Is.EqualTo(PtxUtils.AlertResult.OK));
 
 			Assert.That(king.RenderingsEntries, Is.EqualTo(new[] { "rey", "monarca (title)" }));
 			Assert.That(king.Changes.Single().After, Is.EqualTo("rey||monarca (title)"));

@@ -7,6 +7,7 @@ using NetLoc;
 using Paratext.Data;
 using Paratext.Data.Terms;
 using PtxUtils;
+using Paratext.SubsystemInterfaces;
 using PtxUtils.UI.Winforms;
 
 namespace Paratext.Terms.Internal
@@ -16,7 +17,7 @@ namespace Paratext.Terms.Internal
 	/// a note in parentheses at the end), notes and glossary entry. A change of the entries is kept in the
 	/// term's change history. In preview (the renderings belong to another project) nothing can be changed.
 	/// </summary>
-	internal sealed class EditRenderingsForm : Form
+	internal sealed class EditRenderingsForm : Form, IModalWindow
 	{
 		private readonly TermRenderings renderings;
 		private readonly TermRendering rendering;

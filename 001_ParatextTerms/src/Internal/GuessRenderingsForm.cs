@@ -6,6 +6,7 @@ using NetLoc;
 using Paratext.Data;
 using Paratext.Data.Terms;
 using PtxUtils;
+using Paratext.SubsystemInterfaces;
 using PtxUtils.UI.Winforms;
 
 namespace Paratext.Terms.Internal
@@ -15,7 +16,7 @@ namespace Paratext.Terms.Internal
 	/// chosen categories (none chosen: all terms), optionally helped by the renderings of a model project.
 	/// The guesses are saved as unapproved guesses.
 	/// </summary>
-	internal sealed class GuessRenderingsForm : Form
+	internal sealed class GuessRenderingsForm : Form, IModalWindow
 	{
 		private readonly ScrText scrText;
 		private readonly CheckedListBox categories = new CheckedListBox { Dock = DockStyle.Fill, CheckOnClick = true, IntegralHeight = false };

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using NetLoc;
 using PtxUtils;
+using Paratext.SubsystemInterfaces;
 using PtxUtils.UI.Winforms;
 
 namespace Paratext.Terms.Internal
@@ -11,7 +12,7 @@ namespace Paratext.Terms.Internal
 	/// Asks which occurrences of the selected terms to mark for the glossary (first in each paragraph,
 	/// section or chapter, or all); the choice is remembered for next time.
 	/// </summary>
-	internal sealed class SelectOccurrenceScopeForm : Form
+	internal sealed class SelectOccurrenceScopeForm : Form, IModalWindow
 	{
 		private readonly RadioButton[] scopeButtons;
 

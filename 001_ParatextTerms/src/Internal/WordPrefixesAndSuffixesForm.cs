@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using NetLoc;
 using Paratext.Data;
 using PtxUtils;
+using Paratext.SubsystemInterfaces;
 using PtxUtils.UI.Winforms;
 
 namespace Paratext.Terms.Internal
@@ -12,7 +13,7 @@ namespace Paratext.Terms.Internal
 	/// Edits the project's word prefixes and suffixes (separated by spaces), which let a rendering match a
 	/// word with an affix. They are stored in the project settings on OK.
 	/// </summary>
-	internal sealed class WordPrefixesAndSuffixesForm : Form
+	internal sealed class WordPrefixesAndSuffixesForm : Form, IModalWindow
 	{
 		private readonly ScrText scrText;
 		private readonly TextBox prefixesBox = new TextBox { Dock = DockStyle.Top };

@@ -6,6 +6,7 @@ using NetLoc;
 using Paratext.Data;
 using Paratext.Data.Terms;
 using PtxUtils;
+using Paratext.SubsystemInterfaces;
 using PtxUtils.UI.Winforms;
 
 namespace Paratext.Terms.Internal.NameAdaptor
@@ -15,7 +16,7 @@ namespace Paratext.Terms.Internal.NameAdaptor
 	/// the project's spelling: the user maps the source letters, the adaptor learns from the names already
 	/// approved in the project and writes its guesses for the other names as renderings (unapproved guesses).
 	/// </summary>
-	internal sealed class NameAdaptorForm : Form
+	internal sealed class NameAdaptorForm : Form, IModalWindow
 	{
 		private readonly ScrText scrText;
 		private readonly ComboBox sources = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
