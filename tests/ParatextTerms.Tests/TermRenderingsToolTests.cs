@@ -7,7 +7,6 @@ using Paratext.Data.Terms;
 using Paratext.Terms;
 using Paratext.Terms.Internal;
 using Paratext.Terms.Internal.RenderingDifferences;
-using Paratext.Terms.Internal.UI;
 using System.Windows.Forms;
 
 namespace ParatextTerms.Tests
@@ -147,11 +146,32 @@ namespace ParatextTerms.Tests
 			BiblicalTerms major = BiblicalTerms.GetBiblicalTerms(new BiblicalTermsInfo(BiblicalTermsListType.Major));
 			TermRendering king = renderings.GetRendering("βασιλεύς");
 			using (var window = BiblicalTermsAccess.CreateRenderingsEditWindow(renderings, major.Get("βασιλεύς"), king.RenderingsEntries, king, major, scrText, null, false, false))
-				Assert.That(window.ShowDialog(), Is.EqualTo(DialogResult.OK));
+				Assert.That(window.ShowModalWindow(), Is.EqualTo(PtxUtils.AlertResult.OK));
 
 			Assert.That(king.RenderingsEntries, Is.EqualTo(new[] { "rey", "monarca (title)" }));
 			Assert.That(king.Changes.Single().After, Is.EqualTo("rey||monarca (title)"));
 			Assert.That(renderings.IsModified);
+		}
+	
+		[Test]
+		public void AffixesAreSetForMatching()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<WordPrefixesAndSuffixesForm>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				form.Controls.OfType<TextBox>().Last().Text = "des  re";
+				((Button)form.AcceptButton).PerformClick();
+			};
+			timer.Start();
+
+			using (var form = new WordPrefixesAndSuffixesForm(scrText))
+				Assert.That(form.ShowModalWindow(), Is.EqualTo(PtxUtils.AlertResult.OK));
+
+			Assert.That(scrText.Settings.WordPrefixesList, Is.EqualTo(new[] { "des", "re" }));
 		}
 	}
 }
