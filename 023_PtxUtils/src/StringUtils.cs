@@ -39,14 +39,21 @@ namespace PtxUtils
 			return str != null && str.IndexOf(c) >= 0;
 		}
 
-		public static bool StartsWith(string str, char c)
+		public static bool StartsWith(this string str, char c)
 		{
 			return !string.IsNullOrEmpty(str) && str[0] == c;
 		}
 
-		public static bool EndsWith(string str, char c)
+		public static bool EndsWith(this string str, char c)
 		{
 			return !string.IsNullOrEmpty(str) && str[str.Length - 1] == c;
+		}
+
+		/// <summary>Whether two strings are the same where any whitespace stands for any other (";\u00A0" and "; ").</summary>
+		public static bool SameIgnoringTypesOfWhitespace(this string str, string other)
+		{
+			return str.Length == other.Length &&
+				str.Zip(other, (a, b) => a == b || (char.IsWhiteSpace(a) && char.IsWhiteSpace(b))).All(same => same);
 		}
 
 		/// <summary>Ordinal IndexOf in a StringBuilder (-1 when not found).</summary>
@@ -622,13 +629,16 @@ namespace PtxUtils
 			}
 		}
 
-		/// <summary>Reverses <see cref="EncryptStringToBase64"/>.</summary>
+		/// <summary>Reverses <see cref="EncryptStringToBase64"/>; a wrong password or a text that is not one this
+		/// encrypted throws a CryptographicException (callers catch that).</summary>
 		public static string DecryptStringFromBase64(string password, string cipherText)
 		{
 			using (var aes = CreateAes(password))
 			using (var decryptor = aes.CreateDecryptor())
 			{
-				byte[] bytes = Convert.FromBase64String(cipherText);
+				byte[] bytes;
+				try { bytes = Convert.FromBase64String(cipherText); }
+				catch (FormatException e) { throw new CryptographicException("Not an encrypted text", e); }
 				return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(bytes, 0, bytes.Length));
 			}
 		}
