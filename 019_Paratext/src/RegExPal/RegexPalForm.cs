@@ -99,7 +99,7 @@ namespace Paratext.RegExPal
 		}
 
 		/// <summary>Counts or extracts the matches in every chapter of the project's books.</summary>
-		internal void RunCountExtract(RunCountExtractOptions options)
+		public void RunCountExtract(RunCountExtractOptions options)
 		{
 			engine.RegEx = txtRegEx.Text;
 			string heading = engine.StartRunCountExtract(options);
