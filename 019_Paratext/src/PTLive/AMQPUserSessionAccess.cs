@@ -4,6 +4,7 @@ using System.Net;
 using System.Threading;
 using Amqp;
 using Amqp.Framing;
+using Trace = System.Diagnostics.Trace;
 using Paratext.Data;
 using PTLiveBase;
 using PtxUtils;

@@ -24,7 +24,7 @@ namespace Paratext.ScriptureBurrito
 		/// </summary>
 		public static string InspectBurrito(Stream metadataStream)
 		{
-			var py = Python.CreateEngine();
+			var py = IronPython.Hosting.Python.CreateEngine();
 			var paths = py.GetSearchPaths();
 			// The default search paths are cleared so modules load only from the validator folder
 			// and the bundled libraries.

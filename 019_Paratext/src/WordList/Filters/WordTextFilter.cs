@@ -222,11 +222,11 @@ namespace Paratext.WordList.Filters
 			switch (searchType)
 			{
 				case SearchType.MorphologyPrefix:
-					return lexeme.Type == LexemeType.PrefixMorpheme;
+					return lexeme.Type == LexemeType.Prefix;
 				case SearchType.MorphologySuffix:
-					return lexeme.Type == LexemeType.SuffixMorpheme;
+					return lexeme.Type == LexemeType.Suffix;
 				case SearchType.MorphologyInfix:
-					return lexeme.Type == LexemeType.InfixMorpheme;
+					return lexeme.Type == LexemeType.Infix;
 				case SearchType.MorphologyStem:
 					return lexeme.Type == LexemeType.Stem || lexeme.Type == LexemeType.Word;
 			}
