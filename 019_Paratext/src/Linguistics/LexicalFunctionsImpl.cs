@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using NetLoc;
 using Paratext.Base.CommonForms;
 using Paratext.Data.Linguistics;
-using Paratext.Data.UsfmToken.BCV;
 using Paratext.LexicalContracts;
 using Paratext.SubsystemInterfaces;
 
