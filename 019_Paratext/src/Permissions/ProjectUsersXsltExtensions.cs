@@ -23,7 +23,7 @@ namespace Paratext.Permissions
 			// Books the user can't edit still count when they are complete at all stages
 			return scrText.Settings.BooksPresentSet.SelectedBookNumbers
 				.Where(b => !scrText.Permissions.CanEdit(b, 0, userName, PermissionSet.Merged))
-				.All(scrText.Progress.IsCompleteAtAllStages);
+				.All(b => scrText.Progress.IsCompleteAtAllStages(b));
 		}
 	}
 }
