@@ -27,8 +27,9 @@ namespace ParatextTerms.Tests
 			string folder = Path.Combine(projectsFolder, name);
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
-				"<ScriptureText><Name>" + name + "</Name><Guid>00ff</Guid><FileNamePostPart>" + name + ".SFM</FileNamePostPart></ScriptureText>");
-			File.WriteAllText(Path.Combine(folder, "41MAT" + name + ".SFM"), "\\id MAT\n\\c 2\n\\v 1 Llegaron unos magos.\n\\v 2 ¿Dónde está el rey?\n");
+				"<ScriptureText><Name>" + name + "</Name><Guid>00ff</Guid><LanguageID>es</LanguageID><FileNamePostPart>" + name + ".SFM</FileNamePostPart></ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, "41MAT" + name + ".SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 Libro de Jesús hijo de David.\n\\v 6 David era rey de Israel.\n" +
+				"\\v 16 Jacob engendró a José, de la cual nació Jesús.\n\\c 2\n\\p\n\\v 1 Llegaron unos magos.\n\\v 2 ¿Dónde está el rey de los judíos?\n");
 			ScrTextCollection.Initialize(projectsFolder, false);
 			scrText = ScrTextCollection.Get(name);
 		}
@@ -172,6 +173,47 @@ namespace ParatextTerms.Tests
 				Assert.That(form.ShowModalWindow(), Is.EqualTo(PtxUtils.AlertResult.OK));
 
 			Assert.That(scrText.Settings.WordPrefixesList, Is.EqualTo(new[] { "des", "re" }));
+		}
+	
+		[Test]
+		public void RenderingsAreGuessedFromTheText()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<GuessRenderingsForm>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				((Button)form.AcceptButton).PerformClick();
+			};
+			timer.Start();
+
+			using (var form = new GuessRenderingsForm(scrText))
+				Assert.That(form.ShowModalWindow(), Is.EqualTo(PtxUtils.AlertResult.OK));
+
+			TermRenderings renderings = TermRenderings.GetTermRenderings(scrText);
+			Assert.That(renderings.GetRendering("βασιλεύς").RenderingsEntries, Is.EqualTo(new[] { "rey" }));
+			Assert.That(renderings.GetRendering("Ἰησοῦς-1").RenderingsEntries, Is.EqualTo(new[] { "Jesús" }));
+			Assert.That(renderings.GetRendering("βασιλεύς").Guess);
+		}
+
+		[Test]
+		public void RenderingFoundInAVerseIsLinkedToTheGlossary()
+		{
+			TermRenderings renderings = TermRenderings.GetTermRenderings(scrText);
+			using (renderings.UpdateLock())
+			{
+				renderings.GetRendering("βασιλεύς").RenderingsEntries = new[] { "rey" };
+				renderings.GetRendering("βασιλεύς").Glossary = "rey";
+			}
+			Term king = BiblicalTerms.GetBiblicalTerms(new BiblicalTermsInfo(BiblicalTermsListType.Major)).Get("βασιλεύς");
+
+			var marker = GlossaryOccurrenceMarker.Get(Paratext.Terms.GlossaryOccurrenceScope.All, scrText, renderings, null);
+			marker.Mark(new[] { king });
+
+			Assert.That(marker.NoOccurrencesMarked, Is.False);
+			Assert.That(scrText.GetText(new SIL.Scripture.VerseRef("MAT 2:2"), true), Does.Contain("\\w rey\\w*"));
 		}
 	}
 }
