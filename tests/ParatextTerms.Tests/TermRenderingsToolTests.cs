@@ -215,5 +215,31 @@ namespace ParatextTerms.Tests
 			Assert.That(marker.NoOccurrencesMarked, Is.False);
 			Assert.That(scrText.GetText(new SIL.Scripture.VerseRef("MAT 2:2"), true), Does.Contain("\\w rey\\w*"));
 		}
+	
+		[Test]
+		public void NamesAreAdaptedFromTransliterations()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<Paratext.Terms.Internal.NameAdaptor.NameAdaptorForm>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				var map = form.Controls.OfType<DataGridView>().Single();
+				map.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "ē").Cells[1].Value = "e";
+				var buttons = form.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().ToList();
+				buttons.Single(b => b.Text == "Adapt").PerformClick();
+				buttons.Single(b => b.Text == "Close").PerformClick();
+			};
+			timer.Start();
+
+			using (var form = new Paratext.Terms.Internal.NameAdaptor.NameAdaptorForm(scrText))
+				form.ShowModalWindow();
+
+			TermRendering jesus = TermRenderings.GetTermRenderings(scrText).GetRendering("Ἰησοῦς-1");
+			Assert.That(jesus.RenderingsEntries, Is.EqualTo(new[] { "Iesous" }));
+			Assert.That(jesus.Guess);
+		}
 	}
 }
