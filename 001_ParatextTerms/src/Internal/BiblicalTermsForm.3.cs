@@ -23,7 +23,6 @@ using Paratext.InternalShared.ProjectComments;
 using Paratext.SubsystemInterfaces;
 using Paratext.Terms.Internal.Filters;
 using Paratext.Terms.Internal.UI;
-using Paratext.Terms.Properties;
 using PtxUtils;
 using PtxUtils.Extensions;
 using PtxUtils.Progress;

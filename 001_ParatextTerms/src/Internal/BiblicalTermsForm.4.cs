@@ -20,7 +20,6 @@ using Paratext.Base.Filters;
 using Paratext.InternalShared.Terms;
 using Paratext.LexicalContracts;
 using Paratext.Terms.Internal.Filters;
-using Paratext.Terms.Properties;
 using Adaptor;
 using static Paratext.Base.ParatextBase;
 using Paratext.Base.CommonForms;
