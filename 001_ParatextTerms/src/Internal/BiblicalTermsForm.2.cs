@@ -9,7 +9,6 @@ using quavitra;
 using Paratext.Base;
 using Paratext.Base.AutoReplace;
 using Paratext.Base.Keyboarding;
-using Paratext.Base.ParatextBase;
 using Paratext.Base.ParatextWindows;
 using Paratext.Base.ScriptureEditor;
 using Paratext.Data;
@@ -589,7 +588,7 @@ namespace Paratext.Terms.Internal
 				// "GEN 1:1".
 				string strRef = param.Replace("_", " ");
 				VerseRef reference = new VerseRef(strRef, ScriptureText.Settings.Versification);
-				Paratext.Base.ParatextBase.MainWindow.BaseWindows.GotoReference(reference);
+				ParatextBase.MainWindow.BaseWindows.GotoReference(reference);
 			}
 			else if (target == "edit")
 			{

@@ -21,7 +21,7 @@ using Paratext.InternalShared.Terms;
 using Paratext.LexicalContracts;
 using Paratext.Terms.Internal.Filters;
 using Adaptor;
-using static Paratext.Base.ParatextBase;
+using ParatextBase;
 using Paratext.Base.CommonForms;
 using Paratext.Base.AutoReplace;
 using Paratext.SubsystemInterfaces;
