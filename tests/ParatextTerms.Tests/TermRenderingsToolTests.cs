@@ -241,5 +241,23 @@ namespace ParatextTerms.Tests
 			Assert.That(jesus.RenderingsEntries, Is.EqualTo(new[] { "Iesous" }));
 			Assert.That(jesus.Guess);
 		}
+	
+		[Test]
+		public void WatchedRenderingEditIsKeptInHistoryAndUndone()
+		{
+			TermRenderings renderings = TermRenderings.GetTermRenderings(scrText);
+			TermRendering king = renderings.GetRendering("βασιλεύς");
+			using (renderings.UpdateLock())
+			using (new RenderingChangeWatcher(renderings, "Add Rendering", king))
+				king.RenderingsEntries = new[] { "rey" };
+
+			Assert.That(king.Changes.Single().After, Is.EqualTo("rey"));
+			Assert.That(renderings.UndoStack.UndoDescription, Is.EqualTo("Add Rendering"));
+
+			renderings.UndoStack.Undo();
+
+			Assert.That(king.RenderingsEntries, Is.Empty);
+			Assert.That(king.Changes, Is.Empty);
+		}
 	}
 }
