@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Paratext.Data.Themes;
+using Paratext.SubsystemInterfaces;
 
 namespace Paratext.Base.Themes
 {
@@ -14,12 +15,17 @@ namespace Paratext.Base.Themes
 	[ProvideProperty("ThemeBackColor", typeof(Component))]
 	[ProvideProperty("ThemeImage", typeof(Component))]
 	[ProvideProperty("ThemeButtonAsLink", typeof(Button))]
-	public class ThemeExtender : Component, IExtenderProvider
+	public class ThemeExtender : Component, IExtenderProvider, IThemeExtender
 	{
 		private readonly Dictionary<object, string> foreColors = new Dictionary<object, string>();
 		private readonly Dictionary<object, string> backColors = new Dictionary<object, string>();
 		private readonly Dictionary<object, string> images = new Dictionary<object, string>();
 		private readonly HashSet<object> linkButtons = new HashSet<object>();
+
+		/// <summary>Designer code brackets its settings with these; each setting applies at once.</summary>
+		public void BeginInit() { }
+
+		public void EndInit() { }
 
 		public bool CanExtend(object extendee)
 		{
