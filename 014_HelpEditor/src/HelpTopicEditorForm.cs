@@ -34,7 +34,7 @@ namespace HelpEditor
 
 		public event Action<IHelpItem> HelpLinkClicked;
 
-		public HelpTopicEditorForm() : base(supportThemes: true)
+		public HelpTopicEditorForm() : base(true)
 		{
 			InitializeComponent();
 
