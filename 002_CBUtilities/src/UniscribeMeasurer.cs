@@ -25,8 +25,16 @@ namespace CBUtilities
         {
             // The display device context gives a Graphics whose DpiX matches the screen, which the
             // final pixel-to-point conversion divides by.
-            hdc = CreateDC("DISPLAY", null, null, IntPtr.Zero);
-            g = Graphics.FromHdc(hdc);
+            try
+            {
+                hdc = CreateDC("DISPLAY", null, null, IntPtr.Zero);
+                g = Graphics.FromHdc(hdc);
+            }
+            catch (Exception e) when (e is EntryPointNotFoundException || e is DllNotFoundException)
+            {
+                // No gdi32 (Mono): the screen's Graphics serves the same way.
+                g = Graphics.FromHwnd(IntPtr.Zero);
+            }
         }
 
         ~UniscribeMeasurer()
@@ -34,7 +42,8 @@ namespace CBUtilities
             // Disposing the Graphics before deleting the device context it was created from keeps
             // it from outliving its handle.
             g.Dispose();
-            DeleteDC(hdc);
+            if (hdc != IntPtr.Zero)
+                DeleteDC(hdc);
         }
 
         public double MeasureString(string text, Font font)

@@ -47,6 +47,9 @@ namespace ConcordanceTool
 			file.DropDownItems.Add(Localizer.Str("MainForm_ImportLst", "&Import LST files..."), null, (s, e) => ImportLstCommand());
 			file.DropDownItems.Add(Localizer.Str("MainForm_Merge", "&Merge concordance..."), null, (s, e) => MergeCommand());
 			file.DropDownItems.Add(new ToolStripSeparator());
+			file.DropDownItems.Add(Localizer.Str("MainForm_ExportUsfm", "&Export USFM..."), null, (s, e) => ExportUsfmCommand());
+			file.DropDownItems.Add(Localizer.Str("MainForm_WriteBook", "&Write into project book..."), null, (s, e) => WriteIntoBookCommand());
+			file.DropDownItems.Add(new ToolStripSeparator());
 			uiRecentFiles = new ToolStripMenuItem(Localizer.Str("MainForm_Recent", "&Recent files"));
 			file.DropDownItems.Add(uiRecentFiles);
 			file.DropDownItems.Add(Localizer.Str("MainForm_Exit", "E&xit"), null, (s, e) => Close());
@@ -153,6 +156,34 @@ namespace ConcordanceTool
 		}
 
 		/// <summary>
+		/// Writes the USFM of the index, laid out by its export options, to a file.
+		/// </summary>
+		public void ExportUsfm(string path)
+		{
+			using (var writer = new StreamWriter(path))
+				CreateExporter().WriteUSFM(writer);
+		}
+
+		/// <summary>
+		/// Puts the USFM of the index into a book of its project (made if missing), with its layout settings.
+		/// </summary>
+		public void WriteIntoBook(string bookId)
+		{
+			CreateExporter().WriteToParatext(bookId);
+		}
+
+		private USFMExporter CreateExporter()
+		{
+			// Bracket styles: none, round, square.
+			string[] brackets = { "", "", "(", ")", "[", "]" };
+			int style = conc.Format.ExportDescBracketsStyle;
+			string prefix = brackets[2 * style], postfix = brackets[2 * style + 1];
+			ConcFormat f = conc.Format;
+			return new USFMExporter(conc, TextSource, f.ExportIndexLetters, f.ExportIncludeDescriptions,
+				f.ExportDescNextLine, f.ExportDescIndent, f.ExportDescItalics, f.ExportRemoveNumIfDesc, prefix, postfix,
+				f.ExportIncludeSees, f.ExportSeesNextLine, false);
+		}
+		/// <summary>
 		/// The text of the project the concordance covers.
 		/// </summary>
 		private TextSource TextSource
@@ -167,6 +198,35 @@ namespace ConcordanceTool
 		#endregion
 
 		#region Commands
+		private void ExportUsfmCommand()
+		{
+			if (conc == null)
+				return;
+			using (var dlg = new SaveFileDialog { Filter = "USFM (*.sfm)|*.sfm|All files (*.*)|*.*" })
+			{
+				if (dlg.ShowDialog(this) == DialogResult.OK)
+					Run(() => ExportUsfm(dlg.FileName));
+			}
+		}
+
+		private void WriteIntoBookCommand()
+		{
+			if (conc?.Project == null)
+				return;
+			using (var dlg = new Form { Text = Localizer.Str("MainForm_ChooseBook", "Choose the book to write into"), Width = 300, Height = 140,
+				FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent })
+			{
+				var books = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
+				books.Items.AddRange(SIL.Scripture.Canon.AllBookIds.ToArray());
+				var ok = new Button { Text = Localizer.Str("MainForm_OK", "OK"), DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+				dlg.Controls.Add(books);
+				dlg.Controls.Add(ok);
+				dlg.AcceptButton = ok;
+				if (dlg.ShowDialog(this) == DialogResult.OK && books.SelectedItem != null)
+					Run(() => WriteIntoBook((string)books.SelectedItem));
+			}
+		}
+
 		private void NewFromModelCommand()
 		{
 			if (!ConfirmDiscard())

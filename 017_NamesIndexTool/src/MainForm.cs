@@ -47,6 +47,9 @@ namespace NamesIndexTool
 			file.DropDownItems.Add(Localizer.Str("MainForm_ImportLst", "&Import LST files..."), null, (s, e) => ImportLstCommand());
 			file.DropDownItems.Add(Localizer.Str("MainForm_Merge", "&Merge names index..."), null, (s, e) => MergeCommand());
 			file.DropDownItems.Add(new ToolStripSeparator());
+			file.DropDownItems.Add(Localizer.Str("MainForm_ExportUsfm", "&Export USFM..."), null, (s, e) => ExportUsfmCommand());
+			file.DropDownItems.Add(Localizer.Str("MainForm_WriteBook", "&Write into project book..."), null, (s, e) => WriteIntoBookCommand());
+			file.DropDownItems.Add(new ToolStripSeparator());
 			uiRecentFiles = new ToolStripMenuItem(Localizer.Str("MainForm_Recent", "&Recent files"));
 			file.DropDownItems.Add(uiRecentFiles);
 			file.DropDownItems.Add(Localizer.Str("MainForm_Exit", "E&xit"), null, (s, e) => Close());
@@ -150,9 +153,66 @@ namespace NamesIndexTool
 			changed = true;
 			SetIndex(ni);
 		}
+		/// <summary>
+		/// Writes the USFM of the index, laid out by its export options, to a file.
+		/// </summary>
+		public void ExportUsfm(string path)
+		{
+			using (var writer = new StreamWriter(path))
+				CreateExporter().WriteUSFM(writer);
+		}
+
+		/// <summary>
+		/// Puts the USFM of the index into a book of its project (made if missing), with its layout settings.
+		/// </summary>
+		public void WriteIntoBook(string bookId)
+		{
+			CreateExporter().WriteToParatext(bookId);
+		}
+
+		private USFMExporter CreateExporter()
+		{
+			// Bracket styles: none, round, square.
+			string[] brackets = { "", "", "(", ")", "[", "]" };
+			int style = ni.Format.ExportDescBracketsStyle;
+			string prefix = brackets[2 * style], postfix = brackets[2 * style + 1];
+			NIFormat f = ni.Format;
+			return new USFMExporter(ni, new BookInfoSource(ni.Project), f.ExportIndexLetters, f.ExportIncludeDescriptions,
+				f.ExportDescNextLine, f.ExportDescIndent, f.ExportDescItalics, f.ExportRemoveNumIfDesc, prefix, postfix,
+				f.ExportIncludeSees, f.ExportSeesNextLine, f.ExportNameStyle == 0 ? "{0}" : "{0} ({1})");
+		}
 		#endregion
 
 		#region Commands
+		private void ExportUsfmCommand()
+		{
+			if (ni == null)
+				return;
+			using (var dlg = new SaveFileDialog { Filter = "USFM (*.sfm)|*.sfm|All files (*.*)|*.*" })
+			{
+				if (dlg.ShowDialog(this) == DialogResult.OK)
+					Run(() => ExportUsfm(dlg.FileName));
+			}
+		}
+
+		private void WriteIntoBookCommand()
+		{
+			if (ni?.Project == null)
+				return;
+			using (var dlg = new Form { Text = Localizer.Str("MainForm_ChooseBook", "Choose the book to write into"), Width = 300, Height = 140,
+				FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent })
+			{
+				var books = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
+				books.Items.AddRange(SIL.Scripture.Canon.AllBookIds.ToArray());
+				var ok = new Button { Text = Localizer.Str("MainForm_OK", "OK"), DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+				dlg.Controls.Add(books);
+				dlg.Controls.Add(ok);
+				dlg.AcceptButton = ok;
+				if (dlg.ShowDialog(this) == DialogResult.OK && books.SelectedItem != null)
+					Run(() => WriteIntoBook((string)books.SelectedItem));
+			}
+		}
+
 		private void NewFromModelCommand()
 		{
 			if (!ConfirmDiscard())

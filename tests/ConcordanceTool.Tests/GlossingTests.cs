@@ -101,5 +101,23 @@ namespace ConcordanceTool.Tests
 			Assert.That(topic.Entries.Select(e => e.VerseRef + ":" + e.SelStart + ":" + e.SelText),
 				Is.EqualTo(new[] { "040001001:3:amor", "040001003:0:Amor" }));
 		}
-	}
+	
+		[Test]
+		public void ExportUsfm_WritesHeadingsWithTheirQuotations()
+		{
+			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
+			ConcEntry entry = AddTopic(conc, "amor", "040001003:0").Entries.Single();
+			entry.CutStart = 0;
+			entry.CutLen = 8;
+			string path = Path.Combine(projectsFolder, "PRJ.cnc");
+			Concordance.Save(conc, path);
+
+			using (var form = new MainForm(path))
+				form.ExportUsfm(path + ".sfm");
+
+			string usfm = File.ReadAllText(path + ".sfm");
+			Assert.That(usfm, Does.StartWith("\\usfm 3").And.Contains("\\conc").And.Contains("amor"));
+			Assert.That(usfm, Does.Contain("\\bd Amor\\bd* ka"));
+		}
+}
 }
