@@ -15,6 +15,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
+using Settings = ConcordanceTool.Properties.Settings;
 
 namespace ConcordanceTool
 {
@@ -91,7 +92,7 @@ namespace ConcordanceTool
         {
             // Drawn on a copy so the shared resource bitmap is never changed by the added text.
             Bitmap b = new Bitmap(Resources.Splashscreen);
-            SplashScreen.AddVersionAndUsername(b, CBGlobal.AppVersion, "Registered to: " + RegistrationInfo.DefaultUser.Name);
+            SplashScreen.AddVersionAndUsername(b, CBGlobal.AppVersion, "Registered to: " + RegistrationInfo.DefaultUser.Name, false, 0);
             using (Font f = new Font(System.Drawing.FontFamily.GenericSerif, 9, System.Drawing.FontStyle.Regular))
             {
                 SplashScreen.AddRightTopText(b, "Powered by Sample Language Labs",

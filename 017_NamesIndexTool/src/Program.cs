@@ -10,8 +10,6 @@ using Paratext.Data.Languages;
 using Paratext.Data.ProblemReporter;
 using System.Drawing;
 using Paratext.Base;
-using NamesIndexTool.Engine;
-using PtxUtils.Languages;
 using SIL.WritingSystems;
 using Paratext.Base.Themes;
 using static Paratext.Data.Feedback.FeedbackManager;
