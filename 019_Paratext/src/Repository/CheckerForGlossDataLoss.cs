@@ -281,5 +281,8 @@ namespace Paratext.Repository
 			return resultBuilder.Length == 0 ? null : resultBuilder.ToString();
 		}
 
+		private static string TrimStringStart(string s, string start) => s.StartsWith(start) ? s.Substring(start.Length) : s;
+
+		private static string TrimStringEnd(string s, string end) => s.EndsWith(end) ? s.Substring(0, s.Length - end.Length) : s;
 	}
 }

@@ -10,7 +10,7 @@ namespace Paratext.Data.DBLServices
 	/// <summary>
 	/// Validates XML against a RELAX NG schema (XML syntax), keeping each error with the node it was found at.
 	/// </summary>
-	public class RelaxNgValidator
+	public partial class RelaxNgValidator
 	{
 		private readonly RelaxngPattern grammar;
 

@@ -180,7 +180,7 @@ namespace Paratext.Archiving.Projects
         {
             // Validate against the Relax NG schema. This will help catch things that are optional in Paratext
             // but required for a complete text bundle.
-            IRelaxNgSchemaProvider schema = DBLSchemaProviderFactory.Create(DBLSchemaSelections.Archive);
+            IRelaxNgSchemaProvider schema = DBLSchemaProviderFactory.Create(DBLSchemaSelections.TextBundleMetadata);
             var validator = new RelaxNgValidator(schema.SchemaRng);
             // Schema errors are added only when validation fails; valid XML adds nothing.
             if (!validator.Validate(xml))

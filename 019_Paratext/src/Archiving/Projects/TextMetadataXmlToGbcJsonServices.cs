@@ -46,7 +46,7 @@ namespace Paratext.Archiving.Projects
 
 			// Progress data wins; an empty or missing status falls back to the dateCompleted rule
 			// below.
-			AddIfNonEmptyValue(json, "status", projectProgressData != null ? GetString(projectProgressData, "status", "") : null);
+			AddIfNonEmptyValue(json, "status", projectProgressData != null ? projectProgressData.GetString("status", "") : null);
 			if (!json.ContainsKey("status"))
 			{
 				// Runs after dateCompleted is copied, so a completion date in the metadata gives
@@ -270,15 +270,15 @@ namespace Paratext.Archiving.Projects
 			ScrTag xref = stylesheet.GetTag("ref");
 			// Adds \ref as a paragraph style with \ref* as its end marker only when the stylesheet
 			// lacks them; existing definitions are kept.
-			if (xref.StyleType == ScrStyleType.kNotDefined)
+			if (xref.StyleType == ScrStyleType.Unknown)
 			{
-				xref.StyleType = ScrStyleType.kParagraph;
+				xref.StyleType = ScrStyleType.Paragraph;
 				xref.Endmarker = "ref*";   // = \ref*
 			}
 			ScrTag xrefEnd = stylesheet.GetTag("ref*");
-			if (xrefEnd.StyleType == ScrStyleType.kNotDefined)
+			if (xrefEnd.StyleType == ScrStyleType.Unknown)
 			{
-				xrefEnd.StyleType = ScrStyleType.kEndMarker;
+				xrefEnd.StyleType = ScrStyleType.EndMarker;
 			}
 		}
 
