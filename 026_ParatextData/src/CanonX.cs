@@ -49,7 +49,7 @@ namespace Paratext.Data
 		{
 			string id = Canon.BookNumberToId(bookNum);
 			string english;
-			return englishNames.TryGetValue(id, out english) ? Localizer.Str("Canon_" + id, english) : id;
+			return englishNames.TryGetValue(id, out english) ? Localizer.Str("Book_" + id, english) : id;
 		}
 
 		public static string BookIdToName(string bookId)
@@ -68,7 +68,7 @@ namespace Paratext.Data
 		public static string BookNumberToLocalizedId(int bookNum)
 		{
 			string id = Canon.BookNumberToId(bookNum);
-			return Localizer.Str("CanonId_" + id, id);
+			return Localizer.Str("BookId_" + id, id);
 		}
 
 		/// <summary>True for the books of extra material (front and back matter, glossary, ...), which may be divided by
