@@ -193,7 +193,7 @@ namespace Paratext
 			Font monoFont = new Font(scrText?.Language.FontName ?? "Arial", (float)(scrText?.Language.FontSize ?? 10.0));
 			sb.AppendCssFontFace(monoFont.FontFamily.Name, FontFamily.Families.Select(x => x.Name));
 			sb.AppendCssForWhitespace();
-		    ZeroWidthCharacterMarkupSource.AppendCssForDisplay(sb);
+		    ZeroWidthCharacterMarkupSource.AppendCssForDisplay(sb, true);
             sb.Append("td.message { width:100%; padding-left: 8px; white-space: pre-wrap; }\r\n");
 			sb.Append("td.message.right-to-left { direction:rtl; padding-left: 0px; padding-right: 8px; }\r\n");         
             sb.Append(".projfont {");
