@@ -23,7 +23,7 @@ using Paratext.Base.ParatextWindows;
 using Paratext.Base.UsfmDiff;
 using PtxUtils.Progress;
 
-namespace Paratext
+namespace Paratext.EditMenu
 {
 	/// <summary>
 	/// Control to display a list of verses.
