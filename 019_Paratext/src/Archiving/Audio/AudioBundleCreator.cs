@@ -7,7 +7,6 @@ using System.Xml;
 using NetLoc;
 using Newtonsoft.Json;
 using Paratext.Base.Archiving;
-using Paratext.Base.DBLServices;
 using PtxUtils;
 using SIL.Scripture;
 using Paratext.Data;

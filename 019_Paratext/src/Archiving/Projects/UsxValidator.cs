@@ -10,7 +10,6 @@ using PtxUtils;
 using PtxUtils.Progress;
 using Paratext.Data;
 using NetLoc;
-using Paratext.Base.DBLServices;
 using SIL.Scripture;
 using SIL.IO;
 
