@@ -7,7 +7,6 @@ using Paratext.Data.Terms;
 using Paratext.Terms;
 using Paratext.Terms.Internal;
 using Paratext.Terms.Internal.RenderingDifferences;
-using Paratext.Terms.Internal.UI;
 using System.Windows.Forms;
 
 namespace ParatextTerms.Tests
@@ -28,8 +27,9 @@ namespace ParatextTerms.Tests
 			string folder = Path.Combine(projectsFolder, name);
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
-				"<ScriptureText><Name>" + name + "</Name><Guid>00ff</Guid><FileNamePostPart>" + name + ".SFM</FileNamePostPart></ScriptureText>");
-			File.WriteAllText(Path.Combine(folder, "41MAT" + name + ".SFM"), "\\id MAT\n\\c 2\n\\v 1 Llegaron unos magos.\n\\v 2 ¿Dónde está el rey?\n");
+				"<ScriptureText><Name>" + name + "</Name><Guid>00ff</Guid><LanguageID>es</LanguageID><FileNamePostPart>" + name + ".SFM</FileNamePostPart></ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, "41MAT" + name + ".SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 Libro de Jesús hijo de David.\n\\v 6 David era rey de Israel.\n" +
+				"\\v 16 Jacob engendró a José, de la cual nació Jesús.\n\\c 2\n\\p\n\\v 1 Llegaron unos magos.\n\\v 2 ¿Dónde está el rey de los judíos?\n");
 			ScrTextCollection.Initialize(projectsFolder, false);
 			scrText = ScrTextCollection.Get(name);
 		}
@@ -147,11 +147,117 @@ namespace ParatextTerms.Tests
 			BiblicalTerms major = BiblicalTerms.GetBiblicalTerms(new BiblicalTermsInfo(BiblicalTermsListType.Major));
 			TermRendering king = renderings.GetRendering("βασιλεύς");
 			using (var window = BiblicalTermsAccess.CreateRenderingsEditWindow(renderings, major.Get("βασιλεύς"), king.RenderingsEntries, king, major, scrText, null, false, false))
-				Assert.That(window.ShowDialog(), Is.EqualTo(DialogResult.OK));
+				Assert.That(window.ShowModalWindow(), Is.EqualTo(PtxUtils.AlertResult.OK));
 
 			Assert.That(king.RenderingsEntries, Is.EqualTo(new[] { "rey", "monarca (title)" }));
 			Assert.That(king.Changes.Single().After, Is.EqualTo("rey||monarca (title)"));
 			Assert.That(renderings.IsModified);
+		}
+	
+		[Test]
+		public void AffixesAreSetForMatching()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<WordPrefixesAndSuffixesForm>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				form.Controls.OfType<TextBox>().Last().Text = "des  re";
+				((Button)form.AcceptButton).PerformClick();
+			};
+			timer.Start();
+
+			using (var form = new WordPrefixesAndSuffixesForm(scrText))
+				Assert.That(form.ShowModalWindow(), Is.EqualTo(PtxUtils.AlertResult.OK));
+
+			Assert.That(scrText.Settings.WordPrefixesList, Is.EqualTo(new[] { "des", "re" }));
+		}
+	
+		[Test]
+		public void RenderingsAreGuessedFromTheText()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<GuessRenderingsForm>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				((Button)form.AcceptButton).PerformClick();
+			};
+			timer.Start();
+
+			using (var form = new GuessRenderingsForm(scrText))
+				Assert.That(form.ShowModalWindow(), Is.EqualTo(PtxUtils.AlertResult.OK));
+
+			TermRenderings renderings = TermRenderings.GetTermRenderings(scrText);
+			Assert.That(renderings.GetRendering("βασιλεύς").RenderingsEntries, Is.EqualTo(new[] { "rey" }));
+			Assert.That(renderings.GetRendering("Ἰησοῦς-1").RenderingsEntries, Is.EqualTo(new[] { "Jesús" }));
+			Assert.That(renderings.GetRendering("βασιλεύς").Guess);
+		}
+
+		[Test]
+		public void RenderingFoundInAVerseIsLinkedToTheGlossary()
+		{
+			TermRenderings renderings = TermRenderings.GetTermRenderings(scrText);
+			using (renderings.UpdateLock())
+			{
+				renderings.GetRendering("βασιλεύς").RenderingsEntries = new[] { "rey" };
+				renderings.GetRendering("βασιλεύς").Glossary = "rey";
+			}
+			Term king = BiblicalTerms.GetBiblicalTerms(new BiblicalTermsInfo(BiblicalTermsListType.Major)).Get("βασιλεύς");
+
+			var marker = GlossaryOccurrenceMarker.Get(Paratext.Terms.GlossaryOccurrenceScope.All, scrText, renderings, null);
+			marker.Mark(new[] { king });
+
+			Assert.That(marker.NoOccurrencesMarked, Is.False);
+			Assert.That(scrText.GetText(new SIL.Scripture.VerseRef("MAT 2:2"), true), Does.Contain("\\w rey\\w*"));
+		}
+	
+		[Test]
+		public void NamesAreAdaptedFromTransliterations()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<Paratext.Terms.Internal.NameAdaptor.NameAdaptorForm>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				var map = form.Controls.OfType<DataGridView>().Single();
+				map.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "ē").Cells[1].Value = "e";
+				var buttons = form.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().ToList();
+				buttons.Single(b => b.Text == "Adapt").PerformClick();
+				buttons.Single(b => b.Text == "Close").PerformClick();
+			};
+			timer.Start();
+
+			using (var form = new Paratext.Terms.Internal.NameAdaptor.NameAdaptorForm(scrText))
+				form.ShowModalWindow();
+
+			TermRendering jesus = TermRenderings.GetTermRenderings(scrText).GetRendering("Ἰησοῦς-1");
+			Assert.That(jesus.RenderingsEntries, Is.EqualTo(new[] { "Iesous" }));
+			Assert.That(jesus.Guess);
+		}
+	
+		[Test]
+		public void WatchedRenderingEditIsKeptInHistoryAndUndone()
+		{
+			TermRenderings renderings = TermRenderings.GetTermRenderings(scrText);
+			TermRendering king = renderings.GetRendering("βασιλεύς");
+			using (renderings.UpdateLock())
+			using (new RenderingChangeWatcher(renderings, "Add Rendering", king))
+				king.RenderingsEntries = new[] { "rey" };
+
+			Assert.That(king.Changes.Single().After, Is.EqualTo("rey"));
+			Assert.That(renderings.UndoStack.UndoDescription, Is.EqualTo("Add Rendering"));
+
+			renderings.UndoStack.Undo();
+
+			Assert.That(king.RenderingsEntries, Is.Empty);
+			Assert.That(king.Changes, Is.Empty);
 		}
 	}
 }
