@@ -7,9 +7,9 @@ namespace Paratext.Data
 	/// <summary>
 	/// An identifier held as bytes and written as a lower-case hexadecimal string (project ids and the like).
 	/// </summary>
-	public sealed class HexId : IEquatable<HexId>, IComparable<HexId>
+	public sealed partial class HexId : IEquatable<HexId>, IComparable<HexId>
 	{
-		private readonly byte[] bytes;
+		private byte[] bytes;
 
 		private HexId(byte[] bytes)
 		{

@@ -24,7 +24,7 @@ namespace Paratext.Base.Plugins
 
 		public IScriptureTextSelection Anchor => new ScriptureSelectionWrapper(thread.ScriptureSelection);
 		public IReadOnlyList<IComment> Comments => cachedComments.Value;
-		public bool IsRead => ThreadStatus.IsThreadRead(thread);
+		public bool IsRead => thread.ReadStatus == TagReadStatus.Read;
 		public bool IsResolved => thread.Status == NoteStatus.Resolved;
 		public IUserInfo AssignedUser => thread.AssignedUser != null ? new UserInfo(thread.AssignedUser) : null;
 		public IUserInfo ReplyToUser => !string.IsNullOrEmpty(thread.ReplyToUser) ? new UserInfo(thread.ReplyToUser) : null;

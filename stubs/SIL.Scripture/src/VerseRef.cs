@@ -151,6 +151,7 @@ namespace SIL.Scripture
 			}
 		}
 
+		[System.Xml.Serialization.XmlIgnore] // saved layouts hold the reference, not its versification
 		public ScrVers Versification
 		{
 			get => versification;
