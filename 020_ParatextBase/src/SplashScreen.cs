@@ -181,10 +181,8 @@ namespace Paratext.Base
             // overrides this.
             lblDedication.Visible = hideDedication;
 
-            textStyle = new TextStyle(Bold: false, Italic: false, Strikethrough: false,
-                cssClass: "text_normal", align: TextAlign.None, url: null, tooltip: null);
-            linkStyle = new TextStyle(Bold: false, Italic: false, Strikethrough: false,
-                cssClass: "text_link", align: TextAlign.None, url: null, tooltip: null);
+            textStyle = new TextStyle(bold: false, colorName: "text_normal");
+            linkStyle = new TextStyle(bold: false, colorName: "text_link");
         }
 
         delegate float CalculatePosition(float bitmapSize, float messageSize);
