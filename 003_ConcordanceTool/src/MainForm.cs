@@ -59,6 +59,8 @@ namespace ConcordanceTool
 			edit.DropDownItems.Add(uiUndo);
 			edit.DropDownItems.Add(uiRedo);
 			edit.DropDownItems.Add(Localizer.Str("MainForm_Delete", "&Delete heading"), null, (s, e) => DeleteSelectedTopic());
+			edit.DropDownItems.Add(Localizer.Str("MainForm_Verify", "&Verify against the text"), null, (s, e) => Run(() => VerifyText()));
+			edit.DropDownItems.Add(Localizer.Str("MainForm_Layout", "&Layout options..."), null, (s, e) => LayoutCommand());
 			menu.Items.Add(file);
 			menu.Items.Add(edit);
 
@@ -153,6 +155,32 @@ namespace ConcordanceTool
 			actionManager.Clear();
 			changed = true;
 			SetConcordance(conc);
+		}
+
+		/// <summary>
+		/// Checks the quotations against the project's text as it is now, placing again those whose verses changed
+		/// (by hand where their words can't be found). False when some stay unplaced.
+		/// </summary>
+		public bool VerifyText()
+		{
+			bool verified = ConcVerifier.VerifyAndCorrect(conc, TextSource, this, out bool changesMade);
+			if (changesMade)
+			{
+				actionManager.Clear();
+				changed = true;
+				UpdateDisplay();
+			}
+			return verified;
+		}
+
+		/// <summary>
+		/// Takes the layout options shown in a layout control into the concordance.
+		/// </summary>
+		public void ApplyLayout(ConcFormatControl layout)
+		{
+			layout.SaveData();
+			changed = true;
+			UpdateDisplay();
 		}
 
 		/// <summary>
@@ -277,6 +305,24 @@ namespace ConcordanceTool
 			string path = AskFile(new OpenFileDialog(), Localizer.Str("MainForm_ChooseMerge", "Choose the concordance to merge in"));
 			if (path != null)
 				Run(() => MergeFile(path));
+		}
+
+		private void LayoutCommand()
+		{
+			if (conc == null)
+				return;
+			using (var dlg = new Form { Text = Localizer.Str("MainForm_LayoutTitle", "Layout options"), Width = 600, Height = 420,
+				StartPosition = FormStartPosition.CenterParent })
+			{
+				var layout = new ConcFormatControl { Dock = DockStyle.Fill };
+				var ok = new Button { Text = Localizer.Str("MainForm_OK", "OK"), DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+				dlg.Controls.Add(layout);
+				dlg.Controls.Add(ok);
+				dlg.AcceptButton = ok;
+				layout.LoadData(conc, TextSource);
+				if (dlg.ShowDialog(this) == DialogResult.OK)
+					Run(() => ApplyLayout(layout));
+			}
 		}
 
 		private void DeleteSelectedTopic()

@@ -119,5 +119,45 @@ namespace ConcordanceTool.Tests
 			Assert.That(usfm, Does.StartWith("\\usfm 3").And.Contains("\\conc").And.Contains("amor"));
 			Assert.That(usfm, Does.Contain("\\bd Amor\\bd* ka"));
 		}
+
+		[Test]
+		public void LayoutOptions_GoIntoTheConcordanceFormat()
+		{
+			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
+			string path = Path.Combine(projectsFolder, "PRJ.cnc");
+			Concordance.Save(conc, path);
+
+			using (var form = new MainForm(path))
+			using (var layout = new ConcFormatControl())
+			{
+				layout.LoadData(form.Concordance, new TextSource(ScrTextCollection.Get("PRJ")));
+				layout.Controls.Find("uiChapterVerseDivider", true)[0].Text = ".";
+				((System.Windows.Forms.CheckBox)layout.Controls.Find("uiChapterBold", true)[0]).Checked = true;
+				form.ApplyLayout(layout);
+
+				Assert.That(form.Concordance.Format.ChapterVerseDivider, Is.EqualTo("."));
+				Assert.That(form.Concordance.Format.ChapterBold, Is.True);
+				Assert.That(form.Concordance.Format.BookChapterWidth, Is.GreaterThan(0));
+			}
+		}
+
+		[Test]
+		public void VerifyText_FindsAQuotationMovedByOneCharacter()
+		{
+			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
+			ConcEntry entry = AddTopic(conc, "amor", "040001003:1").Entries.Single();
+			entry.SelText = "Amor";
+			entry.VerseHash = "changed";
+			string path = Path.Combine(projectsFolder, "PRJ.cnc");
+			Concordance.Save(conc, path);
+
+			using (var form = new MainForm(path))
+			{
+				Assert.That(form.VerifyText(), Is.True);
+				ConcEntry verified = form.Concordance.Topics.Single().Entries.Single();
+				Assert.That(verified.SelStart, Is.EqualTo(0));
+				Assert.That(verified.VerseHash, Is.Not.EqualTo("changed"));
+			}
+		}
 }
 }
