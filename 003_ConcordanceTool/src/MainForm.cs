@@ -60,6 +60,7 @@ namespace ConcordanceTool
 			edit.DropDownItems.Add(uiRedo);
 			edit.DropDownItems.Add(Localizer.Str("MainForm_Delete", "&Delete heading"), null, (s, e) => DeleteSelectedTopic());
 			edit.DropDownItems.Add(Localizer.Str("MainForm_Verify", "&Verify against the text"), null, (s, e) => Run(() => VerifyText()));
+			edit.DropDownItems.Add(Localizer.Str("MainForm_Checks", "Run &checks..."), null, (s, e) => ChecksCommand());
 			edit.DropDownItems.Add(Localizer.Str("MainForm_Layout", "&Layout options..."), null, (s, e) => LayoutCommand());
 			menu.Items.Add(file);
 			menu.Items.Add(edit);
@@ -305,6 +306,14 @@ namespace ConcordanceTool
 			string path = AskFile(new OpenFileDialog(), Localizer.Str("MainForm_ChooseMerge", "Choose the concordance to merge in"));
 			if (path != null)
 				Run(() => MergeFile(path));
+		}
+
+		private void ChecksCommand()
+		{
+			if (conc?.Project == null)
+				return;
+			using (var dlg = new RunChecksForm(conc, TextSource, this))
+				dlg.ShowDialog(this);
 		}
 
 		private void LayoutCommand()

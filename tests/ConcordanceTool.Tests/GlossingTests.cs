@@ -159,5 +159,25 @@ namespace ConcordanceTool.Tests
 				Assert.That(verified.VerseHash, Is.Not.EqualTo("changed"));
 			}
 		}
+
+		[Test]
+		public void Checks_DuplicateHeadingsAreNumberedByTheChosenCorrection()
+		{
+			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
+			AddTopic(conc, "amor", "040001001:3");
+			AddTopic(conc, "amor", "040001003:0");
+			string path = Path.Combine(projectsFolder, "PRJ.cnc");
+			Concordance.Save(conc, path);
+
+			using (var form = new MainForm(path))
+			{
+				Warning warning = new WarningFinder(form.Concordance, new TextSource(ScrTextCollection.Get("PRJ"))).FindDuplicateTitles().Single();
+				form.PerformAction(new CompoundAction(warning.OptionActions[0]), "Correct 1 warnings");
+
+				Assert.That(form.Concordance.Topics.Select(t => t.Title), Is.EquivalentTo(new[] { "amor (1)", "amor (2)" }));
+				form.ActionManager.Undo();
+				Assert.That(form.Concordance.Topics.Select(t => t.Title), Is.EqualTo(new[] { "amor", "amor" }));
+			}
+		}
 }
 }
