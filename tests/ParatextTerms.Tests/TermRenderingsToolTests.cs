@@ -4,6 +4,7 @@ using System.Linq;
 using NUnit.Framework;
 using Paratext.Data;
 using Paratext.Data.Terms;
+using Paratext.Data.Linguistics;
 using Paratext.Terms;
 using Paratext.Terms.Internal;
 using Paratext.Terms.Internal.RenderingDifferences;
@@ -80,6 +81,20 @@ namespace ParatextTerms.Tests
 			Assert.That(logic.GetItemAt(0).Change, Is.SameAs(reverted.Changes.Last()));
 		}
 	
+		[Test]
+		public void StemMatchingFindsRenderingOnlyWhereItStands()
+		{
+			scrText.Settings.MatchBasedOnStems = true;
+			TermRendering king = TermRenderings.GetTermRenderings(scrText).GetRendering("βασιλεύς");
+			king.RenderingsEntries = new[] { "rey" };
+
+			RenderingCounts counts = new TermRenderingMatcher(king).RecheckItem(scrText, ParatextLexicalAnalyser.GetBTAnalyserForProject(scrText),
+				new[] { new SIL.Scripture.VerseRef("MAT 1:6"), new SIL.Scripture.VerseRef("MAT 2:1") });
+
+			Assert.That(counts.Found, Is.EqualTo(1));
+			Assert.That(counts.Missing, Is.EqualTo(1));
+		}
+
 		[Test]
 		public void ProjectListCanBeChosenForTheTermsWindow()
 		{

@@ -478,7 +478,8 @@ public sealed class MorphologicalMatcher
 	private static List<RootInfo> GetRoots(string text, LexicalAnalyser analyser, bool allowWildcards)
 	{
 		var morphology = new List<RootInfo>();
-		// Guessed analyses are dropped, so a word with no confident analysis gives no root.
+		// Guessed analyses are dropped. The analyser gives each word whole as a homograph group
+		// lexeme, which stands as the root of a word with no confident analysis.
 		List<LexemeCluster> lexemeClusters = analyser.AnalyseText(text, false).Where(lc => !lc.IsGuess).ToList();
 		if (lexemeClusters.Count == 0)
 			return morphology;
@@ -495,7 +496,7 @@ public sealed class MorphologicalMatcher
 				bool isDiffWord = !rootCluster.TextRange.Equals(lexemeCluster.TextRange);
 				if (isDiffWord)
 				{
-					morphology.Add(new RootInfo(rootCluster.Morphology.Where(lex => lex.Type == LexemeType.Root || lex.Type == LexemeType.Stem), rootCluster.TextRange));
+					morphology.Add(new RootInfo(rootCluster.Morphology.Where(lex => lex.Type == LexemeType.Root || lex.Type == LexemeType.Stem || lex.Type == LexemeType.HomographGroup), rootCluster.TextRange));
 				}
 				// For several analyses of one word, the one with the most lexemes is kept.
 				if (isDiffWord || lexemeCluster.Morphology.Count() > rootCluster.Morphology.Count())
@@ -505,7 +506,7 @@ public sealed class MorphologicalMatcher
 			}
 		}
 
-		morphology.Add(new RootInfo(rootCluster!.Morphology.Where(lex => lex.Type == LexemeType.Root || lex.Type == LexemeType.Stem), rootCluster.TextRange));
+		morphology.Add(new RootInfo(rootCluster!.Morphology.Where(lex => lex.Type == LexemeType.Root || lex.Type == LexemeType.Stem || lex.Type == LexemeType.HomographGroup), rootCluster.TextRange));
 		if (allowWildcards)
 		{
 			string[] words = text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
