@@ -26,7 +26,17 @@ namespace Paratext.Base
 		/// <summary>use error icon</summary>
 		Error,
 		/// <summary>Don't display any icon</summary>
-		None
+		None,
+		/// <summary>use information icon</summary>
+		INFO,
+		/// <summary>use question icon</summary>
+		QuestionIcon,
+		/// <summary>a hint: the information icon</summary>
+		LightBulb = INFO,
+		Helpful = INFO,
+		Exclamation = Warning,
+		WARNING = Warning,
+		StatusWarning = Warning
 	}
 
 	/// <summary>
@@ -47,7 +57,16 @@ namespace Paratext.Base
 		Warning,
 
 		/// <summary>Use the Information2 pane with a yellow icon </summary>
-		Error
+		Error,
+
+		/// <summary> A message embedded in the main window's ribbon (plain look) </summary>
+		EmbeddedFMG,
+
+		info = Information,
+		Helpful = Information,
+		Question = Information,
+		MessageWarning = Warning,
+		ScreenWarning = Warning
 	}
 
 	/// <summary>

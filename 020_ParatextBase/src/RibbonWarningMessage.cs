@@ -158,7 +158,9 @@ namespace Paratext.Base
 			BackColor = ThemeEx.GetColor(Theme.Current, backColorName);
 			iconBox.Visible = icon != RibbonIconType.None;
 			iconBox.Image = icon == RibbonIconType.Error ? SystemIcons.Error.ToBitmap()
-				: icon == RibbonIconType.Warning ? SystemIcons.Warning.ToBitmap() : null;
+				: icon == RibbonIconType.Warning ? SystemIcons.Warning.ToBitmap()
+				: icon == RibbonIconType.INFO ? SystemIcons.Information.ToBitmap()
+				: icon == RibbonIconType.QuestionIcon ? SystemIcons.Question.ToBitmap() : null;
 		}
 
 		protected override void Dispose(bool disposing)

@@ -8,7 +8,7 @@ using SIL.Scripture;
 namespace Paratext.Data.StudyBible
 {
 	/// <summary>Helpers for study Bible additions: their markers, matching quoted text, reporting what can't be placed.</summary>
-	public static class StudyBibleUtils
+	public static partial class StudyBibleUtils
 	{
 		/// <summary>The extended notes of study Bibles: extended footnote (\ef) and extended cross reference (\ex).</summary>
 		public static bool IsExtendedFootnoteMarker(string marker)

@@ -42,7 +42,7 @@ namespace Paratext.Data.StudyBible
 	/// The place in the base text an addition belongs to: a verse, and within it the word or selection (with the text
 	/// around it), the paragraph marker or the note; DuplicatesIndex tells which of DuplicatesTotal equal places it is.
 	/// </summary>
-	public class Attachment
+	public partial class Attachment
 	{
 		public AttachmentType Type { get; set; }
 		public string VerseRefStr { get; set; }
@@ -182,7 +182,7 @@ namespace Paratext.Data.StudyBible
 		}
 
 		/// <summary>Sets the USFM of the addition; with normalize, line ends become spaces and runs of spaces one.</summary>
-		public void SetUsfmContent(string usfm, ScrText scrText, int bookNum, bool normalize)
+		public void SetUsfmContent(string usfm, ScrText scrText, int bookNum, bool normalize = true)
 		{
 			usfm = usfm ?? "";
 			if (normalize)
