@@ -254,7 +254,7 @@ namespace Paratext.FormattedEditor
 		public readonly bool ForKeyPressed;
 		public bool EventBlocked;
 
-		internal ReadonlyEnforcedEventArgs(bool forKeyPress)
+		public ReadonlyEnforcedEventArgs(bool forKeyPress)
 		{
 			ForKeyPressed = forKeyPress;
 		}

@@ -73,5 +73,53 @@ namespace Paratext.Data.StudyBible
 			else
 				additions.Add(newAddition);
 		}
+
+		/// <summary>
+		/// The note (\f, \fe, \ef, \x or \ex up to its end marker) that starts at footnoteOffset in the USFM of an
+		/// addition; null when no note starts there or it has no end.
+		/// </summary>
+		public static string ExtractFootnoteText(string usfm, int footnoteOffset)
+		{
+			int length = EmbeddedFootnoteLength(usfm, footnoteOffset);
+			return length < 0 ? null : usfm.Substring(footnoteOffset, length);
+		}
+
+		/// <summary>The USFM without the note that starts at footnoteOffset; false (and usfm unchanged) when none does.</summary>
+		public static bool RemoveEmbeddedFootnote(string usfm, int footnoteOffset, out string newUsfm)
+		{
+			newUsfm = usfm;
+			int length = EmbeddedFootnoteLength(usfm, footnoteOffset);
+			if (length < 0)
+				return false;
+			newUsfm = usfm.Remove(footnoteOffset, length);
+			return true;
+		}
+
+		private static int EmbeddedFootnoteLength(string usfm, int footnoteOffset)
+		{
+			if (usfm == null || footnoteOffset < 0 || footnoteOffset >= usfm.Length)
+				return -1;
+			Match start = new Regex(@"\\(f|fe|ef|x|ex)\s").Match(usfm, footnoteOffset);
+			if (!start.Success || start.Index != footnoteOffset)
+				return -1;
+			string endMarker = "\\" + start.Groups[1].Value + "*";
+			int end = usfm.IndexOf(endMarker, footnoteOffset, StringComparison.Ordinal);
+			return end < 0 ? -1 : end + endMarker.Length - footnoteOffset;
+		}
+	}
+
+	public partial class UsfmModify
+	{
+		public bool IsSidebar()
+		{
+			return Type == ModificationType.AddSidebar;
+		}
+
+		/// <summary>The USFM of the addition as stored, set as it is (not normalized).</summary>
+		public string UsfmContentInternal
+		{
+			get { return UsfmContent; }
+			set { UsfmContent = value ?? ""; }
+		}
 	}
 }

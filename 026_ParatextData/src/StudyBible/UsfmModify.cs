@@ -160,7 +160,7 @@ namespace Paratext.Data.StudyBible
 	}
 
 	/// <summary>One study Bible addition: a change (ModificationType) of the base text at an attachment.</summary>
-	public class UsfmModify
+	public partial class UsfmModify
 	{
 		public UsfmModify()
 		{
