@@ -551,7 +551,7 @@ namespace Paratext.Base.StudyBible
 		/// if set to <c>true</c> then get usfmModify element from given quote text.
 		/// </param>
 		/// <returns></returns>
-		public static IHTMLElement GetStudyBibleAdditionElement(IHTMLElement element, bool useQuotedText = true)
+		public static IHTMLElement GetStudyBibleAdditionElement(this IHTMLElement element, bool useQuotedText = true)
 		{
 			while (element != null)
 			{
@@ -605,7 +605,7 @@ namespace Paratext.Base.StudyBible
 		/// <returns>
 		///   <c>true</c> if [is add study bible addition] [the specified element]; otherwise, <c>false</c>.
 		/// </returns>
-		public static bool IsEditableElementStudyBibleAddition(IHTMLElement element, out Guid usfmModifyId, out string id)
+		public static bool IsEditableElementStudyBibleAddition(this IHTMLElement element, out Guid usfmModifyId, out string id)
 		{
 			usfmModifyId = Guid.Empty;
 			id = null;

@@ -144,6 +144,12 @@ namespace Paratext.InternalShared.ScriptureEditor
             get { return (Name == rubyViewName); }
 		}
 
+		/// <summary>True for the view of a study Bible additions project (additions shown on the base text).</summary>
+		public bool IsStudyBibleAdditions()
+		{
+			return Name == "Study Bible Additions";
+		}
+
 		/// <summary>
 		/// A localized name loc key for the view name.
 		/// </summary>
