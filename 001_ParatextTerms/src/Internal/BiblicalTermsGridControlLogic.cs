@@ -946,7 +946,7 @@ namespace Paratext.Terms.Internal
 
                 CleanGlossaryFields();
 
-            }, false);
+            });
 
             if (projectNoteManager != null)
                 projectNoteManager.AnnotationsChanged -= UpdateBiblicalTermNotesEvent;
@@ -1197,7 +1197,7 @@ namespace Paratext.Terms.Internal
         {
             // Any status other than none shows a check mark. A single space keeps the cell
             // non-empty.
-            return countsProvider.GetCountsFor(term).Status != BiblicalTermStatus.none ? checkMarkStr : " ";
+            return countsProvider.GetCountsFor(term).Status != BiblicalTermStatus.SomeMissing ? checkMarkStr : " ";
         }
 
         public string GetCategory(Term term)
@@ -1370,9 +1370,9 @@ namespace Paratext.Terms.Internal
                             countsProvider.Clear();
                     }
 
-                    if (reloadState == ReloadState.DoFullReload)
+                    if (reloadState == ReloadState.FullReload)
                         ReloadList(true);
-                    else if (reloadState == ReloadState.DoReorderOnly)
+                    else if (reloadState == ReloadState.InvalidateOnly)
                         ReloadList(false);
                     else if (writeScope.Overlaps(WriteScope.ProjectData(ScrText)))
                     {

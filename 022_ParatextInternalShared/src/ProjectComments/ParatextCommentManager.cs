@@ -571,7 +571,7 @@ namespace Paratext.InternalShared.ProjectComments
         /// <param name="allowChangingTags">True to allow changing the tags, false if only looking for text</param>
         /// <param name="selection"></param>
         /// <param name="isReadOnly">Whether the comment should be readonly</param>
-        public virtual void EditCommentThread(CommentThread thread, bool threadIsNew, bool allowChangingTags,
+        public virtual void EditCommentThread(CommentThread thread, bool threadIsNew, bool allowChangingTags = true,
             ScriptureSelection selection = null, bool isReadOnly = false)
         {
             throw new NotImplementedException("EditCommentThread");

@@ -894,7 +894,7 @@ namespace Paratext.Terms.Internal.UI
                     var status = logic.Renderings.GetRendering(biblicalTerm.Id);
                     switch (logic.GetCountsFor(biblicalTerm).Status)
                     {
-                        case BiblicalTermStatus.RecommendedOverrideCompleteWithGuess:
+                        case BiblicalTermStatus.AllFound:
                             if (status.Guess)
                             {
                                 e.ToolTipText = logic.ForceFilterByReference
@@ -909,7 +909,7 @@ namespace Paratext.Terms.Internal.UI
                             }
 
                             break;
-                        case BiblicalTermStatus.RecommendedOverrideMissing:
+                        case BiblicalTermStatus.AllFoundOrDenied:
                             e.ToolTipText = logic.ForceFilterByReference
                                 ? NetLoc.Localizer.Str("BiblicalTermsGridControl_22", "Rendering missing in this verse but user denied that a rendering was needed")
                                 : NetLoc.Localizer.Str("BiblicalTermsGridControl_23", "Renderings missing in one or more verses but user denied that a rendering was needed in those verses");
@@ -1075,7 +1075,7 @@ namespace Paratext.Terms.Internal.UI
 
                 if (rendering.Guess
                     || (!rendering.HasRenderingsDefined && logic.ProjSettingsBiblicalTerms.GetIfPresent(id) != null &&
-                        logic.GetTermStatus(biblicalTerm) != BiblicalTermStatus.RecommendedOverrideMissing))
+                        logic.GetTermStatus(biblicalTerm) != BiblicalTermStatus.AllFoundOrDenied))
                 {
                     Color foreColor = Theme.Current.GetColor("text_medium");
                     Color backColor = Theme.Current.GetColor("background_orange");
@@ -1092,7 +1092,7 @@ namespace Paratext.Terms.Internal.UI
             }
             else if (columnInfo.ColumnType == ColumnTypes.Status)
             {
-                if (logic.GetTermStatus(biblicalTerm) == BiblicalTermStatus.Missing || rendering.Guess)
+                if (logic.GetTermStatus(biblicalTerm) == BiblicalTermStatus.SomeMissing || rendering.Guess)
                 {
                     Color backColor = Theme.Current.GetColor("background_orange");
                     e.CellStyle.BackColor = backColor;
@@ -1502,13 +1502,13 @@ namespace Paratext.Terms.Internal.UI
                     TermRendering rendering = logic.Renderings.GetRendering(term.Id);
                     switch (logic.GetCountsFor(term).Status)
                     {
-                        case BiblicalTermStatus.RecommendedOverrideCompleteWithGuess:
+                        case BiblicalTermStatus.AllFound:
                             if (rendering.Guess)
                                 return questionMark;
                             else
                                 return checkMark;
 
-                        case BiblicalTermStatus.RecommendedOverrideMissing:
+                        case BiblicalTermStatus.AllFoundOrDenied:
                             return checkMarkX;
 
                         default:
