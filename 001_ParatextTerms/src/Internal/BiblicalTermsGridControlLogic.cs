@@ -1238,7 +1238,7 @@ namespace Paratext.Terms.Internal
 
         protected override IEnumerable<Term> AllItems => AllBiblicalTerms;
 
-        public override void ReloadList(bool itemsInListChanged)
+        public override void ReloadList(bool itemsInListChanged = true)
         {
             // Calls made before Setup finishes, or after the renderings are cleared on Dispose,
             // are ignored. isSetup is volatile because Setup runs part of its work through
