@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using NUnit.Framework;
 using Paratext.Checks;
+using Paratext.Checks.Archiving;
 using Paratext.Checks.Checks;
 using Paratext.Data;
 using SIL.Scripture;
@@ -65,6 +66,16 @@ namespace ParatextChecks.Tests
 		{
 			List<string> results = Run(new UsxSchemaCheck(), "\\v 1 Text.\n\\v 2 Text \\zz odd\\zz*.\n");
 			Assert.That(results, Is.EqualTo(new[] { "MAT 1:2 #Invalid attribute value is found. Value = 'zz'" }));
+		}
+
+		[Test]
+		public void UploadUsxValidatorUsesTheShippedDblSchema()
+		{
+			ScrStylesheet ss = scrText.ScrStylesheet(40);
+			var validator = new UsxValidator();
+			Assert.That(validator.Validate(UsfmToUsx.ConvertToXmlString(scrText, ss, "\\id MAT\n\\c 1\n\\p\n\\v 1 Text.\n", true)), Is.True);
+			Assert.That(validator.Validate(UsfmToUsx.ConvertToXmlString(scrText, ss, "\\id MAT\n\\c 1\n\\p\n\\v 1 Text \\zz odd\\zz*.\n", true)), Is.False);
+			Assert.That(validator.Errors, Is.Not.Empty);
 		}
 	}
 }
