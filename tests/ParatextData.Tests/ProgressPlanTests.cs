@@ -52,5 +52,23 @@ namespace ParatextData.Tests
 			Assert.That(((Task)progress.GetTask("check")).PrerequisiteStageId, Is.EqualTo(drafting.Id));
 			Assert.That(progress.FixTaskAvailability(out isError), Is.False);
 		}
+
+		[Test]
+		public void BookCountsStagesCompleteInOrder()
+		{
+			ProjectProgressInfo progress = Project().Progress;
+			progress.Data.PlannedBooks = new SIL.Scripture.BookSet(40, 41);
+			var draft = new Task(TaskType.ManualByBook, "draft", "Draft", "en");
+			var review = new Task(TaskType.ManualByBook, "review", "Review", "en");
+			progress.AddStage().AddTask(draft);
+			progress.AddStage().AddTask(review);
+			draft.SetCompleteStatus(40, true);
+			review.SetCompleteStatus(41, true);
+
+			Assert.That(progress.NumberOfStagesCompleted(40), Is.EqualTo(1));
+			// A later stage done counts for nothing while an earlier one is not.
+			Assert.That(progress.NumberOfStagesCompleted(41), Is.EqualTo(0));
+			Assert.That(progress.GetBooksCompletedAtStage(1).SelectedBookNumbers, Is.EqualTo(new[] { 40 }));
+		}
 	}
 }

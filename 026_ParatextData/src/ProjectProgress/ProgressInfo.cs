@@ -360,6 +360,29 @@ namespace Paratext.Data.ProjectProgress
 			return Enumerable.Range(1, ChaptersInBook(bookNum)).All(c => IsCompleteAtStage(StageCount - 1, bookNum, c));
 		}
 
+		/// <summary>How many stages, from the first, are complete for every chapter of the book.</summary>
+		public int NumberOfStagesCompleted(int bookNum)
+		{
+			int chapters = ChaptersInBook(bookNum);
+			int count = 0;
+			while (count < StageCount && Enumerable.Range(1, chapters).All(c => Stages[count].IsComplete(bookNum, c)))
+				count++;
+			return count;
+		}
+
+		/// <summary>Index of the first stage not complete for the book (-1 when all are).</summary>
+		public int GetFirstIncompleteStageIndex(int bookNum)
+		{
+			int completed = NumberOfStagesCompleted(bookNum);
+			return completed < StageCount ? completed : -1;
+		}
+
+		/// <summary>Books of the plan with at least the number of stages complete.</summary>
+		public BookSet GetBooksCompletedAtStage(int stagesCompleted)
+		{
+			return new BookSet(PlannedBooks.SelectedBookNumbers.Where(b => NumberOfStagesCompleted(b) >= stagesCompleted));
+		}
+
 		/// <summary>Tasks of the stage not complete for any chapter of the book.</summary>
 		public IEnumerable<Task> GetIncompleteTasks(Stage stage, int bookNum)
 		{
