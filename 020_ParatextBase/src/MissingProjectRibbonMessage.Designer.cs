@@ -33,7 +33,7 @@ namespace Paratext.Base {
             MessageType = messageType;
             Dock = DockStyle.Top;
             ShowDismissButton = messageType == RibbonMessageType.Warning;
-            Icon = messageType == RibbonMessageType.Warning ? RibbonIconType.WARNING : RibbonIconType.INFO;
+            Icon = messageType == RibbonMessageType.Warning ? RibbonIconType.Warning : RibbonIconType.None;
             Visible = true;
             UnderlineLinksWhenHoverOverLabel = true;
             AutoDismissMilliseconds = 0;
@@ -53,7 +53,7 @@ namespace Paratext.Base {
             // If this is a plugin window, use plugin-specific error messaging
             if (failedMemento is PluginWindowMemento && exceptionWhenLoading != null) {
                 errMsg = string.Format(Localizer.Str("MissingProjectRibbonMessage_1", "An error occurred when loading plugin {0}:"), windowName);
-                SetMessage(new LabelTextSpan(errMsg, style: new TextStyle(bold: true)),
+                SetMessage(new LabelTextSpan(errMsg, overriddenStyle: new TextStyle(bold: true)),
                     new LabelNewLineSpan(),
                     new LabelTextSpan(exceptionWhenLoading.Message)
                );
@@ -61,7 +61,7 @@ namespace Paratext.Base {
                 // This should only really happen to prototype saved layouts that were created before
                 // "Missing Resources/Project" feature was implemented.
                 SetMessage(
-                    new LabelTextSpan(string.Format(Localizer.Str("MissingProjectRibbonMessage_2", "There was a problem restoring the {0}."), windowName), style: new TextStyle(bold: true)),
+                    new LabelTextSpan(string.Format(Localizer.Str("MissingProjectRibbonMessage_2", "There was a problem restoring the {0}."), windowName), overriddenStyle: new TextStyle(bold: true)),
                     new LabelNewLineSpan(),
                     new LabelNewLineSpan(),
                     new LabelTextSpan(Localizer.Str("MissingProjectRibbonMessage_3", "Window layout was created by an early test version of Paratext 9.0 and doesn't contain " +
@@ -78,7 +78,7 @@ namespace Paratext.Base {
                     new LabelNewLineSpan(),
                     new LabelTextSpan(Localizer.Str("MissingProjectRibbonMessage_6", "Contact your Paratext supporter if you need help to do this."))
                 };
-                SetMessage(spans, -1);
+                SetMessage(spans);
             } else if (IsSbaMissingBaseProject(failedMemento)) {
                 var spans = new List<ILabelSpan>();
                 var sbaScrText = ScrTextCollection.FindById(failedMemento.ScrTextId, failedMemento.ScrTextName, false, false, true);
@@ -88,19 +88,19 @@ namespace Paratext.Base {
                 spans.Add(new LabelNewLineSpan());
                 string sendReceiveText = Localizer.Str("MissingProjectRibbonMessage_8", "To make projects available, use Send/Receive projects.");
                 spans.Add(new LabelLinkSpan(useSendReceive, new LabelTextSpan(sendReceiveText,
-                        style: new TextStyle(bold: true))));
+                        overriddenStyle: new TextStyle(bold: true))));
                 spans.Add(new LabelNewLineSpan());
                 spans.Add(new LabelTextSpan(
                     Localizer.Str("MissingProjectRibbonMessage_9", "If these projects are not available via Send/Receive, contact your project administrator.")));
-                SetMessage(spans, -1);
+                SetMessage(spans);
             } else if (exceptionWhenLoading != null || (missingProjects.Count == 0 && missingResources.Count == 0)) {
                 errMsg = string.Format(Localizer.Str("MissingProjectRibbonMessage_10", "An error occurred when loading {0}:"), windowName);
                 if (exceptionWhenLoading == null) {
-                    SetMessage(new LabelTextSpan(errMsg, style: new TextStyle(bold: true))
+                    SetMessage(new LabelTextSpan(errMsg, overriddenStyle: new TextStyle(bold: true))
                     );
                 }
                 else {
-                    SetMessage(new LabelTextSpan(errMsg, style: new TextStyle(bold: true)),
+                    SetMessage(new LabelTextSpan(errMsg, overriddenStyle: new TextStyle(bold: true)),
                         new LabelNewLineSpan(),
                         new LabelTextSpan(exceptionWhenLoading.Message)
                     );
@@ -116,7 +116,7 @@ namespace Paratext.Base {
                         messageSpans.Add(new LabelNewLineSpan());
                         string sendReceiveText = Localizer.Str("MissingProjectRibbonMessage_12", "To make projects available, use Send/Receive projects.");
                         messageSpans.Add(new LabelLinkSpan(useSendReceive, new LabelTextSpan(sendReceiveText,
-                                style: new TextStyle(bold: true))));
+                                overriddenStyle: new TextStyle(bold: true))));
                         messageSpans.Add(new LabelNewLineSpan());
                         messageSpans.Add(new LabelTextSpan(
                             Localizer.Str("MissingProjectRibbonMessage_13", "If these projects are not available via Send/Receive, contact your project administrator.")));
@@ -132,7 +132,7 @@ namespace Paratext.Base {
                         messageSpans.Add(new LabelNewLineSpan());
                         string sendReceiveText = Localizer.Str("MissingProjectRibbonMessage_17", "To make projects available, use Send/Receive projects.");
                         messageSpans.Add(new LabelLinkSpan(useSendReceive, new LabelTextSpan(sendReceiveText,
-                                style: new TextStyle(bold: true))));
+                                overriddenStyle: new TextStyle(bold: true))));
                         messageSpans.Add(new LabelNewLineSpan());
                         messageSpans.Add(new LabelTextSpan(
                             Localizer.Str("MissingProjectRibbonMessage_18", "If these projects are not available via Send/Receive, contact your project administrator.")));
@@ -153,7 +153,7 @@ namespace Paratext.Base {
                         messageSpans.Add(new LabelNewLineSpan());
                         string resourceDownloadText = Localizer.Str("MissingProjectRibbonMessage_20", "To make resources available, use Download/Install resources.");
                         messageSpans.Add(new LabelLinkSpan(useInstallResources, new LabelTextSpan(resourceDownloadText,
-                                style: new TextStyle(bold: true))));
+                                overriddenStyle: new TextStyle(bold: true))));
                         messageSpans.Add(new LabelNewLineSpan());
                         messageSpans.Add(new LabelTextSpan(
                             Localizer.Str("MissingProjectRibbonMessage_21", "If these resources are not available, contact your Paratext supporter.")));
@@ -169,14 +169,14 @@ namespace Paratext.Base {
                         messageSpans.Add(new LabelNewLineSpan());
                         string resourceDownloadText = Localizer.Str("MissingProjectRibbonMessage_25", "To make resources available, use Download/Install resources.");
                         messageSpans.Add(new LabelLinkSpan(useInstallResources, new LabelTextSpan(resourceDownloadText,
-                                style: new TextStyle(bold: true))));
+                                overriddenStyle: new TextStyle(bold: true))));
                         messageSpans.Add(new LabelNewLineSpan());
                         messageSpans.Add(new LabelTextSpan(
                             Localizer.Str("MissingProjectRibbonMessage_26", "If these resources are not available, contact your Paratext supporter.")));
                     }
                 }
 
-                SetMessage(messageSpans, -1);
+                SetMessage(messageSpans);
             }
         }
 
