@@ -101,5 +101,24 @@ namespace NamesIndexTool.Tests
 				Assert.That(merged.Entries.Select(e => e.Name), Does.Not.Contain("Abel"));
 			}
 		}
-	}
+	
+		[Test]
+		public void ChooseCategories_TickedCategoriesAreSavedAsIncluded()
+		{
+			NamesIndex ni = MakeIndex();
+			ni.AddEntry(new NIEntry { Id = ni.CreateTopicId(), Name = "Aaron", Category = "person" });
+			ni.AddEntry(new NIEntry { Id = ni.CreateTopicId(), Name = "Egypt", Category = "place" });
+			string path = Path.Combine(folder, "c.nix");
+			NamesIndex.Save(ni, path);
+
+			using (var form = new MainForm(path))
+			{
+				var categories = (System.Windows.Forms.CheckedListBox)form.Controls.Find("uiCategories", true).Single();
+				categories.SetItemChecked(1, true);
+				form.SaveFile(path);
+			}
+
+			Assert.That(NamesIndex.Load(path).IncludedCategories, Is.EqualTo(new[] { "place" }));
+		}
+}
 }
