@@ -17,7 +17,7 @@ namespace Paratext.Interlinear
 		{
 			// Takes the first sense with a gloss in the gloss language, in lexicon order; null if
 			// none has one.
-			return lexemeCluster.Morphology[lexemeNum].Senses.FirstOrDefault(
+			return lexemeCluster.Morphology.ElementAt(lexemeNum).Senses.FirstOrDefault(
 				sense => sense.Glosses.Any(gloss => gloss.Language == glossLanguage));
 		}
 	}

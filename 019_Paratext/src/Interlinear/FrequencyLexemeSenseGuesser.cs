@@ -25,7 +25,7 @@ namespace Paratext.Interlinear
 
 		public LexiconSense GuessSense(LexemeCluster lexemeCluster, int lexemeNum)
 		{
-			var lexeme = lexemeCluster.Morphology[lexemeNum];
+			var lexeme = lexemeCluster.Morphology.ElementAt(lexemeNum);
 			// Senses with no gloss in the gloss language are excluded; unused senses count as 0.
 			// OrderByDescending is stable, so ties keep lexicon order.
 			var bestSense = lexeme.Senses
