@@ -1,6 +1,7 @@
 using ICSharpCode.SharpZipLib.Zip;
 using NetLoc;
 using Paratext.Base;
+using Paratext.Base.Encodings;
 using Paratext.Data;
 using Paratext.Data.Checking;
 using Paratext.Data.ProjectFileAccess;
@@ -102,7 +103,7 @@ namespace Paratext.BackupRestore
 				if (!filesToIgnore.Contains(relFilePathLower))
 				{
 					var info = ProjectFileClassifier.Get(relFilePath, scrText);
-					var addFile = info.IsProjectFile && ((info.FileType != ProjectFileType.Style &&
+					var addFile = info.IsProjectFile && ((info.FileType != ProjectFileType.Book &&
 						(filterWithProjectFileWhitelist == null || filterWithProjectFileWhitelist(info))) ||
 						selectedBooks.IsSelected(info.BookNum));
 

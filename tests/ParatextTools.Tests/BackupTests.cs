@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using System.Linq;
+using ICSharpCode.SharpZipLib.Zip;
+using NUnit.Framework;
+using Paratext.BackupRestore;
+using Paratext.Data;
+using SIL.Scripture;
+
+namespace ParatextTools.Tests
+{
+	[TestFixture]
+	public class BackupTests
+	{
+		[Test]
+		public void BackupHoldsTheSelectedBooksAndTheProjectFiles()
+		{
+			string projects = Path.Combine(Path.GetTempPath(), "ck019-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(projects, "ABC");
+			Directory.CreateDirectory(folder);
+			try
+			{
+				File.WriteAllText(Path.Combine(folder, "Settings.xml"), "<ScriptureText><Name>ABC</Name><Guid>00dd</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart></ScriptureText>");
+				File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\v 1 One\n");
+				File.WriteAllText(Path.Combine(folder, "42MRKABC.SFM"), "\\id MRK\n\\c 1\n\\v 1 One\n");
+				File.WriteAllText(Path.Combine(folder, "custom.sty"), "\\Marker x\n");
+				ScrTextCollection.Initialize(projects, false);
+				string zipPath = Path.Combine(projects, "ABC backup");
+
+				Backup.BackupScrText(ScrTextCollection.Get("ABC"), zipPath, projects, new BookSet(40),
+					Backup.IncludeFiguresFlags.None, "test backup", false);
+
+				using (var zip = new ZipFile(zipPath + ".zip"))
+				{
+					Assert.That(zip.ZipFileComment, Is.EqualTo("test backup"));
+					Assert.That(zip.Cast<ZipEntry>().Select(e => e.Name),
+						Is.EquivalentTo(new[] { "41MATABC.SFM", "Settings.xml", "custom.sty" }));
+				}
+			}
+			finally
+			{
+				Directory.Delete(projects, true);
+			}
+		}
+	}
+}
