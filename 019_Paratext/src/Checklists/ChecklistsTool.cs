@@ -23,6 +23,7 @@ using Paratext.InternalShared;
 using Paratext.InternalShared.ScriptureEditor;
 using Paratext.Properties;
 using PtxUtils;
+using PtxUtils.Extensions;
 using PtxUtils.Progress;
 using PtxUtils.UI;
 using PtxUtils.UI.Winforms;

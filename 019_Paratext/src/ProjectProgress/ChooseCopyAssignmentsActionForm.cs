@@ -4,6 +4,7 @@ using NetLoc;
 using SIL.Scripture;
 using Paratext.Data.ProjectProgress;
 using Paratext.Base.Themes;
+using PtxUtils.Extensions;
 
 namespace Paratext.ProjectProgress
 {

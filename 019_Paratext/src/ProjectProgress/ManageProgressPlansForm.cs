@@ -13,6 +13,7 @@ using Paratext.Data;
 using Paratext.Data.ProjectProgress;
 using Paratext.ProjectMenu;
 using PtxUtils;
+using PtxUtils.Extensions;
 using PtxUtils.Progress;
 using PtxUtils.UI.Winforms;
 
