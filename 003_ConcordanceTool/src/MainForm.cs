@@ -61,6 +61,7 @@ namespace ConcordanceTool
 			edit.DropDownItems.Add(Localizer.Str("MainForm_Delete", "&Delete heading"), null, (s, e) => DeleteSelectedTopic());
 			edit.DropDownItems.Add(Localizer.Str("MainForm_Verify", "&Verify against the text"), null, (s, e) => Run(() => VerifyText()));
 			edit.DropDownItems.Add(Localizer.Str("MainForm_Checks", "Run &checks..."), null, (s, e) => ChecksCommand());
+			edit.DropDownItems.Add(Localizer.Str("MainForm_Quotations", "Choose &quotations..."), null, (s, e) => QuotationsCommand());
 			edit.DropDownItems.Add(Localizer.Str("MainForm_Layout", "&Layout options..."), null, (s, e) => LayoutCommand());
 			menu.Items.Add(file);
 			menu.Items.Add(edit);
@@ -314,6 +315,24 @@ namespace ConcordanceTool
 				return;
 			using (var dlg = new RunChecksForm(conc, TextSource, this))
 				dlg.ShowDialog(this);
+		}
+
+		private void QuotationsCommand()
+		{
+			if (conc?.Project == null)
+				return;
+			using (var dlg = new Form { Text = Localizer.Str("MainForm_QuotationsTitle", "Choose quotations"), Width = 800, Height = 600,
+				StartPosition = FormStartPosition.CenterParent })
+			{
+				var quotations = new CutStrings.CutStringControl { Dock = DockStyle.Fill };
+				dlg.Controls.Add(quotations);
+				quotations.CutChanged += (s, e) => changed = true;
+				// Automatic choice of quotations changes the entries too.
+				changed = true;
+				dlg.Shown += (s, e) => Run(() => quotations.Setup(conc, TextSource));
+				dlg.ShowDialog(this);
+			}
+			UpdateDisplay();
 		}
 
 		private void LayoutCommand()

@@ -179,5 +179,27 @@ namespace ConcordanceTool.Tests
 				Assert.That(form.Concordance.Topics.Select(t => t.Title), Is.EqualTo(new[] { "amor", "amor" }));
 			}
 		}
+
+		[Test]
+		public void ChooseQuotations_ListsTheEntriesWithTheirQuotations()
+		{
+			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
+			ConcEntry entry = AddTopic(conc, "amor", "040001003:0").Entries.Single();
+			entry.CutStart = 0;
+			entry.CutLen = 8;
+
+			using (var dlg = new System.Windows.Forms.Form { Width = 800, Height = 600 })
+			{
+				var quotations = new CutStrings.CutStringControl { Dock = System.Windows.Forms.DockStyle.Fill };
+				dlg.Controls.Add(quotations);
+				dlg.Show();
+				quotations.Setup(conc, new TextSource(ScrTextCollection.Get("PRJ")));
+				System.Windows.Forms.Application.DoEvents();
+
+				Assert.That(quotations.UncutEntriesCount, Is.EqualTo(0));
+				var list = (ConcEntryListBox)quotations.Controls.Find("uiEntryList", true).Single();
+				Assert.That(list.Entries, Is.EqualTo(new[] { entry }));
+			}
+		}
 }
 }

@@ -7,7 +7,6 @@ using CBUtilities;
 using ConcordanceTool.Data;
 using ConcordanceTool.Properties;
 using NetLoc;
-using Paratext.Base.Utilities;
 using PtxUtils;
 using PtxUtils.Progress;
 using System.ComponentModel;
