@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Paratext.Checks;
+using Paratext.Data.Checking;
 using Paratext.Checks.Checks;
 using Paratext.Data;
 using Paratext.Data.Filters;

@@ -49,17 +49,17 @@ namespace Paratext.Checking.Filters
 				switch (filterType)
 				{
 					case InventoryItemFactoryFilterType.Approved:
-						if (status == TextInventory.ItemStatus.Approved)
+						if (status == TextInventory.ItemStatus.good)
 							return true;
 
 						break;
 					case InventoryItemFactoryFilterType.Unapproved:
-						if (status == TextInventory.ItemStatus.NotApproved)
+						if (status == TextInventory.ItemStatus.bad)
 							return true;
 
 						break;
 					case InventoryItemFactoryFilterType.Unknown:
-						if (status == TextInventory.ItemStatus.Unknown)
+						if (status == TextInventory.ItemStatus.unknown)
 							return true;
 
 						break;

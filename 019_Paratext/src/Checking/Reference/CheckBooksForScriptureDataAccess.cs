@@ -57,11 +57,11 @@ namespace Paratext.Checking.Reference
 					if (ScriptureReferenceSettingsForm.BookContainsTocMarker(
 						scrText, usfmTokens, BookNum, Source))
 					{
-						changeType = TocChangeType.Change;
+						changeType = TocChangeType.Update;
 					}
 					else
 					{
-						changeType = TocChangeType.New;
+						changeType = TocChangeType.Insertion;
 					}
 				}
 
