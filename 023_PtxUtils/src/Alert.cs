@@ -68,9 +68,9 @@ namespace PtxUtils
 		public static AlertImpl Implementation { get; set; } = new AlertImpl();
 
 		public static AlertResult Show(string text, string caption = "", AlertButtons buttons = AlertButtons.OK,
-			AlertLevel icon = AlertLevel.Info, AlertDefaultButton defaultButton = AlertDefaultButton.Button1, bool showInTaskbar = false)
+			AlertLevel icon = AlertLevel.Info, AlertDefaultButton defaultButton = AlertDefaultButton.Button1, bool showInTaskbar = false, AlertLevel? initialNotificationLevel = null)
 		{
-			return Show(null, text, caption, buttons, icon, defaultButton, showInTaskbar);
+			return Show(null, text, caption, buttons, initialNotificationLevel ?? icon, defaultButton, showInTaskbar);
 		}
 
 		/// <summary>An OK message of the given level.</summary>

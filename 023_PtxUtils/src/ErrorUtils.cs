@@ -32,13 +32,13 @@ namespace PtxUtils
 		/// <summary>
 		/// Runs the action, logging and ignoring any error it throws.
 		/// </summary>
-		public static void IgnoreErrors(string why, Action action)
+		public static void IgnoreErrors(string why, Action action, bool rethrowCriticalExceptions = false)
 		{
 			try
 			{
 				action();
 			}
-			catch (Exception exc)
+			catch (Exception exc) when (!rethrowCriticalExceptions || !(exc is OutOfMemoryException || exc is AccessViolationException))
 			{
 				Trace.TraceWarning("##" + String.Format("# Ignored error ({0}):\n{1}\n", why, exc));
 			}

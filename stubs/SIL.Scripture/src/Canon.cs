@@ -66,6 +66,8 @@ namespace SIL.Scripture
 		/// <summary>
 		/// Gets the 3-letter id of the book with the given number, or errorValue if there is no such book.
 		/// </summary>
+		public static string BookNumberToId(int number) => BookNumberToId(number, "***");
+
 		public static string BookNumberToId(int number, string errorValue = "***")
 		{
 			return number >= 1 && number <= bookIds.Length ? bookIds[number - 1] : errorValue;
