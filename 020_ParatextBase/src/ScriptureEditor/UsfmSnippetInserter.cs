@@ -490,7 +490,7 @@ namespace Paratext.Base.ScriptureEditor
 
                 if (tag != null)
                 {
-                    if (!isInFootnote && tag.RawTextType == ScrTextType.Note)
+                    if (!isInFootnote && tag.RawTextType == ScrTextType.NoteText)
                     {
                         isInFootnote = true;
                         // Stores the end marker so the note is skipped until its own end marker,
@@ -508,7 +508,7 @@ namespace Paratext.Base.ScriptureEditor
                         continue;
                     }
 
-                    if (tag.TextProperties == TextProperties.scVerse && isFootnote)
+                    if (tag.TextProperties == ScrTextProperties.verse && isFootnote)
                     {
                         retVal += @"\+fv " + t.Data + @"\+fv*";
                     }
