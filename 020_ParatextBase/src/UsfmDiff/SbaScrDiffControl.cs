@@ -1004,12 +1004,12 @@ namespace Paratext.Base.UsfmDiff
             return firstDiff?.DifferenceId;
         }
 
-        private bool IsHide(Enum<ModificationType> type)
+        private bool IsHide(ModificationType type)
         {
             return type == ModificationType.HideParagraph || type == ModificationType.HideNote;
         }
 
-        private bool IsReplace(Enum<ModificationType> type)
+        private bool IsReplace(ModificationType type)
         {
             return type == ModificationType.ReplaceParagraph || type == ModificationType.ReplaceNote;
         }
