@@ -18,7 +18,7 @@ namespace Paratext.Python
 
         public ScrLanguagePy(string languageName)
         {
-            language = ScrTextCollection.GetLanguage(languageName, false, true, null, null);
+            language = ScrTextCollection.GetLanguage(languageName, false, true, null);
         }
 
         public string FootnoteCallers { get { return language.FootnoteCallers; } }
