@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using Paratext.Data;
+using Paratext.Data.Find;
+
 namespace Paratext.SubsystemInterfaces
 {
 	/// <summary>A window that shows and edits the text of a project</summary>
@@ -10,6 +14,9 @@ namespace Paratext.SubsystemInterfaces
 	{
 		/// <summary>Brings the list window into view</summary>
 		void Show();
+
+		/// <summary>Loads a list of verses (find or check results) into the window</summary>
+		void LoadFindResults(VerseListHandler listHandler, List<VerseListItem> inputList, ListWindowLoadType loadType, ScrText scrText, IParatextWindow paratextWindow, bool useQuickMode = false);
 	}
 
 	/// <summary>The window that compares versions of a project's text</summary>
