@@ -42,7 +42,6 @@ using NetLoc;
 using Paratext.LexicalContracts;
 using Localizer = NetLoc.Localizer;
 using System.Drawing;
-using Segment = Paratext.Base.Segment;
 using WeifenLuo.WinFormsUI.Docking;
 using System.Security.AccessControl;
 using System.Security.Principal;

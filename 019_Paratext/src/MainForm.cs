@@ -43,7 +43,6 @@ using Paratext.Data.Repository;
 using Paratext.Data.Languages;
 using Paratext.Data.Checking;
 using WeifenLuo.WinFormsUI.Docking;
-using InvalidReferenceBanner = Paratext.Base.InvalidReferenceBanner;
 #if DEBUG
 using System.Resources;
 #endif
