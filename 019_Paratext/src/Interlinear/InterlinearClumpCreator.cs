@@ -64,9 +64,9 @@ namespace Paratext.Interlinear
 					InterlinearLexeme parseLexeme = word.Word.Lexemes[0];
 					// For related languages an unglossed word may take the parse's lexeme glosses
 					// joined with no separator, but only if every parse lexeme has a gloss.
-					if (relatedLanguages && parseLexeme.GlossState == InterlinearLexeme.GlossStateType.None)
+					if (relatedLanguages && parseLexeme.GlossText == "")
 					{
-						if (word.Parse.Lexemes.All(l => l.GlossState != InterlinearLexeme.GlossStateType.None))
+						if (word.Parse.Lexemes.All(l => l.GlossText != ""))
 						{
 							parseLexeme.GlossText = String.Join("", word.Parse.Lexemes.Select(l => l.GlossText));
 							int i = 0;

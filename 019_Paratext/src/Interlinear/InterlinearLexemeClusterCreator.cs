@@ -92,9 +92,9 @@ namespace Paratext.Interlinear
                         // that has a gloss in glossLanguage or this throws.
                         ilex.GlossText = guessedSense.Glosses.First(gloss => gloss.Language == glossLanguage).Text;
                         ilex.SenseId = guessedSense.Id;
-                        // Guess2 marks a guess made among several candidate senses; Guess marks a
-                        // single candidate.
-                        ilex.GlossState = sensesWithGloss.Length > 1 ? GlossStates.Guess2 : GlossStates.Guess;
+                        // DefaultMultiple marks a sense chosen among several senses of the lexicon;
+                        // DefaultSingle the lexicon's only sense.
+                        ilex.GlossState = sensesWithGloss.Length > 1 ? GlossStates.DefaultMultiple : GlossStates.DefaultSingle;
                         ilex.Score = 1;
                     }
                 }

@@ -16,7 +16,7 @@ using PtxUtils.Progress;
 
 namespace Paratext.Data.Linguistics
 {
-	public class ParatextLexicalAnalyser : LexicalAnalyser, WordAnalyses
+	public partial class ParatextLexicalAnalyser : LexicalAnalyser, WordAnalyses
 	{
 		private readonly ScrText scrText;
 		private readonly VerseParser wordParser;

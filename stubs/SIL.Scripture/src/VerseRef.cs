@@ -468,7 +468,7 @@ namespace SIL.Scripture
 			return true;
 		}
 
-		internal bool ChangeVersificationWithRanges(ScrVers newVersification)
+		public bool ChangeVersificationWithRanges(ScrVers newVersification)
 		{
 			if (!HasMultiple)
 				return ChangeVersification(newVersification);
