@@ -114,6 +114,19 @@ namespace LogosResources.My
 				Save();
 			}
 		}
+
+		/// <summary>Saves the settings; a settings file that can't be written is logged, not thrown</summary>
+		public void SafeSave()
+		{
+			try
+			{
+				Save();
+			}
+			catch (ConfigurationException e)
+			{
+				Trace.TraceError("Saving the settings failed: " + e.Message);
+			}
+		}
 	}
 
 	internal static class MySettingsProperty
