@@ -1450,7 +1450,7 @@ namespace Paratext.Base.MegaMenu
 		{
 			double zoomToMatch = zoomProvider.Zoom - zoomFudge;
 			double newZoom =
-				zoomSteps.Reverse().FirstOrDefault(zs => zoomToMatch > zs);
+				Enumerable.Reverse(zoomSteps).FirstOrDefault(zs => zoomToMatch > zs);
 			if (newZoom > 0)
 			{
 				zoomProvider.Zoom = newZoom;
