@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using NetLoc;
 using quavitra;
 using Adaptor;
-using Paratext.Base.DerivedTranslation;
 using Paratext.Base.StudyBible;
 using Paratext.Data.StudyBible;
 using Paratext.FormattedEditor;
