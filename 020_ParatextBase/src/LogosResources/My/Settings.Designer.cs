@@ -107,6 +107,8 @@ namespace LogosResources.My
 
 		private void MySettings_SettingsLoaded(object sender, SettingsLoadedEventArgs e)
 		{
+			// Mono raises SettingsLoaded again when a value is read here, before loading completes; once is enough.
+			SettingsLoaded -= MySettings_SettingsLoaded;
 			if (UpgradeNeeded)
 			{
 				ErrorUtils.IgnoreErrors("Upgrade of settings not critical", new Action(Default.Upgrade));
