@@ -40,10 +40,12 @@ namespace ParatextData.Notes.Tests
 		{
 			additionsText.StudyBibleOperations.AddAddition(
 				Addition(ModificationType.AddUsfm, AttachmentType.Word, "One", @"\ef - \fr 1:1 \ft A note.\ef*"));
-			additionsText.StudyBibleOperations.AddAddition(
-				Addition(ModificationType.AddSidebar, AttachmentType.VerseEnd, null, @"\esb \p Aside. \esbe"));
+			UsfmModify sidebar = Addition(ModificationType.AddSidebar, AttachmentType.VerseEnd, null, @"\esb \p Aside. \esbe");
+			sidebar.Attachment.AdjacentIndex = 1;
+			additionsText.StudyBibleOperations.AddAddition(sidebar);
 			additionsText.StudyBibleOperations.Save(-1, true);
 			additionsText.StudyBibleOperations.Reload();
+			Assert.That(additionsText.StudyBibleOperations.GetAdditionsForBook(40).Max(a => a.Attachment.AdjacentIndex), Is.EqualTo(1));
 
 			var modifier = new UsfmModifier(additionsText, additionsText.StudyBibleOperations.GetAdditionsForBook(40))
 				{ AddUsfm = true, AddSidebar = true };

@@ -130,6 +130,7 @@ namespace Paratext.Data.StudyBible
 				new XAttribute("DuplicatesTotal", DuplicatesTotals ?? "1"),
 				new XAttribute("InsertPosition", InsertPosition),
 				new XAttribute("StartPosition", StartPosition),
+				new XAttribute("AdjacentIndex", AdjacentIndex), new XAttribute("AdjacentCount", AdjacentCount),
 				VerseUsfmAtCreation == null ? null : new XElement("VerseUsfm", VerseUsfmAtCreation));
 		}
 
@@ -149,6 +150,8 @@ namespace Paratext.Data.StudyBible
 				DuplicatesTotals = (string)element.Attribute("DuplicatesTotal") ?? "1",
 				InsertPosition = (int?)element.Attribute("InsertPosition") ?? 0,
 				StartPosition = (int?)element.Attribute("StartPosition") ?? 0,
+				AdjacentIndex = (int?)element.Attribute("AdjacentIndex") ?? 0,
+				AdjacentCount = (int?)element.Attribute("AdjacentCount") ?? 0,
 				VerseUsfmAtCreation = (string)element.Element("VerseUsfm")
 			};
 		}
