@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using SIL.WritingSystems;
 
 namespace Paratext.Data.Languages
 {
@@ -11,6 +14,24 @@ namespace Paratext.Data.Languages
 		private LanguageId(string id)
 		{
 			Id = id;
+		}
+
+		/// <summary>
+		/// The id of a code and the script, region and variant chosen by their registered names (or codes); with
+		/// allowTypedCodes a part that is no registered subtag is taken as a code the user typed, else it is left out.
+		/// </summary>
+		public LanguageId(string code, string script, string region, string variant, bool allowTypedCodes)
+			: this(string.Join("-", new[] { code, SubtagCode(StandardSubtags.RegisteredScripts, script, allowTypedCodes),
+				SubtagCode(StandardSubtags.RegisteredRegions, region, allowTypedCodes),
+				SubtagCode(StandardSubtags.RegisteredVariants, variant, allowTypedCodes) }.Where(p => !string.IsNullOrEmpty(p))))
+		{
+		}
+
+		private static string SubtagCode(IEnumerable<Subtag> subtags, string text, bool allowTypedCodes)
+		{
+			// A name may be shown shortened to its part before the comma ("Taiwan" for "Taiwan, Province of China").
+			Subtag subtag = subtags.FirstOrDefault(s => text == s.Name || text == s.Code || s.Name.StartsWith(text + ","));
+			return subtag?.Code ?? (allowTypedCodes ? text : "");
 		}
 
 		/// <summary>The full tag.</summary>
@@ -46,6 +67,22 @@ namespace Paratext.Data.Languages
 				}
 				return "";
 			}
+		}
+
+		/// <summary>The region part of the tag (two letters or three digits after the code and script), or empty.</summary>
+		public string Region
+		{
+			get
+			{
+				return Parts.Skip(1).Take(2).FirstOrDefault(p => p.Length == 2 && char.IsLetter(p[0]) ||
+					p.Length == 3 && char.IsDigit(p[0])) ?? "";
+			}
+		}
+
+		/// <summary>The variant parts of the tag (those after the code, script and region), or empty.</summary>
+		public string Variant
+		{
+			get { return string.Join("-", Parts.Skip(1 + (Script == "" ? 0 : 1) + (Region == "" ? 0 : 1))); }
 		}
 
 		/// <summary>The tag as shown to the user.</summary>
