@@ -186,12 +186,12 @@ namespace Paratext.Base.MegaMenu
 			{
 				if (menuUpdater != null)
 				{
-					menuUpdater.SetAllMenus(enable: true);
+					menuUpdater.SetAllMenus(enabled: true);
 					menuUpdater.UpdateMenuStatus();
 				}
 				activePopup = showingPopup = MegaMenu.Show(this, menusToShow, zoomable, new Point(0, Height + 1),
 					!SafeModeManager.Default.SafeMode, acceleratorKey,
-					IsMainMenuIcon ? MegaMenuType.MainMenu : MegaMenuType.WindowMenu);
+					IsMainMenuIcon ? MegaMenuType.Main : MegaMenuType.Normal);
 
 				// MegaMenu.Show may return no popup; then nothing is hooked up and the auto-hide
 				// window is left alone.

@@ -9,9 +9,11 @@ namespace Paratext.Base.Themes.DockingTheme
 		public ParatextAutoHideWindow(DockPanel dockPanel)
 			: base(dockPanel)
 		{
-			// Slide animation time in milliseconds.
-			AnimateTime = 140;
+			// DockPanelSuite 3.1.1 slides at its own fixed speed (no settable animation time).
 		}
+
+		/// <summary>False while a popup outside the window is open (DockPanelSuite 3.1.1 has no hook that reads it).</summary>
+		public bool HideWhenMouseLeaves { get; set; } = true;
 
 		/// <summary>
 		/// Removes the splitter strip from the side facing the document area, so the pane does not

@@ -56,15 +56,10 @@ namespace Paratext.Base.Themes.DockingTheme
 
 		public static bool ShouldHideScrollingGroupBadge()
 		{
-			var mainWindow = ParatextBase.MainWindow;
-			if (mainWindow == null)
-			{
-				return false;
-			}
 
 			// Null when BaseWindows is null; a null count compares as false, so the badge stays
 			// visible.
-			int? groupCollection = mainWindow.BaseWindows?.ParatextWindows.Select(pw => pw.ScrollingGroup).Distinct().Count();
+			int? groupCollection = ParatextBase.MainWindow.BaseWindows?.ParatextWindows.Select(pw => pw.ScrollingGroup).Distinct().Count();
 
 			// With one or no distinct scroll groups among the open windows, the badge carries no
 			// information and is hidden.
