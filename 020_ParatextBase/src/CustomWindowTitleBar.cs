@@ -261,7 +261,7 @@ namespace Paratext.Base
 				lblTitle.Margin = new Padding(marginLeft, 0, marginRight, 0);
 				ProgressUtils.InvokeOnUIThread(delegate
 				{
-					bool showNotification = DockingTheme.SendReceiveBadgeHelper.ShouldDisplayUpdateNotification();
+					bool showNotification = Themes.DockingTheme.SendReceiveBadgeHelper.ShouldDisplayUpdateNotification(null, megaMenuButton.IsMainMenuIcon);
 					// Toggled only when different, to avoid redundant repaints.
 					if (megaMenuButton.ShowUpdateNotification != showNotification)
 						megaMenuButton.ShowUpdateNotification = !megaMenuButton.ShowUpdateNotification;
