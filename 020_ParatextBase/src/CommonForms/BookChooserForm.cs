@@ -440,7 +440,7 @@ namespace Paratext.Base.CommonForms
 			this.rbnSBABaseBooksWarning.AutoDismissMilliseconds = 0U;
 			this.rbnSBABaseBooksWarning.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
 			this.tableLayoutPanel2.SetColumnSpan(this.rbnSBABaseBooksWarning, 3);
-			this.rbnSBABaseBooksWarning.CountdownDuration = 0U;
+			this.rbnSBABaseBooksWarning.AutoDismissMilliseconds = 0U;
 			this.rbnSBABaseBooksWarning.Icon = RibbonIconType.None;
 			this.rbnSBABaseBooksWarning.Location = new System.Drawing.Point(0, 0);
 			this.rbnSBABaseBooksWarning.MessageType = RibbonMessageType.Warning;

@@ -8,7 +8,7 @@ namespace Paratext.Data.Filters
 	/// <summary>
 	/// The passages chosen for a job (checks, inventories, find, tasks): whole books, or some chapters of books.
 	/// </summary>
-	public class SelectedPassages
+	public partial class SelectedPassages
 	{
 		private readonly List<BookPriority> passages;
 
@@ -46,8 +46,8 @@ namespace Paratext.Data.Filters
 		/// <summary>True when some books are chosen in part</summary>
 		public bool HasPartialBooks => CombinedPassages.Any(p => !p.IsWholeBook);
 
-		/// <summary>True when the passages are chosen by translation priority (here they are chosen by book)</summary>
-		public bool HasTranslationPriorities => false;
+		/// <summary>True when the passages are chosen by translation priority</summary>
+		public bool HasTranslationPriorities => PriorityIds != null;
 
 		/// <summary>The selected chapters, chapter 0 standing for a whole book</summary>
 		public IEnumerable<SelectedChapter> SelectedChapters => CombinedPassages.SelectMany(p => p.IsWholeBook
