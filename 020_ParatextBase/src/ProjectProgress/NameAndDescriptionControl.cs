@@ -78,7 +78,7 @@ namespace Paratext.Base.ProjectProgress
 				GetHighlightLanguages(localizedNames, localizedDescriptions));
 			languageSelectionAdapter.SelectedLanguageChanged += LanguageSelectionAdapter_SelectedLanguageChanged;
 
-			txtDescription.CreatePrompt(hintText, Theme.Current.GetColor("text_dimmed"),
+			PromptHelper.CreatePrompt(txtDescription, hintText, Theme.Current.GetColor("text_dimmed"),
 				Color.Transparent, ContentAlignment.TopLeft, true, true, false);
 
 			// Make controls handle RTL/LTR text entry.
@@ -452,7 +452,7 @@ namespace Paratext.Base.ProjectProgress
 			if (localizedNames is object)
 			{
 				if (CurrentLanguageId == null || !localizedNames.ContainsKey(CurrentLanguageId))
-					CurrentLanguageId = ProjectProgressUtils.GetBestLanguage(localizedNames);
+					CurrentLanguageId = ProjectProgressUtils.GetBestLanguage(localizedNames.Keys);
 			}
 
 			string name;
