@@ -499,7 +499,7 @@ html[dir=rtl] #table  {
 			}
 
 			UpdateState();
-			lstPriorities.ScrollSelectedIntoView();
+			lstPriorities.ScrollSelectedIntoView(1);
 		}
 
 		/// <summary>
@@ -554,7 +554,7 @@ html[dir=rtl] #table  {
 			if (lstUnprioritized.SelectedIndices.Count > 1)
 			{
 				// Add number if more than one group
-				newGroup.Names.Add(ProjectProgressUtils.GetBestLanguage(newGroup.Names),
+				newGroup.Names.Add(ProjectProgressUtils.GetBestLanguage(newGroup.Names.Keys),
 					newGroupNumber == 0 ? defaultGroupName : $"{defaultGroupName} ({newGroupNumber})");
 			}
 			// Removing from the highest index first keeps lower indices valid. Inserting each at 0
@@ -574,7 +574,7 @@ html[dir=rtl] #table  {
 			}
 			LoadLists();
 			lstPriorities.SelectedIndices = Enumerable.Range(0, prioritizedRows.Count).Where(i => prioritizedRows[i].GroupIndex == newGroupIndex).ToList();
-			lstPriorities.ScrollSelectedIntoView();
+			lstPriorities.ScrollSelectedIntoView(1);
 			UpdateState();
 		}
 
@@ -631,7 +631,7 @@ html[dir=rtl] #table  {
 				MoveBooksOutOfGroup(row.GroupIndex, row.BookIndex, -1, prioritiesSelectedIndices.Count);
 			}
 
-			lstPriorities.ScrollSelectedIntoView();
+			lstPriorities.ScrollSelectedIntoView(1);
 		}
 
 		private void btnDown_Click(object sender, EventArgs e)
@@ -658,7 +658,7 @@ html[dir=rtl] #table  {
 			{
 				MoveBooksOutOfGroup(row.GroupIndex, firstBookIndex, 1, prioritiesSelectedIndices.Count);
 			}
-			lstPriorities.ScrollSelectedIntoView();
+			lstPriorities.ScrollSelectedIntoView(1);
 		}
 
 		private void btnOk_Click(object sender, EventArgs e)
@@ -671,7 +671,7 @@ html[dir=rtl] #table  {
 						.Select(tp => tp.DisplayName));
 				// The No button is the one that deletes; Yes keeps the empty groups.
 				if (CustomDualButtonForm.Show(this, msg, Localizer.Str("TranslationPrioritiesForm_8", "Delete empty priorities?"),
-					Yes: Localizer.Str("TranslationPrioritiesForm_9", "Keep empty priorities"), No: Localizer.Str("TranslationPrioritiesForm_10", "Delete empty priorities")) == DialogResult.No)
+					Localizer.Str("TranslationPrioritiesForm_9", "Keep empty priorities"), Localizer.Str("TranslationPrioritiesForm_10", "Delete empty priorities"), AlertLevel.Question) == DialogResult.No)
 				{
 					using (translationPriorities.UpdateLock())
 					{
@@ -738,7 +738,7 @@ html[dir=rtl] #table  {
 			// No is the default, so pressing Enter does not overwrite.
 			var options = new CustomDualButtonFormOptions { DefaultButton = AlertDefaultButton.No };
 			return CustomDualButtonForm.Show(this, question, statement,
-				Yes: Localizer.Str("TranslationPrioritiesForm_13", "Overwrite"), No: Localizer.Str("TranslationPrioritiesForm_14", "Cancel"), options: options) == DialogResult.Yes;
+				Localizer.Str("TranslationPrioritiesForm_13", "Overwrite"), Localizer.Str("TranslationPrioritiesForm_14", "Cancel"), AlertLevel.Question, options) == DialogResult.Yes;
 		}
 
 		#endregion

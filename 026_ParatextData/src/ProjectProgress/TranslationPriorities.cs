@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using PtxUtils;
 using SIL.Scripture;
 
 namespace Paratext.Data.ProjectProgress
@@ -18,8 +19,8 @@ namespace Paratext.Data.ProjectProgress
 
 		public string Id { get; }
 		/// <summary>Names by language id.</summary>
-		public Dictionary<string, string> Names { get; set; } = new Dictionary<string, string>();
-		public Dictionary<string, string> Descriptions { get; set; } = new Dictionary<string, string>();
+		public SerializableStringDictionary Names { get; set; } = new SerializableStringDictionary();
+		public SerializableStringDictionary Descriptions { get; set; } = new SerializableStringDictionary();
 		public List<BookPriority> BookPriorities { get; } = new List<BookPriority>();
 
 		/// <summary>True for a group of one book that has no name of its own.</summary>
