@@ -10,13 +10,10 @@ using NetLoc;
 using Paratext.Base.AutoReplace;
 using Paratext.Base.ParatextWindows;
 using Paratext.Base.ScriptureEditor;
-using Paratext.Base.ScrNotes;
 using Paratext.Data;
-using Paratext.Data.RelatedText;
 using Paratext.Data.UsfmDiff;
 using Paratext.FormattedEditor;
 using Paratext.InternalShared.ScriptureEditor;
-using Paratext.LocalOptions;
 using PtxUtils;
 using PtxUtils.Progress;
 using PtxUtils.UI;
@@ -862,7 +859,7 @@ namespace Paratext.Base.UsfmDiff
 
 		IHTMLDOMNode FindNextNode()
 		{
-			IHTMLTxtRange sel = uiUsfmPane1.HtmlEditor.HtmlDocument2.GetSelection();
+			IHTMLTxtRange sel = HtmlUtilities.GetSelection(uiUsfmPane1.HtmlEditor.HtmlDocument2);
 			if (sel == null)
 				return null;
 
@@ -886,7 +883,7 @@ namespace Paratext.Base.UsfmDiff
 
 		IHTMLDOMNode FindPrevNode()
 		{
-			IHTMLTxtRange sel = uiUsfmPane1.HtmlEditor.HtmlDocument2.GetSelection();
+			IHTMLTxtRange sel = HtmlUtilities.GetSelection(uiUsfmPane1.HtmlEditor.HtmlDocument2);
 			if (sel == null)
 				return null;
 
@@ -933,7 +930,7 @@ namespace Paratext.Base.UsfmDiff
 
 		void GotoFirstDiffInternal()
 		{
-			IHTMLTxtRange sel = uiUsfmPane1.HtmlEditor.HtmlDocument2.GetSelection();
+			IHTMLTxtRange sel = HtmlUtilities.GetSelection(uiUsfmPane1.HtmlEditor.HtmlDocument2);
 			if (sel == null)
 				return;
 
@@ -1111,7 +1108,7 @@ namespace Paratext.Base.UsfmDiff
 			if (node == null)
 				return;
 
-			IHTMLTxtRange txtRangeSel = editor.HtmlDocument2.GetSelection();
+			IHTMLTxtRange txtRangeSel = HtmlUtilities.GetSelection(editor.HtmlDocument2);
 			if (txtRangeSel == null)
 				return;
 
@@ -1233,7 +1230,7 @@ namespace Paratext.Base.UsfmDiff
 			}
 
 			bool verseUpdateInProgress =
-				diffMoveInProgress || ParatextBase.MainWindow?.VerseUpdateInProgress == true;
+				diffMoveInProgress || ParatextBase.MainWindow.VerseUpdateInProgress;
 
 			// if a verse update is in progress, we've most likely tried to set the focus to a window that isn't visible,
 			// so we know we should try to set the reference. The flaw is if some other code updates the reference
