@@ -119,6 +119,12 @@ namespace Paratext.Base.ScriptureEditor
 		private void ReleaseRequested(object sender, LockRequestArgs e)
 		{
 			e.LockResult = Save(true, true);
+			if (e.LockResult != LockRequestResult.Success)
+				return;
+			// Someone else edits the text now: this editor shows it without editing
+			EditableState = UsfmEditable.Locked;
+			editor.UserCanEdit = false;
+			editor.LockHeld = false;
 		}
 
 		private void ReleaseLock()
