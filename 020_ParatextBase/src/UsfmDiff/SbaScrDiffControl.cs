@@ -58,7 +58,7 @@ namespace Paratext.Base.UsfmDiff
         /// </remarks>
         private ThreeWayState showInvisibleCharacters;
         private readonly List<AnnotationSource> annotationSources =
-            new List<AnnotationSource> { new ZeroWidthCharacterMarkupSource(include_invisible: true) };
+            new List<AnnotationSource> { new ZeroWidthCharacterMarkupSource(enabled: true) };
         private Annotator annotator;
         private string css;
         private readonly EditHandlerManager editHandlerManager;
@@ -478,7 +478,7 @@ namespace Paratext.Base.UsfmDiff
             var diffs = DiffToken.DiffUsfm(scrText.ScrStylesheet(reference.BookNum), scrText, reference, usfmOlder, usfmNewer, false, true);
             // Passing opToRemove != ADD as the first argument tells DiffToXml which side this XML
             // is built for.
-            var diffToXml = new DiffToXml(opToRemove != DiffTokenOps.ADD, addOpName: addOpName, removeOpName: removeOpName);
+            var diffToXml = new DiffToXml(opToRemove != DiffTokenOps.Added, addOpName: addOpName, removeOpName: removeOpName);
 
             diffs.RemoveAll(diff => diff.Op == opToRemove);
 
@@ -488,7 +488,7 @@ namespace Paratext.Base.UsfmDiff
 
             // Invisible characters are marked only when the option is not off and there is
             // something to show.
-            if (showInvisibleCharacters != ThreeWayState.off && diffs.Count > 0)
+            if (showInvisibleCharacters != ThreeWayState.Off && diffs.Count > 0)
             {
                 annotator.AnnotateUsx(xml.CreateNavigator(), "");
             }
@@ -524,13 +524,13 @@ namespace Paratext.Base.UsfmDiff
             // The newer text is empty, so the hidden or replaced base text comes back as removed
             // tokens. These are styled with removeDiffType, and add tokens are dropped. The op
             // names match the .diff* classes built in GetCssForHiddenAdditionsForDisplayStyle.
-            XmlDocument xml = ConvertUsfmToDiffXmlOld("", usfmHide, DiffTokenOps.ADD, diffTokens, addOpName: diffType, removeOpName: removeDiffType);
+            XmlDocument xml = ConvertUsfmToDiffXmlOld("", usfmHide, DiffTokenOps.Added, diffTokens, addOpName: diffType, removeOpName: removeDiffType);
             XmlElement element = xml.DocumentElement;
             // A DifferenceId is set only when something changed and the row is not suppressed.
             // Without an id the row is left out of navigationDifferences.
-            if (diffTokens.Any(token => token.Op != DiffTokenOps.NONE) && !SuppressDifference(diffDisplay))
+            if (diffTokens.Any(token => token.Op != DiffTokenOps.Unchanged) && !SuppressDifference(diffDisplay))
             {
-                diffDisplay.DifferenceId = diffTokens.First(token => token.Op != DiffTokenOps.NONE).Id;
+                diffDisplay.DifferenceId = diffTokens.First(token => token.Op != DiffTokenOps.Unchanged).Id;
             }
 
             return element;
@@ -969,11 +969,11 @@ namespace Paratext.Base.UsfmDiff
             // Both calls append into the same token list, so diffId is the first changed token
             // from either pass. The left pass drops REMOVE ops and keeps additions; the right pass
             // drops ADD ops and keeps removals.
-            var leftContent = ConvertUsfmToDiffXmlOld(newerContent, olderContent, DiffTokenOps.REMOVE, diffTokens);
-            var rightContent = ConvertUsfmToDiffXmlOld(newerContent, olderContent, DiffTokenOps.ADD, diffTokens);
+            var leftContent = ConvertUsfmToDiffXmlOld(newerContent, olderContent, DiffTokenOps.Deleted, diffTokens);
+            var rightContent = ConvertUsfmToDiffXmlOld(newerContent, olderContent, DiffTokenOps.Added, diffTokens);
             var diffId = "";
-            if (diffTokens.Any(token => token.Op != DiffTokenOps.NONE))
-                diffId = diffTokens.First(token => token.Op != DiffTokenOps.NONE).Id;
+            if (diffTokens.Any(token => token.Op != DiffTokenOps.Unchanged))
+                diffId = diffTokens.First(token => token.Op != DiffTokenOps.Unchanged).Id;
 
             // Rows always store the left-hand modification first. When the older revision is on
             // the left, the contents are swapped to match.
