@@ -13,7 +13,7 @@ namespace ParatextBase.Tests
 	[TestFixture, Apartment(ApartmentState.STA)]
 	public class ScriptureEditorTests
 	{
-		private static void Pump()
+		internal static void Pump()
 		{
 			for (int i = 0; i < 20; i++)
 			{

@@ -12,6 +12,8 @@ USFM is in elements of class "exclude".
 
 	<xsl:param name="showFootnotes" select="true()"/>
 	<xsl:param name="showCrossReferences" select="true()"/>
+	<!-- In a comparison: the side's changes not shown (add, remove or none) -->
+	<xsl:param name="HideDiffOp" select="'none'"/>
 
 	<xsl:template match="/usx">
 		<div class="usfm">
@@ -41,6 +43,20 @@ USFM is in elements of class "exclude".
 			</xsl:call-template>
 			<span class="chapter"><xsl:value-of select="@number"/></span>
 		</div>
+		<!-- A comparison writes the chapter's paragraphs inside it -->
+		<xsl:apply-templates/>
+	</xsl:template>
+
+	<!-- Text changed between two versions: added text holds its text, removed text its USFM in difftext -->
+	<xsl:template match="text[@diffop]">
+		<xsl:if test="@diffop != $HideDiffOp">
+			<span class="diff{@diffop}">
+				<xsl:choose>
+					<xsl:when test="@difftext"><xsl:value-of select="@difftext"/></xsl:when>
+					<xsl:otherwise><xsl:apply-templates/></xsl:otherwise>
+				</xsl:choose>
+			</span>
+		</xsl:if>
 	</xsl:template>
 
 	<xsl:template match="para">
