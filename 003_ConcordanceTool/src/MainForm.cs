@@ -264,7 +264,7 @@ namespace ConcordanceTool
 			string modelPath = AskFile(new OpenFileDialog(), Localizer.Str("MainForm_ChooseModel", "Choose the model concordance"));
 			if (modelPath == null)
 				return;
-			ScrText project = ChooseProject();
+			ScrText project = ProjectChooser.Choose(this);
 			if (project != null)
 				Run(() => NewFromModel(modelPath, project));
 		}
@@ -422,21 +422,6 @@ namespace ConcordanceTool
 				if (title != null)
 					dlg.Title = title;
 				return dlg.ShowDialog(this) == DialogResult.OK ? dlg.FileName : null;
-			}
-		}
-
-		private ScrText ChooseProject()
-		{
-			using (var dlg = new Form { Text = Localizer.Str("MainForm_ChooseProject", "Choose the project"), Width = 300, Height = 140,
-				FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent })
-			{
-				var projects = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
-				projects.Items.AddRange(ScrTextCollection.ScrTexts(IncludeProjects.ScriptureOnly).ToArray());
-				var ok = new Button { Text = Localizer.Str("MainForm_OK", "OK"), DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
-				dlg.Controls.Add(projects);
-				dlg.Controls.Add(ok);
-				dlg.AcceptButton = ok;
-				return dlg.ShowDialog(this) == DialogResult.OK ? projects.SelectedItem as ScrText : null;
 			}
 		}
 
