@@ -42,5 +42,40 @@ namespace ParatextTools.Tests
 				Directory.Delete(projects, true);
 			}
 		}
+
+		[Test]
+		public void RestoreMakesTheProjectAgainFromItsBackup()
+		{
+			string projects = Path.Combine(Path.GetTempPath(), "rs019-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(projects, "ABC");
+			Directory.CreateDirectory(folder);
+			try
+			{
+				File.WriteAllText(Path.Combine(folder, "Settings.xml"), "<ScriptureText><Name>ABC</Name><Guid>00dd</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart></ScriptureText>");
+				File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\v 1 One\n");
+				ScrTextCollection.Initialize(projects, false);
+				string zipPath = Path.Combine(projects, "ABC backup");
+				Backup.BackupScrText(ScrTextCollection.Get("ABC"), zipPath, projects, new BookSet(40),
+					Backup.IncludeFiguresFlags.None, "test backup", false);
+				Directory.Delete(folder, true);
+				ScrTextCollection.RefreshScrTexts();
+
+				using (var restorer = new Restorer(zipPath + ".zip"))
+				{
+					restorer.ScrTextDestination = null;
+					restorer.AllFiles.ForEach(f => f.RestoreThisFile = f.IsNormallyRestored);
+					Assert.That(restorer.ProjectName, Is.EqualTo("ABC"));
+					Assert.That(restorer.PerformRestore(), Is.True);
+				}
+
+				ScrText restored = ScrTextCollection.Get("ABC");
+				Assert.That(restored.Guid.ToString(), Is.EqualTo("00dd"));
+				Assert.That(File.ReadAllText(Path.Combine(restored.Directory, restored.Settings.BookFileName(40))), Does.Contain("One"));
+			}
+			finally
+			{
+				Directory.Delete(projects, true);
+			}
+		}
 	}
 }

@@ -117,7 +117,7 @@ namespace Paratext.BackupRestore
 				// Legacy backups cannot store the MinParatextDataVersion in Settings.xml because
 				// it didn't exist then, so make sure it isn't already set from a previous edition
 				// of the project.
-				ScrTextDestination.Settings.MinParatextDataVersion = new Version();
+				ScrTextDestination.Settings.MinParatextDataVersion = ParatextInfo.MinSupportedParatextDataVersion;
 				paramsNotToCopy = new List<string>(paramsNotToCopyWhenOverwriting);
 				paramsNotToCopy.Add(Setting.MinParatextDataVersion.ToString());
 				paramsNotToCopy.Add(Setting.TranslationType.ToString());

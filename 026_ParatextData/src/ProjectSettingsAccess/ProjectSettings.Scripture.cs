@@ -49,7 +49,7 @@ namespace Paratext.Data.ProjectSettingsAccess
 			get
 			{
 				var books = new BookSet();
-				if (scrText.Directory == null || !System.IO.Directory.Exists(scrText.Directory))
+				if (scrText?.Directory == null || !System.IO.Directory.Exists(scrText.Directory))
 					return books;
 				foreach (int bookNum in Canon.AllBookNumbers)
 				{
@@ -80,7 +80,7 @@ namespace Paratext.Data.ProjectSettingsAccess
 		public string BookFileName(int bookNum, bool useNameOnDisk = true)
 		{
 			string name = FileNamePrePart + BookPart(bookNum) + FileNamePostPart;
-			if (useNameOnDisk && scrText.Directory != null && System.IO.Directory.Exists(scrText.Directory) &&
+			if (useNameOnDisk && scrText?.Directory != null && System.IO.Directory.Exists(scrText.Directory) &&
 				!File.Exists(Path.Combine(scrText.Directory, name)))
 			{
 				string onDisk = System.IO.Directory.GetFiles(scrText.Directory).Select(Path.GetFileName)

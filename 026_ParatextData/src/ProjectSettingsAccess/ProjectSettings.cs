@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Paratext.Data.ProjectFileAccess;
 
 namespace Paratext.Data.ProjectSettingsAccess
 {
@@ -51,9 +52,25 @@ namespace Paratext.Data.ProjectSettingsAccess
 			get { return scrText; }
 		}
 
+		/// <summary>The settings in the settings file of a project not opened as one (e.g. in a backup), read through
+		/// its file manager; none set when it has no settings file.</summary>
+		public ProjectSettings(ProjectFileManager fileManager, bool throwExceptionOnVersionError)
+		{
+			if (!fileManager.Exists(SettingsFileName))
+				return;
+			using (TextReader reader = fileManager.OpenFileForRead(SettingsFileName))
+				Load(XDocument.Load(reader), SettingsFileName);
+			if (throwExceptionOnVersionError && MinParatextDataVersion > ParatextInfo.MaxSupportedParatextDataVersion)
+				throw new UnsupportedProjectVersionException(Name, Guid);
+		}
+
 		private void Load(string path)
 		{
-			XDocument doc = XDocument.Load(path);
+			Load(XDocument.Load(path), path);
+		}
+
+		private void Load(XDocument doc, string path)
+		{
 			if (doc.Root == null || doc.Root.Name.LocalName != rootElementName)
 				throw new InvalidDataException(string.Format("{0} is not a project settings file", path));
 			foreach (XElement element in doc.Root.Elements())
@@ -139,6 +156,14 @@ namespace Paratext.Data.ProjectSettingsAccess
 		public void CopySettingsTo(ProjectSettings other)
 		{
 			foreach (KeyValuePair<string, string> pair in values)
+				other.values[pair.Key] = pair.Value;
+		}
+
+		/// <summary>Copies every setting but those named in exclusions to other settings.</summary>
+		public void CopySettingsTo(ProjectSettings other, IEnumerable<string> exclusions)
+		{
+			var excluded = new HashSet<string>(exclusions);
+			foreach (KeyValuePair<string, string> pair in values.Where(p => !excluded.Contains(p.Key)))
 				other.values[pair.Key] = pair.Value;
 		}
 		#endregion

@@ -27,6 +27,22 @@ namespace Paratext.Data.Repository
 		ChangeList
 	}
 
+	/// <summary>Version of a project file (files of higher versions replace those of lower ones).</summary>
+	public class FileVersion : IComparable<FileVersion>
+	{
+		public FileVersion(int number)
+		{
+			Number = number;
+		}
+
+		public int Number { get; }
+
+		public int CompareTo(FileVersion other)
+		{
+			return Number.CompareTo(other.Number);
+		}
+	}
+
 	public static class ProjectFileTypeExtensions
 	{
 		/// <summary>Name of the kind of file as shown to the user.</summary>
@@ -46,6 +62,7 @@ namespace Paratext.Data.Repository
 		{
 			FilePath = filePath.Replace('\\', '/');
 			ScrText = scrText;
+			Settings = settings;
 			FileType = Classify(FilePath, settings);
 			if (FileType == ProjectFileType.Book)
 				BookNum = settings.GetBookNumberFromFilename(Path.GetFileName(FilePath));
@@ -67,11 +84,71 @@ namespace Paratext.Data.Repository
 			return new ProjectFileClassifier(relFilePath, null, settings);
 		}
 
+		/// <summary>The file of a book (bookNum 0 for another file) of a project given later (Settings).</summary>
+		public static ProjectFileClassifier Get(string relFilePath, int bookNum, bool readData)
+		{
+			var file = new ProjectFileClassifier(relFilePath, null, null);
+			if (bookNum > 0)
+			{
+				file.FileType = ProjectFileType.Book;
+				file.BookNum = bookNum;
+			}
+			return file;
+		}
+
 		public string FilePath { get; }
 		public ScrText ScrText { get; }
-		public ProjectFileType FileType { get; }
+		/// <summary>Settings of the project the file is of (its folder, how it names its book files).</summary>
+		public ProjectSettings Settings { get; set; }
+		public ProjectFileType FileType { get; private set; }
 		/// <summary>Number of the book of a book file (0 for other files).</summary>
-		public int BookNum { get; }
+		public int BookNum { get; private set; }
+		/// <summary>When the file was last written.</summary>
+		public DateTime ModificationDateTime { get; set; }
+
+		/// <summary>Order of the file in lists: the settings file, the books in canon order, then by kind.</summary>
+		public int Rank => FileType == ProjectFileType.ProjectSettings ? 0 : FileType == ProjectFileType.Book ? BookNum : 1000 + (int)FileType;
+
+		/// <summary>True for files whose differences can be shown as text.</summary>
+		public bool CanViewDifferences => FileType != ProjectFileType.Other && FileType != ProjectFileType.Figure &&
+			FileType != ProjectFileType.FontFile && FileType != ProjectFileType.MapFile && FileType != ProjectFileType.UserStats;
+
+		/// <summary>Version of the file where it has one: the data version a settings file needs; else null.</summary>
+		public FileVersion FileVersion
+		{
+			get
+			{
+				if (FileType != ProjectFileType.ProjectSettings || Data == null)
+					return null;
+				int version;
+				string value = System.Xml.Linq.XDocument.Parse(Text).Root?.Element(Setting.MinParatextDataVersion.ToString())?.Value;
+				return int.TryParse(value, out version) ? new FileVersion(version) : null;
+			}
+		}
+
+		/// <summary>Path of the file in the folder of the project of Settings (a book file named as that project names it).</summary>
+		private string ProjectFilePath => BookNum > 0 && Settings != null ? Settings.BookFileName(BookNum) : FilePath;
+
+		/// <summary>Reads the file (contents and time written) from the folder of the project of Settings, if it is there.</summary>
+		public void Read()
+		{
+			string folder = Settings?.ScrText?.Directory;
+			if (folder == null || !File.Exists(Path.Combine(folder, ProjectFilePath)))
+				return;
+			Data = File.ReadAllBytes(Path.Combine(folder, ProjectFilePath));
+			ModificationDateTime = File.GetLastWriteTime(Path.Combine(folder, ProjectFilePath));
+		}
+
+		/// <summary>Writes the contents of the source file as this file of the project of Settings (under the source's
+		/// path when keepOriginalFilePath); a project not yet on disk is saved first.</summary>
+		public void CopyFile(ProjectFileClassifier source, bool keepOriginalFilePath)
+		{
+			ScrText project = Settings.ScrText;
+			if (project.Directory == null)
+				project.Save();
+			project.FileManager.WriteAllBytes(keepOriginalFilePath ? source.FilePath : ProjectFilePath, source.Data);
+			Data = source.Data;
+		}
 
 		/// <summary>Name of the file as shown to the user.</summary>
 		public string FileTitle => BookNum > 0 ? SIL.Scripture.Canon.BookNumberToId(BookNum) : Path.GetFileName(FilePath);

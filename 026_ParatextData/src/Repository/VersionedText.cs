@@ -66,6 +66,19 @@ namespace Paratext.Data.Repository
 		}
 
 		#region Commits
+		/// <summary>Brings a project back from its local history: the project folder is made again as the newest commit
+		/// left it (changes made since and files not in the history go) and the project is read again.</summary>
+		/// <returns>false when the project has no history or it holds no revision</returns>
+		public static bool RestoreProject(ScrText scrText)
+		{
+			if (!VersioningManager.IsTextVersioned(scrText) || Hg.Default.GetTipId(scrText.Directory) == null)
+				return false;
+			Hg.Default.Update(scrText.Directory, "tip");
+			Hg.Default.Purge(scrText.Directory);
+			scrText.Reload();
+			return true;
+		}
+
 		/// <summary>Marks a point in the project's history: commits the changes in the project folder.</summary>
 		/// <param name="forceCommit">true to commit even while commits are disabled</param>
 		/// <param name="approveChanges">true to take in new files and files deleted from the folder as well; false
