@@ -1,16 +1,27 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 using SIL.Scripture;
 
 namespace Paratext.Data
 {
-	// Belongs to the project model (026 ParatextData), which lacks it so far; written here from the
-	// callers in 003/017 and to be moved there.
 	/// <summary>
-	/// The books, in their order, that an index or a publication covers.
+	/// The books, in their order, that an index or a publication covers; for a publication also its id, names and
+	/// which form of the books with variants (Psalm 151 within Psalms, the Letter of Jeremiah within Baruch, the
+	/// partial Greek Daniel) it has.
 	/// </summary>
 	public class CustomCanon
 	{
+		[XmlAttribute] public int Id { get; set; }
+		[XmlAttribute] public string Name { get; set; } = "";
+		[XmlAttribute] public string Abbreviation { get; set; } = "";
+		[XmlAttribute] public string Description { get; set; } = "";
+		/// <summary>True for the canon a project publishes by default.</summary>
+		[XmlAttribute] public bool Default { get; set; }
+		[XmlAttribute] public bool Psa151inPsa { get; set; }
+		[XmlAttribute] public bool LjeInBar { get; set; }
+		[XmlAttribute] public bool DagPartial { get; set; }
+
 		/// <summary>
 		/// Book ids ("GEN", "EXO", ...) in canon order.
 		/// </summary>
@@ -30,6 +41,31 @@ namespace Paratext.Data
 		public BookSet BookSet
 		{
 			get { return new BookSet(Books); }
+		}
+	}
+
+	/// <summary>The canons a project publishes (its custom_canon.xml file).</summary>
+	[XmlRoot("Canons")]
+	public class CanonsData
+	{
+		public const string FileName = "custom_canon.xml";
+
+		[XmlElement("Canon")]
+		public List<CustomCanon> Canons = new List<CustomCanon>();
+
+		/// <summary>The canon marked default (else the first; null when there is none).</summary>
+		[XmlIgnore]
+		public CustomCanon DefaultCanon => Canons.FirstOrDefault(c => c.Default) ?? Canons.FirstOrDefault();
+
+		/// <summary>The canons of the project (none when it has no canons file).</summary>
+		public static CanonsData Load(ScrText scrText)
+		{
+			return scrText.FileManager.GetXml<CanonsData>(FileName) ?? new CanonsData();
+		}
+
+		public void Save(ScrText scrText)
+		{
+			scrText.FileManager.SetXml(this, FileName);
 		}
 	}
 
