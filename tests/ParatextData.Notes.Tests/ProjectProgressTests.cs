@@ -30,7 +30,7 @@ namespace ParatextData.Notes.Tests
 			Assert.That(complete, Is.True);
 			Assert.That(user, Is.EqualTo("Ann"));
 			Assert.That(task.IsComplete(40, 2), Is.False);
-			Assert.That(task.TaskStatus(40, 2), Is.EqualTo(TaskCompleteStatus.Partial));
+			Assert.That(task.GetCompleteStatus(40, 2), Is.EqualTo(TaskCompleteStatus.Partial));
 			ChapterAssignment assignment = task.GetChapterAssignment(new BookPriority(40), "Ann", 2);
 			Assert.That(task.FindNextChapterToComplete(new BookPriority(40), 2, assignment), Is.EqualTo(2));
 			Assert.That(reread.GetStageFromTaskId("draft").BestName, Is.EqualTo("Drafting"));

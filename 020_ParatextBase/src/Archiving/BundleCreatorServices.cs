@@ -64,7 +64,7 @@ namespace Paratext.Base.Archiving
 			for (int i = 0; ; i++)
 			{
 				var atomPath = Archiver.AtomPath.Create(filepath, i);
-				var check = atomPathsToChecksums.Get(atomPath);
+				var check = atomPathsToChecksums.Get(atomPath, null);
 				if(check == null)
 					break;
 

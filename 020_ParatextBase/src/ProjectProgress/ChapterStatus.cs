@@ -20,5 +20,8 @@ namespace Paratext.Base.ProjectProgress
 		Unselected = 0x02,
 		Flagged = 0x04,
 		Disabled = 0x08, // no special images for these yet.
+		/// <summary>A chapter of a task marked complete (shown selected) or not.</summary>
+		Complete = Selected,
+		NotComplete = Unselected,
 	}
 }

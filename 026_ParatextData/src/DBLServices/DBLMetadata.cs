@@ -392,6 +392,12 @@ namespace Paratext.Data.DBLServices
          this.resource = resource;
       }
 
+      public ManifestResource(string uri, long size, string checksum, string mimeType)
+         : this(new XElement("resource", new XAttribute("uri", uri), new XAttribute("size", size),
+            new XAttribute("checksum", checksum), new XAttribute("mimeType", mimeType)))
+      {
+      }
+
       public string Uri => resource.Attribute("uri")?.Value ?? "";
       /// <summary>
       /// A missing size attribute yields -1. A value that is present but not numeric throws.

@@ -34,7 +34,7 @@ namespace Paratext.Data.ProjectProgress
 			Data = data;
 		}
 
-		public ProjectProgressData Data { get; protected set; }
+		public ProjectProgressData Data { get; set; }
 
 		/// <summary>True when the plan and progress can't be changed here.</summary>
 		public virtual bool IsReadOnly => true;
@@ -234,6 +234,11 @@ namespace Paratext.Data.ProjectProgress
 			return stage;
 		}
 
+		public void InsertStage(Stage stage, int index)
+		{
+			Stages.Insert(index, stage);
+		}
+
 		public void RemoveStage(Stage stage)
 		{
 			Stages.Remove(stage);
@@ -275,6 +280,13 @@ namespace Paratext.Data.ProjectProgress
 		/// <summary>Writes the plan and progress (where they are kept).</summary>
 		public virtual void Save()
 		{
+		}
+
+		/// <summary>Writes the plan and progress as Save(), after tasks were added to the plan (their ids in
+		/// newTaskIds; null when none were).</summary>
+		public void Save(ICollection<string> newTaskIds)
+		{
+			Save();
 		}
 
 		/// <summary>Throws away changes not yet written.</summary>
@@ -351,6 +363,12 @@ namespace Paratext.Data.ProjectProgress
 			return ScrText.Settings.Versification.GetLastChapter(bookNum);
 		}
 
+		/// <summary>True when every task of the stage and the stages before it is complete for every chapter of the book.</summary>
+		public bool IsCompleteAtStage(int stageIndex, int bookNum)
+		{
+			return Enumerable.Range(1, ChaptersInBook(bookNum)).All(c => IsCompleteAtStage(stageIndex, bookNum, c));
+		}
+
 		/// <summary>True when every task of every stage is complete for the chapter (for every chapter of the book when
 		/// chapterNum is 0).</summary>
 		public bool IsCompleteAtAllStages(int bookNum, int chapterNum = 0)
@@ -386,13 +404,13 @@ namespace Paratext.Data.ProjectProgress
 		/// <summary>Tasks of the stage not complete for any chapter of the book.</summary>
 		public IEnumerable<Task> GetIncompleteTasks(Stage stage, int bookNum)
 		{
-			return stage.Tasks.Where(t => t.TaskStatus(bookNum, ChaptersInBook(bookNum)) == TaskCompleteStatus.Incomplete);
+			return stage.Tasks.Where(t => t.GetCompleteStatus(bookNum, ChaptersInBook(bookNum)) == TaskCompleteStatus.Incomplete);
 		}
 
 		/// <summary>Tasks of the stage complete for some but not all chapters of the book.</summary>
 		public IEnumerable<Task> GetInProgressTasks(Stage stage, int bookNum)
 		{
-			return stage.Tasks.Where(t => t.TaskStatus(bookNum, ChaptersInBook(bookNum)) == TaskCompleteStatus.Partial);
+			return stage.Tasks.Where(t => t.GetCompleteStatus(bookNum, ChaptersInBook(bookNum)) == TaskCompleteStatus.Partial);
 		}
 
 		/// <summary>The plan a project's plan is based on (null when there is none or it can't be found).</summary>

@@ -17,7 +17,7 @@ namespace Paratext.Data.ProjectProgress
 	public class ProjectProgressData
 	{
 		public string PlanId { get; set; }
-		public string PlanVersion { get; set; }
+		public Version PlanVersion { get; set; } = new Version(1, 0);
 		/// <summary>Version of the program's plan format the data was written by.</summary>
 		public string VersionId { get; set; }
 		public Enum<BasePlanType> BasePlanType { get; set; } = ProjectProgress.BasePlanType.None;
@@ -72,7 +72,7 @@ namespace Paratext.Data.ProjectProgress
 		public XElement ToXml()
 		{
 			return new XElement("ProgressPlan",
-				Attr("PlanId", PlanId), Attr("PlanVersion", PlanVersion), Attr("VersionId", VersionId),
+				Attr("PlanId", PlanId), Attr("PlanVersion", PlanVersion?.ToString()), Attr("VersionId", VersionId),
 				Attr("BasePlanType", BasePlanType.InternalValue), Attr("BasePlanId", BasePlanId), Attr("BasePlanName", BasePlanName),
 				new XAttribute("BasePlanModified", BasePlanModified), new XAttribute("BasePlanTaskMovedStage", BasePlanTaskMovedStage),
 				new XAttribute("PlannedBooks", string.Join(" ", PlannedBooks.SelectedBookIds)),
@@ -86,7 +86,7 @@ namespace Paratext.Data.ProjectProgress
 			var data = new ProjectProgressData
 			{
 				PlanId = (string)root.Attribute("PlanId"),
-				PlanVersion = (string)root.Attribute("PlanVersion"),
+				PlanVersion = Version.TryParse((string)root.Attribute("PlanVersion"), out Version version) ? version : new Version(1, 0),
 				VersionId = (string)root.Attribute("VersionId"),
 				BasePlanType = new Enum<BasePlanType>((string)root.Attribute("BasePlanType") ?? ProjectProgress.BasePlanType.None.InternalValue),
 				BasePlanId = (string)root.Attribute("BasePlanId"),
@@ -102,21 +102,30 @@ namespace Paratext.Data.ProjectProgress
 					data.BooksAtDifficulty[level] = new BookSet(((string)difficulty.Attribute("Books") ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
 			}
 			foreach (XElement stageElem in root.Elements("Stage"))
-			{
-				var stage = new Stage((string)stageElem.Attribute("Id"));
-				ReadStrings(stageElem, "Name", stage.Names);
-				ReadStrings(stageElem, "Description", stage.Descriptions);
-				foreach (XElement taskElem in stageElem.Elements("Task"))
-					stage.AddTask(ReadTask(taskElem));
-				foreach (XElement checkElem in stageElem.Elements("Check"))
-					stage.AddTask(ReadCheck(checkElem));
-				foreach (XElement checkElem in stageElem.Elements("OptionalCheck"))
-					stage.OptionalChecks.Add(ReadCheck(checkElem));
-				foreach (XElement target in stageElem.Elements("TargetDate"))
-					stage.SetTargetDate((int)target.Attribute("Book"), DateTimeOffset.Parse(target.Value, CultureInfo.InvariantCulture));
-				data.Stages.Add(stage);
-			}
+				data.Stages.Add(ReadStage(stageElem));
 			return data;
+		}
+
+		internal static Stage ReadStage(XElement stageElem)
+		{
+			var stage = new Stage((string)stageElem.Attribute("Id"));
+			ReadStrings(stageElem, "Name", stage.Names);
+			ReadStrings(stageElem, "Description", stage.Descriptions);
+			foreach (XElement taskElem in stageElem.Elements("Task"))
+				stage.AddTask(ReadTask(taskElem));
+			foreach (XElement checkElem in stageElem.Elements("Check"))
+				stage.AddTask(ReadCheck(checkElem));
+			foreach (XElement checkElem in stageElem.Elements("OptionalCheck"))
+				stage.OptionalChecks.Add(ReadCheck(checkElem));
+			foreach (XElement target in stageElem.Elements("TargetDate"))
+				stage.SetTargetDate((int)target.Attribute("Book"), DateTimeOffset.Parse(target.Value, CultureInfo.InvariantCulture));
+			return stage;
+		}
+
+		/// <summary>The stage as it is written in a progress file (with all its data).</summary>
+		internal static XElement StageXml(Stage stage)
+		{
+			return new ProjectProgressData().StageToXml(stage);
 		}
 
 		private XElement StageToXml(Stage stage)
@@ -139,7 +148,7 @@ namespace Paratext.Data.ProjectProgress
 				task.EditingRequiredList.Select(e => new XElement("EditingRequired", Attr("Project", e.Project), e.Type.InternalValue)));
 			if (IncludeExtendedData)
 			{
-				elem.Add(task.Completions.Select(c => new XElement("Completed", new XAttribute("Key", c.Key),
+				elem.Add(task.TaskStatus.Select(c => new XElement("Completed", new XAttribute("Key", c.Key),
 					new XAttribute("User", c.Value.UserName), new XAttribute("Date", c.Value.Date.ToString("o", CultureInfo.InvariantCulture)))));
 			}
 			return elem;
@@ -189,7 +198,7 @@ namespace Paratext.Data.ProjectProgress
 				task.EditingRequiredList.Add(new EditingRequiredItem(new Enum<EditingRequiredType>(e.Value), (string)e.Attribute("Project")));
 			foreach (XElement completed in elem.Elements("Completed"))
 			{
-				task.Completions[(string)completed.Attribute("Key") ?? ""] = new TaskCompletion((string)completed.Attribute("User") ?? "",
+				task.TaskStatus[(string)completed.Attribute("Key") ?? ""] = new TaskCompletion((string)completed.Attribute("User") ?? "",
 					DateTimeOffset.Parse((string)completed.Attribute("Date"), CultureInfo.InvariantCulture));
 			}
 			return task;

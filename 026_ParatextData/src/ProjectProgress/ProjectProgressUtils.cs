@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -24,13 +25,13 @@ namespace Paratext.Data.ProjectProgress
 		}
 
 		/// <summary>The id made safe for use as an HTML id.</summary>
-		public static string ToSafeId(string id)
+		public static string ToSafeId(this string id)
 		{
 			return Regex.Replace(id ?? "", "[^A-Za-z0-9_-]", "_");
 		}
 
 		/// <summary>The date without its time of day.</summary>
-		public static DateTime OnlyToDay(DateTime date)
+		public static DateTime OnlyToDay(this DateTime date)
 		{
 			return date.Date;
 		}
@@ -46,9 +47,28 @@ namespace Paratext.Data.ProjectProgress
 		}
 
 		/// <summary>The name of a plan file without its version ("Standard Plan v2.1" becomes "Standard Plan").</summary>
-		public static string RemoveVersionWordAndNumbersFromFileName(string fileName)
+		public static string RemoveVersionWordAndNumbersFromFileName(this string fileName)
 		{
 			return Regex.Replace(fileName ?? "", @"\s*\b(v|version)\s*[\d.]+\s*$", "", RegexOptions.IgnoreCase).Trim();
+		}
+
+		/// <summary>The name of a plan file without its version (as RemoveVersionWordAndNumbersFromFileName).</summary>
+		public static string RemoveVersionFromFileName(this string fileName)
+		{
+			return RemoveVersionWordAndNumbersFromFileName(fileName);
+		}
+
+		/// <summary>The version number at the end of the name of a plan file ("" when it has none).</summary>
+		public static string GetVersionFromFileName(this string fileName)
+		{
+			return Regex.Match(fileName ?? "", @"(\d+(\.\d+)*)\s*$").Groups[1].Value;
+		}
+
+		/// <summary>The date and time (group 1, "yyyy-MM-dd-HHmm") in the name of a backup of a progress file
+		/// ("ProjectProgress.2024-05-01-1230.xml").</summary>
+		public static Match GetDateFromFileName(string fileName)
+		{
+			return Regex.Match(Path.GetFileName(fileName ?? ""), @"^ProjectProgress\.(\d{4}-\d{2}-\d{2}-\d{4})\.xml$");
 		}
 	}
 }

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
+using PtxUtils.UndoRedo;
 
 namespace Paratext.Data.ProjectProgress
 {
 	/// <summary>A stage of a progress plan: its tasks and the checks that must pass before it is complete.</summary>
-	public class Stage
+	public class Stage : ICloneable, IDeepEquatable<Stage>
 	{
 		public Stage(string id = null)
 		{
@@ -73,6 +75,18 @@ namespace Paratext.Data.ProjectProgress
 		public bool IsComplete(int bookNum, int chapterNum)
 		{
 			return Tasks.All(t => t.IsComplete(bookNum, chapterNum));
+		}
+
+		/// <summary>A copy of the stage with copies of its tasks and checks.</summary>
+		public object Clone()
+		{
+			return ProjectProgressData.ReadStage(ProjectProgressData.StageXml(this));
+		}
+
+		/// <summary>True when the other stage has the same id, names, tasks, checks, completions and dates.</summary>
+		public bool DeepEquals(Stage other)
+		{
+			return other != null && XNode.DeepEquals(ProjectProgressData.StageXml(this), ProjectProgressData.StageXml(other));
 		}
 
 		public override string ToString()

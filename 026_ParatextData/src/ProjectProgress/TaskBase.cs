@@ -33,6 +33,9 @@ namespace Paratext.Data.ProjectProgress
 		/// <summary>Assignments of the task, by book.</summary>
 		public List<BookAssignments> BookAssignments { get; } = new List<BookAssignments>();
 
+		/// <summary>True when someone is assigned to the task in some book.</summary>
+		public bool HasAssignments => BookAssignments.Any(b => b.ChapterAssignments.Count > 0);
+
 		public BookAssignments GetBookAssignments(int bookNum)
 		{
 			return BookAssignments.FirstOrDefault(a => a.BookNum == bookNum);
@@ -110,7 +113,7 @@ namespace Paratext.Data.ProjectProgress
 		public List<EditingRequiredItem> EditingRequiredList { get; } = new List<EditingRequiredItem>();
 
 		/// <summary>Completions recorded (key "" for the project, "BBB" for a book, "BBB:C" for a chapter).</summary>
-		public IDictionary<string, TaskCompletion> Completions => completions;
+		public IDictionary<string, TaskCompletion> TaskStatus => completions;
 
 		private static string Key(int bookNum, int chapterNum = 0)
 		{
@@ -179,7 +182,7 @@ namespace Paratext.Data.ProjectProgress
 		}
 
 		/// <summary>How much of the book's chapters is complete.</summary>
-		public TaskCompleteStatus TaskStatus(int bookNum, int numChapters)
+		public TaskCompleteStatus GetCompleteStatus(int bookNum, int numChapters)
 		{
 			int done = GetCompletedChapters(bookNum, numChapters).Count();
 			return done == 0 ? TaskCompleteStatus.Incomplete : done == numChapters ? TaskCompleteStatus.Complete : TaskCompleteStatus.Partial;
@@ -213,6 +216,16 @@ namespace Paratext.Data.ProjectProgress
 					return chapter;
 			}
 			return -1;
+		}
+
+		/// <summary>Marks complete the next chapter FindNextChapterToComplete gives.</summary>
+		/// <returns>the chapter marked complete, -1 when there is none</returns>
+		public int SetNextChapterComplete(int bookNum, int numChapters, ChapterAssignment assignment, ChapterAssignment available = null)
+		{
+			int chapter = FindNextChapterToComplete(new BookPriority(bookNum), numChapters, assignment, available);
+			if (chapter > 0)
+				SetCompleteStatus(bookNum, chapter, true);
+			return chapter;
 		}
 
 		/// <summary>Clears the completion of the last complete chapter of the book (within the assignment).</summary>
