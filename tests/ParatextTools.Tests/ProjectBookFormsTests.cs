@@ -1,0 +1,87 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Windows.Forms;
+using NUnit.Framework;
+using Paratext.Base.Filters;
+using Paratext.Data;
+using Paratext.Data.Checking;
+using Paratext.ProjectMenu;
+using PtxUtils;
+using SIL.Scripture;
+
+namespace ParatextTools.Tests
+{
+	[TestFixture]
+	public class ProjectBookFormsTests
+	{
+		private string folder;
+		private ScrText scrText;
+
+		private class YesAlert : AlertImpl
+		{
+			protected override AlertResult ShowInternal(IComponent owner, string text, string caption, AlertButtons alertButtons,
+				AlertLevel alertLevel, AlertDefaultButton defaultButton, bool showInTaskbar) => AlertResult.Yes;
+		}
+
+		[SetUp]
+		public void CreateProject()
+		{
+			folder = Path.Combine(Path.GetTempPath(), "BookForms" + Guid.NewGuid().ToString("N"));
+			string project = Path.Combine(folder, "ABC");
+			Directory.CreateDirectory(project);
+			File.WriteAllText(Path.Combine(project, "Settings.xml"),
+				"<ScriptureText><Name>ABC</Name><Guid>00fa</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart></ScriptureText>");
+			File.WriteAllText(Path.Combine(project, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\v 1 One\n");
+			ScrTextCollection.Initialize(folder, false);
+			scrText = ScrTextCollection.Get("ABC");
+		}
+
+		[TearDown]
+		public void DeleteProject() => Directory.Delete(folder, true);
+
+		private static T Find<T>(Form form, string name) where T : Control => (T)form.Controls.Find(name, true)[0];
+
+		[Test]
+		public void CreateBooks_CreatesTheChosenBookWithChapters()
+		{
+			using (var form = new CreateBooksForm(scrText, 41))
+			{
+				form.Show();
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			Assert.That(scrText.BooksPresentSet.SelectedBookIds, Is.EqualTo(new[] { "MAT", "MRK" }));
+			Assert.That(scrText.GetText(41), Does.StartWith("\\id MRK").And.Contains("\\c 16"));
+		}
+
+		[Test]
+		public void DeleteBooks_DeletesTheChosenBook()
+		{
+			AlertImpl alerts = Alert.Implementation;
+			Alert.Implementation = new YesAlert();
+			using (var form = new DeleteBooksForm(scrText))
+			{
+				form.Show();
+				Find<BookChooserControl>(form, "bookChooser").Setup(scrText.BooksPresentSet, new BookSet(40));
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			Alert.Implementation = alerts;
+			Assert.That(scrText.BooksPresentSet.IsEmpty);
+		}
+
+		[Test]
+		public void NumberSettings_AreSavedWithTheProject()
+		{
+			using (var form = new NumberSettingsForm(scrText))
+			{
+				form.Show();
+				Find<TextBox>(form, "txtThousands").Text = ".";
+				Find<ComboBox>(form, "cmbOrdinalType").SelectedItem = NumberOrdinalType.Suffix;
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			scrText.Reload();
+			Assert.That(scrText.Settings.NumberThousandsSeparator, Is.EqualTo("."));
+			Assert.That(scrText.Settings.NumberOrdinalType, Is.EqualTo(NumberOrdinalType.Suffix));
+		}
+	}
+}
