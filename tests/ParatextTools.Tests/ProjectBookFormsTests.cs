@@ -6,6 +6,7 @@ using NUnit.Framework;
 using Paratext.Base.Filters;
 using Paratext.Data;
 using Paratext.Data.Checking;
+using Paratext.Data.Users;
 using Paratext.ProjectMenu;
 using PtxUtils;
 using SIL.Scripture;
@@ -82,6 +83,20 @@ namespace ParatextTools.Tests
 			scrText.Reload();
 			Assert.That(scrText.Settings.NumberThousandsSeparator, Is.EqualTo("."));
 			Assert.That(scrText.Settings.NumberOrdinalType, Is.EqualTo(NumberOrdinalType.Suffix));
+		}
+	
+		[Test]
+		public void ProjectUsers_SavesTheUsersPermissions()
+		{
+			File.WriteAllText(Path.Combine(scrText.Directory, PermissionManager.FileName),
+				"<ProjectUserAccess><User UserName='Ann' Role='Translator' /></ProjectUserAccess>");
+			using (var form = new ProjectUsersForm(scrText))
+			{
+				form.Show();
+				Find<DataGridView>(form, "dgvUsers").Rows[0].Cells[2].Value = true;
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			Assert.That(new ProjectPermissionManager(scrText).CanEdit(PermissionType.TermsList, "Ann"));
 		}
 	}
 }
