@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using NUnit.Framework;
+using Paratext.Data;
+using Paratext.ToolsMenu;
+
+namespace ParatextTools.Tests
+{
+	[TestFixture]
+	public class ToolsFormsTests
+	{
+		private string folder;
+		private ScrText scrText;
+
+		[SetUp]
+		public void CreateProject()
+		{
+			folder = Path.Combine(Path.GetTempPath(), "ToolsForms" + Guid.NewGuid().ToString("N"));
+			string project = Path.Combine(folder, "ABC");
+			Directory.CreateDirectory(project);
+			File.WriteAllText(Path.Combine(project, "Settings.xml"), "<ScriptureText><Name>ABC</Name><Guid>00fb</Guid>" +
+				"<FileNamePostPart>ABC.SFM</FileNamePostPart><ReferenceSettingsHaveBeenReviewed>T</ReferenceSettingsHaveBeenReviewed></ScriptureText>");
+			File.WriteAllText(Path.Combine(project, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One\n\\v 2 Two\n");
+			ScrTextCollection.Initialize(folder, false);
+			scrText = ScrTextCollection.Get("ABC");
+		}
+
+		[TearDown]
+		public void DeleteProject() => Directory.Delete(folder, true);
+
+		private static T Find<T>(Form form, string name) where T : Control => (T)form.Controls.Find(name, true)[0];
+
+		[Test]
+		public void InsertCrossReferences_InsertsTheFilesReferences()
+		{
+			scrText.BookNames.SetAbbreviation(40, "Mt");
+			scrText.BookNames.Save();
+			string xrefs = Path.Combine(folder, "_Cross References");
+			Directory.CreateDirectory(xrefs);
+			File.WriteAllText(Path.Combine(xrefs, "test.txt"), "Versification=4\nVerseSegmentCount=1\nMAT.1:1 {MAT.1:2}\n");
+			using (var form = new InsertCrossReferencesForm(scrText))
+			{
+				form.Show();
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			Assert.That(scrText.GetText(40), Does.Contain("\\x ").And.Contains("Mt 1:2"));
+		}
+	}
+}
