@@ -46,5 +46,17 @@ namespace ParatextTools.Tests
 			}
 			Assert.That(scrText.GetText(40), Does.Contain("\\x ").And.Contains("Mt 1:2"));
 		}
+	
+		[Test]
+		public void InsertOriginReferences_AddsTheMissingOrigins()
+		{
+			scrText.PutText(40, 0, false, "\\id MAT\n\\c 1\n\\p\n\\v 1 One\\f + \\ft a\\f*\n\\v 2 Two\\f + \\fr 1:2 \\ft b\\f*\n", null);
+			using (var form = new InsertOriginReferencesForm(scrText))
+			{
+				form.Show();
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			Assert.That(scrText.GetText(40), Does.Contain("One\\f + \\fr 1:1 \\ft a").And.Contains("Two\\f + \\fr 1:2 \\ft b"));
+		}
 	}
 }
