@@ -58,5 +58,17 @@ namespace ParatextTools.Tests
 			}
 			Assert.That(scrText.GetText(40), Does.Contain("One\\f + \\fr 1:1 \\ft a").And.Contains("Two\\f + \\fr 1:2 \\ft b"));
 		}
+	
+		[Test]
+		public void RawScrTextEditor_WritesTheEditedBook()
+		{
+			using (var form = new Paratext.RawScrTextEditorForm(scrText, new SIL.Scripture.VerseRef(40, 1, 1), false))
+			{
+				form.Show();
+				Find<TextBox>(form, "txtUsfm").Text = "\\id MAT\n\\c 1\n\\p\n\\v 1 Uno\n";
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			Assert.That(scrText.GetText(40), Is.EqualTo("\\id MAT\n\\c 1\n\\p\n\\v 1 Uno\n"));
+		}
 	}
 }
