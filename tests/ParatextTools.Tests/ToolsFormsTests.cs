@@ -70,5 +70,18 @@ namespace ParatextTools.Tests
 			}
 			Assert.That(scrText.GetText(40), Is.EqualTo("\\id MAT\n\\c 1\n\\p\n\\v 1 Uno\n"));
 		}
+	
+		[Test]
+		public void RtfExport_WritesTheBookToTheFile()
+		{
+			string rtf = Path.Combine(folder, "out.rtf");
+			using (var form = new RtfExportForm(scrText, new SIL.Scripture.VerseRef(40, 1, 1)))
+			{
+				form.Show();
+				Find<TextBox>(form, "txtFile").Text = rtf;
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			Assert.That(File.ReadAllText(rtf), Does.StartWith("{\\rtf1").And.Contains("Two"));
+		}
 	}
 }
