@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using NUnit.Framework;
 using Paratext.Data;
+using Paratext.Data.ProjectSettingsAccess;
 using Paratext.ToolsMenu;
 
 namespace ParatextTools.Tests
@@ -82,6 +83,21 @@ namespace ParatextTools.Tests
 				Find<Button>(form, "cmdOK").PerformClick();
 			}
 			Assert.That(File.ReadAllText(rtf), Does.StartWith("{\\rtf1").And.Contains("Two"));
+		}
+	
+		[Test]
+		public void ScriptureReferenceSettings_SavesPunctuationAndBookNames()
+		{
+			using (var form = new Paratext.Checking.Reference.ScriptureReferenceSettingsForm(scrText))
+			{
+				form.Show();
+				Find<TextBox>(form, "txtChapterVerseSeparator").Text = ".";
+				Find<DataGridView>(form, "dgvBookNames").Rows[0].Cells[1].Value = "Mt";
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			scrText.Reload();
+			Assert.That(scrText.Settings.ChapterVerseSeparator, Is.EqualTo("."));
+			Assert.That(new BookNames(scrText).GetName(40, BookNameSource.Abbreviation), Is.EqualTo("Mt"));
 		}
 	}
 }
