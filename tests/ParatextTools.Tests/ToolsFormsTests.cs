@@ -99,5 +99,20 @@ namespace ParatextTools.Tests
 			Assert.That(scrText.Settings.ChapterVerseSeparator, Is.EqualTo("."));
 			Assert.That(new BookNames(scrText).GetName(40, BookNameSource.Abbreviation), Is.EqualTo("Mt"));
 		}
+	
+		[Test]
+		public void LanguageSettings_SavesTheLanguage()
+		{
+			using (var form = new LanguageSettingsForm(scrText.Language, scrText, true, null, null, false, true, null))
+			{
+				form.Show();
+				Find<NumericUpDown>(form, "numFontSize").Value = 17;
+				Find<TextBox>(form, "txtVerseSegments").Text = "a b";
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			scrText.Reload();
+			Assert.That(scrText.Language.FontSize, Is.EqualTo(17));
+			Assert.That(scrText.Language.VerseSegmentList, Is.EqualTo(new[] { "a", "b" }));
+		}
 	}
 }
