@@ -98,5 +98,21 @@ namespace ParatextTools.Tests
 			}
 			Assert.That(new ProjectPermissionManager(scrText).CanEdit(PermissionType.TermsList, "Ann"));
 		}
+	
+		[Test]
+		public void ProjectProperties_CreatesANewProject()
+		{
+			using (var form = new ProjectPropertiesForm(null))
+			{
+				form.Show();
+				form.SetProjectName("New Project", "NEW");
+				Find<TextBox>(form, "txtLanguageId").Text = "en";
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			ScrText created = ScrTextCollection.Get("NEW");
+			Assert.That(created.Settings.FullName, Is.EqualTo("New Project"));
+			Assert.That(created.Settings.LanguageID.Id, Is.EqualTo("en"));
+			Assert.That(File.Exists(Path.Combine(folder, "NEW", "Settings.xml")));
+		}
 	}
 }
