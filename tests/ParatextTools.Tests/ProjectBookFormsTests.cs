@@ -114,5 +114,20 @@ namespace ParatextTools.Tests
 			Assert.That(created.Settings.LanguageID.Id, Is.EqualTo("en"));
 			Assert.That(File.Exists(Path.Combine(folder, "NEW", "Settings.xml")));
 		}
+	
+		[Test]
+		public void ImportBooks_ImportsTheFilesOfTheFolder()
+		{
+			string import = Path.Combine(folder, "import");
+			Directory.CreateDirectory(import);
+			File.WriteAllText(Path.Combine(import, "mrk.sfm"), "\\id MRK\n\\c 1\n\\v 1 Imported\n");
+			using (var form = new Paratext.ToolsMenu.ImportBooksForm(scrText))
+			{
+				form.Show();
+				Find<TextBox>(form, "txtFolder").Text = import;
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			Assert.That(scrText.GetText(41), Is.EqualTo("\\id MRK\n\\c 1\n\\v 1 Imported\n"));
+		}
 	}
 }
