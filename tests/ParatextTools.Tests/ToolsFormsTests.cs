@@ -114,5 +114,21 @@ namespace ParatextTools.Tests
 			Assert.That(scrText.Language.FontSize, Is.EqualTo(17));
 			Assert.That(scrText.Language.VerseSegmentList, Is.EqualTo(new[] { "a", "b" }));
 		}
+	
+		[Test]
+		public void CreateBibleModule_CreatesTheBookAndAssociatesTheModule()
+		{
+			string module = Path.Combine(folder, "module.sfm");
+			File.WriteAllText(module, "\\id XXA\n\\c 1\n\\v 1 Text\n");
+			using (var form = new CreateBibleModuleForm(scrText))
+			{
+				form.Show();
+				Find<TextBox>(form, "txtModule").Text = module;
+				Find<ComboBox>(form, "cmbBook").SelectedItem = "XXB";
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			Assert.That(scrText.GetText(SIL.Scripture.Canon.BookIdToNumber("XXB")), Does.StartWith("\\id XXB\n\\c 1"));
+			Assert.That(scrText.Settings.BibleModuleAssociations.GetAssociatedModule(SIL.Scripture.Canon.BookIdToNumber("XXB")), Is.EqualTo(module));
+		}
 	}
 }
