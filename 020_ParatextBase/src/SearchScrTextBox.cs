@@ -6,11 +6,10 @@ using System.Windows.Forms.Design;
 using NetLoc;
 using Paratext.Base.Themes;
 using Paratext.Data;
-using Paratext.Base.ScriptureEditor;
 using Paratext.Data.Themes;
 using PtxUtils.UI;
 
-namespace Paratext.Base
+namespace Paratext.Base.ScriptureEditor
 {
 	/// <summary>
 	/// Extension of ScrTextBox in which only one event (SearchPerformed) is handled.
@@ -38,7 +37,7 @@ namespace Paratext.Base
 		{
 			InitializeComponent();
 			this.promptHelper = PromptHelper.CreatePrompt(this, "Filter Text".Localize("Hint for filter text box"),
-				Theme.Current?.GetColor("text_dimmed") ?? Color.Gray, Theme.Current?.GetColor("background_window") ?? Color.White, ContentAlignment.MiddleLeft);
+				Theme.Current?.GetColor("text_dimmed") ?? Color.Gray, Theme.Current?.GetColor("background_window") ?? Color.White, ContentAlignment.MiddleLeft, true);
 		}
 
 		public int SearchCount
