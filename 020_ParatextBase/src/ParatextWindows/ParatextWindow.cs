@@ -277,7 +277,10 @@ namespace Paratext.Base.ParatextWindows
 			Pane?.Invalidate(true);
 		}
 
-		internal void FireActivated()
+		/// <summary>What is selected in the window, to be transmitted to plug-ins (nothing unless the window says)</summary>
+		public virtual IReadOnlyList<ISelection> Selections => Array.Empty<ISelection>();
+
+		public void FireActivated()
 		{
 			WindowActivated?.Invoke(this, EventArgs.Empty);
 		}

@@ -8,7 +8,7 @@ namespace Paratext.Base.Plugins
 	/// <summary>
 	/// Implementation of IProgressInfo for use by plugin instantiators
 	/// </summary>
-	class PluginProgress : PI.IProgressInfo
+	public class PluginProgress : PI.IProgressInfo
 	{
 		public PluginProgress()
 		{

@@ -167,6 +167,12 @@ namespace SIL.Scripture
 				selected[bookNum] = false;
 		}
 
+		/// <summary>The books that are in both sets</summary>
+		public BookSet Intersect(BookSet other)
+		{
+			return new BookSet(SelectedBookNumbers.Where(other.IsSelected));
+		}
+
 		/// <summary>The first selected book after the given one, or the given one when there is none</summary>
 		public int NextSelected(int bookNum)
 		{
