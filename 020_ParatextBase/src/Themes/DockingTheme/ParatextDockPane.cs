@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Paratext.Data.Themes;
 using WeifenLuo.WinFormsUI.Docking;
@@ -34,17 +35,19 @@ namespace Paratext.Base.Themes.DockingTheme
 		/// <summary>
 		/// Null keeps these panes out of layout persistence.
 		/// </summary>
-		public override string PersistString
+		// DockPanelSuite 3.1.1's DockPane has no PersistString to override (nor HasCaption, virtual Appearance or
+		// DisplayingRectangle): OnLayout below hides the caption and puts the tab strip on top instead.
+		public string PersistString
 		{
 			get { return null; }
 		}
 
-		public override AppearanceStyle Appearance
+		public new AppearanceStyle Appearance
 		{
 			get { return AppearanceStyle.Document; }
 		}
 
-		protected override bool HasCaption
+		protected bool HasCaption
 		{
 			get { return false; }
 		}
@@ -53,7 +56,7 @@ namespace Paratext.Base.Themes.DockingTheme
 		/// Content starts below the tab strip, which is always subtracted here because the caption
 		/// is turned off.
 		/// </summary>
-		public override Rectangle ContentRectangle
+		protected override Rectangle ContentRectangle
 		{
 			get
 			{
@@ -65,7 +68,7 @@ namespace Paratext.Base.Themes.DockingTheme
 			}
 		}
 
-		public override Rectangle DisplayingRectangle
+		public new Rectangle DisplayingRectangle
 		{
 			get
 			{
@@ -79,6 +82,23 @@ namespace Paratext.Base.Themes.DockingTheme
 				}
 				return base.DisplayingRectangle;
 			}
+		}
+
+		/// <summary>The content area, for the pane indicator (3.1.1 keeps ContentRectangle protected internal)</summary>
+		internal Rectangle PaneContentRectangle => ContentRectangle;
+
+		/// <summary>The tab strip as the base layout placed it (3.1.1 keeps its TabStripRectangle internal)</summary>
+		private Rectangle TabStripRectangle => TabStripControl.Bounds;
+
+		protected override void OnLayout(LayoutEventArgs e)
+		{
+			base.OnLayout(e);
+			if (HasCaption)
+				return;
+			foreach (var caption in Controls.OfType<DockPaneCaptionBase>())
+				caption.Visible = false;
+			Rectangle rect = DisplayingRectangle;
+			TabStripControl.Bounds = new Rectangle(rect.X, rect.Y, rect.Width, TabStripRectangle.Height);
 		}
 
 		private void Customize()

@@ -15,6 +15,7 @@ using PtxUtils.Extensions;
 using PtxUtils.Progress;
 using PtxUtils.UI.Winforms;
 using WeifenLuo.WinFormsUI.Docking;
+using IDockWindowFactory = WeifenLuo.WinFormsUI.Docking.DockPanelExtender.IDockWindowFactory;
 
 namespace Paratext.Base.Themes.DockingTheme
 {
@@ -665,6 +666,9 @@ namespace Paratext.Base.Themes.DockingTheme
 
             private static bool AllowOutermostDocking;
 
+            /// <summary>The drag handler of the drag under way: 3.1.1 creates the pane indicator without it</summary>
+            internal static DockPanel.DockDragHandler CurrentDragHandler;
+
             #endregion private fields ----------------------------------------------------------
 
             public DockPanel.DockDragHandler.DockIndicator CreateDockIndicator(
@@ -675,6 +679,7 @@ namespace Paratext.Base.Themes.DockingTheme
                 // document area shows more than one pane.
                 AllowOutermostDocking = dockDragHandler.DockPanel.DockWindows[DockState.Document]
                     .VisibleNestedPanes.Count > 1;
+                CurrentDragHandler = dockDragHandler;
 
                 return new ParatextDockIndicator(dockDragHandler);
             }
@@ -683,10 +688,11 @@ namespace Paratext.Base.Themes.DockingTheme
             {
                 public ParatextDockIndicator(DockPanel.DockDragHandler dragHandler) : base(dragHandler)
                 {
-                    TopMargin = 20;
+                    // The modified DockPanelSuite set TopMargin = 20 here; 3.1.1's indicator has no top margin.
                 }
 
-                protected override bool ShouldPanelIndicatorVisible(DockState dockState)
+                // 3.1.1 keeps ShouldPanelIndicatorVisible and ShouldPaneDiamondVisible private: these are not overrides there.
+                protected bool ShouldPanelIndicatorVisible(DockState dockState)
                 {
                     // A missing drag handler or source, or a dock state the source rejects, all
                     // hide the indicator.
@@ -710,7 +716,7 @@ namespace Paratext.Base.Themes.DockingTheme
                     return true;
                 }
 
-                protected override bool ShouldPaneDiamondVisible()
+                protected bool ShouldPaneDiamondVisible()
                 {
                     if (DockPane == null ||
                         !DockPanel.AllowEndUserNestedDocking)
@@ -731,10 +737,9 @@ namespace Paratext.Base.Themes.DockingTheme
 
         private class ParatextPaneIndicatorFactory : DockPanelExtender.IPaneIndicatorFactory
         {
-            public DockPanel.IPaneIndicator CreatePaneIndicator(ThemeBase theme,
-                DockPanel.DockDragHandler dragHandler)
+            public DockPanel.IPaneIndicator CreatePaneIndicator(ThemeBase theme)
             {
-                return new ParatextPaneIndicator(dragHandler);
+                return new ParatextPaneIndicator(ParatextDockIndicatorFactory.CurrentDragHandler);
             }
             private sealed class ParatextPaneIndicator : Control, DockPanel.IPaneIndicator, DockPanel.IHitTest
             {
@@ -803,7 +808,7 @@ namespace Paratext.Base.Themes.DockingTheme
                     // The content area is measured from the pane bottom. Shift is the height of
                     // the caption or strip above it, so the tests below use the pane's content
                     // area shifted down by that amount.
-                    int paneBottom = dockPane.ContentRectangle.Height;
+                    int paneBottom = ((ParatextDockPane)dockPane).PaneContentRectangle.Height;
                     int shift = dockPane.Height - paneBottom;
                     point.Y -= shift;
 
@@ -816,7 +821,7 @@ namespace Paratext.Base.Themes.DockingTheme
                     // All four edge triangles share an apex at the centre of the content area. The
                     // edges are tested in the order top, bottom, left, right, so a point on a
                     // shared boundary takes the first match.
-                    Point topTriangle = new Point(Width / 2, (dockPane.ContentRectangle.Height / 2) + shift);
+                    Point topTriangle = new Point(Width / 2, (((ParatextDockPane)dockPane).PaneContentRectangle.Height / 2) + shift);
                     var triangle = new Triangle(new Point(0, shift), topTriangle,
                                                 new Point(Width, shift));
                     if (triangle.PointInside(point))

@@ -89,7 +89,9 @@ namespace Paratext.Base.Themes.DockingTheme
 
 		public bool KeepBounds { get; set; }
 
-		public override string PersistString
+		// 3.1.1's FloatWindow has no PersistString, SetText or RefreshChanges to override: SetText runs after its layout
+		// (OnLayout below), and its own border refresh still runs.
+		public string PersistString
 		{
 			get
 			{
@@ -130,7 +132,16 @@ namespace Paratext.Base.Themes.DockingTheme
 			base.Dispose(disposing);
 		}
 
-		protected override void SetText()
+		/// <summary>False: dragging the title bar moves the window as a window rather than starting a docking drag</summary>
+		public bool AllowDragTitleBar { get; set; } = true;
+
+		protected override void OnLayout(LayoutEventArgs levent)
+		{
+			base.OnLayout(levent);
+			SetText();
+		}
+
+		private void SetText()
 		{
 			// With one visible pane the window takes that pane's tab text and icon; with several
 			// it shows the program title and icon; with none it keeps what it had.
@@ -179,7 +190,7 @@ namespace Paratext.Base.Themes.DockingTheme
 
 			base.OnSizeChanged(e);
 		}
-		protected override void RefreshChanges()
+		private void RefreshChanges()
 		{
 			/* WIN-7485 - used to be overridden to make sure the FloatWindow border
 			* was drawn correctly, but now we don't show a border at all.
@@ -203,7 +214,11 @@ namespace Paratext.Base.Themes.DockingTheme
 			// Window title bar customization occurs here
 			if (titleBar == null || !titleBar.HandleWndProc(ref m))
 			{
-				base.WndProc(ref m);
+				const int WM_NCLBUTTONDOWN = 0x00A1;
+				if (!AllowDragTitleBar && m.Msg == WM_NCLBUTTONDOWN)
+					DefWndProc(ref m);
+				else
+					base.WndProc(ref m);
 				return;
 			}
 		}
@@ -240,7 +255,7 @@ namespace Paratext.Base.Themes.DockingTheme
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
 			// Verse shortcuts are handled here at form level before the normal key processing.
-			if (ParatextBase.ProcessVerseShortCuts(ref msg, keyData, this, VerseControl))
+			if (ParatextBase.VerseShortCuts.ProcessVerseShortCuts(ref msg, keyData, this, VerseControl))
 				return true;
 
 			return base.ProcessCmdKey(ref msg, keyData);
