@@ -296,7 +296,7 @@ namespace HelpEditor
 			// The flag stops TopicEditor_FormClosing from recording each close as an undoable tab
 			// close.
 			closingAllWindows = true;
-			dockPanel.PerformWhileLayoutSuspended(() =>
+			ParatextUtils.PerformWhileLayoutSuspended(dockPanel, () =>
 			{
 				// The window list is snapshotted because closing windows changes
 				// dockPanel.Contents.
