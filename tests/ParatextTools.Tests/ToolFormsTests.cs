@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using System.Linq;
+using NUnit.Framework;
+using Paratext.Data;
+using Paratext.Data.ProjectComments;
+using Paratext.Data.Repository;
+using Paratext.ProjectComments;
+using Paratext.Repository;
+using SIL.Scripture;
+
+namespace ParatextTools.Tests
+{
+	/// <summary>Jobs of the main program's tool windows; Send/Receive needs Mercurial ("hg").</summary>
+	[TestFixture]
+	public class ToolFormsTests
+	{
+		private string projects;
+		private ScrText scrText;
+
+		[SetUp]
+		public void CreateProject()
+		{
+			projects = Path.Combine(Path.GetTempPath(), "forms019-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(projects, "ABC");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
+				"<ScriptureText><Name>ABC</Name><Guid>00ab</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart></ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\v 1 One two\n\\v 2 two three\n");
+			ScrTextCollection.Initialize(projects, false);
+			scrText = ScrTextCollection.Get("ABC");
+		}
+
+		[TearDown]
+		public void DeleteProject()
+		{
+			Directory.Delete(projects, true);
+		}
+
+		[Test]
+		public void SendReceiveSendsAndReceivesTheSelectedProject()
+		{
+			string server = Path.Combine(projects, "server");
+			string oldAddress = SendReceiveProjectsForm.ServerAddress;
+			SendReceiveProjectsForm.ServerAddress = server;
+			try
+			{
+				var options = new SRProjectSelectionOptions(new[] { scrText.Guid }, true);
+				Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true, options), Is.True);
+				Assert.That(SendReceiveProjectsForm.GetProjectsOnInternetServer(), Is.EqualTo(new[] { scrText.Guid }));
+
+				// another user changes the book and sends it
+				string other = Path.Combine(projects, "other");
+				Hg.Default.Clone(Path.Combine(server, "ABC." + scrText.Guid), other);
+				File.WriteAllText(Path.Combine(other, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\v 1 Un\n");
+				Hg.Default.Commit(other, "Bob", "verse 1");
+				Hg.Default.Push(other, Path.Combine(server, "ABC." + scrText.Guid));
+
+				Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true, options), Is.True);
+				Assert.That(File.ReadAllText(Path.Combine(projects, "ABC", "41MATABC.SFM")), Does.Contain("Un"));
+			}
+			finally
+			{
+				SendReceiveProjectsForm.ServerAddress = oldAddress;
+			}
+		}
+
+		[Test]
+		public void NotesWindowListsTheProjectsThreads()
+		{
+			CommentManager manager = CommentManager.Get(scrText);
+			CommentThread thread = manager.CreateThread(scrText, new ScriptureSelection(new VerseRef(40, 1, 2), "two", 0),
+				NoteStatus.Todo, "Ann");
+			manager.AddComment(thread.Comments[0]);
+			manager.AddComment(manager.CreateThread(scrText, new ScriptureSelection(new VerseRef(40, 1, 1), "One", 0),
+				NoteStatus.Todo, "Ann").Comments[0]);
+
+			using (var form = new CommentListForm(new[] { scrText }))
+			{
+				Assert.That(form.ListedThreads.Select(t => t.VerseRef.ToString()), Is.EqualTo(new[] { "MAT 1:1", "MAT 1:2" }));
+				form.SetUnresolvedFilterWithTags(new[] { CommentTag.ConflictTag }.ToList());
+				Assert.That(form.ListedThreads, Is.Empty);
+			}
+		}
+	}
+}
