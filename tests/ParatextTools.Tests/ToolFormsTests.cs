@@ -3,10 +3,13 @@ using System.IO;
 using System.Linq;
 using NUnit.Framework;
 using Paratext.Data;
+using Paratext.Data.Checking.Spelling;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.Repository;
 using Paratext.ProjectComments;
 using Paratext.Repository;
+using Paratext.SubsystemInterfaces;
+using Paratext.WordList;
 using SIL.Scripture;
 
 namespace ParatextTools.Tests
@@ -26,7 +29,7 @@ namespace ParatextTools.Tests
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
 				"<ScriptureText><Name>ABC</Name><Guid>00ab</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart></ScriptureText>");
-			File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\v 1 One two\n\\v 2 two three\n");
+			File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One two\n\\v 2 two three\n");
 			ScrTextCollection.Initialize(projects, false);
 			scrText = ScrTextCollection.Get("ABC");
 		}
@@ -81,6 +84,16 @@ namespace ParatextTools.Tests
 				form.SetUnresolvedFilterWithTags(new[] { CommentTag.ConflictTag }.ToList());
 				Assert.That(form.ListedThreads, Is.Empty);
 			}
+		}
+	
+		[Test]
+		public void WordListListsTheProjectsWordsAndFiltersBySpelling()
+		{
+			using (var form = new WordListForm(scrText, null))
+				Assert.That(form.ListedWords, Is.EqualTo(new[] { "one", "three", "two" }));
+			SpellingStatuses.Get(scrText).RecordSpellingIncorrect("two", null);
+			using (var form = new WordListForm(scrText, null, InitialFilterOption.IncorrectSpelled))
+				Assert.That(form.ListedWords, Is.EqualTo(new[] { "two" }));
 		}
 	}
 }
