@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using NUnit.Framework;
 using Paratext.Data;
 using Paratext.Data.Checking.Spelling;
@@ -9,6 +11,7 @@ using Paratext.Data.Repository;
 using Paratext.ProjectComments;
 using Paratext.Repository;
 using Paratext.SubsystemInterfaces;
+using Paratext.ToolsMenu;
 using Paratext.WordList;
 using SIL.Scripture;
 
@@ -94,6 +97,39 @@ namespace ParatextTools.Tests
 			SpellingStatuses.Get(scrText).RecordSpellingIncorrect("two", null);
 			using (var form = new WordListForm(scrText, null, InitialFilterOption.IncorrectSpelled))
 				Assert.That(form.ListedWords, Is.EqualTo(new[] { "two" }));
+		}
+	
+		[Test, Apartment(ApartmentState.STA)]
+		public void CompareTextsMarksTheDifferencesOfTwoProjects()
+		{
+			string folder = Path.Combine(projects, "OLD");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
+				"<ScriptureText><Name>OLD</Name><Guid>00ac</Guid><FileNamePostPart>OLD.SFM</FileNamePostPart></ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, "41MATOLD.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One four\n\\v 2 two three\n");
+			ScrTextCollection.RefreshScrTexts();
+			string html = Path.Combine(projects, "diff.html");
+			using (var form = new DifferencesToolForm(false))
+			{
+				form.Show();
+				Pump();
+				form.Compare(scrText, ScrTextCollection.Get("OLD"), new VerseRef(40, 1, 1));
+				Pump();
+				form.ExportHtml(html);
+				Pump();
+			}
+			string body = File.ReadAllText(html);
+			StringAssert.Contains("<span class=\"diffremove\">four", body);
+			StringAssert.Contains("<span class=\"diffadd\">two", body);
+		}
+
+		private static void Pump()
+		{
+			for (int i = 0; i < 20; i++)
+			{
+				Application.DoEvents();
+				Application.RaiseIdle(EventArgs.Empty);
+			}
 		}
 	}
 }
