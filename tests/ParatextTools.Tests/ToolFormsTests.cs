@@ -8,8 +8,10 @@ using Paratext.Data;
 using Paratext.Data.Checking.Spelling;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.Repository;
+using Paratext.Data.StudyBible;
 using Paratext.ProjectComments;
 using Paratext.Repository;
+using Paratext.StudyBibleTools;
 using Paratext.SubsystemInterfaces;
 using Paratext.ToolsMenu;
 using Paratext.WordList;
@@ -130,6 +132,42 @@ namespace ParatextTools.Tests
 				Application.DoEvents();
 				Application.RaiseIdle(EventArgs.Empty);
 			}
+		}
+	
+		private static UsfmModify Footnote(string text)
+		{
+			var modify = new UsfmModify { Type = ModificationType.AddUsfm };
+			modify.Attachment.Type = AttachmentType.Word;
+			modify.Attachment.VerseRefStr = "MAT 1:1";
+			modify.Attachment.SelectedText = "One";
+			modify.SetUsfmContent(@"\\ef - \\ft " + text + @"\\ef*", null, 40, false);
+			return modify;
+		}
+
+		[Test]
+		public void StudyBibleAdditionsAreMergedIntoANewProjectAndReverted()
+		{
+			ScrText additions;
+			using (var form = new StudyBibleForm(scrText))
+				additions = form.CreateProject("ABCSB", "ABC Study Bible");
+			additions.StudyBibleOperations.AddAddition(Footnote("First."));
+			additions.StudyBibleOperations.Save(-1, true);
+			VersioningManager.Get(additions).Commit("first", true);
+			HgRevision first = Hg.Default.GetLog(additions.Directory).OrderBy(r => r.LocalRevisionNumber).Last();
+			additions.StudyBibleOperations.AddAddition(Footnote("Second."));
+			additions.StudyBibleOperations.Save(-1, true);
+
+			ScrText merged;
+			using (var form = new StudyBibleMergeProjectForm(additions))
+				merged = form.CreateMergedProject("ABCM", "Merged");
+			Assert.That(merged.GetText(40), Does.Contain("First.").And.Contain("Second."));
+
+			using (var form = new StudyBibleUndoForm(additions))
+			{
+				Assert.That(form.ListedRevisions.Select(r => r.Id), Has.Member(first.Id));
+				form.RevertTo(first);
+			}
+			Assert.That(additions.StudyBibleOperations.AllAdditions.Select(a => a.UsfmContent), Has.Exactly(1).Contains("First."));
 		}
 	}
 }
