@@ -156,7 +156,7 @@ namespace Paratext.Terms
 					null, new TextStyle(false, false, false, null, TextAlign.Center, null, null)));
 			// Shown on a later UI-thread pass so the menu can close before the popup is placed
 			// over the ribbon.
-			ProgressUtils.InvokeLaterOnUIThread(() => message.ShowCentered(ribbonCenterToolStrip));
+			ProgressUtils.InvokeLaterOnUIThread(() => message.ShowCentered(ribbonCenterToolStrip, RibbonAlignment.Center));
 		}
 	}
 }

@@ -4,7 +4,9 @@ using System.Linq;
 using NUnit.Framework;
 using Paratext.Data;
 using Paratext.Data.Terms;
+using Paratext.Data.Terms.Filters;
 using Paratext.Data.Linguistics;
+using Paratext.Data.Languages;
 using Paratext.Terms;
 using Paratext.Terms.Internal;
 using Paratext.Terms.Internal.RenderingDifferences;
@@ -273,6 +275,29 @@ namespace ParatextTerms.Tests
 
 			Assert.That(king.RenderingsEntries, Is.Empty);
 			Assert.That(king.Changes, Is.Empty);
+		}
+
+		[Test]
+		public void TermsAreListedForTheChapterTyped()
+		{
+			BiblicalTerms major = BiblicalTerms.GetBiblicalTerms(new BiblicalTermsInfo(BiblicalTermsListType.Major));
+			var adapter = new TermFilterSelectionAdapter(scrText, null);
+			adapter.UpdateTextFilter("mat 2", TextFilterType.ScriptureReference);
+			adapter.InitializeFilters(null, null, major);
+
+			Assert.That(major.Terms.Where(adapter.Accept).Select(t => t.Id), Is.EqualTo(new[] { "βασιλεύς" }));
+		}
+
+		[Test]
+		public void SavedGlossColumnFilterKeepsItsLanguage()
+		{
+			var adapter = new TermFilterSelectionAdapter(scrText, null);
+			adapter.UpdateTextFilter("rey", TextFilterType.GlossWords, LanguageId.FromEthnologueCode("es"));
+
+			adapter.CompoundFilter = adapter.ConvertToFilter(adapter.ConvertFromFilter(adapter.CompoundFilter));
+
+			Assert.That(adapter.TextFilterLanguageId.Id, Is.EqualTo("es"));
+			Assert.That(adapter.TextFilterType, Is.EqualTo(TextFilterType.GlossWords));
 		}
 	}
 }

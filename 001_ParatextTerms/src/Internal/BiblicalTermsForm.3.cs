@@ -29,7 +29,6 @@ using PtxUtils.Progress;
 using PtxUtils.UI;
 using PtxUtils.UI.Winforms;
 using SIL.Scripture;
-using static quavitra.Utilities;
 using SIL.Linq;
 using Paratext.Data.Repository;
 

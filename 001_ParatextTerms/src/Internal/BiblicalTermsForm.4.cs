@@ -604,7 +604,7 @@ namespace Paratext.Terms.Internal
 			// remove the handler
 			webBrowser.ReadyStateChanged -= HandlePrint;
 
-			webBrowser.Print();
+			webBrowser.Print(false);
 			// The references page is loaded again after printing.
 			webBrowser.LoadDocument(referencesHtml);
 		}

@@ -3,7 +3,6 @@ using Paratext.Base.Themes;
 using Paratext.Base.Themes.HtmlUI;
 using Paratext.Data;
 using Paratext.Data.Languages;
-using Paratext.PluginInterfaces.Features;
 using Paratext.Base;
 using Paratext.Base.ParatextWindows;
 using Paratext.Data.Terms.Filters;

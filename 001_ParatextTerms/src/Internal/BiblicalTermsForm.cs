@@ -199,6 +199,9 @@ namespace Paratext.Terms.Internal
 
         public event Action SelectedItemChanged;
 
+        /// <summary>Raised once the first load is done and the requested term is selected.</summary>
+        public event Action LoadFinished;
+
         #region Construction and disposal
 
         public BiblicalTermsForm() : base(false)
@@ -318,7 +321,7 @@ namespace Paratext.Terms.Internal
 
         public void UpdateFilter(TermsFactoryFilterType factoryFilterType,
             VerseRef filteredReference,
-            ProjectProgress.BookPriority bookPortion)
+            Data.ProjectProgress.BookPriority bookPortion)
         {
             filterSelectionAdapter.FactoryFilterType = factoryFilterType;
             if (bookPortion != null)
@@ -391,9 +394,9 @@ namespace Paratext.Terms.Internal
             get { return btGridLogic.ScrText ?? (projects != null && projects.Count > 0 ? projects[0] : null); }
         }
 
-        protected override Plugins.MenuType MenuType
+        protected override MenuType MenuType
         {
-            get { return Plugins.MenuType.BiblicalTermsForm; }
+            get { return MenuType.BiblicalTermsTool; }
         }
 
         public override IEnumerable<ScrText> ProjectsToShowInProjectList
@@ -510,6 +513,7 @@ namespace Paratext.Terms.Internal
                 // value changed event.
                 if (lastDisplayedTermId == null && btGrid.SelectedTerm != null)
                     btGrid_SelectedTermChanged();
+                LoadFinished?.Invoke();
             });
         }
 

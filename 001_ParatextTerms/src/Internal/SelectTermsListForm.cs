@@ -7,6 +7,7 @@ using NetLoc;
 using Paratext.Data;
 using Paratext.Data.Terms;
 using PtxUtils;
+using PtxUtils.UI;
 
 namespace Paratext.Terms.Internal
 {
@@ -72,7 +73,7 @@ namespace Paratext.Terms.Internal
 		}
 
 		/// <summary>Asks for the file to export to; null when cancelled.</summary>
-		public static string GetExportFile(IWin32Window owner, SaveFileDialog saveFileDialog)
+		public static string GetExportFile(IWin32Window owner, SaveFileDialogAdapter saveFileDialog)
 		{
 			saveFileDialog.Filter = Localizer.Str("SelectTermsListForm_4", "Biblical terms lists") + " (*.xml)|*.xml";
 			saveFileDialog.DefaultExt = "xml";
@@ -96,7 +97,7 @@ namespace Paratext.Terms.Internal
 		}
 
 		/// <summary>Exports a copy of a whole terms list to a file the user chooses.</summary>
-		public static void CopyBiblicalTermsList(BiblicalTermsInfo info, IWin32Window owner, SaveFileDialog saveFileDialog)
+		public static void CopyBiblicalTermsList(BiblicalTermsInfo info, IWin32Window owner, SaveFileDialogAdapter saveFileDialog)
 		{
 			string exportFilePath = GetExportFile(owner, saveFileDialog);
 			if (exportFilePath == null)

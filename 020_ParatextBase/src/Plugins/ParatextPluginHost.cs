@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Paratext.Base.ParatextWindows;
 using Paratext.PluginInterfaces;
 using Paratext.SubsystemInterfaces;
+using IBiblicalTermsWindow = Paratext.PluginInterfaces.IBiblicalTermsWindow;
 using PtxUtils;
 using SIL.Scripture;
 

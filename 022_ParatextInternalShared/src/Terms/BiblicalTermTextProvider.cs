@@ -15,5 +15,7 @@ namespace Paratext.Data.Terms
 		string GetGloss(Term term);
 		IEnumerable<string> GetRenderings(Term term);
 		string GetNotes(Term term);
+		/// <summary>The term's glosses in another language (an additional gloss column)</summary>
+		string GetAdditionalGlosses(Term term, Languages.LanguageId langId);
 	}
 }

@@ -23,6 +23,12 @@ namespace Paratext.Data.Terms
                     return Localizer.Str("Rendering descriptions");
                 case TextFilterType.Glossary:
                     return Localizer.Str("Glossary");
+                case TextFilterType.ScriptureReference:
+                    return Localizer.Str("Scripture reference");
+                case TextFilterType.GlossSentence:
+                    return Localizer.Str("Gloss sentence");
+                case TextFilterType.ProjectSentence:
+                    return Localizer.Str("Project sentence");
                 default:
                     return Localizer.Str("Gloss");
             }

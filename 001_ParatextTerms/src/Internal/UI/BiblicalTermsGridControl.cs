@@ -190,7 +190,7 @@ namespace Paratext.Terms.Internal.UI
 
             if (!ReallyInDesignMode && Theme.Current != null)
             {
-                unreadDiscussionNoteColor = Colors.HighlightColorNameToColor(SharedSettings.Settings.Default.HighlightColor, "UnreadNotes");
+                unreadDiscussionNoteColor = Colors.HighlightColorNameToColor(Base.SharedSettings.Settings.Default.HighlightColor, "UnreadNotes");
                 // Initialize colors
                 GridColor = Theme.Current.GetColor("line_darker_gray");
                 BackgroundColor = Theme.Current.GetColor("line_darker_gray");

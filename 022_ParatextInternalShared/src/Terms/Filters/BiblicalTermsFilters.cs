@@ -318,15 +318,17 @@ namespace Paratext.Data.Terms.Filters
         private readonly string filterText;
         private readonly TextSearcher searcher;
         private readonly TextFilterType filterType;
+        private readonly Languages.LanguageId languageId;
         private BiblicalTermTextProvider textProvider;
         private GlossaryParser glossaryParser;
 
-        /// <summary> Create a new instance. </summary>
-        public FindTextFilter(string filterText, TextFilterType filterType, ScrText scrText)
+        /// <summary> Create a new instance (languageId: the gloss language of a GlossWords search). </summary>
+        public FindTextFilter(string filterText, TextFilterType filterType, ScrText scrText, Languages.LanguageId languageId = null)
         {
             this.filterText = filterText;
             this.filterType = filterType;
             this.scrText = scrText;
+            this.languageId = languageId;
             // Created once per filter; Clone makes a new one from the same text and type.
             searcher = new TextSearcher(filterText, true, true, true);
         }
@@ -341,9 +343,15 @@ namespace Paratext.Data.Terms.Filters
             get { return filterType; }
         }
 
+        /// <summary>The gloss language of a GlossWords search (null for the others)</summary>
+        public Languages.LanguageId FilterLanguageId
+        {
+            get { return languageId; }
+        }
+
         public override FilterComponent<Term> Clone()
         {
-            return new FindTextFilter(filterText, filterType, scrText);
+            return new FindTextFilter(filterText, filterType, scrText, languageId);
         }
 
         public override OccurrenceAcceptanceState AcceptOccurrenceReference(VerseRef occurrenceRef)
@@ -368,7 +376,7 @@ namespace Paratext.Data.Terms.Filters
         {
             var otherf = other as FindTextFilter;
             // Two text filters are equal only when both search text and type match.
-            return otherf != null && filterText == otherf.filterText && filterType == otherf.filterType;
+            return otherf != null && filterText == otherf.filterText && filterType == otherf.filterType && Equals(languageId, otherf.languageId);
         }
 
         public override bool Accept(Term term)
@@ -381,7 +389,17 @@ namespace Paratext.Data.Terms.Filters
                 case TextFilterType.TermGreek:
                 case TextFilterType.TermHebrew:
                 case TextFilterType.TermOther:
+                case TextFilterType.OrListOfRegex:
                     return searcher.IsMatch(textProvider?.GetLemma(term));
+                case TextFilterType.GlossWords:
+                    return searcher.IsMatch(textProvider?.GetAdditionalGlosses(term, languageId));
+                case TextFilterType.ScriptureReference:
+                    return AcceptsReferenceOf(term);
+                case TextFilterType.GlossSentence:
+                    // Each gloss alternative ("king; ruler") is looked for as whole words of the sentence.
+                    return (textProvider?.GetGloss(term) ?? "").Split(',', ';').Any(IsInSentence);
+                case TextFilterType.ProjectSentence:
+                    return textProvider.GetRenderings(term).Any(r => IsInSentence(r.Replace("*", "")));
                 case TextFilterType.Gloss:
                     return searcher.IsMatch(textProvider?.GetGloss(term));
                 case TextFilterType.Renderings:
@@ -402,6 +420,32 @@ namespace Paratext.Data.Terms.Filters
                     return true;
             }
         }
+
+        /// <summary>
+        /// True when the term occurs in the verse (or the chapter, or the book) the filter text names.
+        /// </summary>
+        private bool AcceptsReferenceOf(Term term)
+        {
+            VerseRef typed;
+            if (!VerseRef.TryParse(filterText.Trim(), out typed) && !VerseRef.TryParse(filterText.Trim() + ":0", out typed) &&
+                !VerseRef.TryParse(filterText.Trim() + " 0:0", out typed))
+                return false;
+            return term.VerseRefs().Any(vref => vref.BookNum == typed.BookNum && (typed.ChapterNum == 0 ||
+                vref.ChapterNum == typed.ChapterNum && (typed.VerseNum == 0 || vref.VerseNum == typed.VerseNum)));
+        }
+
+        /// <summary>
+        /// True when the words of the phrase stand together in the sentence of the filter text (case
+        /// ignored).
+        /// </summary>
+        private bool IsInSentence(string phrase)
+        {
+            string words = string.Join(" ", phrase.Split(sentenceSeparators, StringSplitOptions.RemoveEmptyEntries));
+            return words.Length > 0 && (" " + string.Join(" ", filterText.Split(sentenceSeparators, StringSplitOptions.RemoveEmptyEntries)) + " ")
+                .IndexOf(" " + words + " ", StringComparison.CurrentCultureIgnoreCase) >= 0;
+        }
+
+        private static readonly char[] sentenceSeparators = { ' ', '\t', '.', ',', ';', ':', '?', '!', '"', '(', ')', '\u00BF', '\u00A1' };
 
         public override int Priority
         {

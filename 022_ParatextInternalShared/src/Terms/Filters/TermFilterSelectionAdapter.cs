@@ -94,15 +94,15 @@ namespace Paratext.Data.Terms.Filters
                 CustomCompoundFilter,
                 IDefineFilterForm
             > createFilterForm,
-            LocationFilter<Term> initialLocationFilter = null
+            LocationFilter<Term> locationFilter = null
         )
             : base(scrText)
         {
             _createFilterForm = createFilterForm;
             this.scrText = scrText;
             // Initialize the location filter so it matches the search criteria that were passed in.
-            if (initialLocationFilter != null)
-                LocationFilter = initialLocationFilter;
+            if (locationFilter != null)
+                LocationFilter = locationFilter;
             // Every compound filter here starts with a TermProjectBookFilter; this one is the
             // unfiltered default and is set without touching the location filter just assigned
             // above.
@@ -133,6 +133,12 @@ namespace Paratext.Data.Terms.Filters
         public TextFilterType TextFilterType =>
             CompoundFilter.GetFilterComponent<FindTextFilter>()?.FilterTextType
             ?? TextFilterType.Gloss;
+
+        /// <summary>
+        /// Gets the gloss language of the current text filter (null unless it searches a gloss column).
+        /// </summary>
+        public Languages.LanguageId TextFilterLanguageId =>
+            CompoundFilter.GetFilterComponent<FindTextFilter>()?.FilterLanguageId;
 
         /// <summary>
         /// Sets the filter to one of the predefined filters.
@@ -240,15 +246,31 @@ namespace Paratext.Data.Terms.Filters
         /// <summary>
         /// Update the free text filter value.
         /// </summary>
-        public void UpdateTextFilter(string searchText, TextFilterType searchType)
+        public void UpdateTextFilter(string searchText, TextFilterType searchType, Languages.LanguageId languageId = null)
         {
             // Null or empty search text removes the text filter instead of adding one that matches
             // everything.
             UpdateFilter(
                 string.IsNullOrEmpty(searchText)
                     ? null
-                    : new FindTextFilter(searchText, searchType, scrText)
+                    : new FindTextFilter(searchText, searchType, scrText, languageId)
             );
+        }
+
+        /// <summary>
+        /// Lists the terms occurring in a book portion: the whole book, or its chapters from the first to the
+        /// last of the portion.
+        /// </summary>
+        public void UpdateBookPortionFilter(ProjectProgress.BookPriority bookPortion, ScrVers versification)
+        {
+            if (bookPortion.IsWholeBook)
+            {
+                UpdateBookFilter(new BookSet(bookPortion.BookNum));
+                return;
+            }
+            List<int> chapters = bookPortion.GetChapterList(versification.GetLastChapter(bookPortion.BookNum));
+            UpdateVerseRangeFilter(new VerseRef(bookPortion.BookNum, chapters.Min(), 1, versification),
+                new VerseRef(bookPortion.BookNum, chapters.Max(), versification.GetLastVerse(bookPortion.BookNum, chapters.Max()), versification));
         }
 
         /// <summary>
@@ -360,12 +382,26 @@ namespace Paratext.Data.Terms.Filters
         /// </summary>
         public static FilterSetting CreateTextSetting(
             string filterText,
-            TextFilterType type
+            TextFilterType type,
+            Languages.LanguageId languageId = null
             )
         {
-            // Example: text "lamb" with type Gloss is stored as "lamb|Gloss"; a '|' inside the
-            // text would break the split in ConvertToFilter.
-            return new FilterSetting(textFilterKey, filterText + "|" + type.ToString());
+            // Example: text "lamb" with type Gloss is stored as "lamb|Gloss" ("rey|GlossWords|es" with
+            // a gloss language); a '|' inside the text would break the split in ParseTextFilterSetting.
+            return new FilterSetting(textFilterKey, filterText + "|" + type.ToString() +
+                (languageId != null ? "|" + languageId.Id : ""));
+        }
+
+        /// <summary>
+        /// Reads the text, type and gloss language (null if none) of a setting made by CreateTextSetting.
+        /// </summary>
+        public static void ParseTextFilterSetting(string value, out string filterText, out TextFilterType filterType,
+            out Languages.LanguageId languageId)
+        {
+            string[] vals = value.Split('|');
+            filterText = vals[0];
+            filterType = vals.Length > 1 ? EnumUtils.ParseString<TextFilterType>(vals[1]) : TextFilterType.Gloss;
+            languageId = vals.Length > 2 ? Languages.LanguageId.FromEthnologueCode(vals[2]) : null;
         }
 
         /// <summary>
@@ -468,18 +504,11 @@ namespace Paratext.Data.Terms.Filters
                     case textFilterKey:
                         // Stored as "text|type" by CreateTextSetting; an empty text part means no
                         // text filter, so the type part is not parsed.
-                        string[] vals = setting.Value.Split('|');
-                        if (string.IsNullOrEmpty(vals[0]))
+                        ParseTextFilterSetting(setting.Value, out string text, out TextFilterType type,
+                            out Languages.LanguageId languageId);
+                        if (string.IsNullOrEmpty(text))
                             break;
-                        filterParts.Add(
-                            new FindTextFilter(
-                                filterText: vals[0],
-                                filterType: EnumUtils.ParseString<TextFilterType>(
-                                    vals[1]
-                                ),
-                                scrText: scrText
-                            )
-                        );
+                        filterParts.Add(new FindTextFilter(text, type, scrText, languageId));
                         break;
 
                     // Categories filter (AT:BE:FA:FL:MI:PN:RE:RI)
@@ -553,7 +582,7 @@ namespace Paratext.Data.Terms.Filters
             if (textFilter != null)
             {
                 result.Settings.Add(
-                    CreateTextSetting(textFilter.FilterText, textFilter.FilterTextType)
+                    CreateTextSetting(textFilter.FilterText, textFilter.FilterTextType, textFilter.FilterLanguageId)
                 );
             }
 

@@ -23,6 +23,8 @@ namespace Paratext.Data.Terms.Filters
 		OldNotes,
 		Glossary,
 		UnresolvedNotes,
-		UnreadNotes
+		UnreadNotes,
+		/// <summary>The window's filters cleared (every term)</summary>
+		Integrated = All
 	}
 }

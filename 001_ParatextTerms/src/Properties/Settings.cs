@@ -1,0 +1,23 @@
+using System.Configuration;
+
+namespace Paratext.Terms
+{
+	/// <summary>
+	/// The Biblical Terms tool's settings of the user, kept in the user's settings file between runs.
+	/// </summary>
+	internal sealed class Settings : ApplicationSettingsBase
+	{
+		private static readonly Settings defaultInstance = (Settings)Synchronized(new Settings());
+
+		public static Settings Default => defaultInstance;
+
+		/// <summary>The layout of the last Biblical Terms window closed (the next one opens with it)</summary>
+		[UserScopedSetting]
+		[SettingsSerializeAs(SettingsSerializeAs.Xml)]
+		public BiblicalTermsFormMemento BiblicalTermsFormMemento
+		{
+			get { return (BiblicalTermsFormMemento)this[nameof(BiblicalTermsFormMemento)]; }
+			set { this[nameof(BiblicalTermsFormMemento)] = value; }
+		}
+	}
+}
