@@ -35,8 +35,8 @@ namespace Paratext.Checklists
 		protected override HashSet<string> GetDesiredMarkers(int bookNum)
 		{
 			// Title paragraphs are those the book's stylesheet types as titles.
-			return new HashSet<string>(scrText.ScrStylesheet(bookNum).Tags.Where(tag => tag.TextType == ScrTextType.scrTitle &&
-				tag.StyleType == ScrStyleType.scrParagraphStyle).Select(tag => tag.Marker));
+			return new HashSet<string>(scrText.ScrStylesheet(bookNum).Tags.Where(tag => tag.TextType == ScrTextType.Title &&
+				tag.StyleType == ScrStyleType.Paragraph).Select(tag => tag.Marker));
 		}
 
 		/// <summary>

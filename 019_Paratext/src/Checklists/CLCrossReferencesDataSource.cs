@@ -122,7 +122,7 @@ namespace Paratext.Checklists
 				{
 					// && binds tighter than ||. The group ends when the note closes or at any
 					// end-character token. The token that ends it is not added.
-					if (pToken.Marker == "x" && parserState.NoteTag == null || tokens[i].Type == UsfmTokenType.EndCharacter)
+					if (pToken.Marker == "x" && parserState.NoteTag == null || tokens[i].Type == UsfmTokenType.End)
 						addingRegularXRef = false;
 					else
 						pToken.Tokens.Add(tokens[i]);
@@ -132,7 +132,7 @@ namespace Paratext.Checklists
 					// Only tokens with no marker join an "fr" group. The first marked token or
 					// end-character token ends it and is not added.
 					if (pToken.Marker != "fr" ||
-						(pToken.Marker == "fr" && tokens[i].Marker != null || tokens[i].Type == UsfmTokenType.EndCharacter))
+						(pToken.Marker == "fr" && tokens[i].Marker != null || tokens[i].Type == UsfmTokenType.End))
 						addingFootnoteXRef = false;
 					else
 						pToken.Tokens.Add(tokens[i]);

@@ -409,7 +409,7 @@ namespace Paratext.Checklists
 				// take every paragraph marker, with the last one winning.
 				if (token.Type == UsfmTokenType.Paragraph && ctype == ChecklistType.Verses)
 				{
-					if (parserState.ParaTag?.TextType == ScrTextType.scVerseText)
+					if (parserState.ParaTag?.TextType == ScrTextType.VerseText)
 						paragraph.Marker = token.Marker;
 				}
 				else if (token.Type == UsfmTokenType.Paragraph && ctype != ChecklistType.RelativelyLongVerses

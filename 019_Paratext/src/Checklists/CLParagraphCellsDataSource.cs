@@ -35,8 +35,8 @@ namespace Paratext.Checklists
 		{
 			// These markers come from the stylesheet for the given book, so different books can
 			// yield different sets.
-			return new HashSet<string>(scrText.ScrStylesheet(bookNum).Tags.Where(tag => tag.TextType == ScrTextType.scrSection &&
-				tag.StyleType == ScrStyleType.scrParagraphStyle).Select(tag => tag.Marker));
+			return new HashSet<string>(scrText.ScrStylesheet(bookNum).Tags.Where(tag => tag.TextType == ScrTextType.Section &&
+				tag.StyleType == ScrStyleType.Paragraph).Select(tag => tag.Marker));
 		}
 
 		/// <summary>
@@ -45,8 +45,8 @@ namespace Paratext.Checklists
 		/// <returns></returns>
 		protected HashSet<string> NonHeadingParagraphMarkers(int bookNum)
 		{
-			return new HashSet<string>(scrText.ScrStylesheet(bookNum).Tags.Where(tag => tag.TextType == ScrTextType.scrVerseText &&
-				tag.StyleType == ScrStyleType.scrParagraphStyle).Select(tag => tag.Marker));
+			return new HashSet<string>(scrText.ScrStylesheet(bookNum).Tags.Where(tag => tag.TextType == ScrTextType.VerseText &&
+				tag.StyleType == ScrStyleType.Paragraph).Select(tag => tag.Marker));
 		}
 
 		/// <summary>

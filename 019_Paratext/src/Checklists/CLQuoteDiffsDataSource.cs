@@ -5,6 +5,7 @@ using NetLoc;
 using Paratext.Checks;
 using Paratext.Checks.Checks;
 using Paratext.Data;
+using Paratext.Data.Checking;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.SubsystemInterfaces;
 using PtxUtils;
@@ -76,7 +77,7 @@ namespace Paratext.Checklists
 		protected override void ValidateSourceSettings()
 		{
 			// The check only counts quotes here. The custom processor collects every token the
-			// check reports at BadQuoteLevel into topLevelQuotes.
+			// check traces as a top-level opener into topLevelQuotes.
 			quotationCheck = new QuotationCheck();
 			quotationCheck.RecordMainProblemsOnly = true;
 			topLevelQuotes = new List<QuotationRelatedToken>();
@@ -149,7 +150,7 @@ namespace Paratext.Checklists
 
 				// The length of the last token extends the end offset to cover that token's text,
 				// because the end state's offset points to where that token starts.
-				int lastTokenLength = t.Tokens.Last().GetLength(false, true);
+				int lastTokenLength = t.Tokens.Last().GetLength(addSpaces: true);
 				// The error message is always empty, so a cell only shows an error if one is
 				// merged in from elsewhere.
 				chapterToken.Add(new CLQuoteParagraphTokens(t,
@@ -566,9 +567,9 @@ namespace Paratext.Checklists
 
 		protected override void PrintTrace(QuotationRelatedToken qrTok, Msg message)
 		{
-			// Only BadQuoteLevel traces are kept. The list belongs to the data source and is
+			// Only top-level opener traces are kept. The list belongs to the data source and is
 			// counted there per paragraph.
-			if (message == Msg.BadQuoteLevel)
+			if (message == Msg.Trace_Opener)
 				topLevelQuotes.Add(qrTok);
 		}
 	}
