@@ -130,5 +130,19 @@ namespace ParatextTools.Tests
 			Assert.That(scrText.GetText(SIL.Scripture.Canon.BookIdToNumber("XXB")), Does.StartWith("\\id XXB\n\\c 1"));
 			Assert.That(scrText.Settings.BibleModuleAssociations.GetAssociatedModule(SIL.Scripture.Canon.BookIdToNumber("XXB")), Is.EqualTo(module));
 		}
+	
+		[Test]
+		public void ExportUsx_WritesEachBookAsUsx()
+		{
+			string usx = Path.Combine(folder, "usx");
+			using (var form = new ExportUsxForm(scrText))
+			{
+				form.Show();
+				Find<TextBox>(form, "uiExportFolder").Text = usx;
+				Find<CheckBox>(form, "cbOpenFileLocation").Checked = false;
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			Assert.That(File.ReadAllText(Path.Combine(usx, "040MAT.usx")), Does.Contain("<usx").And.Contains("Two"));
+		}
 	}
 }

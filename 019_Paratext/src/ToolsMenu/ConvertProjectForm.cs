@@ -5,7 +5,7 @@ using Paratext.Data.ProjectComments;
 using Paratext.Data.Repository;
 using Paratext.Data.RegistryServerAccess;
 using Paratext.Data.Users;
-using Paratext.HelpSystem;
+using HelpSystem;
 using Paratext.Repository;
 using Paratext.SubsystemInterfaces;
 using PtxUtils;

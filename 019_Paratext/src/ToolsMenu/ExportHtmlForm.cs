@@ -59,7 +59,7 @@ namespace Paratext.ToolsMenu
             // are included, through the ShowNotes flags.
             ViewUsfmXhtmlConverter converter = new ViewUsfmXhtmlConverter(
                 view, scrText, verseRef, new List<AnnotationSource>(),
-                ShowNotes.FootNotes | ShowNotes.CrossReferences | ShowNotes.StudyNotes);
+                ShowNotes.Footnotes | ShowNotes.CrossReferences | ShowNotes.StudyNotes);
 
             string data = string.Format(
 @"<!DOCTYPE HTML PUBLIC ""-//W3C//DTD HTML 4.0 Transitional//EN"">

@@ -9,7 +9,6 @@ using NetLoc;
 using Paratext.Base.Themes;
 using Paratext.Checks.References;
 using Paratext.Data;
-using Paratext.Resources;
 using Paratext.SubsystemInterfaces;
 using PtxUtils;
 using PtxUtils.UI.Winforms;
@@ -20,7 +19,7 @@ using static NetLoc.ParatextLocalizer;
 
 namespace Paratext.ToolsMenu
 {
-	public class ExportUsxForm : ExportBaseForm, IModalWindow
+	public class ExportUsxForm : ExportBaseForm, IModalWindow, IExportBaseForm
 	{
 		private IContainer components;
 		private ThemeExtender theme;
