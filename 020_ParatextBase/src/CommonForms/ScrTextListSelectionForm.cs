@@ -254,7 +254,7 @@ namespace Paratext.Base.CommonForms
 		{
 			return Memento.GetXml<SavedScrTextLists>(
 				Path.Combine(ScrTextCollection.SettingsDirectory, TextListFile),
-				TextListSection);
+				TextListSection) ?? new SavedScrTextLists();
 		}
 
 		#endregion
