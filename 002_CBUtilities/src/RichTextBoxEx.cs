@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace CBUtilities
@@ -25,9 +27,21 @@ namespace CBUtilities
 			public int Line;
 		}
 
+		[DllImport("user32.dll", EntryPoint = "HideCaret")]
+		private static extern bool NativeHideCaret(IntPtr hWnd);
+
 		private List<Piece> pieces = new List<Piece>();
 		private List<float> lineTops = new List<float>();
 		private float height;
+
+		/// <summary>
+		/// Hides the caret of the box, for text that is shown to be read (Windows draws it; elsewhere there is none to hide).
+		/// </summary>
+		public void HideCaret()
+		{
+			if (PtxUtils.Platform.IsWindows)
+				NativeHideCaret(Handle);
+		}
 
 		/// <summary>
 		/// Draws characters start to end (-1: the end of the text) wrapped in the bounds.

@@ -63,6 +63,7 @@ namespace ConcordanceTool
 			edit.DropDownItems.Add(Localizer.Str("MainForm_Checks", "Run &checks..."), null, (s, e) => ChecksCommand());
 			edit.DropDownItems.Add(Localizer.Str("MainForm_Quotations", "Choose &quotations..."), null, (s, e) => QuotationsCommand());
 			edit.DropDownItems.Add(Localizer.Str("MainForm_Layout", "&Layout options..."), null, (s, e) => LayoutCommand());
+			edit.DropDownItems.Add(Localizer.Str("MainForm_ViewByVerse", "View by &verse..."), null, (s, e) => ViewByVerseCommand());
 			menu.Items.Add(file);
 			menu.Items.Add(edit);
 
@@ -350,6 +351,21 @@ namespace ConcordanceTool
 				layout.LoadData(conc, TextSource);
 				if (dlg.ShowDialog(this) == DialogResult.OK)
 					Run(() => ApplyLayout(layout));
+			}
+		}
+
+		private void ViewByVerseCommand()
+		{
+			if (conc?.Project == null)
+				return;
+			// Opens at the first quotation of the selected heading, else at the first verse of the first book.
+			string bbbcccvvv = (uiEntries.SelectedItem as ConcTopic)?.Entries.FirstOrDefault()?.VerseRef ??
+				(conc.Canon.BookSet.FirstSelectedBookNum * 1000000 + 1001).ToString("D9");
+			using (var dlg = new ViewByVerseForm(conc, TextSource, bbbcccvvv, actionManager))
+			{
+				dlg.ShowDialog(this);
+				if (dlg.GotoTopic != null)
+					uiEntries.SelectedItem = dlg.GotoTopic;
 			}
 		}
 

@@ -63,6 +63,15 @@ namespace ConcordanceTool.Tests
 				Is.EqualTo(new[] { "040001002", "040001004" }));
 		}
 
+		[Test, Apartment(System.Threading.ApartmentState.STA)]
+		public void ViewByVerse_ShowsTheHeadingAVerseIsIndexedUnder()
+		{
+			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
+			AddTopic(conc, "amor", "040001003:0");
+			using (var form = new ViewByVerseForm(conc, new TextSource(ScrTextCollection.Get("PRJ")), "040001003", new ActionManager()))
+				Assert.That(form.Controls.Find("uiIndexedUnder", true).Single().Text, Is.EqualTo("amor"));
+		}
+
 		private static System.Globalization.CultureInfo IndexDataCulture => CBUtilities.Data.IndexData.CultureInfo;
 
 		[Test]
