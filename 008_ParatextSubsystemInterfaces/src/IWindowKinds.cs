@@ -15,6 +15,9 @@ namespace Paratext.SubsystemInterfaces
 		/// <summary>Brings the list window into view</summary>
 		void Show();
 
+		/// <summary>True when the window lists no verses</summary>
+		bool IsVerseListEmpty { get; }
+
 		/// <summary>Loads a list of verses (find or check results) into the window</summary>
 		void LoadFindResults(VerseListHandler listHandler, List<VerseListItem> inputList, ListWindowLoadType loadType, ScrText scrText, IParatextWindow paratextWindow, bool useQuickMode = false);
 	}

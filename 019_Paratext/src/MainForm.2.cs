@@ -49,6 +49,7 @@ using System.Xml.Linq;
 #if !__MonoCS__
 using System.Management;
 #endif
+using TextStyle = Paratext.Base.Themes.HtmlUI.TextStyle;
 
 namespace Paratext
 {
@@ -248,11 +249,11 @@ namespace Paratext
 
             if (!isChecked) {
                 msgSpans.Add(new LabelTextSpan(String.Format(Localizer.Str("MainForm_3", "\"{0}\" is now OFF"), menuText), null
-                    , new TextStyle(false, false, false, null, TextAlign.AlignHCenter)));
+                    , new TextStyle(false, false, false, null, TextAlign.Center)));
             }
             else {
                 msgSpans.Add(new LabelTextSpan(String.Format(Localizer.Str("MainForm_4", "\"{0}\" is now ON"), menuText), null
-                    , new TextStyle(false, false, false, null, TextAlign.AlignHCenter)));
+                    , new TextStyle(false, false, false, null, TextAlign.Center)));
             }
             this.DisplayInformationRibbonMessage(msgSpans);
         }
@@ -329,7 +330,7 @@ namespace Paratext
                     ProgressUtils.InvokeLaterOnUIThread(() =>
                     {
                         if (frm.LastInstalledResource != null)
-                            Windows.OpenNewWindow(frm.LastInstalledResource, OpenAsType.ANY, false);
+                            Windows.OpenNewWindow(frm.LastInstalledResource, OpenAsType.Default, false);
                     });
                 }
             }
@@ -427,7 +428,7 @@ namespace Paratext
             {
                 if (frm.ShowDialog() == DialogResult.OK)
                 {
-                    Windows.OpenNewWindow(frm.Project, OpenAsType.ANY, false);
+                    Windows.OpenNewWindow(frm.Project, OpenAsType.Default, false);
                 }
             }
         }
@@ -470,7 +471,7 @@ namespace Paratext
                         toOpen.Add(item);
                     }
 
-                    Windows.OpenNewWindows(toOpen, OpenAsType.COMBINED, false);
+                    Windows.OpenNewWindows(toOpen, OpenAsType.TextCollection, false);
                 }
 
                 frm.SaveSelectionGhostText = saveSelectionGhostText;
@@ -536,9 +537,9 @@ namespace Paratext
 
             // Open HEB if available, otherwise the text - either is fine.
             if (ScrTextCollection.IsPresent("HEB"))
-                Windows.OpenNewWindow(ScrTextCollection.Find("HEB"), OpenAsType.ANY, false);
+                Windows.OpenNewWindow(ScrTextCollection.Find("HEB"), OpenAsType.Default, false);
             else
-                Windows.OpenNewWindow(ScrTextCollection.Find("OHEB"), OpenAsType.ANY, false);
+                Windows.OpenNewWindow(ScrTextCollection.Find("OHEB"), OpenAsType.Default, false);
         }
 
         private void installResourcesToolStripMenuItem_Click(object sender, EventArgs e)

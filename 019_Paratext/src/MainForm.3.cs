@@ -563,7 +563,7 @@ namespace Paratext
                 LogosComHelper.RegisterLogosComApiIfNeeded();
 
             // Initialize plugins that were loaded
-            Base.Plugins.PluginManager.Default.InitializeMenuPlugins(new[] { menuStrip1 }, MenuType.MainMenu);
+            Base.Plugins.PluginManager.Default.InitializeMenuPlugins(new[] { menuStrip1 }, MenuType.Main);
 
             LegacyPluginManager.Default.InitializeMenuPlugins(menuStrip1, advancedToolStripMenuItem, false, true);
 
@@ -578,7 +578,7 @@ namespace Paratext
                 HtmlAlert.Show(this, new ILabelSpan[] {
                     new LabelTextSpan(message),    // A space between text and URL is important for some renderers as they treat the URL as if it were an HTML tag.
                     new LabelLinkSpan("go:there", new LabelTextSpan("signup.example", null, new TextStyle("text_link"))),
-                }, Localizer.Str("OK"), hrefAction: (string target) =>
+                }, Localizer.Str("OK"), null, linkClickHandler: (string target) =>
                 {
                     Process.Start("https://signup.example");
                 });

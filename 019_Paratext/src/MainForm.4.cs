@@ -21,6 +21,7 @@ using Paratext.Base.MegaMenu;
 using Paratext.Base.SafeMode;
 using Paratext.Base.Themes;
 using Paratext.Base.Themes.HtmlUI;
+using Paratext.Data.Themes;
 using Paratext.Base.ParatextWindows;
 using Paratext.Checks;
 using Paratext.Data;
@@ -48,6 +49,7 @@ using SIL.Xml;
 using HelpSystem;
 using NetLoc;
 using WeifenLuo.WinFormsUI.Docking;
+using ControlExtensions = PtxUtils.UI.Winforms.ControlExtensions;
 
 namespace Paratext
 {
@@ -196,7 +198,7 @@ namespace Paratext
 			string messageText = String.Format(Localizer.Str("MainForm_81", "{0}{1}{2}"), title, cr, displayInput);
 
 			List<ILabelSpan> spans = new List<ILabelSpan>();
-			spans.Add(new LabelTextSpan(messageText, null, new TextStyle()));
+			spans.Add(new LabelTextSpan(messageText, null, new TextStyle(false)));
 
 			rbnInformationMessage.MessageType = RibbonMessageType.EmbeddedFMG;
 			rbnInformationMessage.SetMessage(spans);
@@ -505,7 +507,7 @@ namespace Paratext
 			using (var dlg = new CustomDualButtonForm(msg, caption, btnText1, btnText2, AlertLevel.Info))
 			{
 				if (dlg.ShowDialog() == DialogResult.Yes)
-					ProcessExtensions.OpenLinkInSystemBrowser(InternetAccess.RegistryServer + "/users/me");
+					System.Diagnostics.ProcessExtensions.OpenLinkInSystemBrowser(InternetAccess.RegistryServer + "/users/me");
 			}
 		}
 
@@ -611,9 +613,27 @@ namespace Paratext
 				// thread.
 				ProgressUtils.InvokeLaterOnUIThread(() =>
 				{
-					ShowSurveyNotificationWithDelay(content, title, link);
+					ShowSurveyNotificationWithDelay(content, title, link, surveyId);
 				});
 			}
+		}
+
+		/// <summary>
+		/// Invites the user to the survey a little after the call, so the windows of the start are open first.
+		/// </summary>
+		private void ShowSurveyNotificationWithDelay(string content, string title, string link, string surveyId)
+		{
+			var timer = new System.Windows.Forms.Timer { Interval = 10000 };
+			timer.Tick += (s, e) =>
+			{
+				timer.Dispose();
+				if (IsDisposed)
+					return;
+				var form = new SurveyPromptForm(surveyId, title, content, link);
+				form.FormClosing += surveyPrompt_FormClosing;
+				form.Show(this);
+			};
+			timer.Start();
 		}
 
 		/// <summary>

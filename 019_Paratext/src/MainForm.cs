@@ -18,6 +18,7 @@ using Paratext.Data.Users;
 using System.Threading;
 using PtxUtils;
 using PtxUtils.Progress;
+using PtxUtils.UI;
 using PtxUtils.UI.Winforms;
 using Paratext.FormattedEditor;
 using Paratext.Data.Find;
@@ -105,7 +106,7 @@ namespace Paratext
                 }
                 EditUndoRedoHelper.traceSwitch.Enabled = advancedLogging;
                 Paratext.Data.Repository.Hg.ExhaustiveDebugging.Enabled = advancedLogging;
-                Paratext.Data.WriteLockManager.ExhaustiveDebugging.Enabled = advancedLogging;
+                Paratext.Data.WriteLockManager.ExhaustiveDebugging = advancedLogging;
                 LogTraceListener.flushSwitch.Enabled = advancedLogging;
                 Progress.ExhaustiveDebugging.Enabled = advancedLogging;
             }
@@ -315,7 +316,7 @@ namespace Paratext
             //
             InitializeComponent();
             ParatextLocalizer.Ctrl(this);
-            ParatextBase.MainWindow = this;
+            // ParatextBase.MainWindow finds this form among the open forms
             Current = this;
 
             HelpSystemAccess.HelpManager.WindowMenuProvider = this;
@@ -329,7 +330,7 @@ namespace Paratext
             Windows.ActiveContentChanged += Windows_ActiveContentChanged;
           
             // titleBar.Customize() must follow all form initialization, and must precede SetCaption() call. 
-            titleBar = CustomWindowTitleBar.Customize(this, canMoveToHelpSearch: true, paratext8Styling: false);
+            titleBar = CustomWindowTitleBar.Customize(this, addHelpControl: true, showGenericTitleBar: false);
             titleBar.SetMenu(menuStrip1);
 
             windowHelper = new Paratext.Base.ParatextWindows.WindowManagerHelper(this, uiScrollGroup, backToolStripSplitButton, forwardToolStripSplitButton, uiCurrentText, uiVerseControlHost);
@@ -380,14 +381,14 @@ namespace Paratext
 
             // Suspend the layout of the dock panel
             if (dockPanel.Theme != null) {
-                dockPanel.SuspendAllLayouts();
+                dockPanel.SuspendLayout(true);
             }
 
             base.OnSizeChanged(e);
 
             // Resume the layout of the dock panel
             if (dockPanel.Theme != null) {
-                dockPanel.ResumeAllLayouts();
+                dockPanel.ResumeLayout(true, true);
             }
 
             ResumeLayout(true);
@@ -476,7 +477,7 @@ namespace Paratext
                     Transliteration = transliteration,
                     CategoryIds = categoryIds,
                 };
-            BiblicalTermsList biblicalTermsList = BiblicalTerms.GetProjectBiblicalTerms(scrText);
+            BiblicalTerms biblicalTermsList = BiblicalTerms.GetProjectBiblicalTerms(scrText);
             using (ITermEditWindow termEditWindow = BiblicalTermsAccess.CreateTermEditWindow(true, gloss, term, biblicalTermsList))
             {
                 termEditWindow.References = references;

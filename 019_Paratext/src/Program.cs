@@ -83,6 +83,7 @@ using SIL.Extensions;
 using SIL.IO;
 using SIL.Keyboarding;
 using SIL.Scripture;
+using ControlExtensions = PtxUtils.UI.Winforms.ControlExtensions;
 using ProblemReporter = Paratext.Data.ProblemReporter.ProblemReporter;
 using Settings = Paratext.Properties.Settings;
 
@@ -294,7 +295,7 @@ namespace Paratext
 				splashScreenImage,
 				ParatextInfo.VersionInfoString,
 				string.Format(Localizer.Str("Registered to: {0}"), RegistrationInfo.DefaultUser.Name),
-				isHighContrast);
+				isHighContrast, 0);
 			if (!showAttributionInfo)
 				SplashScreen.AddUnlinkedDedication(splashScreenImage, isHighContrast);
 			var splashScreen = SplashScreen.ShowSplashScreen(
@@ -557,13 +558,13 @@ namespace Paratext
 		private static void InitializeAlertButtonLables()
 		{
 			PtxUtils.UI.CustomAlert.CustomAlert.SetLocalizedButtonLabels(
-				buttonOK: Localizer.Str("OK"),
-				buttonCancel: Localizer.Str("Cancel"),
-				buttonAbort: Localizer.Str("Abort"),
-				buttonRetry: Localizer.Str("Retry"),
-				buttonIgnore: Localizer.Str("Ignore"),
-				buttonYes: Localizer.Str("Yes"),
-				buttonNo: Localizer.Str("No"));
+				ok: Localizer.Str("OK"),
+				cancel: Localizer.Str("Cancel"),
+				abort: Localizer.Str("Abort"),
+				retry: Localizer.Str("Retry"),
+				ignore: Localizer.Str("Ignore"),
+				yes: Localizer.Str("Yes"),
+				no: Localizer.Str("No"));
 		}
 
 		private static void CheckForOtherActiveParatextApps()
@@ -1660,7 +1661,7 @@ namespace Paratext
 
 		private static void CreateBackupForProblemReport(ScrText scrText, string destinationPath, BookSet booksToInclude, string description)
 		{
-			Backup.BackupScrText(scrText, destinationPath, Path.GetDirectoryName(destinationPath), booksToInclude, Backup.IncludeFiguresFlags.None, description);
+			Backup.BackupScrText(scrText, destinationPath, Path.GetDirectoryName(destinationPath), booksToInclude, Backup.IncludeFiguresFlags.None, description, true);
 		}
 
 		[SuppressMessage("Sonar", "S1066:Collapsible if statements should be merged", Justification = "<Pending>")]

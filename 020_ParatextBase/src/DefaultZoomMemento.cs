@@ -23,6 +23,18 @@ namespace Paratext.Base
 				zooms[Key(scrText, formName)] = zoom;
 		}
 
+		/// <summary>Forgets the zooms of the project's windows (its font changed), so they open at normal size.</summary>
+		public static void ResetZoom(ScrText scrText)
+		{
+			string prefix = (scrText?.Name ?? "") + "|";
+			lock (zooms)
+			{
+				foreach (string key in new List<string>(zooms.Keys))
+					if (key.StartsWith(prefix))
+						zooms.Remove(key);
+			}
+		}
+
 		private static string Key(ScrText scrText, string formName)
 		{
 			return (scrText?.Name ?? "") + "|" + (formName ?? "");

@@ -68,8 +68,10 @@ namespace PtxUtils
 		public static AlertImpl Implementation { get; set; } = new AlertImpl();
 
 		public static AlertResult Show(string text, string caption = "", AlertButtons buttons = AlertButtons.OK,
-			AlertLevel icon = AlertLevel.Info, AlertDefaultButton defaultButton = AlertDefaultButton.Button1, bool showInTaskbar = false, AlertLevel? initialNotificationLevel = null)
+			AlertLevel icon = AlertLevel.Info, AlertDefaultButton defaultButton = AlertDefaultButton.Button1, bool showInTaskbar = false, AlertLevel? initialNotificationLevel = null,
+			bool mandatory = false)
 		{
+			// mandatory: the message must be seen (every alert is shown here, none is held back)
 			return Show(null, text, caption, buttons, initialNotificationLevel ?? icon, defaultButton, showInTaskbar);
 		}
 

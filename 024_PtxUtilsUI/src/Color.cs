@@ -31,7 +31,7 @@ namespace PtxUtils.UI
         #region Access to the highlight color sets
         // Returns the color by given name ('name' is either Light or Bright)
         // from the color set labelled 'type' (or the first color set)
-        public static System.Drawing.Color HighlightColorNameToColor(string name, string type)
+        public static System.Drawing.Color HighlightColorNameToColor(this string name, string type)
         {
             if(ColorSets == null)
             {

@@ -22,6 +22,14 @@ namespace Paratext.WindowMenu
 		public WindowCollectionManager(string folder)
 		{
 			this.folder = folder;
+			Load();
+		}
+
+		/// <summary>Reads the saved layouts (again) from the folder</summary>
+		public void Load()
+		{
+			layouts.Clear();
+			deletedLayouts.Clear();
 			if (!Directory.Exists(folder))
 				return;
 			foreach (string file in Directory.GetFiles(folder, "*" + fileExtension))

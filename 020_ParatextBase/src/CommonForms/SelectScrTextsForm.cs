@@ -1,8 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using NetLoc;
+using Paratext.Base.ParatextWindows;
 using Paratext.Data;
 
 namespace Paratext.Base.CommonForms
@@ -47,7 +49,15 @@ namespace Paratext.Base.CommonForms
 			cmbFilter.SelectedIndexChanged += (s, e) => FillList();
 			cmbFilter.SelectedIndex = 0;
 			FormClosing += (s, e) => Selections = lstProjects.SelectedItems.Cast<ListViewItem>().Select(i => (ScrText)i.Tag).ToList();
+			FormClosed += (s, e) =>
+			{
+				if (DialogResult == DialogResult.OK && OpenWindows != null && Selections.Count > 0)
+					OpenWindows(Selections.Select(scr => new ItemToOpen { Project = scr }).ToList(), OpenAsType.Default, false);
+			};
 		}
+
+		/// <summary>When set, the chosen projects are opened with it as the dialog closes with OK</summary>
+		public Action<List<ItemToOpen>, OpenAsType, bool> OpenWindows { get; set; }
 
 		/// <summary>True to let the user choose more than one project.</summary>
 		public bool AllowMultipleSelections

@@ -130,6 +130,8 @@ namespace Paratext.Data.Repository
 					string message = "hg " + args + ": " + result.StdErr + result.StdOut;
 					if (result.StdErr.Contains("case-folding collision"))
 						throw new HgCaseFoldingException(message, result);
+					if (result.StdErr.Contains("abort: error:"))
+						throw new HgConnectionException(message, result);
 					throw new HgCommandException(message, result);
 				}
 				return result;
