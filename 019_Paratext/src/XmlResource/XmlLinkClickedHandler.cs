@@ -119,7 +119,7 @@ namespace Paratext.XmlResource
           if (parsedLink.Length > 1)
           {
             // There is a special function in Paratext for dictionaries.
-            prjRef = Paratext.Base.ParatextBase.MainWindow.FindDictionary(parsedLink[0].Substring(prjLinkPrefixStr.Length));
+            prjRef = ParatextBase.MainWindow.FindDictionary(parsedLink[0].Substring(prjLinkPrefixStr.Length));
             if (prjRef != null)
             {
               dictionaryEntry = parsedLink[1];
