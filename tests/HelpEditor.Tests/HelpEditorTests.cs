@@ -11,13 +11,12 @@ namespace HelpEditor.Tests
 	public class HelpEditorTests
 	{
 		/// <summary>
-		/// The help editor opens only behind its password check: a password that is not one for the help database
+		/// The help editor window opens only behind its password check: a password that is not one for the help database
 		/// is refused in the dialog (the SQL Server behind it is not reached), and cancelling keeps the editor shut.
 		/// </summary>
 		[Test]
 		public void PasswordCheck_RefusesWrongPassword()
 		{
-			var manager = new EditorHelpManager("Paratext");
 			string message = null;
 			var timer = new System.Windows.Forms.Timer { Interval = 100 };
 			timer.Tick += (s, e) =>
@@ -31,9 +30,10 @@ namespace HelpEditor.Tests
 			};
 			timer.Start();
 
-			bool opened = manager.GetConnectionPasswordFromUser(null);
+			var editor = HelpEditorAccess.CreateHelpEditorWindow(null, "Paratext");
 
-			Assert.That(opened, Is.False);
+			Assert.That(editor, Is.Null);
+			Assert.That(Application.OpenForms.OfType<HelpEditorMainForm>(), Is.Empty);
 			Assert.That(message, Is.EqualTo("This is not a valid help database password."));
 		}
 
