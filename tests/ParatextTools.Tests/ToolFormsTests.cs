@@ -9,10 +9,15 @@ using Paratext.Data.Checking.Spelling;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.Repository;
 using Paratext.Data.StudyBible;
+using Paratext.Data.Archiving;
 using Paratext.ProjectComments;
 using Paratext.Repository;
 using Paratext.StudyBibleTools;
 using Paratext.SubsystemInterfaces;
+using Paratext.FileMenu;
+using Paratext.WindowMenu;
+using Paratext;
+using ICSharpCode.SharpZipLib.Zip;
 using Paratext.ToolsMenu;
 using Paratext.WordList;
 using SIL.Scripture;
@@ -168,6 +173,37 @@ namespace ParatextTools.Tests
 				form.RevertTo(first);
 			}
 			Assert.That(additions.StudyBibleOperations.AllAdditions.Select(a => a.UsfmContent), Has.Exactly(1).Contains("First."));
+		}
+	
+		[Test]
+		public void ResourceOfTheResourceFolderIsInstalled()
+		{
+			string source = Path.Combine(projects, "source");
+			Directory.CreateDirectory(source);
+			using (var zip = ZipFile.Create(Path.Combine(source, "RES.p8z")))
+			{
+				zip.BeginUpdate();
+				zip.Add(new StaticDiskDataSource(Path.Combine(projects, "ABC", "Settings.xml")), "Settings.xml");
+				zip.CommitUpdate();
+			}
+			InstallableResource resource = InstallResourcesForm.GetResources(source).Single();
+			Assert.That(resource.Installed, Is.False);
+			Assert.That(InstallResourcesForm.PerformDownloadResource(null, resource, false), Is.True);
+			Assert.That(File.Exists(Path.Combine(ScrTextCollection.ResourcesDirectory, "RES", "Settings.xml")), Is.True);
+		}
+
+		[Test]
+		public void SavedLayoutIsSharedWithTheProject()
+		{
+			var layouts = new WindowCollectionManager(Path.Combine(projects, "_WindowCollections"));
+			layouts.Set("Drafting", new WindowCollectionMemento { MementoData = "<Windows/>" });
+			layouts.Save();
+			using (var form = new ShareSavedLayoutForm(scrText))
+			{
+				form.SetLayoutChecked("Drafting", true);
+				form.ShareCheckedLayouts();
+			}
+			Assert.That(SharedWindowCollectionManager.IsCollectionInProject(scrText, "Drafting"), Is.True);
 		}
 	}
 }
