@@ -65,7 +65,7 @@ namespace ParatextTools.Tests
 				// another user changes the book and sends it
 				string other = Path.Combine(projects, "other");
 				Hg.Default.Clone(Path.Combine(server, "ABC." + scrText.Guid), other);
-				File.WriteAllText(Path.Combine(other, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\v 1 Un\n");
+				File.WriteAllText(Path.Combine(other, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 Un two\n\\v 2 two three\n");
 				Hg.Default.Commit(other, "Bob", "verse 1");
 				Hg.Default.Push(other, Path.Combine(server, "ABC." + scrText.Guid));
 
