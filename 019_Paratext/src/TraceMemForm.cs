@@ -15,9 +15,6 @@ namespace Paratext
 			UpdateMemory();
 		}
 
-		/// <summary>The memory the program uses, as shown.</summary>
-		public string MemoryText => lblMemory.Text;
-
 		private void UpdateMemory()
 		{
 			using (Process process = Process.GetCurrentProcess())
