@@ -16,6 +16,7 @@ using Paratext.StudyBibleTools;
 using Paratext.SubsystemInterfaces;
 using Paratext.FileMenu;
 using Paratext.WindowMenu;
+using Paratext.Data.Feedback;
 using Paratext;
 using ICSharpCode.SharpZipLib.Zip;
 using Paratext.ToolsMenu;
@@ -204,6 +205,26 @@ namespace ParatextTools.Tests
 				form.ShareCheckedLayouts();
 			}
 			Assert.That(SharedWindowCollectionManager.IsCollectionInProject(scrText, "Drafting"), Is.True);
+		}
+	
+		[Test]
+		public void ProblemReportIsHandedToSendProblemReport()
+		{
+			using (var form = new ReportProblemForm(FeedbackType.UserSuppliedError, "what the user did", false))
+			using (var process = form.SendReport())
+			{
+				try
+				{
+					Assert.That(process.StartInfo.Arguments, Does.Contain("SendProblemReport.exe"));
+					string logFile = process.StartInfo.Arguments.Split('"')[3];
+					Assert.That(File.ReadAllText(logFile), Does.Contain("what the user did"));
+				}
+				finally
+				{
+					if (!process.HasExited)
+						process.Kill();
+				}
+			}
 		}
 	}
 }
