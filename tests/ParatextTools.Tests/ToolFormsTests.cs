@@ -72,6 +72,15 @@ namespace ParatextTools.Tests
 
 				Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true, options), Is.True);
 				Assert.That(File.ReadAllText(Path.Combine(projects, "ABC", "41MATABC.SFM")), Does.Contain("Un"));
+
+				// a project only on the server is received
+				string xyz = Path.Combine(server, "XYZ.00ef");
+				Hg.Default.Init(xyz);
+				File.WriteAllText(Path.Combine(xyz, "Settings.xml"), "<ScriptureText><Name>XYZ</Name><Guid>00ef</Guid></ScriptureText>");
+				Hg.Default.Commit(xyz, "Bob", "new project");
+				Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true,
+					new SRProjectSelectionOptions(new[] { HexId.FromStr("00ef") }, true)), Is.True);
+				Assert.That(ScrTextCollection.Find("XYZ"), Is.Not.Null);
 			}
 			finally
 			{
