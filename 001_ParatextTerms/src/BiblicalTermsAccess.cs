@@ -40,6 +40,16 @@ namespace Paratext.Terms
 			return new EditRenderingsForm(renderings, term, renderingsEntries, rendering, biblicalTerms, scrText, localization, showGlossaryTab, preview);
 		}
 
+		/// <summary>
+		/// The window choosing a terms list among the kinds of lists given (standard, project, the user's own);
+		/// it also imports a list file into the project's own list.
+		/// </summary>
+		internal static SelectTermsListForm CreateListSelectionWindow(BiblicalTermsInfo current, ScrText scrText,
+			bool showStandardLists, bool showProjectLists, bool showMyList)
+		{
+			return new SelectTermsListForm(scrText, current, showStandardLists, showProjectLists, showMyList);
+		}
+
 		/// <summary>Tells every listener that the display settings changed.</summary>
 		internal static void OnDisplaySettingsChanged()
 		{

@@ -299,5 +299,20 @@ namespace ParatextTerms.Tests
 			Assert.That(adapter.TextFilterLanguageId.Id, Is.EqualTo("es"));
 			Assert.That(adapter.TextFilterType, Is.EqualTo(TextFilterType.GlossWords));
 		}
+
+		[Test]
+		public void ListFileIsImportedIntoTheProjectList()
+		{
+			BiblicalTerms file = BiblicalTerms.CreateEmptyListForExport();
+			file.AddMultiple(BiblicalTerms.GetBiblicalTerms(new BiblicalTermsInfo(BiblicalTermsListType.Major)).Terms.Where(t => t.Id == "βασιλεύς"));
+			string path = Path.Combine(projectsFolder, "export.xml");
+			BiblicalTerms.SaveExportedList(file, path);
+
+			using (var window = BiblicalTermsAccess.CreateListSelectionWindow(null, scrText, true, true, true))
+				window.ImportBiblicalTermsList(path);
+
+			Assert.That(BiblicalTerms.GetProjectBiblicalTerms(scrText).Terms.Select(t => t.Id), Is.EqualTo(new[] { "βασιλεύς" }));
+			Assert.That(BiblicalTerms.ListExists(scrText));
+		}
 	}
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Serialization;
 using NetLoc;
 using Paratext.Data;
 using Paratext.Data.Terms;
@@ -18,16 +19,23 @@ namespace Paratext.Terms.Internal
 	internal sealed class SelectTermsListForm : Form
 	{
 		private readonly ListBox lists = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
+		private readonly ScrText scrText;
 
-		private SelectTermsListForm(ScrText scrText, BiblicalTermsInfo current)
+		/// <summary>
+		/// Offers the standard lists, the project lists and the user's own list (each when asked) and the current one.
+		/// </summary>
+		internal SelectTermsListForm(ScrText scrText, BiblicalTermsInfo current, bool showStandardLists = true,
+			bool showProjectLists = true, bool showMyList = false)
 		{
+			this.scrText = scrText;
 			Text = Localizer.Str("SelectTermsListForm_1", "Select Biblical Terms List");
 			StartPosition = FormStartPosition.CenterParent;
 			ClientSize = new System.Drawing.Size(360, 260);
 			MinimizeBox = MaximizeBox = false;
 
 			var choices = new List<BiblicalTermsInfo>();
-			foreach (BiblicalTermsListType type in new[] { BiblicalTermsListType.Major, BiblicalTermsListType.All, BiblicalTermsListType.Pt, BiblicalTermsListType.Pt6 })
+			foreach (BiblicalTermsListType type in showStandardLists ? new[] { BiblicalTermsListType.Major, BiblicalTermsListType.All,
+				BiblicalTermsListType.Pt, BiblicalTermsListType.Pt6 } : new BiblicalTermsListType[0])
 			{
 				var info = new BiblicalTermsInfo(type);
 				if (File.Exists(info.FullPath))
@@ -35,9 +43,11 @@ namespace Paratext.Terms.Internal
 			}
 			foreach (ScrText project in ScrTextCollection.ScrTexts(IncludeProjects.ScriptureOnly))
 			{
-				if (project == scrText || BiblicalTerms.ListExists(project))
+				if (showProjectLists && (project == scrText || BiblicalTerms.ListExists(project)))
 					choices.Add(BiblicalTerms.GetProjectBiblicalTerms(project).Info);
 			}
+			if (showMyList)
+				choices.Add(BiblicalTerms.GetMyBiblicalTerms().Info);
 			if (current != null && !choices.Contains(current))
 				choices.Add(current);
 			lists.DisplayMember = nameof(BiblicalTermsInfo.Display);
@@ -70,6 +80,39 @@ namespace Paratext.Terms.Internal
 					return null;
 				return form.SelectedList;
 			}
+		}
+
+		/// <summary>
+		/// Adds the terms of a list file (asked for when none is given) that the project's own list lacks to that
+		/// list, and saves it.
+		/// </summary>
+		public void ImportBiblicalTermsList(string filePath)
+		{
+			if (filePath == null)
+			{
+				using (var dialog = new OpenFileDialogAdapter())
+				{
+					dialog.Filter = Localizer.Str("SelectTermsListForm_4", "Biblical terms lists") + " (*.xml)|*.xml";
+					if (dialog.ShowDialog(this) != DialogResult.OK)
+						return;
+					filePath = dialog.FileName;
+				}
+			}
+			BiblicalTerms imported;
+			try
+			{
+				using (var reader = new StreamReader(filePath))
+					imported = (BiblicalTerms)new XmlSerializer(typeof(BiblicalTerms)).Deserialize(reader);
+			}
+			catch (Exception e) when (e is IOException || e is InvalidOperationException || e is UnauthorizedAccessException)
+			{
+				Alert.Show(string.Format(Localizer.Str("SelectTermsListForm_8", "{0} is not a biblical terms list:"), filePath) +
+					Environment.NewLine + e.Message, Localizer.Str("SelectTermsListForm_9", "Import Biblical Terms List"), AlertLevel.Error);
+				return;
+			}
+			BiblicalTerms projectList = BiblicalTerms.GetProjectBiblicalTerms(scrText);
+			projectList.MergeWith(imported);
+			projectList.Save();
 		}
 
 		/// <summary>Asks for the file to export to; null when cancelled.</summary>
