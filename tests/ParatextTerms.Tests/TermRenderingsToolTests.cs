@@ -314,5 +314,29 @@ namespace ParatextTerms.Tests
 			Assert.That(BiblicalTerms.GetProjectBiblicalTerms(scrText).Terms.Select(t => t.Id), Is.EqualTo(new[] { "βασιλεύς" }));
 			Assert.That(BiblicalTerms.ListExists(scrText));
 		}
+
+		[Test]
+		public void NoteLocationIsWidenedToTheWord()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<ReattachNoteForm>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				((Button)form.AcceptButton).PerformClick();
+			};
+			timer.Start();
+
+			var verse = new SIL.Scripture.VerseRef("MAT 2:2");
+			using (var form = new ReattachNoteForm(scrText, verse))
+			{
+				form.InitialSelection(new ScriptureSelection(verse, "re"));
+				Assert.That(form.ShowDialog(), Is.EqualTo(DialogResult.OK));
+				Assert.That(form.Selection.SelectedText, Is.EqualTo("rey"));
+				Assert.That(form.Selection.ContextAfter, Does.StartWith(" de los"));
+			}
+		}
 	}
 }

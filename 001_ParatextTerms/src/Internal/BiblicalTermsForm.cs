@@ -302,8 +302,8 @@ namespace Paratext.Terms.Internal
             get
             {
                 return ScriptureText?.IsResourceProject == true ?
-                    WindowCategory.ResourceTerms :
-                    WindowCategory.ProjectTerms;
+                    WindowCategory.Tool | WindowCategory.Resource :
+                    WindowCategory.Tool;
             }
         }
 
