@@ -32,6 +32,9 @@ namespace Paratext.Data.Terms
 		/// <summary>The names the Biblical Terms window gives the lemma and renderings searches</summary>
 		Greek = TermGreek,
 		Hebrew = TermHebrew,
-		Project = Renderings
+		Project = Renderings,
+		/// <summary>The lemma searches of the lexical data window: an Old Testament (Hebrew) lemma, a New Testament (Greek) one</summary>
+		FirstVerse = TermHebrew,
+		OccurrenceOnPage = TermGreek
 	}
 }

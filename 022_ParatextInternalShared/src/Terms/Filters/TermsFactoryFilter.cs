@@ -25,6 +25,9 @@ namespace Paratext.Data.Terms.Filters
 		UnresolvedNotes,
 		UnreadNotes,
 		/// <summary>The window's filters cleared (every term)</summary>
-		Integrated = All
+		Integrated = All,
+		/// <summary>The remaining work of the progress tasks: rendering notes not resolved, renderings not found</summary>
+		Uncovered = UnresolvedNotes,
+		Unapproved = Missing
 	}
 }
