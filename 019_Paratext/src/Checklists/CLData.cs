@@ -39,6 +39,13 @@ namespace Paratext.Checklists
 		[XmlIgnore]
 		public string HelpText;
 
+		/// <summary>True when the names of the texts are written above the rows (printed and saved copies)</summary>
+		[XmlAttribute("addHeader")]
+		public bool AddHeader;
+
+		[XmlArray("ScrTextNames"), XmlArrayItem("Name")]
+		public List<string> ScrTextNames;
+
 		[XmlArray("Rows"), XmlArrayItem("Row")]
 		public List<CLRow> Rows = new List<CLRow>();
 

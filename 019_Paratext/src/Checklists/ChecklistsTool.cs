@@ -22,6 +22,7 @@ using Paratext.FormattedEditor;
 using Paratext.InternalShared;
 using Paratext.InternalShared.ScriptureEditor;
 using Paratext.Properties;
+using Paratext.SubsystemInterfaces;
 using PtxUtils;
 using PtxUtils.Extensions;
 using PtxUtils.Progress;

@@ -43,7 +43,7 @@ namespace Paratext.Migration
 		internal static void SaveFontInformationForLanguages(ScrText scrText, List<string> languagesInNotes)
 		{
 			// No need to worry about the scrText.DefaultNoteLanguage as it will already be in Note_LanguageData.xml.
-			var noteLanguages = ProjectComments.NoteLanguages.Get(scrText);
+			var noteLanguages = Data.ProjectComments.NoteLanguages.Get(scrText);
 			foreach (var noteLanguageName in languagesInNotes)
 			{
 				string originalNoteLanguageName = LanguageNameMappingHelper.Default.GetOriginalName(noteLanguageName) ?? noteLanguageName;
