@@ -49,6 +49,13 @@ namespace ParatextTools.Tests
 				Assert.That(king.GlossText, Is.EqualTo("king"));
 				Assert.That(king.GlossState, Is.EqualTo(GlossStates.Specific));
 				Assert.That(lexemes.Select(l => l.Lexeme.LexicalForm).Distinct(), Is.EqualTo(new[] { "el", "rey", "habla" }));
+
+				// Approving the verse saves the gloss typed for a guessed word as a sense of its lexeme
+				var habla = lexemes.First(l => l.Lexeme.LexicalForm == "habla");
+				habla.GlossText = "speaks";
+				new InterlinearController(lexicon, verseData, analyser, "en", new List<Lexeme>()).ApproveVerse(verse, false);
+				Assert.That(habla.Lexeme.Senses.SelectMany(s => s.Glosses).Select(g => g.Text), Does.Contain("speaks"));
+				Assert.That(verseData.Hash, Is.Not.Null);
 			}
 			finally
 			{

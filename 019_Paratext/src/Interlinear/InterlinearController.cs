@@ -309,7 +309,7 @@ namespace Paratext.Interlinear
                     if (lexicon[ilexeme.Lexeme.Id] == null)
                         lexicon.AddLexeme(ilexeme.Lexeme);
 
-                    if (ilexeme.GlossState == InterlinearLexeme.State.NewGlossNeedsSaving)
+                    if (ilexeme.GlossState == GlossStates.Guess)
                     {
 	                    // Reuses an existing sense that already has the same gloss text before
 	                    // creating a new one.
