@@ -1,0 +1,173 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using NUnit.Framework;
+using Paratext.Data;
+using Paratext.Data.Checking.Spelling;
+using Paratext.Data.ProjectComments;
+using Paratext.Data.Repository;
+using Paratext.Data.StudyBible;
+using Paratext.ProjectComments;
+using Paratext.Repository;
+using Paratext.StudyBibleTools;
+using Paratext.SubsystemInterfaces;
+using Paratext.ToolsMenu;
+using Paratext.WordList;
+using SIL.Scripture;
+
+namespace ParatextTools.Tests
+{
+	/// <summary>Jobs of the main program's tool windows; Send/Receive needs Mercurial ("hg").</summary>
+	[TestFixture]
+	public class ToolFormsTests
+	{
+		private string projects;
+		private ScrText scrText;
+
+		[SetUp]
+		public void CreateProject()
+		{
+			projects = Path.Combine(Path.GetTempPath(), "forms019-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(projects, "ABC");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
+				"<ScriptureText><Name>ABC</Name><Guid>00ab</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart></ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One two\n\\v 2 two three\n");
+			ScrTextCollection.Initialize(projects, false);
+			scrText = ScrTextCollection.Get("ABC");
+		}
+
+		[TearDown]
+		public void DeleteProject()
+		{
+			Directory.Delete(projects, true);
+		}
+
+		[Test]
+		public void SendReceiveSendsAndReceivesTheSelectedProject()
+		{
+			string server = Path.Combine(projects, "server");
+			string oldAddress = SendReceiveProjectsForm.ServerAddress;
+			SendReceiveProjectsForm.ServerAddress = server;
+			try
+			{
+				var options = new SRProjectSelectionOptions(new[] { scrText.Guid }, true);
+				Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true, options), Is.True);
+				Assert.That(SendReceiveProjectsForm.GetProjectsOnInternetServer(), Is.EqualTo(new[] { scrText.Guid }));
+
+				// another user changes the book and sends it
+				string other = Path.Combine(projects, "other");
+				Hg.Default.Clone(Path.Combine(server, "ABC." + scrText.Guid), other);
+				File.WriteAllText(Path.Combine(other, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\v 1 Un\n");
+				Hg.Default.Commit(other, "Bob", "verse 1");
+				Hg.Default.Push(other, Path.Combine(server, "ABC." + scrText.Guid));
+
+				Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true, options), Is.True);
+				Assert.That(File.ReadAllText(Path.Combine(projects, "ABC", "41MATABC.SFM")), Does.Contain("Un"));
+			}
+			finally
+			{
+				SendReceiveProjectsForm.ServerAddress = oldAddress;
+			}
+		}
+
+		[Test]
+		public void NotesWindowListsTheProjectsThreads()
+		{
+			CommentManager manager = CommentManager.Get(scrText);
+			CommentThread thread = manager.CreateThread(scrText, new ScriptureSelection(new VerseRef(40, 1, 2), "two", 0),
+				NoteStatus.Todo, "Ann");
+			manager.AddComment(thread.Comments[0]);
+			manager.AddComment(manager.CreateThread(scrText, new ScriptureSelection(new VerseRef(40, 1, 1), "One", 0),
+				NoteStatus.Todo, "Ann").Comments[0]);
+
+			using (var form = new CommentListForm(new[] { scrText }))
+			{
+				Assert.That(form.ListedThreads.Select(t => t.VerseRef.ToString()), Is.EqualTo(new[] { "MAT 1:1", "MAT 1:2" }));
+				form.SetUnresolvedFilterWithTags(new[] { CommentTag.ConflictTag }.ToList());
+				Assert.That(form.ListedThreads, Is.Empty);
+			}
+		}
+	
+		[Test]
+		public void WordListListsTheProjectsWordsAndFiltersBySpelling()
+		{
+			using (var form = new WordListForm(scrText, null))
+				Assert.That(form.ListedWords, Is.EqualTo(new[] { "one", "three", "two" }));
+			SpellingStatuses.Get(scrText).RecordSpellingIncorrect("two", null);
+			using (var form = new WordListForm(scrText, null, InitialFilterOption.IncorrectSpelled))
+				Assert.That(form.ListedWords, Is.EqualTo(new[] { "two" }));
+		}
+	
+		[Test, Apartment(ApartmentState.STA)]
+		public void CompareTextsMarksTheDifferencesOfTwoProjects()
+		{
+			string folder = Path.Combine(projects, "OLD");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
+				"<ScriptureText><Name>OLD</Name><Guid>00ac</Guid><FileNamePostPart>OLD.SFM</FileNamePostPart></ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, "41MATOLD.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One four\n\\v 2 two three\n");
+			ScrTextCollection.RefreshScrTexts();
+			string html = Path.Combine(projects, "diff.html");
+			using (var form = new DifferencesToolForm(false))
+			{
+				form.Show();
+				Pump();
+				form.Compare(scrText, ScrTextCollection.Get("OLD"), new VerseRef(40, 1, 1));
+				Pump();
+				form.ExportHtml(html);
+				Pump();
+			}
+			string body = File.ReadAllText(html);
+			StringAssert.Contains("<span class=\"diffremove\">four", body);
+			StringAssert.Contains("<span class=\"diffadd\">two", body);
+		}
+
+		private static void Pump()
+		{
+			for (int i = 0; i < 20; i++)
+			{
+				Application.DoEvents();
+				Application.RaiseIdle(EventArgs.Empty);
+			}
+		}
+	
+		private static UsfmModify Footnote(string text)
+		{
+			var modify = new UsfmModify { Type = ModificationType.AddUsfm };
+			modify.Attachment.Type = AttachmentType.Word;
+			modify.Attachment.VerseRefStr = "MAT 1:1";
+			modify.Attachment.SelectedText = "One";
+			modify.SetUsfmContent(@"\\ef - \\ft " + text + @"\\ef*", null, 40, false);
+			return modify;
+		}
+
+		[Test]
+		public void StudyBibleAdditionsAreMergedIntoANewProjectAndReverted()
+		{
+			ScrText additions;
+			using (var form = new StudyBibleForm(scrText))
+				additions = form.CreateProject("ABCSB", "ABC Study Bible");
+			additions.StudyBibleOperations.AddAddition(Footnote("First."));
+			additions.StudyBibleOperations.Save(-1, true);
+			VersioningManager.Get(additions).Commit("first", true);
+			HgRevision first = Hg.Default.GetLog(additions.Directory).OrderBy(r => r.LocalRevisionNumber).Last();
+			additions.StudyBibleOperations.AddAddition(Footnote("Second."));
+			additions.StudyBibleOperations.Save(-1, true);
+
+			ScrText merged;
+			using (var form = new StudyBibleMergeProjectForm(additions))
+				merged = form.CreateMergedProject("ABCM", "Merged");
+			Assert.That(merged.GetText(40), Does.Contain("First.").And.Contain("Second."));
+
+			using (var form = new StudyBibleUndoForm(additions))
+			{
+				Assert.That(form.ListedRevisions.Select(r => r.Id), Has.Member(first.Id));
+				form.RevertTo(first);
+			}
+			Assert.That(additions.StudyBibleOperations.AllAdditions.Select(a => a.UsfmContent), Has.Exactly(1).Contains("First."));
+		}
+	}
+}
