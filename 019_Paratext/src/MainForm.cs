@@ -405,7 +405,7 @@ namespace Paratext
             {
                 return true;
             }
-            if (ParatextBase.ProcessVerseShortCuts(ref msg, keyData, this, VerseControl))
+            if (ParatextBase.VerseShortCuts.ProcessVerseShortCuts(ref msg, keyData, this, VerseControl))
                 return true;
 
             return base.ProcessCmdKey(ref msg, keyData);

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
+using Paratext.Base.Plugins;
 using Paratext.Data.Plugins;
 using Paratext.Data.Terms;
 using Paratext.PluginInterfaces;
