@@ -23,6 +23,11 @@ namespace Paratext.Data.Terms.Filters
 		OldNotes,
 		Glossary,
 		UnresolvedNotes,
-		UnreadNotes
+		UnreadNotes,
+		/// <summary>The window's filters cleared (every term)</summary>
+		Integrated = All,
+		/// <summary>The remaining work of the progress tasks: rendering notes not resolved, renderings not found</summary>
+		Uncovered = UnresolvedNotes,
+		Unapproved = Missing
 	}
 }
