@@ -56,6 +56,22 @@ namespace ParatextData.Notes.Tests
 		}
 
 		[Test]
+		public void DuplicateAdditionsAreFoundAndRemoved()
+		{
+			var ops = additionsText.StudyBibleOperations;
+			ops.AddAddition(Addition(ModificationType.AddUsfm, AttachmentType.Word, "One", @"\ef - \ft A note.\ef*"));
+			ops.AddAddition(Addition(ModificationType.AddUsfm, AttachmentType.Word, "One", @"\ef - \ft A note.\ef*"));
+			ops.AddAddition(Addition(ModificationType.AddUsfm, AttachmentType.Word, "One", @"\ef - \ft Other.\ef*"));
+
+			UsfmModify[] duplicates = ops.Duplicates.ToArray();
+			Assert.That(duplicates.Length, Is.EqualTo(1));
+			ops.RemoveDuplicates(duplicates);
+			ops.Reload();
+			Assert.That(ops.AllAdditionsCount, Is.EqualTo(2));
+			Assert.That(ops.Duplicates, Is.Empty);
+		}
+
+		[Test]
 		public void AdditionWhoseWordIsGoneIsDisconnected()
 		{
 			UsfmModify modify = Addition(ModificationType.AddUsfm, AttachmentType.Word, "Two", @"\ef - \ft A note.\ef*");

@@ -98,6 +98,30 @@ namespace Paratext.Data.StudyBible
 			disconnects.Remove(modify.Guid);
 		}
 
+		/// <summary>Additions that repeat an earlier one (the same kind, place and contents; only the id differs).</summary>
+		public IEnumerable<UsfmModify> Duplicates
+		{
+			get
+			{
+				var seen = new HashSet<string>();
+				foreach (UsfmModify addition in Additions)
+				{
+					XElement xml = addition.ToXml();
+					xml.Attribute("Id")?.Remove();
+					if (!seen.Add(xml.ToString()))
+						yield return addition;
+				}
+			}
+		}
+
+		/// <summary>Removes the additions and writes the additions of every book.</summary>
+		public void RemoveDuplicates(IEnumerable<UsfmModify> duplicates)
+		{
+			foreach (UsfmModify duplicate in duplicates.ToList())
+				RemoveAddition(duplicate);
+			Save(-1, false);
+		}
+
 		public void RemoveAdditionsForBook(int bookNum)
 		{
 			Additions.RemoveAll(a => a.Attachment.BookNum == bookNum);
