@@ -175,6 +175,13 @@ namespace Paratext.Data.ProjectSettingsAccess
 			set { SetSetting(Setting.Name, value); }
 		}
 
+		/// <summary>The short name with the full name after it ("ABC (A Bible Collection)"), as projects are listed
+		/// for choosing; the short name alone when the full name is empty or the same.</summary>
+		public string AnnotatedName
+		{
+			get { return FullName == "" || FullName == Name ? Name : Name + " (" + FullName + ")"; }
+		}
+
 		public string FullName
 		{
 			get { return GetSetting(Setting.FullName, ""); }
