@@ -283,26 +283,6 @@ namespace Paratext.Base.ParatextWindows
 			Pane?.Invalidate(true);
 		}
 
-		/// <summary>The window's name in the main window's Window menu</summary>
-		public virtual string WindowListText => Text;
-
-		/// <summary>True when the window shows the program's icon (set as it is localized)</summary>
-		public virtual bool UseDefaultIcon => true;
-
-		/// <summary>Raised when the window closes (also at program end, see <see cref="FireClosedEvent"/>)</summary>
-		public event EventHandler WindowClosed;
-
-		public void FireClosedEvent()
-		{
-			WindowClosed?.Invoke(this, EventArgs.Empty);
-		}
-
-		protected override void OnFormClosed(FormClosedEventArgs e)
-		{
-			base.OnFormClosed(e);
-			FireClosedEvent();
-		}
-
 		/// <summary>What is selected in the window, to be transmitted to plug-ins (nothing unless the window says)</summary>
 		public virtual IReadOnlyList<ISelection> Selections => Array.Empty<ISelection>();
 
