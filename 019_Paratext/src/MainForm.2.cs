@@ -454,7 +454,7 @@ namespace Paratext
             IEnumerable<ScrText> allScrTexts =
                 ScrTextCollection.ScrTexts(IncludeProjects.Collections).Where(scr => !scr.Settings.IsStudyBibleAdditions);
             using (ScrTextListSelectionForm frm =
-                new ScrTextListSelectionForm(Localizer.Str("MainForm_11", "Open text collection"), allScrTexts))
+                new ScrTextListSelectionForm(Localizer.Str("MainForm_11", "Open text collection"), allScrTexts, new List<ScrText>()))
             {
                 string saveSelectionGhostText = frm.SaveSelectionGhostText;
                 frm.SaveSelectionGhostText = Localizer.Str("MainForm_12", "Saved text collections");

@@ -19,7 +19,6 @@ namespace Paratext
 	/// <summary>
 	/// The windows of the main window: opens, finds, scrolls and closes them, and saves and restores their layout
 	/// (<see cref="WindowCollectionMemento"/>: one memento per window plus the dock panel's layout).
-	/// Windows of a kind whose class is not in the program (the text window) are found when open, but not created.
 	/// </summary>
 	public class WindowCollection : WindowCollectionBase, IWindowCollection
 	{
@@ -89,15 +88,23 @@ namespace Paratext
 
 		public override ITextWindow FindOrCreateTextWindow(ScrText scrText, VerseRef desiredStartingRef = new VerseRef(), bool forceReferenceUpdate = false, bool makeActive = true)
 		{
-			ITextWindow window = FindWindow<ITextWindow>(scrText, makeActive);
-			if (window is ParatextWindow ptWindow && forceReferenceUpdate && !desiredStartingRef.IsDefault)
-				ptWindow.Reference = desiredStartingRef;
+			var window = FindWindow<TextForm>(scrText, makeActive);
+			if (window == null)
+				return OpenNewWindow(scrText, desiredStartingRef.IsDefault ? mainForm.Reference : desiredStartingRef) as TextForm;
+			if (forceReferenceUpdate && !desiredStartingRef.IsDefault)
+				window.Reference = desiredStartingRef;
 			return window;
 		}
 
 		public override IDifferencesWindow FindOrCreateDifferenceToolWindow(ScrText scrText, bool verseHistoryView)
 		{
-			return FindWindow<IDifferencesWindow>(scrText, true);
+			IDifferencesWindow window = FindWindow<ToolsMenu.DifferencesToolForm>(scrText, true);
+			if (window == null)
+			{
+				window = new ToolsMenu.DifferencesToolForm(verseHistoryView);
+				AddWindow(window);
+			}
+			return window;
 		}
 
 		public override IParatextWindow OpenTextWindowFor(ScrText scrText, OpenWindowBehavior openBehavior, VerseRef verseRef)
@@ -122,9 +129,15 @@ namespace Paratext
 
 		public override ParatextWindow OpenNewWindow(ScrText scrText, OpenAsType openAs = OpenAsType.Default, bool newlyMigrated = false)
 		{
-			var window = FindOrCreateTextWindow(scrText, mainForm.Reference) as ParatextWindow;
-			if (window != null)
-				ShowWindow(window, openAs);
+			return OpenNewWindow(scrText, mainForm.Reference, openAs);
+		}
+
+		private ParatextWindow OpenNewWindow(ScrText scrText, VerseRef verseRef, OpenAsType openAs = OpenAsType.Default)
+		{
+			if (scrText == null)
+				return null;
+			var window = new TextForm(scrText, verseRef);
+			ShowWindow(window, openAs);
 			return window;
 		}
 
