@@ -16,6 +16,7 @@ using Paratext.StudyBibleTools;
 using Paratext.SubsystemInterfaces;
 using Paratext.FileMenu;
 using Paratext.WindowMenu;
+using Paratext.Data.Feedback;
 using Paratext;
 using ICSharpCode.SharpZipLib.Zip;
 using Paratext.ToolsMenu;
@@ -71,6 +72,15 @@ namespace ParatextTools.Tests
 
 				Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true, options), Is.True);
 				Assert.That(File.ReadAllText(Path.Combine(projects, "ABC", "41MATABC.SFM")), Does.Contain("Un"));
+
+				// a project only on the server is received
+				string xyz = Path.Combine(server, "XYZ.00ef");
+				Hg.Default.Init(xyz);
+				File.WriteAllText(Path.Combine(xyz, "Settings.xml"), "<ScriptureText><Name>XYZ</Name><Guid>00ef</Guid></ScriptureText>");
+				Hg.Default.Commit(xyz, "Bob", "new project");
+				Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true,
+					new SRProjectSelectionOptions(new[] { HexId.FromStr("00ef") }, true)), Is.True);
+				Assert.That(ScrTextCollection.Find("XYZ"), Is.Not.Null);
 			}
 			finally
 			{
@@ -204,6 +214,26 @@ namespace ParatextTools.Tests
 				form.ShareCheckedLayouts();
 			}
 			Assert.That(SharedWindowCollectionManager.IsCollectionInProject(scrText, "Drafting"), Is.True);
+		}
+	
+		[Test]
+		public void ProblemReportIsHandedToSendProblemReport()
+		{
+			using (var form = new ReportProblemForm(FeedbackType.UserSuppliedError, "what the user did", false))
+			using (var process = form.SendReport())
+			{
+				try
+				{
+					Assert.That(process.StartInfo.Arguments, Does.Contain("SendProblemReport.exe"));
+					string logFile = process.StartInfo.Arguments.Split('"')[3];
+					Assert.That(File.ReadAllText(logFile), Does.Contain("what the user did"));
+				}
+				finally
+				{
+					if (!process.HasExited)
+						process.Kill();
+				}
+			}
 		}
 	}
 }
