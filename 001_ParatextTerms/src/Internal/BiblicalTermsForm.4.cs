@@ -106,12 +106,12 @@ namespace Paratext.Terms.Internal
 				{
 					var winName = memento?.LocalizedName ?? "Unknown";
 					var ribbonItem = new MissingProjectRibbonMessage(memento, winName,
-						null, missingResources, missingProjects);
+						null, missingResources, missingProjects, RibbonMessageType.Warning, false, false);
 
 					ribbonItem.SendReceiveClicked +=
-						(o, e) => MainWindow.BaseWindows.DoSendReceive(missingProjects, interactive: true);
+						(o, e) => MainWindow.BaseWindows.DoSendReceive(missingProjects, true);
 					ribbonItem.InstallResourcesClicked +=
-						(o, e) => MainWindow.BaseWindows.DoInstallResources(missingResources, interactive: true);
+						(o, e) => MainWindow.BaseWindows.DoInstallResources(missingResources, true);
 					ribbonItem.MessageDismissedClicked += (o, e) =>
 						ResetMissingProjectsAndResources();
 					tableLayoutPanel2.Controls.Add(ribbonItem, 0, 0);
