@@ -117,6 +117,12 @@ namespace Paratext.Base.ParatextWindows
 
 		public virtual string LocalizedName => Text;
 
+		/// <summary>The window's name in the main window's list of open windows</summary>
+		public virtual string WindowListText => Text;
+
+		/// <summary>True when the main program gives the window the program's icon instead of its own</summary>
+		public virtual bool UseDefaultIcon => true;
+
 		/// <summary>Projects the user may choose among for this window (none when it can't change project)</summary>
 		public virtual IEnumerable<ScrText> ProjectsToShowInProjectList => Enumerable.Empty<ScrText>();
 
@@ -279,6 +285,12 @@ namespace Paratext.Base.ParatextWindows
 
 		/// <summary>What is selected in the window, to be transmitted to plug-ins (nothing unless the window says)</summary>
 		public virtual IReadOnlyList<ISelection> Selections => Array.Empty<ISelection>();
+
+		/// <summary>Raises FormClosed, so the window's cleanup on closing runs now</summary>
+		public void FireClosedEvent()
+		{
+			OnFormClosed(new FormClosedEventArgs(CloseReason.UserClosing));
+		}
 
 		public void FireActivated()
 		{
