@@ -15,7 +15,7 @@ namespace ConcordanceTool
 	/// The main window of the Concordance Builder: the concordance being edited, with its headings,
 	/// and the commands on it (menus File and Edit).
 	/// </summary>
-	public class MainForm : Form
+	public partial class MainForm : Form
 	{
 		private const string fileFilter = "Concordance (*.cnc)|*.cnc|All files (*.*)|*.*";
 		// Longest phrase (in words) the glosser looks for in the project text.
@@ -64,6 +64,7 @@ namespace ConcordanceTool
 			edit.DropDownItems.Add(Localizer.Str("MainForm_Quotations", "Choose &quotations..."), null, (s, e) => QuotationsCommand());
 			edit.DropDownItems.Add(Localizer.Str("MainForm_Layout", "&Layout options..."), null, (s, e) => LayoutCommand());
 			edit.DropDownItems.Add(Localizer.Str("MainForm_ViewByVerse", "View by &verse..."), null, (s, e) => ViewByVerseCommand());
+			AddEntriesMenuItem(edit);
 			menu.Items.Add(file);
 			menu.Items.Add(edit);
 
@@ -353,6 +354,9 @@ namespace ConcordanceTool
 					Run(() => ApplyLayout(layout));
 			}
 		}
+
+		/// <summary>Puts Edit > Add entries by keyword in the menu (MainForm.AddEntries.cs, built with AddEntriesForm).</summary>
+		partial void AddEntriesMenuItem(ToolStripMenuItem edit);
 
 		private void ViewByVerseCommand()
 		{

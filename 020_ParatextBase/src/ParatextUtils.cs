@@ -21,5 +21,12 @@ namespace Paratext.Base
 				control.ResumeLayout(true);
 			}
 		}
+
+		/// <summary>Puts the text on the clipboard in the given format (nothing for empty text, which the clipboard refuses)</summary>
+		public static void CopyToClipboard(string text, TextDataFormat format)
+		{
+			if (!string.IsNullOrEmpty(text))
+				Clipboard.SetText(text, format);
+		}
 	}
 }

@@ -12,7 +12,7 @@ namespace ConcordanceTool.Tests
 	/// Jobs that read project texts: a model and a project in a temporary projects folder.
 	/// </summary>
 	[TestFixture]
-	public class GlossingTests
+	public partial class GlossingTests
 	{
 		private string projectsFolder;
 
