@@ -299,5 +299,44 @@ namespace ParatextTerms.Tests
 			Assert.That(adapter.TextFilterLanguageId.Id, Is.EqualTo("es"));
 			Assert.That(adapter.TextFilterType, Is.EqualTo(TextFilterType.GlossWords));
 		}
+
+		[Test]
+		public void ListFileIsImportedIntoTheProjectList()
+		{
+			BiblicalTerms file = BiblicalTerms.CreateEmptyListForExport();
+			file.AddMultiple(BiblicalTerms.GetBiblicalTerms(new BiblicalTermsInfo(BiblicalTermsListType.Major)).Terms.Where(t => t.Id == "βασιλεύς"));
+			string path = Path.Combine(projectsFolder, "export.xml");
+			BiblicalTerms.SaveExportedList(file, path);
+
+			using (var window = BiblicalTermsAccess.CreateListSelectionWindow(null, scrText, true, true, true))
+				window.ImportBiblicalTermsList(path);
+
+			Assert.That(BiblicalTerms.GetProjectBiblicalTerms(scrText).Terms.Select(t => t.Id), Is.EqualTo(new[] { "βασιλεύς" }));
+			Assert.That(BiblicalTerms.ListExists(scrText));
+		}
+
+		[Test]
+		public void NoteLocationIsWidenedToTheWord()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<ReattachNoteForm>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				((Button)form.AcceptButton).PerformClick();
+			};
+			timer.Start();
+
+			var verse = new SIL.Scripture.VerseRef("MAT 2:2");
+			using (var form = new ReattachNoteForm(scrText, verse))
+			{
+				form.InitialSelection(new ScriptureSelection(verse, "re"));
+				Assert.That(form.ShowDialog(), Is.EqualTo(DialogResult.OK));
+				Assert.That(form.Selection.SelectedText, Is.EqualTo("rey"));
+				Assert.That(form.Selection.ContextAfter, Does.StartWith(" de los"));
+			}
+		}
 	}
 }
