@@ -32,5 +32,11 @@ namespace Paratext.Terms
 			return BiblicalTermsForm.Display(requestedTermId, firstVerseRef, lastVerseRef, currentRef, scrText, scrollGroup,
 				termListOverride, clearFilters);
 		}
+
+		/// <summary>A new window of the renderings of the terms of the current verse.</summary>
+		public static IBiblicalTermsRenderingsWindow CreateRenderingsWindow()
+		{
+			return new BiblicalTermsRenderingsForm();
+		}
 	}
 }
