@@ -114,5 +114,35 @@ namespace ParatextTools.Tests
 			Assert.That(scrText.Language.FontSize, Is.EqualTo(17));
 			Assert.That(scrText.Language.VerseSegmentList, Is.EqualTo(new[] { "a", "b" }));
 		}
+	
+		[Test]
+		public void CreateBibleModule_CreatesTheBookAndAssociatesTheModule()
+		{
+			string module = Path.Combine(folder, "module.sfm");
+			File.WriteAllText(module, "\\id XXA\n\\c 1\n\\v 1 Text\n");
+			using (var form = new CreateBibleModuleForm(scrText))
+			{
+				form.Show();
+				Find<TextBox>(form, "txtModule").Text = module;
+				Find<ComboBox>(form, "cmbBook").SelectedItem = "XXB";
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			Assert.That(scrText.GetText(SIL.Scripture.Canon.BookIdToNumber("XXB")), Does.StartWith("\\id XXB\n\\c 1"));
+			Assert.That(scrText.Settings.BibleModuleAssociations.GetAssociatedModule(SIL.Scripture.Canon.BookIdToNumber("XXB")), Is.EqualTo(module));
+		}
+	
+		[Test]
+		public void ExportUsx_WritesEachBookAsUsx()
+		{
+			string usx = Path.Combine(folder, "usx");
+			using (var form = new ExportUsxForm(scrText))
+			{
+				form.Show();
+				Find<TextBox>(form, "uiExportFolder").Text = usx;
+				Find<CheckBox>(form, "cbOpenFileLocation").Checked = false;
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			Assert.That(File.ReadAllText(Path.Combine(usx, "040MAT.usx")), Does.Contain("<usx").And.Contains("Two"));
+		}
 	}
 }
