@@ -176,7 +176,7 @@ namespace Paratext.Linguistics
 		}
 
 		/// <summary>
-		/// Returns null for MorphologicalOrSemantic with no lexemes and for any type not listed
+		/// Returns null for Lexical with no lexemes and for any type not listed
 		/// here; GetXml then leaves that section out entirely.
 		/// </summary>
 		private string GetHeader(RelatedLexemeType type, bool empty)
@@ -193,7 +193,7 @@ namespace Paratext.Linguistics
 						return Localizer.Str("RelatedLexemesForm_4", "Words related by semantic domain to {entry}:");
 					return Localizer.Str("RelatedLexemesForm_3", "No words are related by semantic domain to {entry}");
 
-				case RelatedLexemeType.MorphologicalOrSemantic:
+				case RelatedLexemeType.Lexical:
 					if (!empty)
 						return Localizer.Str("RelatedLexemesForm_5", "These words are lexically related to {entry}:");
 					break;
