@@ -49,7 +49,7 @@ namespace Paratext.Linguistics
                 Localizer.Str("ParatextLexicalAnalyserUI_3", "Enter prefixes and suffixes as follows: xyz+ word to make xyz a prefix to \"word\"; word +xyz to make xyz a suffix to \"word\". Note the space between the plus sign and \"word\"."),
                 Localizer.Str("ParatextLexicalAnalyserUI_4", "You can enter infixes as follows: wo+xyz+rd to make an infix xyz in the morpheme \"word\". Note the absence of spaces."),
                 Localizer.Str("ParatextLexicalAnalyserUI_5", "If a word consists of multiple stems, separate the stems with a space. For other words enter stems without additional punctuation either before or after.")),
-                helpTopic: "EditWordMorphologyForm"),
+                helpFormName: "EditWordMorphologyForm"),
                 analysisValidator);
         }
     }
