@@ -9,10 +9,16 @@ using Paratext.Data.Checking.Spelling;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.Repository;
 using Paratext.Data.StudyBible;
+using Paratext.Data.Archiving;
 using Paratext.ProjectComments;
 using Paratext.Repository;
 using Paratext.StudyBibleTools;
 using Paratext.SubsystemInterfaces;
+using Paratext.FileMenu;
+using Paratext.WindowMenu;
+using Paratext.Data.Feedback;
+using Paratext;
+using ICSharpCode.SharpZipLib.Zip;
 using Paratext.ToolsMenu;
 using Paratext.WordList;
 using SIL.Scripture;
@@ -60,12 +66,21 @@ namespace ParatextTools.Tests
 				// another user changes the book and sends it
 				string other = Path.Combine(projects, "other");
 				Hg.Default.Clone(Path.Combine(server, "ABC." + scrText.Guid), other);
-				File.WriteAllText(Path.Combine(other, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\v 1 Un\n");
+				File.WriteAllText(Path.Combine(other, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 Un two\n\\v 2 two three\n");
 				Hg.Default.Commit(other, "Bob", "verse 1");
 				Hg.Default.Push(other, Path.Combine(server, "ABC." + scrText.Guid));
 
 				Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true, options), Is.True);
 				Assert.That(File.ReadAllText(Path.Combine(projects, "ABC", "41MATABC.SFM")), Does.Contain("Un"));
+
+				// a project only on the server is received
+				string xyz = Path.Combine(server, "XYZ.00ef");
+				Hg.Default.Init(xyz);
+				File.WriteAllText(Path.Combine(xyz, "Settings.xml"), "<ScriptureText><Name>XYZ</Name><Guid>00ef</Guid></ScriptureText>");
+				Hg.Default.Commit(xyz, "Bob", "new project");
+				Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true,
+					new SRProjectSelectionOptions(new[] { HexId.FromStr("00ef") }, true)), Is.True);
+				Assert.That(ScrTextCollection.Find("XYZ"), Is.Not.Null);
 			}
 			finally
 			{
@@ -168,6 +183,57 @@ namespace ParatextTools.Tests
 				form.RevertTo(first);
 			}
 			Assert.That(additions.StudyBibleOperations.AllAdditions.Select(a => a.UsfmContent), Has.Exactly(1).Contains("First."));
+		}
+	
+		[Test]
+		public void ResourceOfTheResourceFolderIsInstalled()
+		{
+			string source = Path.Combine(projects, "source");
+			Directory.CreateDirectory(source);
+			using (var zip = ZipFile.Create(Path.Combine(source, "RES.p8z")))
+			{
+				zip.BeginUpdate();
+				zip.Add(new StaticDiskDataSource(Path.Combine(projects, "ABC", "Settings.xml")), "Settings.xml");
+				zip.CommitUpdate();
+			}
+			InstallableResource resource = InstallResourcesForm.GetResources(source).Single();
+			Assert.That(resource.Installed, Is.False);
+			Assert.That(InstallResourcesForm.PerformDownloadResource(null, resource, false), Is.True);
+			Assert.That(File.Exists(Path.Combine(ScrTextCollection.ResourcesDirectory, "RES", "Settings.xml")), Is.True);
+		}
+
+		[Test]
+		public void SavedLayoutIsSharedWithTheProject()
+		{
+			var layouts = new WindowCollectionManager(Path.Combine(projects, "_WindowCollections"));
+			layouts.Set("Drafting", new WindowCollectionMemento { MementoData = "<Windows/>" });
+			layouts.Save();
+			using (var form = new ShareSavedLayoutForm(scrText))
+			{
+				form.SetLayoutChecked("Drafting", true);
+				form.ShareCheckedLayouts();
+			}
+			Assert.That(SharedWindowCollectionManager.IsCollectionInProject(scrText, "Drafting"), Is.True);
+		}
+	
+		[Test]
+		public void ProblemReportIsHandedToSendProblemReport()
+		{
+			using (var form = new ReportProblemForm(FeedbackType.UserSuppliedError, "what the user did", false))
+			using (var process = form.SendReport())
+			{
+				try
+				{
+					Assert.That(process.StartInfo.Arguments, Does.Contain("SendProblemReport.exe"));
+					string logFile = process.StartInfo.Arguments.Split('"')[3];
+					Assert.That(File.ReadAllText(logFile), Does.Contain("what the user did"));
+				}
+				finally
+				{
+					if (!process.HasExited)
+						process.Kill();
+				}
+			}
 		}
 	}
 }
