@@ -71,12 +71,18 @@ namespace Paratext.Data.Repository
 		/// <returns>false when the project has no history or it holds no revision</returns>
 		public static bool RestoreProject(ScrText scrText)
 		{
-			if (!VersioningManager.IsTextVersioned(scrText) || Hg.Default.GetTipId(scrText.Directory) == null)
+			if (!BackupExists(scrText))
 				return false;
 			Hg.Default.Update(scrText.Directory, "tip");
 			Hg.Default.Purge(scrText.Directory);
 			scrText.Reload();
 			return true;
+		}
+
+		/// <summary>True when the project has a local history holding a revision to restore it from.</summary>
+		public static bool BackupExists(ScrText scrText)
+		{
+			return VersioningManager.IsTextVersioned(scrText) && Hg.Default.GetTipId(scrText.Directory) != null;
 		}
 
 		/// <summary>Marks a point in the project's history: commits the changes in the project folder.</summary>
