@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using Paratext.Data.Repository;
 using Paratext.Data.Users;
@@ -14,6 +16,22 @@ namespace Paratext.Repository
 	{
 		public ParatextInternetSharedRepositorySource(ParatextUser user) : base(user, SendReceiveProjectsForm.ServerAddress ?? "")
 		{
+		}
+
+		/// <summary>The server's repositories of the projects the user holds a licence for</summary>
+		public IEnumerable<SharedRepository> GetRepositories(List<ProjectLicense> licenses)
+		{
+			var projectIds = new HashSet<string>(licenses.Select(l => l.ProjectId), StringComparer.OrdinalIgnoreCase);
+			return GetRepositories().Where(r => projectIds.Contains(r.SendReceiveId.Id));
+		}
+
+		/// <summary>
+		/// Takes the user off the repository's members. The server keeps no members of its own (who may send and
+		/// receive is the registry's, from which the user was removed before), so nothing is left to do here.
+		/// </summary>
+		public bool RemoveCurrentUser(SharedRepository repository)
+		{
+			return true;
 		}
 
 		/// <summary>Takes over the user's settings saved on the server; false when none are saved there</summary>
