@@ -7,6 +7,7 @@ using System.Text;
 using System.Windows.Forms;
 using Paratext.Base.ParatextWindows;
 using Paratext.Data;
+using Paratext.Data.Archiving;
 using Paratext.ProjectComments;
 using Paratext.SubsystemInterfaces;
 using Paratext.WindowMenu;
@@ -182,8 +183,18 @@ namespace Paratext
 		#region Installing resources and send/receive
 		public override void DoInstallResources(List<ReferencedProject> missingResources, bool reloadLayout)
 		{
-			foreach (ReferencedProject resource in missingResources)
-				Trace.TraceWarning("Resource {0} of the layout is not installed", resource.ProjectName);
+			WindowCollectionMemento state = reloadLayout ? GetState(false) : null;
+			if (reloadLayout)
+				CloseAllWindows();
+			List<InstallableResource> available = FileMenu.InstallResourcesForm.GetResources(FileMenu.InstallResourcesForm.SourceFolder);
+			foreach (ReferencedProject missing in missingResources)
+			{
+				InstallableResource resource = available.FirstOrDefault(r => r.Name == missing.ProjectName);
+				if (resource == null || !FileMenu.InstallResourcesForm.PerformDownloadResource(mainForm, resource, true))
+					Trace.TraceWarning("Resource {0} of the layout is not installed", missing.ProjectName);
+			}
+			if (state != null)
+				SetState(state, mainForm.Reference, false);
 		}
 
 		public override void DoSendReceive(IEnumerable<HexId> projectIds, bool reloadLayout)
