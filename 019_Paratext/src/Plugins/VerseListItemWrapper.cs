@@ -1,4 +1,5 @@
 using System;
+using Paratext.Base.Plugins;
 using Paratext.Data.Find;
 using Paratext.Data.Plugins;
 using Paratext.PluginInterfaces;
