@@ -72,6 +72,17 @@ namespace ParatextData.Notes.Tests
 		}
 
 		[Test]
+		public void HiddenNoteAndParagraphAreFoundInTheVerseTokens()
+		{
+			var tokens = UsfmToken.Tokenize(scrText, 40, "\\v 1 One \\f + \\ft A note.\\f* end\n\\p Two\n\\q Three\n");
+			Assert.That(UsfmVerseModifier.ReplaceNoteTokenRange(tokens, "f", 0, false, out int first, out int count), Is.True);
+			Assert.That(UsfmToken.ToUsfm(tokens.GetRange(first, count)).Trim(), Is.EqualTo("\\f + \\ft A note.\\f*"));
+			Assert.That(UsfmVerseModifier.ReplaceParagraphTokenRange(tokens, "p", 0, false, out first, out count), Is.True);
+			Assert.That(UsfmToken.ToUsfm(tokens.GetRange(first, count)).Trim(), Is.EqualTo("\\p Two"));
+			Assert.That(UsfmVerseModifier.ReplaceParagraphTokenRange(tokens, "p", 1, false, out first, out count), Is.False);
+		}
+
+		[Test]
 		public void AdditionWhoseWordIsGoneIsDisconnected()
 		{
 			UsfmModify modify = Addition(ModificationType.AddUsfm, AttachmentType.Word, "Two", @"\ef - \ft A note.\ef*");
