@@ -38,6 +38,29 @@ namespace ParatextData.Tests
 		}
 
 		[Test]
+		public void BooksMovedOutOfAGroupAndBackKeepTheirOrder()
+		{
+			ScrText scrText = Project();
+			TranslationPriorities priorities = TranslationPriorities.Get(scrText);
+			var gospels = new TranslationPriority();
+			gospels.Names["en"] = "Gospels";
+			gospels.BookPriorities.AddRange(new[] { new BookPriority(40), new BookPriority(41), new BookPriority(42) });
+			priorities.AllPriorities.Add(gospels);
+
+			Assert.That(priorities.CreateSingleBookGroups(0, 2, 1, 1), Is.EqualTo(new[] { 1 }));
+			Assert.That(priorities.AllPriorities[1].IsSingleBookGroup, Is.True);
+			Assert.That(priorities.MoveSingleGroupsIntoGroup(1, 1, -1), Is.EqualTo(new[] { 2 }));
+			Assert.That(priorities.AllPriorities.Count, Is.EqualTo(1));
+			priorities.UpdateChaptersForBook(0, 0, gospels.BookPriorities[0], new System.Collections.Generic.List<int> { 2, 3 });
+
+			var reread = TranslationPriorities.Get(scrText).AllPriorities[0].BookPriorities;
+			Assert.That(reread.ConvertAll(b => b.ToString()), Is.EqualTo(new[] { "MAT 2-3", "MRK", "LUK" }));
+			var assigned = new System.Collections.Generic.HashSet<int> { 41001 };
+			Assert.That(reread[1].Convert(scrText.Settings.Versification, scrText.Settings.Versification, assigned).SelectedChapters,
+				Does.StartWith("2-"));
+		}
+
+		[Test]
 		public void TaskWaitingForALaterStageIsMendedAndReported()
 		{
 			ScrText scrText = Project();

@@ -141,6 +141,25 @@ namespace Paratext.Data.ProjectProgress
 				: ChapterAssignment.ParseChapters(SelectedChapters).Where(c => c <= numChapters).ToList();
 		}
 
+		/// <summary>
+		/// The portion in another versification: each chapter goes to the chapter its first verse is in there. Chapters
+		/// already in alreadyAssigned (book number * 1000 + chapter: taken by portions converted before) are left out,
+		/// and those of this portion are added to it.
+		/// </summary>
+		public BookPriority Convert(SIL.Scripture.ScrVers from, SIL.Scripture.ScrVers to, HashSet<int> alreadyAssigned)
+		{
+			var chapters = new List<int>();
+			foreach (int chapter in GetChapterList(from.GetLastChapter(BookNum)))
+			{
+				var vref = new SIL.Scripture.VerseRef(BookNum, chapter, 1, from);
+				vref.ChangeVersification(to);
+				if (vref.BookNum == BookNum && alreadyAssigned.Add(BookNum * 1000 + vref.ChapterNum))
+					chapters.Add(vref.ChapterNum);
+			}
+			bool whole = chapters.Count == to.GetLastChapter(BookNum);
+			return new BookPriority(BookNum, whole ? "" : ChapterAssignment.FormatChapters(chapters));
+		}
+
 		public override string ToString()
 		{
 			return SIL.Scripture.Canon.BookNumberToId(BookNum) + (IsWholeBook ? "" : " " + SelectedChapters);

@@ -97,6 +97,80 @@ namespace Paratext.Data.ProjectProgress
 			return new Update(this, writeLock);
 		}
 
+		/// <summary>Gives the book of the group the chapters chosen (all of them: the whole book; none: the book leaves
+		/// the group, and an emptied group goes).</summary>
+		public void UpdateChaptersForBook(int groupIndex, int bookIndex, BookPriority book, List<int> chapters)
+		{
+			using (UpdateLock())
+			{
+				TranslationPriority group = AllPriorities[groupIndex];
+				if (chapters == null || chapters.Count == 0)
+				{
+					group.BookPriorities.RemoveAt(bookIndex);
+					if (group.BookPriorities.Count == 0)
+						AllPriorities.RemoveAt(groupIndex);
+					return;
+				}
+				bool whole = chapters.Distinct().Count() >= scrText.Settings.Versification.GetLastChapter(book.BookNum);
+				group.BookPriorities[bookIndex] = new BookPriority(book.BookNum, whole ? "" : ChapterAssignment.FormatChapters(chapters));
+			}
+		}
+
+		/// <summary>Moves a book of one group to the end of another; an emptied group goes.</summary>
+		public void MoveBookPriority(int srcGroupIndex, int destGroupIndex, int bookIndex)
+		{
+			using (UpdateLock())
+			{
+				TranslationPriority source = AllPriorities[srcGroupIndex];
+				AllPriorities[destGroupIndex].BookPriorities.Add(source.BookPriorities[bookIndex]);
+				source.BookPriorities.RemoveAt(bookIndex);
+				if (source.BookPriorities.Count == 0)
+					AllPriorities.RemoveAt(srcGroupIndex);
+			}
+		}
+
+		/// <summary>Merges count single book groups from groupIndex into the group before them (direction &lt; 0; the
+		/// books go at its end) or after them (at its start); the single groups go.</summary>
+		/// <returns>indexes of the moved books in the group they joined</returns>
+		public List<int> MoveSingleGroupsIntoGroup(int groupIndex, int count, int direction)
+		{
+			using (UpdateLock())
+			{
+				TranslationPriority dest = AllPriorities[direction < 0 ? groupIndex - 1 : groupIndex + count];
+				List<BookPriority> books = AllPriorities.Skip(groupIndex).Take(count).Select(g => g.BookPriorities[0]).ToList();
+				int insertAt = direction < 0 ? dest.BookPriorities.Count : 0;
+				dest.BookPriorities.InsertRange(insertAt, books);
+				AllPriorities.RemoveRange(groupIndex, count);
+				return Enumerable.Range(insertAt, books.Count).ToList();
+			}
+		}
+
+		/// <summary>Takes nbrBooks books from bookIndex out of the group into single book groups of their own, before
+		/// the group (direction &lt; 0) or after it; an emptied group goes.</summary>
+		/// <returns>indexes of the new groups</returns>
+		public List<int> CreateSingleBookGroups(int srcGroupIndex, int bookIndex, int nbrBooks, int direction)
+		{
+			using (UpdateLock())
+			{
+				TranslationPriority group = AllPriorities[srcGroupIndex];
+				List<BookPriority> books = group.BookPriorities.GetRange(bookIndex, nbrBooks);
+				group.BookPriorities.RemoveRange(bookIndex, nbrBooks);
+				int insertAt = direction < 0 ? srcGroupIndex : srcGroupIndex + 1;
+				if (group.BookPriorities.Count == 0)
+				{
+					AllPriorities.RemoveAt(srcGroupIndex);
+					insertAt = srcGroupIndex;
+				}
+				AllPriorities.InsertRange(insertAt, books.Select(b =>
+				{
+					var single = new TranslationPriority();
+					single.BookPriorities.Add(b);
+					return single;
+				}));
+				return Enumerable.Range(insertAt, books.Count).ToList();
+			}
+		}
+
 		/// <summary>Writes the priorities to the project.</summary>
 		public void Save()
 		{
