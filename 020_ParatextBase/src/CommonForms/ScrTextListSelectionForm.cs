@@ -18,6 +18,7 @@ using System.Windows.Forms;
 
 namespace Paratext.Base.CommonForms
 {
+	using ColumnHeader = System.Windows.Forms.ColumnHeader;
 
 	[ParatextWMClass]
 	public class ScrTextListSelectionForm : Form, ISelectedScrTexts

@@ -21,6 +21,7 @@ using StringUtils = PtxUtils.StringUtils;
 
 namespace Paratext.Base.Languages
 {
+	using ColumnHeader = System.Windows.Forms.ColumnHeader;
 	[ParatextWMClass]
 	public class LanguageIDSelectionForm : Form
 	{

@@ -7,6 +7,7 @@ using Paratext.SubsystemInterfaces;
 
 namespace Paratext.Base.Themes
 {
+	using ColumnHeader = System.Windows.Forms.ColumnHeader;
 	/// <summary>
 	/// Gives the controls of a form or control the colours and images of the current theme by name (set in the
 	/// designer): a fore or back colour, an image, or a button drawn as a link.
