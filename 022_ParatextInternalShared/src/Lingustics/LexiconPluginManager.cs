@@ -13,7 +13,7 @@ public class LexiconPluginInfo
 	/// </summary>
 	/// <param name="id">Lexicon ID</param>
 	/// <param name="displayName">Display name</param>
-	internal LexiconPluginInfo(string id, string displayName)
+	public LexiconPluginInfo(string id, string displayName)
 	{
 		this.id = id;
 		this.displayName = displayName;
@@ -66,6 +66,8 @@ public class LexiconPluginManager
 	/// </summary>
 	protected readonly Dictionary<string, LexiconPlugin> lexiconPlugins = new Dictionary<string, LexiconPlugin>();
 	protected readonly HashSet<LexiconPluginInfo> lexiconPluginInfos = new HashSet<LexiconPluginInfo>();
+	protected readonly Dictionary<string, LexiconPluginV2> lexiconPluginsV2 = new Dictionary<string, LexiconPluginV2>();
+	protected readonly HashSet<LexiconPluginInfo> lexiconPluginInfosV2 = new HashSet<LexiconPluginInfo>();
 
 	/// <summary>
 	/// Optional wrapper called to initialize the plugin manager.
@@ -103,6 +105,16 @@ public class LexiconPluginManager
 		// present.
 		if (TryGetLexiconPlugin(id, out var plugin))
 			return plugin!;
+		throw new ArgumentException("The specified lexicon plugin cannot be found.", nameof(id));
+	}
+
+	/// <summary>Returns an existing V2 lexicon plugin for the given plugin ID, or throws an exception
+	/// if not found</summary>
+	public LexiconPluginV2 GetLexiconPluginV2(string id)
+	{
+		InitializeWrapper();
+		if (lexiconPluginsV2.TryGetValue(id, out var plugin))
+			return plugin;
 		throw new ArgumentException("The specified lexicon plugin cannot be found.", nameof(id));
 	}
 

@@ -100,10 +100,10 @@ namespace Paratext.Checking.Reference
 
 		private void btnUpdateReferences_Click(object sender, EventArgs e)
 		{
-			// This runs the update again with doUpdate set, instead of reusing previewResults, so
+			// This runs the update again with updateFiles set, instead of reusing previewResults, so
 			// the summary counts come from the real run and can differ from the preview.
 			ReferenceUpdateResults updateResults =
-				ReferenceUpdater.UpdateAllReferences(scrText, prevSettings, prevBookNames, doUpdate: true);
+				ReferenceUpdater.UpdateAllReferences(scrText, prevSettings, prevBookNames, updateFiles: true);
 
 			string caption = Localizer.Str("ScriptureReferenceSettingsForm_RefUpdateCaption", "Updated references: {0}");
 			string finalMsg = Localizer.Str("ScriptureReferenceSettingsForm_RefUpdateMessage",
