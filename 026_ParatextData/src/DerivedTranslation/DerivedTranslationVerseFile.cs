@@ -35,19 +35,6 @@ namespace Paratext.Data.DerivedTranslation
 		}
 	}
 
-	/// <summary>The USFM of a verse.</summary>
-	public class VerseUsfm
-	{
-		public VerseUsfm(VerseRef verseRef, string usfm)
-		{
-			VerseRef = verseRef;
-			Usfm = usfm;
-		}
-
-		public VerseRef VerseRef { get; }
-		public string Usfm { get; }
-	}
-
 	/// <summary>
 	/// The verses of a derived translation marked finished, with the verse and its base verse as they were then. Kept in
 	/// the derived project's "DerivedTranslationStatus.xml" (Verse elements with Ref, Derived and Base).
