@@ -38,7 +38,7 @@ namespace Paratext.Terms.Internal
 			var lex = btGridLogic.ScrText.Settings.AssociatedLexicalProject;
 			// The button stays hidden when the project has no linked lexicon, and is shown but
 			// disabled when the lexicon database for the vernacular language can't be reached.
-			if (lex.IsEmpty)
+			if (!lex.IsValid)
 			{
 				button.Visible = false;
 				return;

@@ -93,6 +93,19 @@ public static class LexiconManager
 	}
 
 	/// <summary>
+	/// The lexicon of the project's associated lexical project (through its plug-in); null when none is associated
+	/// or it can't be opened.
+	/// </summary>
+	public static LexiconV2? GetAssociatedLexicon(ScrText scrText)
+	{
+		AssociatedLexicalProject alp = scrText.Settings.AssociatedLexicalProject;
+		string langID = scrText.Settings.LanguageID.Id;
+		if (IsValidDB(alp, langID, out var plugin) != LexicalProjectValidationResult.Valid)
+			return null;
+		return plugin!.GetLexicon(scrText.Name, alp.ProjectId, langID) as LexiconV2;
+	}
+
+	/// <summary>
 	/// Determines the internal lexicon implementation to used based on the currently
 	/// selected settings.
 	/// </summary>
