@@ -338,5 +338,24 @@ namespace ParatextTerms.Tests
 				Assert.That(form.Selection.ContextAfter, Does.StartWith(" de los"));
 			}
 		}
+
+		[Test]
+		public void CategoriesAreChosenByTheirGloss()
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<Paratext.Base.CommonForms.ListChooserForm>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				var list = form.Controls.OfType<CheckedListBox>().Single();
+				list.SetItemChecked(list.Items.Cast<object>().ToList().FindIndex(i => i.ToString() == "key term"), true);
+				((Button)form.AcceptButton).PerformClick();
+			};
+			timer.Start();
+
+			Assert.That(CategoriesChooserForm.Select(null, new System.Collections.Generic.List<string> { "PN" }), Is.EqualTo(new[] { "KT", "PN" }));
+		}
 	}
 }
