@@ -57,6 +57,14 @@ namespace Paratext.Base.SharedSettings
 			set { this[nameof(PinFloatingWinByDefault)] = value; }
 		}
 
+		/// <summary>What the note editor remembers between runs</summary>
+		[UserScopedSetting]
+		public ProjectComments.CommentEditorFormMemento CommentEditorFormMemento
+		{
+			get { return (ProjectComments.CommentEditorFormMemento)this[nameof(CommentEditorFormMemento)]; }
+			set { this[nameof(CommentEditorFormMemento)] = value; }
+		}
+
 		/// <summary>Saves the settings; a settings file that can't be written is logged, not thrown</summary>
 		public void SafeSave()
 		{
