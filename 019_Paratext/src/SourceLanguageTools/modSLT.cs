@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using Paratext.Data;
+
+namespace Paratext.SourceLanguageTools
+{
+	/// <summary>
+	/// The source language dictionaries: installed projects of kind XmlDictionary (resources or projects).
+	/// </summary>
+	public static class modSLT
+	{
+		public static IEnumerable<ScrText> GetAvailableDictionaries() =>
+			ScrTextCollection.ScrTexts(IncludeProjects.Everything).Where(s => s.IsDictionary).ToList();
+
+		/// <summary>The installed dictionary of this name (null when none is)</summary>
+		public static ScrText FindDictionary(string name) =>
+			GetAvailableDictionaries().FirstOrDefault(d => string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase));
+
+		/// <summary>Shows the entry of the dictionary; a dictionary that is not installed shows nothing.</summary>
+		public static void GoDictionary(string databaseName, string entry, string reference, bool newWindow = true)
+		{
+			ScrText dictionary = FindDictionary(databaseName);
+			if (dictionary != null)
+				OpenDictionaryWindow(dictionary, entry, reference, newWindow);
+		}
+
+		/// <summary>Opens the dictionary window (SLTDictionaryForm) on the entry.</summary>
+		private static void OpenDictionaryWindow(ScrText dictionary, string entry, string reference, bool newWindow)
+		{
+			throw new NotSupportedException("The dictionary window (SLTDictionaryForm) is not in the build yet: " +
+				dictionary.Name + " " + entry);
+		}
+
+		/// <summary>(dictionary name, entry) of each dictionary with an entry for the lemma; null when none has</summary>
+		public static IEnumerable<Tuple<string, string>> GetDictionariesWithEntry(string lemma)
+		{
+			var found = GetAvailableDictionaries().Where(d => HasEntry(d, lemma)).Select(d => Tuple.Create(d.Name, lemma)).ToList();
+			return found.Count > 0 ? found : null;
+		}
+
+		/// <summary>True when the dictionary's entries (read by SLTDictionary) hold the lemma.</summary>
+		private static bool HasEntry(ScrText dictionary, string lemma)
+		{
+			throw new NotSupportedException("The dictionary reader (SLTDictionary) is not in the build yet: " + dictionary.Name);
+		}
+
+		/// <summary>The color as a CSS color ("#RRGGBB")</summary>
+		public static string Color2RGB(Color color) => string.Format("#{0:X2}{1:X2}{2:X2}", color.R, color.G, color.B);
+	}
+}
