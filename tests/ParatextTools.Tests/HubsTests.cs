@@ -5,6 +5,7 @@ using NUnit.Framework;
 using Paratext.Data;
 using Paratext.Data.Terms;
 using Paratext.Marble;
+using Paratext.PTLive;
 using Paratext.SourceLanguageTools;
 
 namespace ParatextTools.Tests
@@ -31,6 +32,8 @@ namespace ParatextTools.Tests
 			File.WriteAllText(Path.Combine(projects, "_Resources", "SDBG", "SDBG.xml"), "<Lexicon><Lexicon_Entry><Lemma>λόγος</Lemma>" +
 				"<Sense LanguageCode=\"fr\"><Glosses><Gloss>parole</Gloss></Glosses></Sense></Lexicon_Entry></Lexicon>");
 			AddResource("GRKD", "XmlDictionary");
+			Directory.CreateDirectory(Path.Combine(projects, "ABC"));
+			File.WriteAllText(Path.Combine(projects, "ABC", "Settings.xml"), "<ScriptureText><Name>ABC</Name><Guid>00dd</Guid></ScriptureText>");
 			ScrTextCollection.Initialize(projects, false);
 		}
 
@@ -52,6 +55,16 @@ namespace ParatextTools.Tests
 		{
 			Assert.That(modSLT.FindDictionary("grkd")?.Name, Is.EqualTo("GRKD"));
 			Assert.That(modSLT.FindDictionary("ESVMB"), Is.Null);
+		}
+
+		[Test]
+		public void LiveSessionOnServerThatCannotStartEndsOff()
+		{
+			var manager = new PTLiveSessionManager(ScrTextCollection.Get("ABC"), null);
+			var statuses = new System.Collections.Generic.List<PTLiveSessionManager.StatusValues>();
+			manager.StatusChanged += (s, e) => statuses.Add(manager.StatusValue);
+			Assert.That(manager.BeginSession(), Is.False);
+			Assert.That(statuses, Is.EqualTo(new[] { PTLiveSessionManager.StatusValues.Connecting, PTLiveSessionManager.StatusValues.Off }));
 		}
 	}
 }

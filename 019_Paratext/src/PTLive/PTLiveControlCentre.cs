@@ -90,7 +90,7 @@ namespace Paratext.PTLive
 			// Exhaustive tracing in Hg, WriteLockManager and Progress stays on while any session
 			// is not Off.
 			Hg.ExhaustiveDebugging.Enabled = maxStatus != PTLiveSessionManager.StatusValues.Off;
-			WriteLockManager.ExhaustiveDebugging.Enabled = Hg.ExhaustiveDebugging.Enabled;
+			WriteLockManager.ExhaustiveDebugging = Hg.ExhaustiveDebugging.Enabled;
 			Progress.ExhaustiveDebugging.Enabled = Hg.ExhaustiveDebugging.Enabled;
 			if (Hg.ExhaustiveDebugging.Enabled)
 			{
@@ -165,7 +165,7 @@ namespace Paratext.PTLive
 				// type, and has a Normal or Sample licence.
 				bool eligibleToStartPTLiveSession = scrText != null &&
 					scrText.Settings.TranslationInfo.Type.IsEligibleForParatextLive() &&
-					scrText.Settings.IsEditableText &&
+					scrText.IsEditableText() &&
 					scrText.IsProjectShared &&
 					(scrText.Permissions.LicenseType == ProjectLicenseType.Normal ||
 					scrText.Permissions.LicenseType == ProjectLicenseType.Sample);
@@ -315,7 +315,7 @@ namespace Paratext.PTLive
 			// Detailed tracing is switched on before the session starts, so setup is logged too.
 			ThoroughPTLiveDebugging.Enabled = true;
 			Hg.ExhaustiveDebugging.Enabled = true;
-			WriteLockManager.ExhaustiveDebugging.Enabled = true;
+			WriteLockManager.ExhaustiveDebugging = true;
 			LogTraceListener.flushSwitch.Enabled = false;
 			// Auto-save is forced on while sessions run. It is marked for reset only when this
 			// call changed it, so a user's own setting survives.
