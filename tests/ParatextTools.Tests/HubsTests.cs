@@ -48,6 +48,9 @@ namespace ParatextTools.Tests
 			Assert.That(MarbleDataAccess.Default.GetBible("esvmb")?.Name, Is.EqualTo("ESVMB"));
 			Assert.That(MarbleDataAccess.RequiredProjectsMissing, Is.False);
 			Assert.That(MarbleDataAccess.Default.FindLocalizedGlossesForTerm(new Term { Id = "λόγος" }, "fr"), Is.EqualTo(new[] { "parole" }));
+			MarbleDataAccess.Default.RemoveResource(ScrTextCollection.Get("SDBG"));
+			Assert.That(MarbleDataAccess.RequiredProjectsMissing, Is.True);
+			Assert.That(MarbleDataAccess.Default.AvailableGlossLanguages, Is.Empty);
 		}
 
 		[Test]

@@ -63,6 +63,13 @@ namespace Paratext.Marble
 			lexicons = loaded;
 		}
 
+		/// <summary>Deletes an installed enhanced resource; its lexicons are no longer read.</summary>
+		public void RemoveResource(ScrText scrText)
+		{
+			ScrTextCollection.DeleteProject(scrText);
+			Initialize();
+		}
+
 		/// <summary>Senses (elements with a LanguageCode) holding glosses</summary>
 		private IEnumerable<XElement> GlossedSenses(IEnumerable<XElement> entries) =>
 			entries.SelectMany(e => e.Descendants()).Where(d => d.Attribute("LanguageCode") != null && d.Descendants("Gloss").Any());

@@ -18,6 +18,9 @@ namespace Paratext.SourceLanguageTools
 		public static ScrText FindDictionary(string name) =>
 			GetAvailableDictionaries().FirstOrDefault(d => string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase));
 
+		/// <summary>Deletes an installed dictionary.</summary>
+		public static void DeleteDictionary(ScrText dictionary) => ScrTextCollection.DeleteProject(dictionary);
+
 		/// <summary>Shows the entry of the dictionary; a dictionary that is not installed shows nothing.</summary>
 		public static void GoDictionary(string databaseName, string entry, string reference, bool newWindow = true)
 		{
