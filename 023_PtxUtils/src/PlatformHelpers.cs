@@ -62,7 +62,7 @@ namespace PtxUtils
 		}
 
 		/// <summary>The object still referenced, or null when there is none (or it has been collected).</summary>
-		public static T Target<T>(WeakReference<T> reference) where T : class
+		public static T Target<T>(this WeakReference<T> reference) where T : class
 		{
 			return reference != null && reference.TryGetTarget(out T target) ? target : null;
 		}
