@@ -207,7 +207,7 @@ namespace Paratext.ToolsMenu
 
 					if (!fromProject.Settings.IsStudyBibleAdditions)
 					{
-						toProject.PutText(bookNum, 0, false, fromProject.GetText(bookNum));
+						toProject.PutText(bookNum, 0, false, fromProject.GetText(bookNum), null);
 					}
 					else
 					{
@@ -216,7 +216,7 @@ namespace Paratext.ToolsMenu
 						toProject.StudyBibleOperations.RemoveAdditionsForBook(bookNum);
 						if (fromProject.Settings.LocalBooksPresentSet.IsSelected(bookNum))
 						{
-							toProject.PutText(bookNum, 0, false, fromProject.GetText(bookNum));
+							toProject.PutText(bookNum, 0, false, fromProject.GetText(bookNum), null);
 						}
 						else
 						{
@@ -351,7 +351,8 @@ namespace Paratext.ToolsMenu
 					Localizer.Str("CopyBooksForm_4", "From Project"), srcProject, null,
 					Localizer.Str("CopyBooksForm_5", "To Project"), targetProject, null,
 					startAt, DiffToolDisplayOptions.ShowToolbar | DiffToolDisplayOptions.ShowUncommonControls, true);
-				diffForm.Setup(setupInfo, false);
+				diffForm.Compare(setupInfo.ScrText1, setupInfo.TextGetter1, setupInfo.TextPutter1, setupInfo.TextGetter2,
+					setupInfo.InitialVerseRef);
 				diffForm.ShowDialog();
 			}
 		}

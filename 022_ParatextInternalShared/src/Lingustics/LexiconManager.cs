@@ -43,6 +43,12 @@ public static class LexiconManager
 	}
 
 
+	/// <summary>The project's own lexicon (its lexicon file), whichever lexicon database the project is associated with.</summary>
+	public static XmlLexicon GetFileLexicon(ScrText scrText)
+	{
+		return XmlLexicon.Get(scrText);
+	}
+
 	/// <summary>
 	/// Checks the database choice selected as valid
 	/// </summary>

@@ -486,10 +486,10 @@ namespace Paratext.InternalShared.ProjectComments
         /// <summary>
         /// Saves the comment for only the specified user.
         /// </summary>
-        public void SaveUser(string username, bool notify = true)
+        public void SaveUser(string username, bool notify = true, bool acceptUserName = false)
         {
             // Unlike Save, this does not raise AnnotationsChanged.
-            manager.SaveUser(username, notify);
+            manager.SaveUser(username, notify, acceptUserName);
         }
 
         /// <summary>
