@@ -10,6 +10,7 @@ using NetLoc;
 using Paratext.Base;
 using Paratext.Base.AutoReplace;
 using Paratext.Base.ParatextWindows;
+using Paratext.Base.Plugins;
 using Paratext.Data;
 using Paratext.Data.Checking;
 using Paratext.Data.Filters;
