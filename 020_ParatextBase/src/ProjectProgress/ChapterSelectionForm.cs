@@ -82,7 +82,7 @@ namespace Paratext.Base.ProjectProgress
 					.Replace("CHAPTER_PANEL_WIDTH", ((numColumns * chapterColumnWidth) + chapterColumnHalfWidth).ToString())
 					.Replace("BOTTOM_PANEL_WIDTH", (controlWidth - chapterColumnWidth).ToString())
 					.Replace("TOTAL_WIDTH", (controlWidth - 35).ToString());
-				css = Theme.Current.ReplaceTokens(css, includeLegacyTokens: true);
+				css = Theme.Current.ReplaceTokens(css, true);
 			}
 			baseHtmlWithCss = FormattedEditorControl.BaseHtml5
 				.Replace("{$CSS}", css)
