@@ -34,6 +34,13 @@ namespace Paratext.Data.ProjectProgress
 			return type != TaskType.ManualByProject && type != TaskType.ManualByBook;
 		}
 
+		/// <summary>True for kinds of tasks and checks that are assigned to users in the plan: all but the check of the
+		/// notes assigned to the user, which the notes themselves assign.</summary>
+		public static bool CanBeAssigned(this Enum<TaskType> type)
+		{
+			return type != TaskType.NotesAssignedToMeCheck;
+		}
+
 		/// <summary>True for tasks the team marks complete (not checks the program runs).</summary>
 		public static bool IsManual(this Enum<TaskType> type)
 		{
