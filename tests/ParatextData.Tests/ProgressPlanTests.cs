@@ -77,6 +77,21 @@ namespace ParatextData.Tests
 		}
 
 		[Test]
+		public void BackupOfTheProgressIsFoundByItsDateAndReadBack()
+		{
+			ProjectProgressInfo progress = Project().Progress;
+			var draft = new Task(TaskType.ManualByChapter, "draft", "Draft", "en");
+			progress.AddStage().AddTask(draft);
+			draft.SetCompleteStatus(40, 1, true, "Ann");
+			progress.CreateBackup();
+
+			string backup = System.IO.Directory.GetFiles(progress.ScrText.Directory, "ProjectProgress.*.xml")[0];
+			Assert.That(ProjectProgressUtils.GetDateFromFileName(backup).Success, Is.True);
+			var reread = new ReadOnlyProjectProgressInfo(progress.ScrText, ProjectProgressData.ReadBackupFile(backup));
+			Assert.That(((Task)reread.GetTask("draft")).IsComplete(40, 1), Is.True);
+		}
+
+		[Test]
 		public void BookCountsStagesCompleteInOrder()
 		{
 			ProjectProgressInfo progress = Project().Progress;

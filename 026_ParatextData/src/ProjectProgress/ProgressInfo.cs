@@ -358,6 +358,20 @@ namespace Paratext.Data.ProjectProgress
 
 		public ScrText ScrText { get; }
 
+		/// <summary>A full copy of the plan and progress (assignments and completions included).</summary>
+		public ProjectProgressData CloneData()
+		{
+			return ProjectProgressData.CloneAllData(Data);
+		}
+
+		/// <summary>Writes a copy of the plan and progress to "ProjectProgress.yyyy-MM-dd-HHmm.xml" in the project folder
+		/// (read back with ProjectProgressData.ReadBackupFile; ProjectProgressUtils.GetDateFromFileName gives its time).</summary>
+		public void CreateBackup()
+		{
+			CloneData().SetXml(Path.Combine(ScrText.Directory,
+				"ProjectProgress." + DateTime.Now.ToString("yyyy-MM-dd-HHmm", System.Globalization.CultureInfo.InvariantCulture) + ".xml"));
+		}
+
 		private int ChaptersInBook(int bookNum)
 		{
 			return ScrText.Settings.Versification.GetLastChapter(bookNum);
