@@ -133,6 +133,7 @@ namespace Paratext.ToolsMenu
 								{
 									newLexeme = toLexicon.CreateLexeme(
 										lexeme.Type, lexeme.LexicalForm);
+									toLexicon.AddLexeme(newLexeme);
 									++entriesCopied;
 								}
 
