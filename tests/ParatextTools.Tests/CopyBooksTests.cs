@@ -10,6 +10,7 @@ using Paratext.Data.Linguistics;
 using Paratext.LexicalContracts;
 using Paratext.ToolsMenu;
 using PtxUtils;
+using PtxUtils.UI;
 
 namespace ParatextTools.Tests
 {
@@ -50,6 +51,33 @@ namespace ParatextTools.Tests
 		public void DeleteProjects() => Directory.Delete(folder, true);
 
 		private static T Find<T>(Form form, string name) where T : Control => (T)form.Controls.Find(name, true)[0];
+
+#if COPYBOOKSFORM // waits with CopyBooksForm (see its line in 019_Paratext/Paratext.csproj)
+		[Test]
+		public void CopyBooks_CopiesTheCheckedBookToTheOtherProject()
+		{
+			ScrText from = ScrTextCollection.Get("ABC");
+			ScrText to = ScrTextCollection.Get("XYZ");
+			AlertImpl alerts = Alert.Implementation;
+			Alert.Implementation = new OkAlert();
+			try
+			{
+				using (var form = new CopyBooksForm(null))
+				{
+					form.Show();
+					Find<ScrTextComboBox>(form, "scrTextComboBoxFromProject").ScrText = from;
+					Find<SeparatorComboBox>(form, "scrTextComboBoxToProject").SelectedItem = to.Settings.AnnotatedName;
+					Find<Button>(form, "cmdSelectAll").PerformClick();
+					Find<Button>(form, "cmdOK").PerformClick();
+				}
+			}
+			finally
+			{
+				Alert.Implementation = alerts;
+			}
+			Assert.That(to.GetText(40), Is.EqualTo(from.GetText(40)));
+		}
+#endif
 
 		[Test]
 		public void CopyGlosses_AddsTheLexemesGlossedInTheChosenLanguage()
