@@ -37,15 +37,13 @@ namespace HelpEditor
 			// dockPanel
 			// 
 			dockPanel = new WeifenLuo.WinFormsUI.Docking.DockPanel();
-			// Layout is suspended and initialization bracketed so the theme and docking settings
-			// are applied before the panel first lays out.
+			// Layout is suspended so the theme and docking settings are applied before the panel
+			// first lays out (DockPanelSuite 3.1.1's DockPanel is no ISupportInitialize to bracket).
 			dockPanel.SuspendLayout();
-			((ISupportInitialize)dockPanel).BeginInit();
 			dockPanel.DocumentStyle = WeifenLuo.WinFormsUI.Docking.DocumentStyle.DockingWindow;
 			dockPanel.Dock = DockStyle.Fill;
 			dockPanel.Theme = new ParatextDockingTheme();
 			Controls.Add(dockPanel);
-			((ISupportInitialize)dockPanel).EndInit();
 			dockPanel.ResumeLayout();
 			windowStackManager = new WindowStackManager(
 				dockPanel, this);
