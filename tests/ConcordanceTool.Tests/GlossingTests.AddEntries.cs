@@ -1,4 +1,5 @@
 using System.Linq;
+using CBUtilities;
 using ConcordanceTool.Data;
 using NUnit.Framework;
 using Paratext.Data;
