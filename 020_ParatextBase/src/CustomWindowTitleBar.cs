@@ -404,7 +404,7 @@ namespace Paratext.Base
 				base(form, addHelpControl, showGenericTitleBar, Localizer.RightToLeft)
 			{
 				form.SizeGripStyle = SizeGripStyle.Hide;
-				if (Environment.OSVersion.Version.Major >= 6) // since Vista
+				if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version.Major >= 6) // Windows since Vista
 				{
 					int enabled = 0;
 					var result1 = DwmIsCompositionEnabled(ref enabled);
@@ -422,10 +422,10 @@ namespace Paratext.Base
 			public override bool HandleWndProc(ref Message m)
 			{
 				int dwmHandled;
-				IntPtr result;
+				IntPtr result = IntPtr.Zero;
 				// DWM gets the message first so the caption buttons drawn in the extended frame
-				// keep working.
-				dwmHandled = DwmDefWindowProc(m.HWnd, m.Msg, m.WParam, m.LParam, out result);
+				// keep working (no DWM without composition, e.g. off Windows).
+				dwmHandled = compositionEnabled ? DwmDefWindowProc(m.HWnd, m.Msg, m.WParam, m.LParam, out result) : 0;
 				if (dwmHandled == 1)
 				{
 					m.Result = result;
@@ -605,7 +605,8 @@ namespace Paratext.Base
 					? workingArea.Top - form.Location.Y
 					: 1;
 				var m = new MARGINS(0, 0, titleBarStrip.Height + topBorderHeight, 0);
-				DwmExtendFrameIntoClientArea(form.Handle, ref m);
+				if (compositionEnabled)
+					DwmExtendFrameIntoClientArea(form.Handle, ref m);
 				if (topBorderHeight != form.Padding.Top)
 				{
 					// Adjust padding to match the work area.
