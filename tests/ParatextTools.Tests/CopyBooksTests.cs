@@ -52,7 +52,6 @@ namespace ParatextTools.Tests
 
 		private static T Find<T>(Form form, string name) where T : Control => (T)form.Controls.Find(name, true)[0];
 
-#if COPYBOOKSFORM // waits with CopyBooksForm (see its line in 019_Paratext/Paratext.csproj)
 		[Test]
 		public void CopyBooks_CopiesTheCheckedBookToTheOtherProject()
 		{
@@ -77,7 +76,6 @@ namespace ParatextTools.Tests
 			}
 			Assert.That(to.GetText(40), Is.EqualTo(from.GetText(40)));
 		}
-#endif
 
 		[Test]
 		public void CopyGlosses_AddsTheLexemesGlossedInTheChosenLanguage()
