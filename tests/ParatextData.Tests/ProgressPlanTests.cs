@@ -77,6 +77,19 @@ namespace ParatextData.Tests
 		}
 
 		[Test]
+		public void BackTranslationChecksOfAnUpdatedPlanPointAtTheProjectsBackTranslation()
+		{
+			WriteProject("PBT", "<ScriptureText><Name>PBT</Name><Guid>00bb</Guid><TranslationInfo>BackTranslation:PRG:00aa</TranslationInfo></ScriptureText>",
+				"41MATPBT.SFM", "\\id MAT\n");
+			ProjectProgressInfo progress = Project().Progress;
+			var check = new Check(TaskType.BackTranslationStatus, "bt", "BT", "en") { Details = "" };
+			progress.AddStage().AddTask(check);
+
+			progress.Data.CheckBackTranslationChecks(progress.ScrText);
+			Assert.That(check.Details, Is.EqualTo("PBT|00bb"));
+		}
+
+		[Test]
 		public void BackupOfTheProgressIsFoundByItsDateAndReadBack()
 		{
 			ProjectProgressInfo progress = Project().Progress;

@@ -53,6 +53,24 @@ namespace Paratext.Data.ProjectProgress
 			return GetXml(path);
 		}
 
+		/// <summary>
+		/// Points the back translation checks (which a base plan brings without knowing the project) at a back
+		/// translation of the project: a check whose Details ("name|id") name none of them gets the first there is.
+		/// </summary>
+		public void CheckBackTranslationChecks(ScrText scrText)
+		{
+			List<ScrText> backTranslations = ScrTextCollection.ScrTexts(IncludeProjects.Everything)
+				.Where(scr => scr.Settings.TranslationInfo.IsBackTranslationFor(scrText)).ToList();
+			if (backTranslations.Count == 0)
+				return;
+			foreach (Check check in Stages.SelectMany(st => st.Checks.Concat(st.OptionalChecks))
+				.Where(c => c.Type == TaskType.BackTranslationChapterVerse || c.Type == TaskType.BackTranslationStatus))
+			{
+				if (!backTranslations.Any(bt => check.Details == bt.Name + "|" + bt.Guid))
+					check.Details = backTranslations[0].Name + "|" + backTranslations[0].Guid;
+			}
+		}
+
 		/// <summary>A full copy of the data (assignments and completions included).</summary>
 		public static ProjectProgressData CloneAllData(ProjectProgressData data)
 		{
