@@ -140,6 +140,29 @@ namespace ParatextTools.Tests
 			StringAssert.Contains("<span class=\"diffadd\">two", body);
 		}
 
+		[Test, Apartment(ApartmentState.STA)]
+		public void SetupComparesARevisionWithTheCurrentText()
+		{
+			Hg.Default.Init(scrText.Directory);
+			Hg.Default.Add(scrText.Directory, new[] { "41MATABC.SFM" });
+			Hg.Default.Commit(scrText.Directory, "tester", "first");
+			HgRevision first = Hg.Default.GetLog(scrText.Directory)[0];
+			File.WriteAllText(Path.Combine(scrText.Directory, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One four\n\\v 2 two three\n");
+			string html = Path.Combine(projects, "diff.html");
+			using (var form = new DifferencesToolForm(false))
+			{
+				form.Show();
+				Pump();
+				form.Setup(DiffToolConfigurationInfo.ForRevisions(scrText, first, null, new VerseRef(40, 1, 1)), true);
+				Pump();
+				form.ExportHtml(html);
+				Pump();
+			}
+			string body = File.ReadAllText(html);
+			StringAssert.Contains("<span class=\"diffremove\">four", body);
+			StringAssert.Contains("<span class=\"diffadd\">two", body);
+		}
+
 		private static void Pump()
 		{
 			for (int i = 0; i < 20; i++)

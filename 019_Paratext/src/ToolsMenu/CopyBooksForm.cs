@@ -351,8 +351,7 @@ namespace Paratext.ToolsMenu
 					Localizer.Str("CopyBooksForm_4", "From Project"), srcProject, null,
 					Localizer.Str("CopyBooksForm_5", "To Project"), targetProject, null,
 					startAt, DiffToolDisplayOptions.ShowToolbar | DiffToolDisplayOptions.ShowUncommonControls, true);
-				diffForm.Compare(setupInfo.ScrText1, setupInfo.TextGetter1, setupInfo.TextPutter1, setupInfo.TextGetter2,
-					setupInfo.InitialVerseRef);
+				diffForm.Setup(setupInfo, false);
 				diffForm.ShowDialog();
 			}
 		}

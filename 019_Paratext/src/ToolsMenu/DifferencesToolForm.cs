@@ -6,6 +6,7 @@ using Paratext.Base.AutoReplace;
 using Paratext.Base.ParatextWindows;
 using Paratext.Base.UsfmDiff;
 using Paratext.Data;
+using Paratext.Data.Repository;
 using Paratext.InternalShared.ScriptureEditor;
 using Paratext.SubsystemInterfaces;
 using SIL.Scripture;
@@ -19,6 +20,7 @@ namespace Paratext.ToolsMenu
 		private ScrText scrText1;
 		private ScrText scrText2;
 		private ScrDiffControl diffControl;
+		private DiffToolConfigurationInfo configInfo;
 
 		public DifferencesToolForm() : this(false)
 		{
@@ -68,6 +70,54 @@ namespace Paratext.ToolsMenu
 			UpdateWindowTitle();
 		}
 
+		/// <summary>
+		/// Shows the texts or revisions the configuration names (a revision read from the project's repository,
+		/// no revision: the project's current text, which the first pane can edit) and compares them.
+		/// </summary>
+		/// <param name="writeScopes">what the window's edits write besides the text (not yet used: the revision
+		/// chooser and the locking of extra scopes are left out)</param>
+		public void Setup(DiffToolConfigurationInfo info, bool fromRevisionList /* true when opened from a list of revisions */, WriteScope[] writeScopes = null)
+		{
+			configInfo = info;
+			IGetText getText1 = info.TextGetter1;
+			IPutText putText1 = info.TextPutter1;
+			IGetText getText2 = info.TextGetter2;
+			if (info.CreatedFromRevisions)
+			{
+				getText1 = info.Revision1 == null ? info.ScrText1 : (IGetText)new RevisionText(info.ScrText1, info.Revision1);
+				putText1 = info.Revision1 == null ? info.ScrText1 : null;
+				getText2 = info.Revision2 == null ? info.ScrText2 : (IGetText)new RevisionText(info.ScrText2, info.Revision2);
+			}
+			Compare(info.ScrText1, getText1, putText1, getText2, info.InitialVerseRef);
+			scrText2 = info.ScrText2;
+			UpdateWindowTitle();
+		}
+
+		/// <summary>The text of the books of a project at a revision of its repository.</summary>
+		private sealed class RevisionText : IGetText
+		{
+			private readonly ScrText scrText;
+			private readonly HgRevision revision;
+
+			public RevisionText(ScrText scrText, HgRevision revision)
+			{
+				this.scrText = scrText;
+				this.revision = revision;
+			}
+
+			public event EventHandler<TextChangedEventArgs> TextChanged = (a, b) => { };
+
+			public string GetText(VerseRef vref, bool singleChapter, bool doMapIn)
+			{
+				byte[] data = Hg.Default.GetFileRevision(scrText.Directory, revision.Id, scrText.Settings.BookFileName(vref.BookNum));
+				string text = data == null ? "" : scrText.BookEncoding.GetString(data);
+				if (!singleChapter || vref.ChapterNum == 0)
+					return text;
+				var chapters = ScrText.SplitIntoChapters(scrText.Name, vref.BookNum, text);
+				return vref.ChapterNum <= chapters.Count ? chapters[vref.ChapterNum - 1] : "";
+			}
+		}
+
 		/// <summary>Saves the comparison of the current chapter as an HTML file.</summary>
 		public void ExportHtml(string path, Action afterSave = null)
 		{
@@ -92,7 +142,13 @@ namespace Paratext.ToolsMenu
 
 		public override void UpdateWindowTitle()
 		{
-			Text = scrText1 == null ? Localizer.Str("Compare Texts") :
+			if (configInfo?.WindowTitleFormatString != null)
+				Text = string.Format(configInfo.WindowTitleFormatString, Localizer.Str("Compare Texts"), scrText1?.Name,
+					configInfo.FilterStartRef, configInfo.FilterEndRef);
+			else if (configInfo?.PaneCaption1 != null)
+				Text = string.Format(Localizer.Str("Compare Texts: {0} - {1}"), configInfo.PaneCaption1, configInfo.PaneCaption2);
+			else
+				Text = scrText1 == null ? Localizer.Str("Compare Texts") :
 				string.Format(Localizer.Str("Compare Texts: {0} - {1}"), scrText1.Name, scrText2?.Name ?? scrText1.Name);
 		}
 
