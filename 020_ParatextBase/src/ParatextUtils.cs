@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using Paratext.Data;
 using System.Windows.Forms;
 
 namespace Paratext.Base
@@ -20,6 +22,21 @@ namespace Paratext.Base
 			{
 				control.ResumeLayout(true);
 			}
+		}
+
+		/// <summary>
+		/// Fills the combo with the projects (the ScrTexts themselves) of the kinds given that the filter (null: all)
+		/// lets through, and selects the given project; when it is not among them and selectFirst is set, the first.
+		/// </summary>
+		public static void FillProjectCombo(ComboBox combo, ScrText selected, bool selectFirst, IncludeProjects includeProjects,
+			Predicate<ScrText> filter)
+		{
+			combo.Items.Clear();
+			combo.Items.AddRange(ScrTextCollection.ScrTexts(includeProjects).Where(s => filter == null || filter(s)).ToArray<object>());
+			if (selected != null && combo.Items.Contains(selected))
+				combo.SelectedItem = selected;
+			else if (selectFirst && combo.Items.Count > 0)
+				combo.SelectedIndex = 0;
 		}
 
 		/// <summary>Puts the text on the clipboard in the given format (nothing for empty text, which the clipboard refuses)</summary>
