@@ -10,8 +10,8 @@ namespace Paratext.ToolsMenu
 	{
 		public enum ResetType
 		{
-			LatestRevision,
-			EarliestRevision
+			ToLatestRevision,
+			ToFirstRevision
 		}
 
 		public static int Fix(ScrText scrText, ResetType resetType)
@@ -23,7 +23,7 @@ namespace Paratext.ToolsMenu
 				return 0;
 
 			string revisionToSetId;
-			if (resetType == ResetType.LatestRevision)
+			if (resetType == ResetType.ToLatestRevision)
 				revisionToSetId = hgRevisionCollection[0].Id;
 			else
 				revisionToSetId = hgRevisionCollection[hgRevisionCollection.Count - 1].Id;

@@ -137,6 +137,12 @@ namespace Paratext.Data.ProjectProgress
 				stage.OptionalChecks.Add(ReadCheck(checkElem));
 			foreach (XElement target in stageElem.Elements("TargetDate"))
 				stage.SetTargetDate((int)target.Attribute("Book"), DateTimeOffset.Parse(target.Value, CultureInfo.InvariantCulture));
+			foreach (XElement bookElem in stageElem.Elements("BookStatus"))
+			{
+				var status = new StageBookStatus((int)bookElem.Attribute("Book"));
+				status.ChapterStatus.AddRange(bookElem.Elements("Chapter").Select(c => c.Value));
+				stage.StageBookStatus.Add(status);
+			}
 			return stage;
 		}
 
@@ -152,7 +158,9 @@ namespace Paratext.Data.ProjectProgress
 				stage.Tasks.Select(TaskToXml), stage.Checks.Select(CheckToXml),
 				stage.OptionalChecks.Select(c => { XElement e = CheckToXml(c); e.Name = "OptionalCheck"; return e; }),
 				IncludeExtendedData ? stage.TargetDates.Select(d => new XElement("TargetDate", new XAttribute("Book", d.Key),
-					d.Value.ToString("o", CultureInfo.InvariantCulture))) : null);
+					d.Value.ToString("o", CultureInfo.InvariantCulture))) : null,
+				stage.StageBookStatus.Select(b => new XElement("BookStatus", new XAttribute("Book", b.BookNum),
+					b.ChapterStatus.Select(c => new XElement("Chapter", c)))));
 		}
 
 		private XElement TaskToXml(Task task)

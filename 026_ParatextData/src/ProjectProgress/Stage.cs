@@ -43,6 +43,9 @@ namespace Paratext.Data.ProjectProgress
 				TargetDates.Remove(bookNum);
 		}
 
+		/// <summary>Chapter revision ids of the books at this stage.</summary>
+		public List<StageBookStatus> StageBookStatus { get; } = new List<StageBookStatus>();
+
 		/// <summary>Tasks, then checks.</summary>
 		public IEnumerable<TaskBase> TasksAndChecks => Tasks.Cast<TaskBase>().Concat(Checks);
 

@@ -39,6 +39,9 @@ namespace Paratext.Data.Repository
 			}
 		}
 
+		/// <summary>The revision with the id (null when the repository has none).</summary>
+		public HgRevision this[string id] => this.FirstOrDefault(r => r.Id == id);
+
 		/// <summary>The revisions the function accepts (in the same order).</summary>
 		public HgRevisionCollection FilterRevisions(System.Func<HgRevision, bool> include)
 		{
