@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
+using NetLoc;
 using Paratext.Data;
 using System.Windows.Forms;
 
@@ -37,6 +39,14 @@ namespace Paratext.Base
 				combo.SelectedItem = selected;
 			else if (selectFirst && combo.Items.Count > 0)
 				combo.SelectedIndex = 0;
+		}
+
+		/// <summary>Why the short name can not name a project (null when it can).</summary>
+		public static string ValidateShortName(string shortName)
+		{
+			if (shortName == null || !Regex.IsMatch(shortName, @"^[A-Za-z0-9_\-]+$"))
+				return Localizer.Str("ProjectPropertiesForm_2", "The short name must be letters, digits, '_' or '-'.");
+			return null;
 		}
 
 		/// <summary>Puts the text on the clipboard in the given format (nothing for empty text, which the clipboard refuses)</summary>

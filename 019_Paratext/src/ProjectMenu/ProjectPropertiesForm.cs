@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using NetLoc;
+using Paratext.Base;
 using Paratext.Data;
 using Paratext.Data.Languages;
 using Paratext.Data.Repository;
@@ -134,8 +134,9 @@ namespace Paratext.ProjectMenu
 
 		private string GetError(string shortName)
 		{
-			if (newProject && !Regex.IsMatch(shortName, @"^[A-Za-z0-9_\-]+$"))
-				return Localizer.Str("ProjectPropertiesForm_2", "The short name must be letters, digits, '_' or '-'.");
+			string nameError = newProject ? ParatextUtils.ValidateShortName(shortName) : null;
+			if (nameError != null)
+				return nameError;
 			if (newProject && ScrTextCollection.IsPresent(shortName, false))
 				return Localizer.Str("ProjectPropertiesForm_3", "A project of this short name exists already.");
 			if (txtFullName.Text.Trim() == "")
