@@ -116,7 +116,7 @@ namespace Paratext.ProjectProgress
 		protected void InitializeEditHandlers(Adaptor.IHtmlEditorAdaptor editor)
 		{
 			var manager = new EditHandlerManager(editor);
-			var contextMenuHandler = new ContextMenuEditHandler(editor, cutAndPasteAllowed: true);
+			var contextMenuHandler = new ContextMenuEditHandler(editor, true);
 			// A Shift+right-click adds an entry that opens the page's full HTML in the system
 			// browser.
 			contextMenuHandler.CreateContextMenu += (sender, args) =>
