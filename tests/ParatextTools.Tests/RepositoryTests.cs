@@ -1,10 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.ComponentModel;
+using System.Windows.Forms;
 using NUnit.Framework;
 using Paratext.Data;
 using Paratext.Data.Repository;
+using Paratext.Data.StudyBible;
 using Paratext.Repository;
+using Paratext.StudyBibleTools;
 using PtxUtils;
 
 namespace ParatextTools.Tests
@@ -24,7 +28,7 @@ namespace ParatextTools.Tests
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
 				"<ScriptureText><Name>ABC</Name><Guid>00ab</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart></ScriptureText>");
-			File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One two\n");
+			File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One two one two\n");
 			ScrTextCollection.Initialize(projects, false);
 			scrText = ScrTextCollection.Get("ABC");
 		}
@@ -68,6 +72,65 @@ namespace ParatextTools.Tests
 			{
 				Memento.Set(typeof(SendReceiveProjectsForm), "SendReceiveProjectsForm", saved);
 			}
+		}
+	
+		private class QuietAlert : AlertImpl
+		{
+			protected override AlertResult ShowInternal(IComponent owner, string text, string caption, AlertButtons buttons,
+				AlertLevel level, AlertDefaultButton defaultButton, bool showInTaskbar) => AlertResult.Yes;
+		}
+
+		private static UsfmModify Addition(ModificationType type, AttachmentType attachmentType, string marker, string selected,
+			uint duplicatesIndex, string usfm)
+		{
+			var modify = new UsfmModify { Type = type };
+			modify.Attachment.Type = attachmentType;
+			modify.Attachment.VerseRefStr = "MAT 1:1";
+			modify.Attachment.UsfmMarker = marker;
+			modify.Attachment.SelectedText = selected;
+			modify.Attachment.DuplicatesIndex = duplicatesIndex;
+			modify.SetUsfmContent(usfm, null, 40, false);
+			return modify;
+		}
+
+		[Test]
+		public void StudyBibleMigrationUpdatesTheAdditionsToTheLatestFormat()
+		{
+			ScrText additions;
+			using (var form = new StudyBibleForm(scrText))
+				additions = form.CreateProject("ABCSB", "ABC Study Bible");
+			additions.FileManager.WriteAllText("StudyBibleAdditions.xml", "<StudyBibleAdditions/>");
+			StudyBibleOperations operations = additions.StudyBibleOperations;
+			operations.AddAddition(Addition(ModificationType.AddUsfm, AttachmentType.Word, null, "two", 1, "\\f + \\ft note\\f*"));
+			operations.AddAddition(Addition(ModificationType.AddParagraph, AttachmentType.Paragraph, "p", null, 0, "\\p First."));
+			operations.AddAddition(Addition(ModificationType.AddParagraph, AttachmentType.Paragraph, "p", null, 0, "\\p Second."));
+			operations.Save(-1, false);
+
+			AlertImpl alerts = Alert.Implementation;
+			Alert.Implementation = new QuietAlert();
+			try
+			{
+				// the project has a history, so the Send/Receive window is offered: it is closed
+				using (var timer = new Timer { Interval = 200, Enabled = true })
+				using (var form = new MigrateStudyBibleForm(additions))
+				{
+					timer.Tick += (s, e) => Application.OpenForms.OfType<SendReceiveProjectsForm>().FirstOrDefault()?.Close();
+					form.Show();
+					((Button)form.AcceptButton).PerformClick();
+				}
+			}
+			finally
+			{
+				Alert.Implementation = alerts;
+			}
+
+			operations.Reload();
+			Assert.That(operations.IsSplitFileFormat && operations.SupportsAdjacentNotes, Is.True);
+			Attachment note = operations.AllAdditions.Single(a => a.Type == ModificationType.AddUsfm).Attachment;
+			Assert.That(new object[] { note.Type, note.BeforeContext, note.DuplicatesIndex },
+				Is.EqualTo(new object[] { AttachmentType.Selection, "e two one ", 0u }));
+			Assert.That(operations.AllAdditions.Where(a => a.Type == ModificationType.AddParagraph).Select(a => a.UsfmContent),
+				Is.EqualTo(new[] { "\\p First.\\p Second." }));
 		}
 	}
 }

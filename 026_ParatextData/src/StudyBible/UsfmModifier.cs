@@ -187,7 +187,7 @@ namespace Paratext.Data.StudyBible
 		}
 
 		/// <summary>Index in the verse of the selected text that has the context around it, the DuplicatesIndex'th.</summary>
-		private static int FindSelection(string verse, Attachment attachment)
+		internal static int FindSelection(string verse, Attachment attachment)
 		{
 			if (string.IsNullOrEmpty(attachment.SelectedText))
 				return -1;
@@ -234,6 +234,13 @@ namespace Paratext.Data.StudyBible
 		{
 			return vref.ChapterNum <= 1 && !usfm.Contains("\\c ") ||
 				chapterOrVerse.Matches(usfm).Cast<Match>().Any(m => m.Groups[1].Value == "c" && int.Parse(m.Groups[2].Value) == vref.ChapterNum);
+		}
+
+		/// <summary>The text of the verse in the USFM (null when it is not there).</summary>
+		internal static string VerseText(string usfm, VerseRef vref)
+		{
+			int start, end;
+			return FindVerse(usfm, vref, out start, out end) ? usfm.Substring(start, end - start) : null;
 		}
 
 		/// <summary>The text of a verse: after its \v number up to the next verse or chapter (bridged verses count).</summary>
