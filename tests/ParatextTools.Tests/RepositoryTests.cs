@@ -9,7 +9,9 @@ using Paratext.Data.Repository;
 using Paratext.Data.StudyBible;
 using Paratext.Repository;
 using Paratext.StudyBibleTools;
+using Paratext.WordList;
 using PtxUtils;
+using SIL.Scripture;
 
 namespace ParatextTools.Tests
 {
@@ -131,6 +133,17 @@ namespace ParatextTools.Tests
 				Is.EqualTo(new object[] { AttachmentType.Selection, "e two one ", 0u }));
 			Assert.That(operations.AllAdditions.Where(a => a.Type == ModificationType.AddParagraph).Select(a => a.UsfmContent),
 				Is.EqualTo(new[] { "\\p First.\\p Second." }));
+		}
+	
+		[Test]
+		public void WordListReadsTheVersesOfStudyBibleAdditionsWithTheAdditions()
+		{
+			ScrText additions;
+			using (var form = new StudyBibleForm(scrText))
+				additions = form.CreateProject("ABCSB", "ABC Study Bible");
+			additions.StudyBibleOperations.AddAddition(Addition(ModificationType.AddUsfm, AttachmentType.Word, null, "two", 1, "\\f + \\ft note\\f*"));
+			additions.StudyBibleOperations.Save(-1, true);
+			Assert.That(new WordListVerseTextSource(additions).GetVerseText(new VerseRef("MAT 1:1")), Does.EndWith("one twonote"));
 		}
 	}
 }

@@ -22,13 +22,16 @@ namespace Paratext.Data.StudyBible
 		/// <summary>The study Bible additions project.</summary>
 		public ScrText Additions { get; }
 
+		/// <summary>Additions whose place in the base text is gone are put at the end of their verse (else left out).</summary>
+		internal bool ApplyDisconnectedItems { get; set; } = true;
+
 		/// <summary>The text of the book of the base project with every addition applied.</summary>
 		internal string MergedBookText(int bookNum)
 		{
 			ScrText baseText = Settings.TranslationInfo.BaseScrText;
 			var modifier = new UsfmModifier(this, Additions.StudyBibleOperations.GetSelectedAdditions(a => a.Attachment.BookNum == bookNum, false))
 			{
-				ApplyDisconnectedItems = true,
+				ApplyDisconnectedItems = ApplyDisconnectedItems,
 				AddUsfm = true,
 				AddSidebar = true,
 				AddParagraph = true,
