@@ -43,6 +43,12 @@ public static class LexiconManager
 	}
 
 
+	/// <summary>The project's own lexicon (its lexicon file), whichever lexicon database the project is associated with.</summary>
+	public static XmlLexicon GetFileLexicon(ScrText scrText)
+	{
+		return XmlLexicon.Get(scrText);
+	}
+
 	/// <summary>
 	/// Checks the database choice selected as valid
 	/// </summary>
@@ -90,6 +96,19 @@ public static class LexiconManager
 		// alp.IsValid is also checked inside IsValidDB; here it only skips the call for an invalid
 		// association.
 		return alp.IsValid && IsValidDB(alp, langID, out LexiconPlugin? lexiconPlugin) == LexicalProjectValidationResult.Valid;
+	}
+
+	/// <summary>
+	/// The lexicon of the project's associated lexical project (through its plug-in); null when none is associated
+	/// or it can't be opened.
+	/// </summary>
+	public static LexiconV2? GetAssociatedLexicon(ScrText scrText)
+	{
+		AssociatedLexicalProject alp = scrText.Settings.AssociatedLexicalProject;
+		string langID = scrText.Settings.LanguageID.Id;
+		if (IsValidDB(alp, langID, out var plugin) != LexicalProjectValidationResult.Valid)
+			return null;
+		return plugin!.GetLexicon(scrText.Name, alp.ProjectId, langID) as LexiconV2;
 	}
 
 	/// <summary>
