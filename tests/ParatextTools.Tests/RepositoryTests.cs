@@ -21,6 +21,7 @@ namespace ParatextTools.Tests
 	{
 		private string projects;
 		private ScrText scrText;
+		private string dataHome;
 
 		[SetUp]
 		public void CreateProject()
@@ -33,47 +34,43 @@ namespace ParatextTools.Tests
 			File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One two one two\n");
 			ScrTextCollection.Initialize(projects, false);
 			scrText = ScrTextCollection.Get("ABC");
+			// settings (mementos) of this run only: other runs on the computer keep theirs
+			dataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", projects);
 		}
 
 		[TearDown]
 		public void DeleteProject()
 		{
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
 			Directory.Delete(projects, true);
 		}
 
 		[Test]
 		public void SendReceiveMementoTellsOfChangesOnTheServerSinceTheLastRun()
 		{
-			var saved = SendReceiveProjectsForm.GetMemento();
 			string server = Path.Combine(projects, "server");
 			SendReceiveProjectsForm.ServerAddress = server;
-			try
+			var options = new SRProjectSelectionOptions(new[] { scrText.Guid }, true, true);
+			Func<bool> modified = () =>
 			{
-				var options = new SRProjectSelectionOptions(new[] { scrText.Guid }, true, true);
-				Func<bool> modified = () =>
-				{
-					var memento = SendReceiveProjectsForm.GetMemento();
-					var source = SendReceiveProjectsForm.GetCurrentSource(memento, false, out _);
-					var list = SendReceiveProjectsForm.CreateSharedProjectList(source, memento, options, out _);
-					return SendReceiveMementoUtils.GetModifiedStatusOfSharedProjects(list, memento, source).Single().Value;
-				};
-				Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true, options), Is.True);
-				Assert.That(modified(), Is.False);
+				var memento = SendReceiveProjectsForm.GetMemento();
+				var source = SendReceiveProjectsForm.GetCurrentSource(memento, false, out _);
+				var list = SendReceiveProjectsForm.CreateSharedProjectList(source, memento, options, out _);
+				return SendReceiveMementoUtils.GetModifiedStatusOfSharedProjects(list, memento, source).Single().Value;
+			};
+			Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true, options), Is.True);
+			Assert.That(modified(), Is.False);
 
-				string other = Path.Combine(projects, "other"), shared = Path.Combine(server, "ABC." + scrText.Guid);
-				Hg.Default.Clone(shared, other);
-				File.WriteAllText(Path.Combine(other, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 Un two\n");
-				Hg.Default.Commit(other, "Bob", "verse 1");
-				Hg.Default.Push(other, shared);
-				Assert.That(modified(), Is.True);
+			string other = Path.Combine(projects, "other"), shared = Path.Combine(server, "ABC." + scrText.Guid);
+			Hg.Default.Clone(shared, other);
+			File.WriteAllText(Path.Combine(other, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 Un two\n");
+			Hg.Default.Commit(other, "Bob", "verse 1");
+			Hg.Default.Push(other, shared);
+			Assert.That(modified(), Is.True);
 
-				Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true, options), Is.True);
+			Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true, options), Is.True);
 				Assert.That(modified(), Is.False);
-			}
-			finally
-			{
-				Memento.Set(typeof(SendReceiveProjectsForm), "SendReceiveProjectsForm", saved);
-			}
 		}
 	
 		private class QuietAlert : AlertImpl
