@@ -31,10 +31,13 @@ namespace ParatextTools.Tests
 	{
 		private string projects;
 		private ScrText scrText;
+		private string dataHome;
 
 		[SetUp]
 		public void CreateProject()
 		{
+			// settings (mementos) of this run only: other runs on the computer keep theirs
+			dataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
 			projects = Path.Combine(Path.GetTempPath(), "forms019-" + Guid.NewGuid().ToString("N"));
 			string folder = Path.Combine(projects, "ABC");
 			Directory.CreateDirectory(folder);
@@ -43,11 +46,13 @@ namespace ParatextTools.Tests
 			File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One two\n\\v 2 two three\n");
 			ScrTextCollection.Initialize(projects, false);
 			scrText = ScrTextCollection.Get("ABC");
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", projects);
 		}
 
 		[TearDown]
 		public void DeleteProject()
 		{
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
 			Directory.Delete(projects, true);
 		}
 
