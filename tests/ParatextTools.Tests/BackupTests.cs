@@ -77,5 +77,34 @@ namespace ParatextTools.Tests
 				Directory.Delete(projects, true);
 			}
 		}
+
+		[Test, Apartment(System.Threading.ApartmentState.STA)]
+		public void BackupFormBacksUpTheProjectItOpensWith()
+		{
+			string projects = Path.Combine(Path.GetTempPath(), "bf019-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(projects, "ABC");
+			Directory.CreateDirectory(folder);
+			try
+			{
+				File.WriteAllText(Path.Combine(folder, "Settings.xml"), "<ScriptureText><Name>ABC</Name><Guid>00dd</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart></ScriptureText>");
+				File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\v 1 One\n");
+				ScrTextCollection.Initialize(projects, false);
+				string zipPath = Path.Combine(projects, "form backup.zip");
+				using (var form = new BackupForm(ScrTextCollection.Get("ABC")))
+				{
+					Assert.That(form.cmbProject.SelectedItem, Is.SameAs(ScrTextCollection.Get("ABC")));
+					form.txtUserName.Text = "tester";
+					form.txtTo.Text = zipPath;
+					typeof(BackupForm).GetMethod("cmdOK_Click", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+						.Invoke(form, new object[] { null, EventArgs.Empty });
+				}
+				using (var zip = new ZipFile(zipPath))
+					Assert.That(zip.Cast<ZipEntry>().Select(e => e.Name), Does.Contain("41MATABC.SFM"));
+			}
+			finally
+			{
+				Directory.Delete(projects, true);
+			}
+		}
 	}
 }
