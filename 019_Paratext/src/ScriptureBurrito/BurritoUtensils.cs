@@ -68,7 +68,7 @@ namespace Paratext.ScriptureBurrito
 				using (var form = new ProjectPropertiesForm(null))
 				{
 					var firstLanguage = metadata.Languages.First();
-					form.ForceLanguageSelection(firstLanguage.Tag.Id, GetBestStr(firstLanguage.Name, Localizer.Default.LanguageId));
+					form.ForceLanguageSelection(firstLanguage.Tag.BCP47Format, GetBestStr(firstLanguage.Name, Localizer.Default.LanguageId));
 					form.ProjectTypeValue = GetProjectType(metadata.Type.FlavorType.Flavor.ProjectType);
 					form.CanChangeProjectType = false;
 					var longName = GetBestStr(metadata.Identification.Name, Localizer.Default.LanguageId);

@@ -20,6 +20,9 @@ namespace Paratext.ScriptureBurrito.Metadata
 
 		public string BCP47Format { get; }
 
+		/// <summary>The tag as a project language identifier</summary>
+		public LanguageId Id => LanguageId.FromEthnologueCode(BCP47Format);
+
 		/// <summary>The project's language identifier taken as its language tag.</summary>
 		public static explicit operator LanguageCode(LanguageId languageId)
 		{

@@ -20,7 +20,8 @@ namespace Paratext.ScriptureBurrito.Metadata
 		{
 			ContractResolver = new CamelCasePropertyNamesContractResolver(),
 			NullValueHandling = NullValueHandling.Ignore,
-			Formatting = Formatting.Indented
+			Formatting = Formatting.Indented,
+			Converters = { new Newtonsoft.Json.Converters.VersionConverter() }
 		};
 
 		public string Format { get; set; } = "scripture burrito";
@@ -49,7 +50,7 @@ namespace Paratext.ScriptureBurrito.Metadata
 			Confidential = scrText.Settings.Visibility != ProjectVisibility.Public;
 			Languages = new[] { new Language { Tag = code, Name = new LocalizedText(code, scrText.Settings.LanguageName) } };
 			var flavor = Type.FlavorType.Flavor;
-			flavor.UsfmVersion = scrText.Settings.UsfmVersion == UsfmVersionOption.Usfm3 ? UsfmVersionType.Version3 : UsfmVersionType.Version2;
+			flavor.UsfmVersion = new Version(scrText.Settings.UsfmVersion == UsfmVersionOption.Usfm3 ? UsfmVersionType.Version3.ToString() : UsfmVersionType.Version2.ToString());
 			flavor.ProjectType = new EnumWrapper<ProjectBaseType>(
 				scrText.Settings.TranslationInfo.Type == ProjectType.TransliterationWithEncoder ? "transliterationEncoder"
 				: char.ToLowerInvariant(scrText.Settings.TranslationInfo.Type.InternalValue[0]) + scrText.Settings.TranslationInfo.Type.InternalValue.Substring(1));
@@ -195,7 +196,7 @@ namespace Paratext.ScriptureBurrito.Metadata
 	public sealed class ScriptureFlavor
 	{
 		public string Name { get; set; } = "textTranslation";
-		public EnumWrapper<UsfmVersionType> UsfmVersion { get; set; }
+		public Version UsfmVersion { get; set; }
 		public EnumWrapper<TranslationType> TranslationType { get; set; }
 		public EnumWrapper<AudienceType> Audience { get; set; }
 		public EnumWrapper<ProjectBaseType> ProjectType { get; set; }
