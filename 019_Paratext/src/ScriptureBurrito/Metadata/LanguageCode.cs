@@ -23,6 +23,9 @@ namespace Paratext.ScriptureBurrito.Metadata
 		/// <summary>The tag as a project language identifier</summary>
 		public LanguageId Id => LanguageId.FromEthnologueCode(BCP47Format);
 
+		/// <summary>A tag read from JSON (keys of localized texts)</summary>
+		public static implicit operator LanguageCode(string tag) => new LanguageCode(tag);
+
 		/// <summary>The project's language identifier taken as its language tag.</summary>
 		public static explicit operator LanguageCode(LanguageId languageId)
 		{

@@ -18,10 +18,10 @@ namespace Paratext.ScriptureBurrito.Metadata
 	{
 		private static readonly JsonSerializerSettings settings = new JsonSerializerSettings
 		{
-			ContractResolver = new CamelCasePropertyNamesContractResolver(),
+			ContractResolver = new DefaultContractResolver { NamingStrategy = new CamelCaseNamingStrategy() },
 			NullValueHandling = NullValueHandling.Ignore,
 			Formatting = Formatting.Indented,
-			Converters = { new Newtonsoft.Json.Converters.VersionConverter() }
+			Converters = { new Newtonsoft.Json.Converters.VersionConverter(), new LanguageCodeConverter() }
 		};
 
 		public string Format { get; set; } = "scripture burrito";

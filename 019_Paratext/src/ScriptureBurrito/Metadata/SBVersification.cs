@@ -12,7 +12,7 @@ namespace Paratext.ScriptureBurrito.Metadata
 	{
 		private static readonly JsonSerializerSettings settings = new JsonSerializerSettings
 		{
-			ContractResolver = new CamelCasePropertyNamesContractResolver(),
+			ContractResolver = new DefaultContractResolver { NamingStrategy = new CamelCaseNamingStrategy() },
 			Formatting = Formatting.Indented
 		};
 
