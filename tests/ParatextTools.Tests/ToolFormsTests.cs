@@ -31,10 +31,13 @@ namespace ParatextTools.Tests
 	{
 		private string projects;
 		private ScrText scrText;
+		private string dataHome;
 
 		[SetUp]
 		public void CreateProject()
 		{
+			// settings (mementos) of this run only: other runs on the computer keep theirs
+			dataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
 			projects = Path.Combine(Path.GetTempPath(), "forms019-" + Guid.NewGuid().ToString("N"));
 			string folder = Path.Combine(projects, "ABC");
 			Directory.CreateDirectory(folder);
@@ -43,11 +46,13 @@ namespace ParatextTools.Tests
 			File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One two\n\\v 2 two three\n");
 			ScrTextCollection.Initialize(projects, false);
 			scrText = ScrTextCollection.Get("ABC");
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", projects);
 		}
 
 		[TearDown]
 		public void DeleteProject()
 		{
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
 			Directory.Delete(projects, true);
 		}
 
@@ -131,6 +136,29 @@ namespace ParatextTools.Tests
 				form.Show();
 				Pump();
 				form.Compare(scrText, ScrTextCollection.Get("OLD"), new VerseRef(40, 1, 1));
+				Pump();
+				form.ExportHtml(html);
+				Pump();
+			}
+			string body = File.ReadAllText(html);
+			StringAssert.Contains("<span class=\"diffremove\">four", body);
+			StringAssert.Contains("<span class=\"diffadd\">two", body);
+		}
+
+		[Test, Apartment(ApartmentState.STA)]
+		public void SetupComparesARevisionWithTheCurrentText()
+		{
+			Hg.Default.Init(scrText.Directory);
+			Hg.Default.Add(scrText.Directory, new[] { "41MATABC.SFM" });
+			Hg.Default.Commit(scrText.Directory, "tester", "first");
+			HgRevision first = Hg.Default.GetLog(scrText.Directory)[0];
+			File.WriteAllText(Path.Combine(scrText.Directory, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One four\n\\v 2 two three\n");
+			string html = Path.Combine(projects, "diff.html");
+			using (var form = new DifferencesToolForm(false))
+			{
+				form.Show();
+				Pump();
+				form.Setup(DiffToolConfigurationInfo.ForRevisions(scrText, first, null, new VerseRef(40, 1, 1)), true);
 				Pump();
 				form.ExportHtml(html);
 				Pump();
