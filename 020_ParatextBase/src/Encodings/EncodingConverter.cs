@@ -1,3 +1,5 @@
+using Paratext.Data;
+
 namespace Paratext.Base.Encodings
 {
 	/// <summary>
@@ -14,5 +16,16 @@ namespace Paratext.Base.Encodings
 
 		/// <summary>The file the converter works from (its map or table); null when the converter isn't found</summary>
 		public string ConverterFile => null;
+
+		/// <summary>
+		/// Remakes the biblical term renderings of a transliterated project from those of its base project, passed
+		/// through the project's converter. With no converter repository installed the project's converter is not
+		/// found, so its renderings stay as they are.
+		/// </summary>
+		public void RefreshRenderings(ScrText baseScrText, ScrText scrText)
+		{
+			SelectedConverter = scrText.Settings.EncodingConverter;
+			// No converter repository is installed (IsInstalled): the converter isn't found, nothing is converted.
+		}
 	}
 }

@@ -60,6 +60,9 @@ namespace Paratext.Base.ParatextWindows
 		/// <summary>The main window that holds this window (set when the window is added to the collection)</summary>
 		public ParatextMainWindow ParentWindow { get; private set; }
 
+		/// <summary>True once the window was loaded (its Load ran); events before that are not acted on</summary>
+		public bool WasLoaded { get; private set; }
+
 		/// <summary>True once the window finished loading its content after it was first shown</summary>
 		public bool InitialLoadFinished { get; private set; }
 
@@ -312,6 +315,7 @@ namespace Paratext.Base.ParatextWindows
 			base.OnLoad(e);
 			if (!InitialLoadFinished)
 				BeginInitialLoad();
+			WasLoaded = true;
 		}
 
 		protected override void OnShown(EventArgs e)
