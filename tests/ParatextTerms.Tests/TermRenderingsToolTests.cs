@@ -15,7 +15,7 @@ using System.Windows.Forms;
 namespace ParatextTerms.Tests
 {
 	[TestFixture]
-	public class TermRenderingsToolTests
+	public partial class TermRenderingsToolTests
 	{
 		private string projectsFolder;
 		private ScrText scrText;

@@ -99,17 +99,17 @@ namespace Paratext.Terms.Internal
 			};
 		}
 
+		protected override void LoadMemento(ParatextWindowMemento memento)
+		{
+		}
+
+		/// <summary>Shows the memento's project at the window's reference, as the memento's grid showed it.</summary>
 		protected override void SetState(ParatextWindowMemento memento)
 		{
 			scrText = ScrTextCollection.Find(memento.ScrTextName);
 			if (scrText == null)
 				throw new RestoreMementoException();
-		}
-
-		protected override void LoadMemento(ParatextWindowMemento memento)
-		{
 			var state = (BiblicalTermsRenderingsFormMemento)memento;
-			Reference = state.Reference;
 			ChangeProject(scrText);
 			if (state.Filter != null)
 				filterSelectionAdapter.CompoundFilterState = state.Filter;

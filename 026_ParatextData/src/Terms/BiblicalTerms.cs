@@ -227,10 +227,11 @@ namespace Paratext.Data.Terms
 			return IsProjectBiblicalTerms && Info.ScrText != scrText;
 		}
 
+		/// <summary>Writes a project list to its file; the shipped lists are read only and not written.</summary>
 		public void Save()
 		{
 			if (!IsEditable)
-				throw new InvalidOperationException("Only project lists can be saved");
+				return;
 			WriteTo(Info.FullPath);
 		}
 
