@@ -77,6 +77,34 @@ namespace ParatextData.Tests
 		}
 
 		[Test]
+		public void BackTranslationChecksOfAnUpdatedPlanPointAtTheProjectsBackTranslation()
+		{
+			WriteProject("PBT", "<ScriptureText><Name>PBT</Name><Guid>00bb</Guid><TranslationInfo>BackTranslation:PRG:00aa</TranslationInfo></ScriptureText>",
+				"41MATPBT.SFM", "\\id MAT\n");
+			ProjectProgressInfo progress = Project().Progress;
+			var check = new Check(TaskType.BackTranslationStatus, "bt", "BT", "en") { Details = "" };
+			progress.AddStage().AddTask(check);
+
+			progress.Data.CheckBackTranslationChecks(progress.ScrText);
+			Assert.That(check.Details, Is.EqualTo("PBT|00bb"));
+		}
+
+		[Test]
+		public void BackupOfTheProgressIsFoundByItsDateAndReadBack()
+		{
+			ProjectProgressInfo progress = Project().Progress;
+			var draft = new Task(TaskType.ManualByChapter, "draft", "Draft", "en");
+			progress.AddStage().AddTask(draft);
+			draft.SetCompleteStatus(40, 1, true, "Ann");
+			progress.CreateBackup();
+
+			string backup = System.IO.Directory.GetFiles(progress.ScrText.Directory, "ProjectProgress.*.xml")[0];
+			Assert.That(ProjectProgressUtils.GetDateFromFileName(backup).Success, Is.True);
+			var reread = new ReadOnlyProjectProgressInfo(progress.ScrText, ProjectProgressData.ReadBackupFile(backup));
+			Assert.That(((Task)reread.GetTask("draft")).IsComplete(40, 1), Is.True);
+		}
+
+		[Test]
 		public void BookCountsStagesCompleteInOrder()
 		{
 			ProjectProgressInfo progress = Project().Progress;
