@@ -7,6 +7,15 @@ namespace Paratext.SubsystemInterfaces
 	/// <summary>A window that shows and edits the text of a project</summary>
 	public interface ITextWindow : IParatextWindow
 	{
+		/// <summary>The window's scripture editor</summary>
+		IScriptureEditorControl EditorControl { get; }
+	}
+
+	/// <summary>What other parts change in a text window's scripture editor</summary>
+	public interface IScriptureEditorControl
+	{
+		/// <summary>Shows no-break spaces as tildes (when the project doesn't allow invisible characters)</summary>
+		void SetReplaceNbspWithTilde(bool replaceNbspWithTilde);
 	}
 
 	/// <summary>The window that lists verses (search results, check results, reference lists)</summary>

@@ -37,6 +37,8 @@ namespace Paratext
 		/// <summary>The editor showing the text</summary>
 		public ScriptureEditorControl Editor { get; private set; }
 
+		public IScriptureEditorControl EditorControl => Editor;
+
 		public override ScrText ScriptureText => scrText;
 
 		public override VerseRef Reference

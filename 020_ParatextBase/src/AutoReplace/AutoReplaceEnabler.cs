@@ -94,7 +94,7 @@ namespace Paratext.Base.AutoReplace
         /// </summary>
         private static void SetQuoteWhiteSpace(ScrText scrText)
         {
-            ProjectSettingsAccess.QuotationMarkInfo quoteMarks = null;
+            Paratext.Data.ProjectSettingsAccess.QuotationMarkInfo quoteMarks = null;
             // Reading QuotationMarkInfo throws when no quotation rules are set; quoteMarks then
             // stays null and nothing changes.
             PtxUtils.ErrorUtils.IgnoreErrors(

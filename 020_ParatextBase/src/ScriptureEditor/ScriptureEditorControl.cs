@@ -5,6 +5,7 @@ using NetLoc;
 using Paratext.Data;
 using Paratext.FormattedEditor;
 using Paratext.InternalShared.ScriptureEditor;
+using Paratext.SubsystemInterfaces;
 using PtxUtils;
 using SIL.Scripture;
 
@@ -15,7 +16,7 @@ namespace Paratext.Base.ScriptureEditor
 	/// its view names (footnotes, ...). Edits are written back through the IPutText it was loaded with (Save),
 	/// at once when AutoSaveChanges is set.
 	/// </summary>
-	public partial class ScriptureEditorControl : CollapsibleMultipaneControl
+	public partial class ScriptureEditorControl : CollapsibleMultipaneControl, IScriptureEditorControl
 	{
 		private ScrText scrText;
 		private IGetText getText;
@@ -46,6 +47,12 @@ namespace Paratext.Base.ScriptureEditor
 
 		/// <summary>The main pane, showing the loaded text.</summary>
 		public UsfmSinglePaneControl UsfmPane { get; }
+
+		public void SetReplaceNbspWithTilde(bool replaceNbspWithTilde)
+		{
+			foreach (var pane in secondaryPanes.Select(p => p.Item2).Prepend(UsfmPane))
+				pane.HtmlEditor.CopyPasteBehaviour?.SetReplaceNbspWithTilde(replaceNbspWithTilde);
+		}
 
 		public ScrText ScriptureText => scrText;
 
