@@ -6,6 +6,10 @@ using Paratext.Data;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.ToolsMenu;
 
+// One STA thread runs every test, as the program runs its windows on one: listeners that shared helpers register
+// for that thread (e.g. 021 ReferenceRegexHelper, ScannedCheckSettingsCache) stay callable for later tests.
+[assembly: Apartment(System.Threading.ApartmentState.STA)]
+
 namespace ParatextTools.Tests
 {
 	[TestFixture]
