@@ -199,18 +199,9 @@ namespace NamesIndexTool
 		{
 			if (ni?.Project == null)
 				return;
-			using (var dlg = new Form { Text = Localizer.Str("MainForm_ChooseBook", "Choose the book to write into"), Width = 300, Height = 140,
-				FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent })
-			{
-				var books = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
-				books.Items.AddRange(SIL.Scripture.Canon.AllBookIds.ToArray());
-				var ok = new Button { Text = Localizer.Str("MainForm_OK", "OK"), DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
-				dlg.Controls.Add(books);
-				dlg.Controls.Add(ok);
-				dlg.AcceptButton = ok;
-				if (dlg.ShowDialog(this) == DialogResult.OK && books.SelectedItem != null)
-					Run(() => WriteIntoBook((string)books.SelectedItem));
-			}
+			string book = ProjectChooser.ChooseBook(this);
+			if (book != null)
+				Run(() => WriteIntoBook(book));
 		}
 
 		private void NewFromModelCommand()
