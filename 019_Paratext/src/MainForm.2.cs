@@ -35,7 +35,6 @@ using SIL.Windows.Forms.Scripture;
 using SIL.WritingSystems;
 using System.Web;
 using SIL.IO;
-using static Paratext.Data.Repository.Common;
 using Paratext.Base.ParatextWindows;
 
 using NetLoc;

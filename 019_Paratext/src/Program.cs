@@ -331,13 +331,11 @@ namespace Paratext
 			{
 				return;
 			}
-			// Reading Handle forces a native control to be created before the private static field
-			// is written. The field name is looked up by reflection, so if it is not found
-			// GetField returns null and SetValue throws.
+			// Reading Handle forces a native control to be created before the check is turned on.
+			// The public property sets the private static field under .NET and Mono alike (their
+			// field names differ).
 			var temp = new Control().Handle;
-			var _field = typeof(Control).GetField("checkForIllegalCrossThreadCalls",
-				BindingFlags.NonPublic | BindingFlags.Static);
-			_field.SetValue(null, true);
+			Control.CheckForIllegalCrossThreadCalls = true;
 		}
 
 		private static void CommonSetup(string[] args)
@@ -1065,7 +1063,7 @@ namespace Paratext
 				// start without projects.
 				ScrTextCollection.Initialize();
 			}
-			catch (ProjectsFolderMissingException)
+			catch (ProjectsFolderMissingException e)
 			{
 				var options = new CustomDualButtonFormOptions();
 				options.DisplayHelp = DisplayProjectsFolderMissingHelp;
@@ -1073,7 +1071,7 @@ namespace Paratext
 					"This could be because the Paratext projects folder was moved or deleted.\n\nIf you have just " +
 					"moved your Paratext projects folder to a new location, you should move it back to the location " +
 					"shown above if possible.\n\nOtherwise, click \"More help\" to find out how you can fix this problem.");
-				msg = string.Format(msg, ScrTextCollection.SettingsDirectory);
+				msg = string.Format(msg, e.Folder);
 				CustomDualButtonForm.Show(msg, Localizer.Str("Paratext"), Localizer.Str("OK"), null, AlertLevel.Critical, options);
 				ExitApplication();
 			}

@@ -462,7 +462,7 @@ namespace Paratext.Repository
 													   sendReceiveInProgress = true;
 													   // Open windows are saved first so their edits are
 													   // part of what gets shared.
-													   MainForm.Current.Windows.SaveAllWindows(null);
+													   MainForm.Current.Windows.SaveAllWindows();
 													   try
 													   {
 														   lastSendReceiveSuccessful = SendReceiveProjectsForm.PerformSendReceive(
@@ -513,7 +513,7 @@ namespace Paratext.Repository
 				.Where(p =>
 					(p.Settings.TranslationInfo.Type.IsScripture() || p.Settings.TranslationInfo.Type.IsNoteType()) &&
 					p.IsProjectShared && memento.IsProjectActive(p.Name, p.Guid) &&
-					source.SendReceiveAllowedForProject(p) && p.Permissions.HaveAnyRole && ProjectShouldBeChecked(p.Guid))
+					source.SendReceiveAllowedForProject(p, false) && p.Permissions.HaveAnyRole && ProjectShouldBeChecked(p.Guid))
 				.Select(p => p.Guid)
 				.ToList();
 
