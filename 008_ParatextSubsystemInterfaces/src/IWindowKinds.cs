@@ -29,6 +29,9 @@ namespace Paratext.SubsystemInterfaces
 
 		/// <summary>Loads a list of verses (find or check results) into the window</summary>
 		void LoadFindResults(VerseListHandler listHandler, List<VerseListItem> inputList, ListWindowLoadType loadType, ScrText scrText, IParatextWindow paratextWindow, bool useQuickMode = false);
+
+		/// <summary>Loads check results (their messages can be denied) of the text window's project into the window</summary>
+		void LoadCheckResults(VerseListHandler listHandler, List<VerseListItem> items, ITextWindow textForm);
 	}
 
 	/// <summary>The window that compares versions of a project's text</summary>

@@ -350,6 +350,12 @@ namespace Paratext
                 usageDataForm.ShowDialog(this);
         }
 
+        private void uiHelpEditorMenuItem_Click(object sender, EventArgs e)
+        {
+            // null when the user gives no database login
+            (HelpEditor.HelpEditorAccess.CreateHelpEditorWindow(this) as Form)?.Show();
+        }
+
         private void allowFirefoxMemoryManagementAtAllTimesToolStripMenuItem_Click(object sender, EventArgs e)
         {
             // The setting is toggled and saved first, and then the menu check and the Gecko flag

@@ -590,6 +590,7 @@ namespace Paratext
             this.uiHelpEditorMenuItem.Name = "uiHelpEditorMenuItem";
             this.uiHelpEditorMenuItem.Text = "Help editor";
             this.theme.SetThemeForeColor(this.uiHelpEditorMenuItem, "text_normal");
+            this.uiHelpEditorMenuItem.Click += new System.EventHandler(this.uiHelpEditorMenuItem_Click);
             // 
             // tsSepDebugTools
             // 

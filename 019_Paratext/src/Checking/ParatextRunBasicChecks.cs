@@ -142,8 +142,10 @@ namespace Paratext.Checking
 
         private static string GetBookString(ScrText scrText, SelectedPassages booksToCheck, int firstChapter, int lastChapter)
         {
-            if (booksToCheck is BookSet bookSet)
+            // Whole books chosen by book are a plain BookSet (the conversion keeps the books).
+            if (!booksToCheck.HasPartialBooks && !booksToCheck.HasTranslationPriorities)
             {
+                BookSet bookSet = booksToCheck;
                 int initialBook = bookSet.FirstSelectedBookNum;
                 // One book is shown by name; several books are summarised against the books
                 // present in the project.
