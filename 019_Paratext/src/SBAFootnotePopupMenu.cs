@@ -46,7 +46,7 @@ namespace Paratext
 			if (splitContainer?.Panel2.Controls[splitContainer.Panel2.Controls.Count - 1] is UsfmSinglePaneControl control)
 				DrawMenu(control, disabled);
 			else
-				DrawMenu(textForm.Editor.EditorControl, disabled);
+				DrawMenu(textForm.Editor.UsfmPane, disabled);
 		}
 
 		public void DrawMenu(UsfmSinglePaneControl control, bool disabled = false)

@@ -6,7 +6,6 @@ using NetLoc;
 using Paratext.Base.ParatextWindows;
 using Paratext.Base.ScriptureEditor;
 using Paratext.Base.StudyBible;
-using Paratext.Base.UI;
 using Paratext.Data;
 using Paratext.Data.StudyBible;
 using Paratext.Data.Users;
@@ -40,7 +39,7 @@ namespace Paratext
 		public void UpdateStudyBiblePopMenuState(ScrText scrText,
 			ScriptureEditorControl editor)
 		{
-			var htmlEditor = ((FormattedEditorControl)_textForm.Editor.EditorControl).HtmlEditor;
+			var htmlEditor = ((FormattedEditorControl)_textForm.Editor.UsfmPane).HtmlEditor;
 			Point cursorLocation = htmlEditor.SelectionScreenLocation;
 			// An empty location means there is no selection on screen, and the popup is left as it
 			// is.

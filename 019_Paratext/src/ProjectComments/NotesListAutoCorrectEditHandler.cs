@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
+using Paratext.Base.AutoCorrect;
 using Paratext.Data.ProjectComments;
 using Paratext.FormattedEditor;
 
