@@ -656,7 +656,7 @@ namespace Paratext.ProjectProgress
 
 			protected override void BuildOccurrenceMap()
 			{
-				terms = BiblicalTerms.GetBiblicalTerms(ScrText.Settings);
+				terms = BiblicalTerms.GetBiblicalTerms(ScrText.Settings.BiblicalTermsListInfo);
 			}
 
 			protected override void CheckForTaskType(CommentThread t)

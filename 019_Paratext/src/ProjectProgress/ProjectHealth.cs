@@ -84,7 +84,7 @@ namespace Paratext.ProjectProgress
 								// The term list and renderings are loaded once and shared by both
 								// summaries. One summary counts non-name terms and the other
 								// counts proper names.
-								BiblicalTerms biblicalTerms = BiblicalTerms.GetBiblicalTerms(scrText.Settings);
+								BiblicalTerms biblicalTerms = BiblicalTerms.GetBiblicalTerms(scrText.Settings.BiblicalTermsListInfo);
 								List<Term> terms = biblicalTerms.Terms.ToList();
 								TermRenderings renderings = TermRenderings.GetTermRenderings(scrText);
 								termSummaries.Add(new TermSummary(biblicalTerms, terms, renderings, scrText, false));

@@ -33,20 +33,6 @@ namespace Paratext.ProjectProgress
 
 	public static class ProjectProgressInfoX
 	{
-		/// <summary>
-		/// Runs lazily and skips tasks that return no result for bookNum.
-		/// </summary>
-		public static IEnumerable<TaskResultBase> GetTaskResults(this ProjectProgressInfo info,
-			Stage stage, int bookNum)
-		{
-			foreach (var task in stage.Tasks)
-			{
-				var result = task.GetResults(info.ScrText, bookNum);
-				if (result != null)
-					yield return result;
-			}
-		}
-
 		public static IEnumerable<CheckResultBase> GetOptionalCheckResults(this ProjectProgressInfo info,
 			Stage stage, ChecksDataSource cds)
 		{

@@ -427,6 +427,66 @@ namespace Paratext.Data.ProjectProgress
 			return stage.Tasks.Where(t => t.GetCompleteStatus(bookNum, ChaptersInBook(bookNum)) == TaskCompleteStatus.Partial);
 		}
 
+		#region Effort
+		/// <summary>Verses of the book (of every chapter) in the project's versification.</summary>
+		private int VersesInBook(int bookNum)
+		{
+			return Enumerable.Range(1, ChaptersInBook(bookNum)).Sum(c => ScrText.Settings.Versification.GetLastVerse(bookNum, c));
+		}
+
+		/// <summary>Verses of all the books of the plan.</summary>
+		public int TotalVersesInPlan => PlannedBooks.SelectedBookNumbers.Sum(VersesInBook);
+
+		/// <summary>How hard the plan says the book is (Moderate when the plan puts it at no level).</summary>
+		public BookDifficultyLevel GetBookDifficulty(int bookNum)
+		{
+			foreach (KeyValuePair<BookDifficultyLevel, BookSet> level in Data.BooksAtDifficulty)
+			{
+				if (level.Value.IsSelected(bookNum))
+					return level.Key;
+			}
+			return BookDifficultyLevel.Moderate;
+		}
+
+		/// <summary>Verses a day the whole stage goes at in the book: its tasks are done one after another, so the days
+		/// of the tasks (verses / their verses a day) add up. Tasks with no verses a day set take no time (a stage with
+		/// none of them gives infinity: no days).</summary>
+		public double GetCalculatedDifficultyForStage(int bookNum, int stageIndex)
+		{
+			BookDifficultyLevel level = GetBookDifficulty(bookNum);
+			return 1 / Stages[stageIndex].Tasks.Select(t => t.GetVersesPerDay(level)).Where(vpd => vpd > 0).Sum(vpd => 1 / vpd);
+		}
+
+		/// <summary>Days of work the task takes for the chapter (for the whole book when chapterNum is 0).</summary>
+		public float GetEffortRequiredForTask(Task task, int bookNum, int chapterNum = 0)
+		{
+			double vpd = task.GetVersesPerDay(GetBookDifficulty(bookNum));
+			if (vpd <= 0)
+				return 0;
+			int verses = chapterNum > 0 ? ScrText.Settings.Versification.GetLastVerse(bookNum, chapterNum) : VersesInBook(bookNum);
+			return (float)(verses / vpd);
+		}
+
+		/// <summary>Days of work the whole plan takes: every stage for every book of the plan.</summary>
+		public double TotalDays => Enumerable.Range(0, StageCount).Sum(stage =>
+			PlannedBooks.SelectedBookNumbers.Sum(book => VersesInBook(book) / GetCalculatedDifficultyForStage(book, stage)));
+
+		/// <summary>The revisions at which the stage was done for each chapter of the book (none when it has no status).</summary>
+		public StageBookStatus GetBookProgress(int stageIndex, int bookNum)
+		{
+			return Stages[stageIndex].StageBookStatus.FirstOrDefault(b => b.BookNum == bookNum) ?? new StageBookStatus(bookNum);
+		}
+
+		/// <summary>Verses of the plan's books whose chapters are complete at the stage (it and the stages before it),
+		/// and all verses of the plan.</summary>
+		public CompletedCounts GetCompletedCountsForStage(int stageIndex)
+		{
+			int completed = PlannedBooks.SelectedBookNumbers.Sum(book => Enumerable.Range(1, ChaptersInBook(book))
+				.Where(c => IsCompleteAtStage(stageIndex, book, c)).Sum(c => ScrText.Settings.Versification.GetLastVerse(book, c)));
+			return new CompletedCounts(completed, TotalVersesInPlan);
+		}
+		#endregion
+
 		/// <summary>The plan a project's plan is based on (null when there is none or it can't be found).</summary>
 		public static ProjectProgressData GetBasePlanData(Enum<BasePlanType> basePlanType, string basePlanId)
 		{
@@ -439,6 +499,19 @@ namespace Paratext.Data.ProjectProgress
 			}
 			return null;
 		}
+	}
+
+	/// <summary>Verses complete at a stage, of all verses of a plan.</summary>
+	public class CompletedCounts
+	{
+		public CompletedCounts(int versesCompleted, int versesTotal)
+		{
+			VersesCompleted = versesCompleted;
+			VersesTotal = versesTotal;
+		}
+
+		public int VersesCompleted { get; }
+		public int VersesTotal { get; }
 	}
 
 	/// <summary>

@@ -19,7 +19,7 @@ namespace Paratext.Data.ProjectProgress
 		public string PlanId { get; set; }
 		public Version PlanVersion { get; set; } = new Version(1, 0);
 		/// <summary>Version of the program's plan format the data was written by.</summary>
-		public string VersionId { get; set; }
+		public int VersionId { get; set; }
 		public Enum<BasePlanType> BasePlanType { get; set; } = ProjectProgress.BasePlanType.None;
 		public string BasePlanId { get; set; }
 		public string BasePlanName { get; set; }
@@ -90,7 +90,7 @@ namespace Paratext.Data.ProjectProgress
 		public XElement ToXml()
 		{
 			return new XElement("ProgressPlan",
-				Attr("PlanId", PlanId), Attr("PlanVersion", PlanVersion?.ToString()), Attr("VersionId", VersionId),
+				Attr("PlanId", PlanId), Attr("PlanVersion", PlanVersion?.ToString()), new XAttribute("VersionId", VersionId),
 				Attr("BasePlanType", BasePlanType.InternalValue), Attr("BasePlanId", BasePlanId), Attr("BasePlanName", BasePlanName),
 				new XAttribute("BasePlanModified", BasePlanModified), new XAttribute("BasePlanTaskMovedStage", BasePlanTaskMovedStage),
 				new XAttribute("PlannedBooks", string.Join(" ", PlannedBooks.SelectedBookIds)),
@@ -105,7 +105,7 @@ namespace Paratext.Data.ProjectProgress
 			{
 				PlanId = (string)root.Attribute("PlanId"),
 				PlanVersion = Version.TryParse((string)root.Attribute("PlanVersion"), out Version version) ? version : new Version(1, 0),
-				VersionId = (string)root.Attribute("VersionId"),
+				VersionId = int.TryParse((string)root.Attribute("VersionId"), out int versionId) ? versionId : 0,
 				BasePlanType = new Enum<BasePlanType>((string)root.Attribute("BasePlanType") ?? ProjectProgress.BasePlanType.None.InternalValue),
 				BasePlanId = (string)root.Attribute("BasePlanId"),
 				BasePlanName = (string)root.Attribute("BasePlanName"),

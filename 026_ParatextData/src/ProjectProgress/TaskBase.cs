@@ -109,6 +109,18 @@ namespace Paratext.Data.ProjectProgress
 		public double EasyBooksVPD { get; set; }
 		public double ModerateBooksVPD { get; set; }
 		public double DifficultBooksVPD { get; set; }
+		/// <summary>Verses a day the task is planned to take in a book of the difficulty.</summary>
+		public double GetVersesPerDay(BookDifficultyLevel level)
+		{
+			switch (level)
+			{
+				case BookDifficultyLevel.Easiest: return EasiestBooksVPD;
+				case BookDifficultyLevel.Easy: return EasyBooksVPD;
+				case BookDifficultyLevel.Difficult: return DifficultBooksVPD;
+				default: return ModerateBooksVPD;
+			}
+		}
+
 		/// <summary>What the task needs to edit.</summary>
 		public List<EditingRequiredItem> EditingRequiredList { get; } = new List<EditingRequiredItem>();
 
