@@ -19,6 +19,9 @@ namespace Paratext.ProjectProgress
 
 		public TaskBase Task { get; }
 
+		/// <summary>The references still needing work.</summary>
+		public IReadOnlyList<VerseRef> IssueRefs => issueRefs;
+
 		public abstract string Description { get; }
 	}
 }

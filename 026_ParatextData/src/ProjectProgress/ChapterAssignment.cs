@@ -26,7 +26,7 @@ namespace Paratext.Data.ProjectProgress
 		}
 
 		public string ParatextUser { get; set; }
-		public List<int> Chapters { get; }
+		public List<int> Chapters { get; set; }
 
 		/// <summary>Chapters of this assignment the other one lacks (for the same user).</summary>
 		public ChapterAssignment GetMissingChapters(ChapterAssignment other)
@@ -76,7 +76,7 @@ namespace Paratext.Data.ProjectProgress
 	/// <summary>Who a task is assigned to in a book.</summary>
 	public class BookAssignments
 	{
-		public BookAssignments(int bookNum)
+		public BookAssignments(int bookNum = 0)
 		{
 			BookNum = bookNum;
 		}
@@ -133,6 +133,26 @@ namespace Paratext.Data.ProjectProgress
 		public string BookId => SIL.Scripture.Canon.BookNumberToId(BookNum);
 		/// <summary>Identifies the portion: book number and chapters.</summary>
 		public string IdNumber => BookNum + (IsWholeBook ? "" : "_" + SelectedChapters.Replace(',', '_'));
+
+		/// <summary>The chapters chosen (none when the whole book is).</summary>
+		public List<int> GetChapterList()
+		{
+			return ChapterAssignment.ParseChapters(SelectedChapters).ToList();
+		}
+
+		public bool IsChapterSelected(int chapterNum)
+		{
+			return IsWholeBook || GetChapterList().Contains(chapterNum);
+		}
+
+		/// <summary>True when the chapters chosen are one range (first to last without a gap).</summary>
+		public bool IsChapterRange(out int firstChapter, out int lastChapter)
+		{
+			List<int> chapters = GetChapterList();
+			firstChapter = chapters.FirstOrDefault();
+			lastChapter = chapters.LastOrDefault();
+			return chapters.Count > 0 && lastChapter - firstChapter + 1 == chapters.Count;
+		}
 
 		/// <summary>The chapters of the portion (all of the book's when it is the whole book).</summary>
 		public List<int> GetChapterList(int numChapters)

@@ -34,7 +34,114 @@ namespace Paratext.Data.ProjectProgress
 			Data = data;
 		}
 
-		public ProjectProgressData Data { get; set; }
+		private ProjectProgressData data;
+		private System.Xml.Linq.XElement savedState;
+
+		public ProjectProgressData Data
+		{
+			get { return data; }
+			set
+			{
+				data = value;
+				MarkUnmodified();
+			}
+		}
+
+		/// <summary>True when the plan or progress changed since it was read or written.</summary>
+		public bool IsModified => !System.Xml.Linq.XNode.DeepEquals(savedState, data.ToXml());
+
+		protected void MarkUnmodified()
+		{
+			savedState = data.ToXml();
+		}
+
+		/// <summary>A full copy of the plan and progress (assignments and completions included).</summary>
+		public ProjectProgressData CloneData()
+		{
+			return ProjectProgressData.CloneAllData(Data);
+		}
+
+		/// <summary>True when tasks may wait for a stage chapter by chapter (the project's data version allows it).</summary>
+		public virtual bool SupportsStageByChapter => true;
+
+		/// <summary>Index of the stage the task or check is in (-1 when none).</summary>
+		public int GetStageIndexForTask(string taskId)
+		{
+			return Stages.FindIndex(s => s.TasksAndChecks.Any(t => t.Id == taskId));
+		}
+
+		/// <summary>Puts the books at the difficulty (taking them from any other difficulty).</summary>
+		public void SetBooksAtDifficulty(BookDifficultyLevel level, BookSet books)
+		{
+			foreach (BookSet other in Data.BooksAtDifficulty.Values)
+				other.Remove(books);
+			Data.BooksAtDifficulty[level] = new BookSet(books);
+		}
+
+		/// <summary>Moves the tasks and checks of a stage to the end of another stage.</summary>
+		public void MoveTaskAndChecks(Stage from, Stage to)
+		{
+			using (UpdateLock(true))
+			{
+				foreach (TaskBase task in from.TasksAndChecks.ToList())
+				{
+					from.RemoveTask(task);
+					to.AddTask(task);
+				}
+			}
+		}
+
+		/// <summary>Clears the projects named by what a task copied from another plan needs to edit that are not here.</summary>
+		public void CheckEditabilitySetting(Task task)
+		{
+			foreach (EditingRequiredItem item in task.EditingRequiredList.Where(e => e.Project != null && ScrTextCollection.Find(e.Project) == null))
+				item.Project = null;
+		}
+
+		/// <summary>Makes the plan a copy of another plan's stages and book difficulties (the checks of back
+		/// translations pointed at the project's when one is given).</summary>
+		public void CopyPlan(ProjectProgressData source, ScrText scrText)
+		{
+			ProjectProgressData copy = source.Clone();
+			Stages.Clear();
+			Stages.AddRange(copy.Stages);
+			Data.BooksAtDifficulty.Clear();
+			foreach (KeyValuePair<BookDifficultyLevel, BookSet> level in copy.BooksAtDifficulty)
+				Data.BooksAtDifficulty[level.Key] = level.Value;
+			if (scrText != null)
+				Data.CheckBackTranslationChecks(scrText);
+		}
+
+		/// <summary>Adds the tasks of another plan, each to the stage (with the same id) it is in there, with the
+		/// stage it waits for; stages missing here are made, in the other plan's order.</summary>
+		public void AddTasksToPlan(ProjectProgressData source, List<Task> tasks)
+		{
+			foreach (Task task in tasks)
+			{
+				Stage sourceStage = source.Stages.First(s => s.Tasks.Any(t => t.Id == task.Id));
+				if (task.PrerequisiteStageId != null)
+					GetOrAddStage(source, source.Stages.FirstOrDefault(s => s.Id == task.PrerequisiteStageId));
+				GetOrAddStage(source, sourceStage).AddTask(task);
+			}
+		}
+
+		private Stage GetOrAddStage(ProjectProgressData source, Stage sourceStage)
+		{
+			if (sourceStage == null)
+				return null;
+			Stage stage = GetStage(sourceStage.Id);
+			if (stage != null)
+				return stage;
+			stage = new Stage(sourceStage.Id);
+			foreach (KeyValuePair<string, string> name in sourceStage.Names)
+				stage.Names[name.Key] = name.Value;
+			foreach (KeyValuePair<string, string> description in sourceStage.Descriptions)
+				stage.Descriptions[description.Key] = description.Value;
+			int sourceIndex = source.Stages.IndexOf(sourceStage);
+			int index = Stages.Count(s => source.Stages.FindIndex(o => o.Id == s.Id) is int i && i >= 0 && i < sourceIndex);
+			Stages.Insert(index, stage);
+			return stage;
+		}
 
 		/// <summary>True when the plan and progress can't be changed here.</summary>
 		public virtual bool IsReadOnly => true;
@@ -234,6 +341,14 @@ namespace Paratext.Data.ProjectProgress
 			return stage;
 		}
 
+		/// <summary>Adds a stage named (in the language of the program) at the index.</summary>
+		public Stage AddStage(string name, int index)
+		{
+			Stage stage = AddStage(index);
+			stage.Names[NetLoc.Localizer.Default.LanguageId] = name;
+			return stage;
+		}
+
 		public void InsertStage(Stage stage, int index)
 		{
 			Stages.Insert(index, stage);
@@ -358,10 +473,37 @@ namespace Paratext.Data.ProjectProgress
 
 		public ScrText ScrText { get; }
 
-		/// <summary>A full copy of the plan and progress (assignments and completions included).</summary>
-		public ProjectProgressData CloneData()
+		public override bool SupportsStageByChapter =>
+			ScrText.Settings.MinParatextDataVersion >= ParatextInfo.MinParatextVersionSupportingStageByChapter;
+
+		/// <summary>Tasks and checks of the plan of kinds this version of the program knows.</summary>
+		public int TotalRecognizedTasksAndChecks => Stages.SelectMany(s => s.TasksAndChecks).Count(t => !t.IsUnrecognized);
+
+		/// <summary>The optional checks of the stage the team took up: those someone is assigned.</summary>
+		public IEnumerable<Check> GetActiveOptionalChecksForStage(int stageIndex)
 		{
-			return ProjectProgressData.CloneAllData(Data);
+			return Stages[stageIndex].OptionalChecks.Where(c => c.HasAssignments && !c.IsUnrecognized);
+		}
+
+		/// <summary>True when the stage (and those before it) is complete for every chapter of the book.</summary>
+		public bool IsCompleteAtStage(string stageId, int bookNum)
+		{
+			return IsCompleteAtStage(GetStageIndex(stageId), bookNum);
+		}
+
+		/// <summary>True when the stage (and those before it) is complete for every chapter of the portion.</summary>
+		public bool IsCompleteAtStage(string stageId, BookPriority portion)
+		{
+			int stageIndex = GetStageIndex(stageId);
+			return portion.GetChapterList(ChaptersInBook(portion.BookNum)).All(c => IsCompleteAtStage(stageIndex, portion.BookNum, c));
+		}
+
+		/// <summary>True when a task of the stage is not complete for a chapter of the assignment (of the book when none).</summary>
+		public bool AnyIncompleteTasks(Stage stage, int bookNum, ChapterAssignment assignment)
+		{
+			IEnumerable<int> chapters = assignment == null || assignment.Chapters.Count == 0
+				? Enumerable.Range(1, ChaptersInBook(bookNum)) : assignment.Chapters;
+			return stage.Tasks.Any(t => chapters.Any(c => !t.IsComplete(bookNum, c)));
 		}
 
 		/// <summary>Writes a copy of the plan and progress to "ProjectProgress.yyyy-MM-dd-HHmm.xml" in the project folder
@@ -546,6 +688,7 @@ namespace Paratext.Data.ProjectProgress
 		{
 			Data.IncludeExtendedData = true;
 			Data.SetXml(Path.Combine(ScrText.Directory, FileName));
+			MarkUnmodified();
 		}
 
 		/// <summary>Throws away changes not yet written (reads the file again).</summary>

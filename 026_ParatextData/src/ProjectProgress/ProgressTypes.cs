@@ -46,6 +46,33 @@ namespace Paratext.Data.ProjectProgress
 		{
 			return type == TaskType.ManualByProject || type == TaskType.ManualByBook || type == TaskType.ManualByChapter;
 		}
+
+		/// <summary>True for checks whose issues are resolved by the users holding a permission (spelling, renderings,
+		/// parallel passages).</summary>
+		public static bool UsersAssignedByPermission(this Enum<TaskType> type)
+		{
+			return type == TaskType.SpellCheckUnknown || type == TaskType.SpellCheckIncorrect ||
+				type == TaskType.BiblicalTermRenderings || type == TaskType.PassageCheck;
+		}
+
+		/// <summary>True for checks whose issues name the user they are assigned to (notes).</summary>
+		public static bool UsersAssignedInData(this Enum<TaskType> type)
+		{
+			return type == TaskType.NoteCheck || type == TaskType.NotesAssignedToMeCheck || type == TaskType.SpellingNoteCheck ||
+				type == TaskType.RenderingNoteCheck || type == TaskType.DerivedProjectNoteCheck;
+		}
+
+		/// <summary>True when a task can be started as soon as the project or book is.</summary>
+		public static bool CanStartImmediately(this Enum<AvailabilityType> availability)
+		{
+			return availability == AvailabilityType.WhenProjectStarts || availability == AvailabilityType.WhenBookStarts;
+		}
+
+		/// <summary>True when a task waits for a stage to be complete.</summary>
+		public static bool DependsOnStage(this Enum<AvailabilityType> availability)
+		{
+			return availability == AvailabilityType.WhenStageIsComplete || availability == AvailabilityType.WhenStageIsCompleteByChapter;
+		}
 	}
 
 	/// <summary>When a task can be started.</summary>

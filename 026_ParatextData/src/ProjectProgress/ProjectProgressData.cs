@@ -33,6 +33,18 @@ namespace Paratext.Data.ProjectProgress
 		/// <summary>Books of the plan by how hard they are to translate.</summary>
 		public Dictionary<BookDifficultyLevel, BookSet> BooksAtDifficulty { get; } = new Dictionary<BookDifficultyLevel, BookSet>();
 
+		/// <summary>The data version a project needs to use the plan: tasks waiting for a stage chapter by chapter, or
+		/// first tasks waiting for the previous stage, need newer versions.</summary>
+		public int GetMinimumRequiredVersion()
+		{
+			List<Task> tasks = Stages.SelectMany(s => s.Tasks).ToList();
+			if (tasks.Any(t => t.DependsOnPreviousStage))
+				return ParatextInfo.MinParatextVersionSupportingFirstTaskDependingOnPreviousStage;
+			if (tasks.Any(t => t.Availability == AvailabilityType.WhenStageIsCompleteByChapter))
+				return ParatextInfo.MinParatextVersionSupportingStageByChapter;
+			return 0;
+		}
+
 		#region Files
 		/// <summary>Writes the data to the file.</summary>
 		public void SetXml(string path)
@@ -182,7 +194,7 @@ namespace Paratext.Data.ProjectProgress
 
 		private XElement CheckToXml(Check check)
 		{
-			return new XElement("Check", TaskBaseContents(check), Attr("BasicCheckType", check.BasicCheckType), Attr("Details", check.Details),
+			return new XElement("Check", TaskBaseContents(check), Attr("BasicCheckType", check.BasicCheckType.InternalValue), Attr("Details", check.Details),
 				check.PostponedBooks.Values.Select(p => new XElement("Postponed", new XAttribute("Book", p.BookNum),
 					Attr("StageId", p.StageId), Attr("Reason", p.Reason))));
 		}
@@ -234,7 +246,7 @@ namespace Paratext.Data.ProjectProgress
 		{
 			var check = new Check(new Enum<TaskType>((string)elem.Attribute("Type")), (string)elem.Attribute("Id"), null, null)
 			{
-				BasicCheckType = (string)elem.Attribute("BasicCheckType"),
+				BasicCheckType = (string)elem.Attribute("BasicCheckType") == null ? default(Enum<Checking.CheckType>) : new Enum<Checking.CheckType>((string)elem.Attribute("BasicCheckType")),
 				Details = (string)elem.Attribute("Details")
 			};
 			ReadTaskBase(elem, check);

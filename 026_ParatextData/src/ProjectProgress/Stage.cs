@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using PtxUtils;
 using PtxUtils.UndoRedo;
 
 namespace Paratext.Data.ProjectProgress
@@ -15,8 +16,8 @@ namespace Paratext.Data.ProjectProgress
 		}
 
 		public string Id { get; set; }
-		public Dictionary<string, string> Names { get; } = new Dictionary<string, string>();
-		public Dictionary<string, string> Descriptions { get; } = new Dictionary<string, string>();
+		public SerializableStringDictionary Names { get; set; } = new SerializableStringDictionary();
+		public SerializableStringDictionary Descriptions { get; set; } = new SerializableStringDictionary();
 		public string BestName => ProjectProgressUtils.GetBestString(Names);
 		public string BestDescription => ProjectProgressUtils.GetBestString(Descriptions);
 
@@ -57,6 +58,57 @@ namespace Paratext.Data.ProjectProgress
 				Checks.Insert(index < 0 ? Checks.Count : index, check);
 			else
 				Tasks.Insert(index < 0 ? Tasks.Count : index, (Task)task);
+		}
+
+		/// <summary>Adds a task of the kind, named in the language, at the index among the stage's tasks.</summary>
+		public Task AddTask(Enum<TaskType> type, string name, string languageId, int index)
+		{
+			var task = new Task(type, null, name, languageId);
+			AddTask(task, index);
+			return task;
+		}
+
+		/// <summary>Adds a check of the kind (for basic checks details names the check; otherwise it is its
+		/// Details), to the optional checks when optional.</summary>
+		public Check AddCheck(Enum<TaskType> type, string details, bool optional)
+		{
+			var check = new Check(type, null, null, null);
+			if (type == TaskType.BasicCheck)
+				check.BasicCheckType = new Enum<Checking.CheckType>(details);
+			else
+				check.Details = details;
+			check.Stage = this;
+			if (optional)
+				OptionalChecks.Add(check);
+			else
+				Checks.Add(check);
+			return check;
+		}
+
+		/// <summary>How much of the book the stage's tasks done by hand have complete.</summary>
+		public TaskCompleteStatus GetManualTasksStatus(int bookNum, int lastChapter)
+		{
+			List<TaskCompleteStatus> statuses = Tasks.Select(t => t.GetCompleteStatus(bookNum, lastChapter)).ToList();
+			if (statuses.All(s => s == TaskCompleteStatus.Complete))
+				return TaskCompleteStatus.Complete;
+			return statuses.All(s => s == TaskCompleteStatus.Incomplete) ? TaskCompleteStatus.Incomplete : TaskCompleteStatus.Partial;
+		}
+
+		/// <summary>The stages the stage's tasks wait for (the stage before it when a task waits for the previous
+		/// stage without naming one).</summary>
+		public IEnumerable<Stage> GetPrerequisiteStages(ProgressInfo progress)
+		{
+			int index = progress.GetStageIndex(this);
+			return Tasks.Where(t => t.Availability.DependsOnStage())
+				.Select(t => t.PrerequisiteStageId == null ? progress.GetStage(index - 1) : progress.GetStage(t.PrerequisiteStageId))
+				.Where(s => s != null).Distinct().ToList();
+		}
+
+		/// <summary>The first stage a task of this stage waits for that is not complete for the book (null when there
+		/// is none).</summary>
+		public Stage GetIncompletePrerequisiteStage(int bookNum, ReadOnlyProjectProgressInfo progress)
+		{
+			return GetPrerequisiteStages(progress).FirstOrDefault(s => !progress.IsCompleteAtStage(progress.GetStageIndex(s), bookNum));
 		}
 
 		/// <summary>Index of the task among the stage's tasks (or checks); -1 when it is not in the stage.</summary>

@@ -21,8 +21,8 @@ namespace Paratext.Data.ProjectProgress
 		public string Id { get; set; }
 		public Enum<TaskType> Type { get; set; }
 		/// <summary>Names by language id.</summary>
-		public Dictionary<string, string> Names { get; } = new Dictionary<string, string>();
-		public Dictionary<string, string> Descriptions { get; } = new Dictionary<string, string>();
+		public SerializableStringDictionary Names { get; set; } = new SerializableStringDictionary();
+		public SerializableStringDictionary Descriptions { get; set; } = new SerializableStringDictionary();
 		public string BestName => ProjectProgressUtils.GetBestString(Names);
 		public string BestDescription => ProjectProgressUtils.GetBestString(Descriptions);
 		/// <summary>True for a kind of task this version of the program does not know.</summary>
@@ -79,6 +79,46 @@ namespace Paratext.Data.ProjectProgress
 			GetBookAssignments(bookNum)?.ChapterAssignments.RemoveAll(a => a.ParatextUser == userName);
 		}
 
+		/// <summary>Takes the chapters of the portion from the user's assignment.</summary>
+		public void RemoveChapterAssignment(BookPriority portion, string userName)
+		{
+			UpdateChaptersInPortion(portion, userName, new List<int>());
+		}
+
+		/// <summary>Makes the user's chapters within the portion these (keeping those outside it).</summary>
+		public void UpdateChaptersInPortion(BookPriority portion, string userName, List<int> chapters)
+		{
+			BookAssignments book = GetOrCreateBookAssignments(portion.BookNum);
+			ChapterAssignment assignment = book.ChapterAssignments.FirstOrDefault(a => a.ParatextUser == userName);
+			var kept = assignment == null || portion.IsWholeBook ? new List<int>()
+				: assignment.Chapters.Where(c => !portion.IsChapterSelected(c)).ToList();
+			book.ChapterAssignments.RemoveAll(a => a.ParatextUser == userName);
+			if (kept.Count > 0 || chapters.Count > 0)
+				book.ChapterAssignments.Add(new ChapterAssignment(userName, kept.Concat(chapters)));
+		}
+
+		/// <summary>
+		/// Gives the book the assignments of another book: each user gets the chapters of the destination they have in
+		/// the source (all destChapters when the source assigns the whole book). When isEmpty the destination's
+		/// assignments are replaced, otherwise the chapters are added to them.
+		/// </summary>
+		public void CopyAssignments(int sourceBookNum, int destBookNum, SIL.Scripture.ScrVers versification, bool isEmpty, List<int> destChapters)
+		{
+			BookAssignments source = GetBookAssignments(sourceBookNum);
+			if (source == null)
+				return;
+			BookAssignments dest = GetOrCreateBookAssignments(destBookNum);
+			if (isEmpty)
+				dest.ChapterAssignments.Clear();
+			int lastChapter = versification.GetLastChapter(destBookNum);
+			foreach (ChapterAssignment assignment in source.ChapterAssignments.ToList())
+			{
+				IEnumerable<int> chapters = (assignment.Chapters.Count == 0 ? destChapters : assignment.Chapters.Intersect(destChapters))
+					.Where(c => c <= lastChapter);
+				dest.UpdateOrCreateAssignment(assignment.ParatextUser, chapters);
+			}
+		}
+
 		public override string ToString()
 		{
 			return BestName;
@@ -123,6 +163,12 @@ namespace Paratext.Data.ProjectProgress
 
 		/// <summary>What the task needs to edit.</summary>
 		public List<EditingRequiredItem> EditingRequiredList { get; } = new List<EditingRequiredItem>();
+
+		/// <summary>True when the task is complete for every chapter of the book.</summary>
+		public bool IsCompleteForAllChapters(int bookNum, int numChapters)
+		{
+			return GetCompleteStatus(bookNum, numChapters) == TaskCompleteStatus.Complete;
+		}
 
 		/// <summary>Completions recorded (key "" for the project, "BBB" for a book, "BBB:C" for a chapter).</summary>
 		public IDictionary<string, TaskCompletion> TaskStatus => completions;
@@ -280,12 +326,65 @@ namespace Paratext.Data.ProjectProgress
 		/// <summary>What the check looks at: for note checks the tag, for notes of another project "project|tag".</summary>
 		public string Details { get; set; }
 		/// <summary>For basic checks, which check.</summary>
-		public string BasicCheckType { get; set; }
+		public Enum<Checking.CheckType> BasicCheckType { get; set; }
 		/// <summary>Books the check is put off for, by book number.</summary>
 		public Dictionary<int, PostponedBook> PostponedBooks { get; } = new Dictionary<int, PostponedBook>();
 
 		/// <summary>Key of the check in the project's check settings.</summary>
-		public string CheckMarkSettingsKey => Type.InternalValue + (string.IsNullOrEmpty(BasicCheckType) ? "" : "." + BasicCheckType);
+		public string CheckMarkSettingsKey => Type.InternalValue + (string.IsNullOrEmpty(BasicCheckType.InternalValue) ? "" : "." + BasicCheckType.InternalValue);
+
+		/// <summary>True when the check is of the kind (a task type name) and looks at details (for basic checks, the
+		/// check's name).</summary>
+		public bool IsMatch(string selector, string details)
+		{
+			if (Type.InternalValue != selector)
+				return false;
+			return Type == TaskType.BasicCheck ? BasicCheckType.InternalValue == details : (Details ?? "") == (details ?? "");
+		}
+
+		/// <summary>The permission the users who resolve the check's issues hold (null when issues are not
+		/// assigned by permission).</summary>
+		private Enum<Users.PermissionType>? Permission
+		{
+			get
+			{
+				if (Type == TaskType.SpellCheckUnknown || Type == TaskType.SpellCheckIncorrect)
+					return Users.PermissionType.Spellings;
+				if (Type == TaskType.BiblicalTermRenderings)
+					return Users.PermissionType.Renderings;
+				if (Type == TaskType.PassageCheck)
+					return Users.PermissionType.Passages;
+				return null;
+			}
+		}
+
+		/// <summary>The project's users who may resolve the check's issues.</summary>
+		public IEnumerable<string> GetUsersWithPermission(ScrText scrText)
+		{
+			Enum<Users.PermissionType>? permission = Permission;
+			return permission == null ? Enumerable.Empty<string>()
+				: scrText.Permissions.Users.Select(u => u.UserName).Where(u => scrText.Permissions.CanEdit(permission.Value, u)).ToList();
+		}
+
+		public bool UserHasPermission(ScrText scrText, string userName)
+		{
+			return GetUsersWithPermission(scrText).Contains(userName);
+		}
+
+		/// <summary>The description of a kind of check (with its details) where the plan gives none.</summary>
+		public static string GetDescriptionForType(Enum<TaskType> type, string details, ScrText scrText)
+		{
+			var check = new Check(type, null, null, null) { Details = details };
+			return check.GetDescription(scrText);
+		}
+
+		/// <summary>The description of the interlinear glosses check; linkFormat ("...{0}...") shows the project whose
+		/// glosses are checked (details names it).</summary>
+		public string GetInterlinearGlossesCheckDescription(string details, string linkFormat)
+		{
+			string project = string.IsNullOrEmpty(details) ? Localizer.Str("Check_1", "(choose project)") : details;
+			return string.Format(Localizer.Str("Check_2", "Interlinear glosses approved in {0}"), string.Format(linkFormat, project));
+		}
 
 		public string GetDescription(ScrText scrText = null)
 		{
