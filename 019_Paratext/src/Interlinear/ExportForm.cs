@@ -69,7 +69,7 @@ namespace Paratext.Interlinear
 			uiCurrentBook.Text += string.Format(" ({0})", VerseRefX.LocalizedBook(curRef));
 			uiCurrentChapter.Text += string.Format(" ({0} {1})", VerseRefX.LocalizedBook(curRef), curRef.Chapter);
 			uiCurrentVerse.Text += string.Format(" ({0} {1}:{2})", VerseRefX.LocalizedBook(curRef), curRef.Chapter, curRef.Verse);
-			memento = this.Get<InterlinearExportFormMemento>();
+			memento = MementoUI.Get<InterlinearExportFormMemento>(this);
 			// The saved scope preselects a radio button. If it matches none of them, nothing is
 			// checked and Output does nothing until the user picks a range.
 			if (memento.Scope == Scopes.Chapter)
@@ -132,7 +132,7 @@ namespace Paratext.Interlinear
 			// The scope is remembered once every destination check has passed, even if the export
 			// that follows fails or is cancelled.
 			memento.Scope = scope;
-			this.Set(memento);
+			MementoUI.Set(this, memento);
 			setup.ExportOnApprove = uiExportOnApprove.Checked;
 			// On failure or cancel the dialog stays open and no success message is shown.
 			if (!ExportGlosses(exportText, curRef, scope))
@@ -161,7 +161,7 @@ namespace Paratext.Interlinear
 				// The export runs on the UI thread. The result is passed out through the captured
 				// local, which stays false if the scope matches no case.
 				ProgressUtils.ExecuteOnSameThread(
-					Localizer.Str("ExportForm_10", "Exporting").Fmt(VerseRefX.LocalizedBook(verseRef)),
+					string.Format(Localizer.Str("ExportForm_10", "Exporting"), VerseRefX.LocalizedBook(verseRef)),
 					CancelModes.CancelWithoutPrompt, () =>
 					{
 						switch (scope)

@@ -659,7 +659,7 @@ namespace Paratext.Interlinear
                 }
                 else if (link[0] == "enterparse")
                 {
-                    var phrase = prjLexicalAnalyser.AddWordAnalysis(cluster.Lexemes[0].Lexeme.LexicalForm);
+                    var phrase = prjLexicalAnalyser.AddWordAnalysis(cluster.Lexemes[0].Lexeme.LexicalForm, false);
                     if (phrase != null)
                     {
                         var setCluster = new LexemeCluster(phrase, cluster.Cluster.TextRange);
@@ -901,7 +901,7 @@ namespace Paratext.Interlinear
 
         private void openOutputProjectToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            MainForm.Current.Windows.FindOrCreateTextWindow(exportText, new VerseRef(), CreateIfNeeded: false, ActivateIt: true);
+            MainForm.Current.Windows.FindOrCreateTextWindow(exportText, new VerseRef(), false, true);
         }
         private void RbnMissingAssociatedProject_LinkClicked(string link)
         {
@@ -1610,7 +1610,7 @@ namespace Paratext.Interlinear
             uiSplitContainer.Dock = DockStyle.Fill;
             uiSplitContainer.Location = new Point(3, 29);
             uiSplitContainer.Name = "uiSplitContainer";
-            uiSplitContainer.Orientation = Orientation.Horizontal;
+            uiSplitContainer.Orientation = System.Windows.Forms.Orientation.Horizontal;
             uiSplitContainer.Panel1.Controls.Add(uiXmlDisplayControl);
             theme.SetThemeForeColor(uiSplitContainer.Panel1, "text_normal");
             uiSplitContainer.Panel2.Controls.Add(uiExportScriptureEditorControl);

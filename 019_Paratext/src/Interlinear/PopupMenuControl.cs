@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.Linq;
 using Paratext.Base;
+using Paratext.Base.AutoCorrect;
+using Paratext.Base.Keyboarding;
 using Paratext.Base.ScriptureEditor;
 using Paratext.FormattedEditor;
 using PtxUtils;
@@ -174,7 +176,7 @@ namespace Paratext.Interlinear
 			var host = new System.Windows.Forms.ToolStripControlHost(popupXmlDisplayControl);
 			popup.Items.Add(host);
 
-			var kbh = KeyboardHelper.Create(popupXmlDisplayControl.HtmlEditor, scrText);
+			var kbh = KeyboardHelper.Create((WebControl)popupXmlDisplayControl.HtmlEditor, scrText);
 			// Switches to the project's keyboard for typing glosses.
 			kbh.ActivateKeyboard();
 

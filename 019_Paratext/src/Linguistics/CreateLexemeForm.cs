@@ -63,7 +63,7 @@ namespace Paratext.Linguistics
 			{
 				if (languageInfoFromLanguageId.TryGetValue(langId, out var languageInfo))
 				{
-					LanguageInfo langInfo = new LanguageInfo(languageInfo.LanguageId.Id, languageInfo.LanguageTag.Name);
+					LanguageInfo langInfo = new LanguageInfo(languageInfo.LanguageId.Id, languageInfo.ScrText.LanguageName);
 					glossLangComboBox.Items.Add(langInfo);
 					Font dummyFont = new Font(languageInfo.FontName, languageInfo.FontSize); // just to calculate height
 					newGlossTextHeight = Math.Max(newGlossTextHeight, dummyFont.GetHeight());

@@ -20,6 +20,16 @@ namespace Paratext.Base.AutoCorrect
 				adapter.AutoCorrect(text, text.Length, out newText, out _));
 		}
 
+		/// <summary>Applies the rules to the text typed at the end of an input box</summary>
+		public static void Correct(AutoCorrectAdapter adapter, IHTMLInputElement input)
+		{
+			if (adapter == null || input == null)
+				return;
+			string text = input.value ?? "";
+			if (adapter.AutoCorrect(text, text.Length, out string newText, out _))
+				input.value = newText;
+		}
+
 		internal delegate bool Replacer(string textBeforeCaret, out string newText);
 
 		/// <summary>

@@ -83,7 +83,10 @@ namespace Paratext.Base.ParatextWindows
 		/// <summary>
 		/// consider explicit inclusion of Project Settings when a plugin elects to hide them
 		/// </summary>
-		IncludeProjectSettings = 0x40
+		IncludeProjectSettings = 0x40,
+
+		/// <summary>Windows that show and work on a project's scripture text (e.g. the interlinear window)</summary>
+		ScriptureText = 0x80
 	}
 
 	/// <summary>

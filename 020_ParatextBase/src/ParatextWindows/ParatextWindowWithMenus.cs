@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Paratext.Base.Plugins;
+using Paratext.Data;
 
 namespace Paratext.Base.ParatextWindows
 {
@@ -30,6 +31,12 @@ namespace Paratext.Base.ParatextWindows
 		{
 			projectMenu.Text = text;
 		}
+
+		/// <summary>The project the project menu's commands act on (none by default)</summary>
+		protected virtual ScrText BaseProject => null;
+
+		/// <summary>The name of the project the project menu's commands act on</summary>
+		protected virtual string BaseProjectName => BaseProject?.Name;
 
 		/// <summary>Which plug-in menu items the window's menus take</summary>
 		protected virtual MenuType MenuType => MenuType.Other;

@@ -39,7 +39,7 @@ namespace Paratext.Data.Linguistics
 		}
 
 		public WordAnalysis Morphology { get; }
-		public StringRange TextRange { get; }
+		public StringRange TextRange { get; set; }
 		/// <summary>True when the analysis was guessed rather than approved</summary>
 		public bool IsGuess { get; }
 

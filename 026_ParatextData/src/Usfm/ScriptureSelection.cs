@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using SIL.Scripture;
 
 namespace Paratext.Data
@@ -50,6 +51,29 @@ namespace Paratext.Data
 		public int Length => SelectedText.Length;
 
 		public int EndPosition => StartPosition + Length;
+
+		/// <summary>A copy of the selection, changed without changing this one</summary>
+		public ScriptureSelection Clone()
+		{
+			return (ScriptureSelection)MemberwiseClone();
+		}
+
+		/// <summary>
+		/// Widens this selection to the whole words at its ends, taken from the text around it (not reaching into a
+		/// verse reference at the end of the text before).
+		/// </summary>
+		public void ExpandSelectionToNearestWord(CharacterCategorizer cc)
+		{
+			int before = ContextBefore.Length;
+			string beforeText = ContextBefore, selection = SelectedText, after = ContextAfter;
+			Match verseRefMatch = Regex.Match(beforeText, @"(\\v\s\d+)[^\\]*$");
+			ExpandToNearestWord(cc, ref before, ref beforeText, ref selection, ref after,
+				verseRefMatch.Success ? verseRefMatch.Value.Length : 0);
+			StartPosition -= ContextBefore.Length - before;
+			ContextBefore = beforeText;
+			SelectedText = selection;
+			ContextAfter = after;
+		}
 
 		/// <summary>
 		/// Widen a selection to the whole words at its ends: word-forming characters just before it (not reaching into the
