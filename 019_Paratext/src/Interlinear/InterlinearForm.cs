@@ -740,7 +740,7 @@ namespace Paratext.Interlinear
             string selectedText = HtmlUtilities.GetSelection(uiXmlDisplayControl.HtmlEditor.HtmlDocument2)?.text ?? "";
 
             using (var frBase = FindReplaceForm.CreateStandardFindReplaceForm(
-                FindReplaceBase.UiMode.FindAndReplace, prjText, Reference, selectedText))
+                0, prjText, Reference, selectedText, this))
             {
                 frBase.ShowDialog();
             }

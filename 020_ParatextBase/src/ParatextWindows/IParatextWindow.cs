@@ -86,7 +86,7 @@ namespace Paratext.Base.ParatextWindows
 		IncludeProjectSettings = 0x40,
 
 		/// <summary>Windows that show and work on a project's scripture text (e.g. the interlinear window)</summary>
-		ScriptureText = 0x80
+		ScriptureText = 0x800
 	}
 
 	/// <summary>
