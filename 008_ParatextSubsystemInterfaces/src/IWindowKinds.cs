@@ -29,6 +29,10 @@ namespace Paratext.SubsystemInterfaces
 
 		/// <summary>Loads a list of verses (find or check results) into the window</summary>
 		void LoadFindResults(VerseListHandler listHandler, List<VerseListItem> inputList, ListWindowLoadType loadType, ScrText scrText, IParatextWindow paratextWindow, bool useQuickMode = false);
+
+		/// <summary>Loads a list of the occurrences of a lexicon entry's lemma (base form, meaning) in a book</summary>
+		void LoadFindResults(VerseListHandler listHandler, List<VerseListItem> inputList, ListWindowLoadType loadType, ScrText scrText,
+			IParatextWindow paratextWindow, string lemma, int baseIndex, int meaningIndex, int bookNum, bool useQuickMode);
 	}
 
 	/// <summary>The window that compares versions of a project's text</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 
 namespace Paratext.Marble
@@ -10,6 +11,79 @@ namespace Paratext.Marble
 	[XmlRootAttribute("Lexicon")]
 	public class Lexicon_Main : List<Lexicon_Entry>
 	{
+	}
+	#endregion
+
+	#region class Lexicon_Entry
+	/// <summary>A lexicon entry: a lemma with its base forms (homographs) and notes</summary>
+	public class Lexicon_Entry
+	{
+		/// <summary />
+		[XmlAttribute("Lemma")]
+		public string Lemma;
+		/// <summary />
+		[XmlArrayItem("BaseForm")]
+		public List<Lexicon_BaseForm> BaseForms = new List<Lexicon_BaseForm>();
+		/// <summary />
+		[XmlArrayItem("Note")]
+		public List<Lexicon_Note> Notes = new List<Lexicon_Note>();
+
+		/// <summary>The base form at this index, null when there is none</summary>
+		public Lexicon_BaseForm GetBaseForm(int index)
+		{
+			return index >= 0 && index < BaseForms.Count ? BaseForms[index] : null;
+		}
+
+		/// <summary>The meaning (of any base form) with this entry code, null when there is none</summary>
+		public Lexicon_LexicalMeaning GetMeaningForCode(string entryCode)
+		{
+			return BaseForms.SelectMany(b => b.LEXMeanings).FirstOrDefault(m => m.LEXEntryCode == entryCode);
+		}
+	}
+	#endregion
+
+	#region class Lexicon_BaseForm
+	/// <summary>A base form (homograph) of an entry with its meanings</summary>
+	public class Lexicon_BaseForm
+	{
+		/// <summary />
+		[XmlArrayItem("LEXMeaning")]
+		public List<Lexicon_LexicalMeaning> LEXMeanings = new List<Lexicon_LexicalMeaning>();
+
+		/// <summary>The meaning at this index, null when there is none</summary>
+		public Lexicon_LexicalMeaning GetLexMeaning(int index)
+		{
+			return index >= 0 && index < LEXMeanings.Count ? LEXMeanings[index] : null;
+		}
+	}
+	#endregion
+
+	#region class Lexicon_LexicalMeaning
+	/// <summary>
+	/// A meaning of a base form: its senses (one per language), collocations and the source words it is the
+	/// meaning of (references BBBCCCVVVWWWWW, the word position after the verse).
+	/// </summary>
+	public class Lexicon_LexicalMeaning
+	{
+		/// <summary />
+		[XmlAttribute("EntryCode")]
+		public string LEXEntryCode;
+		/// <summary />
+		[XmlArrayItem("LEXSense")]
+		public List<Sense> LEXSenses = new List<Sense>();
+		/// <summary />
+		[XmlArrayItem("LEXCollocation")]
+		public List<string> LEXCollocations = new List<string>();
+		/// <summary />
+		[XmlArrayItem("LEXReference")]
+		public List<string> LEXReferences = new List<string>();
+
+		/// <summary>The sense in this language, else the English one, else the first one (null when there are none)</summary>
+		public Sense BestSense(string languageId)
+		{
+			return LEXSenses.FirstOrDefault(s => s.LanguageCode == languageId) ??
+				LEXSenses.FirstOrDefault(s => s.LanguageCode == "en") ?? LEXSenses.FirstOrDefault();
+		}
 	}
 	#endregion
 

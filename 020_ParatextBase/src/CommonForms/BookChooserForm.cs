@@ -39,10 +39,11 @@ namespace Paratext.Base.CommonForms
 		}
 
 		/// <summary>
-		/// Creates a new BookChooser with BookSet and TranslationPrioritySet management
+		/// Creates a new BookChooser with BookSet and TranslationPrioritySet management (the priorities only with a
+		/// project and showPriorityTab)
 		/// </summary>
 		public BookChooserForm(string caption, BookSet availableBooks, SelectedPassages selectedPassages,
-			ScrText scrText = null, bool useStickySelect = false, bool enableControls = true)
+			ScrText scrText = null, bool useStickySelect = false, bool enableControls = true, bool showPriorityTab = true)
 			: this()
 		{
 			DialogRestorer.Register(this);
@@ -65,7 +66,7 @@ namespace Paratext.Base.CommonForms
 			if (selectedBooks == null && selectedPassages != null)
 				tabControl1.SelectedTab = tabPriorities;
 
-			if (scrText == null)
+			if (scrText == null || !showPriorityTab)
 			{
 				// Without a project there are no priorities to choose from.
 				tabControl1.TabPages.Remove(tabPriorities);

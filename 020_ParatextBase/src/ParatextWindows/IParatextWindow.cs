@@ -83,7 +83,14 @@ namespace Paratext.Base.ParatextWindows
 		/// <summary>
 		/// consider explicit inclusion of Project Settings when a plugin elects to hide them
 		/// </summary>
-		IncludeProjectSettings = 0x40
+		IncludeProjectSettings = 0x40,
+
+		/// <summary>Windows showing the text of a resource of their own kind (enhanced resources)</summary>
+		Text = 0x100,
+		/// <summary>Windows listing the results of searches and checks</summary>
+		Analysis = 0x200,
+		/// <summary>Source language dictionary windows</summary>
+		Dictionary = 0x400
 	}
 
 	/// <summary>

@@ -120,12 +120,18 @@ namespace Paratext.Data.Find
 		{
 			foreach (int bookNum in passages.BooksWithSelection.Where(scrText.BookPresent))
 			{
-				foreach (VerseSearchText verse in ReadVerses(scrText, bookNum, scrText.GetText(bookNum), options))
+				foreach (VerseSearchText verse in ReadVerses(scrText, bookNum, GetBookText(bookNum), options))
 				{
 					if (passages.IsChapterSelected(verse.VerseRef))
 						yield return verse;
 				}
 			}
+		}
+
+		/// <summary>The USFM of the book searched</summary>
+		protected virtual string GetBookText(int bookNum)
+		{
+			return scrText.GetText(bookNum);
 		}
 
 		private static VerseListItem CreateItem(VerseSearchText verse, FoundText match, bool showInContext)
