@@ -77,6 +77,12 @@ namespace Paratext.Marble
 		/// <summary />
 		[XmlArrayItem("LEXReference")]
 		public List<string> LEXReferences = new List<string>();
+		/// <summary />
+		[XmlArrayItem("LEXDomain")]
+		public List<string> LEXDomains = new List<string>();
+		/// <summary />
+		[XmlArrayItem("LEXSubDomain")]
+		public List<string> LEXSubDomains = new List<string>();
 
 		/// <summary>The sense in this language, else the English one, else the first one (null when there are none)</summary>
 		public Sense BestSense(string languageId)

@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Text;
 using System.Xml.Linq;
 using Paratext.Base.Plugins;
 using Paratext.Data;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.Terms;
-using Paratext.SourceLanguageTools;
 using Paratext.SubsystemInterfaces;
-using SIL.Scripture;
 
 namespace Paratext.Marble
 {
@@ -19,7 +16,7 @@ namespace Paratext.Marble
 	/// The enhanced-resource (Marble) data: the installed resource projects of kind MarbleResource. Bibles are those
 	/// projects; research data (lexicons) are those whose settings mark them "MarbleResearchData".
 	/// </summary>
-	public class MarbleDataAccess : IMarbleDataAccess, IEnhancedResourceProvider
+	public partial class MarbleDataAccess : IMarbleDataAccess, IEnhancedResourceProvider
 	{
 		public static MarbleDataAccess Default { get; } = new MarbleDataAccess();
 
@@ -28,11 +25,7 @@ namespace Paratext.Marble
 		private static IEnumerable<ScrText> MarbleProjects =>
 			ScrTextCollection.ScrTexts(IncludeProjects.Everything).Where(s => s.IsMarbleResource);
 
-		private static bool IsResearchData(ScrText scrText)
-		{
-			string value = scrText.Settings.GetSetting("MarbleResearchData", "F", true);
-			return value == "T" || value.Equals("true", StringComparison.OrdinalIgnoreCase);
-		}
+		private static bool IsResearchData(ScrText scrText) => scrText.Settings.MarbleResearchData;
 
 		/// <summary>The installed enhanced-resource Bibles</summary>
 		public IEnumerable<ScrText> AvailableBibles => MarbleProjects.Where(s => !IsResearchData(s)).ToList();
@@ -48,67 +41,16 @@ namespace Paratext.Marble
 		/// <summary>True when enhanced-resource Bibles are installed without the research data they need</summary>
 		public static bool RequiredProjectsMissing => Default.HaveMarbleData && !Default.ResearchProjects.Any();
 
-		/// <summary>
-		/// The installed enhanced-resource Bible of this name (null when none is). The projects collection asks here for
-		/// the enhanced resources it loads: one not loaded yet is made from its folder.
-		/// </summary>
-		public ScrText GetBible(string name)
-		{
-			ScrText loaded = ScrTextCollection.Find(name, false);
-			if (loaded != null)
-				return loaded.IsMarbleResource && !IsResearchData(loaded) ? loaded : null;
-			string folder = new[] { ScrTextCollection.ResourcesDirectory, ScrTextCollection.SettingsDirectory }
-				.Where(d => d != null).Select(d => Path.Combine(d, name))
-				.FirstOrDefault(d => File.Exists(Path.Combine(d, ProjectSettings.SettingsFileName)));
-			return folder != null ? new MarbleScrText(folder) : null;
-		}
-
-		/// <summary>The installed research data (dictionary) of this name (null when none is)</summary>
-		public MarbleScrText GetResearchProject(string name) =>
-			ResearchProjects.OfType<MarbleScrText>().FirstOrDefault(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
-
-		/// <summary>The dictionary of the book's source language: Hebrew (hbo) for the Old Testament, else Greek (grc)</summary>
-		public MarbleScrText GetDictionaryProject(int bookNum)
-		{
-			string languageId = Canon.IsBookOT(bookNum) ? "hbo" : "grc";
-			return ResearchProjects.OfType<MarbleScrText>().FirstOrDefault(s => s.Settings.LanguageID?.Id == languageId);
-		}
-
-		/// <summary>The entry of a lexical link key "dictionary:lemma:indices" (null when there is none)</summary>
-		public Lexicon_Entry GetEntry(string dbKey)
-		{
-			var key = new LexEntryKey(dbKey);
-			return GetResearchProject(key.Dictionary)?.GetEntry(key.Lemma);
-		}
-
-		/// <summary>
-		/// The entries of the book's dictionary whose lemma (transliterated when showTransliteratedForm is set) is the
-		/// search text, ignoring case and Unicode normalization.
-		/// </summary>
-		public List<Lexicon_Entry> FindMatchingEntries(int bookNum, string searchText, bool showTransliteratedForm)
-		{
-			var dictionary = GetDictionaryProject(bookNum);
-			if (dictionary == null)
-				return new List<Lexicon_Entry>();
-			string search = searchText.Normalize(NormalizationForm.FormC);
-			return dictionary.Entries.Where(e => e.Lemma != null && string.Equals(search,
-				DisplayForm(e.Lemma, showTransliteratedForm, bookNum), StringComparison.OrdinalIgnoreCase)).ToList();
-		}
-
-		private static string DisplayForm(string lemma, bool transliterated, int bookNum)
-		{
-			if (!transliterated)
-				return lemma.Normalize(NormalizationForm.FormC);
-			lemma = lemma.Normalize(NormalizationForm.FormD);
-			return (Canon.IsBookOT(bookNum) ? modTransliteration.HebrewTrans(lemma, true) : modTransliteration.GreekTrans(lemma))
-				.Normalize(NormalizationForm.FormC);
-		}
+		/// <summary>The installed enhanced-resource Bible of this name (null when none is)</summary>
+		public ScrText GetBible(string name) =>
+			AvailableBibles.FirstOrDefault(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
 
 		/// <summary>The file an enhanced resource is distributed in (package) or, installed, keeps its data in</summary>
 		public static string GetResourceFileName(string name, bool package) => name + (package ? ".mrz" : ".xml");
 
 		/// <summary>True when this is the name of installed research data the Bibles use</summary>
-		public bool IsRequiredOrOptionalProject(string name) => GetResearchProject(name) != null;
+		public bool IsRequiredOrOptionalProject(string name) =>
+			ResearchProjects.Any(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
 
 		/// <summary>
 		/// Installs (or replaces) an enhanced resource from its package (a zip file, see GetResourceFileName) in

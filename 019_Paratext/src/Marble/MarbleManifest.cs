@@ -223,7 +223,7 @@ namespace Paratext.Marble
 
 	public class ResourceManifest
 	{
-		private const string resourceDataServer = @"https://media.example/";
+		private static string resourceDataServer => InternetAccess.MediaServer;
 
 		/// <summary>
 		/// The field has to stay public so the XML serializer used by Memento can read and write

@@ -18,6 +18,7 @@ namespace Paratext.Marble
 		private const string tokensFolder = "Tokens";
 		private readonly Dictionary<int, MarbleBookTokens> bookTokens = new Dictionary<int, MarbleBookTokens>();
 		private List<Lexicon_Entry> entries;
+		private SemanticDomains semanticDomains;
 
 		public MarbleScrText(string projectPath) : base(projectPath)
 		{
@@ -128,6 +129,18 @@ namespace Paratext.Marble
 		public Lexicon_Entry GetEntryByCode(string entryCode)
 		{
 			return Entries.FirstOrDefault(e => e.GetMeaningForCode(entryCode) != null);
+		}
+
+		/// <summary>The semantic domains of the dictionary (null when it has none)</summary>
+		public SemanticDomains GetSemanticDomains()
+		{
+			if (semanticDomains == null)
+			{
+				string path = Path.Combine(Directory, SemanticDomains.FileName);
+				if (File.Exists(path))
+					semanticDomains = new SemanticDomains(XDocument.Load(path).Root, Entries);
+			}
+			return semanticDomains;
 		}
 
 		/// <summary>The code without what follows its last digit ("002003001a" gives "002003001")</summary>

@@ -84,6 +84,9 @@ namespace Paratext.Data
 		/// <summary>Global Bible catalogue server, ending in "/"</summary>
 		public static string GBCServer => ServerBase + "gbc/";
 
+		/// <summary>Media server (enhanced resources, their manifests and media, survey prompts), ending in "/"</summary>
+		public static string MediaServer => ServerBase + "media/";
+
 		/// <summary>Feedback (problem report) server, ending in "/"</summary>
 		public static string FeedbackServer => ServerBase + "feedback/";
 

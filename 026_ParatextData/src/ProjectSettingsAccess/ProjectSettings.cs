@@ -432,6 +432,12 @@ namespace Paratext.Data.ProjectSettingsAccess
 			get { return TranslationInfo.Type == ProjectType.MarbleResource; }
 		}
 
+		/// <summary>True when the enhanced resource is research data (a dictionary) that the enhanced Bibles use</summary>
+		public bool MarbleResearchData => GetFlag("MarbleResearchData", false);
+
+		/// <summary>The installed version of a resource (empty when it names none)</summary>
+		public string Version => GetSetting("ResourceVersion", "", true);
+
 		/// <summary>Prefixes (space separated) that words of the language may take.</summary>
 		public string WordPrefixes
 		{
