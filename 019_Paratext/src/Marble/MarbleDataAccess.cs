@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Xml.Linq;
 using Paratext.Base.Plugins;
 using Paratext.Data;
+using Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.Terms;
 using Paratext.SubsystemInterfaces;
 
@@ -14,7 +16,7 @@ namespace Paratext.Marble
 	/// The enhanced-resource (Marble) data: the installed resource projects of kind MarbleResource. Bibles are those
 	/// projects; research data (lexicons) are those whose settings mark them "MarbleResearchData".
 	/// </summary>
-	public class MarbleDataAccess : IMarbleDataAccess, IEnhancedResourceProvider
+	public partial class MarbleDataAccess : IMarbleDataAccess, IEnhancedResourceProvider
 	{
 		public static MarbleDataAccess Default { get; } = new MarbleDataAccess();
 
@@ -23,11 +25,7 @@ namespace Paratext.Marble
 		private static IEnumerable<ScrText> MarbleProjects =>
 			ScrTextCollection.ScrTexts(IncludeProjects.Everything).Where(s => s.IsMarbleResource);
 
-		private static bool IsResearchData(ScrText scrText)
-		{
-			string value = scrText.Settings.GetSetting("MarbleResearchData", "F", true);
-			return value == "T" || value.Equals("true", StringComparison.OrdinalIgnoreCase);
-		}
+		private static bool IsResearchData(ScrText scrText) => scrText.Settings.MarbleResearchData;
 
 		/// <summary>The installed enhanced-resource Bibles</summary>
 		public IEnumerable<ScrText> AvailableBibles => MarbleProjects.Where(s => !IsResearchData(s)).ToList();
@@ -46,6 +44,45 @@ namespace Paratext.Marble
 		/// <summary>The installed enhanced-resource Bible of this name (null when none is)</summary>
 		public ScrText GetBible(string name) =>
 			AvailableBibles.FirstOrDefault(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
+
+		/// <summary>The file an enhanced resource is distributed in (package) or, installed, keeps its data in</summary>
+		public static string GetResourceFileName(string name, bool package) => name + (package ? ".mrz" : ".xml");
+
+		/// <summary>True when this is the name of installed research data the Bibles use</summary>
+		public bool IsRequiredOrOptionalProject(string name) =>
+			ResearchProjects.Any(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
+
+		/// <summary>
+		/// Installs (or replaces) an enhanced resource from its package (a zip file, see GetResourceFileName) in
+		/// sourceDirectory into the resources folder, marking it as research data when it is.
+		/// </summary>
+		/// <returns>false when the package holds no resource</returns>
+		public bool UpdateResource(string sourceDirectory, string name, bool researchData)
+		{
+			string destination = Path.Combine(ScrTextCollection.ResourcesDirectory, name);
+			string unpacked = destination + ".new";
+			if (Directory.Exists(unpacked))
+				Directory.Delete(unpacked, true);
+			ZipFile.ExtractToDirectory(Path.Combine(sourceDirectory, GetResourceFileName(name, true)), unpacked);
+			string settingsFile = Path.Combine(unpacked, ProjectSettings.SettingsFileName);
+			if (!File.Exists(settingsFile))
+			{
+				Directory.Delete(unpacked, true);
+				return false;
+			}
+			if (researchData)
+			{
+				var settings = XDocument.Load(settingsFile);
+				settings.Root.SetElementValue("MarbleResearchData", "T");
+				settings.Save(settingsFile);
+			}
+			if (Directory.Exists(destination))
+				Directory.Delete(destination, true);
+			Directory.Move(unpacked, destination);
+			ScrTextCollection.RefreshScrTexts(true);
+			Initialize();
+			return true;
+		}
 
 		/// <summary>Loads the lexicons ("Lexicon" XML files) of the installed research data.</summary>
 		public void Initialize()
