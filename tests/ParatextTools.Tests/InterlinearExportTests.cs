@@ -20,17 +20,17 @@ namespace ParatextTools.Tests
 		public void ExportWritesTheGlossedVerseToTheOutputProject()
 		{
 			string projects = Path.Combine(Path.GetTempPath(), "il019-" + Guid.NewGuid().ToString("N"));
-			foreach (var (name, guid, text) in new[] { ("ABC", "00aa", "el rey habla"), ("XYZ", "00bb", "the king speaks"), ("OUT", "00cc", "old") })
+			foreach (var (name, guid, text) in new[] { ("DEF", "00dd", "el rey habla"), ("UVW", "00ee", "the king speaks"), ("OUT", "00cc", "old") })
 			{
 				Directory.CreateDirectory(Path.Combine(projects, name));
 				File.WriteAllText(Path.Combine(projects, name, "Settings.xml"),
-					$"<ScriptureText><Name>{name}</Name><Guid>{guid}</Guid><FileNamePostPart>{name}.SFM</FileNamePostPart><LanguageID>{(name == "ABC" ? "spa" : "eng")}</LanguageID></ScriptureText>");
+					$"<ScriptureText><Name>{name}</Name><Guid>{guid}</Guid><FileNamePostPart>{name}.SFM</FileNamePostPart><LanguageID>{(name == "DEF" ? "spa" : "eng")}</LanguageID></ScriptureText>");
 				File.WriteAllText(Path.Combine(projects, name, $"41MAT{name}.SFM"), $"\\id MAT\n\\c 1\n\\p\n\\v 1 {text}\n\\v 2 {text}\n");
 			}
 			try
 			{
 				ScrTextCollection.Initialize(projects, false);
-				ScrText prj = ScrTextCollection.Get("ABC"), mdl = ScrTextCollection.Get("XYZ"), output = ScrTextCollection.Get("OUT");
+				ScrText prj = ScrTextCollection.Get("DEF"), mdl = ScrTextCollection.Get("UVW"), output = ScrTextCollection.Get("OUT");
 				XmlLexicon lexicon = XmlLexicon.Get(prj);
 				Lexeme rey = lexicon.FindOrCreateLexeme(LexemeType.Stem, "rey");
 				LexiconSense sense = rey.AddSense();
