@@ -31,7 +31,7 @@ namespace PtxUtils
 			return dtOffset.ToLocalTime().ToString("o");
 		}
 
-		public static string GetHourMinAndOffset(DateTimeOffset time)
+		public static string GetHourMinAndOffset(this DateTimeOffset time)
 		{
 			var sb = new StringBuilder();
 			// The TimeSpan pattern prints no sign, so it is added by hand: an offset of -05:30

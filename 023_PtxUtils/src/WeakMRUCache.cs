@@ -54,6 +54,16 @@ namespace PtxUtils
 			}
 		}
 
+		/// <summary>Forgets every value.</summary>
+		public void Clear()
+		{
+			lock (sync)
+			{
+				values.Clear();
+				recent.Clear();
+			}
+		}
+
 		public void RemoveKey(TKey key)
 		{
 			lock (sync)

@@ -552,7 +552,7 @@ namespace Paratext.Repository
 
             var updateVersion = "";
             var baseVersion = "";
-            var segmentOfDifference = VersionSegment.Same;
+            var segmentOfDifference = VersionSegment.None;
             UpdateStatusForm.CheckForVersionUpdates(version, delegate(UpdateInfo.Update update,
                 VersionSegment segment,
                 ReleaseType type,
@@ -573,7 +573,7 @@ namespace Paratext.Repository
 
             // With no accepted newer update, only the plain version is shown, without a
             // highlighted difference.
-            if (segmentOfDifference == VersionSegment.Same)
+            if (segmentOfDifference == VersionSegment.None)
             {
                 html.AppendFormat("<div class='semver' title=\"{0}\"><span>",
                     Localizer.Str("Paratext version"));

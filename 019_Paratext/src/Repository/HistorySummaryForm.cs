@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using NetLoc;
+using PtxUtils;
 using PtxUtils.Progress;
 using Paratext.Base;
 using Paratext.Base.CommonForms;
@@ -112,7 +113,7 @@ namespace Paratext.Repository
 
 		private HgRevision Revision => uiRevList.SelectedRevision;
 
-		public override WindowCategory WindowCategory => WindowCategory.NotCategorized;
+		public override WindowCategory WindowCategory => WindowCategory.Default;
 
 		public override ScrText ScriptureText => scrText;
 
@@ -226,7 +227,7 @@ namespace Paratext.Repository
 			var form = (DifferencesToolForm)MainForm.Current.Windows.FindOrCreateDifferenceToolWindow(ScriptureText, false);
 			form.Setup(DiffToolConfigurationInfo.ForRevisions(ScriptureText,
 				allRevisions[e.RevisionId], null, e.VerseRef, DiffToolDisplayOptions.All), true);
-			MainForm.Current.Windows.ShowWindow(form, OpenAsType.JustOpenIt);
+			MainForm.Current.Windows.ShowWindow(form, OpenAsType.Default);
 		}
 
 		private void txtSearchText_TextChanged(object sender, EventArgs e)

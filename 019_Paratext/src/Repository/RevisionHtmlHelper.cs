@@ -5,7 +5,6 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using NetLoc;
-using Paratext.Adaptor;
 using Paratext.Data;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.Repository;
@@ -219,7 +218,7 @@ namespace Paratext.Repository
 			// As of .2.2, we will only show the scripture SFM files in the summary,
 			// since all the text in the summary will apply to Scripture only anyway.
 			var fileChanges = changeInfo.FilesChanged
-				.Where(fc => fc.Key == ProjectFileType.SFM || fc.Key == ProjectFileType.Text)
+				.Where(fc => fc.Key == ProjectFileType.Book || fc.Key == ProjectFileType.Text)
 				.SelectMany(fc => fc.Value).ToArray();
 			// False here means no expand button is drawn for the item. Only SFM and Text changes
 			// count as changed books, so a revision touching only other file types is not
@@ -340,7 +339,7 @@ namespace Paratext.Repository
 			// ChangeList is excluded along with the scripture types. Each remaining file type
 			// appears once, sorted by its localized name rather than by enum order.
 			foreach (var f in changeInfo.FilesChanged
-				.Where(ci => ci.Key != ProjectFileType.SFM && ci.Key != ProjectFileType.Text && ci.Key != ProjectFileType.ChangeList)
+				.Where(ci => ci.Key != ProjectFileType.Book && ci.Key != ProjectFileType.Text && ci.Key != ProjectFileType.ChangeList)
 				.Select(c => c.Key.ToLocalizedString())
 				.OrderBy(s => s))
 			{

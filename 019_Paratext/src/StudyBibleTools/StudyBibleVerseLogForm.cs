@@ -211,12 +211,13 @@ namespace Paratext.StudyBibleTools
         public void DisplayHistoryForVerse(VerseRef verseRef, int numberOfRevs)
         {
             var revs = Hg.Default.GetLog(_studyBibleAdditionsProject.Directory, null, null);
-            // Only revisions that touched the old single additions file are scanned.
-            revs = revs.Where(x => x.AffectedFileNames.Contains("StudyBibleAdditions.xml")).ToList();
+            // Only revisions that touched the old single additions file are scanned, newest first (GetLog gives
+            // the oldest first).
+            revs = revs.Where(x => x.AffectedFileNames.Contains("StudyBibleAdditions.xml")).Reverse().ToList();
             UpdateStatus(string.Format("Changes: {0} of {1}", 0, revs.Count));
             var count = 0;
-            // The scan covers at most numberOfRevs entries, taken in the order GetLog returns
-            // them. For example, 100 requested out of 40 matching revisions scans 40.
+            // The scan covers at most numberOfRevs entries, the newest ones. For example, 100
+            // requested out of 40 matching revisions scans 40.
             for (var i = 0; i < Math.Min(numberOfRevs, revs.Count); i++)
             {
                 count++;

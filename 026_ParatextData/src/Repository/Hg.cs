@@ -53,7 +53,9 @@ namespace Paratext.Data.Repository
 			Removed,
 			Missing,
 			Uncommitted,
-			Ignored
+			Ignored,
+			/// <summary>Not worked out (yet)</summary>
+			Unknown
 		}
 
 		private const char fieldSeparator = '\x1f';

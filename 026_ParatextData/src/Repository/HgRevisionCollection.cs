@@ -10,9 +10,14 @@ namespace Paratext.Data.Repository
 
 		private readonly Dictionary<string, RevisionChangeInfo> summaries = new Dictionary<string, RevisionChangeInfo>();
 
-		private HgRevisionCollection(VersionedText versionedText, IEnumerable<HgRevision> revisions) : base(revisions)
+		/// <summary>All the revisions of the project (also for a collection of some of them)</summary>
+		private readonly List<HgRevision> history;
+
+		private HgRevisionCollection(VersionedText versionedText, IEnumerable<HgRevision> revisions, List<HgRevision> history = null)
+			: base(revisions)
 		{
 			VersionedText = versionedText;
+			this.history = history ?? this;
 		}
 
 		public VersionedText VersionedText { get; }
@@ -45,7 +50,13 @@ namespace Paratext.Data.Repository
 		/// <summary>The revisions the function accepts (in the same order).</summary>
 		public HgRevisionCollection FilterRevisions(System.Func<HgRevision, bool> include)
 		{
-			return new HgRevisionCollection(VersionedText, this.Where(include));
+			return new HgRevisionCollection(VersionedText, this.Where(include), history);
+		}
+
+		/// <summary>The revisions the filters of the adapter accept (in the same order).</summary>
+		public HgRevisionCollection FilterRevisions(Filters.RevisionsFilterSelectionAdapterBase adapter)
+		{
+			return FilterRevisions(rev => adapter.AcceptRevision(GetSummaryFor(rev)));
 		}
 
 		/// <summary>What the revision changed (worked out once per revision).</summary>
@@ -55,7 +66,7 @@ namespace Paratext.Data.Repository
 			{
 				RevisionChangeInfo info;
 				if (!summaries.TryGetValue(revision.Id, out info))
-					summaries[revision.Id] = info = new RevisionChangeInfo(VersionedText, revision);
+					summaries[revision.Id] = info = new RevisionChangeInfo(VersionedText, revision, history);
 				return info;
 			}
 		}

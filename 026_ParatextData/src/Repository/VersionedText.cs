@@ -206,7 +206,8 @@ namespace Paratext.Data.Repository
 		}
 
 		/// <summary>Puts the files of the books back as they were at the revision, and commits that.</summary>
-		public void RestoreRevision(HgRevision revision, BookSet books)
+		/// <returns>false when the restored books could not be committed</returns>
+		public bool RestoreRevision(HgRevision revision, BookSet books)
 		{
 			Commit(NetLoc.Localizer.Str("Before restoring an earlier version"));
 			var summary = new RevisionSummary
@@ -224,8 +225,9 @@ namespace Paratext.Data.Repository
 					File.WriteAllBytes(path, data);
 				summary.RevertedFiles.Add(new RevertedFile(fileName, revision.Id));
 			}
-			Commit(summary, true, true);
+			bool committed = Commit(summary, true, true);
 			ScrText.Reload();
+			return committed;
 		}
 		#endregion
 

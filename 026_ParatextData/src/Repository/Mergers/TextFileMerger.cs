@@ -57,7 +57,7 @@ namespace Paratext.Data.Repository.Mergers
 				else
 				{
 					result.AddRange(myLines);
-					mergeData.Messages.Add(new MergeMessage(mergeData.Mine.FilePath, string.Format(
+					mergeData.Messages.Add(MergeMessage.Create(mergeData.Mine, string.Format(
 						Localizer.Str("{0} and {1} both changed this text. Kept: {2} Not kept: {3}"), mergeData.MyUserName,
 						mergeData.TheirUserName, string.Join("\n", myLines), string.Join("\n", theirLines))));
 				}
