@@ -560,10 +560,10 @@ namespace Paratext.Repository
             {
                 // Only these release-type pairs are accepted; beta-to-beta needs at least a minor
                 // difference. When several updates match, the last one reported wins.
-                if ((type == ReleaseType.Snapshot && updateType == ReleaseType.Snapshot)
-                    || (type == ReleaseType.Beta && updateType == ReleaseType.Snapshot)
+                if ((type == ReleaseType.Alpha && updateType == ReleaseType.Alpha)
+                    || (type == ReleaseType.Beta && updateType == ReleaseType.Alpha)
                     || (type == ReleaseType.Beta && updateType == ReleaseType.Beta && segment >= VersionSegment.Minor)
-                    || (type == ReleaseType.Release && updateType == ReleaseType.Snapshot))
+                    || (type == ReleaseType.Release && updateType == ReleaseType.Alpha))
                 {
                     segmentOfDifference = segment;
                     baseVersion = update.AppliesToMin;
