@@ -19,7 +19,7 @@ namespace Paratext.Data.ProjectProgress
 		public string PlanId { get; set; }
 		public Version PlanVersion { get; set; } = new Version(1, 0);
 		/// <summary>Version of the program's plan format the data was written by.</summary>
-		public string VersionId { get; set; }
+		public int VersionId { get; set; }
 		public Enum<BasePlanType> BasePlanType { get; set; } = ProjectProgress.BasePlanType.None;
 		public string BasePlanId { get; set; }
 		public string BasePlanName { get; set; }
@@ -32,6 +32,18 @@ namespace Paratext.Data.ProjectProgress
 		public int StageCount => Stages.Count;
 		/// <summary>Books of the plan by how hard they are to translate.</summary>
 		public Dictionary<BookDifficultyLevel, BookSet> BooksAtDifficulty { get; } = new Dictionary<BookDifficultyLevel, BookSet>();
+
+		/// <summary>The data version a project needs to use the plan: tasks waiting for a stage chapter by chapter, or
+		/// first tasks waiting for the previous stage, need newer versions.</summary>
+		public int GetMinimumRequiredVersion()
+		{
+			List<Task> tasks = Stages.SelectMany(s => s.Tasks).ToList();
+			if (tasks.Any(t => t.DependsOnPreviousStage))
+				return ParatextInfo.MinParatextVersionSupportingFirstTaskDependingOnPreviousStage;
+			if (tasks.Any(t => t.Availability == AvailabilityType.WhenStageIsCompleteByChapter))
+				return ParatextInfo.MinParatextVersionSupportingStageByChapter;
+			return 0;
+		}
 
 		#region Files
 		/// <summary>Writes the data to the file.</summary>
@@ -90,7 +102,7 @@ namespace Paratext.Data.ProjectProgress
 		public XElement ToXml()
 		{
 			return new XElement("ProgressPlan",
-				Attr("PlanId", PlanId), Attr("PlanVersion", PlanVersion?.ToString()), Attr("VersionId", VersionId),
+				Attr("PlanId", PlanId), Attr("PlanVersion", PlanVersion?.ToString()), new XAttribute("VersionId", VersionId),
 				Attr("BasePlanType", BasePlanType.InternalValue), Attr("BasePlanId", BasePlanId), Attr("BasePlanName", BasePlanName),
 				new XAttribute("BasePlanModified", BasePlanModified), new XAttribute("BasePlanTaskMovedStage", BasePlanTaskMovedStage),
 				new XAttribute("PlannedBooks", string.Join(" ", PlannedBooks.SelectedBookIds)),
@@ -105,7 +117,7 @@ namespace Paratext.Data.ProjectProgress
 			{
 				PlanId = (string)root.Attribute("PlanId"),
 				PlanVersion = Version.TryParse((string)root.Attribute("PlanVersion"), out Version version) ? version : new Version(1, 0),
-				VersionId = (string)root.Attribute("VersionId"),
+				VersionId = int.TryParse((string)root.Attribute("VersionId"), out int versionId) ? versionId : 0,
 				BasePlanType = new Enum<BasePlanType>((string)root.Attribute("BasePlanType") ?? ProjectProgress.BasePlanType.None.InternalValue),
 				BasePlanId = (string)root.Attribute("BasePlanId"),
 				BasePlanName = (string)root.Attribute("BasePlanName"),
@@ -182,7 +194,7 @@ namespace Paratext.Data.ProjectProgress
 
 		private XElement CheckToXml(Check check)
 		{
-			return new XElement("Check", TaskBaseContents(check), Attr("BasicCheckType", check.BasicCheckType), Attr("Details", check.Details),
+			return new XElement("Check", TaskBaseContents(check), Attr("BasicCheckType", check.BasicCheckType.InternalValue), Attr("Details", check.Details),
 				check.PostponedBooks.Values.Select(p => new XElement("Postponed", new XAttribute("Book", p.BookNum),
 					Attr("StageId", p.StageId), Attr("Reason", p.Reason))));
 		}
@@ -234,7 +246,7 @@ namespace Paratext.Data.ProjectProgress
 		{
 			var check = new Check(new Enum<TaskType>((string)elem.Attribute("Type")), (string)elem.Attribute("Id"), null, null)
 			{
-				BasicCheckType = (string)elem.Attribute("BasicCheckType"),
+				BasicCheckType = (string)elem.Attribute("BasicCheckType") == null ? default(Enum<Checking.CheckType>) : new Enum<Checking.CheckType>((string)elem.Attribute("BasicCheckType")),
 				Details = (string)elem.Attribute("Details")
 			};
 			ReadTaskBase(elem, check);
