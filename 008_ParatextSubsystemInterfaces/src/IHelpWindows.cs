@@ -78,6 +78,8 @@ namespace Paratext.SubsystemInterfaces
 		string GetHtmlComboBoxValue(string id);
 		string GetHtmlTextBoxValue(string id);
 		void SetHtmlElementsInnerHtml(string id, string html);
+		/// <summary>Fixes the element's height so its bottom stays margin pixels above the top of the other element.</summary>
+		void ConstrainSizeOfElement(string elementId, string constrainElementId, int margin);
 		void SetHtmlTextBoxValue(string id, string value);
 	}
 }

@@ -13,6 +13,7 @@ using PtxUtils;
 using SIL.IO;
 using SIL.Scripture;
 using FileStatus = Paratext.Data.Repository.Hg.FileStatus;
+using ProjectSettingsAccess = Paratext.Data.ProjectSettingsAccess;
 
 namespace Paratext.Repository
 {
@@ -307,7 +308,7 @@ namespace Paratext.Repository
 					var content = RobustFile.ReadAllText(repoFileNameFull);
 					try
 					{
-						var newContent = PtxUtils.StringUtils.Normalize(content, _normalization);
+						var newContent = content.Normalize(_normalization == ProjectNormalization.NFD ? NormalizationForm.FormD : NormalizationForm.FormC);
 						if (newContent != content)
 							RobustFile.WriteAllText(repoFileNameFull, newContent);
 					}
@@ -371,6 +372,7 @@ namespace Paratext.Repository
 					break;
 				case FileStatus.Normal:
 				case FileStatus.Modified:
+				case FileStatus.Uncommitted: // the file the old revision brought, not yet known to the new history
 					RobustFile.Delete(Path.Combine(_newRepoDirectory, newFileName));
 					RobustFile.Move(Path.Combine(_newRepoDirectory, oldFileName), Path.Combine(_newRepoDirectory, newFileName));
 					break;

@@ -426,9 +426,9 @@ namespace Paratext.ToolsMenu
         // The final commit is made under the new name mapped to the current user, if there is one.
         // commitUser stays null when the current user has no mapping.
         userMap.TryGetValue(RegistrationInfo.DefaultUser.Name, out var commitUser);
-        // allowFind and allowOpen are false, so the lookup covers only projects already in the
+        // refreshIfMissing is false, so the lookup covers only projects already in the
         // collection, which is where the conversion leaves the new project.
-        var newScrText = ScrTextCollection.Get(this.newProjectName, allowFind: false, allowOpen: false);
+        var newScrText = ScrTextCollection.Get(this.newProjectName, refreshIfMissing: false);
         RegistrationInfo.PerformAsUser(commitUser, () =>
         {
           VersionedText versioned = VersioningManager.Get(newScrText);

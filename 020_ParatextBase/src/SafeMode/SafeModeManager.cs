@@ -11,6 +11,7 @@ using System.Xml.Serialization;
 using NetLoc;
 using Paratext.Data;
 using Paratext.Data.ProblemReporter;
+using Paratext.Data.SafeMode;
 using PtxUtils;
 using PtxUtils.Progress;
 // ReSharper disable InconsistentNaming
@@ -20,7 +21,7 @@ namespace Paratext.Base.SafeMode
 	/// <summary>
 	/// Manages safe mode for the Paratext UI
 	/// </summary>
-	public sealed class SafeModeManager : PersistedParatextFile, IDisposable
+	public sealed class SafeModeManager : SafeModeManagerBase, IDisposable
 	{
 		/// <summary>
 		/// Component paths are built from control and item names joined by this character, for
@@ -54,9 +55,6 @@ namespace Paratext.Base.SafeMode
 		private static StringBuilder pathBuilder = new StringBuilder(500);
 		private const string defaultSettingsItemPath = "Default";
 
-		// SafeMode is activated on a per-user basis, because we are sharing the PT7_Settings directory and
-		// a switch to scripture only mode would hose other users trying to use full Paratext.
-		private const string safeModeUserFilePrefix = "SimplifiedUi_";
 		private readonly string userName;
 
 		/// <summary>
@@ -291,12 +289,6 @@ namespace Paratext.Base.SafeMode
 			return pathBuilder.ToString();
 		}
 		#endregion
-
-		private static string GetFileNameForUser(string userName)
-		{
-			// ReSharper disable once StringLiteralTypo
-			return safeModeUserFilePrefix + userName + ".xml";
-		}
 
 		static void GetComponentPath(Component component, StringBuilder builder)
 		{

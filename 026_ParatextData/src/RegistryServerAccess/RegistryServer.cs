@@ -94,12 +94,15 @@ namespace Paratext.Data.RegistryServerAccess
 		}
 
 		/// <summary>Names of the registered users whose name matches the given one, best match first</summary>
+		/// <exception cref="NonexistentUserException">no registered user matches</exception>
 		public IEnumerable<string> GetUsersMatching(string userName)
 		{
 			string answer = client.Get("users", "name", userName);
 			var names = new List<string>();
 			foreach (JToken name in JArray.Parse(answer))
 				names.Add((string)name);
+			if (names.Count == 0)
+				throw new NonexistentUserException(userName);
 			return names;
 		}
 	}

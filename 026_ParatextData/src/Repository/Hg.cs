@@ -29,6 +29,14 @@ namespace Paratext.Data.Repository
 		}
 	}
 
+	/// <summary>A command that gave up waiting for the lock another process holds on the repository.</summary>
+	public class HgLockTimeOutException : HgCommandException
+	{
+		public HgLockTimeOutException(string message, HgResult result) : base(message, result)
+		{
+		}
+	}
+
 	/// <summary>Output of a Mercurial command.</summary>
 	public class HgResult
 	{
@@ -53,7 +61,8 @@ namespace Paratext.Data.Repository
 			Removed,
 			Missing,
 			Uncommitted,
-			Ignored
+			Ignored,
+			Clean
 		}
 
 		private const char fieldSeparator = '\x1f';
@@ -92,6 +101,25 @@ namespace Paratext.Data.Repository
 
 		protected HgResult Run(string repository, string args, byte[] input, bool ignoreErrors)
 		{
+			string folder = repository != null && Directory.Exists(repository) ? repository : Path.GetTempPath();
+			HgCommandServer server = EnableHgPipeMode.Server;
+			HgResult result = server != null ? server.Run(folder, args, input) : RunProcess(folder, args, input);
+			if (result.ErrorCode != 0 && !ignoreErrors)
+			{
+				string message = "hg " + args + ": " + result.StdErr + result.StdOut;
+				if (result.StdErr.Contains("case-folding collision"))
+					throw new HgCaseFoldingException(message, result);
+				if (result.StdErr.Contains("timed out waiting for lock"))
+					throw new HgLockTimeOutException(message, result);
+				if (result.StdErr.Contains("abort: error:"))
+					throw new HgConnectionException(message, result);
+				throw new HgCommandException(message, result);
+			}
+			return result;
+		}
+
+		private HgResult RunProcess(string folder, string args, byte[] input)
+		{
 			var info = new ProcessStartInfo(HgPath, args)
 			{
 				UseShellExecute = false,
@@ -99,12 +127,12 @@ namespace Paratext.Data.Repository
 				RedirectStandardError = true,
 				RedirectStandardInput = input != null,
 				CreateNoWindow = true,
-				WorkingDirectory = repository != null && Directory.Exists(repository) ? repository : Path.GetTempPath()
+				WorkingDirectory = folder
 			};
 			info.EnvironmentVariables["HGPLAIN"] = "1";
 			info.EnvironmentVariables["HGENCODING"] = "utf-8";
 			if (ExhaustiveDebugging.Enabled)
-				Trace.TraceInformation("hg " + args + " (in " + repository + ")");
+				Trace.TraceInformation("hg " + args + " (in " + folder + ")");
 
 			using (Process process = Process.Start(info))
 			{
@@ -125,15 +153,6 @@ namespace Paratext.Data.Repository
 					StdErr = errTask.Result
 				};
 				result.StdOut = Encoding.UTF8.GetString(result.StdOutBytes);
-				if (result.ErrorCode != 0 && !ignoreErrors)
-				{
-					string message = "hg " + args + ": " + result.StdErr + result.StdOut;
-					if (result.StdErr.Contains("case-folding collision"))
-						throw new HgCaseFoldingException(message, result);
-					if (result.StdErr.Contains("abort: error:"))
-						throw new HgConnectionException(message, result);
-					throw new HgCommandException(message, result);
-				}
 				return result;
 			}
 		}
@@ -191,9 +210,11 @@ namespace Paratext.Data.Repository
 			Run(repository, "remove --after --force " + Files(files), null, false);
 		}
 
+		/// <summary>Moves the file to its new name and records the move (only records it when it was moved already).</summary>
 		public virtual void Rename(string repository, string oldFileName, string newFileName)
 		{
-			Run(repository, "rename --after " + Quote(oldFileName) + " " + Quote(newFileName), null, false);
+			bool moved = !File.Exists(Path.Combine(repository, oldFileName)) && File.Exists(Path.Combine(repository, newFileName));
+			Run(repository, "rename " + (moved ? "--after " : "") + Quote(oldFileName) + " " + Quote(newFileName), null, false);
 		}
 
 		/// <summary>Puts files back as they were at the revision (all changed files when fileName is null).</summary>
@@ -247,6 +268,7 @@ namespace Paratext.Data.Repository
 					case '!': status = FileStatus.Missing; break;
 					case '?': status = FileStatus.Uncommitted; break;
 					case 'I': status = FileStatus.Ignored; break;
+					case 'C': status = FileStatus.Clean; break;
 					default: status = FileStatus.Normal; break;
 				}
 				statuses[line.Substring(2)] = status;

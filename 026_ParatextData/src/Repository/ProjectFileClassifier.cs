@@ -139,6 +139,13 @@ namespace Paratext.Data.Repository
 			ModificationDateTime = File.GetLastWriteTime(Path.Combine(folder, ProjectFilePath));
 		}
 
+		/// <summary>Writes the contents (Data) as the file in the folder of the project of Settings.</summary>
+		public void Write()
+		{
+			Settings.ScrText.FileManager.WriteAllBytes(ProjectFilePath, Data ?? new byte[0]);
+			ModificationDateTime = File.GetLastWriteTime(Path.Combine(Settings.ScrText.Directory, ProjectFilePath));
+		}
+
 		/// <summary>Writes the contents of the source file as this file of the project of Settings (under the source's
 		/// path when keepOriginalFilePath); a project not yet on disk is saved first.</summary>
 		public void CopyFile(ProjectFileClassifier source, bool keepOriginalFilePath)
@@ -160,6 +167,11 @@ namespace Paratext.Data.Repository
 		/// <summary>True for files of an older project format (left behind by an upgrade).</summary>
 		public bool IsLegacyFile => FilePath.EndsWith(".ssf", StringComparison.OrdinalIgnoreCase) ||
 			Path.GetFileName(FilePath).StartsWith("Comments_", StringComparison.OrdinalIgnoreCase);
+
+		/// <summary>True for files whose contents are not text (pictures, fonts, compiled encoding maps, archives).</summary>
+		public bool IsBinaryFile => FileType == ProjectFileType.Figure || FileType == ProjectFileType.FontFile ||
+			Array.IndexOf(new[] { ".tec", ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".tif", ".tiff", ".zip", ".pdf", ".dll", ".exe" },
+				Path.GetExtension(FilePath).ToLowerInvariant()) >= 0;
 
 		/// <summary>Contents of the file.</summary>
 		public byte[] Data { get; set; }

@@ -139,6 +139,17 @@ namespace Paratext.Data.Repository
 			return Commit(comment, true);
 		}
 
+		/// <summary>Gives the next commit a change even when the project has none: writes a new random id to the file
+		/// unique.id (taking it into the history the first time).</summary>
+		public void ForceChangesForCommit()
+		{
+			string path = Path.Combine(Repository, "unique.id");
+			bool existed = File.Exists(path);
+			File.WriteAllText(path, Guid.NewGuid().ToString());
+			if (!existed)
+				Hg.Default.Add(Repository, new[] { "unique.id" });
+		}
+
 		/// <summary>Takes new files into the history and drops deleted ones (they go with the next commit).</summary>
 		public void AddRemoveFiles()
 		{

@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using NUnit.Framework;
+using Paratext.Data;
+using Paratext.Data.Repository;
+using Paratext.ToolsMenu;
+
+namespace ParatextTools.Tests
+{
+	/// <summary>Convert Project, Paratext Live's working folder and Paratext 7 migration; needs Mercurial ("hg").</summary>
+	[TestFixture]
+	public class ProjectConvertTests
+	{
+		private string projects;
+		private ScrText scrText;
+
+		[SetUp]
+		public void CreateProject()
+		{
+			projects = Path.Combine(Path.GetTempPath(), "cv019-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(projects, "ABC");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
+				"<ScriptureText><Name>ABC</Name><Guid>00ac</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart></ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One\n");
+			ScrTextCollection.Initialize(projects, false);
+			scrText = ScrTextCollection.Get("ABC");
+		}
+
+		[TearDown]
+		public void DeleteProject()
+		{
+			Directory.Delete(projects, true);
+		}
+
+		private static object Create(string typeName, params object[] args)
+		{
+			Type type = typeof(ConvertProjectForm).Assembly.GetType(typeName);
+			return Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
+		}
+
+		[Test]
+		public void ConvertingAProjectCopiesItsBooksAndHistoryIntoANewProject()
+		{
+			VersionedText versioned = VersioningManager.Get(scrText);
+			File.WriteAllText(Path.Combine(scrText.Directory, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One two\n");
+			versioned.Commit("verse 1", true);
+
+			object converter = Create("Paratext.Repository.ParatextProjectConvert", scrText, "XYZ", null, false, false, false,
+				ProjectNormalization.NoConversion);
+			converter.GetType().GetMethod("Convert").Invoke(converter, null);
+
+			string folder = Path.Combine(projects, "XYZ");
+			Assert.That(File.ReadAllText(Path.Combine(folder, "41MATXYZ.SFM")), Does.Contain("One two"));
+			Assert.That(File.Exists(Path.Combine(folder, "41MATABC.SFM")), Is.False);
+			var history = Hg.Default.GetLog(folder);
+			Assert.That(history.Count, Is.EqualTo(Hg.Default.GetLog(scrText.Directory).Count));
+			Assert.That(history[0].Description, Does.Contain("Produced by Paratext Convert Project"));
+			Assert.That(history.Last().Description, Is.EqualTo(Hg.Default.GetLog(scrText.Directory).Last().Description));
+			ScrText converted = ScrTextCollection.Get("XYZ");
+			Assert.That(converted.Guid, Is.Not.EqualTo(scrText.Guid));
+			Assert.That(Directory.Exists(Path.Combine(folder, ".hg_old")), Is.False);
+		}
+	}
+}
