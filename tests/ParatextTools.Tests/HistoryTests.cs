@@ -67,6 +67,27 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		public void MarkPointInHistoryCommitsTheCommentTyped()
+		{
+			VersioningManager.Get(scrText);
+			File.WriteAllText(Path.Combine(scrText.Directory, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 Uno\n");
+			using (var timer = new Timer { Interval = 200, Enabled = true })
+			{
+				timer.Tick += (s, e) =>
+				{
+					CommitChangesForm form = Application.OpenForms.OfType<CommitChangesForm>().FirstOrDefault();
+					if (form == null)
+						return;
+					timer.Stop();
+					form.CommentText = "Checked chapter one";
+					form.DialogResult = DialogResult.OK;
+				};
+				CommitChangesForm.ShowForm(scrText);
+			}
+			Assert.That(Hg.Default.GetRevision(scrText.Directory, "tip").Summary.Comment, Is.EqualTo("Checked chapter one"));
+		}
+
+		[Test]
 		public void VerseLogShowsAStudyBibleAdditionAddedToTheVerse()
 		{
 			ScrText additions;

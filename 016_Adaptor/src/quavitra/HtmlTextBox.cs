@@ -13,8 +13,13 @@ namespace quavitra
 	/// A text box drawn with an HTML editor: one input element (a text area when Multiline) filling the page. Values
 	/// set before the page has loaded are kept and written into it in OnControlReady.
 	/// </summary>
-	public class HtmlTextBox : HtmlBaseControl, IHtmlControlEditDesignerTarget
+	public class HtmlTextBox : HtmlBaseControl, IHtmlControlEditDesignerTarget, ISupportInitialize
 	{
+		/// <summary>Designer code brackets its settings with these; each setting applies at once.</summary>
+		public void BeginInit() { }
+
+		public void EndInit() { }
+
 		/// <summary>Replaces the theme's tokens in the page's style.</summary>
 		public static Func<string, string> ThemeReplaceTokens;
 
