@@ -139,6 +139,17 @@ namespace Paratext.Data.Repository
 			return Commit(comment, true);
 		}
 
+		/// <summary>Gives the next commit a change even when the project has none: writes a new random id to the file
+		/// unique.id (taking it into the history the first time).</summary>
+		public void ForceChangesForCommit()
+		{
+			string path = Path.Combine(Repository, "unique.id");
+			bool existed = File.Exists(path);
+			File.WriteAllText(path, Guid.NewGuid().ToString());
+			if (!existed)
+				Hg.Default.Add(Repository, new[] { "unique.id" });
+		}
+
 		/// <summary>Takes new files into the history and drops deleted ones (they go with the next commit).</summary>
 		public void AddRemoveFiles()
 		{
@@ -206,7 +217,8 @@ namespace Paratext.Data.Repository
 		}
 
 		/// <summary>Puts the files of the books back as they were at the revision, and commits that.</summary>
-		public void RestoreRevision(HgRevision revision, BookSet books)
+		/// <returns>false when the restored books could not be committed</returns>
+		public bool RestoreRevision(HgRevision revision, BookSet books)
 		{
 			Commit(NetLoc.Localizer.Str("Before restoring an earlier version"));
 			var summary = new RevisionSummary
@@ -224,8 +236,9 @@ namespace Paratext.Data.Repository
 					File.WriteAllBytes(path, data);
 				summary.RevertedFiles.Add(new RevertedFile(fileName, revision.Id));
 			}
-			Commit(summary, true, true);
+			bool committed = Commit(summary, true, true);
 			ScrText.Reload();
+			return committed;
 		}
 		#endregion
 
