@@ -149,10 +149,9 @@ namespace Paratext.Data
 				return false;
 			if (Contains(other) || other.Contains(this))
 				return true;
-			if (Project != other.Project)
-				return false;
-			// The repository holds every file of the project.
-			return kind == Kind.ProjectRepository || other.kind == Kind.ProjectRepository;
+			// Different parts of a project: the repository (its history) is apart from the project's data, so Paratext
+			// Live can hold both locks at once.
+			return false;
 		}
 
 		/// <summary>True when a change in this scope may have changed the verse of the project.</summary>

@@ -6,6 +6,7 @@ using NUnit.Framework;
 using Paratext.Data;
 using Paratext.Data.Repository;
 using Paratext.ToolsMenu;
+using PTLiveBase;
 
 namespace ParatextTools.Tests
 {
@@ -39,6 +40,36 @@ namespace ParatextTools.Tests
 		{
 			Type type = typeof(ConvertProjectForm).Assembly.GetType(typeName);
 			return Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
+		}
+
+		private static object Call(object target, string method, params object[] args)
+		{
+			return target.GetType().GetMethod(method, args.Select(a => a?.GetType() ?? typeof(Revision)).ToArray()).Invoke(target, args);
+		}
+
+		[Test]
+		public void LiveSyncWritesRevisionFilesIntoTheProjectAndCommitsThem()
+		{
+			object locks = Create("Paratext.PTLive.ParatextSyncLocks", scrText);
+			object workingDir = Create("Paratext.PTLive.ParatextSyncWorkingDir", scrText, locks);
+			object hg = Create("Paratext.PTLive.ParatextSyncHg", scrText, locks);
+			Assert.That(Call(locks, "LockProjectData"), Is.True);
+			Call(hg, "Init");
+			Call(hg, "LockRepository", true);
+			string tip = (string)hg.GetType().GetProperty("TipRev").GetValue(hg);
+
+			string text = "\\id MAT\n\\c 1\n\\p\n\\v 1 Live\n";
+			Call(workingDir, "ApplyRevision", new Revision(new[] { new RevisionFile("41MATABC.SFM", text) }.ToList()));
+			Assert.That(File.ReadAllText(Path.Combine(scrText.Directory, "41MATABC.SFM")), Is.EqualTo(text));
+			var read = (Revision)Call(workingDir, "CreateRevision", new object[] { null });
+			Assert.That(read.Files.Single().Data, Is.EqualTo(text));
+			Assert.That(Call(hg, "BookProjectDirtyFiles"), Is.EqualTo(new[] { "MAT" }));
+
+			Call(hg, "PersistCommitMerge", "PTLive session", false);
+			Assert.That(hg.GetType().GetProperty("TipRev").GetValue(hg), Is.Not.EqualTo(tip));
+			Assert.That(Call(hg, "DirtyFiles"), Is.Empty);
+			Call(locks, "Release", true);
+			Call(hg, "AbandonRepositoryLock");
 		}
 
 		[Test]

@@ -312,7 +312,7 @@ namespace Paratext.PTLive
 
 			foreach (ProjectFileClassifier pf in EnumerateDirtyFiles(false))
 			{
-				if (pf.FileType == ProjectFileType.Text)
+				if (pf.FileType == ProjectFileType.Book)
 					bookDirtyFiles.Add(pf.FileTitle);
 				else if (!pf.FilePath.EndsWith("unique.id", StringComparison.OrdinalIgnoreCase))
 					otherDirtyFiles.Add(pf.FileTitle);
