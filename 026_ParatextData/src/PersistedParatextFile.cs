@@ -45,6 +45,20 @@ namespace Paratext.Data
 			}
 		}
 
+		/// <summary>The object saved (XML-serialized) in the file; null when the file is missing or can't be read.</summary>
+		public static T ReadXmlFile<T>(string fullPath) where T : class
+		{
+			try
+			{
+				return PtxUtils.Memento.GetXml<T>(fullPath);
+			}
+			catch (Exception e) when (e is InvalidOperationException || e is IOException)
+			{
+				System.Diagnostics.Trace.TraceWarning("Could not read " + fullPath + ": " + e.Message);
+				return null;
+			}
+		}
+
 		protected abstract void ReadFromDisk();
 
 		protected abstract void WriteToDisk();

@@ -96,3 +96,46 @@ namespace ParatextTools.Tests
 		}
 	}
 }
+
+namespace ParatextTools.Tests
+{
+	[TestFixture]
+	public class Paratext7MigrationTests
+	{
+		[Test]
+		public void LoadingAParatext7ProjectFolderMigratesItsLanguageAndNotes()
+		{
+			string projects = Path.Combine(Path.GetTempPath(), "pt7-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(projects, "OLD");
+			Directory.CreateDirectory(folder);
+			try
+			{
+				File.WriteAllText(Path.Combine(folder, "Settings.xml"),
+					"<ScriptureText><Name>OLD</Name><Guid>07aa</Guid><languageName>English</languageName></ScriptureText>");
+				File.WriteAllText(Path.Combine(folder, "OLD.ssf"), "");
+				File.WriteAllText(Path.Combine(folder, "English.lds"),
+					"[General]\nname=English\nfont=Charis SIL\nsize=14\nRTL=F\n[Characters]\ncharacters=a/A b/B\n");
+				File.WriteAllText(Path.Combine(folder, "Comments_Bob.xml"), "<CommentList><Comment><Thread>t1</Thread>" +
+					"<User>Bob</User><Date>2012-01-01T00:00:00</Date><VerseRef>MAT 1:1</VerseRef><Language>English</Language>" +
+					"<Contents>Check this</Contents><Field Name=\"shared\">x</Field></Comment></CommentList>");
+				Paratext.Data.Languages.WritingSystemRepository.Initialize(Path.Combine(projects, "ws"));
+
+				ScrTextCollection.Implementation = new Paratext.Base.ParatextScrTextCollection(Paratext.Migration.PTMigration.MigrateProjectIfNeeded);
+				ScrTextCollection.Initialize(projects, true);
+
+				ScrText scrText = ScrTextCollection.Get("OLD");
+				Assert.That(scrText.Settings.LanguageID.Id, Is.EqualTo("eng"));
+				Assert.That(File.Exists(Path.Combine(folder, "English.lds")), Is.False);
+				Assert.That(File.Exists(Path.Combine(folder, "Comments_Bob.xml")), Is.False);
+				var comment = System.Xml.Linq.XDocument.Load(Path.Combine(folder, "Notes_Bob.xml")).Root.Element("Comment");
+				Assert.That(comment.Attribute("User").Value + comment.Attribute("Thread").Value + comment.Attribute("Language").Value,
+					Is.EqualTo("Bobt1eng"));
+				Assert.That(comment.Element("Shared").Value, Is.EqualTo("true"));
+			}
+			finally
+			{
+				Directory.Delete(projects, true);
+			}
+		}
+	}
+}

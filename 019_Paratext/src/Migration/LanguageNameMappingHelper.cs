@@ -12,6 +12,7 @@ using Paratext.Data.ProjectSettingsAccess;
 using PtxUtils;
 using PtxUtils.Progress;
 using SIL.WritingSystems;
+using ProjectSettingsAccess = Paratext.Data.ProjectSettingsAccess;
 using IKeyboardDefinition = SIL.Keyboarding.IKeyboardDefinition;
 
 namespace Paratext.Migration

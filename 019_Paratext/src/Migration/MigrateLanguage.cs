@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Paratext.Base;
+using Paratext.Base.Keyboarding;
 using Paratext.Checks.Checks;
 using Paratext.Data;
 using Paratext.Data.Languages;
 using Paratext.Data.ProjectFileAccess;
 using Paratext.Data.ProjectSettingsAccess;
 using SIL.WritingSystems;
+using ProjectSettingsAccess = Paratext.Data.ProjectSettingsAccess;
 using Localizer = NetLoc.Localizer;
 
 namespace Paratext.Migration

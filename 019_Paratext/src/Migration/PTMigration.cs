@@ -11,10 +11,13 @@ namespace Paratext.Migration
 	/// </summary>
 	public static class PTMigration
 	{
-		/// <summary>The steps, in the order they run (MigrateLanguage, MigrateComments and MigrateInterlinearData join as they build)</summary>
+		/// <summary>The steps, in the order they run (the language before the notes, which name it)</summary>
 		private static readonly List<Func<PTMigrationStepBase>> steps = new List<Func<PTMigrationStepBase>>
 		{
 			() => new MigrateMessageDenials(),
+			() => new MigrateLanguage(),
+			() => new MigrateComments(),
+			() => new MigrateInterlinearData(),
 		};
 
 		public static UnsupportedReason MigrateProjectIfNeeded(ScrText scrText)

@@ -11,7 +11,8 @@ namespace Paratext.Data.Languages
 	/// </summary>
 	public sealed class LanguageId : IEquatable<LanguageId>
 	{
-		private LanguageId(string id)
+		/// <summary>The id of a tag as stored (e.g. in a mapping file).</summary>
+		public LanguageId(string id)
 		{
 			Id = id;
 		}
@@ -20,7 +21,7 @@ namespace Paratext.Data.Languages
 		/// The id of a code and the script, region and variant chosen by their registered names (or codes); with
 		/// allowTypedCodes a part that is no registered subtag is taken as a code the user typed, else it is left out.
 		/// </summary>
-		public LanguageId(string code, string script, string region, string variant, bool allowTypedCodes)
+		public LanguageId(string code, string script, string region = "", string variant = "", bool allowTypedCodes = false)
 			: this(string.Join("-", new[] { code, SubtagCode(StandardSubtags.RegisteredScripts, script, allowTypedCodes),
 				SubtagCode(StandardSubtags.RegisteredRegions, region, allowTypedCodes),
 				SubtagCode(StandardSubtags.RegisteredVariants, variant, allowTypedCodes) }.Where(p => !string.IsNullOrEmpty(p))))
@@ -83,6 +84,39 @@ namespace Paratext.Data.Languages
 		public string Variant
 		{
 			get { return string.Join("-", Parts.Skip(1 + (Script == "" ? 0 : 1) + (Region == "" ? 0 : 1))); }
+		}
+
+		/// <summary>True when the tag is well formed: a language code of two or three letters, then parts of one to eight
+		/// letters or digits.</summary>
+		public bool IsValid
+		{
+			get
+			{
+				return Code.Length >= 2 && Code.Length <= 3 && Code.All(char.IsLetter) &&
+					Parts.All(p => p.Length >= 1 && p.Length <= 8 && p.All(char.IsLetterOrDigit));
+			}
+		}
+
+		/// <summary>
+		/// The id of the kind this version writes for an id an earlier version (7) stored: parts joined by "-" (not
+		/// "_"), cased as language tags are written (code lower case, script title case, region upper case).
+		/// </summary>
+		public static LanguageId ConvertParatext7Id(LanguageId id)
+		{
+			if (id == null)
+				return null;
+			string[] parts = id.Id.Trim().Split('-', '_');
+			for (int i = 0; i < parts.Length; i++)
+			{
+				string part = parts[i];
+				if (i == 0 || part.Length > 4 || part.Length == 3 && char.IsLetter(part[0]))
+					parts[i] = part.ToLowerInvariant();
+				else if (part.Length == 4 && char.IsLetter(part[0]))
+					parts[i] = char.ToUpperInvariant(part[0]) + part.Substring(1).ToLowerInvariant();
+				else if (part.Length == 2 || part.Length == 3)
+					parts[i] = part.ToUpperInvariant();
+			}
+			return new LanguageId(string.Join("-", parts));
 		}
 
 		/// <summary>The tag as shown to the user.</summary>

@@ -44,6 +44,9 @@ namespace Paratext.Data.ProjectFileAccess
 			get { return projectDirectory; }
 		}
 
+		/// <summary>What the Digital Bible Library says of the project (a resource), read from its DBL metadata.</summary>
+		public DBLResourceSettings DBLResourceSettings => new DBLResourceSettings(this);
+
 		/// <summary>True when files of the project may be written (the folder can be written to).</summary>
 		public virtual bool IsWritable
 		{
