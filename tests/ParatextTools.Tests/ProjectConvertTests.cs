@@ -6,6 +6,7 @@ using NUnit.Framework;
 using Paratext.Data;
 using Paratext.Data.Repository;
 using Paratext.ToolsMenu;
+using PTLiveBase;
 
 namespace ParatextTools.Tests
 {
@@ -41,6 +42,36 @@ namespace ParatextTools.Tests
 			return Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
 		}
 
+		private static object Call(object target, string method, params object[] args)
+		{
+			return target.GetType().GetMethod(method, args.Select(a => a?.GetType() ?? typeof(Revision)).ToArray()).Invoke(target, args);
+		}
+
+		[Test]
+		public void LiveSyncWritesRevisionFilesIntoTheProjectAndCommitsThem()
+		{
+			object locks = Create("Paratext.PTLive.ParatextSyncLocks", scrText);
+			object workingDir = Create("Paratext.PTLive.ParatextSyncWorkingDir", scrText, locks);
+			object hg = Create("Paratext.PTLive.ParatextSyncHg", scrText, locks);
+			Assert.That(Call(locks, "LockProjectData"), Is.True);
+			Call(hg, "Init");
+			Call(hg, "LockRepository", true);
+			string tip = (string)hg.GetType().GetProperty("TipRev").GetValue(hg);
+
+			string text = "\\id MAT\n\\c 1\n\\p\n\\v 1 Live\n";
+			Call(workingDir, "ApplyRevision", new Revision(new[] { new RevisionFile("41MATABC.SFM", text) }.ToList()));
+			Assert.That(File.ReadAllText(Path.Combine(scrText.Directory, "41MATABC.SFM")), Is.EqualTo(text));
+			var read = (Revision)Call(workingDir, "CreateRevision", new object[] { null });
+			Assert.That(read.Files.Single().Data, Is.EqualTo(text));
+			Assert.That(Call(hg, "BookProjectDirtyFiles"), Is.EqualTo(new[] { "MAT" }));
+
+			Call(hg, "PersistCommitMerge", "PTLive session", false);
+			Assert.That(hg.GetType().GetProperty("TipRev").GetValue(hg), Is.Not.EqualTo(tip));
+			Assert.That(Call(hg, "DirtyFiles"), Is.Empty);
+			Call(locks, "Release", true);
+			Call(hg, "AbandonRepositoryLock");
+		}
+
 		[Test]
 		public void ConvertingAProjectCopiesItsBooksAndHistoryIntoANewProject()
 		{
@@ -62,6 +93,49 @@ namespace ParatextTools.Tests
 			ScrText converted = ScrTextCollection.Get("XYZ");
 			Assert.That(converted.Guid, Is.Not.EqualTo(scrText.Guid));
 			Assert.That(Directory.Exists(Path.Combine(folder, ".hg_old")), Is.False);
+		}
+	}
+}
+
+namespace ParatextTools.Tests
+{
+	[TestFixture]
+	public class Paratext7MigrationTests
+	{
+		[Test]
+		public void LoadingAParatext7ProjectFolderMigratesItsLanguageAndNotes()
+		{
+			string projects = Path.Combine(Path.GetTempPath(), "pt7-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(projects, "OLD");
+			Directory.CreateDirectory(folder);
+			try
+			{
+				File.WriteAllText(Path.Combine(folder, "Settings.xml"),
+					"<ScriptureText><Name>OLD</Name><Guid>07aa</Guid><languageName>English</languageName></ScriptureText>");
+				File.WriteAllText(Path.Combine(folder, "OLD.ssf"), "");
+				File.WriteAllText(Path.Combine(folder, "English.lds"),
+					"[General]\nname=English\nfont=Charis SIL\nsize=14\nRTL=F\n[Characters]\ncharacters=a/A b/B\n");
+				File.WriteAllText(Path.Combine(folder, "Comments_Bob.xml"), "<CommentList><Comment><Thread>t1</Thread>" +
+					"<User>Bob</User><Date>2012-01-01T00:00:00</Date><VerseRef>MAT 1:1</VerseRef><Language>English</Language>" +
+					"<Contents>Check this</Contents><Field Name=\"shared\">x</Field></Comment></CommentList>");
+				Paratext.Data.Languages.WritingSystemRepository.Initialize(Path.Combine(projects, "ws"));
+
+				ScrTextCollection.Implementation = new Paratext.Base.ParatextScrTextCollection(Paratext.Migration.PTMigration.MigrateProjectIfNeeded);
+				ScrTextCollection.Initialize(projects, true);
+
+				ScrText scrText = ScrTextCollection.Get("OLD");
+				Assert.That(scrText.Settings.LanguageID.Id, Is.EqualTo("eng"));
+				Assert.That(File.Exists(Path.Combine(folder, "English.lds")), Is.False);
+				Assert.That(File.Exists(Path.Combine(folder, "Comments_Bob.xml")), Is.False);
+				var comment = System.Xml.Linq.XDocument.Load(Path.Combine(folder, "Notes_Bob.xml")).Root.Element("Comment");
+				Assert.That(comment.Attribute("User").Value + comment.Attribute("Thread").Value + comment.Attribute("Language").Value,
+					Is.EqualTo("Bobt1eng"));
+				Assert.That(comment.Element("Shared").Value, Is.EqualTo("true"));
+			}
+			finally
+			{
+				Directory.Delete(projects, true);
+			}
 		}
 	}
 }
