@@ -55,6 +55,13 @@ namespace PtxUtils.UI
 			return FindIndex(dv => Equals(dv.Value, value));
 		}
 
+		/// <summary>Index of the first item whose value equals value; defaultIndex when there is none.</summary>
+		public int LookupValueIndex(object value, int defaultIndex)
+		{
+			int index = LookupValueIndex(value);
+			return index < 0 ? defaultIndex : index;
+		}
+
 		/// <summary>Fills the combo box with the items (sorted by what they show, when sort is set).</summary>
 		public void AddToComboBox(ComboBox comboBox, bool sort = false)
 		{

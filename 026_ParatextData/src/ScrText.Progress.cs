@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Paratext.Data.ProjectProgress;
 
 namespace Paratext.Data
@@ -12,6 +14,12 @@ namespace Paratext.Data
 		public ProjectProgressInfo Progress
 		{
 			get { return progress ?? (progress = new ProjectProgressInfo(this)); }
+		}
+
+		/// <summary>The projects that are back translations of this one (tasks may need to edit them).</summary>
+		public IEnumerable<ScrText> FindBackTranslationScrTexts()
+		{
+			return ScrTextCollection.ScrTexts(IncludeProjects.Everything).Where(scr => scr.Settings.TranslationInfo.IsBackTranslationFor(this));
 		}
 	}
 }

@@ -89,7 +89,7 @@ namespace Paratext.ProjectProgress
 
             window.ScrollingGroup = scrollGroup;
             MainForm.Current.Windows.AddWindow(window);
-            MainForm.Current.Windows.ShowWindow(window, OpenAsType.Docked);
+            MainForm.Current.Windows.ShowWindow(window, OpenAsType.Panel);
         }
 
         protected override ParatextWindowMemento CreateMementoInternal()
@@ -186,7 +186,7 @@ namespace Paratext.ProjectProgress
                     if (selectedPriority != null)
                         return new SelectedBooks(selectedPriority, PassageType.ChapterVerse);
 
-                    return new SelectedBooks(null, PassageType.Book);
+                    return new SelectedBooks((BookSet)null, PassageType.Book);
                 case ProgressViewType.StagesChart:
                     // Stage view covers a copy of all planned books.
                     return new SelectedBooks(new BookSet(progress.PlannedBooks), PassageType.Simple);

@@ -65,7 +65,7 @@ namespace Paratext.ProjectProgress
             ParatextLocalizer.Ctrl(this);
         }
 
-        public BarChartControl(ReadOnlyProjectProgressInfo progress, bool showStages)
+        public BarChartControl(ReadOnlyProjectProgressInfo progress, bool showStages = false)
             : this()
         {
             this.progress = progress;
@@ -230,7 +230,7 @@ namespace Paratext.ProjectProgress
                     bld.Append(CreateHeadingHtml(true) + barChartTable.HTML);
                     // Uses OriginalCSS with print theme tokens, not provider.CSS, which always
                     // fills in the screen theme.
-                    form.Setup(bld.ToString(), Theme.CurrentPrint.ReplaceTokens(provider.OriginalCSS + provider.PrintCss, true) + ReportHeadingCss);
+                    form.Setup(bld.ToString(), Theme.CurrentPrint.ReplaceTokens(provider.OriginalCSS + provider.PrintCss, true) + ReportHeadingCss, "");
                     form.ShowDialog();
                 }
             }

@@ -129,7 +129,7 @@ namespace Paratext.ProjectProgress
 				// chapter of 50 gives "1-50".
 				bookAssignment.ChapterAssignments.Add(new ChapterAssignment(fakeUserName, lastChapter > 1 ? $"1-{lastChapter}" : "1"));
 			}
-			using (var dlg = new AssignedChapterSelectionForm(fakeUserName, bookId + ": " + NetLoc.Localizer.Str("CopyAssignmentsForm_5", "Chapters to Assign"), bookNum, lastChapter, false, selectedChapters, AssignedChapterSelectionForm.SelectionMode.Subset))
+			using (var dlg = new AssignedChapterSelectionForm(fakeUserName, bookId + ": " + NetLoc.Localizer.Str("CopyAssignmentsForm_5", "Chapters to Assign"), bookNum, lastChapter, false, selectedChapters, AssignedChapterSelectionForm.SelectionMode.CopyAssignments))
 			{
 				if (dlg.ShowDialog(this) == DialogResult.Cancel)
 				{

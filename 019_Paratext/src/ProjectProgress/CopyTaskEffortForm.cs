@@ -34,10 +34,10 @@ namespace Paratext.ProjectProgress
         /// <summary>
         /// These stay zero unless OK or Enter copies the selected task's rates.
         /// </summary>
-        public int EasiestVpd { get; private set; }
-        public int EasyVpd { get; private set; }
-        public int ModerateVpd { get; private set; }
-        public int DifficultVpd { get; private set; }
+        public double EasiestVpd { get; private set; }
+        public double EasyVpd { get; private set; }
+        public double ModerateVpd { get; private set; }
+        public double DifficultVpd { get; private set; }
 
         private void cmbSourcePlan_SelectedIndexChanged(object sender, EventArgs e)
         {

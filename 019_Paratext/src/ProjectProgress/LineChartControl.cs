@@ -494,8 +494,8 @@ canvas
                 var codeBldr = new LineGraphCodeGenerator(graphData, startDate, endDate, monthsToUseToEstimateCompletion, forPrint);
 
                 // The on-screen canvas width follows the window width less 20 pixels.
-                canvasCreator.AppendCanvasElement(strBldr, "graph" + i, codeBldr.CreateDrawCode(), 
-                    forPrint: forPrint, canvasWidthNoPrintJS: "window.innerWidth - 20");
+                canvasCreator.AppendCanvasElement(strBldr, "graph" + i, codeBldr.CreateDrawCode(), 300,
+                    forPrint, "window.innerWidth - 20");
 
                 AppendGraphLegend(strBldr, graphData, forPrint);
             }
@@ -515,7 +515,7 @@ canvas
             sb.Append("; ");
 
             // Books are compared as sets against the plan, but stages are compared only by count.
-            bool wholeProject = graphData.SelectedPassages.SelectedBookNumbers.SetEquals(progress.PlannedBooks.SelectedBookNumbers);
+            bool wholeProject = new HashSet<int>(graphData.SelectedPassages.SelectedBookNumbers).SetEquals(progress.PlannedBooks.SelectedBookNumbers);
             bool allStages = graphData.Stages.Count() == progress.StageCount;
             if (wholeProject && allStages)
                 sb.Append(NetLoc.Localizer.Str("LineChartControl_16", "Whole Project"));

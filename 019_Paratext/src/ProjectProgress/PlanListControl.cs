@@ -548,7 +548,7 @@ namespace Paratext.ProjectProgress
             // the right side of the plan panel are proportional to the width of the panel, and if the list's
             // column widths are fixed, the items will disappear behind the buttons.
             lstPlanItems.ItemCount = displayInstructions ? 1 : lstStagesAndTasks.Count;
-            lstPlanItems.ScrollSelectedIntoView();
+            lstPlanItems.ScrollSelectedIntoView(0);
         }
 
         private void UpdateTaskAvailability(string action, params Task[] affectedTasks)

@@ -87,7 +87,7 @@ namespace Paratext.ProjectProgress
             // The checks that fall in this stage are appended to the stage's own tasks, so both
             // get the same assignment pass.
             var stageItemLocations = TaskAndCheckProgressManager.Get(scrText).GetOrCreate(portion.BookNum).FindStageLocationForChecks(false);
-            var allItemsInStage = stage.Tasks.Concat(stageItemLocations[stage.Id]);
+            var allItemsInStage = stage.Tasks.Concat<TaskBase>(stageItemLocations[stage.Id]);
             foreach (var task in allItemsInStage)
             {
                 // False means an assignable task still had incomplete chapters in the portion.

@@ -10,7 +10,16 @@ namespace Paratext.ProjectProgress
 	{
 		Simple,
 		Book,
-		ChapterVerse
+		ChapterVerse,
+		books,
+		subset,
+		Custom,
+		DefaultSelector,
+		SingleBook,
+		SinglePriority,
+		MyTasksForPriority,
+		CustomFilter_NoBooks,
+		CustomFilter_ForcedToBooks
 	}
 
 	/// <summary>
@@ -25,6 +34,11 @@ namespace Paratext.ProjectProgress
 			this.books = books ?? BookSet.Empty;
 			PassageType = passageType;
 			PriorityList = new List<TranslationPriority>();
+		}
+
+		/// <summary>One whole book.</summary>
+		public SelectedBooks(int bookNum) : this(new BookSet(bookNum), PassageType.SingleBook)
+		{
 		}
 
 		public SelectedBooks(TranslationPriority priority, PassageType passageType)

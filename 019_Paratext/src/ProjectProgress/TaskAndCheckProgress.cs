@@ -143,7 +143,7 @@ namespace Paratext.ProjectProgress
 			for (int i = 0; i < Progress.StageCount; i++)
 			{
 				Stage stage = Progress.Stages[i];
-				IEnumerable<Check> checks = includeOptionalChecks ? stage.Checks.Concat(Progress.GetActiveOptionalChecksForStage(i)) : stage.Checks;
+				IEnumerable<Check> checks = includeOptionalChecks ? stage.Checks.Concat(Progress.GetActiveOptionalChecksForStage(i).Select(o => o.OptionalCheck)) : stage.Checks;
 				foreach (Check check in checks)
 				{
 					string stageId = check.PostponedBooks.TryGetValue(bookNum, out PostponedBook postponed) &&
@@ -320,13 +320,13 @@ namespace Paratext.ProjectProgress
 		/// where what it waits for (the task before it, or a stage) is complete. Null when the user has no chapters of
 		/// the portion.
 		/// </summary>
-		/// <param name="createIfMissing">true to give the user the whole portion when nobody is assigned to it</param>
+		/// <param name="forDisplay">true when shown to the user: a portion nobody is assigned counts as the user's</param>
 		public ChapterAssignment GetAvailableAssignmentForPortion(Stage stage, TaskBase task, string userName, BookPriority portion,
-			bool createIfMissing)
+			bool forDisplay = false)
 		{
 			ChapterAssignment assignment = string.IsNullOrEmpty(userName)
 				? new ChapterAssignment(userName, portion.GetChapterList(NumChapters))
-				: task.GetChapterAssignment(portion, userName, NumChapters, createIfMissing);
+				: task.GetChapterAssignment(portion, userName, NumChapters, forDisplay);
 			if (assignment == null)
 				return null;
 			return new ChapterAssignment(assignment.ParatextUser, assignment.Chapters.Where(c => IsAvailable(stage, task, c)));

@@ -192,7 +192,7 @@ namespace Paratext.ProjectProgress
 				// Translation priorities build passages from the priority list, which can hold
 				// partial books. Otherwise whole viewed books are used.
 				settings.SelectedPassages = newSelectedBooks.UsesTranslationPriority
-					? new SelectedPassages(newSelectedBooks.PriorityList, scrText)
+					? new SelectedPassages(newSelectedBooks.PriorityList.Select(p => p.Id).ToList(), scrText)
 					: new SelectedPassages(newSelectedBooks.GetViewedBooks());
 
 				if (listControl != null)
@@ -468,7 +468,7 @@ namespace Paratext.ProjectProgress
 		{
 			TaskAndCheckProgress tcp = manager.GetOrCreate(bookPortion.BookNum);
 			// By-stage display collapses a chapter task into a single book-wide cell.
-			if (rowInfo.Task.Type == TaskType.ManualByChapter && settings.DisplayOption != TasksChartSettings.DisplayOptions.ByStage)
+			if (rowInfo.Task.Type == TaskType.ManualByChapter && settings.DisplayOption != TaskDisplayOption.AsDefined)
 			{
 				return GetTableForEachChapter(rowInfo, bookPortion, tcp, forPrinting);
 			}

@@ -236,7 +236,7 @@ namespace Paratext.ProjectProgress
 				// and the form.
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_85", "Select completed chapters"), progress))
 				using (var completedChapterForm = new CompletedChapterSelectionForm(string.Format(completedChaptersDialogTitleStr,
-					rowInfo5.BookNum.BookNumberToId()), rowInfo5.BookNum, rowInfo5.NumChapters, progress, rowInfo5.Task, chapterAssignment5, assignmentForStage))
+					Canon.BookNumberToId(rowInfo5.BookNum)), rowInfo5.BookNum, rowInfo5.NumChapters, progress, rowInfo5.Task, chapterAssignment5, assignmentForStage))
 				{
 					if (completedChapterForm.ShowDialog(this) != DialogResult.OK)
 						return;

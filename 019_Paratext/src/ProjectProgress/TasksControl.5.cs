@@ -56,6 +56,18 @@ namespace Paratext.ProjectProgress
 				//Row with just buttons to show and to hide more tasks
 				MoreRow,
 				FewerRow,
+				ShowMoreRow,
+				ShowLessRow,
+
+				//Row ending the tasks of a portion
+				EndOfPortionRow,
+
+				//Row heading the tasks being worked on
+				ActiveTasksRow,
+
+				//Rows shown when the user has no tasks at all, or none that are shown
+				NoTasksAssigned,
+				NoVisibleTasks,
 
 				//Row for showing blocked tasks, if any
 				BlockedTasksRow,

@@ -29,7 +29,6 @@ using PtxUtils.Progress;
 using SIL.Scripture;
 using IWin32Window = System.Windows.Forms.IWin32Window;
 using static System.String;
-using static Paratext.Data.ProjectProgress.BasicAssignmentModel;
 using DialogAdapters;
 using Paratext.Base.Themes;
 
@@ -410,7 +409,7 @@ namespace Paratext.ProjectProgress
                 // Remember what we're setting up
                 lastSelectedBooks = newBooks;
                 // Create that List<BookPriority> wrapper
-                passages = newBooks.UsesTranslationPriority ? new SelectedPassages(newBooks.PriorityList, scrText) : new SelectedPassages(newBooks.GetViewedBooks());
+                passages = newBooks.UsesTranslationPriority ? new SelectedPassages(newBooks.PriorityList.Select(p => p.Id).ToList(), scrText) : new SelectedPassages(newBooks.GetViewedBooks());
 
                 // Suppose we changed to a new set of selected books, the expanded stage index no longer applies.
                 expandedStageIndices = null;

@@ -15,5 +15,8 @@ namespace Paratext.Data.Filters
 
 		/// <summary>Ids of the chosen translation priorities; null when the passages are chosen by book</summary>
 		public List<string> PriorityIds { get; }
+
+		/// <summary>The chosen translation priorities' books and chapters</summary>
+		public IEnumerable<BookPriority> PriorityList => AllPassages;
 	}
 }

@@ -132,7 +132,7 @@ namespace Paratext.Data.ProjectProgress
 		public bool AllChaptersSelected => IsWholeBook;
 		public string BookId => SIL.Scripture.Canon.BookNumberToId(BookNum);
 		/// <summary>Identifies the portion: book number and chapters.</summary>
-		public string IdNumber => BookNum + (IsWholeBook ? "" : "_" + SelectedChapters.Replace(',', '_'));
+		public int IdNumber => BookNum * 1000 + GetChapterList().FirstOrDefault();
 
 		/// <summary>The chapters chosen (none when the whole book is).</summary>
 		public List<int> GetChapterList()

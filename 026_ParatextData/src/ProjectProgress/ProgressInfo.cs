@@ -377,7 +377,9 @@ namespace Paratext.Data.ProjectProgress
 		/// Updates may nest.</summary>
 		/// <param name="bulkMode">true when many changes are made at once: a nested update then leaves the writing to the
 		/// outermost one (otherwise each update writes when it ends)</param>
-		public IDisposable UpdateLock(bool bulkMode = false)
+		/// <param name="delayStagesRecalculation">true when the caller records the stages' completion itself afterwards;
+		/// the update itself never works it out (the progress views record it), so it only writes</param>
+		public IDisposable UpdateLock(bool bulkMode = false, bool delayStagesRecalculation = false)
 		{
 			WriteLock writeLock = updateDepth == 0 ? ObtainLock() : null;
 			updateDepth++;
@@ -479,10 +481,20 @@ namespace Paratext.Data.ProjectProgress
 		/// <summary>Tasks and checks of the plan of kinds this version of the program knows.</summary>
 		public int TotalRecognizedTasksAndChecks => Stages.SelectMany(s => s.TasksAndChecks).Count(t => !t.IsUnrecognized);
 
-		/// <summary>The optional checks of the stage the team took up: those someone is assigned.</summary>
-		public IEnumerable<Check> GetActiveOptionalChecksForStage(int stageIndex)
+		/// <summary>The optional checks of the stage (of kinds this program knows), each with the check of the same kind
+		/// a stage requires, if any.</summary>
+		public List<OptionalCheckInfo> GetActiveOptionalChecksForStage(int stageIndex)
 		{
-			return Stages[stageIndex].OptionalChecks.Where(c => c.HasAssignments && !c.IsUnrecognized);
+			var infos = new List<OptionalCheckInfo>();
+			foreach (Check check in Stages[stageIndex].OptionalChecks.Where(c => !c.IsUnrecognized))
+			{
+				int requiredStage = Stages.FindIndex(s => s.Checks.Any(c => c.IsMatch(check.Type.InternalValue,
+					check.Type == TaskType.BasicCheck ? check.BasicCheckType.InternalValue : check.Details)));
+				Check required = requiredStage < 0 ? null : Stages[requiredStage].Checks.First(c => c.IsMatch(check.Type.InternalValue,
+					check.Type == TaskType.BasicCheck ? check.BasicCheckType.InternalValue : check.Details));
+				infos.Add(new OptionalCheckInfo(check, required, requiredStage));
+			}
+			return infos;
 		}
 
 		/// <summary>True when the stage (and those before it) is complete for every chapter of the book.</summary>
@@ -641,6 +653,22 @@ namespace Paratext.Data.ProjectProgress
 			}
 			return null;
 		}
+	}
+
+	/// <summary>An optional check of a stage, with the check of the same kind a stage requires (null and -1 when none
+	/// does).</summary>
+	public class OptionalCheckInfo
+	{
+		public OptionalCheckInfo(Check optionalCheck, Check requiredCheck, int requiredStageIndex)
+		{
+			OptionalCheck = optionalCheck;
+			RequiredCheck = requiredCheck;
+			RequiredStageIndex = requiredStageIndex;
+		}
+
+		public Check OptionalCheck { get; }
+		public Check RequiredCheck { get; }
+		public int RequiredStageIndex { get; }
 	}
 
 	/// <summary>Verses complete at a stage, of all verses of a plan.</summary>

@@ -18,16 +18,23 @@ namespace Paratext.Data.ProjectProgress
 		}
 
 		/// <summary>The string in the best language (see GetBestLanguage); "" when there is none.</summary>
-		public static string GetBestString(Dictionary<string, string> strings)
+		public static string GetBestString(this Dictionary<string, string> strings)
 		{
 			string language = GetBestLanguage(strings.Keys);
 			return language == null ? "" : strings[language];
 		}
 
-		/// <summary>The id made safe for use as an HTML id.</summary>
+		/// <summary>The id made safe for use in an HTML id or link: each character but letters and digits becomes "-"
+		/// and its 4-digit hex code (so ToUnSafeId gives the id back, and "_" and ":" are free to separate ids).</summary>
 		public static string ToSafeId(this string id)
 		{
-			return Regex.Replace(id ?? "", "[^A-Za-z0-9_-]", "_");
+			return Regex.Replace(id ?? "", "[^A-Za-z0-9]", m => "-" + ((int)m.Value[0]).ToString("X4"));
+		}
+
+		/// <summary>The id ToSafeId was given (in text holding such ids).</summary>
+		public static string ToUnSafeId(this string safeId)
+		{
+			return Regex.Replace(safeId ?? "", "-([0-9A-F]{4})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString());
 		}
 
 		/// <summary>The date without its time of day.</summary>
