@@ -11,12 +11,13 @@ namespace Paratext.Data.Filters
 			: this(TranslationPriorities.Get(scrText).AllPriorities.Where(p => priorityIds.Contains(p.Id)).SelectMany(p => p.BookPriorities))
 		{
 			PriorityIds = priorityIds;
+			PriorityList = TranslationPriorities.Get(scrText).AllPriorities.Where(p => priorityIds.Contains(p.Id)).ToList();
 		}
 
 		/// <summary>Ids of the chosen translation priorities; null when the passages are chosen by book</summary>
 		public List<string> PriorityIds { get; }
 
-		/// <summary>The chosen translation priorities' books and chapters</summary>
-		public IEnumerable<BookPriority> PriorityList => AllPassages;
+		/// <summary>The chosen translation priorities (empty when the passages are chosen by book)</summary>
+		public List<TranslationPriority> PriorityList { get; } = new List<TranslationPriority>();
 	}
 }
