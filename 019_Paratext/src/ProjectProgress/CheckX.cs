@@ -348,7 +348,7 @@ namespace Paratext.ProjectProgress
 					// per verse
 					if (last.IsDefault || !last.Equals(token.VerseRef))
 					{
-						if (mgr.GetStatus(token.VerseRef).IsUnfinished())
+						if (mgr.GetStatus(token.VerseRef, null).IsUnfinished())
 							issueRefs.Add(token.VerseRef);
 						// Cloning keeps the stored reference from changing if the token's VerseRef
 						// is modified later.
@@ -835,9 +835,9 @@ namespace Paratext.ProjectProgress
 						{
 							refs[0] = vref;
 							var counts = renderingForBook.GetMatcher().RecheckItem(ScrText, analyser, refs, null);
-							// Only FailureWithVerseData counts as an issue. Other statuses,
+							// Only renderings missing where there is verse text (SomeMissing) count as an issue. Other statuses,
 							// including those for missing verse text, are not counted.
-							if (counts.SimpleStatus == BiblicalTermStatus.FailureWithVerseData)
+							if (counts.AtLeastOneBook && counts.SimpleStatus == BiblicalTermStatus.SomeMissing)
 								issueRefs.Add(vref);
 						}
 						else
