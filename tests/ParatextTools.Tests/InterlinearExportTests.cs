@@ -17,20 +17,50 @@ namespace ParatextTools.Tests
 	public class InterlinearExportTests
 	{
 		[Test]
-		public void ExportWritesTheGlossedVerseToTheOutputProject()
+		public void SetupWindowKeepsTheChosenModelText()
+		{
+			string projects = Projects(("PRJ", "01aa", "el rey habla"), ("MDL", "01bb", "the king speaks"));
+			try
+			{
+				ScrText prj = ScrTextCollection.Get("PRJ");
+				using (var form = new InterlinearSetupForm(prj, 40))
+				{
+					form.Show();
+					form.AcceptButton.PerformClick();
+					Assert.That(form.DialogResult, Is.EqualTo(System.Windows.Forms.DialogResult.OK));
+					Assert.That(form.Setup.MdlScrTextName, Is.EqualTo("MDL"), "a text that has the book is offered");
+				}
+				InterlinearSetup saved = new InterlinearSetups(prj).FindByLanguage("eng");
+				Assert.That(saved.Type, Is.EqualTo(InterlinearType.Dynamic));
+				Assert.That(saved.MdlScrTextId, Is.EqualTo(ScrTextCollection.Get("MDL").Guid));
+			}
+			finally
+			{
+				Directory.Delete(projects, true);
+			}
+		}
+
+		private static string Projects(params (string name, string guid, string text)[] texts)
 		{
 			string projects = Path.Combine(Path.GetTempPath(), "il019-" + Guid.NewGuid().ToString("N"));
-			foreach (var (name, guid, text) in new[] { ("ABC", "00aa", "el rey habla"), ("XYZ", "00bb", "the king speaks"), ("OUT", "00cc", "old") })
+			foreach (var (name, guid, text) in texts)
 			{
 				Directory.CreateDirectory(Path.Combine(projects, name));
 				File.WriteAllText(Path.Combine(projects, name, "Settings.xml"),
-					$"<ScriptureText><Name>{name}</Name><Guid>{guid}</Guid><FileNamePostPart>{name}.SFM</FileNamePostPart><LanguageID>{(name == "ABC" ? "spa" : "eng")}</LanguageID></ScriptureText>");
+					$"<ScriptureText><Name>{name}</Name><Guid>{guid}</Guid><FileNamePostPart>{name}.SFM</FileNamePostPart><LanguageID>{(name == "PRJ" ? "spa" : "eng")}</LanguageID></ScriptureText>");
 				File.WriteAllText(Path.Combine(projects, name, $"41MAT{name}.SFM"), $"\\id MAT\n\\c 1\n\\p\n\\v 1 {text}\n\\v 2 {text}\n");
 			}
+			ScrTextCollection.Initialize(projects, false);
+			return projects;
+		}
+
+		[Test]
+		public void ExportWritesTheGlossedVerseToTheOutputProject()
+		{
+			string projects = Projects(("PRJ", "01aa", "el rey habla"), ("MDL", "01bb", "the king speaks"), ("OUT", "01cc", "old"));
 			try
 			{
-				ScrTextCollection.Initialize(projects, false);
-				ScrText prj = ScrTextCollection.Get("ABC"), mdl = ScrTextCollection.Get("XYZ"), output = ScrTextCollection.Get("OUT");
+				ScrText prj = ScrTextCollection.Get("PRJ"), mdl = ScrTextCollection.Get("MDL"), output = ScrTextCollection.Get("OUT");
 				XmlLexicon lexicon = XmlLexicon.Get(prj);
 				Lexeme rey = lexicon.FindOrCreateLexeme(LexemeType.Stem, "rey");
 				LexiconSense sense = rey.AddSense();

@@ -28,13 +28,12 @@ namespace Paratext.Interlinear
 		{
 			LanguageText stemGlossMatch = null;
 			// A stem borrows a gloss from the prefix of the same form, and a prefix borrows one
-			// from the stem. This assumes FirstHomograph returns non-null, since its result is
-			// dereferenced.
+			// from the stem; with no such homograph there is no match.
 			if (lexeme.Type == LexemeType.Stem)
 			{
 				var prefix = this.lexicon.FirstHomograph(LexemeType.Prefix, lexeme.LexicalForm);
 				stemGlossMatch =
-					prefix.Senses.SelectMany(s => s.Glosses)
+					prefix?.Senses.SelectMany(s => s.Glosses)
 						.FirstOrDefault(g => g.Language == this.glossLanguage);
 			}
 
@@ -42,7 +41,7 @@ namespace Paratext.Interlinear
 			{
 				var stem = this.lexicon.FirstHomograph(LexemeType.Stem, lexeme.LexicalForm);
 				stemGlossMatch =
-					stem.Senses.SelectMany(s => s.Glosses)
+					stem?.Senses.SelectMany(s => s.Glosses)
 						.FirstOrDefault(g => g.Language == this.glossLanguage);
 			}
 			var baseGlosses =  this.fallbackGuesser.GuessGlosses(lexeme).ToList();
