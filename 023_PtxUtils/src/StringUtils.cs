@@ -806,6 +806,31 @@ namespace PtxUtils
 			return previous[t.Length];
 		}
 
+		/// <summary>
+		/// Hebrew text as ETCBC data writes it, without the marks other Hebrew text does not have: the accents
+		/// (cantillation, U+0591-U+05AF), meteg (U+05BD) and sof pasuq (U+05C3).
+		/// </summary>
+		public static string NormalizeHebrew(string text)
+		{
+			return Regex.Replace(text, "[\u0591-\u05AF\u05BD\u05C3]", "");
+		}
+
+		/// <summary>
+		/// A lemma simplified for comparing the lemmas of different sources (composed, NFC): a Greek one without
+		/// accents and breathings; a Hebrew one not in the normal encoding (ETCBC data) made normal (see
+		/// NormalizeHebrew).
+		/// </summary>
+		/// <param name="language">"Hebrew" or "Greek"</param>
+		public static string NormalizeLemma(string lemma, string language, bool isNormalEncoding)
+		{
+			string text = lemma.Normalize(NormalizationForm.FormD);
+			if (language != "Hebrew")
+				text = Regex.Replace(text, "[\u0300-\u036F]", "");
+			else if (!isNormalEncoding)
+				text = NormalizeHebrew(text);
+			return text.Normalize(NormalizationForm.FormC);
+		}
+
 		/// <summary>A comparer sorting strings by the current culture, ignoring case.</summary>
 		public static StringComparer CreateStringComparer()
 		{

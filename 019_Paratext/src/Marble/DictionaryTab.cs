@@ -888,7 +888,7 @@ namespace Paratext.Marble
                         {
                             addMsg = addAHeaderMsg;
                             addMsg = "&nbsp;<span class='editRenderingsMsg'>" + addMsg + "</span>";
-                            if (item.FoundStatus == TermRenderingStatusCode.SomeRenderingsFound || MarbleForm.SelectedScope != MarbleForm.Scope.Verse)
+                            if (item.FoundStatus == TermRenderingStatusCode.SomeRenderingsFound || MarbleForm.SelectedScope != MarbleForm.Scope.CurrentVerse)
                             {
                                 msgMissingInVerses = "&nbsp;" + GetRenderingsMissingMsg();
                                 msgMissingInVerses = string.Format(msgMissingInVerses, item.GetMissingVersesAsLinks());
@@ -1067,7 +1067,7 @@ namespace Paratext.Marble
 
         private void GetCurrentScope(out VerseRef startVerse, out VerseRef endVerse)
         {
-            if (MarbleForm.SelectedScope == MarbleForm.Scope.Verse)
+            if (MarbleForm.SelectedScope == MarbleForm.Scope.CurrentVerse)
                 startVerse = endVerse = MarbleForm.Reference;
             else if (MarbleForm.SelectedScope == MarbleForm.Scope.CurrentChapter)
             {

@@ -135,6 +135,18 @@ namespace Paratext.Marble
             protected readonly string name;
             protected readonly string typeName;
             public bool Unset { get; private set; }
+            public MatchExtrema(string name)
+            {
+                this.name = name;
+                typeName = typeof(T).Name.Replace("Match", "");
+                Unset = true;
+                hasMatch = new bool[Enum.GetValues(typeof(T)).Length];
+            }
+            /// <summary>The value's name in words, e.g. "Sense Matches" for SenseMatches</summary>
+            protected static string GetMatchText(T match)
+            {
+                return Regex.Replace(match.ToString(), "(?<=[a-z])(?=[A-Z])", " ");
+            }
             private T weakestMatch;
             public T WeakestMatch
             {
@@ -265,6 +277,10 @@ namespace Paratext.Marble
         {
             private int[] matches;
             private int numMatches;
+            public MatchAggregate(string name) : base(name)
+            {
+                matches = new int[Enum.GetValues(typeof(T)).Length];
+            }
             public int CountMatches (T match)
             {
                 return matches[(int)(object)match];
@@ -1419,16 +1435,16 @@ namespace Paratext.Marble
                     VerseRef verseRef = new VerseRef(Int32.Parse(reference.Substring(0, 9)), ScrVers.Original);
                     var renderingStatus = new TermRenderingStatus(owner.TrackedProject, owner.TermsList, owner.TermRenderings, owner.Analyzer, erLexicalLink, verseRef, reference, isBtListNormalEncoding);
                     TermRenderingStatusCode statusCode = renderingStatus.Code;
-                    // Only these status codes supply a term. Any other status leaves btTerm null,
-                    // and the next reference is tried.
+                    // Only these status codes (those set once a term was found) supply a term. Any other
+                    // status leaves btTerm null, and the next reference is tried.
                     switch (statusCode)
                     {
-                        case TermRenderingStatusCode.NoBiblicalTermMatch:
-                        case TermRenderingStatusCode.TermRenderingWasEmpty:
-                        case TermRenderingStatusCode.TermEvolvedCompletely:
-                        case TermRenderingStatusCode.DefaultRenderingWithoutMatch:
-                        case TermRenderingStatusCode.Match:
-                        case TermRenderingStatusCode.TermEvolvedPartially:
+                        case TermRenderingStatusCode.NoVerseText:
+                        case TermRenderingStatusCode.NoRenderingsEntered:
+                        case TermRenderingStatusCode.RenderingMissingInVerse:
+                        case TermRenderingStatusCode.RenderingDeniedInVerse:
+                        case TermRenderingStatusCode.GuessedRendingFound:
+                        case TermRenderingStatusCode.RenderingFound:
                             btTerm = renderingStatus.Term;
                             break;
                     }

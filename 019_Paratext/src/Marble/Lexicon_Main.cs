@@ -21,6 +21,9 @@ namespace Paratext.Marble
 		/// <summary />
 		[XmlAttribute("Lemma")]
 		public string Lemma;
+		/// <summary>Other spellings of the lemma</summary>
+		[XmlArrayItem("AlternateLemma")]
+		public List<string> AlternateLemmas = new List<string>();
 		/// <summary />
 		[XmlArrayItem("BaseForm")]
 		public List<Lexicon_BaseForm> BaseForms = new List<Lexicon_BaseForm>();

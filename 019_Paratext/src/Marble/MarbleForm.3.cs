@@ -65,7 +65,7 @@ namespace Paratext.Marble
 				refChanged = true;
 				// With no verse scope, tab contents belong to a single verse and must be dropped
 				// on every verse change.
-				if (currentScope == Scope.NoVerses)
+				if (currentScope == Scope.CurrentVerse)
 					ClearData();
 				else if (currentScope == Scope.CurrentSection)
 				{

@@ -42,7 +42,9 @@ namespace Paratext.Marble
 			/// <summary>Textbox next to the Find (Ctrl-F) dialog, in the dictionary tab. Narrows the set of dictionary entries shown.</summary>
 			DictionaryTab,
 			/// <summary>Textbox next to the Find (Ctrl-F) dialog, on any tab other than the dictionary tab. Narrows the set of lexical entries shown.</summary>
-			OtherTab
+			OtherTab,
+			/// <summary>A sense chosen (rather than a word clicked). Narrows the verses to that sense.</summary>
+			FromSense
 		}
 		#endregion Filter origin
 

@@ -214,7 +214,7 @@ namespace Paratext.Marble
         /// </summary>
         public override void Save()
         {
-            if (selectedSortOrder == SortOrders.Transliteration)
+            if (selectedSortOrder == SortOrders.Translit)
             {
                 Settings.Default.MarbleSortOrder = "Translit";
             }
@@ -237,7 +237,7 @@ namespace Paratext.Marble
             // This final assignment always overwrites the four branches above. Anything other than
             // Transliteration is stored as "Lemma", so Translations and Found are saved as
             // "Lemma".
-            Settings.Default.MarbleSortOrder = selectedSortOrder == SortOrders.Transliteration ? "Translit" : "Lemma";
+            Settings.Default.MarbleSortOrder = selectedSortOrder == SortOrders.Translit ? "Translit" : "Lemma";
             Settings.Default.MarbleSortForward = sortForward;
             Settings.Default.MarbleHideIrrelevantMeanings = hideIrrelevantMeanings;
 

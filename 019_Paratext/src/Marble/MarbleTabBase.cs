@@ -928,8 +928,8 @@ namespace Paratext.Marble
             }
             MarbleForm.ClearSenseFilter();
 
-            MarbleForm.FilterClickedFrom = this is DictionaryTab ? MarbleForm.FilterOrigin.FromDictionary :
-                MarbleForm.FilterOrigin.FromActual;
+            MarbleForm.FilterClickedFrom = this is DictionaryTab ? MarbleForm.FilterOrigin.DictionaryTab :
+                MarbleForm.FilterOrigin.OtherTab;
 
             MarbleForm.FilteredLemma = terms[0];
             MarbleForm.FilteredTokenId = selectedId;

@@ -97,7 +97,7 @@ namespace Paratext.Marble
 			{
 				// foundByCaller separates a known lemma with no term for this verse from a lemma
 				// absent from the biblical terms list.
-				Code = foundByCaller ? TermRenderingStatusCode.TermNotFoundForVerse : TermRenderingStatusCode.EntryNotInBiblicalTermsList;
+				Code = foundByCaller ? TermRenderingStatusCode.NotInVerse : TermRenderingStatusCode.NotTermInProject;
 				return;
 			}
 
@@ -117,7 +117,7 @@ namespace Paratext.Marble
 			// found" into "denied".
 			if (!termRenderings.HasRenderingsDefined)
             {
-                Code = termRenderings.Denials.Contains(verseRef.BBBCCCVVV) ? TermRenderingStatusCode.TermRenderingDenied : TermRenderingStatusCode.TermRenderingNotFound;
+                Code = termRenderings.Denials.Contains(verseRef.BBBCCCVVV) ? TermRenderingStatusCode.RenderingDeniedInVerse : TermRenderingStatusCode.NoRenderingsEntered;
                 return;
             }
 
@@ -128,7 +128,7 @@ namespace Paratext.Marble
 			FoundRendering = stringMatcher.GetAllMatches(text, analyzer, trackedProject, true).FirstOrDefault().Substring(text);
 			if (!string.IsNullOrEmpty(FoundRendering))
             {
-                Code = termRenderings.Guess ? TermRenderingStatusCode.RenderingGuessed : TermRenderingStatusCode.RenderingFound;
+                Code = termRenderings.Guess ? TermRenderingStatusCode.GuessedRendingFound : TermRenderingStatusCode.RenderingFound;
                 return;
 			}
 

@@ -252,10 +252,14 @@ namespace Paratext.Data.Terms
 			return senseNumber.Replace(id ?? "", "");
 		}
 
-		/// <summary>The lemmas of a term id: an id of a phrase holds its lemmas separated by spaces.</summary>
-		public static IEnumerable<string> ParseLemmasFromTermId(string id, string language)
+		/// <summary>
+		/// The lemmas of a term id (an id of a phrase holds its lemmas separated by spaces), simplified for comparing
+		/// (see StringUtils.NormalizeLemma).
+		/// </summary>
+		public static List<string> ParseLemmasFromTermId(string id, string language)
 		{
-			return RemoveSenseNumber(id).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			return RemoveSenseNumber(id).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
+				.Select(lemma => PtxUtils.StringUtils.NormalizeLemma(lemma, language, false)).ToList();
 		}
 
 		/// <summary>Splits a list of reference ids (as in the list files, e.g. "04000200200008") separated by spaces, ',' or ';'.</summary>
