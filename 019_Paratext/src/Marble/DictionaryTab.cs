@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using NetLoc;
 using Paratext.Base;
 using Paratext.Base.Themes;
-using Paratext.BiblicalTerms;
 using Paratext.Data;
 using Paratext.Data.Languages;
 using Paratext.Data.Repository;

@@ -500,7 +500,7 @@ namespace Paratext.Marble
 		/// Sets the word/phrase filter to the token with the given id
 		/// </summary>
 		/// <param name="tokenId"></param>
-		private void SetFilteredToken(string tokenId, bool scrollToVerse)
+		private void SetFilteredToken(string tokenId, bool scrollToVerse = true)
 		{
 			// The token is stored as FilteredToken before the check, so it stays set even when the
 			// method returns early below.

@@ -34,7 +34,7 @@ namespace Paratext.Marble
 {
     public partial class MarbleForm : ParatextWindowWithMenus, IHandleListSelection, IZoomable, IMarbleWindow, IUpdateMenus
     {
-        private void UpdateReference(VerseRef newReference, bool scrollToNewReferenceForVerseOnlyChange, Action scrollToVerse = null)
+        private void UpdateReference(VerseRef newReference, bool scrollToNewReferenceForVerseOnlyChange = true, Action scrollToVerse = null)
 		{
 			if (currentScrText == null)
 			{
@@ -177,7 +177,7 @@ namespace Paratext.Marble
                 return;
             }
 
-            currentScrText = MarbleDataAccess.Default.GetBible(currentBible);
+            currentScrText = (MarbleScrText)MarbleDataAccess.Default.GetBible(currentBible);
             pendingScrText = null;
 
 			// When the resource cannot be loaded, the window closes itself. The close is queued

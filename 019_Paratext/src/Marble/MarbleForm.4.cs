@@ -25,7 +25,7 @@ namespace Paratext.Marble
 {
     public partial class MarbleForm : ParatextWindowWithMenus, IHandleListSelection, IZoomable, IMarbleWindow, IUpdateMenus
     {
-        private void QueueRedrawActiveTab(bool filterChanged, bool dataChanged = false, bool redrawHeader = false)
+        private void QueueRedrawActiveTab(bool filterChanged = false, bool dataChanged = false, bool redrawHeader = false)
         {
             // Requests before the form has loaded are dropped, not deferred.
             if (!WasLoaded)

@@ -10,7 +10,6 @@ using Paratext.Data.Linguistics;
 using Paratext.Data.Terms;
 using Paratext.EditMenu;
 using Paratext.Marble;
-using Paratext.Settings;
 using Paratext.SubsystemInterfaces;
 using NetLoc;
 using PtxUtils;
@@ -29,6 +28,9 @@ namespace Paratext.Marble
 	public partial class MarbleForm : ParatextWindowWithMenus, IHandleListSelection, IZoomable, IMarbleWindow, IUpdateMenus
 	{
 		#region Private members
+
+		/// <summary>Matches a Greek or Hebrew character</summary>
+		internal const string UnicodeCharRegex = "[\\u0370-\\u03FF\\u0590-\\u05FF\\u1F00-\\u1FFF]";
 
 		#region Filter origin
 		/// <summary>

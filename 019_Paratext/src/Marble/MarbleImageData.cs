@@ -43,6 +43,35 @@ namespace Paratext.Marble
             }
 
             /// <summary>
+            /// The images described in the files (BibleImage elements anywhere in them), indexed by id and by the
+            /// references they illustrate (each "start-end" or single reference, as BBBCCCVVV or like GEN_03_001).
+            /// </summary>
+            public static BibleImages Load(IEnumerable<string> files)
+            {
+                var serializer = new XmlSerializer(typeof(BibleImage), new XmlRootAttribute("BibleImage"));
+                var images = new BibleImages { Images = files.SelectMany(f => System.Xml.Linq.XDocument.Load(f).Descendants("BibleImage"))
+                    .Select(e => (BibleImage)serializer.Deserialize(e.CreateReader())).ToArray() };
+                foreach (BibleImage image in images.Images)
+                {
+                    images.idToImageData[image.Id] = image;
+                    foreach (string reference in image.References ?? new List<string>())
+                    {
+                        string[] ends = reference.Split('-');
+                        images.imageRanges.Add(new ImageRefRange(image, ParseRef(ends[0]), ParseRef(ends[ends.Length - 1])));
+                    }
+                }
+                return images;
+            }
+
+            private static int ParseRef(string reference)
+            {
+                if (int.TryParse(reference, out int bbbcccvvv))
+                    return bbbcccvvv;
+                string[] parts = reference.Split('_');
+                return new VerseRef(Canon.BookIdToNumber(parts[0]), int.Parse(parts[1]), int.Parse(parts[2]), ScrVers.Original).BBBCCCVVV;
+            }
+
+            /// <summary>
             /// Find the image data for the given ID.
             /// </summary>
             public BibleImage GetFromId(string imageId)

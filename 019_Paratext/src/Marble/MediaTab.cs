@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 using Paratext.Data;
 using Paratext.Data.Themes;
-using Paratext.Marble.Properties;
 using NetLoc;
 using quavitra;
 using Paratext.Base.ParatextWindows;
