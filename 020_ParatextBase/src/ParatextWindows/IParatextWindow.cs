@@ -90,7 +90,9 @@ namespace Paratext.Base.ParatextWindows
 		/// <summary>Windows listing the results of searches and checks</summary>
 		Analysis = 0x200,
 		/// <summary>Source language dictionary windows</summary>
-		Dictionary = 0x400
+		Dictionary = 0x400,
+		/// <summary>Windows that show and work on a project's scripture text (e.g. the interlinear window)</summary>
+		ScriptureText = 0x800
 	}
 
 	/// <summary>
