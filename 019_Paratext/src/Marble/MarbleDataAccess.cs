@@ -41,9 +41,20 @@ namespace Paratext.Marble
 		/// <summary>True when enhanced-resource Bibles are installed without the research data they need</summary>
 		public static bool RequiredProjectsMissing => Default.HaveMarbleData && !Default.ResearchProjects.Any();
 
-		/// <summary>The installed enhanced-resource Bible of this name (null when none is)</summary>
-		public ScrText GetBible(string name) =>
-			AvailableBibles.FirstOrDefault(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
+		/// <summary>
+		/// The installed enhanced-resource Bible of this name (null when none is). The projects collection asks here for
+		/// the enhanced resources it loads: one not loaded yet is made (a MarbleScrText) from its folder.
+		/// </summary>
+		public ScrText GetBible(string name)
+		{
+			ScrText loaded = ScrTextCollection.Find(name, false);
+			if (loaded != null)
+				return loaded.IsMarbleResource && !IsResearchData(loaded) ? loaded : null;
+			string folder = new[] { ScrTextCollection.ResourcesDirectory, ScrTextCollection.SettingsDirectory }
+				.Where(d => d != null).Select(d => Path.Combine(d, name))
+				.FirstOrDefault(d => File.Exists(Path.Combine(d, ProjectSettings.SettingsFileName)));
+			return folder != null ? new MarbleScrText(folder) : null;
+		}
 
 		/// <summary>The file an enhanced resource is distributed in (package) or, installed, keeps its data in</summary>
 		public static string GetResourceFileName(string name, bool package) => name + (package ? ".mrz" : ".xml");
