@@ -85,6 +85,14 @@ namespace Paratext.Base
 		Found = 0x2,
 
 		/// <summary>Highlight terms that have researchable renderings</summary>
-		Researchable = 0x4
+		Researchable = 0x4,
+
+		/// <summary>The names the enhanced resource window uses: research terms (highlighting that depends on no
+		/// project; it shows every link) and found renderings</summary>
+		Research = Researchable,
+		ResearchTerms = Researchable,
+		BookmarkedOrMatching = Researchable,
+		All = Researchable,
+		Existing = Found
 	}
 }

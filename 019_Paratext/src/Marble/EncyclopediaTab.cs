@@ -9,6 +9,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Xml.Linq;
 using Paratext.Base.ParatextWindows;
+using Paratext.Base.ProjectComments;
 using Paratext.Data;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.ProjectFileAccess;

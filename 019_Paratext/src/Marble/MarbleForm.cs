@@ -115,7 +115,7 @@ namespace Paratext.Marble
 
             // If the previous bible is no longer available, then throw an exception, making the window close.  A
             // new Marble window will then need to be opened by the user.
-            BibleInfo bibleInfo = MarbleDataAccess.Default.GetBible(currentBible);
+            ScrText bibleInfo = MarbleDataAccess.Default.GetBible(currentBible);
             if (bibleInfo == null)
             {
                 throw new RestoreMementoException();
@@ -892,7 +892,7 @@ namespace Paratext.Marble
                 return;
             }
 
-            if (e.Type == ViewSettingType.HighlightTerms)
+            if (e.Type == ViewSettingType.TermRenderingHighlight)
             {
                 SelectedHighlightOption = e.Value;
             }
