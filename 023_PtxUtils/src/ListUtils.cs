@@ -23,5 +23,13 @@ namespace PtxUtils
 			}
 			return string.Join(", ", ranges);
 		}
+
+		/// <summary>Exchanges the items at the two positions of the list</summary>
+		public static void Swap<T>(this IList<T> list, int index1, int index2)
+		{
+			T item = list[index1];
+			list[index1] = list[index2];
+			list[index2] = item;
+		}
 	}
 }

@@ -2,6 +2,7 @@ using Paratext.Base;
 using Paratext.Base.CommonForms;
 using Paratext.Base.Filters;
 using Paratext.Base.Help;
+using Paratext.Base.Keyboarding;
 using Paratext.Base.MegaMenu;
 using Paratext.Base.ParatextWindows;
 using Paratext.Base.ScriptureEditor;
@@ -230,7 +231,7 @@ namespace Paratext.ParallelPassages
 
 			// Change notifications arrive through ChangeListener, which moves the work onto the UI
 			// thread.
-			ParatextDataExtensions.AddFormChangeListener(WriteLockManager.Default, this, ChangeListener);
+			WriteLockManager.Default.AddFormChangeListener(this, ChangeListener);
 
 			uiFilter.Text = GetUiFilterSelectionText();
 		}
@@ -246,7 +247,7 @@ namespace Paratext.ParallelPassages
 			DialogRestorer.Register(this);
 			var memento = MementoUI.Get<ParallelPassageToolsMemento>(this);
 			memento.ScrTextId = scrText.Guid;
-			RestoreMemento(memento);
+			RestoreMemento(memento, default(VerseRef));
 		}
 		#endregion
 
@@ -471,7 +472,7 @@ namespace Paratext.ParallelPassages
 			// does not replace it.
 			if (missingProjects.Count > 0)
 			{
-				var msg = new MissingProjectRibbonMessage(memento, memento.LocalizedName, null, missingResources, missingProjects);
+				var msg = new MissingProjectRibbonMessage(memento, memento.LocalizedName, null, missingResources, missingProjects, RibbonMessageType.Warning, false, false);
 				tableLayoutPanel1.Controls.Add(msg, 0, 0);
 				msg.SendReceiveClicked += (o, e) =>
 				{
@@ -865,13 +866,12 @@ namespace Paratext.ParallelPassages
 					return;
 
 				var scrText = ScrTextCollection.GetById(scrTextId);
-				var window = (DifferencesToolForm)MainForm.Current.Windows.FindOrCreateDifferenceToolWindow(scrText);
+				var window = (DifferencesToolForm)MainForm.Current.Windows.FindOrCreateDifferenceToolWindow(scrText, false);
 				var diffConfigInfo = DiffToolConfigurationInfo.ForGetPutTexts(scrText, Localizer.Str("Current"),
-					new ParallelPassageCurrentVersion(scrText, vref),
-					currentText: null,
-					nameForPut: Localizer.Str("Version when passage finished"),
-					putText: GetPreviousPassageVersion(scrTextId, vref, passage.Verses),
-					newCheckDefault: null, startReference: vref, displayOptions: DiffToolDisplayOptions.ShowToolbar, isDisplayOnly: false);
+					new ParallelPassageCurrentVersion(scrText, vref), null,
+					Localizer.Str("Version when passage finished"),
+					GetPreviousPassageVersion(scrTextId, vref, passage.Verses), null,
+					vref, DiffToolDisplayOptions.ShowToolbar);
 				window.Setup(diffConfigInfo, false, new[] { WriteScope.ProjectFile(scrText, "ParallelPassageStatus.xml") });
 				MainForm.Current.Windows.ShowWindow(window);
 			}

@@ -83,7 +83,10 @@ namespace Paratext.Base.ParatextWindows
 		/// <summary>
 		/// consider explicit inclusion of Project Settings when a plugin elects to hide them
 		/// </summary>
-		IncludeProjectSettings = 0x40
+		IncludeProjectSettings = 0x40,
+
+		/// <summary>Resources kept with a project (e.g. parallel passages)</summary>
+		LocalResource = 0x80
 	}
 
 	/// <summary>

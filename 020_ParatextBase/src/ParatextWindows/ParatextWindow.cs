@@ -19,7 +19,7 @@ namespace Paratext.Base.ParatextWindows
 	/// reference, follows the other windows of its scrolling group, and saves itself into a memento for the
 	/// window layout (restored from it by <see cref="RestoreMemento"/>).
 	/// </summary>
-	public abstract class ParatextWindow : DockContent, IParatextWindow
+	public abstract partial class ParatextWindow : DockContent, IParatextWindow
 	{
 		private static uint nextId = 1;
 
@@ -314,7 +314,7 @@ namespace Paratext.Base.ParatextWindows
 		{
 			base.OnLoad(e);
 			if (!InitialLoadFinished)
-				BeginInitialLoad();
+				StartInitialLoad();
 			WasLoaded = true;
 		}
 
@@ -323,8 +323,7 @@ namespace Paratext.Base.ParatextWindows
 			base.OnShown(e);
 			if (InitialLoadFinished)
 				return;
-			FinalizeInitialLoad();
-			InitialLoadFinished = true;
+			FinishInitialLoad();
 		}
 
 		protected override void OnClosing(CancelEventArgs e)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -50,11 +51,17 @@ namespace Paratext.Data.ParallelPassages
 			return string.Join(",", passageVerses.Select(v => v.ToString())) + "#" + verse;
 		}
 
+		/// <summary>True when the book is not among those chosen for checking parallel passages.</summary>
+		public bool IsIgnoredBook(int bookNum)
+		{
+			return !scrText.Settings.ParallelPassagesBooks.IsSelected(bookNum);
+		}
+
 		/// <summary>State of the verse of the passage in the project.</summary>
 		public PassageStates GetPassageState(VerseRef verse, List<VerseRef> passageVerses)
 		{
 			BookSet planned = ProjectProgressInfo.Load(scrText).PlannedBooks;
-			if (planned.Count > 0 && !planned.IsSelected(verse.BookNum))
+			if (planned.Count > 0 && !planned.IsSelected(verse.BookNum) || IsIgnoredBook(verse.BookNum))
 				return PassageStates.IgnoredText;
 			string text = scrText.Parser.GetVerseText(verse);
 			if (string.IsNullOrWhiteSpace(text))
@@ -74,6 +81,38 @@ namespace Paratext.Data.ParallelPassages
 			else
 				approved.Remove(key);
 			Save();
+		}
+
+		/// <summary>The verse's text when it was approved in the passage (no text when it is not approved).</summary>
+		public IGetText GetPreviousPassageVersion(VerseRef verse, List<VerseRef> passageVerses)
+		{
+			string approvedText;
+			approved.TryGetValue(Key(verse, passageVerses), out approvedText);
+			return new ParallelPassagePreviousVersion(approvedText == null ? null : VerseAsChapterText(verse, approvedText));
+		}
+
+		/// <summary>A verse's text as the text of its chapter, for comparing versions of it.</summary>
+		public static string VerseAsChapterText(VerseRef verse, string text)
+		{
+			return "\\c " + verse.ChapterNum + "\n\\v " + verse.Verse + " " + (text ?? "");
+		}
+
+		/// <summary>The text of a verse when its passage was approved (as its chapter's text).</summary>
+		public class ParallelPassagePreviousVersion : IGetText
+		{
+			private readonly string text;
+
+			public ParallelPassagePreviousVersion(string text)
+			{
+				this.text = text;
+			}
+
+			public event EventHandler<TextChangedEventArgs> TextChanged { add { } remove { } }
+
+			public string GetText(VerseRef vref, bool singleChapter, bool doMapIn)
+			{
+				return text ?? "";
+			}
 		}
 
 		private void Save()
