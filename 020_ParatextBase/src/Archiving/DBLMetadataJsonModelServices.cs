@@ -5,17 +5,16 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
 
-using Archiver;
+using static Paratext.Base.Archiving.Archiver;
 
 using Newtonsoft.Json.Linq;
 
 using Paratext.Data;
 using Paratext.Data.Archiving;
 using Paratext.Data.DBLServices;
-using Paratext.Data.DBLServices.DBLMetadata;
+using static Paratext.Data.DBLServices.DBLMetadata;
 
 using SIL.Extensions;
-using SIL.Reporting;
 using SIL.Scripture;
 
 using SmartFormat;

@@ -466,13 +466,33 @@ namespace Paratext.Data.DBLServices
          this.content = content;
       }
 
+      /// <summary>An empty content element, filled through the setters</summary>
+      public PublicationContent() : this(new XElement("content"))
+      {
+      }
+
       public string Name => content.Attribute("name")?.Value ?? "";
 
-      public string Src => content.Attribute("src")?.Value ?? "";
+      public string Src
+      {
+         get => content.Attribute("src")?.Value ?? "";
+         set => content.SetAttributeValue("src", value);
+      }
 
-      public string SrcPart => content.Attribute("srcPart")?.Value ?? "";
+      public string SrcPart
+      {
+         get => content.Attribute("srcPart")?.Value ?? "";
+         set => content.SetAttributeValue("srcPart", value);
+      }
 
-      public string Role => content.Attribute("role")?.Value ?? "";
+      public string Role
+      {
+         get => content.Attribute("role")?.Value ?? "";
+         set => content.SetAttributeValue("role", value);
+      }
+
+      /// <summary>The content element</summary>
+      public XElement Element => content;
 
       public IDictionary<string, object> ToDictionary()
       {
@@ -487,6 +507,9 @@ namespace Paratext.Data.DBLServices
       {
          this.publication = publication;
       }
+
+      /// <summary>The publication element</summary>
+      public XElement Element => publication;
 
       public string Id => publication.Attribute("id")?.Value ?? "";
       /// <summary>

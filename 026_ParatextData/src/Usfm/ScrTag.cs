@@ -22,7 +22,10 @@ namespace Paratext.Data
 		/// <summary>A character style of a word list (glossary, index)</summary>
 		WordList,
 		scCharacterStyle = Character,
-		scParagraphStyle = Paragraph
+		scParagraphStyle = Paragraph,
+		/// <summary>Kinds the stylesheet export leaves out; no style sheet read here gives them</summary>
+		CHAPTER,
+		HIDDEN
 	}
 
 	/// <summary>
@@ -51,7 +54,9 @@ namespace Paratext.Data
 		nonscripture = 1 << 16,
 		sidebar = 1 << 17,
 		/// <summary>The text is kept on one line</summary>
-		unbreakable = 1 << 18
+		unbreakable = 1 << 18,
+		PUBLISHABLE = publishable,
+		NO_BREAK = unbreakable
 	}
 
 	/// <summary>
@@ -67,7 +72,11 @@ namespace Paratext.Data
 		scjLeft = Left,
 		scjCenter = Center,
 		scjRight = Right,
-		scjBoth = Both
+		scjBoth = Both,
+		JUSTIFY_LEFT = Left,
+		JUSTIFY_CENTER = Center,
+		JUSTIFY_RIGHT = Right,
+		JUSTIFY_BLOCK = Both
 	}
 
 	/// <summary>

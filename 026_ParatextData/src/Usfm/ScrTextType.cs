@@ -12,6 +12,7 @@ namespace Paratext.Data
 		SectionHead = Section,
 		VerseText,
 		Versetext = VerseText,
+		verseText = VerseText,
 		NoteText,
 		scNoteText = NoteText,
 		BackTranslation,

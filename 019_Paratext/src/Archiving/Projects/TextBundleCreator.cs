@@ -70,7 +70,7 @@ namespace Paratext.Archiving.Projects
 			revisedBooksToIncludeInPublications = BundleCreatorServices.GetBooksToInclude(scrText, canonsData, minimumStageComplete, includePeripherals);
 			booksToIncludeInPublications = new BookSet();
 			booksToIncludeInPublications.Add(revisedBooksToIncludeInPublications); // make a copy
-			booksToIncludeInSourceZip = BundleCreatorServices.GetBooksToInclude(scrText, canonsData, minimumStageComplete, includeAll: true);
+			booksToIncludeInSourceZip = BundleCreatorServices.GetBooksToInclude(scrText, canonsData, minimumStageComplete, includePeripherals: true);
 			if (lastUploadedMetadata != null)
 			{
 				var lastUploadedMetadataDoc = XDocument.Parse(lastUploadedMetadata.ToString());
@@ -416,7 +416,7 @@ namespace Paratext.Archiving.Projects
 						var checkOk = true;
 
 						// make sure text-to-check is loaded before we try to display the book name
-						checksDataSource.GetText(bookNum, textFormat: check.NeededFormat);
+						checksDataSource.GetText(bookNum, 0, check.NeededFormat);
 
 						// Check each verse, and for each error:
 						// - See if the error message is denied, and record it as OK if so

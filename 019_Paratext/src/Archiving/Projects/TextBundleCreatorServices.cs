@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using NetLoc;
 using Paratext.Base.Archiving;
 using Paratext.Data;
@@ -46,6 +47,30 @@ namespace Paratext.Archiving.Projects
                 publications.Add(publication);
             }
             return publications;
+        }
+
+        /// <summary>
+        /// The publication of a canon: its included canonical books, each with the content made for it (named by
+        /// its book name reference when the book has names).
+        /// </summary>
+        private static IPublication CreatePublication(CustomCanon canon, BookSet includedBooks, IDictionary<string, BookNameInfo> includedBookNames,
+            Func<CustomCanon, string, PublicationContent> createPublicationContent)
+        {
+            var books = canon.Books.Where(b => includedBooks.SelectedBookIds.Contains(b) && Canon.IsCanonical(b)).ToList();
+            var structure = new XElement("structure");
+            foreach (string book in books)
+            {
+                PublicationContent content = createPublicationContent(canon, book);
+                if (includedBookNames.ContainsKey(book))
+                    content.Element.SetAttributeValue("name", ScrTextToDBLMetadataJsonModelServices.GetBookNameRef(book));
+                structure.Add(content.Element);
+            }
+            return new Publication(new XElement("publication",
+                new XAttribute("id", "p" + canon.Id), new XAttribute("default", canon.Default ? "true" : "false"),
+                new XElement("name", canon.Name), new XElement("abbreviation", canon.Abbreviation),
+                new XElement("description", canon.Description),
+                new XElement("canonicalContent", books.Select(b => new XElement("book", new XAttribute("code", b)))),
+                structure));
         }
 
         /// <summary>

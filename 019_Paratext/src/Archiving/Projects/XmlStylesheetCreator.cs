@@ -2,6 +2,7 @@ using Paratext.Checks.Archiving;
 using Paratext.Data;
 using System.Globalization;
 using System.Xml;
+using ScrTextProperty = Paratext.Data.ScrTextProperties;
 
 namespace Paratext.Archiving.Projects
 {
