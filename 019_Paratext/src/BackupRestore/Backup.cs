@@ -102,7 +102,7 @@ namespace Paratext.BackupRestore
 				var relFilePathLower = relFilePath.ToLowerInvariant();
 				if (!filesToIgnore.Contains(relFilePathLower))
 				{
-					var info = ProjectFileClassifier.Get(relFilePath, scrText);
+					var info = ProjectFileClassifier.Get(relFilePath, scrText, false);
 					var addFile = info.IsProjectFile && ((info.FileType != ProjectFileType.Book &&
 						(filterWithProjectFileWhitelist == null || filterWithProjectFileWhitelist(info))) ||
 						selectedBooks.IsSelected(info.BookNum));
