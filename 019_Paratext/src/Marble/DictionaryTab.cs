@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using NetLoc;
 using Paratext.Base;
 using Paratext.Base.Themes;
-using Paratext.BiblicalTerms;
 using Paratext.Data;
 using Paratext.Data.Languages;
 using Paratext.Data.Repository;
@@ -888,7 +887,7 @@ namespace Paratext.Marble
                         {
                             addMsg = addAHeaderMsg;
                             addMsg = "&nbsp;<span class='editRenderingsMsg'>" + addMsg + "</span>";
-                            if (item.FoundStatus == TermRenderingStatusCode.SomeRenderingsFound || MarbleForm.SelectedScope != MarbleForm.Scope.Verse)
+                            if (item.FoundStatus == TermRenderingStatusCode.SomeRenderingsFound || MarbleForm.SelectedScope != MarbleForm.Scope.CurrentVerse)
                             {
                                 msgMissingInVerses = "&nbsp;" + GetRenderingsMissingMsg();
                                 msgMissingInVerses = string.Format(msgMissingInVerses, item.GetMissingVersesAsLinks());
@@ -1067,7 +1066,7 @@ namespace Paratext.Marble
 
         private void GetCurrentScope(out VerseRef startVerse, out VerseRef endVerse)
         {
-            if (MarbleForm.SelectedScope == MarbleForm.Scope.Verse)
+            if (MarbleForm.SelectedScope == MarbleForm.Scope.CurrentVerse)
                 startVerse = endVerse = MarbleForm.Reference;
             else if (MarbleForm.SelectedScope == MarbleForm.Scope.CurrentChapter)
             {

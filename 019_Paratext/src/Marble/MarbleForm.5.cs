@@ -10,7 +10,6 @@ using Paratext.Data.Linguistics;
 using Paratext.Data.Terms;
 using Paratext.EditMenu;
 using Paratext.Marble;
-using Paratext.Settings;
 using Paratext.SubsystemInterfaces;
 using NetLoc;
 using PtxUtils;
@@ -30,6 +29,9 @@ namespace Paratext.Marble
 	{
 		#region Private members
 
+		/// <summary>Matches a Greek or Hebrew character</summary>
+		internal const string UnicodeCharRegex = "[\\u0370-\\u03FF\\u0590-\\u05FF\\u1F00-\\u1FFF]";
+
 		#region Filter origin
 		/// <summary>
 		/// Which textbox a filter string came from. This decides whether verses, dictionary entries
@@ -42,7 +44,9 @@ namespace Paratext.Marble
 			/// <summary>Textbox next to the Find (Ctrl-F) dialog, in the dictionary tab. Narrows the set of dictionary entries shown.</summary>
 			DictionaryTab,
 			/// <summary>Textbox next to the Find (Ctrl-F) dialog, on any tab other than the dictionary tab. Narrows the set of lexical entries shown.</summary>
-			OtherTab
+			OtherTab,
+			/// <summary>A sense chosen (rather than a word clicked). Narrows the verses to that sense.</summary>
+			FromSense
 		}
 		#endregion Filter origin
 
