@@ -46,6 +46,10 @@ namespace Paratext
 
 		public LayoutChangeType LastLayoutChange { get; private set; }
 
+		/// <summary>The open parallel passages window (null when there is none)</summary>
+		public ParallelPassages.ParallelPassagesTool ParallelPassagesWindow =>
+			ParatextWindows.OfType<ParallelPassages.ParallelPassagesTool>().FirstOrDefault();
+
 		public bool CanUndoLayoutChange => undoState != null;
 
 		#region Moving to a reference
