@@ -316,8 +316,9 @@ namespace Paratext
             //
             InitializeComponent();
             ParatextLocalizer.Ctrl(this);
-            // ParatextBase.MainWindow finds this form among the open forms
+            // ParatextBase.MainWindow is told at once: this form is not among the open forms until shown
             Current = this;
+            global::ParatextBase.MainWindow.Current = this;
 
             HelpSystemAccess.HelpManager.WindowMenuProvider = this;
             HelpSystemAccess.HelpManager.ShowFeedbackFormCallback = showHelpFeedbackForm;

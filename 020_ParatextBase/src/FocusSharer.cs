@@ -34,7 +34,9 @@ namespace Paratext.Base
 		private FocusSharer()
 		{
 			Application.AddMessageFilter(this);
-			focusMessage=RegisterWindowMessage(SFFOCUSMESSAGE);
+			// user32 exists on Windows only (elsewhere the message stays 0 and nothing is shared)
+			if (Platform.IsWindows)
+				focusMessage=RegisterWindowMessage(SFFOCUSMESSAGE);
 		}
 
 		/// <summary>

@@ -9,7 +9,15 @@ namespace ParatextBase
 	/// <summary>The main window of the program: the open form that is the <see cref="ParatextMainWindow"/></summary>
 	public static class MainWindow
 	{
-		private static ParatextMainWindow Current => Application.OpenForms.OfType<ParatextMainWindow>().FirstOrDefault();
+		private static ParatextMainWindow current;
+
+		/// <summary>The main window: the one set here (it sets itself while being made, before it is among the open
+		/// forms), else the open form that is one</summary>
+		public static ParatextMainWindow Current
+		{
+			private get => current ?? Application.OpenForms.OfType<ParatextMainWindow>().FirstOrDefault();
+			set => current = value;
+		}
 
 		/// <summary>The windows of the main window (null when no main window is open)</summary>
 		public static WindowCollectionBase BaseWindows => Current?.BaseWindows;
