@@ -847,6 +847,8 @@ namespace Paratext
 			CheckIEAccesibilitySettings();
 			CheckHebrewSupport();
 
+			// Files of the older safe mode become the users' simplified menus files first.
+			SimplifiedMenusMigrator.SafeModeToSimplifiedMenusMigrator.Migrate();
 			// Set up the Safe Mode Manager (now that we know the user).
 			SafeModeManager.Default = SafeModeManager.Get(RegistrationInfo.DefaultUser.Name);
 

@@ -37,6 +37,11 @@ namespace Paratext.Checks.Checks
                                               sentenceCapitalizationCheck.SetupComplete &&
                                               uncapitalizedStylesCheck.SetupComplete;
 
+        /// <summary>The inventories the three parts need are set up (each part's own SetupComplete)</summary>
+        public bool MixedCapitalizationSetupComplete => mixedCapitalizationCheck.SetupComplete;
+        public bool SentenceCapitalizationSetupComplete => sentenceCapitalizationCheck.SetupComplete;
+        public bool UncapitalizedStylesSetupComplete => uncapitalizedStylesCheck.SetupComplete;
+
         /// <summary></summary>
         public override string LocalizedSetupCommand
         {

@@ -184,6 +184,12 @@ namespace Paratext.Data.Filters
 			return CurrentCompoundFilter.Accept(item) && CurrentLocationFilter.Accept(item);
 		}
 
+		/// <summary>True when the reference is in the current location filter</summary>
+		public bool AcceptReference(VerseRef verseRef)
+		{
+			return CurrentLocationFilter.AcceptReference(verseRef);
+		}
+
 		public void SetCompoundFilter(CompoundFilter<T> filter, bool updateLocationFilter)
 		{
 			PushHistory();
