@@ -6,7 +6,9 @@ using System.Windows.Forms;
 using NetLoc;
 using Paratext.Base.ParatextWindows;
 using Paratext.Data;
+using Paratext.Data.Filters;
 using Paratext.Data.ProjectComments;
+using Paratext.Data.ProjectComments.Filters;
 using Paratext.Data.Users;
 using SIL.Scripture;
 
@@ -58,8 +60,39 @@ namespace Paratext.ProjectComments
 			LoadThreads();
 		}
 
+		private ThreadFilterSelectionAdapter filterAdapter;
+
+		/// <summary>The status and location filters (made for the listed projects when first set)</summary>
+		private ThreadFilterSelectionAdapter FilterAdapter
+		{
+			get
+			{
+				if (filterAdapter == null)
+				{
+					filterAdapter = new ThreadFilterSelectionAdapter(scrTexts, null) { CurrentVerseRef = Reference };
+					filterAdapter.FilterChanged += LoadThreads;
+				}
+				return filterAdapter;
+			}
+		}
+
+		/// <summary>Lists all threads, or those not resolved</summary>
+		public void SetFilter(ThreadFactoryFilterType filterType)
+		{
+			FilterAdapter.CompoundFilter = filterType == ThreadFactoryFilterType.All ? new CompoundFilter<CommentThread>() :
+				new CompoundFilter<CommentThread>(true, FilterAdapter, "", new StatusFilter(StatusFilter.StatusTypes.Unresolved));
+		}
+
+		/// <summary>Lists the threads at the references of one of the built-in location filters</summary>
+		public FactoryLocationFilterType LocationFilterType
+		{
+			set => FilterAdapter.FactoryLocationFilter = value;
+		}
+
 		private bool ShouldList(CommentThread thread)
 		{
+			if (filterAdapter != null && !filterAdapter.Accept(thread))
+				return false;
 			if (unresolvedTagFilter == null)
 				return true;
 			return thread.Status != NoteStatus.Resolved && unresolvedTagFilter.Any(t => thread.TagIds.Contains(t.Id));
