@@ -5,6 +5,7 @@ using System.Reflection;
 using NUnit.Framework;
 using Paratext.Data;
 using Paratext.Data.Repository;
+using Paratext.SubsystemInterfaces;
 using Paratext.ToolsMenu;
 using PTLiveBase;
 
@@ -79,17 +80,25 @@ namespace ParatextTools.Tests
 			File.WriteAllText(Path.Combine(scrText.Directory, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One two\n");
 			versioned.Commit("verse 1", true);
 
-			object converter = Create("Paratext.Repository.ParatextProjectConvert", scrText, "XYZ", null, false, false, false,
-				ProjectNormalization.NoConversion);
-			converter.GetType().GetMethod("Convert").Invoke(converter, null);
+			using (var form = new ConvertProjectForm(scrText))
+			{
+				const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+				var window = (IHtmlHelpWindow)typeof(ConvertProjectForm).GetField("htmlHelpWindow", flags).GetValue(form);
+				((System.Windows.Forms.Form)window).Show();
+				System.Windows.Forms.Application.DoEvents();
+				window.SetHtmlTextBoxValue("NewProjectName", "XYZ");
+				typeof(ConvertProjectForm).GetMethod("OnHtmlButtonClick", flags).Invoke(form, new object[] { "Ok" });
+			}
 
 			string folder = Path.Combine(projects, "XYZ");
 			Assert.That(File.ReadAllText(Path.Combine(folder, "41MATXYZ.SFM")), Does.Contain("One two"));
 			Assert.That(File.Exists(Path.Combine(folder, "41MATABC.SFM")), Is.False);
 			var history = Hg.Default.GetLog(folder);
-			Assert.That(history.Count, Is.EqualTo(Hg.Default.GetLog(scrText.Directory).Count));
+			var oldHistory = Hg.Default.GetLog(scrText.Directory);
+			Assert.That(history.Count, Is.EqualTo(oldHistory.Count + 1));
 			Assert.That(history[0].Description, Does.Contain("Produced by Paratext Convert Project"));
-			Assert.That(history.Last().Description, Is.EqualTo(Hg.Default.GetLog(scrText.Directory).Last().Description));
+			Assert.That(history[oldHistory.Count - 1].Description, Is.EqualTo(oldHistory.Last().Description));
+			Assert.That(history.Last().Description, Does.Contain("After Convert Project complete: ABC"));
 			ScrText converted = ScrTextCollection.Get("XYZ");
 			Assert.That(converted.Guid, Is.Not.EqualTo(scrText.Guid));
 			Assert.That(Directory.Exists(Path.Combine(folder, ".hg_old")), Is.False);

@@ -149,7 +149,7 @@ namespace Paratext.Migration
 
             lblDialogInfoMessage.SetSpans(new ILabelSpan[]
             {
-                new LabelTextSpan(GetProjectDescription(projInfo), style: new TextStyle(boldFace: true)),
+                new LabelTextSpan(GetProjectDescription(projInfo), overriddenStyle: new TextStyle(bold: true)),
                 new LabelTextSpan(' ' + Localizer.Str("MigrateProjectForm_17", "is in an older file format. ") + dialogMsg)
             });
             lblDialogInfoMessage.BackColorName = "infoBox_background";
@@ -162,7 +162,7 @@ namespace Paratext.Migration
                     new LabelTextSpan(registryWebsiteInfo + ' '),
                     new LabelLinkSpan("more:websiteInfo", new[]
                     {
-                        new LabelTextSpan(Localizer.Str("MigrateProjectForm_18", "Why Register?"), style: new TextStyle("text_link"))
+                        new LabelTextSpan(Localizer.Str("MigrateProjectForm_18", "Why Register?"), overriddenStyle: new TextStyle("text_link"))
                     })
                 });
             }
@@ -264,7 +264,7 @@ namespace Paratext.Migration
             // Online, Migrate stays disabled until the registration control reports Loaded. With
             // offline migration allowed, the loading state never blocks it.
             allowMigrateButtonClick = allowOfflineMigration ||
-                changedToLoading == RegistrationLoadingState.Loaded;
+                changedToLoading == RegistrationLoadingState.FinishedLoading;
             UpdateState();
         }
 
@@ -318,7 +318,7 @@ namespace Paratext.Migration
             LabelLinkSpan migrationInfoLinkSpan =
                 new LabelLinkSpan("more:migrationInfo", new[]
                 {
-                    new LabelTextSpan("Why migrate?", style: new TextStyle("text_link"))
+                    new LabelTextSpan("Why migrate?", overriddenStyle: new TextStyle("text_link"))
                 });
             // The branch order sets the priority of messages. Blacklisting wins, then non-shared,
             // then the team checklist once registration is settled, then offline confirmation,
