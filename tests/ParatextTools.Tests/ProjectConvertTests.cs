@@ -146,5 +146,44 @@ namespace ParatextTools.Tests
 				Directory.Delete(projects, true);
 			}
 		}
+
+		[Test]
+		public void MigrateNowBringsAProjectOfTheParatext7FolderIntoThisVersion()
+		{
+			string root = Path.Combine(Path.GetTempPath(), "pt7m-" + Guid.NewGuid().ToString("N"));
+			string pt7 = Path.Combine(root, "pt7"), projects = Path.Combine(root, "projects");
+			Directory.CreateDirectory(Path.Combine(pt7, "OLD"));
+			Directory.CreateDirectory(projects);
+			try
+			{
+				File.WriteAllText(Path.Combine(pt7, "OLD.ssf"), "<ScriptureText><Name>OLD</Name><FullName>Old one</FullName><Guid>07bb</Guid>" +
+					"<LanguageIsoCode>eng:::</LanguageIsoCode><languageName>English</languageName></ScriptureText>");
+				File.WriteAllText(Path.Combine(pt7, "OLD", "41MATOLD.SFM"), "\\id MAT\n");
+				Paratext.Data.Languages.WritingSystemRepository.Initialize(Path.Combine(root, "ws"));
+				ScrTextCollection.Implementation = new Paratext.Base.ParatextScrTextCollection(Paratext.Migration.PTMigration.MigrateProjectIfNeeded);
+				ScrTextCollection.Initialize(projects, true);
+				Paratext7ProjectLocator.Default.SettingsDirectory = pt7;
+
+				Paratext7ProjectInfo projInfo = Paratext7ProjectLocator.Default.UpgradableProjects(true).Single();
+				using (var form = new Paratext.Migration.MigrateProjectForm(projInfo, null, false))
+				{
+					form.Show();
+					System.Windows.Forms.Application.DoEvents();
+					((System.Windows.Forms.Button)form.AcceptButton).PerformClick();
+					Assert.That(form.DialogResult, Is.EqualTo(System.Windows.Forms.DialogResult.OK));
+				}
+
+				ScrText migrated = ScrTextCollection.Get("OLD");
+				Assert.That(migrated.FullName, Is.EqualTo("Old one"));
+				Assert.That(migrated.Settings.LanguageID.Id, Is.EqualTo("eng"));
+				Assert.That(File.Exists(Path.Combine(projects, "OLD", "41MATOLD.SFM")), Is.True);
+				Assert.That(Paratext7ProjectLocator.Default.UpgradableProjects(true), Is.Empty);
+			}
+			finally
+			{
+				Paratext7ProjectLocator.Default.SettingsDirectory = null;
+				Directory.Delete(root, true);
+			}
+		}
 	}
 }

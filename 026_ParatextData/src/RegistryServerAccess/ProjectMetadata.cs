@@ -31,6 +31,12 @@ namespace Paratext.Data.RegistryServerAccess
 
 		public string Copyright => GetString("copyright");
 
+		/// <summary>The project's full name as registered</summary>
+		public string FullName => GetString("identification_name");
+
+		/// <summary>True when the registration holds a licence that is in force</summary>
+		public bool ValidLicense => GetBool("license_valid");
+
 		/// <summary>Language of the project (null if the record names none)</summary>
 		public LanguageId LanguageId
 		{

@@ -56,6 +56,13 @@ namespace Paratext.Data.RegistryServerAccess
 			return JArray.Parse(answer).Select(l => new ProjectLicense(l.ToString())).ToList();
 		}
 
+		/// <summary>Records of the registered projects the user is a member of</summary>
+		public List<ProjectMetadata> GetMyProjects()
+		{
+			string answer = client.Get(options, "my/projects");
+			return JArray.Parse(answer).Select(p => new ProjectMetadata((JObject)p)).ToList();
+		}
+
 		/// <summary>Links the project to its record on the registry server</summary>
 		public void ConnectProjectToMetaData(ScrText scrText, ProjectMetadata projectRegistration)
 		{
