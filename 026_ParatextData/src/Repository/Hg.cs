@@ -62,7 +62,9 @@ namespace Paratext.Data.Repository
 			Missing,
 			Uncommitted,
 			Ignored,
-			Clean
+			Clean,
+			/// <summary>Not worked out (yet)</summary>
+			Unknown
 		}
 
 		private const char fieldSeparator = '\x1f';
