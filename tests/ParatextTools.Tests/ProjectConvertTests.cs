@@ -74,6 +74,24 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		public void ConvertingWithAUserMapRenamesTheUserInEveryRevision()
+		{
+			string renderings = Path.Combine(scrText.Directory, "TermRenderings.xml");
+			File.WriteAllText(renderings, "<a UserName=\"Bob\" />");
+			VersionedText versioned = VersioningManager.Get(scrText);
+			File.WriteAllText(renderings, "<a UserName=\"Bob\" b='1' />");
+			versioned.Commit("two", true);
+
+			object converter = Create("Paratext.Repository.ParatextProjectConvert", scrText, "XYZ",
+				new System.Collections.Generic.Dictionary<string, string> { { "Bob", "Robert" } }, false, false, false, ProjectNormalization.NoConversion);
+			converter.GetType().GetMethod("Convert").Invoke(converter, null);
+
+			foreach (string rev in new[] { "0", "1" })
+				Assert.That(System.Text.Encoding.UTF8.GetString(Hg.Default.GetFileRevision(Path.Combine(projects, "XYZ"), rev, "TermRenderings.xml")),
+					Does.Contain("UserName=\"Robert\""));
+		}
+
+		[Test]
 		public void ConvertingAProjectCopiesItsBooksAndHistoryIntoANewProject()
 		{
 			VersionedText versioned = VersioningManager.Get(scrText);

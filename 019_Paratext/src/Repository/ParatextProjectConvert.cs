@@ -160,8 +160,9 @@ namespace Paratext.Repository
 						string.Equals(filename, "TermRenderings.xml", StringComparison.OrdinalIgnoreCase))
 					{
 						// Removed files are not on disk in this revision, so reading them would
-						// fail.
-						if (status == FileStatus.Added || status == FileStatus.Normal)
+						// fail; changed ones (Modified, or Uncommitted to the new history) are.
+						if (status == FileStatus.Added || status == FileStatus.Normal || status == FileStatus.Modified ||
+							status == FileStatus.Uncommitted)
 						{
 							var filePath = Path.Combine(_newRepoDirectory, filename);
 							var fileText = RobustFile.ReadAllText(Path.Combine(_newRepoDirectory, filename));
