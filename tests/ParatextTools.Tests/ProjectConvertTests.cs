@@ -5,6 +5,7 @@ using System.Reflection;
 using NUnit.Framework;
 using Paratext.Data;
 using Paratext.Data.Repository;
+using Paratext.SubsystemInterfaces;
 using Paratext.ToolsMenu;
 using PTLiveBase;
 
@@ -73,23 +74,49 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		public void ConvertingWithAUserMapRenamesTheUserInEveryRevision()
+		{
+			string renderings = Path.Combine(scrText.Directory, "TermRenderings.xml");
+			File.WriteAllText(renderings, "<a UserName=\"Bob\" />");
+			VersionedText versioned = VersioningManager.Get(scrText);
+			File.WriteAllText(renderings, "<a UserName=\"Bob\" b='1' />");
+			versioned.Commit("two", true);
+
+			object converter = Create("Paratext.Repository.ParatextProjectConvert", scrText, "XYZ",
+				new System.Collections.Generic.Dictionary<string, string> { { "Bob", "Robert" } }, false, false, false, ProjectNormalization.NoConversion);
+			converter.GetType().GetMethod("Convert").Invoke(converter, null);
+
+			foreach (string rev in new[] { "0", "1" })
+				Assert.That(System.Text.Encoding.UTF8.GetString(Hg.Default.GetFileRevision(Path.Combine(projects, "XYZ"), rev, "TermRenderings.xml")),
+					Does.Contain("UserName=\"Robert\""));
+		}
+
+		[Test]
 		public void ConvertingAProjectCopiesItsBooksAndHistoryIntoANewProject()
 		{
 			VersionedText versioned = VersioningManager.Get(scrText);
 			File.WriteAllText(Path.Combine(scrText.Directory, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\p\n\\v 1 One two\n");
 			versioned.Commit("verse 1", true);
 
-			object converter = Create("Paratext.Repository.ParatextProjectConvert", scrText, "XYZ", null, false, false, false,
-				ProjectNormalization.NoConversion);
-			converter.GetType().GetMethod("Convert").Invoke(converter, null);
+			using (var form = new ConvertProjectForm(scrText))
+			{
+				const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+				var window = (IHtmlHelpWindow)typeof(ConvertProjectForm).GetField("htmlHelpWindow", flags).GetValue(form);
+				((System.Windows.Forms.Form)window).Show();
+				System.Windows.Forms.Application.DoEvents();
+				window.SetHtmlTextBoxValue("NewProjectName", "XYZ");
+				typeof(ConvertProjectForm).GetMethod("OnHtmlButtonClick", flags).Invoke(form, new object[] { "Ok" });
+			}
 
 			string folder = Path.Combine(projects, "XYZ");
 			Assert.That(File.ReadAllText(Path.Combine(folder, "41MATXYZ.SFM")), Does.Contain("One two"));
 			Assert.That(File.Exists(Path.Combine(folder, "41MATABC.SFM")), Is.False);
 			var history = Hg.Default.GetLog(folder);
-			Assert.That(history.Count, Is.EqualTo(Hg.Default.GetLog(scrText.Directory).Count));
+			var oldHistory = Hg.Default.GetLog(scrText.Directory);
+			Assert.That(history.Count, Is.EqualTo(oldHistory.Count + 1));
 			Assert.That(history[0].Description, Does.Contain("Produced by Paratext Convert Project"));
-			Assert.That(history.Last().Description, Is.EqualTo(Hg.Default.GetLog(scrText.Directory).Last().Description));
+			Assert.That(history[oldHistory.Count - 1].Description, Is.EqualTo(oldHistory.Last().Description));
+			Assert.That(history.Last().Description, Does.Contain("After Convert Project complete: ABC"));
 			ScrText converted = ScrTextCollection.Get("XYZ");
 			Assert.That(converted.Guid, Is.Not.EqualTo(scrText.Guid));
 			Assert.That(Directory.Exists(Path.Combine(folder, ".hg_old")), Is.False);
@@ -135,6 +162,45 @@ namespace ParatextTools.Tests
 			finally
 			{
 				Directory.Delete(projects, true);
+			}
+		}
+
+		[Test]
+		public void MigrateNowBringsAProjectOfTheParatext7FolderIntoThisVersion()
+		{
+			string root = Path.Combine(Path.GetTempPath(), "pt7m-" + Guid.NewGuid().ToString("N"));
+			string pt7 = Path.Combine(root, "pt7"), projects = Path.Combine(root, "projects");
+			Directory.CreateDirectory(Path.Combine(pt7, "OLD"));
+			Directory.CreateDirectory(projects);
+			try
+			{
+				File.WriteAllText(Path.Combine(pt7, "OLD.ssf"), "<ScriptureText><Name>OLD</Name><FullName>Old one</FullName><Guid>07bb</Guid>" +
+					"<LanguageIsoCode>eng:::</LanguageIsoCode><languageName>English</languageName></ScriptureText>");
+				File.WriteAllText(Path.Combine(pt7, "OLD", "41MATOLD.SFM"), "\\id MAT\n");
+				Paratext.Data.Languages.WritingSystemRepository.Initialize(Path.Combine(root, "ws"));
+				ScrTextCollection.Implementation = new Paratext.Base.ParatextScrTextCollection(Paratext.Migration.PTMigration.MigrateProjectIfNeeded);
+				ScrTextCollection.Initialize(projects, true);
+				Paratext7ProjectLocator.Default.SettingsDirectory = pt7;
+
+				Paratext7ProjectInfo projInfo = Paratext7ProjectLocator.Default.UpgradableProjects(true).Single();
+				using (var form = new Paratext.Migration.MigrateProjectForm(projInfo, null, false))
+				{
+					form.Show();
+					System.Windows.Forms.Application.DoEvents();
+					((System.Windows.Forms.Button)form.AcceptButton).PerformClick();
+					Assert.That(form.DialogResult, Is.EqualTo(System.Windows.Forms.DialogResult.OK));
+				}
+
+				ScrText migrated = ScrTextCollection.Get("OLD");
+				Assert.That(migrated.FullName, Is.EqualTo("Old one"));
+				Assert.That(migrated.Settings.LanguageID.Id, Is.EqualTo("eng"));
+				Assert.That(File.Exists(Path.Combine(projects, "OLD", "41MATOLD.SFM")), Is.True);
+				Assert.That(Paratext7ProjectLocator.Default.UpgradableProjects(true), Is.Empty);
+			}
+			finally
+			{
+				Paratext7ProjectLocator.Default.SettingsDirectory = null;
+				Directory.Delete(root, true);
 			}
 		}
 	}
