@@ -40,6 +40,27 @@ namespace ParatextTools.Tests
 			}
 		}
 
+		[Test]
+		public void CreateLexemeFormOffersTheLexiconsGlossLanguages()
+		{
+			string projects = Projects(("PRJ", "01aa", "el rey habla"), ("MDL", "01bb", "the king speaks"));
+			try
+			{
+				ScrText prj = ScrTextCollection.Get("PRJ");
+				XmlLexicon lexicon = XmlLexicon.Get(prj);
+				lexicon.FindOrCreateLexeme(LexemeType.Stem, "habla").AddSense().AddGloss("eng", "speaks");
+				using (var form = new CreateLexemeForm("rey", prj, lexicon))
+				{
+					Assert.That(form.LexemeForm, Is.EqualTo("rey"));
+					Assert.That(form.GlossLangComboBox, Is.EqualTo("eng"), "the language of a project glossing in it");
+				}
+			}
+			finally
+			{
+				Directory.Delete(projects, true);
+			}
+		}
+
 		private static string Projects(params (string name, string guid, string text)[] texts)
 		{
 			string projects = Path.Combine(Path.GetTempPath(), "il019-" + Guid.NewGuid().ToString("N"));

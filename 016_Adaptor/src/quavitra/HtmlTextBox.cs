@@ -13,7 +13,7 @@ namespace quavitra
 	/// A text box drawn with an HTML editor: one input element (a text area when Multiline) filling the page. Values
 	/// set before the page has loaded are kept and written into it in OnControlReady.
 	/// </summary>
-	public class HtmlTextBox : HtmlBaseControl, IHtmlControlEditDesignerTarget
+	public class HtmlTextBox : HtmlBaseControl, IHtmlControlEditDesignerTarget, ISupportInitialize
 	{
 		/// <summary>Replaces the theme's tokens in the page's style.</summary>
 		public static Func<string, string> ThemeReplaceTokens;
@@ -43,6 +43,11 @@ namespace quavitra
 			if (_htmlEditor != null)
 				_htmlEditor.HtmlEvent += HtmlTextBox_HtmlEvent;
 		}
+
+		/// <summary>The designer sets the box's properties between these: its layout waits until they are all set.</summary>
+		void ISupportInitialize.BeginInit() => SuspendLayout();
+
+		void ISupportInitialize.EndInit() => ResumeLayout();
 
 		protected override HtmlEditorAdaptor CreateHtmlEditorAdaptor()
 		{
