@@ -33,6 +33,9 @@ namespace Paratext.SubsystemInterfaces
 		/// <summary>Loads a list of the occurrences of a lexicon entry's lemma (base form, meaning) in a book</summary>
 		void LoadFindResults(VerseListHandler listHandler, List<VerseListItem> inputList, ListWindowLoadType loadType, ScrText scrText,
 			IParatextWindow paratextWindow, string lemma, int baseIndex, int meaningIndex, int bookNum, bool useQuickMode);
+
+		/// <summary>Loads check results (their messages can be denied) of the text window's project into the window</summary>
+		void LoadCheckResults(VerseListHandler listHandler, List<VerseListItem> items, ITextWindow textForm);
 	}
 
 	/// <summary>The window that compares versions of a project's text</summary>

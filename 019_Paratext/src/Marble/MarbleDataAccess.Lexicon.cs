@@ -1,16 +1,20 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 using Paratext.Data;
+using PtxUtils;
 using Paratext.SourceLanguageTools;
 using SIL.Scripture;
 
 namespace Paratext.Marble
 {
 	/// <summary>
-	/// The lexicons of the enhanced-resource research data (MarbleScrText dictionaries). Enhanced resources are
-	/// MarbleScrText objects once GetBible makes them for the projects collection (see the csproj note).
+	/// The lexicons, semantic domains and abbreviations of the enhanced-resource research data (MarbleScrText
+	/// dictionaries).
 	/// </summary>
 	public partial class MarbleDataAccess
 	{
@@ -54,5 +58,62 @@ namespace Paratext.Marble
 			return (Canon.IsBookOT(bookNum) ? modTransliteration.HebrewTrans(lemma, true) : modTransliteration.GreekTrans(lemma))
 				.Normalize(NormalizationForm.FormC);
 		}
+
+		#region Encyclopedia, domains, abbreviations
+		/// <summary>The research data's files whose root element has this name</summary>
+		private IEnumerable<Tuple<MarbleScrText, string>> ResearchFiles(string rootName) =>
+			ResearchProjects.OfType<MarbleScrText>().SelectMany(p => Directory.GetFiles(p.Directory, "*.xml")
+				.Where(f => XDocument.Load(f).Root?.Name.LocalName == rootName).Select(f => Tuple.Create(p, f))).ToList();
+
+		/// <summary>True when the research data is of version 2 or later (articles name their images by id)</summary>
+		public bool HaveVersion2Resources =>
+			ResearchProjects.Any(p => Version.TryParse(p.Settings.Version, out Version v) && v.Major >= 2);
+
+		/// <summary>The senses (of the book's dictionary) in the semantic domain or its sub-domains</summary>
+		public IEnumerable<SelectedSense> FindDomainEntries(int bookNum, SemanticDomain domain)
+		{
+			var dictionary = GetDictionaryProject(bookNum);
+			if (dictionary == null)
+				yield break;
+			foreach (Lexicon_Entry entry in dictionary.Entries)
+			{
+				for (int bf = 0; bf < entry.BaseForms.Count; bf++)
+				{
+					for (int lm = 0; lm < entry.BaseForms[bf].LEXMeanings.Count; lm++)
+					{
+						var meaning = entry.BaseForms[bf].LEXMeanings[lm];
+						if (meaning.LEXDomains.Concat(meaning.LEXSubDomains).Any(domain.InDomain))
+							yield return new SelectedSense(entry, bf, lm);
+					}
+				}
+			}
+		}
+
+		/// <summary>The meaning of an abbreviation ("Abbreviations" files of the research data); the abbreviation itself when none is known</summary>
+		public string GetDefinitionForAbbrev(string abbrev)
+		{
+			if (abbreviations == null)
+				abbreviations = ResearchFiles("Abbreviations").SelectMany(f => Memento.GetXml<Abbreviations>(f.Item2).Items ?? new AbbreviationsAbbEntry[0])
+					.GroupBy(a => a.key).ToDictionary(g => g.Key, g => g.First().def);
+			return abbreviations.TryGetValue(abbrev, out string definition) ? definition : abbrev;
+		}
+		private Dictionary<string, string> abbreviations;
+		#endregion
+
+		#region Text and updates
+		/// <summary>True when full images are installed but their index was not made yet (see UpdateImageIndex)</summary>
+		public bool RequiredDataNeedsUpdating { get; set; }
+
+		/// <summary>True when the manifest has a version of the resource with a later major version than the one last seen (else the installed one)</summary>
+		public bool HasMajorUpdate(MarbleScrText scrText, Version lastSeenVersion, MarbleManifest manifest)
+		{
+			ManifestEntry entry = manifest?.ManifestEntries.FirstOrDefault(e => e.Name == scrText.Name);
+			if (entry == null || !Version.TryParse(entry.Version, out Version available))
+				return false;
+			Version seen = lastSeenVersion ?? (Version.TryParse(scrText.Settings.Version, out Version installed) ? installed : null);
+			return seen == null || available.Major > seen.Major;
+		}
+		#endregion
+
 	}
 }
