@@ -49,6 +49,11 @@ namespace quavitra
 				_htmlEditor.HtmlEvent += HtmlTextBox_HtmlEvent;
 		}
 
+		/// <summary>The designer sets the box's properties between these: its layout waits until they are all set.</summary>
+		void ISupportInitialize.BeginInit() => SuspendLayout();
+
+		void ISupportInitialize.EndInit() => ResumeLayout();
+
 		protected override HtmlEditorAdaptor CreateHtmlEditorAdaptor()
 		{
 			var copyPaste = new HtmlTextBoxCopyPasteImplementation(this);
