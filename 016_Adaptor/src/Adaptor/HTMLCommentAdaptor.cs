@@ -1030,6 +1030,11 @@ namespace Adaptor
 			throw new NotImplementedException();
 		}
 
+		public void scrollIntoView(bool alignWithTop)
+		{
+			throw new NotImplementedException();
+		}
+
 		public int GetScrollTop()
 		{
 			throw new NotImplementedException();

@@ -979,6 +979,11 @@ namespace Adaptor
 		/// Only the body and the root html element report a scroll offset; every other element
 		/// returns 0. The setter and GetScrollLeft have no such limit.
 		/// </summary>
+		public void scrollIntoView(bool alignWithTop)
+		{
+			m_wrappedElement.ScrollIntoView(alignWithTop);
+		}
+
 		public int GetScrollTop()
 		{
 			if (!m_wrappedElement.IsBodyElement() && !m_wrappedElement.IsHtmlRootElement())

@@ -487,6 +487,9 @@ namespace quavitra
 
         public IHTMLDocument2 HtmlDocument2 => _adaptor.HtmlDocument2;
 
+        /// <summary>The body of the shown document (null when the editor shows none or is not a browser)</summary>
+        public Gecko.GeckoHtmlElement Body => (_adaptor as Gecko.GeckoWebBrowser)?.Document?.Body;
+
         public HTMLDocument Document => _adaptor.Document;
         public ComposeSettings DefaultComposeSettings => _adaptor.DefaultComposeSettings;
 

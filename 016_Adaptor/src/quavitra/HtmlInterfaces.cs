@@ -50,6 +50,8 @@ namespace quavitra
 		void SetAttribute(string strAttributeName, object attributeValue, int lFlags = 1);
 		bool RemoveAttribute(string strAttributeName, int lFlags = 1);
 		void insertAdjacentHTML(string where, string html);
+		/// <summary>Scrolls the element into view (its top at the top of the view when alignWithTop)</summary>
+		void scrollIntoView(bool alignWithTop);
 	}
 
 	public interface IHTMLElement2

@@ -605,6 +605,21 @@ namespace Paratext.Marble
 			}
 		}
 
+		/// <summary>
+		/// Runs the window's script (Marble.js) in the shown document again, so its functions work on the body that
+		/// replaces the old one.
+		/// </summary>
+		private void BindMarbleFunctionsToScriptureText()
+		{
+			htmlScrDisplay.ExecuteJavascript(JavaScript);
+		}
+
+		/// <summary>Empties the footnotes pane (its notes are those of the body shown before)</summary>
+		private void ClearNotesTab()
+		{
+			htmlFootnotes?.LoadDocument(string.Format(baseHtml, "", "", "", ""));
+		}
+
 		private void ReloadFootnoteDisplay()
 		{
 			if (htmlFootnotes == null)

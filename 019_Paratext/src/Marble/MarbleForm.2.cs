@@ -572,10 +572,10 @@ namespace Paratext.Marble
 			// Both seeks count USFM positions. The end pointer is a copy of the start and is moved
 			// by length from there, so it lands length positions after startPos. Either seek
 			// failing yields null and no range.
-			if (!startPtr.SeekUsfmPosition(startPos))
+			if (!UsfmHtmlUtilitiesUI.SeekUsfmPosition(startPtr, startPos))
 				return null;
-			var endPtr = startPtr.DuplicatePointer();
-			if (!endPtr.SeekUsfmPosition(length))
+			var endPtr = HtmlUtilities.DuplicatePointer(startPtr);
+			if (!UsfmHtmlUtilitiesUI.SeekUsfmPosition(endPtr, length))
 				return null;
 
 			return startPtr.GetRangeFromPointers(endPtr);
@@ -594,7 +594,7 @@ namespace Paratext.Marble
 			var isFirstGraph = true;
 			// Walks forward from the verse start. Nested nodes are read only once because only
 			// elements whose parent differs from the last appended element are read.
-			foreach (var graph in chapterPointer.NextElements())
+			foreach (var graph in HtmlUtilities.NextElements(chapterPointer))
 			{
 				if (graph.parentElement != currentElement)
 				{

@@ -536,7 +536,7 @@ namespace Paratext.Marble
                     return;
                 }
 
-                foreach (var previous in src.GetStartPointer().PreviousElements())
+                foreach (var previous in HtmlUtilities.PreviousElements(src.GetStartPointer()))
                 {
                     if (TryGetVerse(previous, out verse))
                     {
