@@ -14,7 +14,7 @@ namespace Paratext.Data
 		}
 
 		/// <summary>A range from the first to the last of the parsed references (one reference: that one alone).</summary>
-		public VerseRange(VerseRef[] refs) : this(refs[0], refs[refs.Length - 1])
+		public VerseRange(params VerseRef[] refs) : this(refs[0], refs[refs.Length - 1])
 		{
 		}
 

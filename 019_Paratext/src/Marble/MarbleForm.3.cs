@@ -313,8 +313,8 @@ namespace Paratext.Marble
             if (trackedProject != null && trackedProject.Guid == projectId)
                 return;
 
-            trackedProject = ScrTextCollection.GetById(projectId, projectName, includeDisplayOnly: false);
-            TermsList = BiblicalTerms.GetBiblicalTerms(trackedProject.Settings);
+            trackedProject = ScrTextCollection.GetById(projectId, projectName);
+            TermsList = BiblicalTerms.GetBiblicalTerms(trackedProject.Settings.BiblicalTermsListInfo);
             renderings = TermRenderings.GetTermRenderings(trackedProject);
             analyzer = ParatextLexicalAnalyser.GetBTAnalyserForProject(trackedProject);
 

@@ -349,7 +349,7 @@ namespace Paratext.Marble
             {
                 foreach (ScrText scrText in ScrTextCollection.ScrTexts())
                 {
-                    if (scrText.ScrTextType == ScrTextType.Standard)
+                    if (!scrText.IsResourceProject)
                     {
                         yield return scrText;
                     }

@@ -597,7 +597,7 @@ namespace Paratext.Marble
             {
                 if (editDlg.ShowModalWindow(this) == AlertResult.Positive)
                 {
-                    this.MarbleForm.TermRenderings.Save(true);
+                    this.MarbleForm.TermRenderings.Save();
                     return true;
                 }
             }
