@@ -87,6 +87,12 @@ namespace Paratext.Base
 		/// <summary>Highlight terms that have researchable renderings</summary>
 		Researchable = 0x4,
 
+		/// <summary>Highlight the renderings of the terms found in the text (text windows)</summary>
+		Term = 0x8,
+
+		/// <summary>Highlight the guessed renderings found in the text (text windows)</summary>
+		GuessedRendering = 0x10,
+
 		/// <summary>The names the enhanced resource window uses: research terms (highlighting that depends on no
 		/// project; it shows every link) and found renderings</summary>
 		Research = Researchable,
