@@ -349,7 +349,7 @@ namespace Paratext.Marble
             {
                 foreach (ScrText scrText in ScrTextCollection.ScrTexts())
                 {
-                    if (scrText.ScrTextType == ScrTextType.Standard)
+                    if (!scrText.IsResourceProject)
                     {
                         yield return scrText;
                     }
@@ -536,7 +536,7 @@ namespace Paratext.Marble
                     return;
                 }
 
-                foreach (var previous in src.GetStartPointer().PreviousElements())
+                foreach (var previous in HtmlUtilities.PreviousElements(src.GetStartPointer()))
                 {
                     if (TryGetVerse(previous, out verse))
                     {
