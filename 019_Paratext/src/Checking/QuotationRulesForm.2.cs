@@ -13,7 +13,6 @@ using Paratext.Base.AutoReplace;
 using Paratext.Base.ParatextWindows;
 using Paratext.Base.ScriptureEditor;
 using Paratext.Checks;
-using Paratext.Controls;
 using Paratext.Data;
 using Paratext.Data.ProjectSettingsAccess;
 using Paratext.LexicalContracts;
@@ -214,7 +213,7 @@ namespace Paratext.Checking
                 return true;
 
             // Disable this until cbx has a value so that we aren't triggering an invalid index exception
-            int index = (combo == null) ? -1 : comboHtmlEditableComboBoxes.IndexOf(combo) % 3;
+            int index = (combo == null) ? -1 : Array.IndexOf(comboHtmlEditableComboBoxes, combo) % 3;
 
             if (cbx == null && index >= 0)
                 cbx = whitespaceCbx[index];

@@ -44,7 +44,7 @@ namespace Paratext.Checking
 				MinimumSize = new Size(750, MinimumSize.Height);
 				LoadSpaceCombo(whitespaceCbx);
 			}
-			autoReplaceActions = new AutoReplaceButtonActions(showSpacesButton, null, null);
+			autoReplaceActions = new AutoReplaceButtonActions(showSpacesButton, null, null, true);
 			autoReplaceActions.CharactersToShow = CharacterTypes.InvisibleRegular;
 			// Non-administrators see the invisible-character settings read-only.
 			autoReplaceActions.ForceReadOnly = !scrText.Permissions.AmAdministrator;
@@ -225,7 +225,7 @@ namespace Paratext.Checking
 				exampleTimer.Stop();
 				// Slot 0 is the example for the edited combo and slot 1 the full example. The
 				// timer alternates between them.
-				textExamples[0] = CalculateExampleText(quoteComboBox: combo);
+				textExamples[0] = CalculateExampleText(combo);
 				textExamples[1] = CalculateExampleText();
 				textExampleIndex = 0;
 				exampleTimer.Start();
@@ -258,7 +258,7 @@ namespace Paratext.Checking
 			else
 				ValidateFields(null);
 			exampleTimer.Stop();
-			textExamples[0] = CalculateExampleText(whitespaceCombo: (SeparatorComboBox)sender);
+			textExamples[0] = CalculateExampleText(null, (SeparatorComboBox)sender);
 			textExamples[1] = CalculateExampleText();
 			textExampleIndex = 0;
 			exampleTimer.Start();
@@ -512,16 +512,18 @@ namespace Paratext.Checking
 		{
 			switch ((QuoteType)combo.Tag)
 			{
-				case QuoteType.Alternate:
-				case QuoteType.Complex:
-				case QuoteType.Precede:
+				// The combos' tags are these seven types (the cases named types no combo has, so every combo threw).
+				// Speech and quotations are expected to be marked, indirect and implicit speech not, the rest may be.
+				case QuoteType.NormalOrDialogue:
+				case QuoteType.Quotation:
+				case QuoteType.Hypothetical:
 				case QuoteType.Unknown:
 					return 0;
-				case QuoteType.Direct:
-				case QuoteType.Follow:
+				case QuoteType.Implicit:
+				case QuoteType.Indirect:
 					return 1;
-				case QuoteType.Hierarchical:
-				case QuoteType.Nested:
+				case QuoteType.ImplicitWithPotentialSelfQuote:
+				case QuoteType.Potential:
 					return 2;
 				default:
 					throw new ArgumentOutOfRangeException();

@@ -417,6 +417,7 @@ namespace Paratext.Base.AutoReplace
 				case CharacterTypes.InvisibleOnly:
 					return category == EntryCategory.Invisible;
 				case CharacterTypes.NoDirectionMarks:
+				case CharacterTypes.InvisibleRegular:
 					return category != EntryCategory.Direction;
 				case CharacterTypes.All:
 					return true;

@@ -24,7 +24,12 @@ namespace Paratext.Base.AutoReplace
 		/// <summary>
 		/// All types except direction marks.
 		/// </summary>
-		NoDirectionMarks
+		NoDirectionMarks,
+
+		/// <summary>
+		/// Spaces and invisible characters as they occur in running text (no direction marks), e.g. around quotation marks.
+		/// </summary>
+		InvisibleRegular
 	}
 
 	#endregion enum CharacterTypes
