@@ -39,7 +39,7 @@ namespace Paratext.ProjectProgress
 		public static int GetSortOrderValue(this Paratext.Data.ProjectProgress.Check check)
 		{
 			if (check.Type == TaskType.BasicCheck)
-				return 100 + ListUtils.IndexOf(BasicChecks.AvailableChecks, check.BasicCheckType);
+				return 100 + BasicChecks.AvailableChecks.ToList().IndexOf(check.BasicCheckType);
 
 			if (check.Type == TaskType.SpellCheckUnknown)
 				return 200;
@@ -348,7 +348,7 @@ namespace Paratext.ProjectProgress
 					// per verse
 					if (last.IsDefault || !last.Equals(token.VerseRef))
 					{
-						if (mgr.GetStatus(token.VerseRef).IsUnfinished())
+						if (mgr.GetStatus(token.VerseRef, null).IsUnfinished())
 							issueRefs.Add(token.VerseRef);
 						// Cloning keeps the stored reference from changing if the token's VerseRef
 						// is modified later.
@@ -656,7 +656,7 @@ namespace Paratext.ProjectProgress
 
 			protected override void BuildOccurrenceMap()
 			{
-				terms = BiblicalTerms.GetBiblicalTerms(ScrText.Settings);
+				terms = BiblicalTerms.GetBiblicalTerms(ScrText.Settings.BiblicalTermsListInfo);
 			}
 
 			protected override void CheckForTaskType(CommentThread t)
@@ -835,9 +835,9 @@ namespace Paratext.ProjectProgress
 						{
 							refs[0] = vref;
 							var counts = renderingForBook.GetMatcher().RecheckItem(ScrText, analyser, refs, null);
-							// Only FailureWithVerseData counts as an issue. Other statuses,
+							// Only renderings missing where there is verse text (SomeMissing) count as an issue. Other statuses,
 							// including those for missing verse text, are not counted.
-							if (counts.SimpleStatus == BiblicalTermStatus.FailureWithVerseData)
+							if (counts.AtLeastOneBook && counts.SimpleStatus == BiblicalTermStatus.SomeMissing)
 								issueRefs.Add(vref);
 						}
 						else
