@@ -21,7 +21,14 @@ namespace Paratext.Data.ProjectSettingsAccess
 		// The plug-in interface's names (taken as: standard = short name, long = long name, custom = abbreviation).
 		Standard = ShortName,
 		Long = LongName,
-		Custom = Abbreviation
+		Custom = Abbreviation,
+		// The book names grid's names: the kinds, and (distinct, for its tool tips) the kinds as names of a book.
+		abbreviation = Abbreviation,
+		shortName = ShortName,
+		longName = LongName,
+		bookAbbreviation = 3,
+		bookShortName = 4,
+		bookLongName = 5
 	}
 }
 
@@ -53,8 +60,10 @@ namespace Paratext.Data
 		{
 			switch (source)
 			{
-				case BookNameSource.Abbreviation: return Abbreviation;
-				case BookNameSource.ShortName: return ShortName;
+				case BookNameSource.Abbreviation:
+				case BookNameSource.bookAbbreviation: return Abbreviation;
+				case BookNameSource.ShortName:
+				case BookNameSource.bookShortName: return ShortName;
 				default: return LongName;
 			}
 		}
@@ -67,8 +76,10 @@ namespace Paratext.Data
 				return false;
 			switch (source)
 			{
-				case BookNameSource.Abbreviation: Abbreviation = name; break;
-				case BookNameSource.ShortName: ShortName = name; break;
+				case BookNameSource.Abbreviation:
+				case BookNameSource.bookAbbreviation: Abbreviation = name; break;
+				case BookNameSource.ShortName:
+				case BookNameSource.bookShortName: ShortName = name; break;
 				default: LongName = name; break;
 			}
 			return true;

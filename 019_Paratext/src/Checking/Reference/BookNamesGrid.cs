@@ -9,6 +9,7 @@ using Paratext.Base.ScriptureEditor;
 using Paratext.Base.Themes;
 using Paratext.Data;
 using Paratext.Data.ProjectSettingsAccess;
+using ProjectSettingsAccess = Paratext.Data.ProjectSettingsAccess;
 using Paratext.Data.Themes;
 using PtxUtils;
 using SIL.Scripture;

@@ -7,6 +7,7 @@ using NetLoc;
 using Paratext.Base;
 using Paratext.Base.Themes;
 using Paratext.Data;
+using ProjectSettingsAccess = Paratext.Data.ProjectSettingsAccess;
 using PtxUtils;
 using SIL.Scripture;
 
