@@ -94,6 +94,18 @@ namespace Paratext.Checks
             }
         }
 
+        /// <summary>
+        /// Valid and invalid items of the text outside verses and of study Bible content: the same items as in
+        /// verses, unless a check keeps those inventories apart.
+        /// </summary>
+        public virtual string NonVerseValidItems => ValidItems;
+
+        public virtual string NonVerseInvalidItems => InvalidItems;
+
+        public virtual string StudyBibleValidItems => ValidItems;
+
+        public virtual string StudyBibleInvalidItems => InvalidItems;
+
         public virtual bool ReloadProjectWhenInventoryItemsSaved
         {
             get { return false; }
