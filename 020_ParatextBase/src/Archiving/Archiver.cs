@@ -15,7 +15,7 @@ using PtxUtils.Progress;
 
 namespace Paratext.Base.Archiving
 {
-	public class Archiver
+	public partial class Archiver
 	{
 
 		/// <summary>

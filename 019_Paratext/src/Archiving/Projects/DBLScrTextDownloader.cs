@@ -22,7 +22,7 @@ namespace Paratext.Archiving.Projects
 
 		public DBLScrTextDownloader()
 		{
-			client = new RESTClient(InternetAccess.ParatextDBLServer + "entry/", RegistryServerAccess.ApplicationProduct.DefaultVersion);
+			client = new RESTClient(InternetAccess.ParatextDBLServer + "entry/", Data.RegistryServerAccess.ApplicationProduct.DefaultVersion);
 		}
 
 		public ScrText DownloadText()
@@ -40,7 +40,7 @@ namespace Paratext.Archiving.Projects
 				// ask for id
 				string caption = Localizer.Str("DBLScrTextDownloader_1", "Import Project from Digital Bible Library");
 				string prompt = Localizer.Str("DBLScrTextDownloader_2", "Enter DBL Id of project");
-				var dblId = InputBoxForm.Show(null, prompt, caption);
+				var dblId = InputBoxForm.Show(null, prompt, caption, "");
 
 				if (dblId == null)
 					return null;
