@@ -16,7 +16,7 @@ namespace Paratext.Base.Archiving
 		/// Creates the manifest resources for the specified files. Each resource contains the
 		/// file's checksum, size, MIME type and the checksums of its atoms.
 		/// </summary>
-		internal static IList<IManifestResource> ExportFilesToManifestResources(IList<string> filePaths,
+		public static IList<IManifestResource> ExportFilesToManifestResources(IList<string> filePaths,
 			Func<string, string, string> getManifestResourceUri, Func<string, int, string> calculateMd5 = null,
 			Func<string, long> calculateFileSize = null)
 		{

@@ -511,11 +511,25 @@ namespace Paratext.Data.DBLServices
       /// <summary>The publication element</summary>
       public XElement Element => publication;
 
-      public string Id => publication.Attribute("id")?.Value ?? "";
+      /// <summary>An empty publication element, filled through the setters</summary>
+      public Publication() : this(new XElement("publication"))
+      {
+      }
+
+      public string Id
+      {
+         get => publication.Attribute("id")?.Value ?? "";
+         set => publication.SetAttributeValue("id", value);
+      }
+
       /// <summary>
       /// Only the exact lowercase "true" counts. "True" or "1" read as false.
       /// </summary>
-      public bool Default => (publication.Attribute("default")?.Value ?? "false") == "true";
+      public bool Default
+      {
+         get => (publication.Attribute("default")?.Value ?? "false") == "true";
+         set => publication.SetAttributeValue("default", value ? "true" : "false");
+      }
 
       public string Name => publication.Element("name")?.Value;
       public string NameLocal => publication.Element("nameLocal")?.Value;
@@ -524,11 +538,26 @@ namespace Paratext.Data.DBLServices
       public string Description => publication.Element("description")?.Value;
       public string DescriptionLocal => publication.Element("descriptionLocal")?.Value;
 
-      public IEnumerable<string> CanonicalContentBookCodes =>
-         publication.XPathSelectElements("canonicalContent/book").Select(b => b.Attribute("code").Value);
+      public IEnumerable<string> CanonicalContentBookCodes
+      {
+         get => publication.XPathSelectElements("canonicalContent/book").Select(b => b.Attribute("code").Value);
+         set
+         {
+            publication.Element("canonicalContent")?.Remove();
+            publication.Add(new XElement("canonicalContent", value.Select(code => new XElement("book", new XAttribute("code", code)))));
+         }
+      }
 
-      public IEnumerable<IPublicationContent> StructureContent =>
-         publication.XPathSelectElements("structure//content").Select(c => (IPublicationContent)new PublicationContent(c));
+      /// <summary>The contents (set: PublicationContent ones) of the publication's structure</summary>
+      public IEnumerable<IPublicationContent> StructureContent
+      {
+         get => publication.XPathSelectElements("structure//content").Select(c => (IPublicationContent)new PublicationContent(c));
+         set
+         {
+            publication.Element("structure")?.Remove();
+            publication.Add(new XElement("structure", value.Select(c => ((PublicationContent)c).Element)));
+         }
+      }
 
       public IDictionary<string, object> ToDictionary()
       {
