@@ -388,7 +388,7 @@ namespace Paratext.Base.UsfmDiff
                     var vref = Reference.Clone();
                     vref.Chapter = vrefParts[0];
                     vref.Verse = vrefParts[1];
-                    MainWindow.DisplayReference(null, scrText, vref, suppressLoggingNavigationPt7: false);
+                    MainWindow.DisplayReference(null, scrText, vref, false);
                 }
             }
         }

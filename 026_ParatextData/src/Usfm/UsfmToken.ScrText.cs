@@ -12,9 +12,23 @@ namespace Paratext.Data
 		/// <summary>
 		/// Split the USFM of a book of the project into tokens
 		/// </summary>
-		public static List<UsfmToken> Tokenize(ScrText scrText, int bookNum, string usfm, bool preserveWhitespace = false)
+		/// <param name="include_section_heading_text">false: the text of section headings is left out (their markers stay)</param>
+		public static List<UsfmToken> Tokenize(ScrText scrText, int bookNum, string usfm, bool preserveWhitespace = false,
+			bool include_section_heading_text = true)
 		{
-			return Tokenize(scrText.ScrStylesheet(bookNum), usfm, preserveWhitespace);
+			ScrStylesheet scrStylesheet = scrText.ScrStylesheet(bookNum);
+			List<UsfmToken> tokens = Tokenize(scrStylesheet, usfm, preserveWhitespace);
+			if (include_section_heading_text)
+				return tokens;
+			bool inSectionHeading = false;
+			return tokens.Where(token =>
+			{
+				if (token.Type == UsfmTokenType.Paragraph)
+					inSectionHeading = scrStylesheet.GetTag(token.Marker).TextType == ScrTextType.Section;
+				else if (token.Type == UsfmTokenType.Chapter || token.Type == UsfmTokenType.Book)
+					inSectionHeading = false;
+				return !(inSectionHeading && token.Type == UsfmTokenType.Text);
+			}).ToList();
 		}
 
 		/// <summary>
