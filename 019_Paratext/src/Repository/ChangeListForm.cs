@@ -552,7 +552,7 @@ namespace Paratext.Repository
 
             var updateVersion = "";
             var baseVersion = "";
-            var segmentOfDifference = VersionSegment.Same;
+            var segmentOfDifference = VersionSegment.None;
             UpdateStatusForm.CheckForVersionUpdates(version, delegate(UpdateInfo.Update update,
                 VersionSegment segment,
                 ReleaseType type,
@@ -560,10 +560,10 @@ namespace Paratext.Repository
             {
                 // Only these release-type pairs are accepted; beta-to-beta needs at least a minor
                 // difference. When several updates match, the last one reported wins.
-                if ((type == ReleaseType.Snapshot && updateType == ReleaseType.Snapshot)
-                    || (type == ReleaseType.Beta && updateType == ReleaseType.Snapshot)
+                if ((type == ReleaseType.Alpha && updateType == ReleaseType.Alpha)
+                    || (type == ReleaseType.Beta && updateType == ReleaseType.Alpha)
                     || (type == ReleaseType.Beta && updateType == ReleaseType.Beta && segment >= VersionSegment.Minor)
-                    || (type == ReleaseType.Release && updateType == ReleaseType.Snapshot))
+                    || (type == ReleaseType.Release && updateType == ReleaseType.Alpha))
                 {
                     segmentOfDifference = segment;
                     baseVersion = update.AppliesToMin;
@@ -573,7 +573,7 @@ namespace Paratext.Repository
 
             // With no accepted newer update, only the plain version is shown, without a
             // highlighted difference.
-            if (segmentOfDifference == VersionSegment.Same)
+            if (segmentOfDifference == VersionSegment.None)
             {
                 html.AppendFormat("<div class='semver' title=\"{0}\"><span>",
                     Localizer.Str("Paratext version"));

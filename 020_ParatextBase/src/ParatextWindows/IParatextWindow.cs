@@ -85,6 +85,8 @@ namespace Paratext.Base.ParatextWindows
 		/// </summary>
 		IncludeProjectSettings = 0x40,
 
+		/// <summary>Resources kept with a project (e.g. parallel passages)</summary>
+		LocalResource = 0x80,
 		/// <summary>Windows showing the text of a resource of their own kind (enhanced resources)</summary>
 		Text = 0x100,
 		/// <summary>Windows listing the results of searches and checks</summary>
