@@ -175,6 +175,14 @@ namespace Paratext
 			return window;
 		}
 
+		/// <summary>The inventory window of the project and check (opened when there is none), shown in front</summary>
+		public Checking.InventoryForm FindOrCreateInventoryForm(ScrText scrText, Checks.ScriptureInventoryBase check)
+		{
+			Checking.InventoryForm window = Checking.InventoryFormRepository.Get(scrText, check);
+			ShowWindow(window);
+			return window;
+		}
+
 		/// <summary>Opens a notes window listing the notes of the projects</summary>
 		public CommentListForm OpenNotesWindow(List<ScrText> scrTexts)
 		{
