@@ -179,7 +179,10 @@ namespace Paratext
 		public Checking.InventoryForm FindOrCreateInventoryForm(ScrText scrText, Checks.ScriptureInventoryBase check)
 		{
 			Checking.InventoryForm window = Checking.InventoryFormRepository.Get(scrText, check);
-			ShowWindow(window);
+			if (window.DockPanel == null)
+				ShowWindow(window);
+			else
+				window.MakeActive();
 			return window;
 		}
 
