@@ -333,6 +333,20 @@ namespace PtxUtils
 			return NormalizeSpaces(RemoveDirectionMarkers(str1)) == NormalizeSpaces(RemoveDirectionMarkers(str2));
 		}
 
+		/// <summary>
+		/// A sort key of the given width for a Greek word in alphabetical order: each letter (accents and
+		/// case dropped, final sigma as sigma) becomes its two-digit place in the alphabet (01-24), other
+		/// characters 00; padded with zeros.
+		/// </summary>
+		public static string ConvertGreek2Number(string str, int width)
+		{
+			const string alphabet = "αβγδεζηθικλμνξοπρστυφχψω";
+			var sb = new StringBuilder();
+			foreach (char c in str.RemoveDiacritics().ToLowerInvariant().Replace('ς', 'σ'))
+				sb.Append((alphabet.IndexOf(c) + 1).ToString("00"));
+			return sb.ToString().PadRight(width, '0').Substring(0, width);
+		}
+
 		/// <summary>Removes accents and other combining marks (é becomes e).</summary>
 		public static string RemoveDiacritics(this string str)
 		{

@@ -46,7 +46,8 @@ namespace Paratext.SourceLanguageTools
 		/// <summary>True when the dictionary's entries (read by SLTDictionary) hold the lemma.</summary>
 		private static bool HasEntry(ScrText dictionary, string lemma)
 		{
-			throw new NotSupportedException("The dictionary reader (SLTDictionary) is not in the build yet: " + dictionary.Name);
+			var dbInfo = new DatabaseInfo();
+			return dbInfo.LoadSettings(dictionary.Name) && SLTDictionary.Get(dbInfo).FindMatchingEntryIndexes(lemma).Any();
 		}
 
 		/// <summary>The color as a CSS color ("#RRGGBB")</summary>
