@@ -16,6 +16,15 @@ namespace Paratext
 	public class TextForm : ParatextWindow, ITextWindow
 	{
 		private ScrText scrText;
+		/// <summary>Whether the view can be chosen for the book of the project: module specification views only for books
+		/// with an associated Bible module, the study Bible additions view only for a study Bible additions project</summary>
+		public static bool IsViewSelectable(ScrText scrText, ScriptureView view, int bookNum)
+		{
+			if (view.IsModuleSpecification)
+				return scrText.Settings.BibleModuleAssociations.GetAssociatedModule(bookNum) != null;
+			return !view.IsStudyBibleAdditions() || scrText.Settings.IsStudyBibleAdditions;
+		}
+
 		private ScriptureView view;
 		private bool byChapter = true;
 		private VerseRef loadedRef;

@@ -9,6 +9,7 @@ using Paratext.Data;
 using Paratext.Data.Filters;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.ProjectComments.Filters;
+using Paratext.Data.ProjectProgress;
 using Paratext.Data.Users;
 using SIL.Scripture;
 
@@ -81,6 +82,24 @@ namespace Paratext.ProjectComments
 		{
 			FilterAdapter.CompoundFilter = filterType == ThreadFactoryFilterType.All ? new CompoundFilter<CommentThread>() :
 				new CompoundFilter<CommentThread>(true, FilterAdapter, "", new StatusFilter(StatusFilter.StatusTypes.Unresolved));
+		}
+
+		/// <summary>Lists the threads accepted by the saved (custom) filter</summary>
+		public void SetCustomFilter(CustomCompoundFilter filter)
+		{
+			FilterAdapter.CustomCompoundFilter = filter;
+		}
+
+		/// <summary>Lists the threads in the chapters of the book portion (the whole book when its chapters are not one
+		/// range), at the reference</summary>
+		public void SetLocationFilter(BookPriority bookPortion, VerseRef reference)
+		{
+			FilterAdapter.CurrentVerseRef = reference;
+			if (!bookPortion.IsWholeBook && bookPortion.IsChapterRange(out int first, out int last))
+				FilterAdapter.UpdateVerseRangeFilter(new VerseRef(bookPortion.BookNum, first, 0, reference.Versification),
+					new VerseRef(bookPortion.BookNum, last, reference.Versification.GetLastVerse(bookPortion.BookNum, last), reference.Versification));
+			else
+				FilterAdapter.UpdateBookFilter(new BookSet(bookPortion.BookNum));
 		}
 
 		/// <summary>Lists the threads at the references of one of the built-in location filters</summary>

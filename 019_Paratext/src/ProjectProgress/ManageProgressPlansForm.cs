@@ -104,7 +104,7 @@ namespace Paratext.ProjectProgress
 
 			// The save button appears only if an administrator held Shift while the dialog opened
 			// and the plan has no extended data.
-			bool devMenu = isAdministrator && (ControlExtensions.PortableModifierKeys & Keys.Shift) != 0;
+			bool devMenu = isAdministrator && (PtxUtils.UI.Winforms.ControlExtensions.PortableModifierKeys & Keys.Shift) != 0;
 			btnSaveBasePlan.Visible = devMenu && !progress.Data.IncludeExtendedData;
 			lblSelectBasePlan.Visible = isAdministrator && progress.StageCount == 0;
 
