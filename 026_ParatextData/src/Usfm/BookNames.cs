@@ -28,7 +28,14 @@ namespace Paratext.Data.ProjectSettingsAccess
 		longName = LongName,
 		bookAbbreviation = 3,
 		bookShortName = 4,
-		bookLongName = 5
+		bookLongName = 5,
+		// The \toc line names of the toc markers sync: \toc1-3 are the kinds, \toc1a-3a are names of their own.
+		toc1_tocBook = LongName,
+		toc2_tocBook = ShortName,
+		toc3_tocBook = Abbreviation,
+		toc1a_tocBook = 6,
+		toc2a_tocBook = 7,
+		toc3a_tocBook = 8
 	}
 }
 
@@ -50,11 +57,15 @@ namespace Paratext.Data
 		public string ShortName { get; set; } = "";
 		public string LongName { get; set; } = "";
 
+		/// <summary>The names of the \toc1a-3a lines</summary>
+		public Dictionary<BookNameSource, string> OtherTocNames { get; } = new Dictionary<BookNameSource, string>();
+
 		public bool AbbreviationSet => Abbreviation.Length > 0;
 		public bool ShortNameSet => ShortName.Length > 0;
 		public bool LongNameSet => LongName.Length > 0;
 
-		public bool AnyNameSet => Abbreviation.Length > 0 || ShortName.Length > 0 || LongName.Length > 0;
+		public bool AnyNameSet => Abbreviation.Length > 0 || ShortName.Length > 0 || LongName.Length > 0 ||
+			OtherTocNames.Values.Any(n => n.Length > 0);
 
 		public string GetName(BookNameSource source)
 		{
@@ -64,6 +75,9 @@ namespace Paratext.Data
 				case BookNameSource.bookAbbreviation: return Abbreviation;
 				case BookNameSource.ShortName:
 				case BookNameSource.bookShortName: return ShortName;
+				case BookNameSource.toc1a_tocBook:
+				case BookNameSource.toc2a_tocBook:
+				case BookNameSource.toc3a_tocBook: return OtherTocNames.TryGetValue(source, out string name) ? name : "";
 				default: return LongName;
 			}
 		}
@@ -80,6 +94,9 @@ namespace Paratext.Data
 				case BookNameSource.bookAbbreviation: Abbreviation = name; break;
 				case BookNameSource.ShortName:
 				case BookNameSource.bookShortName: ShortName = name; break;
+				case BookNameSource.toc1a_tocBook:
+				case BookNameSource.toc2a_tocBook:
+				case BookNameSource.toc3a_tocBook: OtherTocNames[source] = name; break;
 				default: LongName = name; break;
 			}
 			return true;
@@ -95,7 +112,8 @@ namespace Paratext.Data
 		private const string fileName = "BookNames.xml";
 		private static readonly Dictionary<BookNameSource, string> tocMarkers = new Dictionary<BookNameSource, string>
 		{
-			{ BookNameSource.LongName, "toc1" }, { BookNameSource.ShortName, "toc2" }, { BookNameSource.Abbreviation, "toc3" }
+			{ BookNameSource.LongName, "toc1" }, { BookNameSource.ShortName, "toc2" }, { BookNameSource.Abbreviation, "toc3" },
+			{ BookNameSource.toc1a_tocBook, "toc1a" }, { BookNameSource.toc2a_tocBook, "toc2a" }, { BookNameSource.toc3a_tocBook, "toc3a" }
 		};
 
 		private readonly ScrText scrText;
@@ -205,7 +223,8 @@ namespace Paratext.Data
 		{
 			var doc = new XElement("BookNames", books.Values.Where(b => b.AnyNameSet).Select(b => new XElement("book",
 				new XAttribute("code", Canon.BookNumberToId(b.BookNum)), new XAttribute("abbr", b.Abbreviation),
-				new XAttribute("short", b.ShortName), new XAttribute("long", b.LongName))));
+				new XAttribute("short", b.ShortName), new XAttribute("long", b.LongName),
+				b.OtherTocNames.Where(kv => kv.Value.Length > 0).Select(kv => new XAttribute(tocMarkers[kv.Key], kv.Value)))));
 			if (notify)
 				scrText.FileManager.WriteAllText(fileName, doc.ToString());
 			else
@@ -228,6 +247,8 @@ namespace Paratext.Data
 					ShortName = (string)book.Attribute("short") ?? "",
 					LongName = (string)book.Attribute("long") ?? ""
 				};
+				foreach (BookNameSource source in new[] { BookNameSource.toc1a_tocBook, BookNameSource.toc2a_tocBook, BookNameSource.toc3a_tocBook })
+					books[bookNum].SetName(source, (string)book.Attribute(tocMarkers[source]));
 			}
 		}
 	}

@@ -227,7 +227,7 @@ namespace Paratext.Checking.Reference
                 // Chapter 1, verse 0 is the book header where the \toc lines sit; PutText writes
                 // chapter 1 back.
                 VerseRef tocRef = new VerseRef(bookNum, 1, 0, scrText.Settings.Versification);
-                List<UsfmToken> tokens = scrText.Parser.GetUsfmTokens(tocRef, addEmptyVerseTokens: true, addSectionHeaderToken: true);
+                List<UsfmToken> tokens = scrText.Parser.GetUsfmTokens(tocRef);
                 bool changedBook = false;
                 // Only the marker for this inconsistency type is looked for, for example toc2 for
                 // tocShort.

@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using NUnit.Framework;
+using Paratext.Checking.Reference;
+using Paratext.Data;
+
+namespace ParatextTools.Tests
+{
+	[TestFixture]
+	public class ContextMenuAndTocTests
+	{
+		[Test]
+		public void SyncTocMarkersWritesTheSavedNameIntoTheBook()
+		{
+			string projects = Path.Combine(Path.GetTempPath(), "toc019-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(projects, "ABC");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
+				"<ScriptureText><Name>ABC</Name><Guid>ABC0</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart><LanguageID>eng</LanguageID><BooksPresent>1</BooksPresent></ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, "01GENABC.SFM"), "\\id GEN\n\\toc1 Book of Beginnings\n\\toc2 Genesis\n\\c 1\n\\v 1 In\n");
+			File.WriteAllText(Path.Combine(folder, "BookNames.xml"), "<BookNames><book code=\"GEN\" abbr=\"Gen\" short=\"Genesis\" long=\"Genesis\" /></BookNames>");
+			try
+			{
+				ScrTextCollection.Initialize(projects, false);
+				var scrText = ScrTextCollection.Get("ABC");
+				using (var form = new SyncTocMarkersForm(scrText, new[] { InconsistentBookNameTypes.tocLong }))
+				{
+					form.Show();
+					var ctrl = form.Controls[0].Controls.OfType<SyncTocMarkersControl>().Single();
+					Assert.That(ctrl.BookList.Select(b => b.UsfmBookName), Is.EqualTo(new[] { "Book of Beginnings" }));
+					var grid = (DataGridView)ctrl.Controls[0];
+					grid.Rows[0].Cells["choice"].Value = "Project settings";
+					((Button)typeof(SyncTocMarkersForm).GetField("btnNext", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).PerformClick();
+				}
+				StringAssert.Contains("\\toc1 Genesis\n\\toc2 Genesis", scrText.GetText(1).Replace("\r", ""));
+			}
+			finally
+			{
+				Directory.Delete(projects, true);
+			}
+		}
+	}
+}
