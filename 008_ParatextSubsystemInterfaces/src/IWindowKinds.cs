@@ -36,6 +36,9 @@ namespace Paratext.SubsystemInterfaces
 
 		/// <summary>Loads check results (their messages can be denied) of the text window's project into the window</summary>
 		void LoadCheckResults(VerseListHandler listHandler, List<VerseListItem> items, ITextWindow textForm);
+
+		/// <summary>Loads the notes and sidebars a print draft merge could not place (the first load of a run starts a new list)</summary>
+		void LoadMergeResults(VerseListHandler listHandler, List<VerseListItem> items, ScrText scrText, bool firstMergeError);
 	}
 
 	/// <summary>The window that compares versions of a project's text</summary>

@@ -6,6 +6,10 @@ using System.Windows.Forms;
 using NUnit.Framework;
 using Paratext.Checking.Reference;
 using Paratext.Data;
+using Paratext.Data.Words;
+using Paratext.Linguistics;
+using Paratext.WordList.Filters;
+using SIL.Scripture;
 
 namespace ParatextTools.Tests
 {
@@ -36,6 +40,34 @@ namespace ParatextTools.Tests
 					((Button)typeof(SyncTocMarkersForm).GetField("btnNext", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).PerformClick();
 				}
 				StringAssert.Contains("\\toc1 Genesis\n\\toc2 Genesis", scrText.GetText(1).Replace("\r", ""));
+			}
+			finally
+			{
+				Directory.Delete(projects, true);
+			}
+		}
+
+		[Test]
+		public void ApprovedHyphenationsFilterWordsAndHyphenateText()
+		{
+			string projects = Path.Combine(Path.GetTempPath(), "hyph019-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(projects, "ABC");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"),
+				"<ScriptureText><Name>ABC</Name><Guid>ABC1</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart><LanguageID>eng</LanguageID></ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, HyphenationEngine.FileName), "begin=ning\n");
+			try
+			{
+				ScrTextCollection.Initialize(projects, false);
+				var scrText = ScrTextCollection.Get("ABC");
+				var filter = new HyphenationApprovalFilter();
+				filter.Initialize(scrText);
+				filter.LoadHyphenator(new[] { "Beginning", "word" }.ToList());
+				WordOccurrences Word(string w) { var wo = new WordOccurrences(w.ToLowerInvariant()); wo.AddOccurrence(new VerseRef(1, 1, 1), w, w.ToLowerInvariant()); return wo; }
+				Assert.That(filter.Accept(Word("Beginning")), Is.False);
+				Assert.That(filter.Accept(Word("word")), Is.True);
+				var engine = new HyphenationEngine(scrText, new[] { "Beginning" }.ToList());
+				Assert.That(engine.HyphenateUsfm("\\v 1 In the Beginning\n", new VerseRef(1, 1, 1), '-'), Does.Contain("In the Begin-ning"));
 			}
 			finally
 			{
