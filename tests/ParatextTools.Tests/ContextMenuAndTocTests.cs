@@ -3,7 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml;
 using NUnit.Framework;
+using Paratext.Base.Archiving;
 using Paratext.Checking.Reference;
 using Paratext.Data;
 using Paratext.Data.Words;
@@ -73,6 +75,24 @@ namespace ParatextTools.Tests
 			{
 				Directory.Delete(projects, true);
 			}
+		}
+
+		[Test]
+		public void AudioMetadataEditorWritesCommonAndAudioFields()
+		{
+			var type = typeof(SyncTocMarkersForm).Assembly.GetType("Paratext.Archiving.Audio.AudioEditMetadataControl");
+			var ctrl = (EditMetadataControl)type.GetMethod("CreateMetadataControl").Invoke(null, new object[] { null, false, null });
+			var doc = new XmlDocument();
+			doc.LoadXml("<DBLMetadata id=\"2880c78491b2f8ce\"><type><medium>audio</medium></type></DBLMetadata>");
+			ctrl.LoadData(doc);
+			var panel = ctrl.Controls.Find("uiEditPanel", true).OfType<TableLayoutPanel>().Single();
+			Control Field(string label) => panel.GetControlFromPosition(1, panel.GetRow(panel.Controls.OfType<Label>().Single(l => l.Text == label)));
+			Field("Name (*):").Text = "Kalimba";
+			Field("Audio Bit Rate:").Text = "128";
+			try { ctrl.SaveData(); } catch (InvalidOperationException) { }
+			var saved = (XmlDocument)typeof(EditMetadataControl).GetField("metadata", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ctrl);
+			Assert.That(saved.SelectSingleNode("/DBLMetadata/identification/name").InnerText, Is.EqualTo("Kalimba"));
+			Assert.That(saved.SelectSingleNode("/DBLMetadata/format/bitRate").InnerText, Is.EqualTo("128"));
 		}
 	}
 }

@@ -221,7 +221,7 @@ namespace Paratext.Data.DBLServices
             element.Nodes().Select(n => (n is XElement) ? NormalizedClone((XElement)n) : n));
       }
 
-      public static XmlDocument XElementToXmlDocument(XElement element)
+      public static XmlDocument XElementToXmlDocument(this XElement element)
       {
          if (element == null)
             return null;
@@ -232,7 +232,7 @@ namespace Paratext.Data.DBLServices
          return doc;
       }
 
-      public static XElement XmlDocumentToXElement(XmlDocument doc)
+      public static XElement XmlDocumentToXElement(this XmlDocument doc)
       {
          if (doc == null)
             return null;

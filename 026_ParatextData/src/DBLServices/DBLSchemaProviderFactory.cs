@@ -11,7 +11,9 @@ namespace Paratext.Data.DBLServices
         TextBundleMetadata,
         Usx,
         PrintBundleMetadata,
-        Shared
+        Shared,
+        // The metadata keys Paratext's metadata editors show
+        Paratext
     }
 
     public static class DBLSchemaProviderFactory
