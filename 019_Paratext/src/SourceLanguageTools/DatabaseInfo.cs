@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -12,11 +13,15 @@ namespace Paratext.SourceLanguageTools
 	/// <code>
 	/// &lt;DictionaryInfo FullName="..." FileName="SDBH.sfm" KeyMarker="\lem" KeyLanguage="hebrew"
 	///     ScriptureText="HEB" ReferenceFields="\ref \crf" LevelMarker="\frm \num" DomainMarker="\lex \con"&gt;
-	///   &lt;Field Marker="\gls" Label="Gloss" Description="English gloss" /&gt;
+	///   &lt;Field Marker="\gls" Label="Gloss" Description="English gloss" LanguageCode="1033" Paragraph="true" /&gt;
+	///   &lt;Abbreviation&gt;adj adjective&lt;/Abbreviation&gt;
 	///   &lt;Domain Index="0" Code="001" Label="Objects" Description="..." /&gt;
 	/// &lt;/DictionaryInfo&gt;
 	/// </code>
-	/// LevelMarker holds up to three sense-level markers, DomainMarker the markers of the two domain kinds.
+	/// LevelMarker holds up to three sense-level markers (LevelIndent/LevelEncoding: their column width and
+	/// numbering, "-" for none), DomainMarker the markers of the two domain kinds. A Field may also give
+	/// LanguageString, FontSize, Pretext, Postext, Introtext, JumpTo, Separators, ForceParagraph,
+	/// CancelNextParagraph and EmbeddedUnicode.
 	/// </summary>
 	public class DatabaseInfo
 	{
@@ -41,6 +46,41 @@ namespace Paratext.SourceLanguageTools
 		public string[] FieldMarker { get; private set; } = new string[0];
 		public string[] FieldLabel { get; private set; } = new string[0];
 		public string[] FieldDescription { get; private set; } = new string[0];
+		/// <summary>Windows language id of the field's text (1037 Hebrew, 1032 Greek, 1114 Syriac)</summary>
+		public int[] FieldLanguageCode { get; private set; } = new int[0];
+		public string[] FieldLanguageString { get; private set; } = new string[0];
+		/// <summary>Font size of the field; 0 for the size of its language's font</summary>
+		public int[] FieldFontSize { get; private set; } = new int[0];
+		public string[] FieldPretext { get; private set; } = new string[0];
+		public string[] FieldPostext { get; private set; } = new string[0];
+		public string[] FieldIntrotext { get; private set; } = new string[0];
+		/// <summary>Dictionary the field's words link to</summary>
+		public string[] FieldJumpTo { get; private set; } = new string[0];
+		public string[] FieldSeparators { get; private set; } = new string[0];
+		public bool[] FieldParagraph { get; private set; } = new bool[0];
+		public bool[] FieldForceParagraph { get; private set; } = new bool[0];
+		public bool[] FieldCancelNextParagraph { get; private set; } = new bool[0];
+		public bool[] FieldEmbeddedUnicode { get; private set; } = new bool[0];
+		public string[] LevelIndent { get; private set; } = new string[3];
+		public string[] LevelEncoding { get; private set; } = new string[3];
+		/// <summary>Space-separated markers of the part-of-speech fields</summary>
+		public string PartOfSpeechFields { get; private set; } = "";
+		/// <summary>References are stored as codes (not as plain "GEN 1:1" text)</summary>
+		public bool ReferencesEncoded { get; private set; }
+		/// <summary>Coded references are numeric (BBBCCCVVV...)</summary>
+		public bool ReferencesNumeric { get; private set; }
+		/// <summary>"short long" pairs; callers scan slots 0 to 50 up to the first empty one</summary>
+		public string[] Abbreviation { get; private set; } = new string[51];
+		/// <summary>Interface languages of the entries; callers use slots 0 to 7</summary>
+		public string[] SupportedLanguage { get; private set; } = new string[8];
+		public Font StandardFont => SearchModule.gStandardFont;
+		public Font HebrewFont => SearchModule.gHebrewFont;
+		public Font GreekFont => SearchModule.gGreekFont;
+		public Font SyriacFont => SearchModule.gSyriacFont;
+		public bool Editable { get; set; }
+		/// <summary>Folder the window writes the entry's illustrations to (null when none could be made)</summary>
+		public string TempPath { get; set; }
+		public int EntryCount { get; set; }
 		public int FieldCount => FieldMarker.Length;
 		public string CSS { get; private set; } = "";
 		public string[,] DomainCode { get; } = new string[2, maxDomains];
@@ -65,12 +105,33 @@ namespace Paratext.SourceLanguageTools
 			ScriptureText = (string)info.Attribute("ScriptureText") ?? "";
 			ReferenceFields = (string)info.Attribute("ReferenceFields") ?? "";
 			CSS = (string)info.Element("CSS") ?? "";
-			LevelMarker = Markers(info, "LevelMarker", 3);
-			DomainMarker = Markers(info, "DomainMarker", 2);
+			LevelMarker = SpaceSeparated(info, "LevelMarker", 3);
+			DomainMarker = SpaceSeparated(info, "DomainMarker", 2);
 			var fields = info.Elements("Field").ToList();
 			FieldMarker = fields.Select(f => (string)f.Attribute("Marker")).ToArray();
 			FieldLabel = fields.Select(f => (string)f.Attribute("Label") ?? "").ToArray();
 			FieldDescription = fields.Select(f => (string)f.Attribute("Description") ?? "").ToArray();
+			FieldLanguageCode = fields.Select(f => (int?)f.Attribute("LanguageCode") ?? 0).ToArray();
+			FieldLanguageString = fields.Select(f => (string)f.Attribute("LanguageString")).ToArray();
+			FieldFontSize = fields.Select(f => (int?)f.Attribute("FontSize") ?? 0).ToArray();
+			FieldPretext = fields.Select(f => (string)f.Attribute("Pretext")).ToArray();
+			FieldPostext = fields.Select(f => (string)f.Attribute("Postext")).ToArray();
+			FieldIntrotext = fields.Select(f => (string)f.Attribute("Introtext")).ToArray();
+			FieldJumpTo = fields.Select(f => (string)f.Attribute("JumpTo")).ToArray();
+			FieldSeparators = fields.Select(f => (string)f.Attribute("Separators") ?? "").ToArray();
+			FieldParagraph = fields.Select(f => (bool?)f.Attribute("Paragraph") ?? false).ToArray();
+			FieldForceParagraph = fields.Select(f => (bool?)f.Attribute("ForceParagraph") ?? false).ToArray();
+			FieldCancelNextParagraph = fields.Select(f => (bool?)f.Attribute("CancelNextParagraph") ?? false).ToArray();
+			FieldEmbeddedUnicode = fields.Select(f => (bool?)f.Attribute("EmbeddedUnicode") ?? false).ToArray();
+			LevelIndent = SpaceSeparated(info, "LevelIndent", 3);
+			LevelEncoding = SpaceSeparated(info, "LevelEncoding", 3);
+			PartOfSpeechFields = (string)info.Attribute("PartOfSpeechFields") ?? "";
+			ReferencesEncoded = (bool?)info.Attribute("ReferencesEncoded") ?? false;
+			ReferencesNumeric = (bool?)info.Attribute("ReferencesNumeric") ?? false;
+			SupportedLanguage = SpaceSeparated(info, "SupportedLanguage", 8);
+			string[] abbreviations = info.Elements("Abbreviation").Select(a => a.Value).ToArray();
+			Array.Resize(ref abbreviations, 51);
+			Abbreviation = abbreviations;
 			EntryIndex = -1;
 			return !string.IsNullOrEmpty(FileName) && !string.IsNullOrEmpty(KeyMarker);
 		}
@@ -103,7 +164,7 @@ namespace Paratext.SourceLanguageTools
 			return XElement.Load(Path.Combine(dictionary.Directory, SettingsFileName));
 		}
 
-		private static string[] Markers(XElement info, string name, int count)
+		private static string[] SpaceSeparated(XElement info, string name, int count)
 		{
 			string[] markers = ((string)info.Attribute(name) ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			Array.Resize(ref markers, count);

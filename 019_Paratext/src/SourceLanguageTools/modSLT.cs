@@ -11,6 +11,9 @@ namespace Paratext.SourceLanguageTools
 	/// </summary>
 	public static class modSLT
 	{
+		/// <summary>The dictionaries of the open dictionary windows, one slot each (a free slot has an empty Name)</summary>
+		public static readonly DatabaseInfo[] VDictionary = Enumerable.Range(0, 20).Select(i => new DatabaseInfo()).ToArray();
+
 		public static IEnumerable<ScrText> GetAvailableDictionaries() =>
 			ScrTextCollection.ScrTexts(IncludeProjects.Everything).Where(s => s.IsDictionary).ToList();
 
