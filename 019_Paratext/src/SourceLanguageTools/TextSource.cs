@@ -27,6 +27,12 @@ namespace Paratext.SourceLanguageTools
 		public static bool IsHebrewOrAramaic(this Enum<TextSource> source) =>
 			source == TextSource.Hebrew || source == TextSource.Aramaic;
 
+		/// <summary>The first source of a (combined) text name: "LXX+NT" gives LXX</summary>
+		public static Enum<TextSource> ToPrimarySource(string texts) => TextSource.StringToEnums(texts)[0];
+
+		public static bool IsRightToLeft(this Enum<TextSource> source) =>
+			source.IsHebrewOrAramaic() || source == TextSource.Syriac;
+
 		/// <summary>Greek New Testament only</summary>
 		public static bool IsNTGreek(this Enum<TextSource> source) => source == TextSource.Greek;
 

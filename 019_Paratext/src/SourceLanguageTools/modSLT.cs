@@ -53,6 +53,16 @@ namespace Paratext.SourceLanguageTools
 			return dbInfo.LoadSettings(dictionary.Name) && SLTDictionary.Get(dbInfo).FindMatchingEntryIndexes(lemma).Any();
 		}
 
+		/// <summary>Windows language id of the script of the character: 1037 Hebrew, 1032 Greek, 1114 Syriac, else 1033 (English)</summary>
+		public static int GetLanguageCode(char c)
+		{
+			if (c >= '\u0590' && c <= '\u05FF' || c >= '\uFB1D' && c <= '\uFB4F')
+				return 1037;
+			if (c >= '\u0370' && c <= '\u03FF' || c >= '\u1F00' && c <= '\u1FFF')
+				return 1032;
+			return c >= '\u0700' && c <= '\u074F' ? 1114 : 1033;
+		}
+
 		/// <summary>The color as a CSS color ("#RRGGBB")</summary>
 		public static string Color2RGB(Color color) => string.Format("#{0:X2}{1:X2}{2:X2}", color.R, color.G, color.B);
 	}
