@@ -11,6 +11,9 @@ namespace Paratext.SourceLanguageTools
 	/// </summary>
 	public static class modSLT
 	{
+		/// <summary>The dictionaries of the open dictionary windows, one slot each (a free slot has an empty Name)</summary>
+		public static readonly DatabaseInfo[] VDictionary = Enumerable.Range(0, 20).Select(i => new DatabaseInfo()).ToArray();
+
 		public static IEnumerable<ScrText> GetAvailableDictionaries() =>
 			ScrTextCollection.ScrTexts(IncludeProjects.Everything).Where(s => s.IsDictionary).ToList();
 
@@ -46,7 +49,18 @@ namespace Paratext.SourceLanguageTools
 		/// <summary>True when the dictionary's entries (read by SLTDictionary) hold the lemma.</summary>
 		private static bool HasEntry(ScrText dictionary, string lemma)
 		{
-			throw new NotSupportedException("The dictionary reader (SLTDictionary) is not in the build yet: " + dictionary.Name);
+			var dbInfo = new DatabaseInfo();
+			return dbInfo.LoadSettings(dictionary.Name) && SLTDictionary.Get(dbInfo).FindMatchingEntryIndexes(lemma).Any();
+		}
+
+		/// <summary>Windows language id of the script of the character: 1037 Hebrew, 1032 Greek, 1114 Syriac, else 1033 (English)</summary>
+		public static int GetLanguageCode(char c)
+		{
+			if (c >= '\u0590' && c <= '\u05FF' || c >= '\uFB1D' && c <= '\uFB4F')
+				return 1037;
+			if (c >= '\u0370' && c <= '\u03FF' || c >= '\u1F00' && c <= '\u1FFF')
+				return 1032;
+			return c >= '\u0700' && c <= '\u074F' ? 1114 : 1033;
 		}
 
 		/// <summary>The color as a CSS color ("#RRGGBB")</summary>
