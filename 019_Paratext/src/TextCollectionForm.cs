@@ -522,7 +522,7 @@ namespace Paratext
                 return;
             }
             using (var findReplaceForm = FindReplaceForm.CreateStandardFindReplaceForm(
-                 FindType.Normal, scrText, Reference, uiTextCollectionControl.SelectedText, this))
+                 (int)FindType.Normal, scrText, Reference, uiTextCollectionControl.SelectedText, this))
             {
                 findReplaceForm.ShowDialog();
             }

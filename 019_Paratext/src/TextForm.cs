@@ -1,8 +1,10 @@
+using System.Linq;
 using System.Windows.Forms;
 using NetLoc;
 using Paratext.Base.ParatextWindows;
 using Paratext.Base.ScriptureEditor;
 using Paratext.Data;
+using Paratext.InternalShared.ProjectComments;
 using Paratext.InternalShared.ScriptureEditor;
 using Paratext.SubsystemInterfaces;
 using SIL.Scripture;
@@ -23,6 +25,22 @@ namespace Paratext
 			if (view.IsModuleSpecification)
 				return scrText.Settings.BibleModuleAssociations.GetAssociatedModule(bookNum) != null;
 			return !view.IsStudyBibleAdditions() || scrText.Settings.IsStudyBibleAdditions;
+		}
+
+		/// <summary>A checkable item for each notes project: checked when its notes are shown in the text; clicking
+		/// shows or hides them</summary>
+		public static ToolStripItem[] GetNoteProjectMenuItems(ScrText scrText)
+		{
+			return ScrTextCollection.ScrTexts(IncludeProjects.All)
+				.Where(scr => scr.Settings.TranslationInfo.Type.IsNoteType())
+				.Select(noteScrText => (ToolStripItem)new ToolStripMenuItem(noteScrText.Name, null, (s, e) =>
+					{
+						var item = (ToolStripMenuItem)s;
+						item.Checked = !item.Checked;
+						ConsultantNotesAnnotationSource.SetDisplayStatusFor(scrText, noteScrText, item.Checked);
+					})
+					{ Checked = ConsultantNotesAnnotationSource.AreAnnotationsDisplayedFor(scrText, noteScrText) })
+				.ToArray();
 		}
 
 		private ScriptureView view;

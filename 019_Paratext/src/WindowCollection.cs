@@ -149,8 +149,23 @@ namespace Paratext
 		/// <summary>Opens a window for each of the items</summary>
 		public void OpenNewWindows(List<ItemToOpen> items, OpenAsType openAs, bool newlyMigrated)
 		{
+			if (openAs == OpenAsType.TextCollection)
+			{
+				OpenTextCollection(items.Select(item => item.Project).ToList());
+				return;
+			}
 			foreach (ItemToOpen item in items)
 				OpenNewWindow(item.Project, openAs, newlyMigrated);
+		}
+
+		/// <summary>Opens one text collection window showing the texts (those it can show)</summary>
+		public TextCollectionForm OpenTextCollection(List<ScrText> scrTexts)
+		{
+			var window = new TextCollectionForm();
+			window.Reference = mainForm.Reference;
+			window.SetTexts(scrTexts);
+			ShowWindow(window);
+			return window;
 		}
 
 		public override ITextWindow OpenQuickModeWindow(ScrText scrText, VerseRef verseRef)

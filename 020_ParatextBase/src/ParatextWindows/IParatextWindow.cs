@@ -94,7 +94,9 @@ namespace Paratext.Base.ParatextWindows
 		/// <summary>Source language dictionary windows</summary>
 		Dictionary = 0x400,
 		/// <summary>Windows that show and work on a project's scripture text (e.g. the interlinear window)</summary>
-		ScriptureText = 0x800
+		ScriptureText = 0x800,
+		/// <summary>Windows showing one place in several books at once (text collections)</summary>
+		Book = 0x1000
 	}
 
 	/// <summary>
