@@ -5,7 +5,9 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
+using PtxUtils;
 using Paratext;
+using Paratext.Base.ParatextWindows;
 using Paratext.Data;
 using SIL.Scripture;
 
@@ -49,6 +51,17 @@ namespace ParatextTools.Tests
 					List<string> shown = All(window).OfType<TextBox>().Select(t => t.Text).ToList();
 					Assert.That(shown, Has.Member("Verse two of TCA.").And.Member("Verse two of TCB."));
 					Assert.That(window.ScrTexts, Is.EqualTo(texts));
+
+					// The saved layout reopens the window with the same texts
+					string xml = window.CreateMemento().ToXml();
+					ParatextWindowMemento memento;
+					using (var reader = new StringReader(xml))
+						memento = (ParatextWindowMemento)Memento.CreateXmlSerializer(typeof(TextCollectionFormMemento)).Deserialize(reader);
+					var reopened = (TextCollectionForm)Activator.CreateInstance(Type.GetType(memento.WindowType));
+					reopened.TopLevel = false;
+					host.Controls.Add(reopened);
+					reopened.RestoreMemento(memento, new VerseRef());
+					Assert.That(reopened.ScrTexts, Is.EqualTo(texts));
 				}
 			}
 			finally
