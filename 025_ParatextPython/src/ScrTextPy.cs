@@ -12,7 +12,7 @@ namespace Paratext.Python
     /// </summary>
     public sealed class ScrTextPy
     {
-        internal static WriteLock WriteLock;
+        public static WriteLock WriteLock;
 
         readonly ScrText scrText;
 

@@ -6,7 +6,7 @@ namespace Paratext.ToolsMenu
     public enum CMSOutputMode
     {
         /// <summary>List Window</summary>
-        ListWindow,
+        Display,
 
         /// <summary>HTML Browser</summary>
         HTMLViewer,

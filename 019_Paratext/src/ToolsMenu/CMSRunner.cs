@@ -81,7 +81,7 @@ namespace Paratext.ToolsMenu
 			ICollection<string> paths = engine.GetSearchPaths();
 			paths.Clear();
 			paths.Add(ScrTextCollection.CMSDirectory);
-			paths.Add(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)); // so Python can find PythonWrappers.dll
+			paths.Add(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)); // so Python can find ParatextPython.dll
 			paths.Add(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),
 				"PythonLib.zip"));
 			engine.SetSearchPaths(paths);
@@ -188,8 +188,7 @@ namespace Paratext.ToolsMenu
 							"For technical support personnel:\n{0}"),
 						string.Join(
 								"\n",
-								Regex.Split(errorDetails, "\r\n")
-									.Reverse()
+								Enumerable.Reverse(Regex.Split(errorDetails, "\r\n"))
 									.Take(25)
 									.Reverse()));
 					Alert.Show(errorMessage, NetLoc.Localizer.Str("CMSRunner_3", "Paratext"),
@@ -532,7 +531,7 @@ namespace Paratext.ToolsMenu
 			script.AppendFormat("# coding={0}\r\n\r\n" +
 			                    "import sys\r\n" +
 			                    "import clr\r\n" +
-			                    "clr.AddReference('PythonWrappers.dll')\r\n\r\n" +
+			                    "clr.AddReference('ParatextPython.dll')\r\n\r\n" +
 			                    "import {1} # Run the scrip the user chose\r\n\r\n" +
 			                    "# script may have changed stdout or stderr to be files. Make sure they are closed so the files aren't locked if they're opened\r\n" +
 			                    "if sys.stdout != sys.__stdout__:\r\n" +

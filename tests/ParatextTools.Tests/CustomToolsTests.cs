@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using NUnit.Framework;
+using Paratext.Data;
+using Paratext.Data.Find;
+using Paratext.ToolsMenu;
+
+namespace ParatextTools.Tests
+{
+	[TestFixture]
+	public class CustomToolsTests
+	{
+		private string folder;
+
+		[SetUp]
+		public void CreateProject()
+		{
+			folder = Path.Combine(Path.GetTempPath(), "CustomTools" + Guid.NewGuid().ToString("N"));
+			string project = Path.Combine(folder, "ABC");
+			Directory.CreateDirectory(project);
+			File.WriteAllText(Path.Combine(project, "Settings.xml"),
+				"<ScriptureText><Name>ABC</Name><Guid>00fd</Guid><FileNamePostPart>ABC.SFM</FileNamePostPart><LanguageID>en</LanguageID></ScriptureText>");
+			File.WriteAllText(Path.Combine(project, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\v 1 One\n\\c 2\n\\v 1 Two\n");
+			ScrTextCollection.Initialize(folder, false);
+			Directory.CreateDirectory(ScrTextCollection.CMSDirectory);
+		}
+
+		[TearDown]
+		public void DeleteProject() => Directory.Delete(folder, true);
+
+		[Test]
+		public void CMSRunner_ScriptLinesBecomeVerseResults()
+		{
+			File.WriteAllText(Path.Combine(ScrTextCollection.CMSDirectory, "Echo.py"),
+				"from Paratext.Python import ScrTextPy, VerseRefPy\n" +
+				"print('MAT 2:1\\t' + Parameter1 + ' ' + ScrTextPy(Project).GetText(VerseRefPy(40, 2, 1), 0, 0).split()[-1])\n");
+			var item = new CMSItem { ScriptFileName = "Echo.py", Parameter1Caption = "Word" };
+			var results = new List<VerseListItem>();
+			ScrText scrText = ScrTextCollection.Get("ABC");
+			new CMSRunner(item).Run(null, "Found", null, scrText, null, null, results);
+			Assert.That(results[0].Message, Is.EqualTo("Found Two"));
+			Assert.That(results[0].Selection.VerseRef.ToString(), Is.EqualTo("MAT 2:1"));
+		}
+	}
+}
