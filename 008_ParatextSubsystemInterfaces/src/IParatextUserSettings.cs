@@ -5,6 +5,7 @@ namespace Paratext.SubsystemInterfaces
 	{
 		bool TextForm_AutoSaveChanges { get; }
 
-		string CompareChangeStyle { get; }
+		/// <summary>How text differences are shown (a DiffChangeStyle name); the note editor and difference views save the chosen style here</summary>
+		string CompareChangeStyle { get; set; }
 	}
 }

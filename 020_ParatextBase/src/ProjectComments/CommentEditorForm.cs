@@ -1,7 +1,10 @@
 using System.Windows.Forms;
 using Paratext.Base.SharedSettings;
+using Paratext.Base.UsfmDiff;
 using Paratext.Data;
 using Paratext.Data.ProjectSettingsAccess;
+using Paratext.SubsystemInterfaces;
+using PtxUtils;
 
 namespace Paratext.Base.ProjectComments
 {
@@ -16,6 +19,12 @@ namespace Paratext.Base.ProjectComments
 				return null;
 			ScrText scrText = ScrTextCollection.Find(name);
 			return scrText != null && scrText.Settings.TranslationInfo.Type == ProjectType.ConsultantNotes ? scrText : null;
+		}
+
+		/// <summary>Keeps the compare style chosen for showing changes in the program's user settings</summary>
+		public static void SaveDiffStyle(DiffChangeStyle style)
+		{
+			DependencyLookup.Get<IParatextUserSettings>().CompareChangeStyle = style.ToString();
 		}
 	}
 }
