@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using NUnit.Framework;
+using Paratext.Checking.Checks;
 using Paratext.Data;
 using Paratext.Data.Find;
 using Paratext.ToolsMenu;
@@ -41,6 +42,17 @@ namespace ParatextTools.Tests
 			new CMSRunner(item).Run(null, "Found", null, scrText, null, null, results);
 			Assert.That(results[0].Message, Is.EqualTo("Found Two"));
 			Assert.That(results[0].Selection.VerseRef.ToString(), Is.EqualTo("MAT 2:1"));
+		}
+	
+		[Test]
+		public void BibleModuleManager_ReportsVersesMissingFromOrAddedToTheModule()
+		{
+			ScrText scrText = ScrTextCollection.Get("ABC");
+			File.WriteAllText(Path.Combine(scrText.Directory, "mat.sfm"), "\\id MAT\n\\c 1\n\\v 1 One\n\\v 2 More\n");
+			scrText.Settings.SetSetting("BibleModuleAssociations", "MAT=mat.sfm");
+			var errors = new List<string>();
+			BibleModuleManager.Get(scrText).GetErrors(40, (selection, message) => errors.Add(selection.VerseRef + " " + message));
+			Assert.That(errors, Is.EqualTo(new[] { "MAT 1:2 Verse of the module missing", "MAT 2:1 Verse not in the module" }));
 		}
 	}
 }
