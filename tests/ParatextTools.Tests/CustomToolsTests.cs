@@ -6,6 +6,7 @@ using Paratext.Checking.Checks;
 using Paratext.Data;
 using Paratext.Data.Find;
 using Paratext.ToolsMenu;
+using Paratext.XmlResource;
 
 namespace ParatextTools.Tests
 {
@@ -53,6 +54,14 @@ namespace ParatextTools.Tests
 			var errors = new List<string>();
 			BibleModuleManager.Get(scrText).GetErrors(40, (selection, message) => errors.Add(selection.VerseRef + " " + message));
 			Assert.That(errors, Is.EqualTo(new[] { "MAT 1:2 Verse of the module missing", "MAT 2:1 Verse not in the module" }));
+		}
+	
+		[Test]
+		public void XmlProjectSettings_ReadsTheResourceNavigation()
+		{
+			var settings = new XmlProjectSettings("<XmlProjectSettingsData><NavigationScheme>Dictionary</NavigationScheme><IsUsx>true</IsUsx></XmlProjectSettingsData>");
+			Assert.That(settings.Data.NavigationScheme, Is.EqualTo(XmlNavigationScheme.Dictionary));
+			Assert.That(settings.Data.IsUsx, Is.True);
 		}
 	}
 }
