@@ -96,7 +96,7 @@ namespace Paratext.ToolsMenu
 				}
 			);
 
-			var dtm = new DerivedTranslationManager(scrText);
+			var dtm = new DerivedTranslationManager(scrText, null);
 			ProgressUtils.Execute(Localizer.Str("Initializing status of project"), CancelModes.NotCancelable, () =>
 				{
 					using (var session = Progress.Mgr.StartTask(0, books.Count))
@@ -346,7 +346,7 @@ namespace Paratext.ToolsMenu
 				if (baseTranslation.FileManager.Exists("license.json"))
 				{
 					scrText.FileManager.WriteAllText("license.json",
-						baseTranslation.FileManager.ReadAllText("license.json"), null);
+						baseTranslation.FileManager.ReadAllText("license.json"));
 				}
 			}
 

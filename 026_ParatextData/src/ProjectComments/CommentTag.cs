@@ -130,6 +130,21 @@ namespace Paratext.Data.ProjectComments
 			return tag;
 		}
 
+		/// <summary>Replaces the tag of the same id, or adds the tag.</summary>
+		public void AddOrUpdate(CommentTag tag)
+		{
+			int index = tags.FindIndex(t => t.Id == tag.Id);
+			if (index >= 0)
+				tags[index] = tag;
+			else
+				tags.Add(tag);
+		}
+
+		public void Remove(int id)
+		{
+			tags.RemoveAll(t => t.Id == id);
+		}
+
 		public void Save()
 		{
 			var root = new XElement("Tags", tags.Select(t => new XElement("Tag", new XAttribute("Id", t.Id),
