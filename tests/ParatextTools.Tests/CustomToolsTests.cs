@@ -63,5 +63,18 @@ namespace ParatextTools.Tests
 			Assert.That(settings.Data.NavigationScheme, Is.EqualTo(XmlNavigationScheme.Dictionary));
 			Assert.That(settings.Data.IsUsx, Is.True);
 		}
+	
+		[Test]
+		public void XmlResourceWindow_RestoresItsResourceFile()
+		{
+			ScrText scrText = ScrTextCollection.Get("ABC");
+			File.WriteAllText(Path.Combine(scrText.Directory, "res.xml"), "<div><p>Entry</p></div>");
+			using (var window = new XmlResourceWindow())
+			{
+				window.RestoreMemento(new ResourceEditorMemento { ScrTextName = "ABC", LoadedFileName = "res.xml" }, default);
+				Assert.That(window.Text, Is.EqualTo("ABC"));
+				Assert.That(((ResourceEditorMemento)window.CreateMemento()).LoadedFileName, Is.EqualTo("res.xml"));
+			}
+		}
 	}
 }
