@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using NUnit.Framework;
+using Paratext.Checking.Checks;
 using Paratext.Data;
 using Paratext.Data.Find;
 using Paratext.ToolsMenu;
+using Paratext.XmlResource;
 
 namespace ParatextTools.Tests
 {
@@ -41,6 +43,38 @@ namespace ParatextTools.Tests
 			new CMSRunner(item).Run(null, "Found", null, scrText, null, null, results);
 			Assert.That(results[0].Message, Is.EqualTo("Found Two"));
 			Assert.That(results[0].Selection.VerseRef.ToString(), Is.EqualTo("MAT 2:1"));
+		}
+	
+		[Test]
+		public void BibleModuleManager_ReportsVersesMissingFromOrAddedToTheModule()
+		{
+			ScrText scrText = ScrTextCollection.Get("ABC");
+			File.WriteAllText(Path.Combine(scrText.Directory, "mat.sfm"), "\\id MAT\n\\c 1\n\\v 1 One\n\\v 2 More\n");
+			scrText.Settings.SetSetting("BibleModuleAssociations", "MAT=mat.sfm");
+			var errors = new List<string>();
+			BibleModuleManager.Get(scrText).GetErrors(40, (selection, message) => errors.Add(selection.VerseRef + " " + message));
+			Assert.That(errors, Is.EqualTo(new[] { "MAT 1:2 Verse of the module missing", "MAT 2:1 Verse not in the module" }));
+		}
+	
+		[Test]
+		public void XmlProjectSettings_ReadsTheResourceNavigation()
+		{
+			var settings = new XmlProjectSettings("<XmlProjectSettingsData><NavigationScheme>Dictionary</NavigationScheme><IsUsx>true</IsUsx></XmlProjectSettingsData>");
+			Assert.That(settings.Data.NavigationScheme, Is.EqualTo(XmlNavigationScheme.Dictionary));
+			Assert.That(settings.Data.IsUsx, Is.True);
+		}
+	
+		[Test]
+		public void XmlResourceWindow_RestoresItsResourceFile()
+		{
+			ScrText scrText = ScrTextCollection.Get("ABC");
+			File.WriteAllText(Path.Combine(scrText.Directory, "res.xml"), "<div><p>Entry</p></div>");
+			using (var window = new XmlResourceWindow())
+			{
+				window.RestoreMemento(new ResourceEditorMemento { ScrTextName = "ABC", LoadedFileName = "res.xml" }, default);
+				Assert.That(window.Text, Is.EqualTo("ABC"));
+				Assert.That(((ResourceEditorMemento)window.CreateMemento()).LoadedFileName, Is.EqualTo("res.xml"));
+			}
 		}
 	}
 }
