@@ -1702,7 +1702,7 @@ namespace Paratext
 			// info name. A stage such as "Beta" is added to that name.
 			if (File.Exists(ReleaseStagePath))
 				releaseStage = RobustFile.ReadAllText(ReleaseStagePath).Trim();
-			var updateInfoUrl = string.Format("https://updates.example/Paratext/UpdateInfo{0}.xml", releaseStage);
+			var updateInfoUrl = string.Format(InternetAccess.UpdateServer + "Paratext/UpdateInfo{0}.xml", releaseStage);
 
 			var updaterCacheFolder = Path.Combine(ParatextInfo.AppDataFolder, "ParatextUpdate");
 			UpdateInfo.Setup(Localizer.Str("Paratext"), updateInfoUrl, updaterCacheFolder,

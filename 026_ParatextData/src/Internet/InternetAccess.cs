@@ -75,6 +75,9 @@ namespace Paratext.Data
 		/// <summary>Registry (registration and project licences) server, without final "/"</summary>
 		public static string RegistryServer => ServerBase + "registry";
 
+		/// <summary>Program update information server, ending in "/"</summary>
+		public static string UpdateServer => ServerBase + "updates/";
+
 		/// <summary>DBL server, ending in "/"</summary>
 		public static string ParatextDBLServer => OverrideDBLServer ?? ServerBase + "dbl/";
 
