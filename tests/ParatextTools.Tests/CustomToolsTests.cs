@@ -2,8 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using NUnit.Framework;
+using SIL.Scripture;
 using Paratext.Checking.Checks;
+using Paratext;
 using Paratext.Data;
+using Paratext.Data.Languages;
+using Paratext.Data.ProjectComments;
 using Paratext.Data.Find;
 using Paratext.ToolsMenu;
 using Paratext.XmlResource;
@@ -75,6 +79,29 @@ namespace ParatextTools.Tests
 				Assert.That(window.Text, Is.EqualTo("ABC"));
 				Assert.That(((ResourceEditorMemento)window.CreateMemento()).LoadedFileName, Is.EqualTo("res.xml"));
 			}
+		}
+	
+		[Test]
+		public void ProjectPropertiesUtils_UpdatesSettingsAndNoteTags()
+		{
+			ScrText scrText = ScrTextCollection.Get("ABC");
+			HelpSystem.HelpSystemAccess.Initialize("Paratext", Path.Combine(folder, "HelpData.xml"));
+			using (new MainForm())
+			{
+				try
+				{
+					ProjectPropertiesUtils.UpdateScrText(scrText, false, "ABC", "Long", "", LanguageId.FromEthnologueCode("en"), "English",
+						scrText.Settings.Encoder, ScrVers.English, new TranslationInformation(ProjectType.Standard), "41MAT",
+						scrText.Settings.FlexIntegration, "", "ABC.SFM", btInfo: scrText.Settings.BiblicalTermsListInfo, allowReadAccess: true,
+						noteTagList: new[] { new CommentTag(5, "Check", "x") });
+				}
+				finally
+				{
+					ParatextBase.MainWindow.Current = null;
+				}
+			}
+			Assert.That(scrText.Settings.AllowReadAccess, Is.True);
+			Assert.That(CommentTags.Get(scrText).Get(5).Name, Is.EqualTo("Check"));
 		}
 	}
 }
