@@ -110,7 +110,7 @@ namespace Paratext
 			return new TextFormMemento { ViewName = view?.Name, ByChapter = byChapter };
 		}
 
-		protected override void LoadMemento(ParatextWindowMemento memento)
+		protected override void SetState(ParatextWindowMemento memento)
 		{
 			var textMemento = (TextFormMemento)memento;
 			scrText = ScrTextCollection.FindById(memento.ScrTextId, memento.ScrTextName);
@@ -120,7 +120,7 @@ namespace Paratext
 			loadedRef = new VerseRef();
 		}
 
-		protected override void SetState(ParatextWindowMemento memento)
+		protected override void LoadMemento(ParatextWindowMemento memento)
 		{
 			// RestoreMemento has set the reference (without loading), so the text is loaded here
 			Reference = base.Reference;

@@ -248,7 +248,7 @@ namespace Paratext.Checking
 			};
 		}
 
-		protected override void LoadMemento(ParatextWindowMemento memento)
+		protected override void SetState(ParatextWindowMemento memento)
 		{
 			var mem = (InventoryFormMemento)memento;
 			ScrText memScrText = ScrTextCollection.FindById(mem.ScrTextId, mem.ScrTextName, false, false, true);
@@ -260,7 +260,7 @@ namespace Paratext.Checking
 			Setup(memScrText, source, memCheck, mem.TextTypeFilter, mem.LocationFilter, mem.CompoundFilter);
 		}
 
-		protected override void SetState(ParatextWindowMemento memento)
+		protected override void LoadMemento(ParatextWindowMemento memento)
 		{
 		}
 		#endregion

@@ -181,7 +181,7 @@ namespace Paratext.ProjectComments
 			};
 		}
 
-		protected override void LoadMemento(ParatextWindowMemento memento)
+		protected override void SetState(ParatextWindowMemento memento)
 		{
 			var notesMemento = (CommentListFormMemento)memento;
 			scrTexts.Clear();
@@ -194,7 +194,7 @@ namespace Paratext.ProjectComments
 			UpdateWindowTitle();
 		}
 
-		protected override void SetState(ParatextWindowMemento memento)
+		protected override void LoadMemento(ParatextWindowMemento memento)
 		{
 			sortType = ((CommentListFormMemento)memento).SortType;
 			LoadThreads();

@@ -157,7 +157,7 @@ namespace Paratext.ToolsMenu
 			return new DifferencesToolFormMemento { TwoPane = chkTwoPane.Checked, ScrTextName2 = scrText2?.Name, ScrTextId2 = scrText2?.Guid };
 		}
 
-		protected override void LoadMemento(ParatextWindowMemento memento)
+		protected override void SetState(ParatextWindowMemento memento)
 		{
 			var diffMemento = (DifferencesToolFormMemento)memento;
 			chkTwoPane.Checked = diffMemento.TwoPane;
@@ -165,7 +165,7 @@ namespace Paratext.ToolsMenu
 			scrText2 = ScrTextCollection.FindById(diffMemento.ScrTextId2, diffMemento.ScrTextName2);
 		}
 
-		protected override void SetState(ParatextWindowMemento memento)
+		protected override void LoadMemento(ParatextWindowMemento memento)
 		{
 			if (scrText1 != null && scrText2 != null)
 				Compare(scrText1, scrText2, memento.Reference);

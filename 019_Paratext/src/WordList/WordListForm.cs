@@ -129,13 +129,13 @@ namespace Paratext.WordList
 
 		protected override ParatextWindowMemento CreateMementoInternal() => new WordListFormMemento { Size = Size };
 
-		protected override void LoadMemento(ParatextWindowMemento memento)
+		protected override void SetState(ParatextWindowMemento memento)
 		{
 			scrText = ScrTextCollection.FindById(memento.ScrTextId, memento.ScrTextName);
 			source = new DefaultWordListSource();
 		}
 
-		protected override void SetState(ParatextWindowMemento memento)
+		protected override void LoadMemento(ParatextWindowMemento memento)
 		{
 			LoadWords();
 			UpdateWindowTitle();

@@ -39,13 +39,13 @@ namespace Paratext.XmlResource
 			XmlResourceViewName = state.XmlResourceViewName
 		};
 
-		protected override void LoadMemento(ParatextWindowMemento memento)
+		protected override void SetState(ParatextWindowMemento memento)
 		{
 			state = (ResourceEditorMemento)memento;
 			scrText = ScrTextCollection.FindById(memento.ScrTextId, memento.ScrTextName);
 		}
 
-		protected override void SetState(ParatextWindowMemento memento)
+		protected override void LoadMemento(ParatextWindowMemento memento)
 		{
 			if (scrText == null)
 				throw new RestoreMementoException();

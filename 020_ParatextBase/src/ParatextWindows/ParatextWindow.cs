@@ -189,10 +189,11 @@ namespace Paratext.Base.ParatextWindows
 		/// <summary>The memento of the window's own state (the base memento fields are filled in by CreateMemento)</summary>
 		protected abstract ParatextWindowMemento CreateMementoInternal();
 
-		/// <summary>Reads the window's settings from a memento (before its state is set)</summary>
+		/// <summary>Loads the window's content as the memento says (after its state is set)</summary>
 		protected abstract void LoadMemento(ParatextWindowMemento memento);
 
-		/// <summary>Sets the window's state from a memento; throws RestoreMementoException when it can't</summary>
+		/// <summary>Sets the window's state (its project, options) from a memento; throws RestoreMementoException when
+		/// it can't</summary>
 		protected abstract void SetState(ParatextWindowMemento memento);
 
 		/// <summary>Starts loading the window's content when the window is loaded (before it is shown)</summary>
@@ -242,10 +243,10 @@ namespace Paratext.Base.ParatextWindows
 		/// </summary>
 		public void RestoreMemento(ParatextWindowMemento memento, VerseRef verseRef)
 		{
-			LoadMemento(memento);
 			scrollingGroup = memento.ScrollingGroup;
 			reference = !verseRef.IsDefault ? verseRef : memento.ReferenceWithProjectVersification;
 			SetState(memento);
+			LoadMemento(memento);
 			if (!memento.Bounds.IsEmpty)
 				Bounds = memento.Bounds;
 			UpdateWindowTitle();
