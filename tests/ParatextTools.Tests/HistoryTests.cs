@@ -67,6 +67,16 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		public void HistoryWindowRestoresItsProjectFromALayout()
+		{
+			using (var form = new HistorySummaryForm())
+			{
+				form.RestoreMemento(new HistorySummaryFormMemento { ScrTextId = scrText.Guid, ScrTextName = "ABC" }, new VerseRef("MAT 1:1"));
+				Assert.That(form.ScriptureText, Is.SameAs(scrText));
+			}
+		}
+
+		[Test]
 		public void MarkPointInHistoryCommitsTheCommentTyped()
 		{
 			VersioningManager.Get(scrText);
