@@ -102,12 +102,15 @@ namespace ParatextTools.Tests
 		[Test]
 		public void ProjectProperties_CreatesANewProject()
 		{
+			HelpSystem.HelpSystemAccess.Initialize("Paratext", Path.Combine(folder, "HelpData.xml"));
+			using (new Paratext.MainForm())
 			using (var form = new ProjectPropertiesForm(null))
 			{
 				form.Show();
 				form.SetProjectName("New Project", "NEW");
 				Find<TextBox>(form, "txtLanguageId").Text = "en";
-				Find<Button>(form, "cmdOK").PerformClick();
+				try { Find<Button>(form, "cmdOK").PerformClick(); }
+				finally { ParatextBase.MainWindow.Current = null; }
 			}
 			ScrText created = ScrTextCollection.Get("NEW");
 			Assert.That(created.Settings.FullName, Is.EqualTo("New Project"));

@@ -9,6 +9,7 @@ using Paratext.Data;
 using Paratext.Data.Languages;
 using Paratext.Data.Repository;
 using Paratext.Data.Users;
+using Paratext.ToolsMenu;
 using PtxUtils;
 using SIL.Scripture;
 
@@ -160,37 +161,19 @@ namespace Paratext.ProjectMenu
 
 			var settings = Project.Settings;
 			if (newProject)
-			{
-				Project.Name = shortName;
-				settings.FileNameForm = "41MAT";
-				settings.FileNamePrePart = "";
-				settings.FileNamePostPart = shortName + ".SFM";
-				settings.DefaultStylesheetFileName = "usfm.sty";
-				settings.Editable = true;
 				settings.MinParatextDataVersion = ParatextInfo.MinSupportedParatextDataVersion;
-				Directory.CreateDirectory(Path.Combine(ScrTextCollection.SettingsDirectory, shortName));
-			}
-			settings.FullName = txtFullName.Text.Trim();
-			settings.LanguageID = LanguageId.FromEthnologueCode(txtLanguageId.Text);
-			settings.LanguageName = txtLanguageName.Text.Trim();
-			settings.Copyright = txtCopyright.Text.Trim();
 			ScrText baseText = ProjectTypeValue.IsDerivedType() ? cmbBaseProject.SelectedItem as ScrText : null;
 			if (baseText != null)
-				VersioningManager.EnsureHasGuid(baseText);
-			settings.TranslationInfo = new TranslationInformation(ProjectTypeValue, baseText?.Name ?? "", baseText?.Guid);
-			if (!ProjectTypeValue.IsDerivedType())
-				settings.Versification = new ScrVers((ScrVersType)cmbVersification.SelectedItem);
-			else if (baseText != null)
 				settings.Versification = baseText.Settings.Versification;
-
-			if (newProject)
-			{
-				VersioningManager.EnsureHasGuid(Project);
-				Project.Save();
-				ScrTextCollection.Add(Project);
-			}
-			else
-				Project.Save();
+			ProjectPropertiesUtils.UpdateScrText(Project, newProject, shortName, txtFullName.Text.Trim(), txtCopyright.Text.Trim(),
+				LanguageId.FromEthnologueCode(txtLanguageId.Text), txtLanguageName.Text.Trim(), settings.Encoder,
+				new ScrVers((ScrVersType)cmbVersification.SelectedItem), ProjectPropertiesUtils.CalculateTranslationInfo(ProjectTypeValue, baseText),
+				newProject ? "41MAT" : settings.FileNameForm, settings.FlexIntegration, editable: settings.Editable,
+				associatedProjectName: settings.AssociatedLexicalProject.ToString(), btInfo: settings.BiblicalTermsListInfo,
+				matchBasedOnStem: settings.MatchBasedOnStems, allowReadAccess: settings.AllowReadAccess,
+				allowSharingWithSLDR: settings.AllowSharingWithSLDR, encodingConverter: settings.EncodingConverter,
+				normalization: settings.NormalizationForm, visibility: settings.Visibility, usfmVersion: settings.UsfmVersion,
+				allowHidingBaseFootnotes: settings.AllowHidingOfBaseFootnotes);
 			DialogResult = DialogResult.OK;
 		}
 
