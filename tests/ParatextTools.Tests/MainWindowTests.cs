@@ -16,7 +16,7 @@ namespace ParatextTools.Tests
 	public class MainWindowTests
 	{
 		[Test]
-		public void MainWindowShowsItsMenusAndOpensAProjectsTextWindow()
+		public void MainWindowShowsItsMenusAndOpensAProjectsTextAndNotesWindows()
 		{
 			// The program's projects folder is the one in the home folder (mono reads HOME once): made for the test, then removed
 			string bin = TestContext.CurrentContext.TestDirectory;
@@ -53,6 +53,9 @@ namespace ParatextTools.Tests
 					main.Windows.OpenNewWindows(new List<ItemToOpen> { new ItemToOpen { Project = scrText } }, OpenAsType.Default, false);
 					Application.DoEvents();
 					Assert.That(main.Windows.ParatextWindows.OfType<TextForm>().Single().ScriptureText, Is.SameAs(scrText));
+					main.OpenNotesWindowFor(scrText, default(SIL.Scripture.VerseRef));	// the text window's notes list
+					Application.DoEvents();
+					Assert.That(main.Windows.ParatextWindows.OfType<Paratext.ProjectComments.CommentListForm>().Single().ScriptureText, Is.SameAs(scrText));
 					main.Close();
 				}
 			}
