@@ -21,8 +21,6 @@ namespace Paratext.Permissions
 			Text = string.Format(Localizer.Str("ChapterPermissionForm_1", "Chapter Permissions: {0} {1}"),
 				scrText.Name, Canon.BookNumberToId(bookNum));
 			var provider = new ChapterPermissionProvider(scrText, permissions, bookNum, userChangesEnabled);
-			// A toggled cell changes the counts of its row and column too, so the whole table is shown again.
-			provider.ValueChanged += (row, column) => permissionsTable.Reload();
 			permissionsTable.Initialize(scrText, provider);
 		}
 	}

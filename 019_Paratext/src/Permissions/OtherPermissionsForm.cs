@@ -19,8 +19,6 @@ namespace Paratext.Permissions
 			Text = string.Format(Localizer.Str("OtherPermissionsForm_1", "Other Permissions: {0}"), scrText.Name);
 			var provider = new OtherPermissionProvider(scrText, permissions,
 				Localizer.Str("OtherPermissionsForm_2", "Toggle all permissions of this user"));
-			// A toggled cell changes the counts of its row and column too, so the whole table is shown again.
-			provider.ValueChanged += (row, column) => permissionsTable.Reload();
 			permissionsTable.Initialize(scrText, provider);
 		}
 	}

@@ -41,11 +41,13 @@ namespace Paratext.ProjectProgress
 		/// <summary>The page last shown.</summary>
 		public string HTML { get; private set; } = "";
 
-		/// <summary>Shows the provider's table (again when it says its data changed).</summary>
+		/// <summary>Shows the provider's table (again when it says its data or a cell changed: a changed cell changes
+		/// the counts of its row and column too).</summary>
 		public void Initialize(ScrText scrText, HtmlProvider newProvider)
 		{
 			provider = newProvider;
 			provider.Reload += Reload;
+			provider.ValueChanged += (row, column) => Reload();
 			Reload();
 		}
 
@@ -56,11 +58,12 @@ namespace Paratext.ProjectProgress
 				return;
 			provider.RedrawStarted();
 			var html = new StringBuilder("<table class='" + provider.TableClassList(false) + "'>");
+			// The provider gives the whole class attribute (" class='...'" or nothing) of headings and cells
 			if (provider.ShowHeader)
 			{
 				html.Append("<thead><tr><th>" + provider.HeadingSpanText + "</th>");
 				foreach (string column in provider.GetColumnIds(true))
-					html.Append("<th class='" + provider.GetHeadingClass(column) + "'>" + provider.GetColumnHeading(column) + "</th>");
+					html.Append("<th" + provider.GetHeadingClass(column) + ">" + provider.GetColumnHeading(column) + "</th>");
 				html.Append("</tr></thead>");
 			}
 			html.Append("<tbody>");
@@ -70,7 +73,7 @@ namespace Paratext.ProjectProgress
 				html.Append("<tr class='" + provider.GetRowClass(row) + "'><th>" + provider.GetRowHeader(row) + "</th>");
 				foreach (string column in provider.GetColumnIds(true))
 				{
-					html.Append("<td id='" + provider.GetCellId(i, row, column) + "' class='" + provider.GetCellClass(row, column) + "'>" +
+					html.Append("<td id='" + provider.GetCellId(i, row, column) + "'" + provider.GetCellClass(row, column) + ">" +
 						provider.GetCellContents(row, column) + "</td>");
 				}
 				html.Append("</tr>");
