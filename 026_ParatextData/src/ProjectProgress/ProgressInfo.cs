@@ -541,9 +541,7 @@ namespace Paratext.Data.ProjectProgress
 		/// chapterNum is 0).</summary>
 		public bool IsCompleteAtAllStages(int bookNum, int chapterNum = 0)
 		{
-			if (chapterNum > 0)
-				return IsCompleteAtStage(StageCount - 1, bookNum, chapterNum);
-			return Enumerable.Range(1, ChaptersInBook(bookNum)).All(c => IsCompleteAtStage(StageCount - 1, bookNum, c));
+			return chapterNum > 0 ? IsCompleteAtStage(StageCount - 1, bookNum, chapterNum) : IsCompleteAtStage(StageCount - 1, bookNum);
 		}
 
 		/// <summary>How many stages, from the first, are complete for every chapter of the book.</summary>
