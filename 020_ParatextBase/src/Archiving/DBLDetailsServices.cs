@@ -9,7 +9,6 @@ using NetLoc;
 using Newtonsoft.Json.Linq;
 using Paratext.Data;
 using Paratext.Data.Archiving;
-using Paratext.Data.DBD5Models;
 using Paratext.Data.DBLServices;
 using Paratext.Data.Users;
 using PtxUtils.Progress;
@@ -84,7 +83,7 @@ namespace Paratext.Base.Archiving
             JObject bookNamesDataObject = DBLMetadataJsonModelServices.ExportBooksToNames(
                 new Dictionary<string, BookNameInfo>());
             JObject manifestResourcesDataObject = DBLMetadataJsonModelServices.ExportManifestResources(bundleCreator.ManifestResources);
-            JObject sourceDataObject = DBLMetadataJsonModelServices.ExportSource(bundleCreator, allowUsfmOnly: false);
+            JObject sourceDataObject = DBLMetadataJsonModelServices.ExportSource(bundleCreator);
             JObject publicationsDataObject = DBLMetadataJsonModelServices.ExportPublications(bundleCreator.Publications);
             JObject progressDataObject = DBLMetadataJsonModelServices.CreateProgress(null);
 

@@ -147,7 +147,7 @@ namespace Paratext.Base.Archiving
 			foreach (var filePath in filePaths)
 			{
 				PtxUtils.Progress.Progress.Mgr.EndProgressIfCancelled();
-				var checksum = filePathsToChecksums.Get(filePath);
+				var checksum = filePathsToChecksums.Get(filePath, null);
 				// This comparison is case-sensitive against the lowercased computed checksum, so a
 				// manifest with uppercase hex finds no match here.
 				var manifestResources = dm.ManifestResources.Where(r => r.Checksum == checksum).ToList();

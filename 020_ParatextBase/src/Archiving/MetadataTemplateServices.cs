@@ -60,7 +60,9 @@ namespace Paratext.Base.Archiving
 		public static SmartFormatter CreateSmartFormatter()
 		{
 			SmartFormatter smart = Smart.CreateDefaultSmartFormat();
-			var templateFormatter = new TemplateFormatter();
+			// The metadata formats name a template as "{:template(name)}" and fill it from JSON objects
+			smart.AddExtensions(new NewtonsoftJsonSource());
+			var templateFormatter = new TemplateFormatter { Name = "template" };
 			smart.AddExtensions(templateFormatter);
 			foreach (var template in Templates)
 				templateFormatter.Register(template.Key, template.Value);

@@ -16,6 +16,29 @@ namespace Paratext.Base.Archiving
 	public static class TextMetadataXmlFromScrTextToGbcJsonServices
 	{
 		/// <summary>
+		/// Copies the text metadata into the GBC record: identification, system ids, language, book names and
+		/// archive status. Without overrideBiblePropertiesFromTextMetadata the record keeps the values it has and
+		/// takes from the metadata only the keys it lacks.
+		/// </summary>
+		public static void Copy(XElement metadata, GBCBible gbcBible, bool overrideBiblePropertiesFromTextMetadata)
+		{
+			var json = new JObject();
+			foreach (string xpath in new[] { "identification/name", "identification/nameLocal", "identification/abbreviation",
+				"identification/abbreviationLocal", "identification/scope", "identification/description" })
+				CopySimpleElement(metadata, json, xpath);
+			CopySimpleElement(metadata, json, "identification/dateCompleted", true);
+			CopyAllSystemIds(metadata, json);
+			CopyLanguageData(metadata, json);
+			CopyBookNames(metadata, json);
+			CopyToArchiveStatus(metadata, json);
+			foreach (var property in json.Properties())
+			{
+				if (overrideBiblePropertiesFromTextMetadata || gbcBible.Data[property.Name] == null)
+					gbcBible.Data[property.Name] = property.Value;
+			}
+		}
+
+		/// <summary>
 		/// Each element missing from the XML leaves its key untouched in the model.
 		/// </summary>
 		public static void CopyToArchiveStatus(XElement metadata, JObject json)

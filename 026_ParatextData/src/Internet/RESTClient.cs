@@ -153,6 +153,12 @@ namespace Paratext.Data
 				"application/" + (format ?? "json")));
 		}
 
+		/// <summary>Puts the bytes as content of the type</summary>
+		public string PutBytes(CgiCallOptions options, string cgiCall, byte[] data, string contentType)
+		{
+			return ReadString(Send(options, "PUT", BuildUri(cgiCall), data, contentType));
+		}
+
 		public string PostJsonFormData(CgiCallOptions options, string cgiCall, string json)
 		{
 			return ReadString(Send(options, "POST", BuildUri(cgiCall), Encoding.UTF8.GetBytes(json ?? ""), "application/json"));
