@@ -39,6 +39,14 @@ namespace Paratext.Base.SharedSettings
 			set { this[nameof(AutoReplaceEnabled)] = value; }
 		}
 
+		/// <summary>The font chosen for each project's text, by project name ("name:size:features:language")</summary>
+		[UserScopedSetting]
+		public SerializableStringDictionary ProjectFontOverrides
+		{
+			get { return (SerializableStringDictionary)this[nameof(ProjectFontOverrides)]; }
+			set { this[nameof(ProjectFontOverrides)] = value; }
+		}
+
 		/// <summary>True when the bar of auto-hidden windows shows their names</summary>
 		[UserScopedSetting]
 		[DefaultSettingValue("True")]
