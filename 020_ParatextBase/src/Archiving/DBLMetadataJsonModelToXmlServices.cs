@@ -38,17 +38,21 @@ namespace Paratext.Base.Archiving
 		public static XElement Fork(XElement oldXml, JObject newData, SmartFormatter smart)
 		{
 			var result = new XElement(oldXml);
-			WriteProperties(result, newData, "");
+			WriteProperties(result, newData, "", null);
 			return result;
 		}
 
+		/// <summary>Keys of items not named by a type whose values are elements (the texts of publications and book names)</summary>
+		private static readonly string[] itemTextKeys =
+			{ "name", "nameLocal", "abbreviation", "abbreviationLocal", "description", "descriptionLocal", "abbr", "short", "long" };
+
 		/// <summary>Keys of one step with a value are attributes of the element; the rest are written below it</summary>
-		private static void WriteProperties(XElement element, JObject data, string prefix)
+		private static void WriteProperties(XElement element, JObject data, string prefix, string[] textKeys)
 		{
 			foreach (var property in data.Properties())
 			{
 				string name = property.Name.Substring(prefix.Length);
-				if (!name.Contains('_') && property.Value is JValue value)
+				if (!name.Contains('_') && property.Value is JValue value && textKeys?.Contains(name) != true)
 					element.SetAttributeValue(name, value.Type == JTokenType.Null ? null : value.ToString());
 				else
 					Write(element, name.Split('_'), property.Value);
@@ -101,8 +105,9 @@ namespace Paratext.Base.Archiving
 				return;
 			}
 			string prefix = SharedPrefix(obj);
+			bool typed = JsonServices.GetString(obj, "type", null) != null;
 			WriteProperties(element, new JObject(obj.Properties().Where(p => p.Name != "type")),
-				prefix == null ? "" : prefix + "_");
+				prefix == null ? "" : prefix + "_", typed ? null : itemTextKeys);
 		}
 
 		private static string ItemName(JToken item, string arrayName)

@@ -317,7 +317,7 @@ namespace Paratext.Base.Archiving
 						// show the directory where they exported the files
 						if (Directory.Exists(publisher.ExportedDirPath))
 						{
-							Process.Start("explorer.exe", "\"" + publisher.ExportedDirPath + "\"");
+							ProcessExtensions.OpenLinkInSystemBrowser(publisher.ExportedDirPath);
 						}
 					}
 					else
