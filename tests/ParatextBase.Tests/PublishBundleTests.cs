@@ -60,13 +60,14 @@ namespace ParatextBase.Tests
 			portFinder.Start();
 			int port = ((IPEndPoint)portFinder.LocalEndpoint).Port;
 			portFinder.Stop();
-			SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 			ProgressUtils.Implementation = new ProgressUtilsImpl();
 			var form = new Form();
 			try
 			{
 				using (var server = new StandInServer(port, Path.Combine(folder, "server")))
 				{
+					// (the settings folder is made anew: another fixture may have set the settings up and removed them)
+					Directory.CreateDirectory(ParatextInfo.AppDataFolder);
 					InternetAccess.OverrideDBLServer = server.BaseAddress + "dbl/";
 					var user = DBLUser.Create();
 					user.Username = "archivist@example.org";
@@ -80,18 +81,16 @@ namespace ParatextBase.Tests
 					Assert.That(dblMetadata.Version, Is.EqualTo(DBLMetadataJsonModelToXmlServices.DBLMetadataTemplateVersion("audio")));
 					Assert.That(dblMetadata.ManifestResources.Single().Uri, Is.EqualTo("audio/MAT_001.mp3"));
 
-					// The wizard publishes from its window's message loop, which runs the success callback (closing it here).
-					bool published = false;
-					form.Shown += (sender, e) => new BundlePublisher(null, bundle, metadata, null, null, user)
-						.Publish(false, null, form, () => { published = true; form.Close(); });
-					using (var timeout = new System.Windows.Forms.Timer { Interval = 20000 })
+					// The upload runs in the background; it is done when the job is marked complete
+					form.Show();
+					new BundlePublisher(null, bundle, metadata, null, null, user).Publish(false, null, form);
+					for (int i = 0; i < 2000 && !(Directory.Exists(server.ReceivedFolder) &&
+						Directory.GetFiles(server.ReceivedFolder, "*_complete.txt").Any()); i++)
 					{
-						timeout.Tick += (sender, e) => form.Close();
-						timeout.Start();
-						Application.Run(form);
+						Application.DoEvents();
+						Thread.Sleep(10);
 					}
 
-					Assert.That(published, Is.True);
 					string[] received = Directory.GetFiles(server.ReceivedFolder).OrderBy(f => int.Parse(Path.GetFileName(f).Split('_')[0])).ToArray();
 					var jobRequest = XElement.Load(received[0]);
 					string job = "dbl_api_upload_jobs_" + (string)jobRequest.Element("client");
@@ -102,6 +101,7 @@ namespace ParatextBase.Tests
 			}
 			finally
 			{
+				Directory.CreateDirectory(ParatextInfo.AppDataFolder);
 				InternetAccess.OverrideDBLServer = null;
 				form.Dispose();
 				ProgressUtils.ResetImplementation();

@@ -82,7 +82,12 @@ namespace ParatextTools.Tests
 			Alert.Implementation = alert;
 			try
 			{
-				InternetAccess.RawStatus = InternetUse.Never;
+				// No internet use, so the wizard asks for no DBL login
+				if (InternetAccess.Status != InternetUse.Never)
+				{
+					Directory.CreateDirectory(ParatextInfo.AppDataFolder);
+					InternetAccess.RawStatus = InternetUse.Never;
+				}
 				using (var wizard = new PublishWizardForm(null, DBLUser.Create, AudioEditMetadataControl.CreateMetadataControl,
 					(scrText, user) => new AudioDetailsStep(audioFolder, user), "Publish audio"))
 				{
@@ -121,7 +126,8 @@ namespace ParatextTools.Tests
 			}
 			finally
 			{
-				InternetAccess.RawStatus = internetUse;
+				if (InternetAccess.RawStatus != internetUse)
+					InternetAccess.RawStatus = internetUse;
 				Alert.Implementation = alerts;
 				Directory.Delete(folder, true);
 			}
