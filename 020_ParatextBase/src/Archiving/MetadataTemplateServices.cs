@@ -7,6 +7,7 @@ using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using Paratext.Data.Archiving;
 using SmartFormat;
+using SmartFormat.Core.Settings;
 using SmartFormat.Extensions;
 
 namespace Paratext.Base.Archiving
@@ -59,7 +60,10 @@ namespace Paratext.Base.Archiving
 		/// <summary>A formatter that knows the metadata templates</summary>
 		public static SmartFormatter CreateSmartFormatter()
 		{
-			SmartFormatter smart = Smart.CreateDefaultSmartFormat();
+			// The metadata XML is read as dictionaries whose attributes are "@"-prefixed keys ({@id})
+			var settings = new SmartSettings();
+			settings.Parser.AddCustomSelectorChars(new[] { '@' });
+			SmartFormatter smart = Smart.CreateDefaultSmartFormat(settings);
 			// The metadata formats name a template as "{:template(name)}" and fill it from JSON objects
 			smart.AddExtensions(new NewtonsoftJsonSource());
 			var templateFormatter = new TemplateFormatter { Name = "template" };
