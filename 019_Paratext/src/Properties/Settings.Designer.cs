@@ -1069,10 +1069,10 @@ namespace Paratext.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
-        public bool SLTViewInterlinearARM {
+        [global::System.Configuration.DefaultSettingValueAttribute("0,0,0,0,0,")]
+        public string SLTViewInterlinearARM {
             get {
-                return ((bool)(this["SLTViewInterlinearARM"]));
+                return ((string)(this["SLTViewInterlinearARM"]));
             }
             set {
                 this["SLTViewInterlinearARM"] = value;
@@ -1081,10 +1081,10 @@ namespace Paratext.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("True")]
-        public bool SLTViewInterlinearGRK {
+        [global::System.Configuration.DefaultSettingValueAttribute("0,0,0,0,0,")]
+        public string SLTViewInterlinearGRK {
             get {
-                return ((bool)(this["SLTViewInterlinearGRK"]));
+                return ((string)(this["SLTViewInterlinearGRK"]));
             }
             set {
                 this["SLTViewInterlinearGRK"] = value;
@@ -1093,10 +1093,10 @@ namespace Paratext.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("True")]
-        public bool SLTViewInterlinearHEB {
+        [global::System.Configuration.DefaultSettingValueAttribute("0,0,0,0,0,")]
+        public string SLTViewInterlinearHEB {
             get {
-                return ((bool)(this["SLTViewInterlinearHEB"]));
+                return ((string)(this["SLTViewInterlinearHEB"]));
             }
             set {
                 this["SLTViewInterlinearHEB"] = value;
@@ -1105,10 +1105,10 @@ namespace Paratext.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
-        public bool SLTViewInterlinearLXX {
+        [global::System.Configuration.DefaultSettingValueAttribute("0,0,0,0,0,")]
+        public string SLTViewInterlinearLXX {
             get {
-                return ((bool)(this["SLTViewInterlinearLXX"]));
+                return ((string)(this["SLTViewInterlinearLXX"]));
             }
             set {
                 this["SLTViewInterlinearLXX"] = value;
@@ -1117,10 +1117,10 @@ namespace Paratext.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
-        public bool SLTViewInterlinearSYR {
+        [global::System.Configuration.DefaultSettingValueAttribute("0,0,0,0,0,")]
+        public string SLTViewInterlinearSYR {
             get {
-                return ((bool)(this["SLTViewInterlinearSYR"]));
+                return ((string)(this["SLTViewInterlinearSYR"]));
             }
             set {
                 this["SLTViewInterlinearSYR"] = value;

@@ -835,6 +835,9 @@ namespace Paratext.SourceLanguageTools
 			lemmasSimpleBySource[tScriptureTexts] = allLemmasSimple;
 		}
 
+		/// <summary>The string without its "&lt;...&gt;" parts (a lemma's or form's homonym number or note)</summary>
+		public static string RemoveBrackets(string tString) => RemoveBrackets(tString, "<", ">");
+
 		public static string RemoveBrackets(string tString, string tOpeningBracket,
 			string tClosingBracket)
 		{

@@ -182,15 +182,15 @@ namespace Paratext.Data.Themes
 
 		/// <summary>
 		/// Replaces the "(color:name)" tokens of HTML or CSS by the colours and the "(image:name)" tokens by the image
-		/// paths (file URIs when asUri is set).
+		/// paths (file URIs when isHtml is set: an HTML page takes its images by URI).
 		/// </summary>
-		public string ReplaceTokens(string text, bool asUri = false)
+		public string ReplaceTokens(string text, bool isHtml = false)
 		{
 			if (string.IsNullOrEmpty(text))
 				return text;
 			return tokenRegex.Replace(text, match => match.Groups[1].Value == "color"
 				? GetColorInfo(match.Groups[2].Value).GetRgbAsStr(true)
-				: GetImageInfo(match.Groups[2].Value).GetRepStr(asUri));
+				: GetImageInfo(match.Groups[2].Value).GetRepStr(isHtml));
 		}
 	}
 }
