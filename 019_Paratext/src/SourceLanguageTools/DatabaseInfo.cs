@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -21,7 +22,8 @@ namespace Paratext.SourceLanguageTools
 	/// LevelMarker holds up to three sense-level markers (LevelIndent/LevelEncoding: their column width and
 	/// numbering, "-" for none), DomainMarker the markers of the two domain kinds. A Field may also give
 	/// LanguageString, FontSize, Pretext, Postext, Introtext, JumpTo, Separators, ForceParagraph,
-	/// CancelNextParagraph and EmbeddedUnicode.
+	/// CancelNextParagraph and EmbeddedUnicode. &lt;FullName Language="es"&gt;...&lt;/FullName&gt; elements give the full name
+	/// in other interface languages; MultipleEntries="true" marks a dictionary with several entries under one headword.
 	/// </summary>
 	public class DatabaseInfo
 	{
@@ -31,6 +33,12 @@ namespace Paratext.SourceLanguageTools
 
 		public string Name { get; set; } = "";
 		public string FullName { get; private set; } = "";
+		/// <summary>The full name per interface language (language id, name)</summary>
+		public Dictionary<string, string> FullNameLocalizations { get; private set; } = new Dictionary<string, string>();
+		/// <summary>Several entries may share one headword (told apart by their order)</summary>
+		public bool MultipleEntries { get; private set; }
+		/// <summary>Language of the entries shown when none is chosen in the window's View menu</summary>
+		public string Language { get; private set; } = "en";
 		public ScrText ScrText { get; private set; }
 		/// <summary>The data file, relative to the project folder</summary>
 		public string FileName { get; private set; }
@@ -89,6 +97,15 @@ namespace Paratext.SourceLanguageTools
 		/// <summary>The entry shown in the dictionary window</summary>
 		public int EntryIndex { get; set; } = -1;
 
+		/// <summary>Reads the settings as LoadSettings(name) does; the entries are shown in the language that
+		/// firstSupportedLanguage picks from SupportedLanguage.</summary>
+		public bool LoadSettings(string name, Func<string[], string> firstSupportedLanguage)
+		{
+			bool loaded = LoadSettings(name);
+			Language = firstSupportedLanguage(SupportedLanguage);
+			return loaded;
+		}
+
 		/// <summary>Reads the settings of the installed dictionary of this name; false when it is not
 		/// installed or has no settings.</summary>
 		public bool LoadSettings(string name)
@@ -99,6 +116,9 @@ namespace Paratext.SourceLanguageTools
 
 			Name = name;
 			FullName = (string)info.Attribute("FullName") ?? ScrText.FullName;
+			FullNameLocalizations = info.Elements("FullName").Where(f => f.Attribute("Language") != null)
+				.GroupBy(f => (string)f.Attribute("Language")).ToDictionary(g => g.Key, g => g.First().Value);
+			MultipleEntries = (bool?)info.Attribute("MultipleEntries") ?? false;
 			FileName = (string)info.Attribute("FileName");
 			KeyMarker = (string)info.Attribute("KeyMarker");
 			KeyLanguage = (string)info.Attribute("KeyLanguage") ?? "";
