@@ -613,30 +613,24 @@ namespace Paratext.SourceLanguageTools
             logos.Navigate(request);
         }
 
-        /// <summary>Tag "title|resource id|lemma"</summary>
-        private void GoLogosLemma(object sender, EventArgs e)
+        /// <summary>Looks the headword up in the resource of the item (tag "title|resource id|headword")</summary>
+        private void GoLogos(object sender, bool isLemma)
         {
             string[] parts = TagOf(sender).Split(new[] { '|' }, 3);
-            NavigateLogos(parts[1], parts[2], true);
+            NavigateLogos(parts[1], parts[2], isLemma);
         }
 
-        private void GoLogosLemmaAll(object sender, EventArgs e)
+        /// <summary>Looks the headword (the item's tag) up in each Logos resource listed</summary>
+        private void GoLogosAll(object sender, bool isLemma)
         {
             foreach (string resource in _fCurrentLogosResourceList)
-                NavigateLogos(resource.Split('|')[1], TagOf(sender), true);
+                NavigateLogos(resource.Split('|')[1], TagOf(sender), isLemma);
         }
 
-        private void GoLogosGloss(object sender, EventArgs e)
-        {
-            string[] parts = TagOf(sender).Split(new[] { '|' }, 3);
-            NavigateLogos(parts[1], parts[2], false);
-        }
-
-        private void GoLogosGlossAll(object sender, EventArgs e)
-        {
-            foreach (string resource in _fCurrentLogosResourceList)
-                NavigateLogos(resource.Split('|')[1], TagOf(sender), false);
-        }
+        private void GoLogosLemma(object sender, EventArgs e) => GoLogos(sender, true);
+        private void GoLogosLemmaAll(object sender, EventArgs e) => GoLogosAll(sender, true);
+        private void GoLogosGloss(object sender, EventArgs e) => GoLogos(sender, false);
+        private void GoLogosGlossAll(object sender, EventArgs e) => GoLogosAll(sender, false);
 
         /// <summary>The meaning of a textual factor number of the commentary (shown as its title)</summary>
         private static string GetFactor(string factor)
