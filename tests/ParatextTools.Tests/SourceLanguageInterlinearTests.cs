@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -64,6 +65,49 @@ namespace ParatextTools.Tests
 			finally
 			{
 				Paratext.Properties.Settings.Default.SLTViewFullChapter = fullChapter;
+				ScrTextCollection.Implementation = null;
+				Directory.Delete(projects, true);
+			}
+		}
+		[Test]
+		public void ChapterIsReadIntoMarkersWordsCallersAndHeadingLists()
+		{
+			string projects = Path.Combine(Path.GetTempPath(), "slti019-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(projects, "LXX", "LXXTC"));
+			File.WriteAllText(Path.Combine(projects, "LXX", "Settings.xml"),
+				"<ScriptureText><Name>LXX</Name><Guid>0e5b</Guid><FileNamePostPart>LXX.SFM</FileNamePostPart></ScriptureText>");
+			File.WriteAllText(Path.Combine(projects, "LXX", "LXXTC", "PSA.SFM"),
+				"\\c 1\r\n\\tc 1\r\n\\rat A\r\n\\tc 2\r\n\\rat C\r\n\\c 2\r\n\\tc 1\r\n\\rat D\r\n");
+			ScrTextCollection.Implementation = null;
+			try
+			{
+				ScrTextCollection.Initialize(projects, false);
+				ScrText lxx = ScrTextCollection.Get("LXX");
+				File.WriteAllText(Path.Combine(projects, "LXX", lxx.Settings.BookFileName(19)), "\\id PSA\r\n\\mt1 Psalmoi\r\n\\c 1\r\n" +
+					"\\ms1 Book one\r\n\\s1 Two ways\r\n\\r (Jer 17:8)\r\n\\q1\r\n\\v 1 \\w makarios|lemma=\"μακάριος\"\\w* \\nd anēr\\nd*" +
+					"\\x - \\xo 1:1 \\xt Jer 17:8\\x*\r\n\\q2 hos ouk{t2}\r\n\\pi\r\n\\v 2 alla\r\n\\c 2\r\n\\p\r\n\\v 1 hinati\r\n");
+				var slt = new SLT(TextSource.Septuagint, lxx) { Reference = new VerseRef(19, 1, 1, lxx.Settings.Versification) };
+
+				Assert.That(slt.DisplayWord, Is.EqualTo(new[] { "\\ms$", "\\s$", "\\r$", "\\q1", "\\v", "1", "makarios", "anēr{x1}",
+					"\\q2", "hos", "ouk{t2}", "\\p", "\\v", "2", "alla" }));
+				Assert.That(slt.DisplayLTG[6], Is.EqualTo("Wμακάριος||"));
+				Assert.That(slt.DisplayLTG[7], Is.EqualTo("W"));
+				Assert.That(slt.DisplayCrossReferences, Is.EqualTo(new[] { "{1}\\xo 1:1 \\xt Jer 17:8" }));
+				// DisplayChapter shows each heading from its fourth character on
+				Assert.That(new[] { slt.DisplayMajorSectionHeadings[0], slt.DisplaySectionHeadings[0], slt.DisplayParallelReferences[0] }
+					.Select(h => h.Substring(3)), Is.EqualTo(new[] { "Book one", "Two ways", "(Jer 17:8)" }));
+				Assert.That(SLT.GetVerseTC(slt.GetTC, 2).Trim(), Is.EqualTo("\\rat C"));
+
+				// Another verse of the chapter keeps the lists; another chapter is read anew
+				slt.Reference = new VerseRef(19, 1, 2, lxx.Settings.Versification);
+				Assert.That(slt.DisplayWord.Count, Is.EqualTo(15));
+				slt.Reference = new VerseRef(19, 2, 1, lxx.Settings.Versification);
+				Assert.That(slt.DisplayWord, Is.EqualTo(new[] { "\\p", "\\v", "1", "hinati" }));
+				Assert.That(slt.DisplayCrossReferences, Is.Empty);
+				Assert.That(SLT.GetVerseTC(slt.GetTC, 1).Trim(), Is.EqualTo("\\rat D"));
+			}
+			finally
+			{
 				ScrTextCollection.Implementation = null;
 				Directory.Delete(projects, true);
 			}
