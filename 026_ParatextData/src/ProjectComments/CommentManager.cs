@@ -223,10 +223,11 @@ namespace Paratext.Data.ProjectComments
 			return FindThreads(t => true, activeOnly).ToList();
 		}
 
-		/// <summary>All threads, resolved ones too when includeClosed; copies of them when deepClone.</summary>
+		/// <summary>All threads (resolved ones too), deleted ones (no comment left) only when includeClosed; copies of them
+		/// when deepClone.</summary>
 		public List<CommentThread> FindThreads(bool includeClosed, bool deepClone)
 		{
-			var found = FindThreads(t => true, !includeClosed);
+			var found = FindThreads(t => includeClosed || t.ActiveComments.Count > 0);
 			return (deepClone ? found.Select(Clone) : found).ToList();
 		}
 
