@@ -18,6 +18,8 @@ namespace ParatextData.Notes.Tests
 			Comment first = thread.Comments[0];
 			first.AddTextToContent("Check this word");
 			manager.AddComment(first);
+			// not assigned: empty (project health groups notes by it, the notes lists sort by it)
+			Assert.That(manager.FindThread(thread.Id).AssignedUser, Is.EqualTo(""));
 			Comment reply = manager.FindThread(thread.Id).AddNewComment("Bob");
 			reply.DateTime = first.DateTime.AddMinutes(1);
 			reply.Status = NoteStatus.Resolved;
@@ -40,6 +42,22 @@ namespace ParatextData.Notes.Tests
 			Assert.That(read.ScriptureSelection.SelectedText, Is.EqualTo("One"));
 			Assert.That(read.VerseRef, Is.EqualTo(new VerseRef(40, 1, 1)));
 			Assert.That(CommentManager.Get(scrText).FindThreads(activeOnly: true), Is.Empty);
+		}
+
+		[Test]
+		public void ThreadListsOfTheNotesToolsKeepResolvedNotesButNotDeletedOnes()
+		{
+			CommentManager manager = CommentManager.Get(scrText);
+			var selection = new ScriptureSelection(new VerseRef(40, 1, 1), "One", 7);
+			CommentThread resolved = manager.CreateThread(scrText, selection, NoteStatus.Resolved, "Ann");
+			manager.AddComment(resolved.Comments[0]);
+			CommentThread deleted = manager.CreateThread(scrText, selection, NoteStatus.Todo, "Ann");
+			deleted.Comments[0].Deleted = true;
+			manager.AddComment(deleted.Comments[0]);
+
+			// project health counts the resolved notes among these, the notes filter lists their tags
+			Assert.That(manager.FindThreads(false, false).Select(t => t.Id), Is.EqualTo(new[] { resolved.Id }));
+			Assert.That(manager.FindThreads(true, false), Has.Count.EqualTo(2));
 		}
 	}
 }

@@ -57,15 +57,8 @@ namespace Paratext.Data.ProjectComments
 
 		public Enum<NoteType> Type => comments.FirstOrDefault()?.Type ?? NoteType.Normal;
 
-		/// <summary>User the note is assigned to; null when no comment assigns it.</summary>
-		public string AssignedUser
-		{
-			get
-			{
-				string user = ActiveComments.LastOrDefault(c => c.AssignedUser != null)?.AssignedUser;
-				return string.IsNullOrEmpty(user) ? null : user;
-			}
-		}
+		/// <summary>User the note is assigned to; "" when no comment assigns it.</summary>
+		public string AssignedUser => ActiveComments.LastOrDefault(c => c.AssignedUser != null)?.AssignedUser ?? "";
 
 		public string ReplyToUser => ActiveComments.LastOrDefault()?.ReplyToUser;
 

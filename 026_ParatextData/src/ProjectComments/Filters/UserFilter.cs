@@ -41,9 +41,9 @@ namespace Paratext.Data.ProjectComments.Filters
 			switch (ActionType)
 			{
 				case UserActionType.Equal:
-					return Users.Contains(thread.AssignedUser ?? "");
+					return Users.Contains(thread.AssignedUser);
 				case UserActionType.AnyAction:
-					return comments.Any(c => Users.Contains(c.User)) || thread.AssignedUser != null && Users.Contains(thread.AssignedUser);
+					return comments.Any(c => Users.Contains(c.User)) || thread.AssignedUser != "" && Users.Contains(thread.AssignedUser);
 				case UserActionType.CommentsBy:
 					return comments.Any(c => Users.Contains(c.User));
 				case UserActionType.CreatedBy:
