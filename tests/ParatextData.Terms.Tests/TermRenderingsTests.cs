@@ -4,6 +4,7 @@ using System.Linq;
 using NUnit.Framework;
 using Paratext.Data;
 using Paratext.Data.Terms;
+using Paratext.Data.Users;
 using SIL.Scripture;
 
 namespace ParatextData.Terms.Tests
@@ -42,6 +43,8 @@ namespace ParatextData.Terms.Tests
 			{
 				TermRendering rendering = renderings.GetRendering(king.Id);
 				rendering.RenderingsEntries = new[] { "rey (title)", "monarca" };
+				RegistrationInfo.PerformAsUser("Ann", () => rendering.Changes.Add(
+					new TermRenderingChange(new string[0], rendering.RenderingsEntries, "", scrText)));
 				rendering.Denials.Add(40001006);
 				rendering.Glossary = "rey";
 			}
@@ -54,6 +57,8 @@ namespace ParatextData.Terms.Tests
 			TermRendering saved = reloaded.GetRendering(king.Id);
 			Assert.That(saved.RenderingsEntries, Is.EqualTo(new[] { "rey (title)", "monarca" }));
 			Assert.That(saved.Denials, Is.EqualTo(new[] { 40001006 }));
+			// the history tells of the project's user (not the computer's login)
+			Assert.That(saved.Changes.Single().UserName, Is.EqualTo("Ann"));
 
 			string entry = TermRendering.RemoveNotesFromRenderingEntry(saved.RenderingsEntries.First(), out string note);
 			Assert.That(note, Is.EqualTo("title"));

@@ -115,7 +115,7 @@ namespace Paratext.Data.Terms
 			Before = string.Join("||", before);
 			After = string.Join("||", after);
 			Description = description;
-			UserName = Environment.UserName;
+			UserName = scrText.User.Name;
 			DateTime = DateTimeOffset.Now;
 		}
 
