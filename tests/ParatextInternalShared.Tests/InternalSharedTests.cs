@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using NUnit.Framework;
 using Paratext.Data;
+using Paratext.Data.Users;
 using Paratext.InternalShared;
 using Paratext.InternalShared.ScriptureEditor;
 
@@ -36,6 +37,17 @@ namespace ParatextInternalShared.Tests
 
 			Assert.That(usfm, Is.EqualTo(" \\v 12 "));
 			Assert.That(UsfmHtmlUtilities.ExtractEncodedUsfmComment("note", true, s => s), Is.Empty);
+		}
+
+		[Test]
+		public void EditedUsfm_IsInTheProjectsNormalizationForm()
+		{
+			var scrText = new ScrText(new ParatextUser("Ann"));
+			scrText.Settings.AllowInvisibleChars = true;
+			scrText.Settings.NormalizationForm = ProjectNormalization.NFD;
+			var stylesheet = new ScrStylesheet(Path.Combine(TestContext.CurrentContext.TestDirectory, "usfm.sty"));
+
+			Assert.That(UsfmHtmlUtilities.PostprocessUsfm("\\v 1 caf\u00e9", scrText, stylesheet, true), Is.EqualTo("\\v 1 cafe\u0301"));
 		}
 
 		[Test]

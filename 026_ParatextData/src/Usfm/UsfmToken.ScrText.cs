@@ -73,7 +73,7 @@ namespace Paratext.Data
 			string result = Join(tokens, true);
 			if (result.Length > 0 && !result.EndsWith("\n"))
 				result += "\r\n";
-			return applyScrTextChanges ? result.Normalize(NormalizationForm.FormC) : result;
+			return applyScrTextChanges ? scrText.Normalize(result) : result;
 		}
 
 		/// <summary>
