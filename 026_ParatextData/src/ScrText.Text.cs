@@ -101,10 +101,11 @@ namespace Paratext.Data
 			return this;
 		}
 
-		/// <summary>True when the user may write the text of the book and chapter (0 = any).</summary>
+		/// <summary>True when the user may write the text of the book (0 = any) and chapter (0 = the whole book).</summary>
 		public bool Writable(int bookNum = 0, int chapterNum = 0)
 		{
-			return Settings.Editable && !IsResourceProject && FileManager.IsWritable;
+			return Settings.Editable && !IsResourceProject && FileManager.IsWritable &&
+				(bookNum == 0 || Permissions.CanEdit(bookNum, chapterNum));
 		}
 
 		/// <summary>The whole text of a book; empty when the book is not present.</summary>

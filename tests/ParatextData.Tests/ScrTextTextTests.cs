@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using NUnit.Framework;
 using Paratext.Data;
+using Paratext.Data.Users;
 using SIL.Scripture;
 
 namespace ParatextData.Tests
@@ -89,6 +90,24 @@ namespace ParatextData.Tests
 				chapterLock.Release();
 			}
 			Assert.That(scrText.GetText(40), Does.Contain("Zwei").And.Contain("Three"));
+		}
+
+		[Test]
+		public void TextIsWritableOnlyWhereTheUserMayEdit()
+		{
+			string folder = WriteProject("ABC", settings, "41MATABC.SFM", matthew);
+			File.WriteAllText(Path.Combine(folder, PermissionManager.FileName),
+				"<ProjectUserAccess><User UserName='Ann' Role='Translator'><Edit Set='Manual' Book='40' Chapters='2' /></User></ProjectUserAccess>");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			var scrText = new ScrText("ABC", new ParatextUser("Ann"));
+
+			Assert.That(scrText.Writable(40, 2), Is.True);
+			Assert.That(scrText.Writable(40, 1), Is.False);
+			Assert.That(scrText.Writable(40), Is.False, "the whole book");
+			// the program's own changes to a book (e.g. its \toc lines) run with the permission for it
+			bool writableForTheProgram = false;
+			scrText.Permissions.RunWithEditPermision(40, () => writableForTheProgram = scrText.Writable(40));
+			Assert.That(writableForTheProgram, Is.True);
 		}
 
 		[Test]
