@@ -141,16 +141,10 @@ namespace Paratext.Data
 		/// Writes the text of a chapter (chapterNum 0 = the whole book). The write lock must cover the chapter; with none,
 		/// one is obtained for the write. Change listeners are told of the change.
 		/// </summary>
-		/// <param name="doMapIn">the chapter number is in the original versification; map it into the project's</param>
+		/// <param name="doMapIn">as GetText's; the chapter number carries no versification of its own, so it is the project's
+		/// (callers pass the chapter they read with GetText)</param>
 		public void PutText(int bookNum, int chapterNum, bool doMapIn, string text, WriteLock writeLock)
 		{
-			if (doMapIn && chapterNum > 0)
-			{
-				var vref = new VerseRef(bookNum, chapterNum, 1, ScrVers.Original);
-				if (vref.ChangeVersification(Settings.Versification))
-					chapterNum = vref.ChapterNum;
-			}
-
 			WriteLock ownLock = null;
 			if (writeLock == null)
 			{

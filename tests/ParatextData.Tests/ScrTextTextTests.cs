@@ -70,6 +70,21 @@ namespace ParatextData.Tests
 		}
 
 		[Test]
+		public void ChapterWrittenAsReadGoesBackToItsOwnChapter()
+		{
+			WriteProject("ABC", settings, "01GENABC.SFM", "\\id GEN\n\\c 31\n\\v 55 Laban\n\\c 32\n\\v 1 Jacob\n");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			ScrText scrText = ScrTextCollection.Get("ABC");
+
+			// as the glossary marking writes a chapter it read (GEN 32:1 of the original versification is 31:55 of the
+			// project's English versification)
+			var chapter = new VerseRef(1, 32, 0, scrText.Settings.Versification);
+			scrText.PutText(1, 32, true, scrText.GetText(chapter, true, true).Replace("Jacob", "Israel"), null);
+
+			Assert.That(scrText.GetText(1), Is.EqualTo("\\id GEN\n\\c 31\n\\v 55 Laban\n\\c 32\n\\v 1 Israel\n"));
+		}
+
+		[Test]
 		public void TextCannotBeWrittenUnderAnotherLock()
 		{
 			WriteProject("ABC", settings, "41MATABC.SFM", matthew);
