@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using NUnit.Framework;
 using Paratext.Data;
+using Paratext.Data.Users;
 using SIL.Scripture;
 
 namespace ParatextData.Tests
@@ -69,6 +70,21 @@ namespace ParatextData.Tests
 		}
 
 		[Test]
+		public void ChapterWrittenAsReadGoesBackToItsOwnChapter()
+		{
+			WriteProject("ABC", settings, "01GENABC.SFM", "\\id GEN\n\\c 31\n\\v 55 Laban\n\\c 32\n\\v 1 Jacob\n");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			ScrText scrText = ScrTextCollection.Get("ABC");
+
+			// as the glossary marking writes a chapter it read (GEN 32:1 of the original versification is 31:55 of the
+			// project's English versification)
+			var chapter = new VerseRef(1, 32, 0, scrText.Settings.Versification);
+			scrText.PutText(1, 32, true, scrText.GetText(chapter, true, true).Replace("Jacob", "Israel"), null);
+
+			Assert.That(scrText.GetText(1), Is.EqualTo("\\id GEN\n\\c 31\n\\v 55 Laban\n\\c 32\n\\v 1 Israel\n"));
+		}
+
+		[Test]
 		public void TextCannotBeWrittenUnderAnotherLock()
 		{
 			WriteProject("ABC", settings, "41MATABC.SFM", matthew);
@@ -89,6 +105,24 @@ namespace ParatextData.Tests
 				chapterLock.Release();
 			}
 			Assert.That(scrText.GetText(40), Does.Contain("Zwei").And.Contain("Three"));
+		}
+
+		[Test]
+		public void TextIsWritableOnlyWhereTheUserMayEdit()
+		{
+			string folder = WriteProject("ABC", settings, "41MATABC.SFM", matthew);
+			File.WriteAllText(Path.Combine(folder, PermissionManager.FileName),
+				"<ProjectUserAccess><User UserName='Ann' Role='Translator'><Edit Set='Manual' Book='40' Chapters='2' /></User></ProjectUserAccess>");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			var scrText = new ScrText("ABC", new ParatextUser("Ann"));
+
+			Assert.That(scrText.Writable(40, 2), Is.True);
+			Assert.That(scrText.Writable(40, 1), Is.False);
+			Assert.That(scrText.Writable(40), Is.False, "the whole book");
+			// the program's own changes to a book (e.g. its \toc lines) run with the permission for it
+			bool writableForTheProgram = false;
+			scrText.Permissions.RunWithEditPermision(40, () => writableForTheProgram = scrText.Writable(40));
+			Assert.That(writableForTheProgram, Is.True);
 		}
 
 		[Test]
