@@ -921,9 +921,8 @@ namespace NetLoc
 					return key.DefaultValue;
 				}
 
-				// The leading '#' is removed only when the flag is on; otherwise it stays in the
-				// returned text.
-				if (MarkMachineTranslations && value.StartsWith("#", StringComparison.Ordinal))
+				// The leading '#' of a machine translation stays only when they are to be marked.
+				if (!MarkMachineTranslations && value.StartsWith("#", StringComparison.Ordinal))
 					value = value.Substring(1);
 
 				// A translation that drops or adds placeholders is replaced by the default value,

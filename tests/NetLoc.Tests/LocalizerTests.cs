@@ -25,6 +25,7 @@ namespace NetLoc.Tests
 				{
 					new LocLanguageEntry("Form_Save", "Speichern"),
 					new LocLanguageEntry("Form_Count", "{0} Dateien"),   // drops the {1} of the English text
+					new LocLanguageEntry("Form_Close", "#Schließen"),   // machine translated
 				}
 			}.Save(Path.Combine(locData, "de.xml"));
 			var french = new LocLanguage { Id = "fr", CombinedName = "Français (French)", RightToLeft = false };
@@ -63,6 +64,13 @@ namespace NetLoc.Tests
 			Assert.That(Localizer.Str("Form_Save", "Save"), Is.EqualTo("Save"));
 
 			Assert.That(localizer.ReadLanguageFiles().Select(l => l.Id), Is.EquivalentTo(new[] { "de", "fr" }));
+		}
+
+		[Test]
+		public void MachineTranslationsKeepTheirMarkOnlyWhenMarkingIsOn()
+		{
+			Assert.That(new ParatextLocalizer(locData, "de", false)[new LocKey("Form_Close", "Close")], Is.EqualTo("Schließen"));
+			Assert.That(new ParatextLocalizer(locData, "de", true)[new LocKey("Form_Close", "Close")], Is.EqualTo("#Schließen"));
 		}
 	}
 }
