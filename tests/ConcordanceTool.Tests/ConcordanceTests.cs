@@ -98,6 +98,20 @@ namespace ConcordanceTool.Tests
 		}
 
 		[Test]
+		public void SortedEntries_FollowTheCanonsBookOrder()
+		{
+			var conc = new Concordance { Canon = new CustomCanon(new[] { "MAT", "GEN" }) };
+			var topic = new ConcTopic { Id = conc.CreateTopicId(), Title = "love" };
+			topic.Entries.Add(new ConcEntry { VerseRef = "001002003", SelStart = 0 });
+			topic.Entries.Add(new ConcEntry { VerseRef = "040005044", SelStart = 9 });
+			topic.Entries.Add(new ConcEntry { VerseRef = "040005044", SelStart = 4 });
+			conc.AddTopic(topic);
+
+			Assert.That(ConcordanceUtilities.GetSortedEntries(conc).Select(e => e.VerseRef + ":" + e.SelStart),
+				Is.EqualTo(new[] { "040005044:4", "040005044:9", "001002003:0" }));
+		}
+
+		[Test]
 		public void UpgradeVerseRef_OldFormsBecomeBBBCCCVVV()
 		{
 			Assert.That(IndexUtilities.UpgradeVerseRef("40005044"), Is.EqualTo("040005044"));

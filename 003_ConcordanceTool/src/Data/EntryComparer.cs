@@ -24,7 +24,7 @@ namespace ConcordanceTool.Data
 				{
 					// A book listed twice makes Add throw, which is reported as a Canon.xml error.
 					for (int i = 0; i < canon.Books.Count; i++)
-						bookToOrder.Add(canon.Books[i], i);
+						bookToOrder.Add(SIL.Scripture.Canon.BookIdToNumber(canon.Books[i], true).ToString("000"), i);
 				}
 				catch (ArgumentException)
 				{
@@ -46,7 +46,7 @@ namespace ConcordanceTool.Data
 			else
 			{
 				int bx;
-				// The first three characters of the reference are the book code. A shorter
+				// The first three characters of the reference are the book number. A shorter
 				// VerseRef throws.
 				if (!bookToOrder.TryGetValue(x.VerseRef.Substring(0, 3), out bx))
 					bx = -1;
