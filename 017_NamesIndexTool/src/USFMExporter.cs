@@ -98,7 +98,7 @@ namespace NamesIndexTool {
 
 		public void WriteUSFM(TextWriter writer) {
 			ReferenceGroupFormatter rgf = new ReferenceGroupFormatter(ni.Format, bookInfoSource, ni.Canon);
-			rgf.ChapterHyphen = "�";
+			rgf.ChapterHyphen = "\u2014";
 			writer.WriteLine("\\usfm 3");
 			writer.WriteLine("\\nidx");
 			writer.WriteLine(StringUtils.UnescapeText(ni.USFMIntroText));

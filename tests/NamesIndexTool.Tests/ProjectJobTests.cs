@@ -89,6 +89,21 @@ namespace NamesIndexTool.Tests
 		}
 
 		[Test]
+		public void ExportUsfm_ChapterRangeIsJoinedByADash()
+		{
+			string indexPath = SaveIndex("PRJ", "0b0b");
+			NamesIndex ni = NamesIndex.Load(indexPath);
+			ni.Format.GroupingStyle = GroupingStyle.Chapters;
+			ni.Entries.Single(e => e.Name == "Peter").Verses.Add("040002005");
+			NamesIndex.Save(ni, indexPath);
+			string path = Path.Combine(projectsFolder, "names.sfm");
+			using (var form = new MainForm(indexPath))
+				form.ExportUsfm(path);
+
+			Assert.That(File.ReadAllText(path), Does.Contain("\\zpa-xv*\u2014\\zpa-xc 2\\zpa-xc*"));
+		}
+
+		[Test]
 		public void WriteIntoBook_PutsTheIndexIntoAProjectBook()
 		{
 			using (var form = new MainForm(SaveIndex("PRJ", "0b0b")))
