@@ -89,6 +89,22 @@ namespace NamesIndexTool.Tests
 		}
 
 		[Test]
+		public void NewFromModel_NumbersNamesGlossedAlike()
+		{
+			string modelPath = SaveIndex("MDL", "0a0a");
+			NamesIndex model = NamesIndex.Load(modelPath);
+			AddEntry(model, "Peter", "040001001", "040001002");
+			NamesIndex.Save(model, modelPath);
+			using (var form = new MainForm(null))
+			{
+				form.NewFromModel(modelPath, ScrTextCollection.Get("PRJ"));
+
+				Assert.That(form.NamesIndex.Entries.Where(e => e.ModelName == "Peter").Select(e => e.Name),
+					Is.EquivalentTo(new[] { "Pedro (01)", "Pedro (02)" }));
+			}
+		}
+
+		[Test]
 		public void ExportUsfm_ChapterRangeIsJoinedByADash()
 		{
 			string indexPath = SaveIndex("PRJ", "0b0b");
