@@ -61,7 +61,7 @@ namespace Paratext.SubsystemInterfaces
 	/// A window made from an HTML page with a help guide beside it; the caller reads and sets the page's controls
 	/// by id. To end it, Dispose() must be called.
 	/// </summary>
-	public interface IHtmlHelpWindow : IDisposable
+	public interface IHtmlHelpWindow : IModalWindow
 	{
 		string Text { get; set; }
 		string Name { set; }

@@ -620,6 +620,34 @@ namespace Paratext
         {
             Windows.FindOrCreateListWindow(true);
         }
+
+        private void regexPalToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            RegExPal.RegexPalForm.Display(ActiveScriptureText);
+        }
+
+        private void saveTextCombinationToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            using (var form = new SaveTextCombinationsForm(Windows.Manager, Windows.GetState(true)))
+            {
+                if (form.ShowDialog(this) != DialogResult.OK)
+                    return;
+            }
+            Windows.Manager.Save();
+            UpdateMenuStatus();
+        }
+
+        private void manageLayoutsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            using (var form = new LayoutManagerForm(Windows.Manager, recentlyUsedLayouts))
+                form.ShowDialog(this);
+            UpdateMenuStatus();
+        }
+
+        private void enableAutomaticUpdatesToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            AutomaticUpdatesClick();
+        }
         private void uiEnableDBLColumnSR_Click(object sender, EventArgs e)
         {
             Properties.Settings.Default.DBLStatusColumnSR = uiEnableDBLColumnSR.Checked;

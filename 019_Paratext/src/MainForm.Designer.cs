@@ -501,6 +501,7 @@ namespace Paratext
             this.regexPalToolStripMenuItem.Name = "regexPalToolStripMenuItem";
             this.regexPalToolStripMenuItem.Text = "RegEx Pal";
             this.theme.SetThemeForeColor(this.regexPalToolStripMenuItem, "text_normal");
+            this.regexPalToolStripMenuItem.Click += new System.EventHandler(this.regexPalToolStripMenuItem_Click);
             // 
             // localizationToolStripMenuItem
             // 
@@ -800,6 +801,7 @@ namespace Paratext
             this.saveTextCombinationToolStripMenuItem.Name = "saveTextCombinationToolStripMenuItem";
             this.saveTextCombinationToolStripMenuItem.Text = "Save current layout...";
             this.theme.SetThemeForeColor(this.saveTextCombinationToolStripMenuItem, "text_normal");
+            this.saveTextCombinationToolStripMenuItem.Click += new System.EventHandler(this.saveTextCombinationToolStripMenuItem_Click);
             // 
             // moreCombinationsToolStripMenuItem
             // 
@@ -824,6 +826,7 @@ namespace Paratext
             this.manageLayoutsToolStripMenuItem.Name = "manageLayoutsToolStripMenuItem";
             this.manageLayoutsToolStripMenuItem.Text = "Manage layouts...";
             this.theme.SetThemeForeColor(this.manageLayoutsToolStripMenuItem, "text_normal");
+            this.manageLayoutsToolStripMenuItem.Click += new System.EventHandler(this.manageLayoutsToolStripMenuItem_Click);
             // 
             // toolStripMenuItem4
             // 
@@ -906,6 +909,7 @@ namespace Paratext
             this.enableAutomaticUpdatesToolStripMenuItem.Name = "enableAutomaticUpdatesToolStripMenuItem";
             this.enableAutomaticUpdatesToolStripMenuItem.Text = "Check for updates automatically";
             this.theme.SetThemeForeColor(this.enableAutomaticUpdatesToolStripMenuItem, "text_normal");
+            this.enableAutomaticUpdatesToolStripMenuItem.Click += new System.EventHandler(this.enableAutomaticUpdatesToolStripMenuItem_Click);
             // 
             // toolStripMenuItem6
             // 

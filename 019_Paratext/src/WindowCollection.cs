@@ -176,8 +176,10 @@ namespace Paratext
 		public override IListWindow FindOrCreateListWindow(bool show = true)
 		{
 			IListWindow window = ListWindow;
+			if (window == null)
+				AddWindow(window = new EditMenu.ListForm());
 			if (show)
-				window?.Show();
+				window.Show();
 			return window;
 		}
 
@@ -285,9 +287,15 @@ namespace Paratext
 				memento.Bounds = mainForm.WindowState == FormWindowState.Normal ? mainForm.Bounds : mainForm.RestoreBounds;
 				memento.WindowState = mainForm.WindowState;
 			}
-			List<ParatextWindow> windows = ParatextWindows.ToList();
-			foreach (ParatextWindow window in windows)
-				memento.AddWindowMementos(window.CreateMemento());
+			var windows = new List<ParatextWindow>();
+			foreach (ParatextWindow window in ParatextWindows)
+			{
+				ParatextWindowMemento windowMemento = window.CreateMemento();
+				if (windowMemento == null)
+					continue;	// a window that is not to be reopened
+				memento.AddWindowMementos(windowMemento);
+				windows.Add(window);
+			}
 			memento.ParatextWindowCount = windows.Count;
 			memento.ActiveWindowIndex = windows.IndexOf(GlobalActiveWindow as ParatextWindow);
 			memento.VerseRef = mainForm.Reference;

@@ -3,66 +3,276 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
 using Paratext;
 using Paratext.Base.ParatextWindows;
 using Paratext.Data;
+using Paratext.Data.ProblemReporter;
+using Paratext.SubsystemInterfaces;
+using SIL.Scripture;
 
 namespace ParatextTools.Tests
 {
-	/// <summary>The main window, started with the steps that follow the registration (the registration itself is not run)</summary>
+	/// <summary>The jobs of the main program run from the main window, started with the steps that follow the registration
+	/// (the registration itself is not run): its menu items, and the windows Program.ParatextAccessImpl offers its parts</summary>
 	[TestFixture]
 	public class MainWindowTests
 	{
-		[Test]
-		public void MainWindowShowsItsMenusAndOpensAProjectsTextAndNotesWindows()
+		private string projects;
+		private MainForm main;
+		private ScrText scrText;
+		private TextForm textWindow;
+		private readonly List<Exception> errors = new List<Exception>();
+
+		[OneTimeSetUp]
+		public void StartMainWindowOnAProject()
 		{
-			// The program's projects folder is the one in the home folder (mono reads HOME once): made for the test, then removed
+			// The program's projects folder is the one in the home folder (mono reads HOME once): made for the run, then removed
 			string bin = TestContext.CurrentContext.TestDirectory;
-			string projects = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "My Paratext Projects");
-			Assume.That(Directory.Exists(projects), Is.False);
+			string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "My Paratext Projects");
+			Assume.That(Directory.Exists(folder), Is.False);
+			projects = folder;
 			Directory.CreateDirectory(Path.Combine(projects, "MWT"));
 			Directory.CreateDirectory(Path.Combine(projects, "cms"));
 			foreach (string file in new[] { "usfm.sty", "usfm_sb.sty", Path.Combine("cms", "regEx_utf8.py") })
 				File.Copy(Path.Combine(bin, file), Path.Combine(projects, file));
 			File.WriteAllText(Path.Combine(projects, "MWT", "Settings.xml"),
-				"<ScriptureText><Name>MWT</Name><Guid>0e4f</Guid><FileNamePostPart>MWT.SFM</FileNamePostPart></ScriptureText>");
+				"<ScriptureText><Name>MWT</Name><Guid>0e4f</Guid><FileNamePostPart>MWT.SFM</FileNamePostPart><LanguageID>eng</LanguageID></ScriptureText>");
 			File.WriteAllText(Path.Combine(projects, "MWT", "41MATMWT.SFM"), "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
 			Assembly program = typeof(MainForm).Assembly;
 			object settings = program.GetType("Paratext.Properties.Settings").GetProperty("Default").GetValue(null);
 			settings.GetType().GetProperty("InterfaceLanguageId").SetValue(settings, "en");
 			Action<string, object[]> run = (name, args) => program.GetType("Paratext.Program")
 				.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
-			try
+			run("SetLinuxEnvironmentVars", null);
+			run("CommonSetup", new object[] { new[] { "-nosplashscreen" } });
+			// errors are kept for the test to fail on, not shown in the problem report window
+			((ParatextErrorReporter)ErrorReporter.Default).ApplicationThreadExceptionThrown += (s, e) => errors.Add(e.Exception);
+			ErrorReporter.Default = new ParatextErrorReporter((e, attachments) => errors.Add(e));
+			foreach (string step in new[] { "SetupHelpWithInternetUsageDisabled", "StaticInitialization", "EnsureRequiredFilesExist" })
+				run(step, null);
+			Paratext.Data.Repository.VersioningManager.Initialize();
+			Paratext.Base.SafeMode.SafeModeManager.Default = Paratext.Base.SafeMode.SafeModeManager.Get("");
+			Paratext.Base.Keyboarding.KeyboardHelper.Initialize();
+			run("InitializePlugins", null);
+			main = new MainForm();
+			main.Show();
+			Application.DoEvents();
+			scrText = ScrTextCollection.Get("MWT");
+			Paratext.Data.Repository.VersioningManager.Get(scrText);	// its history
+			main.Windows.OpenNewWindows(new List<ItemToOpen> { new ItemToOpen { Project = scrText } }, OpenAsType.Default, false);
+			Application.DoEvents();
+			textWindow = main.Windows.ParatextWindows.OfType<TextForm>().Single();
+		}
+
+		[OneTimeTearDown]
+		public void CloseMainWindow()
+		{
+			if (projects == null)
+				return;
+			main.Close();
+			main.Dispose();
+			Directory.Delete(projects, true);
+		}
+
+		/// <summary>Each job starts from the project's text window being the active one</summary>
+		[TearDown]
+		public void CloseTheJobsWindows()
+		{
+			foreach (ParatextWindow window in main.Windows.ParatextWindows.Where(w => w != textWindow).ToList())
+				window.Close();
+			textWindow.MakeActive();
+			Application.DoEvents();
+			List<string> reported = errors.Select(e => e.ToString()).ToList();
+			errors.Clear();
+			Assert.That(reported, Is.Empty);
+		}
+
+		/// <summary>Runs the job; the first window of type T it opens (modal or not) is closed, with the windows it opened,
+		/// and its title given back</summary>
+		private static string Opens<T>(Action job) where T : Form
+		{
+			List<Form> before = Application.OpenForms.Cast<Form>().ToList();
+			T found = null;
+			string title = null;
+			int ticks = 0;
+			using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
 			{
-				run("SetLinuxEnvironmentVars", null);
-				run("CommonSetup", new object[] { new[] { "-nosplashscreen" } });
-				foreach (string step in new[] { "SetupHelpWithInternetUsageDisabled", "StaticInitialization", "EnsureRequiredFilesExist" })
-					run(step, null);
-				Paratext.Data.Repository.VersioningManager.Initialize();
-				Paratext.Base.SafeMode.SafeModeManager.Default = Paratext.Base.SafeMode.SafeModeManager.Get("");
-				Paratext.Base.Keyboarding.KeyboardHelper.Initialize();
-				run("InitializePlugins", null);
-				using (var main = new MainForm())
+				timer.Tick += (s, e) =>
 				{
-					main.Show();
+					found = found ?? Application.OpenForms.OfType<T>().FirstOrDefault(f => !before.Contains(f) && f.Visible);
+					if (found == null && ++ticks < 100)
+						return;
+					timer.Stop();
+					title = found?.Text;
+					foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !before.Contains(f)).Reverse().ToList())
+						form.Close();
+				};
+				job();
+				while (timer.Enabled)
+				{
 					Application.DoEvents();
-					Assert.That(main.MainMenuStrip.Items.Count, Is.EqualTo(4));
-					ScrText scrText = ScrTextCollection.Get("MWT");
-					main.Windows.OpenNewWindows(new List<ItemToOpen> { new ItemToOpen { Project = scrText } }, OpenAsType.Default, false);
-					Application.DoEvents();
-					Assert.That(main.Windows.ParatextWindows.OfType<TextForm>().Single().ScriptureText, Is.SameAs(scrText));
-					main.OpenNotesWindowFor(scrText, default(SIL.Scripture.VerseRef));	// the text window's notes list
-					Application.DoEvents();
-					Assert.That(main.Windows.ParatextWindows.OfType<Paratext.ProjectComments.CommentListForm>().Single().ScriptureText, Is.SameAs(scrText));
-					main.Close();
+					Thread.Sleep(10);
 				}
 			}
-			finally
+			Assert.That(found, Is.Not.Null, typeof(T).Name + " did not open");
+			return title;
+		}
+
+		/// <summary>Calls a method of the program's IParatextAccess (what the main program offers its parts)</summary>
+		private static object Access(string method, params object[] args)
+		{
+			object access = PtxUtils.DependencyLookup.Get<IParatextAccess>();
+			return access.GetType().GetMethod(method).Invoke(access, args);
+		}
+
+		/// <summary>Clicks the menu item as the user does: the opened menu is brought up to date first</summary>
+		private void Click(string menuItem)
+		{
+			main.UpdateMenuStatus();
+			((ToolStripItem)typeof(MainForm).GetField(menuItem, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main)).PerformClick();
+		}
+
+		private T Docked<T>() where T : ParatextWindow
+		{
+			Application.DoEvents();
+			return main.Windows.ParatextWindows.OfType<T>().Single();
+		}
+
+		[Test]
+		public void MainWindowShowsItsMenusAndTheProjectsText()
+		{
+			Assert.That(main.MainMenuStrip.Items.Count, Is.EqualTo(4));
+			Assert.That(textWindow.ScriptureText, Is.SameAs(scrText));
+			Assert.That(main.ActiveScriptureText, Is.SameAs(scrText));
+		}
+
+		[Test]
+		public void TextWindowOpensItsNotesList()
+		{
+			main.OpenNotesWindowFor(scrText, default(VerseRef));
+			Assert.That(Docked<Paratext.ProjectComments.CommentListForm>().ScriptureText, Is.SameAs(scrText));
+		}
+
+		[Test]
+		public void ListMenuOpensTheListWindow()
+		{
+			Click("listToolStripMenuItem");
+			Assert.That(Docked<Paratext.EditMenu.ListForm>().Visible, Is.True);
+		}
+
+		[Test]
+		public void RegExPalMenuOpensRegExPal()
+		{
+			Opens<Paratext.RegExPal.RegexPalForm>(() => Click("regexPalToolStripMenuItem"));
+		}
+
+		[Test]
+		public void SaveCurrentLayoutKeepsItUnderTheNameGiven()
+		{
+			using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
 			{
-				Directory.Delete(projects, true);
+				timer.Tick += (s, e) =>
+				{
+					var form = Application.OpenForms.OfType<Paratext.WindowMenu.SaveTextCombinationsForm>().FirstOrDefault();
+					if (form == null)
+						return;
+					timer.Stop();
+					form.Controls[0].Controls.OfType<TextBox>().Single().Text = "Text alone";
+					((Button)form.AcceptButton).PerformClick();
+				};
+				Click("saveTextCombinationToolStripMenuItem");
 			}
+			Assert.That(main.Windows.Manager.Exists("Text alone"), Is.True);
+			Assert.That(new Paratext.WindowMenu.WindowCollectionManager(Path.Combine(ScrTextCollection.SettingsDirectory, "_WindowCollections")).Exists("Text alone"), Is.True, "saved");
+			Opens<Paratext.WindowMenu.LayoutManagerForm>(() => Click("manageLayoutsToolStripMenuItem"));
+		}
+
+		[Test]
+		public void BackupAndRestoreMenusOpenTheirDialogs()
+		{
+			Opens<Paratext.BackupRestore.BackupForm>(() => Click("backupToFileToolStripMenuItem"));
+			Opens<Form>(() => Click("restoreFromFileToolStripMenuItem"));	// first asks for the backup file
+		}
+
+		[Test]
+		public void SendReceiveMenuOpensTheSendReceiveWindow()
+		{
+			Opens<Paratext.Repository.SendReceiveProjectsForm>(() => Click("sendReceiveToolStripMenuItem"));
+		}
+
+		[Test]
+		public void ProjectPropertiesAndPermissionsOpenOnTheProject()
+		{
+			Assert.That(Opens<Paratext.ProjectMenu.ProjectPropertiesForm>(() => main.ShowProjectProperties(scrText)), Does.Contain("MWT"));
+			Assert.That(Opens<Paratext.ProjectMenu.ProjectUsersForm>(() =>
+				((IModalWindow)Access("CreateProjectUsersWindow", scrText)).ShowModalWindow(main)), Does.Contain("MWT"));
+		}
+
+		[Test]
+		public void ProjectToolsOpenOnTheProject()
+		{
+			// the windows the main program offers its parts for a project (convert, copy books, USX export, Scripture
+			// Burrito export, text bundle, study Bible)
+			foreach (string create in new[] { "CreateConvertProjectWindow", "CreateCopyBooksWindow", "CreateExportUsxWindow",
+				"CreateWrapProjectInScriptureBurritoWindow", "CreateStudyBibleWindow" })
+			{
+				using (var window = (IDisposable)Access(create, scrText))
+					Opens<Form>(() => ((IModalWindow)window).ShowModalWindow(main));
+			}
+			using (var window = (IModalWindow)Access("CreateTextBundleWindow", scrText, null, TextBundleMode.MergeExisting))
+				Assert.That(Opens<Form>(() => window.ShowModalWindow(main)), Does.Contain("MWT"));
+		}
+
+		[Test]
+		public void QuotationRulesAndReferenceSettingsOpenOnTheProject()
+		{
+			Opens<Paratext.Checking.QuotationRulesForm>(() => Access("OpenQuotationRulesForProject", scrText));
+			Assert.That(Opens<Paratext.Checking.Reference.ScriptureReferenceSettingsForm>(() =>
+				Access("DisplayScriptureReferenceSettingsWindow", scrText, new VerseRef("MAT 1:1"), main)), Does.Contain("MWT"));
+		}
+
+		[Test]
+		public void ChecklistOpensOnTheProject()
+		{
+			using (var checklist = (Form)Access("CreateChecklistWindow", scrText, ChecklistType.VerseText))
+				Assert.That(Opens<Paratext.Checklists.ChecklistsTool>(() => checklist.Show(main)), Is.EqualTo("Verse Text"));
+		}
+
+		[Test]
+		public void WordListOpensOnTheProject()
+		{
+			Access("DisplayWordlistWindow", scrText, new VerseRef("MAT 1:1"), main.Windows.GlobalScrollingGroup, InitialFilterOption.None, null);
+			Assert.That(Docked<Paratext.WordList.WordListForm>().ScriptureText, Is.SameAs(scrText));
+		}
+
+		[Test]
+		public void ProgressViewOpensOnTheProject()
+		{
+			Access("DisplayAssignmentsAndProgressWindow", scrText, ProgressViewType.Overview, new VerseRef("MAT 1:1"), main.Windows.GlobalScrollingGroup);
+			Assert.That(Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ScriptureText, Is.SameAs(scrText));
+		}
+
+		[Test, Ignore("Closing the window fails in 015 HelpButtonAdapter.TsButton_OwnerChanged: the help button removed from its tool strip has no owner")]
+		public void ParallelPassagesOpenOnTheProject()
+		{
+			var window = (ParatextWindow)Access("DisplayParallelPassagesWindow", scrText, main.Windows.GlobalScrollingGroup, new VerseRef("MAT 1:1"));
+			Assert.That(window.ScriptureText, Is.SameAs(scrText));
+			Assert.That(main.Windows.ParatextWindows, Does.Contain(window));
+		}
+
+		[Test]
+		public void PTLiveButtonOffersNoSessionForAnUnsharedProject()
+		{
+			var button = (ToolStripSplitButton)typeof(MainForm).GetField("uiPTLiveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+			button.PerformButtonClick();
+			Application.DoEvents();
+			// only a shared project with a valid licence may start a session: the licence check stays in force
+			Assert.That(button.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text),
+				Is.EqualTo(new[] { "No project here can start a Paratext Live session" }));
+			button.HideDropDown();
 		}
 	}
 }

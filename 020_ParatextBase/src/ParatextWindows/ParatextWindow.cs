@@ -216,11 +216,13 @@ namespace Paratext.Base.ParatextWindows
 		#region Memento
 		/// <summary>
 		/// The memento that recreates this window: its own state with its reference, scrolling group, project,
-		/// referenced projects and bounds.
+		/// referenced projects and bounds; null for a window that is not to be reopened.
 		/// </summary>
 		public ParatextWindowMemento CreateMemento()
 		{
 			ParatextWindowMemento memento = CreateMementoInternal();
+			if (memento == null)
+				return null;	// the window is not to be reopened
 			memento.Reference = Reference;
 			memento.ScrollingGroup = ScrollingGroup;
 			ScrText scrText = ScriptureText;
