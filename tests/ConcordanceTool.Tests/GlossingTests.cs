@@ -190,6 +190,20 @@ namespace ConcordanceTool.Tests
 		}
 
 		[Test]
+		public void AutoCutStrings_CanEndTheQuotationRightAfterAVersesFirstWord()
+		{
+			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
+			ConcEntry entry = AddTopic(conc, "amor", "040001003:0").Entries.Single();
+			// A column just wider than the selected word: only a quotation ending right after it fits.
+			double wordWidth = new UniscribeMeasurer().MeasureString("Amor", conc.Format.EntrySelectionFont);
+			conc.Format.ColumnWidth = (wordWidth * 1.1 + 1) / 0.98;
+
+			ConcordanceUtilities.AutoCutStrings(conc, new TextSource(ScrTextCollection.Get("PRJ")), ConcordanceUtilities.GetSortedEntries(conc));
+
+			Assert.That(new[] { entry.CutStart, entry.CutLen }, Is.EqualTo(new[] { 0, 4 }));
+		}
+
+		[Test]
 		public void ChooseQuotations_ListsTheEntriesWithTheirQuotations()
 		{
 			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };

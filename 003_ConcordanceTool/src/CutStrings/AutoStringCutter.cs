@@ -140,10 +140,9 @@ namespace ConcordanceTool.CutStrings
 			}
 
 			// And the same thing reversed...
-			for (int i = wordRanges.Length - 1; i >= 1; i--)
+			for (int i = wordRanges.Length - 1; i >= 0; i--)
 			{
-				// Only words ending at or after the selection end get an end break. The loop stops
-				// at index 1, so the first word never gets one.
+				// Only words ending at or after the selection end get an end break.
 				if (wordRanges[i].First + wordRanges[i].Length < entry.SelStart + entry.SelLen)
 					break;
 
