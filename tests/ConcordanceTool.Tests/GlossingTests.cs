@@ -72,6 +72,23 @@ namespace ConcordanceTool.Tests
 				Assert.That(form.Controls.Find("uiIndexedUnder", true).Single().Text, Is.EqualTo("amor"));
 		}
 
+		[Test, Apartment(System.Threading.ApartmentState.STA)]
+		public void IndexingAWordOfAVerse_OffersTheHeadingOfTheSameWord()
+		{
+			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
+			ConcTopic amor = AddTopic(conc, "amor", "040001003:0");
+			var entry = new ConcEntry { VerseRef = "040001001", SelStart = 3, SelLen = 4, SelText = "amor" };
+			// The dialog View by verse opens on a word double-clicked in the verse "Ka amor na Dios."
+			using (var form = new ModifyEntrySelectionForm(conc, new TextSource(ScrTextCollection.Get("PRJ")), null, entry, 3, 4))
+			{
+				form.Show();
+				((System.Windows.Forms.Button)form.Controls.Find("uiOk", true).Single()).PerformClick();
+
+				Assert.That(form.Result, Is.EqualTo(ModifyEntrySelectionForm.Results.MoveToExisting));
+				Assert.That(form.ExistingTopic, Is.SameAs(amor));
+			}
+		}
+
 		private static System.Globalization.CultureInfo IndexDataCulture => CBUtilities.Data.IndexData.CultureInfo;
 
 		[Test]
