@@ -37,5 +37,12 @@ namespace DblUploader.Tests
 			}
 			Directory.Delete(folder, true);
 		}
+
+		[Test]
+		public void CallWithoutToken_OpensTheLoginWindow_AndEndsInAnAuthenticationErrorWhenNoLoginIsMade()
+		{
+			// The login window's browser (WebView2) is not available here, so the window closes without a token.
+			Assert.Throws<System.Security.Authentication.AuthenticationException>(() => new DblAdapter(null).GetUserInfo());
+		}
 	}
 }
