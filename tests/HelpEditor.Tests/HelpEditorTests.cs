@@ -37,6 +37,22 @@ namespace HelpEditor.Tests
 			Assert.That(message, Is.EqualTo("This is not a valid help database password."));
 		}
 
+		/// <summary>A new topic opens in its editor window (the help database behind the editor is not reached).</summary>
+		[Test]
+		public void NewTopic_OpensInTheTopicEditorWindow()
+		{
+			var manager = new EditorHelpManager("Paratext");
+			using (var editor = new HelpTopicEditorForm(true))
+			{
+				editor.Setup(manager.CreateHelpItem("en"), manager);
+				editor.Show();
+				editor.UpdateWindowTitle();
+
+				Assert.That(editor.Text, Is.EqualTo("Untitled"));
+				Assert.That(editor.LoadedTopicLanguage, Is.EqualTo("en"));
+			}
+		}
+
 		/// <summary>The stored password's encoding: the key given decrypts it, another key does not.</summary>
 		[Test]
 		public void EncryptedText_DecryptsOnlyWithItsKey()
