@@ -6,6 +6,8 @@ using NUnit.Framework;
 using Paratext.Data;
 using Paratext.Data.ProjectComments;
 using Paratext.InternalShared.ProjectComments;
+using Paratext.Data.Terms;
+using Paratext.Data.Terms.Filters;
 using SIL.Scripture;
 
 namespace ParatextInternalShared.Tests
@@ -40,6 +42,31 @@ namespace ParatextInternalShared.Tests
 				Assert.That(manager.GetAnnotations(shown[1]).Cast<CommentAnnotation>().Select(a => a.Thread.Id),
 					Is.EqualTo(new[] { thread.Id }));
 				ParatextCommentManager.RemoveCommentManager(scrText);
+			}
+			finally
+			{
+				Directory.Delete(projectsFolder, true);
+			}
+		}
+
+		[Test]
+		public void TermsNotesFilter_FindsTheOpenNoteOfATerm()
+		{
+			string projectsFolder = Path.Combine(Path.GetTempPath(), "CommentManagerTests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(projectsFolder, "ABC"));
+			File.WriteAllText(Path.Combine(projectsFolder, "ABC", "Settings.xml"), "<ScriptureText><Name>ABC</Name><Guid>00ce</Guid></ScriptureText>");
+			try
+			{
+				ScrTextCollection.Initialize(projectsFolder, false);
+				ScrText scrText = ScrTextCollection.Get("ABC");
+				BiblicalTerms list = BiblicalTerms.GetBiblicalTerms(new BiblicalTermsInfo(BiblicalTermsListType.Major));
+				CommentManager manager = CommentManager.Get(scrText);
+				manager.AddComment(manager.CreateBiblicalTermNote(list.Get("βασιλεύς")).Comments[0]);
+
+				var filter = new UnresolvedDiscussionNotesFilter();
+				filter.Initialize(scrText, null, null, list);
+				Assert.That(filter.Accept(list.Get("βασιλεύς")), Is.True);
+				Assert.That(filter.Accept(list.Get("מֶלֶךְ")), Is.False);
 			}
 			finally
 			{

@@ -18,9 +18,6 @@ namespace Paratext.Data.ProjectComments
 		/// <summary>Assigned user that stands for the whole team.</summary>
 		public const string TeamUser = "Team";
 
-		/// <summary>Prefix of the ids of notes on back translations (made by the back translation status check).</summary>
-		internal const string BTNotePrefix = "BT_";
-
 		private readonly List<Comment> comments = new List<Comment>();
 
 		public CommentThread(ScrText scrText, string id)
@@ -99,7 +96,8 @@ namespace Paratext.Data.ProjectComments
 
 		public string BiblicalTermId => comments.FirstOrDefault(c => !string.IsNullOrEmpty(c.BiblicalTermId))?.BiblicalTermId;
 
-		public bool IsBTNote => Id != null && Id.StartsWith(BTNotePrefix, StringComparison.Ordinal);
+		/// <summary>True for a note on a biblical term (as the terms window, its notes filter and project health take it).</summary>
+		public bool IsBTNote => IsBiblicalTermNote;
 
 		/// <summary>True for notes about the spelling of a word (made from the word list).</summary>
 		public bool IsSpellingNote => TagIds.Contains(CommentTag.SpellingTagId);
