@@ -56,6 +56,14 @@ namespace ParatextChecks.Tests
 		}
 
 		[Test]
+		public void MarkerCheckOfTextBundlesReportsOnlyAMajorTitleInsideAChapter()
+		{
+			File.WriteAllText(scrText.BookFilePath(40), "\\id MAT\n\\mt1 Matthew\n\\c 1\n\\p\n\\v 1 One\n\\mt2 Late\n");
+			var check = new MarkerCheck { MajorTitleLevel = MarkerCheck.MajorTitleCheckingLevel.Forbidden };
+			Assert.That(Run(check), Is.EqualTo(new[] { "MAT 1:1 Major title after the start of the first chapter: ||\\mt2||" }));
+		}
+
+		[Test]
 		public void InventoryChecksReportWhatTheInventoryDoesNotAllow()
 		{
 			Assert.That(Run(new MarkerCheck()), Is.EqualTo(new[] { "MAT 1:3 Invalid marker: ||\\zz||" }));

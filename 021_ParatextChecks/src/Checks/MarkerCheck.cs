@@ -80,8 +80,9 @@ namespace Paratext.Checks.Checks
 				return;
 
 			string titleMsg = Localizer.Str("MarkerCheck_4", "Major title after the start of the first chapter: {0}");
-			foreach (ITextToken tok in source.TextTokens.Where(t => t.IsParagraphStart && t.VerseRef.ChapterNum >= 1 &&
-				IsMajorTitle(t.StyleName)))
+			// (before \c 1 the tokens are of chapter 1 too: the first chapter starts at its chapter number)
+			foreach (ITextToken tok in source.TextTokens.SkipWhile(t => t.TextType != TextType.ChapterNumber)
+				.Where(t => t.IsParagraphStart && IsMajorTitle(t.StyleName)))
 			{
 				recordError.RecordError(tok, 0, 0, Type, string.Format(titleMsg, @"||\" + tok.StyleName + "||"),
 					MessageId.Mark_MarkerWrongPlace, VerseListItemType.Context);
