@@ -305,13 +305,14 @@ namespace Paratext.Data
 		}
 
 		/// <summary>
-		/// Forgets what was read from the project's files (settings, language, style sheet), so that they are read again;
+		/// Forgets what was read from the project's files (settings, language, style sheet, text), so that they are read again;
 		/// with rereadNow the settings file is read at once. With notify the change listeners are told the project changed.
 		/// </summary>
 		public void Reload(bool rereadNow = true, bool notify = true)
 		{
 			cachedSettings.Reset();
 			OnSettingsChanged();
+			OnBookTextChanged(0);
 			if (rereadNow)
 				cachedSettings.Set(LoadSettings());
 			if (notify)

@@ -5,6 +5,7 @@ using NUnit.Framework;
 using Paratext.Data.ProjectComments;
 using Paratext.Data.Repository;
 using Paratext.Data.Users;
+using SIL.Scripture;
 
 namespace ParatextData.Notes.Tests
 {
@@ -36,7 +37,9 @@ namespace ParatextData.Notes.Tests
 			File.WriteAllText(book, "\\id MAT\n\\c 1\n\\v 1 Un\n\\v 2 Two\n\\v 3 Three\n");
 			Assert.That(text.Commit("verse 1"), Is.True);
 			Assert.That(text.HasUncommittedChanges, Is.False);
+			Assert.That(scrText.Parser.GetVerseText(new VerseRef("MAT 1:3")), Is.EqualTo("Three"));
 			Assert.That(SharingLogic.ShareChanges(new List<SharedProject> { project }, source, out results), Is.True, () => "" + results[0].Error);
+			Assert.That(scrText.Parser.GetVerseText(new VerseRef("MAT 1:3")), Is.EqualTo("Trois"), "the text received is read again");
 
 			Assert.That(results[0].RevisionsReceived, Has.Length.EqualTo(1));
 			Assert.That(results[0].MergeMessages, Is.Empty);
