@@ -30,6 +30,8 @@ namespace ParatextData.Notes.Tests
 			string serverRepo = source.GetHgUri(project.Repository);
 			Hg.Default.Clone(serverRepo, other);
 			File.WriteAllText(Path.Combine(other, "41MATABC.SFM"), "\\id MAT\n\\c 1\n\\v 1 One\n\\v 2 Two\n\\v 3 Trois\n");
+			File.WriteAllText(Path.Combine(other, "Notes_Bob.xml"), "<CommentList><Comment Thread='b0b' User='Bob' VerseRef='MAT 1:3' " +
+				"Date='2026-01-01T00:00:00+00:00'><Contents><p>Trois?</p></Contents></Comment></CommentList>");
 			Assert.That(Hg.Default.Commit(other, "Bob", "verse 3"), Is.True);
 			Hg.Default.Push(other, serverRepo);
 
@@ -38,8 +40,10 @@ namespace ParatextData.Notes.Tests
 			Assert.That(text.Commit("verse 1"), Is.True);
 			Assert.That(text.HasUncommittedChanges, Is.False);
 			Assert.That(scrText.Parser.GetVerseText(new VerseRef("MAT 1:3")), Is.EqualTo("Three"));
+			Assert.That(CommentManager.Get(scrText).FindThread("b0b"), Is.Null);
 			Assert.That(SharingLogic.ShareChanges(new List<SharedProject> { project }, source, out results), Is.True, () => "" + results[0].Error);
 			Assert.That(scrText.Parser.GetVerseText(new VerseRef("MAT 1:3")), Is.EqualTo("Trois"), "the text received is read again");
+			Assert.That(CommentManager.Get(scrText).FindThread("b0b").Comments[0].Text, Is.EqualTo("Trois?"), "and the notes");
 
 			Assert.That(results[0].RevisionsReceived, Has.Length.EqualTo(1));
 			Assert.That(results[0].MergeMessages, Is.Empty);

@@ -120,7 +120,10 @@ namespace Paratext.Data.Repository
 			result.InitialReceive = received.Contains(firstRevision);
 			repository.TipId = Hg.Default.GetTipId(text.Repository);
 			if (received.Length > 0)
+			{
+				ProjectComments.CommentManager.Get(scrText).Load(); // the notes files received
 				scrText.Reload();
+			}
 			result.Result = SendReceiveResultEnum.Success;
 		}
 	}
