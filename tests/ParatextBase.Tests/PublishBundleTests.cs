@@ -58,7 +58,6 @@ namespace ParatextBase.Tests
 			folder = Path.Combine(Path.GetTempPath(), "PublishTests" + Guid.NewGuid().ToString("N"));
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(folder, "config"));
 			Environment.SetEnvironmentVariable("APPDATA", Path.Combine(folder, "config"));
-			Directory.CreateDirectory(ParatextInfo.AppDataFolder);	// fixed (and removed) by an earlier fixture of the run
 			Directory.CreateDirectory(Path.Combine(folder, "staged"));
 			audio = Path.Combine(folder, "staged", "MAT_001.mp3");
 			File.WriteAllBytes(audio, Enumerable.Range(0, 3000).Select(i => (byte)i).ToArray());
