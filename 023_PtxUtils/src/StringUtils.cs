@@ -288,6 +288,15 @@ namespace PtxUtils
 			return result.ToString();
 		}
 
+		/// <summary>
+		/// Hebrew written in the HebWeb encoding (the domain descriptions of the source language dictionaries) as Unicode.
+		/// No table of that encoding is in this tree, so the text can't be converted: this says so rather than guess.
+		/// </summary>
+		public static string ConvertHEBWEB2Unicode(string hebWeb)
+		{
+			throw new NotSupportedException("The HebWeb encoding is not known here, so this Hebrew can't be shown: " + hebWeb);
+		}
+
 		public static string RemoveDirectionMarkers(this string str)
 		{
 			if (str == null || str.IndexOfAny(directionMarks) < 0)

@@ -9,7 +9,7 @@ namespace Paratext.Data
 	/// </summary>
 	public partial class ScrText
 	{
-		private ParatextUser user;
+		private protected ParatextUser user;
 
 		/// <summary>A new project for the user, not yet on disk.</summary>
 		public ScrText(ParatextUser user) : this()

@@ -158,6 +158,12 @@ namespace Paratext.Data
 			get { return Settings.TranslationInfo.Type == ProjectType.XmlDictionary; }
 		}
 
+		/// <summary>A dictionary that belongs to an XML resource (its base project), shown with that resource</summary>
+		public bool IsXmlResourceDictionary
+		{
+			get { return IsDictionary && Settings.TranslationInfo.BaseScrText?.IsXmlResource == true; }
+		}
+
 		public bool IsMarbleResource
 		{
 			get { return Settings.TranslationInfo.Type == ProjectType.MarbleResource; }

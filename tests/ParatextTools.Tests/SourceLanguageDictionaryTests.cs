@@ -1,26 +1,92 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using NUnit.Framework;
+using Paratext;
 using Paratext.Data;
 using Paratext.SourceLanguageTools;
+using PtxUtils.Progress;
 
 namespace ParatextTools.Tests
 {
 	[TestFixture]
 	public class SourceLanguageDictionaryTests
 	{
-		[Test]
-		public void InstalledDictionaryHasEntryForLemmaAndItsAlternateForm()
+		/// <summary>The Greek dictionary SDBGX (headwords λόγος with its alternate form λογίζομαι, and Ἀβραάμ) in the resources of the projects folder</summary>
+		private static void MakeDictionary(string projects)
 		{
-			string projects = Path.Combine(Path.GetTempPath(), "slt019-" + Guid.NewGuid().ToString("N"));
 			string folder = Path.Combine(projects, "_Resources", "SDBGX");
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "Settings.xml"), "<ScriptureText><Name>SDBGX</Name><FullName>Greek dictionary</FullName>" +
 				"<TranslationInfo>XmlDictionary::</TranslationInfo></ScriptureText>");
 			File.WriteAllText(Path.Combine(folder, DatabaseInfo.SettingsFileName), "<DictionaryInfo FileName=\"SDBGX.sfm\" KeyMarker=\"\\lem\" " +
-				"KeyLanguage=\"greek\" ScriptureText=\"GRK\" LevelMarker=\"\\frm \\num\" DomainMarker=\"\\lex \\con\" />");
+				"KeyLanguage=\"greek\" ScriptureText=\"GRK\" LevelMarker=\"\\frm \\num\" DomainMarker=\"\\lex \\con\">" +
+				"<Field Marker=\"\\lem\" Label=\"Lemma\" /><Field Marker=\"\\gls\" Label=\"Gloss\" Paragraph=\"true\" /></DictionaryInfo>");
 			File.WriteAllText(Path.Combine(folder, "SDBGX.sfm"), "\\lem λόγος\n\\alt [λογίζομαι]\n\\gls word\n\\lem Ἀβραάμ\n\\gls Abraham\n");
+		}
+
+		[Test]
+		public void MainWindowGoDictionaryOpensTheDictionaryWindowOnTheEntry()
+		{
+			// The main window as MainWindowTests starts it, on a projects folder in the home folder made for the test
+			string bin = TestContext.CurrentContext.TestDirectory;
+			string projects = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "My Paratext Projects");
+			Assume.That(Directory.Exists(projects), Is.False);
+			Directory.CreateDirectory(Path.Combine(projects, "cms"));
+			foreach (string file in new[] { "usfm.sty", "usfm_sb.sty", Path.Combine("cms", "regEx_utf8.py") })
+				File.Copy(Path.Combine(bin, file), Path.Combine(projects, file));
+			MakeDictionary(projects);
+			Assembly program = typeof(MainForm).Assembly;
+			object settings = program.GetType("Paratext.Properties.Settings").GetProperty("Default").GetValue(null);
+			settings.GetType().GetProperty("InterfaceLanguageId").SetValue(settings, "en");
+			Action<string, object[]> run = (name, args) => program.GetType("Paratext.Program")
+				.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+			try
+			{
+				run("SetLinuxEnvironmentVars", null);
+				run("CommonSetup", new object[] { new[] { "-nosplashscreen" } });
+				foreach (string step in new[] { "SetupHelpWithInternetUsageDisabled", "StaticInitialization", "EnsureRequiredFilesExist" })
+					run(step, null);
+				Paratext.Data.Repository.VersioningManager.Initialize();
+				Paratext.Base.SafeMode.SafeModeManager.Default = Paratext.Base.SafeMode.SafeModeManager.Get("");
+				Paratext.Base.Keyboarding.KeyboardHelper.Initialize();
+				run("InitializePlugins", null);
+				ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();	// as Main sets it
+				using (var main = new MainForm())
+				{
+					// The window fills itself from the program's message loop, so the test looks at it from there
+					string entry = null, page = null, title = null;
+					main.Shown += (sender, e) =>
+					{
+						main.GoDictionary("SDBGX", "Ἀβραάμ");
+						ProgressUtils.InvokeLaterOnUIThread(() =>
+						{
+							SLTDictionaryForm window = main.Windows.ParatextWindows.OfType<SLTDictionaryForm>().SingleOrDefault();
+							entry = window?.DictionaryEntry;
+							page = window?.webDIC.GetDocument();
+							title = window?.Text;
+							main.Close();
+						});
+					};
+					Application.Run(main);
+					Assert.That(entry, Is.EqualTo("Ἀβραάμ"));
+					Assert.That(page, Does.Contain("Abraham").And.Not.Contains("word"));
+					Assert.That(title, Is.EqualTo("Dictionary: Greek dictionary"));
+				}
+			}
+			finally
+			{
+				Directory.Delete(projects, true);
+			}
+		}
+
+		[Test]
+		public void InstalledDictionaryHasEntryForLemmaAndItsAlternateForm()
+		{
+			string projects = Path.Combine(Path.GetTempPath(), "slt019-" + Guid.NewGuid().ToString("N"));
+			MakeDictionary(projects);
 			ScrTextCollection.Implementation = null;
 			try
 			{

@@ -82,9 +82,10 @@ namespace Paratext.SourceLanguageTools
 		/// <summary>Interface languages of the entries; callers use slots 0 to 7</summary>
 		public string[] SupportedLanguage { get; private set; } = new string[8];
 		public Font StandardFont => SearchModule.gStandardFont;
-		public Font HebrewFont => SearchModule.gHebrewFont;
-		public Font GreekFont => SearchModule.gGreekFont;
-		public Font SyriacFont => SearchModule.gSyriacFont;
+		/// <summary>The font of the language (the standard font while no text of the language is installed and none is chosen)</summary>
+		public Font HebrewFont => SearchModule.gHebrewFont ?? StandardFont;
+		public Font GreekFont => SearchModule.gGreekFont ?? StandardFont;
+		public Font SyriacFont => SearchModule.gSyriacFont ?? StandardFont;
 		public bool Editable { get; set; }
 		/// <summary>Folder the window writes the entry's illustrations to (null when none could be made)</summary>
 		public string TempPath { get; set; }

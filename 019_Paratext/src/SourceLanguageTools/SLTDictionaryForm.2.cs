@@ -541,7 +541,7 @@ namespace Paratext.SourceLanguageTools
             standardFontSize = (int)dInfo.StandardFont.Size;
             language = GetSelectedLanguages();
             if (string.IsNullOrEmpty(language))
-                language = "en";
+                language = dInfo.Language;
             languages = language.Split('|');
             dInfo.Editable = false;
             qCancelNextParagraph = false;

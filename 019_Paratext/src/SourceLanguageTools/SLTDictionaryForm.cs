@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using HelpSystem;
 using NetLoc;
@@ -18,6 +19,7 @@ using PtxUtils;
 using PtxUtils.Progress;
 using PtxUtils.UI;
 using PtxUtils.UI.Winforms;
+using SIL.Scripture;
 
 namespace Paratext.SourceLanguageTools
 {
@@ -127,6 +129,7 @@ namespace Paratext.SourceLanguageTools
 			InitializeComponent();
 
 			DialogRestorer.Register(this);
+			SearchModule.InitializeSourceTexts();
 			SearchModule.LoadFontSettings();
 			_menuViewLanguageCollection.AddRange(new[]
 			{
@@ -163,7 +166,7 @@ namespace Paratext.SourceLanguageTools
 			set { _fIsPopup = value; }
 		}
 
-		private string RepairMessage => "Since dictionaries are included in the Paratext installer, you need to repair your installation of Paratext. If necessary, contact your Paratext support person for help.".Loc();
+		private string RepairMessage => "Since dictionaries are included in the Paratext installer, you need to repair your installation of Paratext. If necessary, contact your Paratext support person for help.".Localize();
 
 		private string StandardCSS =>
 		@"a.logos-link:before { padding-right: 16px; content:""""; background-repeat: no-repeat; background-image: url(""(image: logos_icon)"")}";
@@ -254,7 +257,7 @@ namespace Paratext.SourceLanguageTools
 			// repair advice; LoadMemento then never runs.
 			if (modSLT.FindDictionary(dictionaryName) == null)
 			{
-				string txt = "Could not find Dictionary: {0}".Loc();
+				string txt = "Could not find Dictionary: {0}".Localize();
 				throw new ArgumentException(string.Format(txt, dictionaryName) + "\n\n" + RepairMessage);
 			}
 
@@ -297,7 +300,7 @@ namespace Paratext.SourceLanguageTools
 		public override void UpdateWindowTitle()
 		{
 			string dictionaryText = _fDictionaryIndex >= 0 ? modSLT.VDictionary[_fDictionaryIndex].FullName : "";
-			string windowTitle = "Dictionary".Loc();
+			string windowTitle = "Dictionary".Localize();
 			DockHandler.ToolTipText = Text = windowTitle + ": " + dictionaryText;
 		}
 
@@ -342,8 +345,8 @@ namespace Paratext.SourceLanguageTools
 				var loadSettings = dbInfo.LoadSettings(tName, GetFirstSupportedLanguage);
 				if (!loadSettings)
 				{
-					var message = String.Format("Unable to load settings for dictionary {0}. This dictionary will not be available!".Loc(), tName) + "\n\n" + RepairMessage;
-					Alert.ShowLater(message, "Load Dictionary".Loc(), AlertLevel.Warning);
+					var message = String.Format("Unable to load settings for dictionary {0}. This dictionary will not be available!".Localize(), tName) + "\n\n" + RepairMessage;
+					Alert.ShowLater(message, "Load Dictionary".Localize(), AlertLevel.Warning);
 					// On failure the slot is replaced by an empty DatabaseInfo so the bad name is
 					// not kept, and the method returns before the list is filled.
 					modSLT.VDictionary[_fDictionaryIndex] = new DatabaseInfo();
@@ -464,13 +467,13 @@ namespace Paratext.SourceLanguageTools
 			// reports 0 through SelectedIndex + 1.
 			if (lstDictionary.Items.Count > 0)
 			{
-				statusText = "Entry: {0} of: {1}; Filter: {2} of {3}".Loc();
+				statusText = "Entry: {0} of: {1}; Filter: {2} of {3}".Localize();
 				labelStatusStrip.Text = string.Format(statusText, lstDictionary.SelectedIndex + 1, lstDictionary.Items.Count,
 					lstFilter.SelectedIndex + 1, lstFilter.Items.Count);
 			}
 			else
 			{
-				statusText = "Entry: {0} of: {1}".Loc();
+				statusText = "Entry: {0} of: {1}".Localize();
 				labelStatusStrip.Text = string.Format(statusText, lstDictionary.SelectedIndex + 1, lstDictionary.Items.Count);
 			}
 		}
@@ -776,5 +779,324 @@ namespace Paratext.SourceLanguageTools
 				HelpSystemAccess.ShowOpenInBrowserMenu(webDIC);
 			}
 		}
+
+		/// <summary>A slot of modSLT.VDictionary no window holds (empty name); -1 when all are taken</summary>
+		public static int GetEmptyDictionaryIndex() => Array.FindIndex(modSLT.VDictionary, d => string.IsNullOrEmpty(d.Name));
+
+		/// <summary>The interface language when the dictionary's entries come in it, else the first language they come in</summary>
+		private static string GetFirstSupportedLanguage(string[] supportedLanguages)
+		{
+			string interfaceLanguage = Localizer.Default?.LanguageId ?? "en";
+			return supportedLanguages.FirstOrDefault(l => l == interfaceLanguage) ??
+				supportedLanguages.FirstOrDefault(l => !string.IsNullOrEmpty(l)) ?? "en";
+		}
+
+		/// <summary>The user's settings of a dictionary: lines "\marker value" in a file of its own in the projects folder</summary>
+		private static string DictionarySettingsPath(string dictionaryName) =>
+			Path.Combine(ScrTextCollection.SettingsDirectory ?? Path.GetTempPath(), "_Dictionaries", dictionaryName + ".sfm");
+
+		/// <summary>The value the dictionary of the slot keeps under the marker ("" when none)</summary>
+		private static string GetDictionarySettings(int dictionaryIndex, string marker)
+		{
+			if (dictionaryIndex < 0 || string.IsNullOrEmpty(modSLT.VDictionary[dictionaryIndex].Name))
+				return "";
+			string path = DictionarySettingsPath(modSLT.VDictionary[dictionaryIndex].Name);
+			if (!File.Exists(path))
+				return "";
+			foreach (string line in File.ReadAllLines(path))
+			{
+				if (modSLT.ReadSFMLine(line, out string lineMarker, out string value) && lineMarker == marker)
+					return value;
+			}
+			return "";
+		}
+
+		/// <summary>Keeps the languages chosen in the View menu for the dictionary of the slot</summary>
+		private void SaveDictionarySettings(int dictionaryIndex)
+		{
+			if (dictionaryIndex < 0 || string.IsNullOrEmpty(modSLT.VDictionary[dictionaryIndex].Name))
+				return;
+			ErrorUtils.IgnoreErrors("Dictionary settings are not critical", () =>
+			{
+				string path = DictionarySettingsPath(modSLT.VDictionary[dictionaryIndex].Name);
+				Directory.CreateDirectory(Path.GetDirectoryName(path));
+				File.WriteAllText(path, "\\viewlanguages " + GetSelectedLanguages() + StringUtils.Crlf);
+			});
+		}
+
+		/// <summary>
+		/// Shows the entry: SDBH with its overview of senses and its notes, other dictionaries as one page. codeString
+		/// holds the sense codes to show (empty for the whole entry).
+		/// </summary>
+		private void ShowEntry(int entryIndex, string codeString)
+		{
+			if (_fDictionaryIndex < 0 || dictionary == null || entryIndex < 0 || entryIndex >= lstDictionary.Items.Count)
+				return;
+			modSLT.VDictionary[_fDictionaryIndex].EntryIndex = entryIndex;
+			_fCurrentPosition = entryIndex;
+			_fCurrentCodeString = codeString ?? "";
+			if (modSLT.VDictionary[_fDictionaryIndex].Name == "SDBH")
+			{
+				SDBHDoEntryOverview(entryIndex, _fCurrentCodeString);
+				return;
+			}
+			SplitContainerSKELETON.Panel1Collapsed = true;
+			SplitContainerNOTES.Panel2Collapsed = true;
+			webDIC.IsActivationEnabled = false;
+			webDIC.LoadDocument(FormatEntry(_fDictionaryIndex, entryIndex, _fCurrentCodeString));
+		}
+
+		/// <summary>
+		/// Selects the entry of the headword (or the first one it begins, compared also without points and accents). A
+		/// number as reference is the entry's index (from the history); a verse reference (BBBCCCVVV) shows only the
+		/// senses that cite it.
+		/// </summary>
+		private void FindEntry(string tEntry, string tReference, string tKeyLanguage)
+		{
+			int index;
+			string selectString = "";
+			if (int.TryParse(tReference, out index) && tReference.Length < 9 && index >= 0 && index < lstDictionary.Items.Count &&
+				dictionary.GetEntryAt(index) == tEntry)
+			{
+			}
+			else
+			{
+				index = dictionary.FindMatchingEntryIndex(tEntry);
+				if (index == -1)
+					index = dictionary.FindFirstMatchingSimplifiedEntryIndex(SimplifyKey(tEntry, tKeyLanguage));
+				if (index == -1)
+				{
+					labelStatusStrip.Text = string.Format(Localizer.Str("Entry not found: {0}"), tEntry);
+					return;
+				}
+				if (!string.IsNullOrEmpty(tReference) && tReference.Length >= 9 && tReference.Substring(0, 9).All(char.IsDigit))
+					selectString = dictionary.GetSubentryFromReference(index, tReference);
+			}
+			TabControl1.SelectTab(0);
+			_fSelectString = selectString;
+			if (lstDictionary.SelectedIndex == index)
+				lstDictionary_SelectedIndexChanged(lstDictionary, EventArgs.Empty);
+			else
+				lstDictionary.SelectedIndex = index;
+		}
+
+		/// <summary>The headword without points, accents and case, as the dictionary's simplified index holds it</summary>
+		private static string SimplifyKey(string key, string keyLanguage)
+		{
+			switch ((keyLanguage ?? "").ToLower())
+			{
+				case "hebrew":
+					return Simplify.Hebrew(key);
+				case "greek":
+					return Simplify.Greek(key);
+				case "syriac":
+					return Simplify.Syriac(key);
+				default:
+					return key.ToLower();
+			}
+		}
+
+		/// <summary>Lists in the filter tab the entries (and their senses) in the domains and/or holding the text in the field
+		/// (any field when null), and shows the first.</summary>
+		private void SearchDictionary(string tLEX, string tCON, string tSearchString, string tField = null)
+		{
+			lstFilter.BeginUpdate();
+			lstFilter.Items.Clear();
+			lstSubentries.Items.Clear();
+			foreach (SearchResult result in dictionary.SearchDictionary(tLEX, tCON, tSearchString, tField))
+			{
+				lstFilter.Items.Add(new RtlDisplayableListItem(result.Entry));
+				lstSubentries.Items.Add(result.Subentry.Trim());
+			}
+			lstFilter.EndUpdate();
+			if (lstFilter.Items.Count > 0)
+			{
+				TabControl1.SelectTab(1);
+				lstFilter.SelectedIndex = 0;
+			}
+			UpdateStatusStrip();
+		}
+
+		/// <summary>The short analysis of a morphological tag in the dictionary's source text</summary>
+		private string TagAnalysis(string tTag, string tSeparator)
+		{
+			string scriptureText = modSLT.VDictionary[_fDictionaryIndex].ScriptureText;
+			if (string.IsNullOrEmpty(scriptureText))
+				return tTag;
+			return tagSLT.SearchModule.TagAnalysis(TextSourceEx.ToPrimarySource(scriptureText), tTag, tSeparator);
+		}
+
+		private readonly SLT tagSLT = new SLT();
+
+		/// <summary>Each word of a part-of-speech field as its abbreviation, with the full name as its title</summary>
+		private string ConvertPartsofSpeech(string tText) =>
+			Regex.Replace(tText, @"[^\s,;:.()\[\]/+]+", m => GetAbbreviation(m.Value));
+
+		/// <summary>
+		/// Coded references (space-separated, as the dictionary's reference fields hold them) as links to their verses; after
+		/// maxCount links (0: no limit) the rest is left out.
+		/// </summary>
+		private string ConvertCodeToReferencesHTML(string tScriptureText, string tCodes, bool tNumeric, int maxCount, int tFontSize)
+		{
+			var links = new List<string>();
+			string[] codes = tCodes.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			foreach (string code in codes)
+			{
+				if (maxCount > 0 && links.Count == maxCount)
+					break;
+				int b = 0, c = 0, v = 0, subV = 0, w = 0, m = 0;
+				try
+				{
+					if (tNumeric && code.Length != 17 && code.Length != 18)
+						modReferences.InterpreteNumeric(code, out b, out c, out v, out subV, out w, out m);
+					else
+						modReferences.InterpreteCode(tScriptureText, code, ref b, ref c, ref v, ref subV, ref w, ref m);
+				}
+				catch (Exception e) when (e is ArgumentException || e is FormatException)
+				{
+					links.Add(code);
+					continue;
+				}
+				links.Add(ReferenceLink(b, c, v, subV, w));
+			}
+			string more = maxCount > 0 && codes.Length > maxCount ? " ..." : "";
+			return "<span class=\"reference\" style=\"font-size:" + (int)(tFontSize * _fZoom) + "pt\">" + string.Join("; ", links) + more + "</span>";
+		}
+
+		/// <summary>References written out ("GEN 1:1-3; 2:4") as links to each of their verses</summary>
+		private string EncodeReferences2HTML(string tScriptureText, string tReferences, int tFontSize)
+		{
+			var links = new List<string>();
+			foreach (string reference in modReferences.ParseReferenceString(tReferences))
+			{
+				var verseRef = new VerseRef(reference, ScrVers.Original);
+				links.Add(verseRef.Valid ? ReferenceLink(verseRef.BookNum, verseRef.ChapterNum, verseRef.VerseNum, 0, 0) : reference);
+			}
+			return "<span class=\"reference\" style=\"font-size:" + (int)(tFontSize * _fZoom) + "pt\">" + string.Join("; ", links) + "</span>";
+		}
+
+		/// <summary>A link that GoScriptureFromHyperlink follows: scripture.php?BBBCCCVVVSSWW</summary>
+		private static string ReferenceLink(int book, int chapter, int verse, int subVerse, int word)
+		{
+			var reference = new SLTReference { Book = book, Chapter = chapter, Verse = verse, SubVerse = subVerse };
+			return "<a href=\"scripture.php?" + book.ToString("000") + chapter.ToString("000") + verse.ToString("000") +
+				subVerse.ToString("00") + word.ToString("00") + "\">" + reference.AsString() + "</a>";
+		}
+
+		private void lstDictionary_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			int index = lstDictionary.SelectedIndex;
+			if (index < 0 || _fDictionaryIndex < 0)
+				return;
+			ShowEntry(index, _fSelectString);
+			if (!fIsHistory)
+				AddToHistory(modSLT.VDictionary[_fDictionaryIndex].Name + "|" + dictionary.GetEntryAt(index) + "||" + index);
+			fIsHistory = false;
+			_fSelectString = "";
+			UpdateStatusStrip();
+		}
+
+		/// <summary>A right click selects the entry under the mouse as a left click does</summary>
+		private void lstDictionary_MouseDown(object sender, MouseEventArgs e)
+		{
+			if (e.Button != MouseButtons.Right)
+				return;
+			int index = lstDictionary.IndexFromPoint(e.Location);
+			if (index >= 0)
+				lstDictionary.SelectedIndex = index;
+		}
+
+		/// <summary>Typing a headword goes to the first entry it begins</summary>
+		private void txtDictionary_TextChanged(object sender, EventArgs e)
+		{
+			string text = txtDictionary.Text.Trim();
+			if (dictionary == null || string.IsNullOrEmpty(text))
+				return;
+			int index = dictionary.FindMatchingEntryIndex(text);
+			if (index == -1)
+				index = dictionary.FindFirstMatchingSimplifiedEntryIndex(SimplifyKey(text, modSLT.VDictionary[_fDictionaryIndex].KeyLanguage));
+			if (index >= 0 && index != lstDictionary.SelectedIndex)
+			{
+				_fSelectString = "";
+				lstDictionary.SelectedIndex = index;
+			}
+		}
+
+		private void MenuEditFind_Click(object sender, EventArgs e)
+		{
+			TabControl1.SelectTab(0);
+			txtDictionary.Focus();
+		}
+
+		private void MenuGotoEntryFirst_Click(object sender, EventArgs e) => GoToEntry(0);
+
+		private void MenuGotoEntryPrevious_Click(object sender, EventArgs e) =>
+			GoToEntry(lstDictionary.SelectedIndex == -1 ? lstDictionary.Items.Count - 1 : lstDictionary.SelectedIndex - 1);
+
+		private void MenuGotoEntryNext_Click(object sender, EventArgs e) => GoToEntry(lstDictionary.SelectedIndex + 1);
+
+		private void MenuGotoEntryLast_Click(object sender, EventArgs e) => GoToEntry(lstDictionary.Items.Count - 1);
+
+		/// <summary>Selects the entry of the alphabetical list; an index past either end does nothing</summary>
+		private void GoToEntry(int index)
+		{
+			if (index < 0 || index >= lstDictionary.Items.Count)
+				return;
+			_fSelectString = "";
+			lstDictionary.SelectedIndex = index;
+			TabControl1.SelectTab(0);
+		}
+
+		/// <summary>Shows the checked entry languages (one at least stays checked)</summary>
+		private void MenuViewLanguage_Click(object sender, EventArgs e)
+		{
+			var item = (ToolStripMenuItem)sender;
+			if (item.Checked && _menuViewLanguageCollection.Count(l => l.Checked) == 1)
+				return;
+			item.Checked = !item.Checked;
+			SaveDictionarySettings(_fDictionaryIndex);
+			ShowEntry(modSLT.VDictionary[_fDictionaryIndex].EntryIndex, _fCurrentCodeString);
+		}
+
+		/// <summary>Sends the verses the entry cites to the verse list</summary>
+		private void MenuReferencesEntry_Click(object sender, EventArgs e)
+		{
+			if (dictionary == null || _fDictionaryIndex < 0)
+				return;
+			DatabaseInfo dbInfo = modSLT.VDictionary[_fDictionaryIndex];
+			string references = SearchModule.RemoveBrackets(dictionary.GetReferencesForEntryIndex(dbInfo.EntryIndex), "{", "}").Trim();
+			OutputReferences(references, modSLT.GetCanonFromScriptureText(dbInfo.ScriptureText));
+		}
+
+		/// <summary>Installs the update of this dictionary and shows it again</summary>
+		private void downloadThisResourceToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			ScrText scrText = ScriptureText;
+			if (scrText == null)
+				return;
+			string name = scrText.Name;
+			string entry = _fDictionaryIndex >= 0 && modSLT.VDictionary[_fDictionaryIndex].EntryIndex >= 0 ? DictionaryEntry : "";
+			MainForm.Current.Windows.DoInstallResources(new List<ReferencedProject> { new ReferencedProject(scrText) }, false);
+			dictionary = null;
+			ShowDictionary(name, entry);
+		}
+
+		/// <summary>Opens another dictionary in a new window</summary>
+		private void menuFileNew_Click(object sender, EventArgs e)
+		{
+			string name = GetDictionaryName(-1);
+			if (!string.IsNullOrEmpty(name))
+				modSLT.GoDictionary(name, "", null);
+		}
+
+		/// <summary>Shows another dictionary in this window</summary>
+		private void menuFileOpen_Click(object sender, EventArgs e)
+		{
+			string name = GetDictionaryName(_fDictionaryIndex);
+			if (!string.IsNullOrEmpty(name))
+				ShowDictionary(name);
+		}
+
+		private void menuFileExit_Click(object sender, EventArgs e) => Close();
 	}
 }

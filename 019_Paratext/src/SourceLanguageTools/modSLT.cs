@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Paratext.Base.LogosResources;
 using Paratext.Base.ParatextWindows;
 using Paratext.Data;
@@ -73,11 +74,103 @@ namespace Paratext.SourceLanguageTools
 				OpenDictionaryWindow(dictionary, entry, reference, newWindow);
 		}
 
-		/// <summary>Opens the dictionary window (SLTDictionaryForm) on the entry.</summary>
+		/// <summary>Opens the dictionary window (SLTDictionaryForm) on the entry: a new one, or else the dictionary window
+		/// already open (a new one when none is).</summary>
 		private static void OpenDictionaryWindow(ScrText dictionary, string entry, string reference, bool newWindow)
 		{
-			throw new NotSupportedException("The dictionary window (SLTDictionaryForm) is not in the build yet: " +
-				dictionary.Name + " " + entry);
+			SLTDictionaryForm window = newWindow ? null : ListParatextWindows().OfType<SLTDictionaryForm>().FirstOrDefault();
+			if (window == null)
+			{
+				int index = SLTDictionaryForm.GetEmptyDictionaryIndex();
+				if (index < 0)
+				{
+					Alert.Show(NetLoc.Localizer.Str("Close a dictionary window first: no more can be open."), NetLoc.Localizer.Str("Dictionary"));
+					return;
+				}
+				window = new SLTDictionaryForm { DictionaryIndex = index };
+				MainForm.Current.Windows.AddWindow(window);
+				MainForm.Current.Windows.ShowWindow(window);
+			}
+			else
+				window.MakeActive();
+			window.ShowDictionary(dictionary.Name, entry ?? "", reference ?? "");
+		}
+
+		/// <summary>The windows open in the main window</summary>
+		public static List<ParatextWindow> ListParatextWindows() =>
+			MainForm.Current?.Windows.ParatextWindows.ToList() ?? new List<ParatextWindow>();
+
+		/// <summary>The source language text windows open in the main window</summary>
+		public static List<SLTInterlinear> ListInterlinearWindows() => ListParatextWindows().OfType<SLTInterlinear>().ToList();
+
+		/// <summary>The texts a source language text window must show for a dictionary's references into the text: "HEB/GRK"
+		/// for the whole Bible, the parts of a combined text ("LXX+NT": "LXX/GRK"), else the text itself</summary>
+		public static string GetCanonFromScriptureText(string scriptureText)
+		{
+			switch (scriptureText ?? "")
+			{
+				case "":
+					return "";
+				case "BIBLE":
+				case "BIBLE+DC":
+					return "HEB/GRK";
+				case "ARM":
+					return "HEB";
+				default:
+					return string.Join("/", TextSource.StringToEnums(scriptureText).Select(t => t.InternalValue));
+			}
+		}
+
+		/// <summary>True when the canon of a source language text window ("HEB/GRK") holds every text of texts ("HEB")</summary>
+		public static bool IsPartOfCanon(string canon, string texts)
+		{
+			string[] canonTexts = (canon ?? "").Split('/');
+			return !string.IsNullOrEmpty(texts) && texts.Split('/').All(canonTexts.Contains);
+		}
+
+		/// <summary>Sends the verses of the dictionary's coded references (space-separated) in the source to the verse list</summary>
+		public static void DoReferences(Enum<TextSource> text, string references, ListWindowLoadType loadType, SLTInterlinear window)
+		{
+			var codes = new List<string>();
+			foreach (string code in references.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				int b = 0, c = 0, v = 0, subV = 0, w = 0, m = 0;
+				try
+				{
+					modReferences.InterpreteCode(text.InternalValue, code, ref b, ref c, ref v, ref subV, ref w, ref m);
+				}
+				catch (ArgumentException)
+				{
+					continue;
+				}
+				codes.Add(b.ToString("000") + c.ToString("000") + v.ToString("000") + subV.ToString("00") + w.ToString("00") + m.ToString("00"));
+			}
+			MainForm.Current.SendVerseList(NetLoc.Localizer.Str("Dictionary references"), loadType, GetScriptureSelections(text, codes, null), window);
+		}
+
+		/// <summary>
+		/// Text of a field whose words in another script than its own (languageCode: 1037 Hebrew, 1032 Greek, else
+		/// other) stand in it without codes: each run of Hebrew or Greek words gets the |h or |g codes that show it in
+		/// its font.
+		/// </summary>
+		public static string CheckEmbeddedUnicode(string text, int languageCode)
+		{
+			return Regex.Replace(text, @"[\u0590-\u05FF\uFB1D-\uFB4F]+(\s+[\u0590-\u05FF\uFB1D-\uFB4F]+)*|[\u0370-\u03FF\u1F00-\u1FFF]+(\s+[\u0370-\u03FF\u1F00-\u1FFF]+)*",
+				run =>
+				{
+					int runLanguage = GetLanguageCode(run.Value[0]);
+					if (runLanguage == languageCode || IsInCodes(text, run.Index))
+						return run.Value;
+					string code = runLanguage == 1037 ? "|h" : "|g";
+					return code + run.Value + code + "*";
+				});
+		}
+
+		/// <summary>True when the position is already inside |h...|h* or |g...|g* codes</summary>
+		private static bool IsInCodes(string text, int position)
+		{
+			Match last = Regex.Matches(text.Substring(0, position), @"\|[hg]\*?").Cast<Match>().LastOrDefault();
+			return last != null && !last.Value.EndsWith("*");
 		}
 
 		/// <summary>(dictionary name, entry) of each dictionary with an entry for the lemma; null when none has</summary>
