@@ -124,7 +124,7 @@ namespace Paratext
 
 		public override ParatextWindow OpenEnhancedResourceWindowFor(ScrText scrText, OpenWindowBehavior openBehavior, VerseRef verseRef)
 		{
-			return OpenTextWindowFor(scrText, openBehavior, verseRef) as ParatextWindow;
+			return FindWindow<Marble.MarbleForm>(scrText, true) ?? OpenNewWindow(scrText, verseRef);
 		}
 
 		public override ParatextWindow OpenSLTWindowFor(ScrText scrText, OpenWindowBehavior openBehavior, VerseRef verseRef, int wordToSelect = -1)
@@ -141,7 +141,15 @@ namespace Paratext
 		{
 			if (scrText == null)
 				return null;
-			var window = new TextForm(scrText, verseRef);
+			ParatextWindow window;
+			if (scrText is Marble.MarbleScrText)	// an enhanced resource opens in its own window
+			{
+				var marbleWindow = new Marble.MarbleForm(verseRef);
+				marbleWindow.LoadBible(scrText);
+				window = marbleWindow;
+			}
+			else
+				window = new TextForm(scrText, verseRef);
 			ShowWindow(window, openAs);
 			return window;
 		}

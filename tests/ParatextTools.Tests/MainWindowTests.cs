@@ -25,6 +25,7 @@ namespace ParatextTools.Tests
 		private ScrText scrText;
 		private TextForm textWindow;
 		private readonly List<Exception> errors = new List<Exception>();
+		private ErrorReporter programsReporter;
 
 		[OneTimeSetUp]
 		public void StartMainWindowOnAProject()
@@ -41,6 +42,14 @@ namespace ParatextTools.Tests
 			File.WriteAllText(Path.Combine(projects, "MWT", "Settings.xml"),
 				"<ScriptureText><Name>MWT</Name><Guid>0e4f</Guid><FileNamePostPart>MWT.SFM</FileNamePostPart><LanguageID>eng</LanguageID></ScriptureText>");
 			File.WriteAllText(Path.Combine(projects, "MWT", "41MATMWT.SFM"), "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
+			// an enhanced resource with the research data it needs
+			Directory.CreateDirectory(Path.Combine(projects, "_Resources", "MWTER"));
+			Directory.CreateDirectory(Path.Combine(projects, "_Resources", "SDBG"));
+			File.WriteAllText(Path.Combine(projects, "_Resources", "MWTER", "Settings.xml"), "<ScriptureText><Name>MWTER</Name>" +
+				"<TranslationInfo>MarbleResource::</TranslationInfo><FileNamePostPart>MWTER.SFM</FileNamePostPart><LanguageID>eng</LanguageID></ScriptureText>");
+			File.WriteAllText(Path.Combine(projects, "_Resources", "MWTER", "41MATMWTER.SFM"), "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
+			File.WriteAllText(Path.Combine(projects, "_Resources", "SDBG", "Settings.xml"), "<ScriptureText><Name>SDBG</Name>" +
+				"<TranslationInfo>MarbleResource::</TranslationInfo><MarbleResearchData>T</MarbleResearchData><LanguageID>grc</LanguageID></ScriptureText>");
 			Assembly program = typeof(MainForm).Assembly;
 			object settings = program.GetType("Paratext.Properties.Settings").GetProperty("Default").GetValue(null);
 			settings.GetType().GetProperty("InterfaceLanguageId").SetValue(settings, "en");
@@ -50,6 +59,7 @@ namespace ParatextTools.Tests
 			run("CommonSetup", new object[] { new[] { "-nosplashscreen" } });
 			// errors are kept for the test to fail on, not shown in the problem report window
 			((ParatextErrorReporter)ErrorReporter.Default).ApplicationThreadExceptionThrown += (s, e) => errors.Add(e.Exception);
+			programsReporter = ErrorReporter.Default;
 			ErrorReporter.Default = new ParatextErrorReporter((e, attachments) => errors.Add(e));
 			foreach (string step in new[] { "SetupHelpWithInternetUsageDisabled", "StaticInitialization", "EnsureRequiredFilesExist" })
 				run(step, null);
@@ -74,6 +84,7 @@ namespace ParatextTools.Tests
 				return;
 			main.Close();
 			main.Dispose();
+			ErrorReporter.Default = programsReporter;
 			Directory.Delete(projects, true);
 		}
 
@@ -108,7 +119,11 @@ namespace ParatextTools.Tests
 					timer.Stop();
 					title = found?.Text;
 					foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !before.Contains(f)).Reverse().ToList())
-						form.Close();
+					{
+						form.CancelButton?.PerformClick();	// closes without asking about changes
+						if (!form.IsDisposed && form.Visible)
+							form.Close();
+					}
 				};
 				job();
 				while (timer.Enabled)
@@ -154,6 +169,15 @@ namespace ParatextTools.Tests
 		{
 			main.OpenNotesWindowFor(scrText, default(VerseRef));
 			Assert.That(Docked<Paratext.ProjectComments.CommentListForm>().ScriptureText, Is.SameAs(scrText));
+		}
+
+		[Test]
+		public void EnhancedResourceOpensInItsOwnWindow()
+		{
+			ScrText bible = Paratext.Marble.MarbleDataAccess.Default.AvailableBibles.Single();
+			// what the Open dialog does with the texts chosen
+			main.Windows.OpenNewWindows(new List<ItemToOpen> { new ItemToOpen { Project = bible } }, OpenAsType.Default, false);
+			Assert.That(Docked<Paratext.Marble.MarbleForm>().ScriptureText, Is.SameAs(bible));
 		}
 
 		[Test]
@@ -232,6 +256,18 @@ namespace ParatextTools.Tests
 			Opens<Paratext.Checking.QuotationRulesForm>(() => Access("OpenQuotationRulesForProject", scrText));
 			Assert.That(Opens<Paratext.Checking.Reference.ScriptureReferenceSettingsForm>(() =>
 				Access("DisplayScriptureReferenceSettingsWindow", scrText, new VerseRef("MAT 1:1"), main)), Does.Contain("MWT"));
+		}
+
+		[Test]
+		public void ScriptureBurritoImportAsksForTheBurrito()
+		{
+			Opens<Form>(() => Click("consumeScriptureBurritoToolStripMenuItem"));
+		}
+
+		[Test]
+		public void InterlinearSetupOpensOnTheProject()
+		{
+			Assert.That(Opens<Paratext.Interlinear.InterlinearSetupForm>(() => Access("SetupInterlinear", main, scrText, 40)), Does.Contain("MWT"));
 		}
 
 		[Test]
