@@ -188,6 +188,15 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		public void VersesSentToTheListWindowAreSearchedInTheirProject()
+		{
+			main.SendVerseList("Sent", ListWindowLoadType.Initial, new List<ScriptureSelection> { new ScriptureSelection(new VerseRef("MAT 1:1")) }, textWindow);
+			var list = Docked<Paratext.EditMenu.ListForm>();
+			var find = (ToolStripItem)typeof(Paratext.EditMenu.ListForm).GetField("findInProjectToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
+			Opens<Paratext.EditMenu.FindReplaceForm>(() => find.PerformClick());
+		}
+
+		[Test]
 		public void RegExPalMenuOpensRegExPal()
 		{
 			Opens<Paratext.RegExPal.RegexPalForm>(() => Click("regexPalToolStripMenuItem"));

@@ -10,7 +10,7 @@ using quavitra;
 
 namespace Paratext.Base.ScriptureEditor
 {
-	public class HtmlScrComboBox : HtmlEditableComboBox, IHTMLEditDesigner
+	public class HtmlScrComboBox : HtmlEditableComboBox, IHTMLEditDesigner, ISupportInitialize
 	{
 		private readonly ScrControlHandler controlHandler;
 		/// <summary>
@@ -27,6 +27,11 @@ namespace Paratext.Base.ScriptureEditor
 			controlHandler = new ScrControlHandler (this);
 			HtmlEditorAdaptor?.SetEditDesigner (this);
 		}
+
+		/// <summary>The designer sets the box's properties between these: its layout waits until they are all set.</summary>
+		void ISupportInitialize.BeginInit() => SuspendLayout();
+
+		void ISupportInitialize.EndInit() => ResumeLayout();
 
 		[Browsable (false)]
 		[ReadOnly (true)]
