@@ -89,6 +89,37 @@ namespace NamesIndexTool.Tests
 		}
 
 		[Test]
+		public void NewFromModel_NumbersNamesGlossedAlike()
+		{
+			string modelPath = SaveIndex("MDL", "0a0a");
+			NamesIndex model = NamesIndex.Load(modelPath);
+			AddEntry(model, "Peter", "040001001", "040001002");
+			NamesIndex.Save(model, modelPath);
+			using (var form = new MainForm(null))
+			{
+				form.NewFromModel(modelPath, ScrTextCollection.Get("PRJ"));
+
+				Assert.That(form.NamesIndex.Entries.Where(e => e.ModelName == "Peter").Select(e => e.Name),
+					Is.EquivalentTo(new[] { "Pedro (01)", "Pedro (02)" }));
+			}
+		}
+
+		[Test]
+		public void ExportUsfm_ChapterRangeIsJoinedByADash()
+		{
+			string indexPath = SaveIndex("PRJ", "0b0b");
+			NamesIndex ni = NamesIndex.Load(indexPath);
+			ni.Format.GroupingStyle = GroupingStyle.Chapters;
+			ni.Entries.Single(e => e.Name == "Peter").Verses.Add("040002005");
+			NamesIndex.Save(ni, indexPath);
+			string path = Path.Combine(projectsFolder, "names.sfm");
+			using (var form = new MainForm(indexPath))
+				form.ExportUsfm(path);
+
+			Assert.That(File.ReadAllText(path), Does.Contain("\\zpa-xv*\u2014\\zpa-xc 2\\zpa-xc*"));
+		}
+
+		[Test]
 		public void WriteIntoBook_PutsTheIndexIntoAProjectBook()
 		{
 			using (var form = new MainForm(SaveIndex("PRJ", "0b0b")))

@@ -18,9 +18,6 @@ namespace Paratext.Data.ProjectComments
 		/// <summary>Assigned user that stands for the whole team.</summary>
 		public const string TeamUser = "Team";
 
-		/// <summary>Prefix of the ids of notes on back translations (made by the back translation status check).</summary>
-		internal const string BTNotePrefix = "BT_";
-
 		private readonly List<Comment> comments = new List<Comment>();
 
 		public CommentThread(ScrText scrText, string id)
@@ -57,15 +54,8 @@ namespace Paratext.Data.ProjectComments
 
 		public Enum<NoteType> Type => comments.FirstOrDefault()?.Type ?? NoteType.Normal;
 
-		/// <summary>User the note is assigned to; null when no comment assigns it.</summary>
-		public string AssignedUser
-		{
-			get
-			{
-				string user = ActiveComments.LastOrDefault(c => c.AssignedUser != null)?.AssignedUser;
-				return string.IsNullOrEmpty(user) ? null : user;
-			}
-		}
+		/// <summary>User the note is assigned to; "" when no comment assigns it.</summary>
+		public string AssignedUser => ActiveComments.LastOrDefault(c => c.AssignedUser != null)?.AssignedUser ?? "";
 
 		public string ReplyToUser => ActiveComments.LastOrDefault()?.ReplyToUser;
 
@@ -106,7 +96,8 @@ namespace Paratext.Data.ProjectComments
 
 		public string BiblicalTermId => comments.FirstOrDefault(c => !string.IsNullOrEmpty(c.BiblicalTermId))?.BiblicalTermId;
 
-		public bool IsBTNote => Id != null && Id.StartsWith(BTNotePrefix, StringComparison.Ordinal);
+		/// <summary>True for a note on a biblical term (as the terms window, its notes filter and project health take it).</summary>
+		public bool IsBTNote => IsBiblicalTermNote;
 
 		/// <summary>True for notes about the spelling of a word (made from the word list).</summary>
 		public bool IsSpellingNote => TagIds.Contains(CommentTag.SpellingTagId);
