@@ -262,6 +262,7 @@ namespace ConcordanceTool
             this.uiChapterVerseDivider.Size = new System.Drawing.Size(112, 21);
             this.uiChapterVerseDivider.TabIndex = 39;
             this.uiChapterVerseDivider.SelectedIndexChanged += new System.EventHandler(this.uiChapterVerseDivider_SelectedIndexChanged);
+            this.uiChapterVerseDivider.TextChanged += new System.EventHandler(this.uiChapterVerseDivider_TextChanged);
             // 
             // uiTableLayout
             // 

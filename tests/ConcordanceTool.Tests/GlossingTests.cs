@@ -168,6 +168,26 @@ namespace ConcordanceTool.Tests
 		}
 
 		[Test]
+		public void LayoutOptions_ATypedChapterVerseDividerIsMeasuredIntoTheReferenceWidth()
+		{
+			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
+			string path = Path.Combine(projectsFolder, "PRJ.cnc");
+			Concordance.Save(conc, path);
+
+			using (var form = new MainForm(path))
+			using (var layout = new ConcFormatControl())
+			{
+				layout.LoadData(form.Concordance, new TextSource(ScrTextCollection.Get("PRJ")));
+				form.ApplyLayout(layout);
+				double widthWithColon = form.Concordance.Format.ReferenceWidth;
+				layout.Controls.Find("uiChapterVerseDivider", true)[0].Text = " verse ";   // typed, not one of the list's
+				form.ApplyLayout(layout);
+
+				Assert.That(form.Concordance.Format.ReferenceWidth, Is.GreaterThan(widthWithColon));
+			}
+		}
+
+		[Test]
 		public void VerifyText_FindsAQuotationMovedByOneCharacter()
 		{
 			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
