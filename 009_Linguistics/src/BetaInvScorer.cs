@@ -172,11 +172,10 @@ namespace Linguistics
 			// Two-sided lemma matches are much more likely to be correct than one-sided ones
 			bool isSrcLemmaOrStemOrMorph = srcItem is LemmaItem || srcItem is StemItem || srcItem is Linguistics.Morph.MorphGroup;
 			bool isTrgtLemmaOrStemOrMorph = trgtItem is LemmaItem || trgtItem is StemItem || trgtItem is Linguistics.Morph.MorphGroup;
-			// Both sides lemma, stem or morph group gives a factor of 0.8; only the source side
-			// gives 0.7; only the target side gives no penalty.
+			// Both sides lemma, stem or morph group gives a factor of 0.8; one side only gives 0.7.
 			if (isSrcLemmaOrStemOrMorph && isTrgtLemmaOrStemOrMorph)
 				result *= 0.8;
-			else if (isSrcLemmaOrStemOrMorph)
+			else if (isSrcLemmaOrStemOrMorph || isTrgtLemmaOrStemOrMorph)
 				result *= 0.7;
 
 			// Phrase matches are much more likely to be incorrect than other matches

@@ -47,5 +47,16 @@ namespace Linguistics.Tests
 				Assert.That(result.Verse.Text.Substring(result.Instance.Index, result.Instance.Length), Is.EqualTo("rey"));
 			}
 		}
+
+		[Test]
+		public void Scorer_RatesALemmaOnOneSideBelowLemmasOnBothSides_WhicheverSideItIs()
+		{
+			var scorer = new BetaInvScorer();
+			Func<Item, Item, double> score = (src, trgt) => scorer.Score(src, trgt, 1000, 20, 20, 15);
+			Item word = new WordItem("rey"), lemma = new LemmaItem("rey");
+
+			Assert.That(score(word, lemma), Is.EqualTo(score(lemma, word)));
+			Assert.That(score(word, lemma), Is.LessThan(score(lemma, lemma)));
+		}
 	}
 }
