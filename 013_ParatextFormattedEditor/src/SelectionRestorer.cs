@@ -70,7 +70,7 @@ namespace Paratext.FormattedEditor
 				}
 
 				tr2 = tr.duplicate();
-				tr2.collapse(true);
+				tr2.collapse(false);
 				tr2.moveEnd("character", 30);
 				this.contextAfter = tr2.text ?? "";
 				this.contextAfter = this.contextAfter.Replace("\uFEFF", "");

@@ -143,6 +143,29 @@ namespace Paratext.FormattedEditor.Tests
 			StringAssert.Contains("<p>3 problems</p>", saved);
 		}
 
+		[Test]
+		public void SelectionIsRestoredOntoTheWordWhoseSurroundingsItHad()
+		{
+			var editor = new HtmlEditorAdaptor { Dock = DockStyle.Fill };
+			form.Controls.Add(editor);
+			string a = new string('a', 16), z = new string('z', 150);
+			editor.LoadDocument("<html><head></head><body><p>" + a + " rey come. " + a + " rey bebe. " + z + "</p></body></html>");
+			Pump(() => editor.IsReady);
+			var range = ((IHTMLBodyElement)editor.HtmlDocument2.GetBody()).createTextRange();
+			range.move("character", range.text.LastIndexOf("rey"));
+			range.moveEnd("character", 3);
+			range.select();
+
+			// The editor's restorer, kept over a reload in which the two sentences changed places.
+			var restorer = new TextSelectionRestorer(editor);
+			((IHTMLElement)editor.HtmlDocument2.GetBody()).innerHTML = "<p>" + a + " rey bebe. " + a + " rey come. " + z + "</p>";
+			restorer.Restore(editor);
+
+			var selection = HtmlUtilities.GetSelection(editor.HtmlDocument2).duplicate();
+			Assert.That(selection.text, Is.EqualTo("rey"));
+			Assert.That(-selection.move("character", -int.MaxValue), Is.EqualTo(17), "the rey followed by bebe");
+		}
+
 		private static System.Collections.Generic.IEnumerable<Button> AllButtons(Control c)
 		{
 			foreach (Control child in c.Controls)
