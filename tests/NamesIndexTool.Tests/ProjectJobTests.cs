@@ -120,6 +120,23 @@ namespace NamesIndexTool.Tests
 		}
 
 		[Test]
+		public void ExportUsfm_AVerseListedTwiceStaysInItsRunOfConsecutiveVerses()
+		{
+			string indexPath = SaveIndex("PRJ", "0b0b");
+			NamesIndex ni = NamesIndex.Load(indexPath);
+			ni.Format.GroupingStyle = GroupingStyle.ConsecutiveVerses;
+			ni.Entries.Single(e => e.Name == "Peter").Verses.Insert(0, "040001001");   // as an LST import can list it twice
+			NamesIndex.Save(ni, indexPath);
+			string path = Path.Combine(projectsFolder, "names.sfm");
+			using (var form = new MainForm(indexPath))
+				form.ExportUsfm(path);
+
+			string peter = File.ReadAllText(path).Split(new[] { "\\k Peter" }, StringSplitOptions.None)[1];
+			Assert.That(peter, Does.Contain("\\zpa-xv :1-2\\zpa-xv*"));
+			Assert.That(peter, Does.Not.Contain("\\zpa-xv :1\\zpa-xv*"));
+		}
+
+		[Test]
 		public void WriteIntoBook_PutsTheIndexIntoAProjectBook()
 		{
 			using (var form = new MainForm(SaveIndex("PRJ", "0b0b")))

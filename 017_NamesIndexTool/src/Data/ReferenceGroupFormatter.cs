@@ -242,9 +242,8 @@ namespace NamesIndexTool.Data
                             needNewGroup = true;
                             break;
                         case GroupingStyle.ConsecutiveVerses:
-                            // A repeated verse also breaks the run, because it is not previous
-                            // verse + 1.
-                            if ((chapterInt != prevChapterInt) || (verseInt != (prevVerseInt + 1)))
+                            // The same verse or the next one stays in the run.
+                            if ((chapterInt != prevChapterInt) || ((verseInt != prevVerseInt) && (verseInt != (prevVerseInt + 1))))
                                 needNewGroup = true;
                             break;
                         case GroupingStyle.Verses:
