@@ -5,6 +5,7 @@ using Paratext.Data;
 using Paratext.Data.Users;
 using Paratext.InternalShared;
 using Paratext.InternalShared.ScriptureEditor;
+using Paratext.InternalShared.Terms;
 
 namespace ParatextInternalShared.Tests
 {
@@ -48,6 +49,25 @@ namespace ParatextInternalShared.Tests
 			var stylesheet = new ScrStylesheet(Path.Combine(TestContext.CurrentContext.TestDirectory, "usfm.sty"));
 
 			Assert.That(UsfmHtmlUtilities.PostprocessUsfm("\\v 1 caf\u00e9", scrText, stylesheet, true), Is.EqualTo("\\v 1 cafe\u0301"));
+		}
+
+		[Test]
+		public void TermsWindowRenderingsPane_IsStyledByItsStyleSheet()
+		{
+			string projectsFolder = Path.Combine(Path.GetTempPath(), "InternalSharedTests-" + System.Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(projectsFolder, "ABC"));
+			File.WriteAllText(Path.Combine(projectsFolder, "ABC", "Settings.xml"), "<ScriptureText><Name>ABC</Name><Guid>00cf</Guid><LanguageID>es</LanguageID></ScriptureText>");
+			try
+			{
+				ScrTextCollection.Initialize(projectsFolder, false);
+				var builder = new BiblicalTermsHTMLBuilder(new[] { ScrTextCollection.Get("ABC") }, new[] { "Arial" });
+
+				Assert.That(builder.BuildRenderingsPane("βασιλεύς", false), Does.Contain("span.found {"));
+			}
+			finally
+			{
+				Directory.Delete(projectsFolder, true);
+			}
 		}
 
 		[Test]
