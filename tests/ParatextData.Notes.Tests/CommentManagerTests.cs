@@ -59,5 +59,22 @@ namespace ParatextData.Notes.Tests
 			Assert.That(manager.FindThreads(false, false).Select(t => t.Id), Is.EqualTo(new[] { resolved.Id }));
 			Assert.That(manager.FindThreads(true, false), Has.Count.EqualTo(2));
 		}
+
+		[Test]
+		public void NotesAreSavedUnderALockOfTheWholeProject()
+		{
+			CommentManager manager = CommentManager.Get(scrText);
+			manager.AddComment(new Comment("Ann") { Type = NoteType.Conflict, VerseRefStr = "MAT 1:1" });
+			manager.Save();
+
+			// as the main window deletes all conflict notes
+			WriteLock projectLock = WriteLockManager.Default.ObtainLock(WriteScope.EntireProject(scrText), "");
+			manager.RemoveComments(c => c.Type == NoteType.Conflict);
+			manager.SaveUser("Ann");
+			projectLock.ReleaseAndNotify();
+
+			CommentManager.RemoveCommentManager(scrText);
+			Assert.That(CommentManager.Get(scrText).FindThreads(), Is.Empty);
+		}
 	}
 }

@@ -137,7 +137,7 @@ namespace Paratext.Data.ProjectComments
 			{
 				ScrText.FileManager.WriteAllText(fileName, new XDocument(list).ToString());
 				if (notify)
-					writeLock.NotifyChange();
+					writeLock?.NotifyChange(); // none when the caller holds a lock over the file (it notifies on release)
 			}
 		}
 
