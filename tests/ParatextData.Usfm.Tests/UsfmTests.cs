@@ -29,7 +29,8 @@ namespace ParatextData.Usfm.Tests
 		{
 			// The standard style sheet ships beside the program
 			stylesheet = new ScrStylesheet(Path.Combine(TestContext.CurrentContext.TestDirectory, "usfm.sty"));
-			Assert.That(stylesheet.MainStylesheetErrors, Is.Empty);
+			// none: null (as the project properties read it, to warn only of a style sheet with errors)
+			Assert.That(stylesheet.MainStylesheetErrors, Is.Null);
 		}
 
 		private sealed class RecordingSink : UsfmParserSink

@@ -30,21 +30,21 @@ namespace Paratext.Data
 		{
 			Name = Path.GetFileName(fileName);
 			FileName = fileName;
-			MainStylesheetErrors = Load(fileName);
-			AltStylesheetErrors = alternateFileName != null && File.Exists(alternateFileName)
-				? Load(alternateFileName)
-				: new List<string>();
+			MainStylesheetErrors = NullIfNone(Load(fileName));
+			AltStylesheetErrors = alternateFileName != null && File.Exists(alternateFileName) ? NullIfNone(Load(alternateFileName)) : null;
 		}
+
+		private static List<string> NullIfNone(List<string> errors) => errors.Count > 0 ? errors : null;
 
 		/// <summary>File name of the main style sheet</summary>
 		public string Name { get; }
 
 		public string FileName { get; }
 
-		/// <summary>Lines of the main style sheet that could not be read ("line N: ...")</summary>
+		/// <summary>Lines of the main style sheet that could not be read ("line N: ..."); null when there are none</summary>
 		public List<string> MainStylesheetErrors { get; }
 
-		/// <summary>Lines of the alternate style sheet that could not be read</summary>
+		/// <summary>Lines of the alternate style sheet that could not be read; null when there are none</summary>
 		public List<string> AltStylesheetErrors { get; }
 
 		public IEnumerable<ScrTag> Tags => tags;
