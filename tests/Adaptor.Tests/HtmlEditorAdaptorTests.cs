@@ -56,6 +56,18 @@ namespace Adaptor.Tests
 		}
 
 		[Test]
+		public void ContextBeforeTheSelectionKeepsARubyInItsPlace()
+		{
+			Load("<html><head></head><body><p>one <ruby><rb>X</rb><rt>y</rt></ruby> two three</p></body></html>");
+			var range = ((IHTMLBodyElement)_adaptor.HtmlDocument2.GetBody()).createTextRange();
+			range.move("character", range.text.IndexOf("three"));
+			range.select();
+
+			var details = ((IHtmlEditorAdaptor)_adaptor).GetSelectionDetails();
+			Assert.That(details.GetContextBeforeSelection(30, s => s, c => null), Is.EqualTo("one \\rb X|y\\rb* two "));
+		}
+
+		[Test]
 		public void ClickOnALinkRaisesBeforeNavigateWithItsAddress()
 		{
 			Load("<html><head></head><body><p>See <a id=\"link\" href=\"file:///tmp/notes/note1.html\">the note</a>.</p></body></html>");

@@ -436,7 +436,7 @@ namespace Adaptor
 					case NodeType.Element:
 						if (node.NodeName?.ToLowerInvariant() == "ruby")
 						{
-							context.Append(GetRubyText(node));
+							context.Insert(0, GetRubyText(node));
 						}
 						else if (node.HasChildNodes && offset > 0)
 						{
