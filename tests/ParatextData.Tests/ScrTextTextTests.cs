@@ -48,12 +48,12 @@ namespace ParatextData.Tests
 		[Test]
 		public void TextTokensAndVersesOfAChapterAreRead()
 		{
-			WriteProject("ABC", settings, "41MATABC.SFM", "\\id MAT\n\\c 1\n\\s Head\n\\p\n\\v 1 One\n\\v 2-3 Two\n\\rem Note\n\\c 2\n\\p\n\\v 1 X\n");
+			WriteProject("ABC", settings, "41MATABC.SFM", "\\id MAT\n\\c 1\n\\s Head\n\\p\n\\v 1 One\n\\v 2-3 Two\n\\q1 lines\n\\rem Note\n\\c 2\n\\p\n\\v 1 X\n");
 			ScrTextCollection.Initialize(projectsFolder, false);
 			ScrText scrText = ScrTextCollection.Get("ABC");
 
 			List<ParatextTextToken> tokens = scrText.Parser.GetTextTokens(40, 1);
-			Assert.That(tokens.Where(t => t.TextType == TextType.VerseText).Select(t => t.Text.Trim()), Is.EqualTo(new[] { "One", "Two" }));
+			Assert.That(tokens.Where(t => t.TextType == TextType.VerseText).Select(t => t.Text.Trim()), Is.EqualTo(new[] { "One", "Two", "lines" }));
 			Assert.That(tokens.Single(t => t.TextType == TextType.Section).Text.Trim(), Is.EqualTo("Head"));
 			Assert.That(scrText.Parser.GetVersesInText(new VerseRef(40, 1, 0), true).Select(v => v.ToString()),
 				Is.EqualTo(new[] { "MAT 1:1", "MAT 1:2-3" }));
@@ -66,7 +66,9 @@ namespace ParatextData.Tests
 				if (parser.Token.Type == UsfmTokenType.Text && parser.State.IsPublishableVernacular)
 					printed.Add(parser.Token.Text.Trim());
 			}
-			Assert.That(printed, Is.EqualTo(new[] { "Head", "One", "Two", "X" }));
+			Assert.That(printed, Is.EqualTo(new[] { "Head", "One", "Two", "lines", "X" }));
+			// the verse text of the glossing corpus: the words of two lines stay apart
+			Assert.That(scrText.Parser.VerseText(40, 1).Select(v => v.Text), Is.EqualTo(new[] { "One", "Two lines" }));
 		}
 
 		[Test]

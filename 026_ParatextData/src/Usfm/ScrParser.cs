@@ -241,6 +241,8 @@ namespace Paratext.Data
 				}
 				else if (parser.Token.Type == UsfmTokenType.Text && (verseTextOnly ? state.IsVerseText : state.IsPublishable))
 					text.Append(parser.Token.Text);
+				else if (parser.Token.Type == UsfmTokenType.Paragraph && text.Length > 0)
+					text.Append(' '); // the line break that ends a paragraph (a line of poetry) separates its last word
 			}
 			if (text.Length > 0)
 				yield return new VerseText(current, text.ToString().Trim());
