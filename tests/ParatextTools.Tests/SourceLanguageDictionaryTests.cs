@@ -22,9 +22,9 @@ namespace ParatextTools.Tests
 			File.WriteAllText(Path.Combine(folder, "Settings.xml"), "<ScriptureText><Name>SDBGX</Name><FullName>Greek dictionary</FullName>" +
 				"<TranslationInfo>XmlDictionary::</TranslationInfo></ScriptureText>");
 			File.WriteAllText(Path.Combine(folder, DatabaseInfo.SettingsFileName), "<DictionaryInfo FileName=\"SDBGX.sfm\" KeyMarker=\"\\lem\" " +
-				"KeyLanguage=\"greek\" ScriptureText=\"GRK\" LevelMarker=\"\\frm \\num\" DomainMarker=\"\\lex \\con\">" +
-				"<Field Marker=\"\\lem\" Label=\"Lemma\" /><Field Marker=\"\\gls\" Label=\"Gloss\" Paragraph=\"true\" /></DictionaryInfo>");
-			File.WriteAllText(Path.Combine(folder, "SDBGX.sfm"), "\\lem λόγος\n\\alt [λογίζομαι]\n\\gls word\n\\lem Ἀβραάμ\n\\gls Abraham\n");
+				"KeyLanguage=\"greek\" ScriptureText=\"GRK\" LevelMarker=\"\\frm \\num\" DomainMarker=\"\\lex \\con\" ReferenceFields=\"\\ref\" ReferencesEncoded=\"true\">" +
+				"<Field Marker=\"\\lem\" Label=\"Lemma\" /><Field Marker=\"\\gls\" Label=\"Gloss\" Paragraph=\"true\" /><Field Marker=\"\\ref\" Label=\"References\" /></DictionaryInfo>");
+			File.WriteAllText(Path.Combine(folder, "SDBGX.sfm"), "\\lem λόγος\n\\alt [λογίζομαι]\n\\gls word\n\\ref 04000100100010000\n\\lem Ἀβραάμ\n\\gls Abraham\n");
 		}
 
 		[Test]
@@ -78,6 +78,53 @@ namespace ParatextTools.Tests
 			}
 			finally
 			{
+				Directory.Delete(projects, true);
+			}
+		}
+
+		[Test]
+		public void DictionaryWindowFindsStepsAndGoesBackThroughEntries()
+		{
+			string projects = Path.Combine(Path.GetTempPath(), "slt019-" + Guid.NewGuid().ToString("N"));
+			MakeDictionary(projects);
+			ScrTextCollection.Implementation = null;
+			ScrTextCollection.Initialize(projects, false);
+			ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();
+			var seen = new System.Collections.Generic.List<string>();
+			string page = null;
+			try
+			{
+				using (var window = new SLTDictionaryForm { DictionaryIndex = SLTDictionaryForm.GetEmptyDictionaryIndex() })
+				{
+					// each step is looked at once the window has filled itself on the message loop
+					window.Shown += (sender, e) =>
+					{
+						window.ShowDictionary("SDBGX", "λογιζομαι");	// found without its accents: the alternate form
+						ProgressUtils.InvokeLaterOnUIThread(() =>
+						{
+							seen.Add(window.DictionaryEntry);
+							page = window.webDIC.GetDocument();
+							window.MenuGotoEntryNext.PerformClick();
+							seen.Add(window.DictionaryEntry);
+							window.MenuGotoEntryNext.PerformClick();	// past the last entry: stays
+							seen.Add(window.DictionaryEntry);
+							window.MenuGotoBack.PerformClick();
+							ProgressUtils.InvokeLaterOnUIThread(() =>
+							{
+								seen.Add(window.DictionaryEntry);
+								window.Close();
+							});
+						});
+					};
+					Application.Run(window);
+				}
+				Assert.That(seen, Is.EqualTo(new[] { "λογίζομαι", "Ἀβραάμ", "Ἀβραάμ", "λογίζομαι" }));
+				// the entry's coded reference is a link to its verse
+				Assert.That(page, Does.Contain("scripture.php?0400010010001\">MAT 1:1</a>"));
+			}
+			finally
+			{
+				ScrTextCollection.Implementation = null;
 				Directory.Delete(projects, true);
 			}
 		}

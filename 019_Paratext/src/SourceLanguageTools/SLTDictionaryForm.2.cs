@@ -573,7 +573,7 @@ namespace Paratext.SourceLanguageTools
                         xLineRemainder = "";
                     }
                     int fieldIndex = -1;
-                    for (int i = 0; i <= dInfo.FieldCount; i++)
+                    for (int i = 0; i < dInfo.FieldCount; i++)
                         if (xxi == modSLT.VDictionary[tIndex].FieldMarker[i])
                         {
                             fieldDescription = dInfo.FieldDescription[i];
