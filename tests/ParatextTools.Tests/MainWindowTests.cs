@@ -26,6 +26,9 @@ namespace ParatextTools.Tests
 		private TextForm textWindow;
 		private readonly List<Exception> errors = new List<Exception>();
 		private ErrorReporter programsReporter;
+		private readonly System.Collections.IDictionary lookups = (System.Collections.IDictionary)typeof(PtxUtils.DependencyLookup)
+			.GetField("implementations", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		private List<object> lookupsBefore;
 
 		[OneTimeSetUp]
 		public void StartMainWindowOnAProject()
@@ -55,6 +58,7 @@ namespace ParatextTools.Tests
 			settings.GetType().GetProperty("InterfaceLanguageId").SetValue(settings, "en");
 			Action<string, object[]> run = (name, args) => program.GetType("Paratext.Program")
 				.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+			lookupsBefore = lookups.Keys.Cast<object>().ToList();
 			run("SetLinuxEnvironmentVars", null);
 			run("CommonSetup", new object[] { new[] { "-nosplashscreen" } });
 			// errors are kept for the test to fail on, not shown in the problem report window
@@ -85,6 +89,13 @@ namespace ParatextTools.Tests
 			main.Close();
 			main.Dispose();
 			ErrorReporter.Default = programsReporter;
+			PtxUtils.Progress.ProgressUtils.IsMainFormClosing = false;	// set by the main window's closing
+			// as at the program's end the other-instance lock is let go, and what its set-up registered goes, so that a
+			// later test can run the set-up again
+			((CrossPlatformMutex)typeof(MainForm).Assembly.GetType("Paratext.Program")
+				.GetField("paratextApplicationMutex", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).ReleaseMutex();
+			foreach (object type in lookups.Keys.Cast<object>().Except(lookupsBefore).ToList())
+				lookups.Remove(type);
 			Directory.Delete(projects, true);
 		}
 
