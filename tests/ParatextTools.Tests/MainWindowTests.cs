@@ -86,8 +86,8 @@ namespace ParatextTools.Tests
 		{
 			if (projects == null)
 				return;
-			main.Close();
-			main.Dispose();
+			main?.Close();
+			main?.Dispose();
 			ErrorReporter.Default = programsReporter;
 			PtxUtils.Progress.ProgressUtils.IsMainFormClosing = false;	// set by the main window's closing
 			// as at the program's end the other-instance lock is let go, and what its set-up registered goes, so that a
