@@ -644,6 +644,12 @@ namespace Paratext
             UpdateMenuStatus();
         }
 
+        private void copyGlossesToProjectToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            using (var form = new ToolsMenu.CopyGlossesForm())
+                form.ShowDialog(this);
+        }
+
         private void enableAutomaticUpdatesToolStripMenuItem_Click(object sender, EventArgs e)
         {
             AutomaticUpdatesClick();

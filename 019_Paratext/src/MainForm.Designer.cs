@@ -532,6 +532,7 @@ namespace Paratext
             this.copyGlossesToProjectToolStripMenuItem.Name = "copyGlossesToProjectToolStripMenuItem";
             this.copyGlossesToProjectToolStripMenuItem.Text = "Copy glosses to project...";
             this.theme.SetThemeForeColor(this.copyGlossesToProjectToolStripMenuItem, "text_normal");
+            this.copyGlossesToProjectToolStripMenuItem.Click += new System.EventHandler(this.copyGlossesToProjectToolStripMenuItem_Click);
             // 
             // createEncodedOfflineUserListToolStripMenuItem
             // 

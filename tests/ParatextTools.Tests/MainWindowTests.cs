@@ -291,6 +291,12 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		public void CopyGlossesMenuOpensCopyGlosses()
+		{
+			Opens<Paratext.ToolsMenu.CopyGlossesForm>(() => Click("copyGlossesToProjectToolStripMenuItem"));
+		}
+
+		[Test]
 		public void ChecklistOpensOnTheProject()
 		{
 			using (var checklist = (Form)Access("CreateChecklistWindow", scrText, ChecklistType.VerseText))
