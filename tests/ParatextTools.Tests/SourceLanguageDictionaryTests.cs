@@ -45,15 +45,21 @@ namespace ParatextTools.Tests
 				.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
 			try
 			{
-				run("SetLinuxEnvironmentVars", null);
-				run("CommonSetup", new object[] { new[] { "-nosplashscreen" } });
-				foreach (string step in new[] { "SetupHelpWithInternetUsageDisabled", "StaticInitialization", "EnsureRequiredFilesExist" })
-					run(step, null);
-				Paratext.Data.Repository.VersioningManager.Initialize();
-				Paratext.Base.SafeMode.SafeModeManager.Default = Paratext.Base.SafeMode.SafeModeManager.Get("");
-				Paratext.Base.Keyboarding.KeyboardHelper.Initialize();
-				run("InitializePlugins", null);
+				if (PtxUtils.DependencyLookup.Exists<Paratext.SubsystemInterfaces.IModSLT>())
+					ScrTextCollection.Initialize();	// the program's start steps ran before in this run (they run once): its projects are read again
+				else
+				{
+					run("SetLinuxEnvironmentVars", null);
+					run("CommonSetup", new object[] { new[] { "-nosplashscreen" } });
+					foreach (string step in new[] { "SetupHelpWithInternetUsageDisabled", "StaticInitialization", "EnsureRequiredFilesExist" })
+						run(step, null);
+					Paratext.Data.Repository.VersioningManager.Initialize();
+					Paratext.Base.SafeMode.SafeModeManager.Default = Paratext.Base.SafeMode.SafeModeManager.Get("");
+					Paratext.Base.Keyboarding.KeyboardHelper.Initialize();
+					run("InitializePlugins", null);
+				}
 				ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();	// as Main sets it
+				ProgressUtils.IsMainFormClosing = false;	// (a main window closed before leaves it set)
 				using (var main = new MainForm())
 				{
 					// The window fills itself from the program's message loop, so the test looks at it from there
@@ -70,7 +76,11 @@ namespace ParatextTools.Tests
 							main.Close();
 						});
 					};
-					Application.Run(main);
+					using (var guard = new Timer { Interval = 30000, Enabled = true })
+					{
+						guard.Tick += (sender, e) => main.Close();	// ends the test should the window not close itself
+						Application.Run(main);
+					}
 					Assert.That(entry, Is.EqualTo("Ἀβραάμ"));
 					Assert.That(page, Does.Contain("Abraham").And.Not.Contains("word"));
 					Assert.That(title, Is.EqualTo("Dictionary: Greek dictionary"));
@@ -90,6 +100,7 @@ namespace ParatextTools.Tests
 			ScrTextCollection.Implementation = null;
 			ScrTextCollection.Initialize(projects, false);
 			ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();
+			ProgressUtils.IsMainFormClosing = false;
 			var seen = new System.Collections.Generic.List<string>();
 			string page = null;
 			try
@@ -116,7 +127,11 @@ namespace ParatextTools.Tests
 							});
 						});
 					};
-					Application.Run(window);
+					using (var guard = new Timer { Interval = 30000, Enabled = true })
+					{
+						guard.Tick += (sender, e) => window.Close();	// ends the test should the window not close itself
+						Application.Run(window);
+					}
 				}
 				Assert.That(seen, Is.EqualTo(new[] { "λογίζομαι", "Ἀβραάμ", "Ἀβραάμ", "λογίζομαι" }));
 				// the entry's coded reference is a link to its verse
