@@ -853,13 +853,10 @@ namespace Paratext.SourceLanguageTools
 		/// </summary>
 		private void FindEntry(string tEntry, string tReference, string tKeyLanguage)
 		{
-			int index;
 			string selectString = "";
-			if (int.TryParse(tReference, out index) && tReference.Length < 9 && index >= 0 && index < lstDictionary.Items.Count &&
-				dictionary.GetEntryAt(index) == tEntry)
-			{
-			}
-			else
+			bool isEntryIndex = int.TryParse(tReference, out int index) && tReference.Length < 9 && index >= 0 &&
+				index < lstDictionary.Items.Count && dictionary.GetEntryAt(index) == tEntry;
+			if (!isEntryIndex)
 			{
 				index = dictionary.FindMatchingEntryIndex(tEntry);
 				if (index == -1)
