@@ -124,7 +124,7 @@ namespace Paratext
 
 		public override ParatextWindow OpenEnhancedResourceWindowFor(ScrText scrText, OpenWindowBehavior openBehavior, VerseRef verseRef)
 		{
-			return OpenTextWindowFor(scrText, openBehavior, verseRef) as ParatextWindow;
+			return FindWindow<Marble.MarbleForm>(scrText, true) ?? OpenNewWindow(scrText, verseRef);
 		}
 
 		public override ParatextWindow OpenSLTWindowFor(ScrText scrText, OpenWindowBehavior openBehavior, VerseRef verseRef, int wordToSelect = -1)
@@ -141,7 +141,15 @@ namespace Paratext
 		{
 			if (scrText == null)
 				return null;
-			var window = new TextForm(scrText, verseRef);
+			ParatextWindow window;
+			if (scrText is Marble.MarbleScrText)	// an enhanced resource opens in its own window
+			{
+				var marbleWindow = new Marble.MarbleForm(verseRef);
+				marbleWindow.LoadBible(scrText);
+				window = marbleWindow;
+			}
+			else
+				window = new TextForm(scrText, verseRef);
 			ShowWindow(window, openAs);
 			return window;
 		}
@@ -176,8 +184,10 @@ namespace Paratext
 		public override IListWindow FindOrCreateListWindow(bool show = true)
 		{
 			IListWindow window = ListWindow;
+			if (window == null)
+				AddWindow(window = new EditMenu.ListForm());
 			if (show)
-				window?.Show();
+				window.Show();
 			return window;
 		}
 
@@ -285,9 +295,15 @@ namespace Paratext
 				memento.Bounds = mainForm.WindowState == FormWindowState.Normal ? mainForm.Bounds : mainForm.RestoreBounds;
 				memento.WindowState = mainForm.WindowState;
 			}
-			List<ParatextWindow> windows = ParatextWindows.ToList();
-			foreach (ParatextWindow window in windows)
-				memento.AddWindowMementos(window.CreateMemento());
+			var windows = new List<ParatextWindow>();
+			foreach (ParatextWindow window in ParatextWindows)
+			{
+				ParatextWindowMemento windowMemento = window.CreateMemento();
+				if (windowMemento == null)
+					continue;	// a window that is not to be reopened
+				memento.AddWindowMementos(windowMemento);
+				windows.Add(window);
+			}
 			memento.ParatextWindowCount = windows.Count;
 			memento.ActiveWindowIndex = windows.IndexOf(GlobalActiveWindow as ParatextWindow);
 			memento.VerseRef = mainForm.Reference;

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using NUnit.Framework;
 using Paratext.Data;
+using Paratext.Data.Users;
 using SIL.Scripture;
 
 namespace ParatextData.Tests
@@ -47,12 +48,12 @@ namespace ParatextData.Tests
 		[Test]
 		public void TextTokensAndVersesOfAChapterAreRead()
 		{
-			WriteProject("ABC", settings, "41MATABC.SFM", "\\id MAT\n\\c 1\n\\s Head\n\\p\n\\v 1 One\n\\v 2-3 Two\n\\rem Note\n\\c 2\n\\p\n\\v 1 X\n");
+			WriteProject("ABC", settings, "41MATABC.SFM", "\\id MAT\n\\c 1\n\\s Head\n\\p\n\\v 1 One\n\\v 2-3 Two\n\\q1 lines\n\\rem Note\n\\c 2\n\\p\n\\v 1 X\n");
 			ScrTextCollection.Initialize(projectsFolder, false);
 			ScrText scrText = ScrTextCollection.Get("ABC");
 
 			List<ParatextTextToken> tokens = scrText.Parser.GetTextTokens(40, 1);
-			Assert.That(tokens.Where(t => t.TextType == TextType.VerseText).Select(t => t.Text.Trim()), Is.EqualTo(new[] { "One", "Two" }));
+			Assert.That(tokens.Where(t => t.TextType == TextType.VerseText).Select(t => t.Text.Trim()), Is.EqualTo(new[] { "One", "Two", "lines" }));
 			Assert.That(tokens.Single(t => t.TextType == TextType.Section).Text.Trim(), Is.EqualTo("Head"));
 			Assert.That(scrText.Parser.GetVersesInText(new VerseRef(40, 1, 0), true).Select(v => v.ToString()),
 				Is.EqualTo(new[] { "MAT 1:1", "MAT 1:2-3" }));
@@ -65,7 +66,24 @@ namespace ParatextData.Tests
 				if (parser.Token.Type == UsfmTokenType.Text && parser.State.IsPublishableVernacular)
 					printed.Add(parser.Token.Text.Trim());
 			}
-			Assert.That(printed, Is.EqualTo(new[] { "Head", "One", "Two", "X" }));
+			Assert.That(printed, Is.EqualTo(new[] { "Head", "One", "Two", "lines", "X" }));
+			// the verse text of the glossing corpus: the words of two lines stay apart
+			Assert.That(scrText.Parser.VerseText(40, 1).Select(v => v.Text), Is.EqualTo(new[] { "One", "Two lines" }));
+		}
+
+		[Test]
+		public void ChapterWrittenAsReadGoesBackToItsOwnChapter()
+		{
+			WriteProject("ABC", settings, "01GENABC.SFM", "\\id GEN\n\\c 31\n\\v 55 Laban\n\\c 32\n\\v 1 Jacob\n");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			ScrText scrText = ScrTextCollection.Get("ABC");
+
+			// as the glossary marking writes a chapter it read (GEN 32:1 of the original versification is 31:55 of the
+			// project's English versification)
+			var chapter = new VerseRef(1, 32, 0, scrText.Settings.Versification);
+			scrText.PutText(1, 32, true, scrText.GetText(chapter, true, true).Replace("Jacob", "Israel"), null);
+
+			Assert.That(scrText.GetText(1), Is.EqualTo("\\id GEN\n\\c 31\n\\v 55 Laban\n\\c 32\n\\v 1 Israel\n"));
 		}
 
 		[Test]
@@ -89,6 +107,24 @@ namespace ParatextData.Tests
 				chapterLock.Release();
 			}
 			Assert.That(scrText.GetText(40), Does.Contain("Zwei").And.Contain("Three"));
+		}
+
+		[Test]
+		public void TextIsWritableOnlyWhereTheUserMayEdit()
+		{
+			string folder = WriteProject("ABC", settings, "41MATABC.SFM", matthew);
+			File.WriteAllText(Path.Combine(folder, PermissionManager.FileName),
+				"<ProjectUserAccess><User UserName='Ann' Role='Translator'><Edit Set='Manual' Book='40' Chapters='2' /></User></ProjectUserAccess>");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			var scrText = new ScrText("ABC", new ParatextUser("Ann"));
+
+			Assert.That(scrText.Writable(40, 2), Is.True);
+			Assert.That(scrText.Writable(40, 1), Is.False);
+			Assert.That(scrText.Writable(40), Is.False, "the whole book");
+			// the program's own changes to a book (e.g. its \toc lines) run with the permission for it
+			bool writableForTheProgram = false;
+			scrText.Permissions.RunWithEditPermision(40, () => writableForTheProgram = scrText.Writable(40));
+			Assert.That(writableForTheProgram, Is.True);
 		}
 
 		[Test]

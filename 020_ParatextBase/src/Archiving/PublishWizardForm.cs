@@ -8,13 +8,12 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using NetLoc;
-using Paratext.Base.Handlers;
 using Paratext.Data;
 using Paratext.Data.DBLServices;
-using Paratext.Data.ParatextData;
 using Paratext.SubsystemInterfaces;
 using PtxUtils;
 using PtxUtils.Progress;
+using PtxUtils.Extensions;
 using PtxUtils.UI;
 using static NetLoc.ParatextLocalizer;
 using static NetLoc.Localizer;
@@ -318,7 +317,7 @@ namespace Paratext.Base.Archiving
 						// show the directory where they exported the files
 						if (Directory.Exists(publisher.ExportedDirPath))
 						{
-							Process.Start("explorer.exe", "\"" + publisher.ExportedDirPath + "\"");
+							ProcessExtensions.OpenLinkInSystemBrowser(publisher.ExportedDirPath);
 						}
 					}
 					else
