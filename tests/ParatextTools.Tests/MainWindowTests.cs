@@ -317,7 +317,7 @@ namespace ParatextTools.Tests
 			Assert.That(Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ScriptureText, Is.SameAs(scrText));
 		}
 
-		[Test, Ignore("Closing the window fails in 015 HelpButtonAdapter.TsButton_OwnerChanged: the help button removed from its tool strip has no owner")]
+		[Test]
 		public void ParallelPassagesOpenOnTheProject()
 		{
 			var window = (ParatextWindow)Access("DisplayParallelPassagesWindow", scrText, main.Windows.GlobalScrollingGroup, new VerseRef("MAT 1:1"));

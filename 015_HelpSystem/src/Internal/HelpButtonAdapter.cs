@@ -109,6 +109,9 @@ namespace HelpSystem.Internal
 
 		private void TsButton_OwnerChanged(object sender, EventArgs e)
 		{
+			// Mono also raises this while the button is disposed and taken off its strip: no owner is left to initialize
+			if (AdaptedControl == null)
+				return;
 			if (AdaptedControl.IsHandleCreated)
 				Initialize();
 			else // Initialize once we know the parent HWND is created.
