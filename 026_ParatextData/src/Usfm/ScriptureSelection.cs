@@ -1,3 +1,4 @@
+using System;
 using System.Text.RegularExpressions;
 using SIL.Scripture;
 
@@ -5,9 +6,9 @@ namespace Paratext.Data
 {
 	/// <summary>
 	/// A selection of scripture text: the verse (and for a selection over several verses, the last one), the selected USFM,
-	/// its position in the verse's USFM and the text around it.
+	/// its position in the verse's USFM and the text around it. Selections sort in verse order, then by position.
 	/// </summary>
-	public class ScriptureSelection
+	public class ScriptureSelection : IComparable<ScriptureSelection>
 	{
 		public ScriptureSelection()
 			: this(new VerseRef())
@@ -51,6 +52,12 @@ namespace Paratext.Data
 		public int Length => SelectedText.Length;
 
 		public int EndPosition => StartPosition + Length;
+
+		public int CompareTo(ScriptureSelection other)
+		{
+			int compare = VerseRef.CompareTo(other.VerseRef);
+			return compare != 0 ? compare : StartPosition.CompareTo(other.StartPosition);
+		}
 
 		/// <summary>A copy of the selection, changed without changing this one</summary>
 		public ScriptureSelection Clone()
