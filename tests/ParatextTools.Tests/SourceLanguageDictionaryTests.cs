@@ -8,13 +8,14 @@ using Paratext;
 using Paratext.Data;
 using Paratext.SourceLanguageTools;
 using PtxUtils.Progress;
+using SIL.Scripture;
 
 namespace ParatextTools.Tests
 {
 	[TestFixture]
 	public class SourceLanguageDictionaryTests
 	{
-		/// <summary>The Greek dictionary SDBGX (headwords λόγος with its alternate form λογίζομαι, and Ἀβραάμ) in the resources of the projects folder</summary>
+		/// <summary>The Greek dictionary SDBGX (headwords ἄγγελος with a sense citing MAT 1:1 and one citing JHN 1:1, λόγος with its alternate form λογίζομαι, and Ἀβραάμ) in the resources of the projects folder</summary>
 		private static void MakeDictionary(string projects)
 		{
 			string folder = Path.Combine(projects, "_Resources", "SDBGX");
@@ -23,14 +24,15 @@ namespace ParatextTools.Tests
 				"<TranslationInfo>XmlDictionary::</TranslationInfo></ScriptureText>");
 			File.WriteAllText(Path.Combine(folder, DatabaseInfo.SettingsFileName), "<DictionaryInfo FileName=\"SDBGX.sfm\" KeyMarker=\"\\lem\" " +
 				"KeyLanguage=\"greek\" ScriptureText=\"GRK\" LevelMarker=\"\\frm \\num\" DomainMarker=\"\\lex \\con\" ReferenceFields=\"\\ref\" ReferencesEncoded=\"true\">" +
-				"<Field Marker=\"\\lem\" Label=\"Lemma\" /><Field Marker=\"\\gls\" Label=\"Gloss\" Paragraph=\"true\" /><Field Marker=\"\\ref\" Label=\"References\" /></DictionaryInfo>");
-			File.WriteAllText(Path.Combine(folder, "SDBGX.sfm"), "\\lem λόγος\n\\alt [λογίζομαι]\n\\gls word\n\\ref 04000100100010000\n\\lem Ἀβραάμ\n\\gls Abraham\n");
+				"<Field Marker=\"\\lem\" Label=\"Lemma\" /><Field Marker=\"\\frm\" Label=\"Sense\" /><Field Marker=\"\\gls\" Label=\"Gloss\" Paragraph=\"true\" /><Field Marker=\"\\ref\" Label=\"References\" /></DictionaryInfo>");
+			File.WriteAllText(Path.Combine(folder, "SDBGX.sfm"), "\\lem ἄγγελος\n\\frm a\n\\gls messenger\n\\ref H!! H#!\n\\frm b\n\\gls angel\n\\ref K!! K#!\n" +
+				"\\lem λόγος\n\\alt [λογίζομαι]\n\\gls word\n\\ref 04000100100010000\n\\lem Ἀβραάμ\n\\gls Abraham\n");
 		}
 
-		[Test]
-		public void MainWindowGoDictionaryOpensTheDictionaryWindowOnTheEntry()
+		/// <summary>Runs the main window as the program starts it, on a projects folder in the home folder made for the test
+		/// (with the dictionary and the texts given: name, book number, USFM); shown runs once it is up and closes it.</summary>
+		private static void RunMainWindow(Action<MainForm> shown, params Tuple<string, int, string>[] texts)
 		{
-			// The main window as MainWindowTests starts it, on a projects folder in the home folder made for the test
 			string bin = TestContext.CurrentContext.TestDirectory;
 			string projects = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "My Paratext Projects");
 			Assume.That(Directory.Exists(projects), Is.False);
@@ -38,6 +40,12 @@ namespace ParatextTools.Tests
 			foreach (string file in new[] { "usfm.sty", "usfm_sb.sty", Path.Combine("cms", "regEx_utf8.py") })
 				File.Copy(Path.Combine(bin, file), Path.Combine(projects, file));
 			MakeDictionary(projects);
+			foreach (var text in texts)
+			{
+				Directory.CreateDirectory(Path.Combine(projects, text.Item1));
+				File.WriteAllText(Path.Combine(projects, text.Item1, "Settings.xml"), "<ScriptureText><Name>" + text.Item1 +
+					"</Name><Guid>0e5" + text.Item1 + "</Guid><FileNamePostPart>" + text.Item1 + ".SFM</FileNamePostPart></ScriptureText>");
+			}
 			Assembly program = typeof(MainForm).Assembly;
 			object settings = program.GetType("Paratext.Properties.Settings").GetProperty("Default").GetValue(null);
 			settings.GetType().GetProperty("InterfaceLanguageId").SetValue(settings, "en");
@@ -58,38 +66,74 @@ namespace ParatextTools.Tests
 					Paratext.Base.Keyboarding.KeyboardHelper.Initialize();
 					run("InitializePlugins", null);
 				}
+				foreach (var text in texts)
+				{
+					ScrText scrText = ScrTextCollection.Get(text.Item1);
+					File.WriteAllText(Path.Combine(projects, text.Item1, scrText.Settings.BookFileName(text.Item2)), text.Item3);
+				}
 				ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();	// as Main sets it
 				ProgressUtils.IsMainFormClosing = false;	// (a main window closed before leaves it set)
 				using (var main = new MainForm())
 				{
-					// The window fills itself from the program's message loop, so the test looks at it from there
-					string entry = null, page = null, title = null;
-					main.Shown += (sender, e) =>
-					{
-						main.GoDictionary("SDBGX", "Ἀβραάμ");
-						ProgressUtils.InvokeLaterOnUIThread(() =>
-						{
-							SLTDictionaryForm window = main.Windows.ParatextWindows.OfType<SLTDictionaryForm>().SingleOrDefault();
-							entry = window?.DictionaryEntry;
-							page = window?.webDIC.GetDocument();
-							title = window?.Text;
-							main.Close();
-						});
-					};
+					// The windows fill themselves from the program's message loop, so the test looks at them from there
+					main.Shown += (sender, e) => shown(main);
 					using (var guard = new Timer { Interval = 30000, Enabled = true })
 					{
 						guard.Tick += (sender, e) => main.Close();	// ends the test should the window not close itself
 						Application.Run(main);
 					}
-					Assert.That(entry, Is.EqualTo("Ἀβραάμ"));
-					Assert.That(page, Does.Contain("Abraham").And.Not.Contains("word"));
-					Assert.That(title, Is.EqualTo("Dictionary: Greek dictionary"));
 				}
 			}
 			finally
 			{
 				Directory.Delete(projects, true);
 			}
+		}
+
+		[Test]
+		public void MainWindowGoDictionaryOpensTheDictionaryWindowOnTheEntry()
+		{
+			string entry = null, page = null, title = null;
+			RunMainWindow(main =>
+			{
+				main.GoDictionary("SDBGX", "Ἀβραάμ");
+				ProgressUtils.InvokeLaterOnUIThread(() =>
+				{
+					SLTDictionaryForm window = main.Windows.ParatextWindows.OfType<SLTDictionaryForm>().SingleOrDefault();
+					entry = window?.DictionaryEntry;
+					page = window?.webDIC.GetDocument();
+					title = window?.Text;
+					main.Close();
+				});
+			});
+			Assert.That(entry, Is.EqualTo("Ἀβραάμ"));
+			Assert.That(page, Does.Contain("Abraham").And.Not.Contains("word"));
+			Assert.That(title, Is.EqualTo("Dictionary: Greek dictionary"));
+		}
+
+		[Test]
+		public void InterlinearLemmaMenuShowsTheDictionarySensesCitingTheVerse()
+		{
+			string page = null;
+			RunMainWindow(main =>
+			{
+				// the Greek text's window on MAT 1:1 (as a saved layout reopens it); its lemma menu names the dictionary
+				var window = new SLTInterlinear();
+				window.RestoreMemento(new SLTInterlinear.SourceTextFormMemento { SourceTextCanon = "GRK", ShowLemmas = true },
+					new VerseRef(40, 1, 1, ScrVers.Original));
+				var items = (System.Collections.Generic.List<ToolStripMenuItem>)typeof(SLTInterlinear)
+					.GetMethod("GetSubMenuItems", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { "L", "ἄγγελος" });
+				items.First(item => item.Text == "Greek dictionary (SDBGX)").PerformClick();
+				ProgressUtils.InvokeLaterOnUIThread(() =>
+				{
+					SLTDictionaryForm dictionaryWindow = main.Windows.ParatextWindows.OfType<SLTDictionaryForm>().SingleOrDefault();
+					page = dictionaryWindow?.webDIC.GetDocument();
+					dictionaryWindow?.Close();	// (so that the layout saved keeps no dictionary window for the next test)
+					main.Close();
+				});
+			}, Tuple.Create("GRK", 40, "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 \\w angelos|lemma=\"ἄγγελος\" x-gloss=\"messenger\"\\w*\r\n"));
+			// only the sense citing MAT 1:1, with the link to the whole entry
+			Assert.That(page, Does.Contain("messenger").And.Contain("see full entry").And.Not.Contain("angel"));
 		}
 
 		[Test]

@@ -578,12 +578,15 @@ namespace Paratext.SourceLanguageTools
         {
             string[] parts = TagOf(sender).Split(new[] { '|' }, 2);
             if (parts.Length == 2)
-                modSLT.GoDictionary(parts[0], SearchModule.RemoveBrackets(parts[1]), _fSLT.Reference.ToString());
+                modSLT.GoDictionary(parts[0], SearchModule.RemoveBrackets(parts[1]), DictionaryReference);
         }
 
-        private void GoRealia(object sender, EventArgs e) => modSLT.GoDictionary("Realia", _fCurrentRealiaLink, _fSLT.Reference.ToString());
-        private void GoFlora(object sender, EventArgs e) => modSLT.GoDictionary("Flora", _fCurrentFloraLink, _fSLT.Reference.ToString());
-        private void GoFauna(object sender, EventArgs e) => modSLT.GoDictionary("Fauna", _fCurrentFaunaLink, _fSLT.Reference.ToString());
+        /// <summary>The verse shown, as the dictionary looks the senses citing it up: BBBCCCVVV</summary>
+        private string DictionaryReference => _fSLT.Reference.BBBCCCVVV.ToString("000000000");
+
+        private void GoRealia(object sender, EventArgs e) => modSLT.GoDictionary("Realia", _fCurrentRealiaLink, DictionaryReference);
+        private void GoFlora(object sender, EventArgs e) => modSLT.GoDictionary("Flora", _fCurrentFloraLink, DictionaryReference);
+        private void GoFauna(object sender, EventArgs e) => modSLT.GoDictionary("Fauna", _fCurrentFaunaLink, DictionaryReference);
 
         /// <summary>The Logos resources ("title|resource id") to look lemmas ("L") or glosses up in: the lexicons or the
         /// dictionaries of the running Logos (none when Logos is not running)</summary>
