@@ -131,9 +131,43 @@ namespace ParatextTools.Tests
 					dictionaryWindow?.Close();	// (so that the layout saved keeps no dictionary window for the next test)
 					main.Close();
 				});
-			}, Tuple.Create("GRK", 40, "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 \\w angelos|lemma=\"ἄγγελος\" x-gloss=\"messenger\"\\w*\r\n"));
+			}, greekText);
 			// only the sense citing MAT 1:1, with the link to the whole entry
 			Assert.That(page, Does.Contain("messenger").And.Contain("see full entry").And.Not.Contain("angel"));
+		}
+
+		/// <summary>Matthew 1:1 of the Greek text, with its lemma</summary>
+		private static readonly Tuple<string, int, string> greekText = Tuple.Create("GRK", 40,
+			"\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 \\w angelos|lemma=\"ἄγγελος\" x-gloss=\"messenger\"\\w*\r\n");
+
+		[Test]
+		public void DictionaryReferenceLinkOpensTheSourceTextWindowOnTheVerse()
+		{
+			string page = null, title = null;
+			RunMainWindow(main =>
+			{
+				main.GoDictionary("SDBGX", "λόγος");
+				ProgressUtils.InvokeLaterOnUIThread(() =>
+				{
+					// a click on the link of the entry's reference to MAT 1:1 (the page's navigation the window handles)
+					SLTDictionaryForm dictionaryWindow = main.Windows.ParatextWindows.OfType<SLTDictionaryForm>().SingleOrDefault();
+					typeof(SLTDictionaryForm).GetMethod("webDIC_BeforeNavigate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dictionaryWindow,
+						new object[] { dictionaryWindow.webDIC, new quavitra.BeforeNavigateEventArgs("scripture.php?0400010010001", null) });
+					ProgressUtils.InvokeLaterOnUIThread(() =>
+					{
+						SLTInterlinear window = main.Windows.ParatextWindows.OfType<SLTInterlinear>().SingleOrDefault();
+						page = ((quavitra.HtmlEditorAdaptor)typeof(SLTInterlinear).GetField("webINT", BindingFlags.NonPublic | BindingFlags.Instance)
+							.GetValue(window))?.GetDocument();
+						title = window?.Text;
+						window?.Close();
+						dictionaryWindow?.Close();
+						main.Close();
+					});
+				});
+			}, greekText, Tuple.Create("HEB", 1, "\\id GEN\r\n\\c 1\r\n\\p\r\n\\v 1 bereshit\r\n"));
+			// the window on the canon the dictionary's text is part of shows the verse from the Greek text
+			Assert.That(title, Is.EqualTo("GRK: MAT 1:1"));
+			Assert.That(page, Does.Contain("angelos"));
 		}
 
 		[Test]

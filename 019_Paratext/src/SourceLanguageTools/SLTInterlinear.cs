@@ -42,7 +42,7 @@ namespace Paratext.SourceLanguageTools
         private SLT _fSLTAlternate;
         /// <summary>The text shown (the source of the current book among those of the canon)</summary>
         private Enum<TextSource> _fText = TextSource.Hebrew;
-        private string _fSourceTextCanon = "HEB+NT";
+        private string _fSourceTextCanon = "HEB/GRK";
         private bool _fIsPopup;
         private double _fZoom = 1.0;
         /// <summary>The word of the verse shown highlighted when a reference is gone to (1 = first)</summary>
@@ -92,10 +92,11 @@ namespace Paratext.SourceLanguageTools
         /// Greek New Testament</summary>
         public SLTInterlinear(ScrText scrText) : this()
         {
-            SourceTextCanon = (scrText.Name == "LXX" ? "LXX" : "HEB") + "+NT";
+            SourceTextCanon = (scrText.Name == "LXX" ? "LXX" : "HEB") + "/GRK";
         }
 
-        /// <summary>The sources shown, joined by '+' ("HEB+NT": Hebrew Old Testament, Greek New Testament)</summary>
+        /// <summary>The sources shown, joined by '/' ("HEB/GRK": Hebrew Old Testament, Greek New Testament), as the dictionary
+        /// window sets and compares it</summary>
         public string SourceTextCanon
         {
             get { return _fSourceTextCanon; }

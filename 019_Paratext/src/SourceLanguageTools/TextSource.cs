@@ -17,9 +17,10 @@ namespace Paratext.SourceLanguageTools
 		public static readonly Enum<TextSource> DeuteroCanon = new Enum<TextSource>("DC");
 		public static readonly Enum<TextSource> Syriac = new Enum<TextSource>("SYR");
 
-		/// <summary>The sources of a combined text name ("LXX+NT" is LXX and GRK, the Greek New Testament)</summary>
+		/// <summary>The sources of a combined text name ("LXX+NT" is LXX and GRK, the Greek New Testament) or of the
+		/// canon of a source language text window ("HEB/GRK")</summary>
 		public static List<Enum<TextSource>> StringToEnums(string texts) =>
-			texts.Split('+').Select(t => t == "NT" ? Greek : new Enum<TextSource>(t.Trim())).ToList();
+			texts.Split('+', '/').Select(t => t == "NT" ? Greek : new Enum<TextSource>(t.Trim())).ToList();
 	}
 
 	public static class TextSourceEx
