@@ -233,6 +233,9 @@ namespace ParatextTools.Tests
 				ScrTextCollection.Initialize(projects, false);
 				Assert.That(modSLT.GetDictionariesWithEntry("λογίζομαι").Single(), Is.EqualTo(Tuple.Create("SDBGX", "λογίζομαι")));
 				Assert.That(modSLT.GetDictionariesWithEntry("ἀγάπη"), Is.Null);
+				// Biblical Terms asks with the lemma in lower case and decomposed: the dictionary's headword is given back
+				Assert.That(new ModSLTImpl().GetDictionariesWithEntry("Ἀβραάμ".ToLowerInvariant().Normalize(System.Text.NormalizationForm.FormD)).Single(),
+					Is.EqualTo(Tuple.Create("SDBGX", "Ἀβραάμ")));
 				var dbInfo = new DatabaseInfo();
 				Assert.That(dbInfo.LoadSettings("SDBGX"), Is.True);
 				SLTDictionary dictionary = SLTDictionary.Get(dbInfo);

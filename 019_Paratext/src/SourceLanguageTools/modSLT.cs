@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using Paratext.Base.LogosResources;
 using Paratext.Base.ParatextWindows;
@@ -176,15 +177,21 @@ namespace Paratext.SourceLanguageTools
 		/// <summary>(dictionary name, entry) of each dictionary with an entry for the lemma; null when none has</summary>
 		public static IEnumerable<Tuple<string, string>> GetDictionariesWithEntry(string lemma)
 		{
-			var found = GetAvailableDictionaries().Where(d => HasEntry(d, lemma)).Select(d => Tuple.Create(d.Name, lemma)).ToList();
+			var found = GetAvailableDictionaries().Select(d => Tuple.Create(d.Name, FindEntry(d, lemma))).Where(t => t.Item2 != null).ToList();
 			return found.Count > 0 ? found : null;
 		}
 
-		/// <summary>True when the dictionary's entries (read by SLTDictionary) hold the lemma.</summary>
-		private static bool HasEntry(ScrText dictionary, string lemma)
+		/// <summary>The dictionary's headword (read by SLTDictionary) that is the lemma, also when the lemma comes decomposed
+		/// and in lower case (as Biblical Terms gives it); null when none is.</summary>
+		private static string FindEntry(ScrText dictionary, string lemma)
 		{
 			var dbInfo = new DatabaseInfo();
-			return dbInfo.LoadSettings(dictionary.Name) && SLTDictionary.Get(dbInfo).FindMatchingEntryIndexes(lemma).Any();
+			if (!dbInfo.LoadSettings(dictionary.Name))
+				return null;
+			SLTDictionary entries = SLTDictionary.Get(dbInfo);
+			string key = lemma.Normalize(NormalizationForm.FormD).ToLowerInvariant();
+			return entries.FindMatchingEntryIndexes(lemma).Any() ? lemma :
+				entries.Entries.FirstOrDefault(e => e.Normalize(NormalizationForm.FormD).ToLowerInvariant() == key);
 		}
 
 		/// <summary>The dictionary's full name in the interface language, else fullName</summary>
