@@ -157,32 +157,16 @@ namespace ConcordanceTool.Tests
 			using (var layout = new ConcFormatControl())
 			{
 				layout.LoadData(form.Concordance, new TextSource(ScrTextCollection.Get("PRJ")));
-				layout.Controls.Find("uiChapterVerseDivider", true)[0].Text = ".";
-				((System.Windows.Forms.CheckBox)layout.Controls.Find("uiChapterBold", true)[0]).Checked = true;
-				form.ApplyLayout(layout);
-
-				Assert.That(form.Concordance.Format.ChapterVerseDivider, Is.EqualTo("."));
-				Assert.That(form.Concordance.Format.ChapterBold, Is.True);
-				Assert.That(form.Concordance.Format.BookChapterWidth, Is.GreaterThan(0));
-			}
-		}
-
-		[Test]
-		public void LayoutOptions_ATypedChapterVerseDividerIsMeasuredIntoTheReferenceWidth()
-		{
-			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
-			string path = Path.Combine(projectsFolder, "PRJ.cnc");
-			Concordance.Save(conc, path);
-
-			using (var form = new MainForm(path))
-			using (var layout = new ConcFormatControl())
-			{
-				layout.LoadData(form.Concordance, new TextSource(ScrTextCollection.Get("PRJ")));
 				form.ApplyLayout(layout);
 				double widthWithColon = form.Concordance.Format.ReferenceWidth;
 				layout.Controls.Find("uiChapterVerseDivider", true)[0].Text = " verse ";   // typed, not one of the list's
+				((System.Windows.Forms.CheckBox)layout.Controls.Find("uiChapterBold", true)[0]).Checked = true;
 				form.ApplyLayout(layout);
 
+				Assert.That(form.Concordance.Format.ChapterVerseDivider, Is.EqualTo(" verse "));
+				Assert.That(form.Concordance.Format.ChapterBold, Is.True);
+				Assert.That(form.Concordance.Format.BookChapterWidth, Is.GreaterThan(0));
+				// the typed divider is measured into the saved reference width
 				Assert.That(form.Concordance.Format.ReferenceWidth, Is.GreaterThan(widthWithColon));
 			}
 		}
