@@ -7,16 +7,16 @@ namespace Paratext.SubsystemInterfaces
 		LastViewed,
 		Overview,
 		Tasks,
-		AllTasks,
-		MyTasks,
 		Inventory,
 		StagesChart,
 		TasksChart,
 		BarChartByBook,
 		BarChartByBookAndStage,
 		LineChartForecastComplete,
-		// Names other callers use
-		All = AllTasks,
-		My = MyTasks
+		// Names other callers use: the tasks control names the overview its all tasks view and the tasks view its my tasks
+		AllTasks = Overview,
+		MyTasks = Tasks,
+		All = Overview,
+		My = Tasks
 	}
 }

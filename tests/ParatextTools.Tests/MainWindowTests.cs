@@ -147,6 +147,58 @@ namespace ParatextTools.Tests
 			return title;
 		}
 
+		/// <summary>Runs the steps inside a message loop, where alone the program does its deferred work
+		/// (ProgressUtils.InvokeLaterOnUIThread, Application.Idle): each on a later tick, again until it gives true</summary>
+		private static void InMessageLoop(params Func<bool>[] steps)
+		{
+			PtxUtils.Progress.ProgressUtils previous = PtxUtils.Progress.ProgressUtils.Implementation;
+			PtxUtils.Progress.ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();	// as Main sets it
+			PtxUtils.Progress.ProgressUtils.IsMainFormClosing = false;
+			var loop = new ApplicationContext();
+			int next = 0, tries = 0;
+			Exception failure = null;
+			try
+			{
+				using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
+				{
+					timer.Tick += (s, e) =>
+					{
+						timer.Stop();	// a step's own message loop (a dialog) does not run the next
+						try
+						{
+							if (steps[next]())
+							{
+								next++;
+								tries = 0;
+							}
+							else if (++tries == 100)
+								throw new TimeoutException("Step " + (next + 1) + " did not come about");
+						}
+						catch (Exception ex)
+						{
+							failure = ex;
+						}
+						if (failure != null || next == steps.Length)
+							loop.ExitThread();
+						else
+							timer.Start();
+					};
+					Application.Run(loop);
+				}
+			}
+			finally
+			{
+				PtxUtils.Progress.ProgressUtils.Implementation = previous;
+			}
+			if (failure != null)
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
+		}
+
+		private static IEnumerable<Control> Descendants(Control control)
+		{
+			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+		}
+
 		/// <summary>Calls a method of the program's IParatextAccess (what the main program offers its parts)</summary>
 		private static object Access(string method, params object[] args)
 		{
@@ -315,6 +367,62 @@ namespace ParatextTools.Tests
 		{
 			Access("DisplayAssignmentsAndProgressWindow", scrText, ProgressViewType.Overview, new VerseRef("MAT 1:1"), main.Windows.GlobalScrollingGroup);
 			Assert.That(Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ScriptureText, Is.SameAs(scrText));
+		}
+
+		[Test]
+		public void ProgressViewSettingsOpenCapitalizationSetupAndItsInventory()
+		{
+			// a plan for the book whose stage has the capitalization check; the book's words in mixed case, after a sentence's
+			// end and in a marker, begin in lower case, so the check wants its inventories set up first
+			string text = scrText.GetText(40);
+			scrText.PutText(40, 0, false, "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text. then McDonald and MacKay said \\nd lord\\nd*.\r\n", null);
+			Paratext.Data.ProjectProgress.ProjectProgressInfo plan = scrText.Progress;
+			Paratext.Data.ProjectProgress.Stage stage;
+			using (plan.UpdateLock())
+			{
+				plan.PlannedBooks.Add(40);
+				stage = plan.AddStage("Drafting", 0);
+				stage.AddCheck(Paratext.Data.ProjectProgress.TaskType.BasicCheck, "Capitalization", false);
+			}
+			plan.Save();
+			Gecko.GeckoHtmlElement settings = null;
+			Paratext.Checking.CapitalizationSetupForm setup = null;
+			string description = null;
+			try
+			{
+				InMessageLoop(
+					() =>
+					{
+						Access("DisplayAssignmentsAndProgressWindow", scrText, ProgressViewType.Overview, new VerseRef("MAT 1:1"), main.Windows.GlobalScrollingGroup);
+						return true;
+					},
+					// the book's tasks, as the view's all tasks links show them
+					() => { Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ChangeView(ProgressViewType.Overview, new Paratext.ProjectProgress.TasksViewSettings(0, 40)); return true; },
+					() => (settings = Descendants(Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>()).OfType<Gecko.GeckoWebBrowser>()
+						.SelectMany(b => b.Document.GetElementsByTagName("a")).FirstOrDefault(a => a.GetAttribute("href").StartsWith("settings:"))) != null,
+					() => { settings.Click(); return true; },
+					() => (setup = Application.OpenForms.OfType<Paratext.Checking.CapitalizationSetupForm>().FirstOrDefault(f => f.Visible)) != null,
+					() =>
+					{
+						description = Descendants(setup).Single(c => c.Name == "lblDescription").Text;
+						var mixed = (LinkLabel)Descendants(setup).Single(c => c.Name == "linkMixedInventory");
+						typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mixed, new object[] { new LinkLabelLinkClickedEventArgs(mixed.Links[0]) });
+						return true;
+					});
+				Assert.That(description, Does.Contain("MWT"));
+				Assert.That(Docked<Paratext.Checking.InventoryForm>().ScriptureText, Is.SameAs(scrText));
+			}
+			finally
+			{
+				setup?.Close();
+				using (plan.UpdateLock())
+				{
+					plan.RemoveStage(stage);
+					plan.PlannedBooks.Remove(40);
+				}
+				plan.Save();
+				scrText.PutText(40, 0, false, text, null);
+			}
 		}
 
 		[Test]

@@ -164,7 +164,9 @@ namespace Paratext.ProjectProgress
 				if (!checkResults.TryGetValue(check.Id, out CheckResultBase result))
 				{
 					var cds = new ChecksDataSource(scrText);
-					cds.GetText(bookNum, 0, Paratext.Data.Checking.CheckDataFormat.Usfm);
+					// in every form a basic check reads (the capitalization and inventory checks read its text tokens)
+					cds.GetText(bookNum, 0, Paratext.Data.Checking.CheckDataFormat.Usfm | Paratext.Data.Checking.CheckDataFormat.UsfmTokens |
+						Paratext.Data.Checking.CheckDataFormat.TextTokens);
 					checkResults[check.Id] = result = check.GetResults(cds);
 				}
 				return result;
