@@ -372,49 +372,56 @@ namespace ParatextTools.Tests
 		[Test]
 		public void ProgressViewSettingsOpenCapitalizationSetupAndItsInventory()
 		{
-			// a plan for the book whose stage has the capitalization check; the book's words in mixed case, after a sentence's
-			// end and in a marker, begin in lower case, so the check wants its inventories set up first
+			// words in mixed case, after a sentence's end and in a marker begin in lower case: the check wants its inventories set up
+			WithBasicCheckInThePlan("Capitalization", "Text. then McDonald and MacKay said \\nd lord\\nd*.", () =>
+			{
+				Paratext.Checking.CapitalizationSetupForm setup = null;
+				string description = null;
+				try
+				{
+					InMessageLoop(ClickInProgressView("settings:").Concat(new Func<bool>[]
+					{
+						() => (setup = Application.OpenForms.OfType<Paratext.Checking.CapitalizationSetupForm>().FirstOrDefault(f => f.Visible)) != null,
+						() =>
+						{
+							description = Descendants(setup).Single(c => c.Name == "lblDescription").Text;
+							var mixed = (LinkLabel)Descendants(setup).Single(c => c.Name == "linkMixedInventory");
+							typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+								.Invoke(mixed, new object[] { new LinkLabelLinkClickedEventArgs(mixed.Links[0]) });
+							return true;
+						}
+					}).ToArray());
+				}
+				finally
+				{
+					setup?.Close();
+				}
+				Assert.That(description, Does.Contain("MWT"));
+				Assert.That(Docked<Paratext.Checking.InventoryForm>().ScriptureText, Is.SameAs(scrText));
+			});
+		}
+
+		/// <summary>Gives the project's book the verse and its plan one stage with the basic check, for the job; then puts back
+		/// the text and plan</summary>
+		private void WithBasicCheckInThePlan(string check, string verse, Action job)
+		{
 			string text = scrText.GetText(40);
-			scrText.PutText(40, 0, false, "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text. then McDonald and MacKay said \\nd lord\\nd*.\r\n", null);
+			scrText.PutText(40, 0, false, "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 " + verse + "\r\n", null);
 			Paratext.Data.ProjectProgress.ProjectProgressInfo plan = scrText.Progress;
 			Paratext.Data.ProjectProgress.Stage stage;
 			using (plan.UpdateLock())
 			{
 				plan.PlannedBooks.Add(40);
 				stage = plan.AddStage("Drafting", 0);
-				stage.AddCheck(Paratext.Data.ProjectProgress.TaskType.BasicCheck, "Capitalization", false);
+				stage.AddCheck(Paratext.Data.ProjectProgress.TaskType.BasicCheck, check, false);
 			}
 			plan.Save();
-			Gecko.GeckoHtmlElement settings = null;
-			Paratext.Checking.CapitalizationSetupForm setup = null;
-			string description = null;
 			try
 			{
-				InMessageLoop(
-					() =>
-					{
-						Access("DisplayAssignmentsAndProgressWindow", scrText, ProgressViewType.Overview, new VerseRef("MAT 1:1"), main.Windows.GlobalScrollingGroup);
-						return true;
-					},
-					// the book's tasks, as the view's all tasks links show them
-					() => { Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ChangeView(ProgressViewType.Overview, new Paratext.ProjectProgress.TasksViewSettings(0, 40)); return true; },
-					() => (settings = Descendants(Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>()).OfType<Gecko.GeckoWebBrowser>()
-						.SelectMany(b => b.Document.GetElementsByTagName("a")).FirstOrDefault(a => a.GetAttribute("href").StartsWith("settings:"))) != null,
-					() => { settings.Click(); return true; },
-					() => (setup = Application.OpenForms.OfType<Paratext.Checking.CapitalizationSetupForm>().FirstOrDefault(f => f.Visible)) != null,
-					() =>
-					{
-						description = Descendants(setup).Single(c => c.Name == "lblDescription").Text;
-						var mixed = (LinkLabel)Descendants(setup).Single(c => c.Name == "linkMixedInventory");
-						typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mixed, new object[] { new LinkLabelLinkClickedEventArgs(mixed.Links[0]) });
-						return true;
-					});
-				Assert.That(description, Does.Contain("MWT"));
-				Assert.That(Docked<Paratext.Checking.InventoryForm>().ScriptureText, Is.SameAs(scrText));
+				job();
 			}
 			finally
 			{
-				setup?.Close();
 				using (plan.UpdateLock())
 				{
 					plan.RemoveStage(stage);
@@ -423,6 +430,33 @@ namespace ParatextTools.Tests
 				plan.Save();
 				scrText.PutText(40, 0, false, text, null);
 			}
+		}
+
+		/// <summary>Steps that open the progress view on the book's tasks and click the first link of the kind in it</summary>
+		private Func<bool>[] ClickInProgressView(string kind)
+		{
+			Gecko.GeckoHtmlElement link = null;
+			return new Func<bool>[]
+			{
+				() =>
+				{
+					Access("DisplayAssignmentsAndProgressWindow", scrText, ProgressViewType.Overview, new VerseRef("MAT 1:1"), main.Windows.GlobalScrollingGroup);
+					return true;
+				},
+				// the book's tasks, as the view's all tasks links show them
+				() =>
+				{
+					Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ChangeView(ProgressViewType.Overview, new Paratext.ProjectProgress.TasksViewSettings(0, 40));
+					return true;
+				},
+				() => (link = Descendants(Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>()).OfType<Gecko.GeckoWebBrowser>()
+					.SelectMany(b => b.Document.GetElementsByTagName("a")).FirstOrDefault(a => a.GetAttribute("href").StartsWith(kind))) != null,
+				() =>
+				{
+					link.Click();
+					return true;
+				}
+			};
 		}
 
 		[Test]
