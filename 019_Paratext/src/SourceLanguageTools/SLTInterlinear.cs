@@ -636,33 +636,13 @@ namespace Paratext.SourceLanguageTools
         private void GoLogosGloss(object sender, EventArgs e) => GoLogos(sender, false);
         private void GoLogosGlossAll(object sender, EventArgs e) => GoLogosAll(sender, false);
 
-        /// <summary>The meaning of a textual factor number of the commentary (shown as its title)</summary>
-        private static string GetFactor(string factor)
-        {
-            switch (factor.Trim())
-            {
-                case "1": return Localizer.Str("Assimilation to parallel passages");
-                case "2": return Localizer.Str("Explicitation");
-                case "3": return Localizer.Str("Simplification");
-                case "4": return Localizer.Str("Misunderstanding of the text or of the language");
-                case "5": return Localizer.Str("Modification for theological reasons");
-                case "6": return Localizer.Str("Haplography or dittography");
-                default: return factor;
-            }
-        }
+        /// <summary>The title of a textual factor number of the commentary. What each number stands for is said nowhere
+        /// in the tree (nor in the commentary files), so the title names the factor by its number.</summary>
+        private static string GetFactor(string factor) => string.Format(Localizer.Str("Factor {0}"), factor.Trim());
 
-        /// <summary>The meaning of a rating letter of the commentary (A: most probable ... D: least)</summary>
-        private static string GetRating(string rating)
-        {
-            switch (rating.Trim())
-            {
-                case "A": return Localizer.Str("The reading is highly probable");
-                case "B": return Localizer.Str("The reading is probable");
-                case "C": return Localizer.Str("The reading is doubtful");
-                case "D": return Localizer.Str("The reading is highly doubtful");
-                default: return rating;
-            }
-        }
+        /// <summary>The title of a rating letter of the commentary; what each letter stands for is said nowhere in the
+        /// tree, so the title names the rating by its letter.</summary>
+        private static string GetRating(string rating) => string.Format(Localizer.Str("Rating {0}"), rating.Trim());
         #endregion
 
         #region Menus
