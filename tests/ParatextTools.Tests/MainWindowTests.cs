@@ -401,6 +401,21 @@ namespace ParatextTools.Tests
 			});
 		}
 
+		[Test]
+		public void ProgressViewCheckLinkRunsTheBasicCheckIntoTheListWindow()
+		{
+			// the book has its first verse alone: the chapter and verse check finds the others missing
+			WithBasicCheckInThePlan("ChapterVerse", "Text.", () =>
+			{
+				Paratext.EditMenu.ListForm list = null;
+				InMessageLoop(ClickInProgressView("check:").Concat(new Func<bool>[]
+				{
+					() => (list = main.Windows.ParatextWindows.OfType<Paratext.EditMenu.ListForm>().FirstOrDefault(l => !l.IsVerseListEmpty)) != null
+				}).ToArray());
+				Assert.That(list.Items.Select(i => i.Message), Has.Some.Contains("1:2 - 28:20"));
+			});
+		}
+
 		/// <summary>Gives the project's book the verse and its plan one stage with the basic check, for the job; then puts back
 		/// the text and plan</summary>
 		private void WithBasicCheckInThePlan(string check, string verse, Action job)

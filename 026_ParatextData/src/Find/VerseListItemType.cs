@@ -21,7 +21,6 @@ namespace Paratext.Data.Find
 		/// <summary>An error found by a check</summary>
 		Error,
 		Check = Error,
-		Checking = Error,
 		/// <summary>A warning</summary>
 		Warning,
 		Issue = Warning,
@@ -48,5 +47,7 @@ namespace Paratext.Data.Find
 		ProgCheckErrorDetails,
 		/// <summary>A reference of variable length with details in its extended data</summary>
 		IsVariableLengthReference,
+		/// <summary>A spelling error (the progress view counts these under the spelling checks, not the basic checks)</summary>
+		Checking,
 	}
 }
