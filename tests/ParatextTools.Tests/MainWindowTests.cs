@@ -26,22 +26,12 @@ namespace ParatextTools.Tests
 		private TextForm textWindow;
 		private readonly List<Exception> errors = new List<Exception>();
 		private ErrorReporter programsReporter;
-		private readonly System.Collections.IDictionary lookups = (System.Collections.IDictionary)typeof(PtxUtils.DependencyLookup)
-			.GetField("implementations", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		private List<object> lookupsBefore;
 
 		[OneTimeSetUp]
 		public void StartMainWindowOnAProject()
 		{
-			// The program's projects folder is the one in the home folder (mono reads HOME once): made for the run, then removed
-			string bin = TestContext.CurrentContext.TestDirectory;
-			string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "My Paratext Projects");
-			Assume.That(Directory.Exists(folder), Is.False);
-			projects = folder;
+			projects = ProgramStart.MakeProjectsFolder();	// removed at the end of the run
 			Directory.CreateDirectory(Path.Combine(projects, "MWT"));
-			Directory.CreateDirectory(Path.Combine(projects, "cms"));
-			foreach (string file in new[] { "usfm.sty", "usfm_sb.sty", Path.Combine("cms", "regEx_utf8.py") })
-				File.Copy(Path.Combine(bin, file), Path.Combine(projects, file));
 			File.WriteAllText(Path.Combine(projects, "MWT", "Settings.xml"),
 				"<ScriptureText><Name>MWT</Name><Guid>0e4f</Guid><FileNamePostPart>MWT.SFM</FileNamePostPart><LanguageID>eng</LanguageID></ScriptureText>");
 			File.WriteAllText(Path.Combine(projects, "MWT", "41MATMWT.SFM"), "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
@@ -53,24 +43,13 @@ namespace ParatextTools.Tests
 			File.WriteAllText(Path.Combine(projects, "_Resources", "MWTER", "41MATMWTER.SFM"), "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
 			File.WriteAllText(Path.Combine(projects, "_Resources", "SDBG", "Settings.xml"), "<ScriptureText><Name>SDBG</Name>" +
 				"<TranslationInfo>MarbleResource::</TranslationInfo><MarbleResearchData>T</MarbleResearchData><LanguageID>grc</LanguageID></ScriptureText>");
-			Assembly program = typeof(MainForm).Assembly;
-			object settings = program.GetType("Paratext.Properties.Settings").GetProperty("Default").GetValue(null);
-			settings.GetType().GetProperty("InterfaceLanguageId").SetValue(settings, "en");
-			Action<string, object[]> run = (name, args) => program.GetType("Paratext.Program")
-				.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
-			lookupsBefore = lookups.Keys.Cast<object>().ToList();
-			run("SetLinuxEnvironmentVars", null);
-			run("CommonSetup", new object[] { new[] { "-nosplashscreen" } });
-			// errors are kept for the test to fail on, not shown in the problem report window
-			((ParatextErrorReporter)ErrorReporter.Default).ApplicationThreadExceptionThrown += (s, e) => errors.Add(e.Exception);
-			programsReporter = ErrorReporter.Default;
-			ErrorReporter.Default = new ParatextErrorReporter((e, attachments) => errors.Add(e));
-			foreach (string step in new[] { "SetupHelpWithInternetUsageDisabled", "StaticInitialization", "EnsureRequiredFilesExist" })
-				run(step, null);
-			Paratext.Data.Repository.VersioningManager.Initialize();
-			Paratext.Base.SafeMode.SafeModeManager.Default = Paratext.Base.SafeMode.SafeModeManager.Get("");
-			Paratext.Base.Keyboarding.KeyboardHelper.Initialize();
-			run("InitializePlugins", null);
+			ProgramStart.Run(() =>
+			{
+				// errors are kept for the test to fail on, not shown in the problem report window
+				((ParatextErrorReporter)ErrorReporter.Default).ApplicationThreadExceptionThrown += (s, e) => errors.Add(e.Exception);
+				programsReporter = ErrorReporter.Default;
+				ErrorReporter.Default = new ParatextErrorReporter((e, attachments) => errors.Add(e));
+			});
 			main = new MainForm();
 			main.Show();
 			Application.DoEvents();
@@ -89,13 +68,7 @@ namespace ParatextTools.Tests
 			main?.Close();
 			main?.Dispose();
 			ErrorReporter.Default = programsReporter;
-			PtxUtils.Progress.ProgressUtils.IsMainFormClosing = false;	// set by the main window's closing
-			// as at the program's end the other-instance lock is let go, and what its set-up registered goes, so that a
-			// later test can run the set-up again
-			((CrossPlatformMutex)typeof(MainForm).Assembly.GetType("Paratext.Program")
-				.GetField("paratextApplicationMutex", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).ReleaseMutex();
-			foreach (object type in lookups.Keys.Cast<object>().Except(lookupsBefore).ToList())
-				lookups.Remove(type);
+			ProgramStart.End();
 			Directory.Delete(projects, true);
 		}
 

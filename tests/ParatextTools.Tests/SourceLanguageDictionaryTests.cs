@@ -33,12 +33,7 @@ namespace ParatextTools.Tests
 		/// (with the dictionary and the texts given: name, book number, USFM); shown runs once it is up and closes it.</summary>
 		private static void RunMainWindow(Action<MainForm> shown, params Tuple<string, int, string>[] texts)
 		{
-			string bin = TestContext.CurrentContext.TestDirectory;
-			string projects = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "My Paratext Projects");
-			Assume.That(Directory.Exists(projects), Is.False);
-			Directory.CreateDirectory(Path.Combine(projects, "cms"));
-			foreach (string file in new[] { "usfm.sty", "usfm_sb.sty", Path.Combine("cms", "regEx_utf8.py") })
-				File.Copy(Path.Combine(bin, file), Path.Combine(projects, file));
+			string projects = ProgramStart.MakeProjectsFolder();
 			MakeDictionary(projects);
 			foreach (var text in texts)
 			{
@@ -46,33 +41,15 @@ namespace ParatextTools.Tests
 				File.WriteAllText(Path.Combine(projects, text.Item1, "Settings.xml"), "<ScriptureText><Name>" + text.Item1 +
 					"</Name><Guid>0e5" + text.Item1 + "</Guid><FileNamePostPart>" + text.Item1 + ".SFM</FileNamePostPart></ScriptureText>");
 			}
-			Assembly program = typeof(MainForm).Assembly;
-			object settings = program.GetType("Paratext.Properties.Settings").GetProperty("Default").GetValue(null);
-			settings.GetType().GetProperty("InterfaceLanguageId").SetValue(settings, "en");
-			Action<string, object[]> run = (name, args) => program.GetType("Paratext.Program")
-				.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
 			try
 			{
-				if (PtxUtils.DependencyLookup.Exists<Paratext.SubsystemInterfaces.IModSLT>())
-					ScrTextCollection.Initialize();	// the program's start steps ran before in this run (they run once): its projects are read again
-				else
-				{
-					run("SetLinuxEnvironmentVars", null);
-					run("CommonSetup", new object[] { new[] { "-nosplashscreen" } });
-					foreach (string step in new[] { "SetupHelpWithInternetUsageDisabled", "StaticInitialization", "EnsureRequiredFilesExist" })
-						run(step, null);
-					Paratext.Data.Repository.VersioningManager.Initialize();
-					Paratext.Base.SafeMode.SafeModeManager.Default = Paratext.Base.SafeMode.SafeModeManager.Get("");
-					Paratext.Base.Keyboarding.KeyboardHelper.Initialize();
-					run("InitializePlugins", null);
-				}
+				ProgramStart.Run();
 				foreach (var text in texts)
 				{
 					ScrText scrText = ScrTextCollection.Get(text.Item1);
 					File.WriteAllText(Path.Combine(projects, text.Item1, scrText.Settings.BookFileName(text.Item2)), text.Item3);
 				}
 				ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();	// as Main sets it
-				ProgressUtils.IsMainFormClosing = false;	// (a main window closed before leaves it set)
 				using (var main = new MainForm())
 				{
 					// The windows fill themselves from the program's message loop, so the test looks at them from there
@@ -86,6 +63,7 @@ namespace ParatextTools.Tests
 			}
 			finally
 			{
+				ProgramStart.End();
 				Directory.Delete(projects, true);
 			}
 		}
