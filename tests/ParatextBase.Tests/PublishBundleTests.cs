@@ -98,6 +98,8 @@ namespace ParatextBase.Tests
 				Assert.That(dblMetadata.TypeMedium, Is.EqualTo("audio"));
 				Assert.That(dblMetadata.Version, Is.EqualTo(DBLMetadataJsonModelToXmlServices.DBLMetadataTemplateVersion("audio")));
 				Assert.That(dblMetadata.ManifestResources.Single().Uri, Is.EqualTo("audio/MAT_001.mp3"));
+				// (no book's progress is known: the progress holds no items and no element of the model's array name)
+				Assert.That(XElement.Parse(metadata.OuterXml).Element("progress").HasElements, Is.False);
 
 				// The upload runs in the background; it is done when the job is marked complete
 				form.Show();

@@ -63,7 +63,8 @@ namespace Paratext.Base.Archiving
 		{
 			var array = value as JArray;
 			string arrayName = path.Last();
-			string itemName = array?.Count > 0 ? ItemName(array.First, arrayName) : null;
+			// (an empty array's items are named as untyped items would be, so it replaces them in the same place)
+			string itemName = array == null ? null : array.Count > 0 ? ItemName(array.First, arrayName) : arrayName.TrimEnd('s');
 			if ((path.Length > 1 || parent.Parent != null) && itemName + "s" == arrayName)
 				path = path.Take(path.Length - 1).ToArray();
 			XElement element = parent;
