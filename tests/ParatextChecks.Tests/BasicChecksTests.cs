@@ -7,6 +7,7 @@ using NUnit.Framework;
 using Paratext.Checks;
 using Paratext.Checks.Checks;
 using Paratext.Data;
+using Paratext.Data.Filters;
 using SIL.Scripture;
 
 namespace ParatextChecks.Tests
@@ -69,6 +70,20 @@ namespace ParatextChecks.Tests
 			Assert.That(Run(new MarkerCheck()), Is.EqualTo(new[] { "MAT 1:3 Invalid marker: ||\\zz||" }));
 			Assert.That(Run(new RepeatedWordsCheck()), Is.EqualTo(new[] { "MAT 1:1 Repeated word: ||the||" }));
 			Assert.That(Run(new MixedCapitalizationCheck()), Is.EqualTo(new[] { "MAT 1:1 Mixed capitalization: ||wOrd||" }));
+		}
+
+		[Test]
+		public void MarkerInventoryWithCombinationsFindsAParagraphMarkerAfterTheOneBefore()
+		{
+			WriteMatthew("\\v 1 One\n\\q Two\n");
+			var source = new ChecksDataSource(scrText) { MarkerShowCombinations = true };
+			var check = new MarkerCheck();
+			check.Initialize(source);
+			var item = new TextInventoryItem { Text = "\\q \\p" };
+			item.AddReference(new VerseRef("MAT 1:1"));
+			var finder = new TextInventoryItemInstanceFinder(scrText, source, check, InventoryTextType.AllText,
+				new AllBooksFilter<TextInventoryItem>(new FactoryLocationFilter(), i => null, ""));
+			Assert.That(finder.Find(item, 0, out _, () => false, found => { }), Has.Count.EqualTo(1));
 		}
 
 		[Test]

@@ -10,8 +10,8 @@ namespace Paratext.Checks.Checks
 {
 	/// <summary>
 	/// Inventory of the markers that start paragraphs, notes and character styles. A marker the project's
-	/// style sheet does not define is invalid unless marked valid in the inventory; with combinations shown,
-	/// each paragraph marker is listed together with the paragraph marker before it.
+	/// style sheet does not define is invalid unless marked valid in the inventory. (With combinations shown,
+	/// the inventory pairs each marker with the one before it itself.)
 	/// </summary>
 	public class MarkerCheck : ScriptureInventoryBase
 	{
@@ -68,9 +68,7 @@ namespace Paratext.Checks.Checks
 		public override void Run(int bookNum, ChecksDataSource source, IRecordCheckError recordError)
 		{
 			string errorMsg = Localizer.Str("MarkerCheck_3", "Invalid marker: {0}");
-			// A combination of markers is an error only where its own marker is not valid.
-			foreach (TextTokenSubstring tts in GetReferences(source.TextTokens, "").Where(tts => !IsValid(tts) &&
-				!IsValid(tts.InventoryText.Substring(tts.InventoryText.LastIndexOf(' ') + 1))))
+			foreach (TextTokenSubstring tts in GetReferences(source.TextTokens, "").Where(tts => !IsValid(tts)))
 			{
 				recordError.RecordError(tts.Token, tts.Offset, tts.Length, Type, string.Format(errorMsg, "||" + tts.InventoryText + "||"),
 					MessageId.Mark_Unknown, VerseListItemType.Context);
@@ -100,9 +98,7 @@ namespace Paratext.Checks.Checks
 		/// </summary>
 		protected override List<TextTokenSubstring> GetReferencesInternal(IEnumerable<ITextToken> tokens, string desiredKey)
 		{
-			bool combinations = checksDataSource.MarkerShowCombinations;
 			var result = new List<TextTokenSubstring>();
-			string prevParaMarker = "";
 			string paraStyle = null;
 			string prevStyle = null;
 			foreach (ITextToken tok in tokens)
@@ -119,17 +115,9 @@ namespace Paratext.Checks.Checks
 				if (!starts)
 					continue;
 
-				string item = marker;
-				if (tok.IsParagraphStart)
-				{
-					if (combinations && prevParaMarker != "")
-						item = prevParaMarker + " " + marker;
-					prevParaMarker = marker;
-				}
-
-				if (!string.IsNullOrEmpty(desiredKey) && desiredKey != item)
+				if (!string.IsNullOrEmpty(desiredKey) && desiredKey != marker)
 					continue;
-				result.Add(new TextTokenSubstring(tok, 0, 0) { InventoryText = item });
+				result.Add(new TextTokenSubstring(tok, 0, 0) { InventoryText = marker });
 			}
 			return result;
 		}
