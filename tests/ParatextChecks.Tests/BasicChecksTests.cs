@@ -61,15 +61,15 @@ namespace ParatextChecks.Tests
 		{
 			File.WriteAllText(scrText.BookFilePath(40), "\\id MAT\n\\mt1 Matthew\n\\c 1\n\\p\n\\v 1 One\n\\mt2 Late\n");
 			var check = new MarkerCheck { MajorTitleLevel = MarkerCheck.MajorTitleCheckingLevel.Forbidden };
-			Assert.That(Run(check), Is.EqualTo(new[] { "MAT 1:1 Major title after the start of the first chapter: ||\\mt2||" }));
+			Assert.That(Run(check), Is.EqualTo(new[] { "MAT 1:1 Marker cannot occur here: ||\\mt2||" }));
 		}
 
 		[Test]
 		public void InventoryChecksReportWhatTheInventoryDoesNotAllow()
 		{
-			Assert.That(Run(new MarkerCheck()), Is.EqualTo(new[] { "MAT 1:3 Invalid marker: ||\\zz||" }));
+			Assert.That(Run(new MarkerCheck()), Is.EqualTo(new[] { "MAT 1:3 Unknown marker: ||\\zz||" }));
 			Assert.That(Run(new RepeatedWordsCheck()), Is.EqualTo(new[] { "MAT 1:1 Repeated word: ||the||" }));
-			Assert.That(Run(new MixedCapitalizationCheck()), Is.EqualTo(new[] { "MAT 1:1 Mixed capitalization: ||wOrd||" }));
+			Assert.That(Run(new MixedCapitalizationCheck()), Is.EqualTo(new[] { "MAT 1:1 Word has mixed capitalization: ||wOrd||" }));
 		}
 
 		[Test]

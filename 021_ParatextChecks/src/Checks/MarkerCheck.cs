@@ -67,7 +67,7 @@ namespace Paratext.Checks.Checks
 
 		public override void Run(int bookNum, ChecksDataSource source, IRecordCheckError recordError)
 		{
-			string errorMsg = Localizer.Str("MarkerCheck_3", "Invalid marker: {0}");
+			string errorMsg = Localizer.Str("MarkerCheck_3", "Unknown marker: {0}");
 			foreach (TextTokenSubstring tts in GetReferences(source.TextTokens, "").Where(tts => !IsValid(tts)))
 			{
 				recordError.RecordError(tts.Token, tts.Offset, tts.Length, Type, string.Format(errorMsg, "||" + tts.InventoryText + "||"),
@@ -77,7 +77,7 @@ namespace Paratext.Checks.Checks
 			if (MajorTitleLevel != MajorTitleCheckingLevel.Forbidden)
 				return;
 
-			string titleMsg = Localizer.Str("MarkerCheck_4", "Major title after the start of the first chapter: {0}");
+			string titleMsg = Localizer.Str("MarkerCheck_4", "Marker cannot occur here: {0}");
 			// (before \c 1 the tokens are of chapter 1 too: the first chapter starts at its chapter number)
 			foreach (ITextToken tok in source.TextTokens.SkipWhile(t => t.TextType != TextType.ChapterNumber)
 				.Where(t => t.IsParagraphStart && IsMajorTitle(t.StyleName)))

@@ -100,7 +100,7 @@ namespace Paratext.Checks.Checks
 		{
 			var categorizer = new MatchedPairCategorizer(checksDataSource);
 			var unmatched = new InventoryMessage(Localizer.Str("MatchedPairsCheck_3", "Unmatched punctuation: {0}"), MessageId.Pair_PuncUnmatched);
-			var overlapping = new InventoryMessage(Localizer.Str("MatchedPairsCheck_4", "Overlapping pairs: {0}"), MessageId.Pair_Overlapping);
+			var overlapping = new InventoryMessage(Localizer.Str("MatchedPairsCheck_4", "Overlapping pair: {0}"), MessageId.Pair_Overlapping);
 
 			var result = new List<TextTokenSubstring>();
 			var mainOpen = new List<TextTokenSubstring>();

@@ -43,7 +43,7 @@ namespace Paratext.Checks.Checks
 
 		public override void Run(int bookNum, ChecksDataSource source, IRecordCheckError recordError)
 		{
-			string errorMsg = Localizer.Str("MixedCapitalizationCheck_4", "Mixed capitalization: {0}");
+			string errorMsg = Localizer.Str("MixedCapitalizationCheck_4", "Word has mixed capitalization: {0}");
 			foreach (TextTokenSubstring tts in GetReferences(source.TextTokens, "").Where(tts => !IsValid(tts)))
 			{
 				recordError.RecordError(tts.Token, tts.Offset, tts.Length, Type, string.Format(errorMsg, "||" + tts.InventoryText + "||"),
