@@ -5,6 +5,7 @@ using NUnit.Framework;
 using Paratext.Checks;
 using Paratext.Checks.Archiving;
 using Paratext.Checks.Checks;
+using Paratext.Checks.References;
 using Paratext.Data;
 using SIL.Scripture;
 
@@ -49,9 +50,19 @@ namespace ParatextChecks.Tests
 		public void CrossReferencesCheckReportsABadTarget()
 		{
 			List<string> results = Run(new CrossReferencesCheck(), "\\v 1 Text\\x - \\xo 1:1 \\xt Mk 1:2.\\x*\n" +
-				"\\v 2 Text\\x - \\xo 1:2 \\xt Mk 99:2.\\x*\n");
-			Assert.That(results, Has.Count.EqualTo(1));
+				"\\v 2 Text\\x - \\xo 1:2 \\xt Mk 99:2.\\x*\n\\v 3 See \\xt Mk 99:1;Mk 98:1\\xt*.\n");
+			Assert.That(results, Has.Count.EqualTo(2));
 			Assert.That(results[0], Does.StartWith("MAT 1:2 ").And.Contain("99"));
+			// (a stand-alone \xt reports its first bad reference)
+			Assert.That(results[1], Does.StartWith("MAT 1:3 ").And.Contain("||Mk 99:1||"));
+		}
+
+		[Test]
+		public void CrossReferenceChecklistReadsTheTargetsOfAReferenceWithoutFinalPunctuation()
+		{
+			var scanner = new CrossReferenceScanner(scrText) { CurrentRef = new VerseRef("MAT 1:1") };
+			Assert.That(scanner.GetScrRefListFromRef("- \\xo 1:1 \\xt Mk 1:2", out ReferenceError error), Is.EqualTo(new[] { new VerseRef("MRK 1:2") }));
+			Assert.That(error, Is.Null);
 		}
 
 		[Test]

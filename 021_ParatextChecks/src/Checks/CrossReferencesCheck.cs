@@ -116,7 +116,7 @@ namespace Paratext.Checks.Checks
 					if (isFootnoteRef)
 						err = crs.ValidateXoMarkerText(xref, 0, true, marker == "fr");
 					else if (standAloneXt)
-						err = crs.ParseXtMarkerText(xref, false, 0, marker, false, false, false,
+						err = crs.ParseXtMarkerText(xref, false, 0, marker, false, false, true,
 							new CrossRefScannerSettings(true, true, true, false));
 					else
 						err = crs.ValidateRef(xref, marker, inSidebar);

@@ -244,7 +244,7 @@ namespace Paratext.Checks.References
         public override List<VerseRef> GetScrRefListFromRef(string xref, out ReferenceError error)
         {
             var bodyVerses = new List<VerseRef>();
-            var scannerSettings = new CrossRefScannerSettings(true, true, false, false,
+            var scannerSettings = new CrossRefScannerSettings(true, true, true, false,
                 handleSuccessfulMatch: (matches, refs, offset, isBookOnly, linkHrefProvided) => bodyVerses.Add(refs[0]));
             error = ParseXref(xref, 0, scannerSettings, xRefFromCheckList);
             if (error != null)
