@@ -18,7 +18,8 @@ namespace ParatextInternalShared.Tests
 			Directory.CreateDirectory(Path.Combine(projectsFolder, "VUE"));
 			File.WriteAllText(Path.Combine(projectsFolder, "VUE", "Settings.xml"),
 				"<ScriptureText><Name>VUE</Name><Guid>0e1f</Guid><FileNamePostPart>VUE.SFM</FileNamePostPart></ScriptureText>");
-			const string usfm = "\\c 1\r\n\\p\r\n\\v 1 In the \\wj beginning\\wj* God.\r\n";
+			const string usfm = "\\c 1\r\n\\s1 Head\r\n\\p\r\n\\v 1 In the \\wj beginning \\+nd Lord\\+nd*\\wj* God." +
+				"\\f + \\fr 1.1 \\ft Note \\fq x\\fq* y.\\f* End\r\n\\v 2 Two\r\n";
 			try
 			{
 				ScrTextCollection.Initialize(projectsFolder, false);
@@ -30,7 +31,8 @@ namespace ParatextInternalShared.Tests
 				string html = converter.UsfmToXhtml(usfm);
 
 				Assert.That(view.Name, Is.EqualTo("Standard"));
-				Assert.That(html, Does.Contain("<span class=\"usfm_wj usfmclosed\">beginning</span>"));
+				Assert.That(view.Settings.EditMode, Is.EqualTo(ViewEditMode.Edit));
+				Assert.That(html, Does.Contain("<span class=\"usfm_wj usfmclosed\">beginning <span class=\"usfm_nd usfmclosed nested\">Lord</span></span>"));
 				Assert.That(converter.XhtmlToUsfm(html, usfm), Is.EqualTo(usfm));
 			}
 			finally
