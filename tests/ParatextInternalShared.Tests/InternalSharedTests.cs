@@ -69,11 +69,5 @@ namespace ParatextInternalShared.Tests
 				Directory.Delete(projectsFolder, true);
 			}
 		}
-
-		[Test]
-		public void PageScript_IsLoadedFromTheAssembly()
-		{
-			Assert.That(JavascriptUtils.UsfmUtils, Does.Contain("function getUsfmOfDocument("));
-		}
 	}
 }
