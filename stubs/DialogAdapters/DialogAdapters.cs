@@ -67,7 +67,6 @@ namespace DialogAdapters
 		public string DefaultExt { get => dialog.DefaultExt; set => dialog.DefaultExt = value; }
 		public bool DereferenceLinks { get => dialog.DereferenceLinks; set => dialog.DereferenceLinks = value; }
 		public string FileName { get => dialog.FileName; set => dialog.FileName = value; }
-		public string[] FileNames => dialog.FileNames;
 		public string Filter { get => dialog.Filter; set => dialog.Filter = value; }
 		public int FilterIndex { get => dialog.FilterIndex; set => dialog.FilterIndex = value; }
 		public string InitialDirectory { get => dialog.InitialDirectory; set => dialog.InitialDirectory = value; }
@@ -81,7 +80,6 @@ namespace DialogAdapters
 		public virtual bool OverwritePrompt { get; set; }
 		public virtual bool ReadOnlyChecked { get; set; }
 		public virtual bool ShowReadOnly { get; set; }
-		public virtual bool Multiselect { get; set; }
 	}
 
 	public class OpenFileDialogAdapter : FileDialogAdapter
@@ -101,7 +99,7 @@ namespace DialogAdapters
 
 		public override bool ReadOnlyChecked { get => openDialog.ReadOnlyChecked; set => openDialog.ReadOnlyChecked = value; }
 		public override bool ShowReadOnly { get => openDialog.ShowReadOnly; set => openDialog.ShowReadOnly = value; }
-		public override bool Multiselect { get => openDialog.Multiselect; set => openDialog.Multiselect = value; }
+		public bool Multiselect { get => openDialog.Multiselect; set => openDialog.Multiselect = value; }
 	}
 
 	public class SaveFileDialogAdapter : FileDialogAdapter

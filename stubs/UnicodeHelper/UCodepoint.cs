@@ -22,13 +22,7 @@ namespace UnicodeHelper
 
 		public static implicit operator UCodepoint(char c) => new UCodepoint(c);
 
-		public static explicit operator UCodepoint(int value) => new UCodepoint(value);
-
 		public static explicit operator int(UCodepoint codepoint) => codepoint.value;
-
-		public static bool operator ==(UCodepoint a, UCodepoint b) => a.value == b.value;
-
-		public static bool operator !=(UCodepoint a, UCodepoint b) => a.value != b.value;
 
 		/// <summary>The code point at index (a surrogate pair read as one); throws ArgumentException for an unpaired surrogate.</summary>
 		public static UCodepoint ReadFromStr(string str, int index)

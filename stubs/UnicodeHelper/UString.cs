@@ -18,11 +18,6 @@ namespace UnicodeHelper
 		{
 		}
 
-		public UString(StringBuilder sb)
-			: this(sb.ToString())
-		{
-		}
-
 		public UString(IEnumerable<UCodepoint> codepoints)
 		{
 			this.codepoints = codepoints.ToArray();
@@ -49,8 +44,6 @@ namespace UnicodeHelper
 		public static bool IsNullOrEmpty(UString str) => str == null || str.Length == 0;
 
 		public override string ToString() => ToString(0, codepoints.Length);
-
-		public static implicit operator string(UString str) => str?.ToString();
 
 		/// <summary>The text from the code point at start on.</summary>
 		public string ToString(int start) => ToString(start, codepoints.Length - start);

@@ -26,12 +26,6 @@ namespace Gecko.DOM
 			}
 			set { SetAttribute("href", value); }
 		}
-
-		public string Target
-		{
-			get { return GetAttribute("target") ?? ""; }
-			set { SetAttribute("target", value); }
-		}
 	}
 
 	public class GeckoBodyElement : GeckoHtmlElement
@@ -107,18 +101,6 @@ namespace Gecko.DOM
 		{
 			get { return HasAttribute("readonly"); }
 			set { if (value) SetAttribute("readonly", ""); else RemoveAttribute("readonly"); }
-		}
-
-		public bool Disabled
-		{
-			get { return HasAttribute("disabled"); }
-			set { if (value) SetAttribute("disabled", ""); else RemoveAttribute("disabled"); }
-		}
-
-		public string Name
-		{
-			get { return GetAttribute("name") ?? ""; }
-			set { SetAttribute("name", value); }
 		}
 
 		public GeckoFormElement Form

@@ -7,7 +7,6 @@ namespace Gecko
 {
 	public enum GeckoMouseButton
 	{
-		None = -1,
 		Left = 0,
 		Middle = 1,
 		Right = 2
@@ -17,16 +16,9 @@ namespace Gecko
 	public static class XulRunnerVKs
 	{
 		public const uint KEY_VK_BACK_SPACE = 8;
-		public const uint KEY_VK_TAB = 9;
-		public const uint KEY_VK_RETURN = 13;
-		public const uint KEY_VK_SHIFT = 16;
-		public const uint KEY_VK_CONTROL = 17;
 		public const uint KEY_VK_ALT = 18;
-		public const uint KEY_VK_ESCAPE = 27;
 		public const uint KEY_VK_LEFT = 37;
-		public const uint KEY_VK_UP = 38;
 		public const uint KEY_VK_RIGHT = 39;
-		public const uint KEY_VK_DOWN = 40;
 		public const uint KEY_VK_DELETE = 46;
 		public const uint KEY_VK_F4 = 115;
 	}
@@ -42,8 +34,6 @@ namespace Gecko
 		}
 
 		public GeckoElement CastToGeckoElement() => m_node as GeckoElement;
-
-		public GeckoNode CastToGeckoNode() => m_node;
 	}
 
 	/// <summary>A DOM event as the engine hands it to listeners.</summary>
@@ -75,8 +65,6 @@ namespace Gecko
 		}
 
 		public DomEventTarget Target { get; }
-
-		public string Type => m_event.Type;
 
 		public object DomEvent => m_event;
 
@@ -112,7 +100,6 @@ namespace Gecko
 		public bool CtrlKey { get; set; }
 		public bool AltKey { get; set; }
 		public bool ShiftKey { get; set; }
-		public bool MetaKey { get; set; }
 	}
 
 	public class DomMouseEventArgs : DomUIEventArgs

@@ -35,17 +35,6 @@ namespace Gecko
 		/// <summary>"on" when the whole document is editable.</summary>
 		public string DesignMode { get; set; } = "off";
 
-		public string Title
-		{
-			get { return Head?.GetElementsByTagName("title").FirstOrDefault()?.TextContent ?? ""; }
-			set
-			{
-				var title = Head?.GetElementsByTagName("title").FirstOrDefault();
-				if (title != null)
-					title.TextContent = value;
-			}
-		}
-
 		public GeckoHtmlElement GetElementById(string id)
 		{
 			return TreeOrder.Descendants(this).OfType<GeckoHtmlElement>().FirstOrDefault(e => e.GetAttribute("id") == id);
@@ -75,8 +64,6 @@ namespace Gecko
 		public GeckoHtmlElement CreateElement(string tagName) => CreateHtmlElement(tagName.ToLowerInvariant());
 
 		public GeckoTextNode CreateTextNode(string data) => new GeckoTextNode(this, data);
-
-		public GeckoComment CreateComment(string data) => new GeckoComment(this, data);
 
 		public GeckoNode CreateDocumentFragment() => new GeckoNode(this, NodeType.DocumentFragment);
 
@@ -202,8 +189,6 @@ namespace Gecko
 		internal GeckoDocument()
 		{
 		}
-
-		public string Url => Browser?.Url?.AbsoluteUri ?? "about:blank";
 	}
 
 	/// <summary>

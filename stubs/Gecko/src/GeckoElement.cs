@@ -18,8 +18,6 @@ namespace Gecko
 
 		public string Name { get; }
 		public string Value { get; internal set; }
-		public string NodeName => Name;
-		public string NodeValue => Value;
 	}
 
 	public class GeckoElement : GeckoNode, nsIDOMElement
@@ -40,8 +38,6 @@ namespace Gecko
 		public string TagName => m_localName.ToUpperInvariant();
 
 		public string LocalName => m_localName;
-
-		public IEnumerable<GeckoAttribute> Attributes => m_attributes.ToList();
 
 		public string GetAttribute(string name)
 		{
@@ -86,11 +82,6 @@ namespace Gecko
 		{
 			return new GeckoElementCollection(TreeOrder.Descendants(this).OfType<GeckoHtmlElement>()
 				.Where(e => tagName == "*" || string.Equals(e.LocalName, tagName, StringComparison.OrdinalIgnoreCase)));
-		}
-
-		public GeckoElementCollection GetElementsByClassName(string className)
-		{
-			return new GeckoElementCollection(TreeOrder.Descendants(this).OfType<GeckoHtmlElement>().Where(e => e.HasClass(className)));
 		}
 
 		internal bool HasClass(string className)
@@ -174,12 +165,6 @@ namespace Gecko
 
 		public GeckoStyle Style => new GeckoStyle(this);
 
-		public string InnerText
-		{
-			get { return TextContent; }
-			set { TextContent = value; }
-		}
-
 		public string Title
 		{
 			get { return GetAttribute("title") ?? ""; }
@@ -192,28 +177,6 @@ namespace Gecko
 			set { SetAttribute("dir", value); }
 		}
 
-		public string Lang
-		{
-			get { return GetAttribute("lang") ?? ""; }
-			set { SetAttribute("lang", value); }
-		}
-
-		public bool IsContentEditable
-		{
-			get
-			{
-				for (var element = this; element != null; element = element.Parent)
-				{
-					var value = element.GetAttribute("contenteditable");
-					if (value == "true" || value == "")
-						return true;
-					if (value == "false")
-						return false;
-				}
-				return false;
-			}
-		}
-
 		public GeckoHtmlElement OffsetParent => Parent;
 
 		// With no layout, every box has no size or position.
@@ -221,12 +184,8 @@ namespace Gecko
 		public int OffsetTop => 0;
 		public int OffsetWidth => 0;
 		public int OffsetHeight => 0;
-		public int ScrollWidth => 0;
-		public int ScrollHeight => 0;
 		public int ScrollLeft { get; set; }
 		public int ScrollTop { get; set; }
-
-		public System.Drawing.Rectangle BoundingClientRect => System.Drawing.Rectangle.Empty;
 
 		public System.Drawing.Rectangle[] ClientRects => new System.Drawing.Rectangle[0];
 
@@ -311,8 +270,6 @@ namespace Gecko
 
 		public int Length => m_elements.Count;
 
-		public int Count => m_elements.Count;
-
 		public GeckoHtmlElement this[int index] => index >= 0 && index < m_elements.Count ? m_elements[index] : null;
 
 		public IEnumerator<GeckoHtmlElement> GetEnumerator() => m_elements.GetEnumerator();
@@ -347,12 +304,6 @@ namespace Gecko
 				m_element.SetAttribute("style", string.Join(" ", declarations.Select(d => d.Key + ": " + d.Value + ";")));
 		}
 
-		public string CssText
-		{
-			get { return m_element.GetAttribute("style") ?? ""; }
-			set { m_element.SetAttribute("style", value); }
-		}
-
 		public string GetPropertyValue(string name)
 		{
 			return Read().LastOrDefault(d => d.Key == name.ToLowerInvariant()).Value ?? "";
@@ -365,13 +316,6 @@ namespace Gecko
 			if (!string.IsNullOrEmpty(value))
 				declarations.Add(new KeyValuePair<string, string>(name.ToLowerInvariant(), value));
 			Write(declarations);
-		}
-
-		public string RemoveProperty(string name)
-		{
-			var old = GetPropertyValue(name);
-			SetPropertyValue(name, null);
-			return old;
 		}
 	}
 

@@ -11,10 +11,7 @@ namespace Gecko
 	public enum NodeType
 	{
 		Element = 1,
-		Attribute = 2,
 		Text = 3,
-		CDataSection = 4,
-		ProcessingInstruction = 7,
 		Comment = 8,
 		Document = 9,
 		DocumentType = 10,
@@ -314,8 +311,6 @@ namespace Gecko
 			return new XPathResult(nodes.Cast<GeckoNode>().ToList());
 		}
 
-		public bool Contains(GeckoNode node) => node != null && IsInclusiveAncestorOf(node);
-
 		/// <summary>Length as a range boundary counts it: characters for text, children otherwise.</summary>
 		internal int BoundaryLength => IsCharacterData ? m_data.Length : m_children.Count;
 
@@ -348,8 +343,6 @@ namespace Gecko
 
 		public int Length => m_nodes.Count;
 
-		public int Count => m_nodes.Count;
-
 		public GeckoNode this[uint index] => index < m_nodes.Count ? m_nodes[(int)index] : null;
 
 		public GeckoNode this[int index] => index >= 0 && index < m_nodes.Count ? m_nodes[index] : null;
@@ -376,14 +369,6 @@ namespace Gecko
 		internal GeckoTextNode(GeckoDomDocument owner, string data) : base(owner, NodeType.Text, data ?? "")
 		{
 		}
-
-		public string Data
-		{
-			get { return m_data; }
-			set { SetData(value); }
-		}
-
-		public int Length => m_data.Length;
 
 		/// <summary>Splits the text at offset; the part after it becomes the next sibling, which is returned.</summary>
 		public GeckoTextNode SplitText(int offset)

@@ -119,7 +119,7 @@ namespace Gecko
 
 		object ICloneable.Clone() => CloneRange();
 
-		public const ushort START_TO_START = 0, START_TO_END = 1, END_TO_END = 2, END_TO_START = 3;
+		public const ushort START_TO_START = 0, START_TO_END = 1, END_TO_START = 3;
 
 		public short CompareBoundaryPoints(ushort how, GeckoRange sourceRange)
 		{
@@ -128,31 +128,6 @@ namespace Gecko
 			GeckoNode otherNode = how == START_TO_START || how == START_TO_END ? sourceRange.m_start : sourceRange.m_end;
 			int otherOffset = how == START_TO_START || how == START_TO_END ? sourceRange.m_startOffset : sourceRange.m_endOffset;
 			return (short)TreeOrder.ComparePoints(thisNode, thisOffset, otherNode, otherOffset);
-		}
-
-		/// <summary>-1 when the point is before the range, 0 inside it, 1 after it.</summary>
-		public short ComparePoint(GeckoNode node, int offset)
-		{
-			if (TreeOrder.ComparePoints(node, offset, m_start, m_startOffset) < 0)
-				return -1;
-			if (TreeOrder.ComparePoints(node, offset, m_end, m_endOffset) > 0)
-				return 1;
-			return 0;
-		}
-
-		public bool IsPointInRange(GeckoNode node, int offset) => GeckoNode.Root(node) == GeckoNode.Root(m_start) && ComparePoint(node, offset) == 0;
-
-		public bool IntersectsNode(GeckoNode node)
-		{
-			var parent = node.m_parent;
-			if (parent == null)
-				return GeckoNode.Root(m_start) == node;
-			int index = node.IndexInParent;
-			return TreeOrder.ComparePoints(parent, index, m_end, m_endOffset) < 0 && TreeOrder.ComparePoints(parent, index + 1, m_start, m_startOffset) > 0;
-		}
-
-		public void Detach()
-		{
 		}
 
 		// With no layout, the range covers no boxes on screen.
@@ -363,21 +338,11 @@ namespace Gecko
 			Changed();
 		}
 
-		public void RemoveRange(GeckoRange range)
-		{
-			if (range == m_range)
-				RemoveAllRanges();
-		}
-
 		public void RemoveAllRanges()
 		{
 			m_range = null;
 			Changed();
 		}
-
-		public void Collapse(GeckoNode node, uint offset) => Collapse(node, (int)offset);
-
-		public void Extend(GeckoNode node, uint offset) => Extend(node, (int)offset);
 
 		private int m_batch;
 
@@ -398,10 +363,6 @@ namespace Gecko
 		/// <summary>Whether a caret at a line break shows at the end of the line before it.</summary>
 		public bool GetInterlinePositionAttribute() => false;
 
-		public void SetInterlinePositionAttribute(bool value)
-		{
-		}
-
 		public void Collapse(GeckoNode node, int offset)
 		{
 			var range = m_window.Document.CreateRange();
@@ -414,13 +375,6 @@ namespace Gecko
 			if (Range == null)
 				throw new GeckoException("InvalidStateError");
 			Collapse(m_range.StartContainer, m_range.StartOffset);
-		}
-
-		public void CollapseToEnd()
-		{
-			if (Range == null)
-				throw new GeckoException("InvalidStateError");
-			Collapse(m_range.EndContainer, m_range.EndOffset);
 		}
 
 		/// <summary>Moves the focus end to the point, keeping the anchor.</summary>
@@ -451,27 +405,6 @@ namespace Gecko
 			var range = m_window.Document.CreateRange();
 			range.SelectNodeContents(node);
 			AddRange(range);
-		}
-
-		public bool ContainsNode(GeckoNode node, bool partlyContained)
-		{
-			if (Range == null)
-				return false;
-			if (partlyContained)
-				return m_range.IntersectsNode(node);
-			return m_range.ComparePoint(node.m_parent, node.IndexInParent) == 0 && m_range.ComparePoint(node.m_parent, node.IndexInParent + 1) == 0;
-		}
-
-		public void DeleteFromDocument()
-		{
-			if (Range == null)
-				return;
-			m_range.DeleteContents();
-			Changed();
-		}
-
-		public void SelectionLanguageChange(bool langRTL)
-		{
 		}
 
 		public override string ToString() => Range?.ToString() ?? "";

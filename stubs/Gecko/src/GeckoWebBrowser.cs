@@ -37,8 +37,6 @@ namespace Gecko
 
 		public bool NoDefaultContextMenu { get; set; }
 
-		public bool IsBusy => false;
-
 		/// <summary>The engine's focus, window and docshell object.</summary>
 		public nsIWebBrowserFocus WebBrowserFocus => m_focus;
 
@@ -132,16 +130,6 @@ namespace Gecko
 				NavigationError?.Invoke(this, new GeckoNavigationErrorEventArgs(uri, unchecked((int)0x804B001E)));
 		}
 
-		public void Reload()
-		{
-			if (m_document != null)
-				LoadContent(m_document.DocumentElement?.OuterHtml ?? "", Url?.AbsoluteUri, "text/html");
-		}
-
-		public void Stop()
-		{
-		}
-
 		/// <summary>Dispatches a DOM event to the matching Dom* event, as the engine does on user input.</summary>
 		internal void RaiseDomEvent(string type, GeckoNode target, DomEventArgs e)
 		{
@@ -188,13 +176,6 @@ namespace Gecko
 			m_messageListeners.Remove(eventName);
 		}
 
-		/// <summary>Hands a message from the page to its listener, as the page's script would.</summary>
-		public void PostMessage(string eventName, string data)
-		{
-			if (m_messageListeners.TryGetValue(eventName, out var action))
-				action(data);
-		}
-
 		internal void OnDocumentModified()
 		{
 			m_editor.OnEdited();
@@ -235,11 +216,9 @@ namespace Gecko
 			public void Activate() { }
 			public void Deactivate() { }
 			public void SetVisibilityAttribute(bool visible) => m_visible = visible;
-			public bool GetVisibilityAttribute() => m_visible;
 			public uint GetBusyFlagsAttribute() => 0;
 			public nsIContentViewer GetContentViewerAttribute() => this;
 			public void SetFullZoomAttribute(float zoom) => m_zoom = zoom;
-			public float GetFullZoomAttribute() => m_zoom;
 		}
 
 		/// <summary>
@@ -389,10 +368,6 @@ namespace Gecko
 		public mozIDOMWindowProxy Content => this;
 
 		public string Name { get; set; }
-
-		public GeckoWindow Top => this;
-
-		public GeckoWindow Parent => this;
 
 		public int ScrollX { get; private set; }
 

@@ -56,7 +56,6 @@ namespace Gecko
 	public interface nsIBaseWindow : nsISupports
 	{
 		void SetVisibilityAttribute(bool visible);
-		bool GetVisibilityAttribute();
 	}
 
 	public interface nsIDocShell : nsISupports
@@ -68,7 +67,6 @@ namespace Gecko
 	public interface nsIContentViewer : nsISupports
 	{
 		void SetFullZoomAttribute(float zoom);
-		float GetFullZoomAttribute();
 	}
 
 	[ComImport, Guid("841387c8-72e6-484b-9296-bf6eea80d58a"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
@@ -97,10 +95,7 @@ namespace Gecko
 		bool Keyup(Gecko.Interop.nsIDOMEvent keyEvent, uint keyFlags, int optionalArgc);
 	}
 
-	public interface nsITextInputProcessorCallback : nsISupports
-	{
-		bool OnNotify(nsITextInputProcessor aTextInputProcessor, nsITextInputProcessorNotification aNotification);
-	}
+	public interface nsITextInputProcessorCallback : nsISupports { }
 
 	public interface nsITextInputProcessorNotification : nsISupports { }
 
@@ -112,10 +107,6 @@ namespace Gecko
 	public interface nsIWebProgressListener : nsISupports
 	{
 		void OnStateChange(nsIWebProgress aWebProgress, nsIRequest aRequest, uint aStateFlags, int aStatus);
-		void OnProgressChange(nsIWebProgress aWebProgress, nsIRequest aRequest, int aCurSelfProgress, int aMaxSelfProgress, int aCurTotalProgress, int aMaxTotalProgress);
-		void OnLocationChange(nsIWebProgress aWebProgress, nsIRequest aRequest, nsIURI aLocation, uint aFlags);
-		void OnStatusChange(nsIWebProgress aWebProgress, nsIRequest aRequest, int aStatus, string aMessage);
-		void OnSecurityChange(nsIWebProgress aWebProgress, nsIRequest aRequest, uint aState);
 	}
 
 	public class nsIFile
@@ -162,12 +153,6 @@ namespace Gecko
 		public static bool IsInitialized => true;
 
 		public static bool IsDotNet => Type.GetType("Mono.Runtime") == null;
-
-		public static bool IsMono => !IsDotNet;
-
-		public static bool IsWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
-
-		public static bool IsLinux => Environment.OSVersion.Platform == PlatformID.Unix;
 
 		public static void Initialize(string path)
 		{
@@ -271,8 +256,6 @@ namespace Gecko
 
 		public static GeckoPreferences User { get; } = new GeckoPreferences();
 
-		public static GeckoPreferences Default { get; } = new GeckoPreferences();
-
 		public object this[string name]
 		{
 			get { return m_values.TryGetValue(name, out var value) ? value : null; }
@@ -320,7 +303,6 @@ namespace Gecko
 		public bool IsUndefined => Safe.IsUndefined();
 		public bool IsNull => Safe.IsNull();
 		public bool IsObject => Safe.IsObject();
-		public bool IsString => Safe.IsString();
 		public int ToInteger() => Safe.IsNumber() ? (int)Safe.AsNumber() : 0;
 		public object ToObject() => Safe.IsObject() ? Safe.ToObject() : null;
 		public T ToObject<T>() where T : class => ToObject() as T;
@@ -356,8 +338,6 @@ namespace Gecko
 				return false;
 			}
 		}
-
-		public bool EvaluateScript(string script, out string result) => EvaluateScript(script, null, out result);
 
 		public JsVal EvaluateScript(string script) => new JsVal(Evaluate(script, null));
 
@@ -422,8 +402,6 @@ namespace Gecko.Interop
 	public interface nsIEditorObserver : nsISupports
 	{
 		void EditAction();
-		void BeforeEditAction();
-		void CancelEditAction();
 	}
 
 	public interface nsIDOMEvent : nsISupports { }

@@ -8,7 +8,6 @@ namespace GlyssenCharacters
 	{
 		public enum StandardCharacter
 		{
-			NonStandard,
 			Narrator,
 		}
 
@@ -17,8 +16,7 @@ namespace GlyssenCharacters
 		/// <summary>True when the character name is one of the given kind of standard character.</summary>
 		public static bool IsCharacterOfType(string character, StandardCharacter type)
 		{
-			bool isNarrator = character != null && character.StartsWith(NarratorPrefix, StringComparison.Ordinal);
-			return type == StandardCharacter.Narrator ? isNarrator : !isNarrator;
+			return type == StandardCharacter.Narrator && character != null && character.StartsWith(NarratorPrefix, StringComparison.Ordinal);
 		}
 	}
 }

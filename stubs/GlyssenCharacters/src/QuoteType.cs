@@ -22,11 +22,5 @@ namespace GlyssenCharacters
 		Formatting,
 		Generic,
 		Primary,
-		Complex,
-		Precede,
-		Direct,
-		Follow,
-		Hierarchical,
-		Nested,
 	}
 }

@@ -115,11 +115,6 @@ namespace SIL.Scripture
 			return bookNum >= 1 && bookNum <= Canon.LastBook && selected[bookNum];
 		}
 
-		public bool IsSelected(string bookId)
-		{
-			return IsSelected(Canon.BookIdToNumber(bookId));
-		}
-
 		public void Add(int bookNum)
 		{
 			if (bookNum < 1 || bookNum > Canon.LastBook)
@@ -153,11 +148,6 @@ namespace SIL.Scripture
 		{
 			if (bookNum >= 1 && bookNum <= Canon.LastBook)
 				selected[bookNum] = false;
-		}
-
-		public void Remove(string bookId)
-		{
-			Remove(Canon.BookIdToNumber(bookId));
 		}
 
 		/// <summary>Removes every book of the other set</summary>

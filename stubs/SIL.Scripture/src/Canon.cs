@@ -85,15 +85,12 @@ namespace SIL.Scripture
 		public static bool IsBookNT(string id) => IsBookNT(BookIdToNumber(id));
 
 		public static bool IsBookOTNT(int bookNum) => bookNum >= 1 && bookNum <= LastNTBook;
-		public static bool IsBookOTNT(string id) => IsBookOTNT(BookIdToNumber(id));
 
 		/// <summary>True for the deuterocanonical books (scripture that is neither OT nor NT)</summary>
 		public static bool IsBookDC(int bookNum) => bookNum > LastNTBook && IsCanonical(bookNum);
-		public static bool IsBookDC(string id) => IsBookDC(BookIdToNumber(id));
 
 		/// <summary>True for the books that hold no scripture text (front/back matter, glossary, ...)</summary>
 		public static bool IsExtraMaterial(int bookNum) => extraMaterial.Contains(BookNumberToId(bookNum));
-		public static bool IsExtraMaterial(string id) => id != null && extraMaterial.Contains(id);
 
 		/// <summary>True for a known book holding scripture text</summary>
 		public static bool IsCanonical(int bookNum) => bookNum >= 1 && bookNum <= bookIds.Length && !IsExtraMaterial(bookNum);

@@ -50,9 +50,6 @@ namespace SIL.Scripture
 		public static ScrVers Original => new ScrVers(ScrVersType.Original);
 		public static ScrVers English => new ScrVers(ScrVersType.English);
 		public static ScrVers Septuagint => new ScrVers(ScrVersType.Septuagint);
-		public static ScrVers Vulgate => new ScrVers(ScrVersType.Vulgate);
-		public static ScrVers RussianOrthodox => new ScrVers(ScrVersType.RussianOrthodox);
-		public static ScrVers RussianProtestant => new ScrVers(ScrVersType.RussianProtestant);
 
 		public string Name => name;
 
@@ -133,11 +130,6 @@ namespace SIL.Scripture
 		{
 			using (var writer = new StreamWriter(path))
 				VersInfo.Write(writer);
-		}
-
-		public void Save(TextWriter writer)
-		{
-			VersInfo.Write(writer);
 		}
 
 		public override bool Equals(object obj)

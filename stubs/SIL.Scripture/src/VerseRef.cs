@@ -197,9 +197,6 @@ namespace SIL.Scripture
 		/// <summary>True if the reference holds a range or sequence of verses</summary>
 		public bool HasMultiple => verse != null && verse.IndexOfAny(new[] { verseRangeSeparator, verseSequenceIndicator }) >= 0;
 
-		/// <summary>True if the verse text is a plain number with a segment after it, e.g. "1a"</summary>
-		public bool HasSegment => Segment().Length > 0;
-
 		public int LastChapter => VersificationOrDefault.GetLastChapter(bookNum);
 
 		public int LastVerse => VersificationOrDefault.GetLastVerse(bookNum, chapterNum);

@@ -12,9 +12,5 @@ namespace SIL.Scripture
 		public VerseRefException(string message) : base(message)
 		{
 		}
-
-		public VerseRefException(string message, Exception inner) : base(message, inner)
-		{
-		}
 	}
 }

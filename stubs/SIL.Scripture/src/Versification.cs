@@ -204,14 +204,6 @@ namespace SIL.Scripture
 				set => implementation = value ?? new Table();
 			}
 
-			/// <summary>Gets the standard versification of the given type</summary>
-			public Versification Get(ScrVersType type)
-			{
-				if (type == ScrVersType.Unknown)
-					throw new ArgumentException("A standard versification type is required", nameof(type));
-				return Get(type.ToString());
-			}
-
 			/// <summary>
 			/// Gets a versification by name: a standard one or one loaded before. Returns null if unknown.
 			/// </summary>

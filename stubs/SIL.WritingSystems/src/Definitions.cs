@@ -105,9 +105,7 @@ namespace SIL.WritingSystems
 	public enum QuotationParagraphContinueType
 	{
 		None,
-		All,
-		Outermost,
-		Innermost
+		All
 	}
 
 	/// <summary>The marks of one quotation level</summary>

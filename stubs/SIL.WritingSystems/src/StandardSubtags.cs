@@ -33,11 +33,6 @@ namespace SIL.WritingSystems
 			: base(code, name ?? code, isPrivateUse, isDeprecated)
 		{
 		}
-
-		/// <summary>The same subtag under another display name</summary>
-		public ScriptSubtag(ScriptSubtag subtag, string name) : this(subtag.Code, name, subtag.IsPrivateUse, subtag.IsDeprecated)
-		{
-		}
 	}
 
 	public class RegionSubtag : Subtag
@@ -57,11 +52,6 @@ namespace SIL.WritingSystems
 	{
 		public VariantSubtag(string code, string name = null, bool isPrivateUse = false, bool isDeprecated = false)
 			: base(code, name ?? code, isPrivateUse, isDeprecated)
-		{
-		}
-
-		/// <summary>The same subtag under another display name</summary>
-		public VariantSubtag(VariantSubtag subtag, string name) : this(subtag.Code, name, subtag.IsPrivateUse, subtag.IsDeprecated)
 		{
 		}
 	}

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -61,20 +60,10 @@ namespace SIL.WritingSystems
 			ToXml().Save(path);
 		}
 
-		public void Save(TextWriter writer)
-		{
-			ToXml().Save(writer);
-		}
-
 		/// <summary>Reads a writing system from a settings file written by Save</summary>
 		public static WritingSystemDefinition Load(string path)
 		{
 			return FromXml(XDocument.Load(path));
-		}
-
-		public static WritingSystemDefinition Load(TextReader reader)
-		{
-			return FromXml(XDocument.Load(reader));
 		}
 
 		private XDocument ToXml()
