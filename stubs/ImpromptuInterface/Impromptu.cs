@@ -1,119 +1,34 @@
 // Stand-in for the ImpromptuInterface library (not available as a package): late-bound calls on objects by
-// member name, delegate coercion and interface proxies over dynamic objects. Written from the program's callers.
+// member name and delegate coercion, handed on to the Dynamitey package (the library's own late-binding part),
+// and interface proxies over dynamic objects. Written from the program's callers.
 using System;
 using System.Linq;
 using System.Linq.Expressions;
-using System.Reflection;
-using Microsoft.CSharp.RuntimeBinder;
 
 namespace ImpromptuInterface
 {
 	/// <summary>Late-bound operations on objects, by member name.</summary>
 	public static class Impromptu
 	{
-		private const BindingFlags Members = BindingFlags.Public | BindingFlags.Instance;
+		public static bool InvokeIsEvent(object target, string name) => Dynamitey.Dynamic.InvokeIsEvent(target, name);
 
-		public static bool InvokeIsEvent(object target, string name)
-		{
-			return target.GetType().GetEvent(name, Members) != null;
-		}
+		public static object InvokeGet(object target, string name) => Dynamitey.Dynamic.InvokeGet(target, name);
 
-		public static object InvokeGet(object target, string name)
-		{
-			var type = target.GetType();
-			var property = type.GetProperty(name, Members);
-			if (property != null && property.CanRead)
-				return property.GetValue(target, null);
-			var field = type.GetField(name, Members | BindingFlags.NonPublic);
-			if (field != null)
-				return field.GetValue(target);
-			throw new RuntimeBinderException($"'{type}' does not contain a definition for '{name}'");
-		}
+		public static void InvokeSet(object target, string name, object value) => Dynamitey.Dynamic.InvokeSet(target, name, value);
 
-		public static void InvokeSet(object target, string name, object value)
-		{
-			var type = target.GetType();
-			var property = type.GetProperty(name, Members);
-			if (property != null && property.CanWrite)
-			{
-				property.SetValue(target, value, null);
-				return;
-			}
-			var field = type.GetField(name, Members | BindingFlags.NonPublic);
-			if (field == null)
-				throw new RuntimeBinderException($"'{type}' does not contain a settable member '{name}'");
-			field.SetValue(target, value);
-		}
+		public static object InvokeMember(object target, string name, params object[] args) => Dynamitey.Dynamic.InvokeMember(target, name, args);
 
-		/// <summary>Calls the method (chosen among overloads by the arguments) and returns its result.</summary>
-		public static object InvokeMember(object target, string name, params object[] args)
-		{
-			try
-			{
-				return target.GetType().InvokeMember(name, BindingFlags.InvokeMethod | Members, null, target, args);
-			}
-			catch (MissingMemberException e)
-			{
-				throw new RuntimeBinderException(e.Message, e);
-			}
-			catch (TargetInvocationException e) when (e.InnerException != null)
-			{
-				throw e.InnerException;
-			}
-		}
+		public static void InvokeMemberAction(object target, string name, params object[] args) => Dynamitey.Dynamic.InvokeMemberAction(target, name, args);
 
-		public static void InvokeMemberAction(object target, string name, params object[] args)
-		{
-			InvokeMember(target, name, args);
-		}
+		public static void InvokeAddAssignMember(object target, string name, object value) => Dynamitey.Dynamic.InvokeAddAssignMember(target, name, value);
 
-		/// <summary>Adds a handler to an event (or combines it into a delegate member).</summary>
-		public static void InvokeAddAssignMember(object target, string name, object value)
-		{
-			var ev = target.GetType().GetEvent(name, Members);
-			if (ev != null)
-				ev.AddEventHandler(target, (Delegate)value);
-			else
-				InvokeSet(target, name, InvokeBinaryOperator(InvokeGet(target, name), ExpressionType.AddAssign, value));
-		}
+		public static void InvokeSubtractAssignMember(object target, string name, object value) => Dynamitey.Dynamic.InvokeSubtractAssignMember(target, name, value);
 
-		public static void InvokeSubtractAssignMember(object target, string name, object value)
-		{
-			var ev = target.GetType().GetEvent(name, Members);
-			if (ev != null)
-				ev.RemoveEventHandler(target, (Delegate)value);
-			else
-				InvokeSet(target, name, InvokeBinaryOperator(InvokeGet(target, name), ExpressionType.SubtractAssign, value));
-		}
+		public static object InvokeBinaryOperator(object left, ExpressionType op, object right) => Dynamitey.Dynamic.InvokeBinaryOperator(left, op, right);
 
-		/// <summary>left op right for addition and subtraction (delegates are combined or removed).</summary>
-		public static object InvokeBinaryOperator(object left, ExpressionType op, object right)
-		{
-			bool add = op == ExpressionType.Add || op == ExpressionType.AddAssign;
-			bool subtract = op == ExpressionType.Subtract || op == ExpressionType.SubtractAssign;
-			if (!add && !subtract)
-				throw new NotSupportedException(op.ToString());
-			if (left == null || left is Delegate)
-				return add ? Delegate.Combine((Delegate)left, (Delegate)right) : Delegate.Remove((Delegate)left, (Delegate)right);
-			return add ? (dynamic)left + (dynamic)right : (dynamic)left - (dynamic)right;
-		}
+		public static void InvokeAction(object target, params object[] args) => Dynamitey.Dynamic.InvokeAction(target, args);
 
-		/// <summary>Calls a delegate with the arguments.</summary>
-		public static object InvokeAction(object target, params object[] args)
-		{
-			return ((Delegate)target).DynamicInvoke(args);
-		}
-
-		/// <summary>A delegate of delegateType that calls the given delegate (its parameters passed as objects).</summary>
-		public static Delegate CoerceToDelegate(object invokeableObject, Type delegateType)
-		{
-			var source = (Delegate)invokeableObject;
-			var parameters = delegateType.GetMethod("Invoke").GetParameters()
-				.Select(p => Expression.Parameter(p.ParameterType, p.Name)).ToArray();
-			var sourceParameters = source.Method.GetParameters();
-			var args = parameters.Select((p, i) => (Expression)Expression.Convert(p, sourceParameters[i].ParameterType));
-			return Expression.Lambda(delegateType, Expression.Invoke(Expression.Constant(source), args), parameters).Compile();
-		}
+		public static Delegate CoerceToDelegate(object invokeableObject, Type delegateType) => (Delegate)Dynamitey.Dynamic.CoerceToDelegate(invokeableObject, delegateType);
 
 		/// <summary>An object implementing the interfaces whose members call the dynamic object.</summary>
 		public static dynamic DynamicActLike(object originalDynamic, params Type[] otherInterfaces)
