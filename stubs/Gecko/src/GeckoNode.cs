@@ -248,31 +248,6 @@ namespace Gecko
 			return new GeckoNode(OwnerDocumentOrSelf, m_nodeType == NodeType.Document ? NodeType.DocumentFragment : m_nodeType, m_data);
 		}
 
-		public void Normalize()
-		{
-			GeckoNode previousText = null;
-			foreach (var child in m_children.ToArray())
-			{
-				if (child.NodeType == NodeType.Text)
-				{
-					if (child.m_data.Length == 0)
-						RemoveChild(child);
-					else if (previousText != null)
-					{
-						previousText.SetData(previousText.m_data + child.m_data);
-						RemoveChild(child);
-					}
-					else
-						previousText = child;
-				}
-				else
-				{
-					previousText = null;
-					child.Normalize();
-				}
-			}
-		}
-
 		/// <summary>
 		/// Bit flags as the DOM defines them: 1 disconnected, 2 preceding, 4 following, 8 contains, 16 contained by.
 		/// </summary>
