@@ -108,6 +108,8 @@ namespace ParatextData.Tests
 		public void BookCountsStagesCompleteInOrder()
 		{
 			ProjectProgressInfo progress = Project().Progress;
+			// With no plan no book is complete (the permissions grid would lock every chapter).
+			Assert.That(progress.IsCompleteAtAllStages(40) || progress.IsCompleteAtAllStages(40, 1), Is.False);
 			progress.Data.PlannedBooks = new SIL.Scripture.BookSet(40, 41);
 			var draft = new Task(TaskType.ManualByBook, "draft", "Draft", "en");
 			var review = new Task(TaskType.ManualByBook, "review", "Review", "en");
@@ -120,6 +122,9 @@ namespace ParatextData.Tests
 			// A later stage done counts for nothing while an earlier one is not.
 			Assert.That(progress.NumberOfStagesCompleted(41), Is.EqualTo(0));
 			Assert.That(progress.GetBooksCompletedAtStage(1).SelectedBookNumbers, Is.EqualTo(new[] { 40 }));
+			Assert.That(progress.IsCompleteAtAllStages(40), Is.False);
+			review.SetCompleteStatus(40, true);
+			Assert.That(progress.IsCompleteAtAllStages(40) && progress.IsCompleteAtAllStages(40, 1), Is.True);
 		}
 	}
 }

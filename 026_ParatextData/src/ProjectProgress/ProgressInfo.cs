@@ -538,10 +538,10 @@ namespace Paratext.Data.ProjectProgress
 		}
 
 		/// <summary>True when every task of every stage is complete for the chapter (for every chapter of the book when
-		/// chapterNum is 0).</summary>
+		/// chapterNum is 0); false when there is no plan.</summary>
 		public bool IsCompleteAtAllStages(int bookNum, int chapterNum = 0)
 		{
-			return chapterNum > 0 ? IsCompleteAtStage(StageCount - 1, bookNum, chapterNum) : IsCompleteAtStage(StageCount - 1, bookNum);
+			return StageCount > 0 && (chapterNum > 0 ? IsCompleteAtStage(StageCount - 1, bookNum, chapterNum) : IsCompleteAtStage(StageCount - 1, bookNum));
 		}
 
 		/// <summary>How many stages, from the first, are complete for every chapter of the book.</summary>
