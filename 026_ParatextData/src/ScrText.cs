@@ -311,11 +311,16 @@ namespace Paratext.Data
 		}
 
 		/// <summary>
-		/// Forgets what was read from the project's files (settings, language, style sheet, text), so that they are read again;
-		/// with rereadNow the settings file is read at once. With notify the change listeners are told the project changed.
+		/// Forgets what was read from the project's files (settings, language, style sheet, text, users), so that they are read
+		/// again; the plan, renderings and spelling statuses are read again at once (their holders keep them), and with
+		/// rereadNow the settings file. With notify the change listeners are told the project changed.
 		/// </summary>
 		public void Reload(bool rereadNow = true, bool notify = true)
 		{
+			permissions = null;
+			progress?.CancelChanges();
+			Terms.TermRenderings.Reread(this);
+			Checking.Spelling.SpellingStatuses.Reread(this);
 			cachedSettings.Reset();
 			OnSettingsChanged();
 			OnBookTextChanged(0);

@@ -20,11 +20,26 @@ namespace Paratext.Data.Terms
 		private TermRenderings(ScrText scrText)
 		{
 			ScrText = scrText;
-			if (scrText.FileManager.Exists(FileName))
+			Read();
+		}
+
+		/// <summary>Reads the renderings of the project again when they were loaded (its files changed underneath).</summary>
+		internal static void Reread(ScrText scrText)
+		{
+			lock (loaded)
+				if (loaded.TryGetValue(scrText, out TermRenderings result))
+					result.Read();
+		}
+
+		private void Read()
+		{
+			if (!ScrText.FileManager.Exists(FileName))
 			{
-				using (TextReader reader = scrText.FileManager.OpenFileForRead(FileName))
-					SetTermRenderings(TermRenderingsList.Deserialize(reader));
+				SetTermRenderings(new TermRenderingsList());
+				return;
 			}
+			using (TextReader reader = ScrText.FileManager.OpenFileForRead(FileName))
+				SetTermRenderings(TermRenderingsList.Deserialize(reader));
 		}
 
 		public ScrText ScrText { get; }

@@ -27,6 +27,19 @@ namespace Paratext.Data.Checking.Spelling
 		private SpellingStatuses(ScrText scrText)
 		{
 			this.scrText = scrText;
+			Read();
+		}
+
+		/// <summary>Reads the statuses of the project again when they were loaded (its files changed underneath).</summary>
+		internal static void Reread(ScrText scrText)
+		{
+			if (statusesForProject.TryGetValue(scrText, out SpellingStatuses result))
+				result.Read();
+		}
+
+		private void Read()
+		{
+			statuses.Clear();
 			if (!scrText.FileManager.Exists(FileName))
 				return;
 			XDocument doc = XDocument.Parse(scrText.FileManager.ReadAllText(FileName));
