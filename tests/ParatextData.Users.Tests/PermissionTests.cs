@@ -17,7 +17,7 @@ namespace ParatextData.Users.Tests
 			Directory.CreateDirectory(project);
 			File.WriteAllText(Path.Combine(project, "Settings.xml"), "<ScriptureText><Name>ABC</Name><Guid>00ff</Guid></ScriptureText>");
 			File.WriteAllText(Path.Combine(project, PermissionManager.FileName),
-				"<ProjectUserAccess><User UserName='Ann' Role='Translator'><Edit Set='Manual' Book='40' Chapters='2' /></User>" +
+				"<ProjectUserAccess><User UserName='Ann' Role='Translator'><Edit Set='Manual' Book='40' Chapters='2' /><Edit Set='Automatic' Book='40' Chapters='3' /></User>" +
 				"<User UserName='Obs' Role='Observer'><Edit Set='Manual' Book='40' Chapters='0' /></User></ProjectUserAccess>");
 			File.WriteAllText(Path.Combine(project, ProjectLicense.FileName), "{\"projectId\":\"00FF\",\"type\":\"Normal\"}");
 			ScrTextCollection.Initialize(projects, false);
@@ -26,6 +26,8 @@ namespace ParatextData.Users.Tests
 
 			Assert.That(permissions.CanEdit(40, 2, "Ann", PermissionSet.Merged), Is.True);
 			Assert.That(permissions.CanEdit(40, 1, "Ann", PermissionSet.Merged), Is.False);
+			// the edit checks of cross references (Auto) and derived translations (ManuallyEdited) ask what lets the user edit
+			Assert.That(permissions.CanEdit(40, 2, "Ann", PermissionSet.Auto) && permissions.CanEdit(40, 3, "Ann", PermissionSet.ManuallyEdited), Is.True);
 			Assert.That(permissions.CanEdit(40, 2, "Obs", PermissionSet.Merged), Is.False, "observers never edit");
 			int refusedBefore = server.RegistryRequestsRefused;
 			Assert.That(permissions.LicenseType, Is.EqualTo(ProjectLicenseType.Unlicensed));
