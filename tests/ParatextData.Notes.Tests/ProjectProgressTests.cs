@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using NUnit.Framework;
+using Paratext.Data.ProjectComments;
 using Paratext.Data.ProjectProgress;
 
 namespace ParatextData.Notes.Tests
@@ -34,6 +35,13 @@ namespace ParatextData.Notes.Tests
 			ChapterAssignment assignment = task.GetChapterAssignment(new BookPriority(40), "Ann", 2);
 			Assert.That(task.FindNextChapterToComplete(new BookPriority(40), 2, assignment), Is.EqualTo(2));
 			Assert.That(reread.GetStageFromTaskId("draft").BestName, Is.EqualTo("Drafting"));
+
+			// the users tasks can be assigned to are the project's (its user when it lists none), whether they wrote notes or not
+			Assert.That(CommentThread.GetAssignToUsers(scrText), Is.EqualTo(new[] { scrText.User.Name }));
+			System.IO.File.WriteAllText(System.IO.Path.Combine(scrText.Directory, Paratext.Data.Users.PermissionManager.FileName),
+				"<ProjectUserAccess><User UserName='Ann' Role='Translator'/><User UserName='Obs' Role='Observer'/></ProjectUserAccess>");
+			scrText.Reload();
+			Assert.That(CommentThread.GetAssignToUsers(scrText, true), Is.EqualTo(new[] { CommentThread.TeamUser, "Ann" }));
 		}
 	}
 }

@@ -148,10 +148,12 @@ namespace Paratext.Data.ProjectComments
 			return comment;
 		}
 
-		/// <summary>Users a note of the project can be assigned to: those who wrote notes, and the team when asked for.</summary>
+		/// <summary>Users a note or task of the project can be assigned to: its users who may change its text (its user
+		/// when it lists none), and the team when asked for.</summary>
 		public static IEnumerable<string> GetAssignToUsers(ScrText scrText, bool includeTeam = false)
 		{
-			var users = CommentManager.UsersWithComments(scrText).ToList();
+			var users = !scrText.Permissions.HasPermissionsDefined ? new List<string> { scrText.User.Name } :
+				scrText.Permissions.Users.Where(u => u.Role <= Users.UserRoles.Consultant).Select(u => u.UserName).ToList();
 			if (includeTeam)
 				users.Insert(0, TeamUser);
 			return users;
