@@ -64,7 +64,7 @@ namespace Paratext.Data.Find
 		}
 
 		/// <summary>
-		/// Replaces each match of the text in the books of the passages that may be written, and writes the books that
+		/// Replaces each match of the text in the chapters of the passages (books that may be written), and writes the books that
 		/// changed. Returns the number of replacements.
 		/// </summary>
 		/// <param name="isRegex">the find text is a regular expression (also without "regex:" before it)</param>
@@ -87,7 +87,7 @@ namespace Paratext.Data.Find
 					string oldText = scrText.GetText(bookNum);
 					int count = 0;
 					string newText = options.IgnoreUsfmMarkers
-						? ReplaceInText(scrText, bookNum, oldText, matcher, replaceText, options, ref count)
+						? ReplaceInText(scrText, bookNum, oldText, matcher, replaceText, options, passages, ref count)
 						: matcher.Replace(oldText, replaceText, ref count);
 					if (count > 0)
 					{
@@ -202,9 +202,9 @@ namespace Paratext.Data.Find
 				yield return verse;
 		}
 
-		/// <summary>Replaces the matches within the text (not the markers) of the book's USFM</summary>
+		/// <summary>Replaces the matches within the text (not the markers) of the book's USFM, in the chapters selected</summary>
 		private static string ReplaceInText(ScrText scrText, int bookNum, string usfm, Matcher matcher, string replaceText,
-			FindReplaceOptions options, ref int count)
+			FindReplaceOptions options, SelectedPassages passages, ref int count)
 		{
 			ScrStylesheet stylesheet = scrText.ScrStylesheet(bookNum);
 			List<UsfmToken> tokens = UsfmToken.Tokenize(stylesheet, usfm);
@@ -213,7 +213,8 @@ namespace Paratext.Data.Find
 			while (parser.ProcessToken())
 			{
 				UsfmToken token = parser.Token;
-				if (token.Type == UsfmTokenType.Text && token.Text != null && InScope(parser.State, options))
+				if (token.Type == UsfmTokenType.Text && token.Text != null && InScope(parser.State, options) &&
+					passages.IsChapterSelected(parser.State.VerseRef))
 					token.Text = matcher.Replace(token.Text, replaceText, ref count);
 			}
 			return count == before ? usfm : UsfmToken.ToUsfm(tokens) + "\r\n";
