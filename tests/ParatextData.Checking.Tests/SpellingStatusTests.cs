@@ -21,6 +21,8 @@ namespace ParatextData.Checking.Tests
 			Assert.That(reread.KnownSpellingEntries, Has.Exactly(2).Items);
 			SpellingStatus abraham = reread.GetSpellingStatus("abraham");
 			Assert.That(abraham.State, Is.EqualTo(SpellingStates.Correct));
+			// the similar and joined words list hides the words marked correct as "Approved"
+			Assert.That(abraham.State == SpellingStates.Approved, Is.True);
 			Assert.That(abraham.SpecificCase, Is.EqualTo("Abraham"));
 			SpellingStatus teh = reread.GetSpellingStatus("teh");
 			Assert.That(teh.State, Is.EqualTo(SpellingStates.Incorrect));

@@ -8,7 +8,7 @@ namespace Paratext.Data.Checking.Spelling
 		Unknown,
 		Correct,
 		Incorrect,
-		/// <summary>Correct, approved in the status file</summary>
-		Approved,
+		/// <summary>Another name of Correct (the similar and joined words list hides approved words)</summary>
+		Approved = Correct,
 	}
 }
