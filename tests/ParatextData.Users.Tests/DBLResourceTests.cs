@@ -14,8 +14,10 @@ namespace ParatextData.Users.Tests
 		public void DBLResource_ListedByDBLServer_IsDownloadedAndInstalled()
 		{
 			string projects = Path.Combine(folder, "projects");
-			Directory.CreateDirectory(projects);
+			Directory.CreateDirectory(Path.Combine(projects, "ABC"));
+			File.WriteAllText(Path.Combine(projects, "ABC", "Settings.xml"), "<ScriptureText><Name>ABC</Name><Guid>00ab</Guid></ScriptureText>");
 			ScrTextCollection.Initialize(projects, false);
+			ScrText open = ScrTextCollection.Get("ABC");
 			string api = Path.Combine(folder, "server", "dbl", "api");
 			Directory.CreateDirectory(Path.Combine(api, "resource"));
 			File.WriteAllText(Path.Combine(api, "resources"),
@@ -35,6 +37,10 @@ namespace ParatextData.Users.Tests
 			Assert.That(resource.Install(), Is.True);
 			Assert.That(resource.Installed, Is.True);
 			Assert.That(resource.IsNewerThanCurrentlyInstalled(), Is.False, "the installed version is the listed one");
+			// the projects open in windows stay those of the collection, and so does the resource installed again
+			ScrText installed = resource.ExistingScrText;
+			Assert.That(resource.Install(), Is.True);
+			Assert.That(ScrTextCollection.IsPresent(open) && ScrTextCollection.IsPresent(installed), Is.True);
 		}
 	}
 }

@@ -97,7 +97,7 @@ namespace Paratext.Data.Archiving
 		}
 
 		/// <summary>Unpacks the resource file (Name + ext in sourceDirectory) into the resource's folder, replacing the
-		/// installed version, and reads the resources again.</summary>
+		/// installed version, and reads the resource again.</summary>
 		/// <returns>false when the file holds no resource</returns>
 		protected bool InternalInstall(string ext)
 		{
@@ -132,7 +132,12 @@ namespace Paratext.Data.Archiving
 			Directory.Move(unpacked, destination);
 			if (ResourceVersion != null)
 				SetInstalledVersion(destination);
-			ScrTextCollection.RefreshScrTexts(true);
+			// the projects (and a resource installed before) stay the objects the windows hold
+			ScrText installed = ScrTextCollection.Find(Name, false);
+			if (installed != null)
+				installed.Reload();
+			else
+				ScrTextCollection.RefreshScrTexts();
 			return true;
 		}
 
