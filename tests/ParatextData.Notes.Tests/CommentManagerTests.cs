@@ -61,6 +61,17 @@ namespace ParatextData.Notes.Tests
 		}
 
 		[Test]
+		public void ReferenceWithTheProjectsShortBookNameBecomesALink()
+		{
+			System.IO.File.WriteAllText(System.IO.Path.Combine(scrText.Directory, "BookNames.xml"),
+				"<BookNames><book code='MAT' abbr='Mt' short='Mateo' long='El Evangelio de Mateo'/></BookNames>");
+			Paratext.Base.ProjectComments.ScriptureLinksHelper.Initialize(new[] { scrText });
+
+			Assert.That(Paratext.Base.ProjectComments.ScriptureLinksHelper.CreateScriptureLinks(scrText, "MAT 1:1", "t1", "see Mateo 1:1"),
+				Does.StartWith("see <a href=\"goto:MAT 1:1"));
+		}
+
+		[Test]
 		public void NotesAreSavedUnderALockOfTheWholeProject()
 		{
 			CommentManager manager = CommentManager.Get(scrText);

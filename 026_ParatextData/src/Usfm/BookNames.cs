@@ -151,9 +151,10 @@ namespace Paratext.Data
 			books.Values.Where(b => b.GetName(source).Length > 0).Select(b => b.BookNum);
 
 		/// <summary>
-		/// The book a name is of (0 when none)
+		/// The book a name of the kind is of (0 when none); the short name unless another kind is asked for (the notes'
+		/// scripture links ask for the short name, then the long one)
 		/// </summary>
-		public int GetBookNumFromName(string name, bool ignoreCase = false, BookNameSource source = BookNameSource.LongName)
+		public int GetBookNumFromName(string name, bool ignoreCase = false, BookNameSource source = BookNameSource.ShortName)
 		{
 			StringComparison comparison = ignoreCase ? StringComparison.CurrentCultureIgnoreCase : StringComparison.Ordinal;
 			BookNameInfo info = books.Values.FirstOrDefault(b => string.Equals(b.GetName(source), name, comparison));
