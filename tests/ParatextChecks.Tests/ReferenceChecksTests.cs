@@ -49,8 +49,8 @@ namespace ParatextChecks.Tests
 		[Test]
 		public void CrossReferencesCheckReportsABadTarget()
 		{
-			List<string> results = Run(new CrossReferencesCheck(), "\\v 1 Text\\x - \\xo 1:1 \\xt Mk 1:2.\\x*\n" +
-				"\\v 2 Text\\x - \\xo 1:2 \\xt Mk 99:2.\\x*\n\\v 3 See \\xt Mk 99:1;Mk 98:1\\xt*.\n");
+			List<string> results = Run(new CrossReferencesCheck(), "\\v 1 Text\\x - \\xo 1:1 \\xt Mk 1:2; Mk 1:4.\\x*\n" +
+				"\\v 2 Text\\x - \\xo 1:2 \\xt Mk 99:2.\\x*\n\\v 3 See \\xt Mk 99:1; Mk 98:1\\xt*.\n");
 			Assert.That(results, Has.Count.EqualTo(2));
 			Assert.That(results[0], Does.StartWith("MAT 1:2 ").And.Contain("99"));
 			// (a stand-alone \xt reports its first bad reference)

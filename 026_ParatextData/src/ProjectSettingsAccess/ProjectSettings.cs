@@ -550,7 +550,7 @@ namespace Paratext.Data.ProjectSettingsAccess
 
 		public string BookSequenceSeparator
 		{
-			get { return FirstOf(Setting.BookSequenceSeparator, ";"); }
+			get { return FirstOf(Setting.BookSequenceSeparator, "; "); }
 		}
 
 		public string BookChapterSeparator
@@ -581,7 +581,7 @@ namespace Paratext.Data.ProjectSettingsAccess
 		/// <summary>The separator between references to chapters of one book (the first of <see cref="ChapterSeparatorList"/>)</summary>
 		public string ChapterSequenceSeparator
 		{
-			get { return FirstOf(Setting.ChapterNumberSeparator, ";"); }
+			get { return FirstOf(Setting.ChapterNumberSeparator, "; "); }
 		}
 
 		/// <summary>Which book names the references of cross references (\xt) use</summary>
@@ -607,12 +607,12 @@ namespace Paratext.Data.ProjectSettingsAccess
 
 		public List<string> ChapterSeparatorList
 		{
-			get { return ListOf(Setting.ChapterNumberSeparator, ";"); }
+			get { return ListOf(Setting.ChapterNumberSeparator, "; "); }
 		}
 
 		public List<string> BookSeparatorList
 		{
-			get { return ListOf(Setting.BookSequenceSeparator, ";"); }
+			get { return ListOf(Setting.BookSequenceSeparator, "; "); }
 		}
 
 		/// <summary>Every separator that may stand between two references (books and chapters).</summary>
