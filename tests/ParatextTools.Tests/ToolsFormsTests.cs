@@ -148,5 +148,21 @@ namespace ParatextTools.Tests
 			}
 			Assert.That(File.ReadAllText(Path.Combine(usx, "040MAT.usx")), Does.Contain("<usx").And.Contains("Two"));
 		}
+
+		[Test]
+		public void ExportHtml_WritesTheCurrentBookAsHtml()
+		{
+			string html = Path.Combine(folder, "html");
+			var verseRef = new SIL.Scripture.VerseRef(40, 1, 1, scrText.Settings.Versification);
+			var view = Paratext.InternalShared.ScriptureEditor.ScriptureViewSource.Instance.GetDefaultScriptureView(scrText, verseRef);
+			using (var form = new ExportHtmlForm(scrText, view, verseRef))
+			{
+				form.Show();
+				Find<TextBox>(form, "uiExportFolder").Text = html;
+				Find<CheckBox>(form, "cbOpenFileLocation").Checked = false;
+				Find<Button>(form, "cmdOK").PerformClick();
+			}
+			Assert.That(File.ReadAllText(Path.Combine(html, "ABC-41-MAT.htm")), Does.Contain("<div class=\"usfm_p\">").And.Contains("Two</div>"));
+		}
 	}
 }
