@@ -420,7 +420,8 @@ namespace ParatextTools.Tests
 			}
 		}
 
-		/// <summary>Steps that open the progress view on the book's tasks and click the first link of the kind in it</summary>
+		/// <summary>Steps that open the progress view from the main window at the book (on its tasks) and click the first link of
+		/// the kind in it</summary>
 		private Func<bool>[] ClickInProgressView(string kind)
 		{
 			Gecko.GeckoHtmlElement link = null;
@@ -431,10 +432,10 @@ namespace ParatextTools.Tests
 					Access("DisplayAssignmentsAndProgressWindow", scrText, ProgressViewType.Overview, new VerseRef("MAT 1:1"), main.Windows.GlobalScrollingGroup);
 					return true;
 				},
-				// the book's tasks, as the view's all tasks links show them
+				// its first stage opened
 				() =>
 				{
-					Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ChangeView(ProgressViewType.Overview, new Paratext.ProjectProgress.TasksViewSettings(0, 40));
+					Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ChangeView(ProgressViewType.Overview, new Paratext.ProjectProgress.TasksViewSettings(0));
 					return true;
 				},
 				() => (link = Descendants(Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>()).OfType<Gecko.GeckoWebBrowser>()

@@ -42,6 +42,8 @@ namespace Paratext.ProjectProgress
 		private readonly RibbonWarningMessage ribbon = new RibbonWarningMessage { Dock = DockStyle.Top, Visible = false };
 		private readonly Panel viewPanel = new Panel { Dock = DockStyle.Fill };
 		private SelectedBooks selectedBooks;
+		/// <summary>The book a view asked the next view to show (0: the book of the window's reference)</summary>
+		private int requestedBookNum;
 
 		protected ProgressViewsForm()
 		{
@@ -142,7 +144,11 @@ namespace Paratext.ProjectProgress
 			view.Dock = DockStyle.Fill;
 			view.SaveRequestedEvent += (s, e) => progress.Save();
 			view.RefreshRequestedEvent += (s, e) => RefreshView();
-			view.ViewChangedEvent += (s, args) => ChangeView(args.ViewType, args.Settings);
+			view.ViewChangedEvent += (s, args) =>
+			{
+				requestedBookNum = args.BookNum;
+				ChangeView(args.ViewType, args.Settings);
+			};
 			view.SelectedBooksChangedEvent += (s, books) => selectedBooks = books;
 			view.ShowBannerEvent += ShowBanner;
 			CurrentView = view;
@@ -154,6 +160,10 @@ namespace Paratext.ProjectProgress
 			}
 
 			selectedBooks = GetSelectedBooksForViewType(viewType);
+			// a view of books with none chosen shows the book asked for, else the window's book
+			if (selectedBooks.PassageType == PassageType.Book && !selectedBooks.SelectedBookNumbers.Any())
+				selectedBooks = new SelectedBooks(new BookSet(requestedBookNum > 0 ? requestedBookNum : Reference.BookNum), PassageType.Book);
+			requestedBookNum = 0;
 			view.Setup(selectedBooks, settings);
 			LoadView();
 			UpdateMenuStatus();
