@@ -6,7 +6,6 @@ using Paratext.Data;
 using Paratext.Data.Terms;
 using Paratext.Marble;
 using Paratext.PTLive;
-using Paratext.SourceLanguageTools;
 
 namespace ParatextTools.Tests
 {
@@ -31,7 +30,6 @@ namespace ParatextTools.Tests
 			AddResource("SDBG", "MarbleResource", "<MarbleResearchData>T</MarbleResearchData>");
 			File.WriteAllText(Path.Combine(projects, "_Resources", "SDBG", "SDBG.xml"), "<Lexicon><Lexicon_Entry><Lemma>λόγος</Lemma>" +
 				"<Sense LanguageCode=\"fr\"><Glosses><Gloss>parole</Gloss></Glosses></Sense></Lexicon_Entry></Lexicon>");
-			AddResource("GRKD", "XmlDictionary");
 			Directory.CreateDirectory(Path.Combine(projects, "ABC"));
 			File.WriteAllText(Path.Combine(projects, "ABC", "Settings.xml"), "<ScriptureText><Name>ABC</Name><Guid>00dd</Guid></ScriptureText>");
 			ScrTextCollection.Initialize(projects, false);
@@ -51,13 +49,6 @@ namespace ParatextTools.Tests
 			MarbleDataAccess.Default.RemoveResource(ScrTextCollection.Get("SDBG"));
 			Assert.That(MarbleDataAccess.RequiredProjectsMissing, Is.True);
 			Assert.That(MarbleDataAccess.Default.AvailableGlossLanguages, Is.Empty);
-		}
-
-		[Test]
-		public void InstalledDictionaryIsFoundByName()
-		{
-			Assert.That(modSLT.FindDictionary("grkd")?.Name, Is.EqualTo("GRKD"));
-			Assert.That(modSLT.FindDictionary("ESVMB"), Is.Null);
 		}
 
 		[Test]

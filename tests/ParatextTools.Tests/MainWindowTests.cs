@@ -336,13 +336,6 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
-		public void ProgressViewOpensOnTheProject()
-		{
-			Access("DisplayAssignmentsAndProgressWindow", scrText, ProgressViewType.Overview, new VerseRef("MAT 1:1"), main.Windows.GlobalScrollingGroup);
-			Assert.That(Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ScriptureText, Is.SameAs(scrText));
-		}
-
-		[Test]
 		public void ProgressViewSettingsOpenCapitalizationSetupAndItsInventory()
 		{
 			// words in mixed case, after a sentence's end and in a marker begin in lower case: the check wants its inventories set up

@@ -26,18 +26,24 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
-		public void RunningProgramHoldsTheOtherInstanceLock()
+		public void FirstStartHoldsTheOtherInstanceLockAndWaitsForTheUser()
 		{
-			// Paratext.exe takes its "Paratext8" lock at the start and holds it while it waits at its dialogs;
-			// it runs with a temp folder of its own, whose lock file this process names by its full path.
+			// A first start in an installed home (the projects folder with the files the installer puts there) takes its
+			// "Paratext8" lock and holds it while it waits at its dialogs (interface language, then the registration); a
+			// start fault ends the program. It runs with a temp folder of its own, whose lock file this process names by
+			// its full path.
 			string bin = TestContext.CurrentContext.TestDirectory;
 			string home = Path.Combine(Path.GetTempPath(), "ck019m-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(home);
-			var start = new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Paratext.exe") + "\"") { UseShellExecute = false };
+			string projects = Path.Combine(home, "My Paratext Projects");
+			Directory.CreateDirectory(Path.Combine(projects, "cms"));
+			foreach (string file in new[] { "usfm.sty", "usfm_sb.sty", Path.Combine("cms", "regEx_utf8.py") })
+				File.Copy(Path.Combine(bin, file), Path.Combine(projects, file));
+			var start = new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Paratext.exe") + "\"") { UseShellExecute = false, RedirectStandardError = true };
 			start.EnvironmentVariables["HOME"] = home;
 			start.EnvironmentVariables["TMPDIR"] = home;
 			string name = Path.Combine(home, "Paratext8");
-			bool refused = false;
+			bool refused = false, ended;
+			string errors;
 			using (Process program = Process.Start(start))
 			{
 				for (int i = 0; i < 60 && !refused && !program.HasExited; i++)
@@ -48,11 +54,14 @@ namespace ParatextTools.Tests
 					if (!refused)
 						second.ReleaseMutex();
 				}
-				if (!program.HasExited)
+				ended = program.WaitForExit(15000);
+				if (!ended)
 					program.Kill();
+				errors = program.StandardError.ReadToEnd();
 				program.WaitForExit();
 			}
 			Assert.That(refused, Is.True);
+			Assert.That(ended, Is.False, errors);
 			Assert.That(new CrossPlatformMutex(false, name).WaitOne(0), Is.True, "freed when the program ends");
 			Directory.Delete(home, true);
 		}

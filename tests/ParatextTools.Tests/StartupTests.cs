@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using NUnit.Framework;
 using Paratext.Data;
@@ -34,30 +33,6 @@ namespace ParatextTools.Tests
 				Paratext7ProjectLocator.Default.SettingsDirectory = null;
 				Directory.Delete(root, true);
 			}
-		}
-
-		[Test]
-		public void FirstStartWaitsForTheUserWithoutEnding()
-		{
-			// A first start in an installed home (the projects folder with the files the installer puts there)
-			// waits at its dialogs (interface language, then the registration); a start fault ends the program.
-			string bin = TestContext.CurrentContext.TestDirectory;
-			string home = Path.Combine(Path.GetTempPath(), "ck019p-" + Guid.NewGuid().ToString("N"));
-			string projects = Path.Combine(home, "My Paratext Projects");
-			Directory.CreateDirectory(Path.Combine(projects, "cms"));
-			foreach (string file in new[] { "usfm.sty", "usfm_sb.sty", Path.Combine("cms", "regEx_utf8.py") })
-				File.Copy(Path.Combine(bin, file), Path.Combine(projects, file));
-			var start = new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Paratext.exe") + "\"")
-				{ UseShellExecute = false, RedirectStandardError = true };
-			start.EnvironmentVariables["HOME"] = home;
-			using (Process program = Process.Start(start))
-			{
-				bool ended = program.WaitForExit(30000);
-				if (!ended)
-					program.Kill();
-				Assert.That(ended, Is.False, program.StandardError.ReadToEnd());
-			}
-			Directory.Delete(home, true);
 		}
 
 		[Test]

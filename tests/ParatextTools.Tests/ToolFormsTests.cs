@@ -7,6 +7,7 @@ using NUnit.Framework;
 using Paratext.Data;
 using Paratext.Data.Checking.Spelling;
 using Paratext.Data.ProjectComments;
+using Paratext.Data.ProjectComments.Filters;
 using Paratext.Data.Repository;
 using Paratext.Data.StudyBible;
 using Paratext.Data.Archiving;
@@ -102,9 +103,13 @@ namespace ParatextTools.Tests
 			manager.AddComment(thread.Comments[0]);
 			manager.AddComment(manager.CreateThread(scrText, new ScriptureSelection(new VerseRef(40, 1, 1), "One", 0),
 				NoteStatus.Todo, "Ann").Comments[0]);
+			manager.AddComment(manager.CreateThread(scrText, new ScriptureSelection(new VerseRef(40, 1, 2), "three", 0),
+				NoteStatus.Resolved, "Ann").Comments[0]);
 
 			using (var form = new CommentListForm(new[] { scrText }))
 			{
+				Assert.That(form.ListedThreads.Select(t => t.VerseRef.ToString()), Is.EqualTo(new[] { "MAT 1:1", "MAT 1:2", "MAT 1:2" }));
+				form.SetFilter(ThreadFactoryFilterType.Unresolved);
 				Assert.That(form.ListedThreads.Select(t => t.VerseRef.ToString()), Is.EqualTo(new[] { "MAT 1:1", "MAT 1:2" }));
 				form.SetUnresolvedFilterWithTags(new[] { CommentTag.ConflictTag }.ToList());
 				Assert.That(form.ListedThreads, Is.Empty);
