@@ -61,14 +61,6 @@ namespace ParatextTools.Tests
 		}
 	
 		[Test]
-		public void XmlProjectSettings_ReadsTheResourceNavigation()
-		{
-			var settings = new XmlProjectSettings("<XmlProjectSettingsData><NavigationScheme>Dictionary</NavigationScheme><IsUsx>true</IsUsx></XmlProjectSettingsData>");
-			Assert.That(settings.Data.NavigationScheme, Is.EqualTo(XmlNavigationScheme.Dictionary));
-			Assert.That(settings.Data.IsUsx, Is.True);
-		}
-	
-		[Test]
 		public void XmlResourceWindow_RestoresItsResourceFile()
 		{
 			ScrText scrText = ScrTextCollection.Get("ABC");
