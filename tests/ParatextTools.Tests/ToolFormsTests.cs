@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -108,11 +109,11 @@ namespace ParatextTools.Tests
 
 			using (var form = new CommentListForm(new[] { scrText }))
 			{
-				Assert.That(form.ListedThreads.Select(t => t.VerseRef.ToString()), Is.EqualTo(new[] { "MAT 1:1", "MAT 1:2", "MAT 1:2" }));
+				Assert.That(Listed(form, "lstThreads").Select(i => ((CommentThread)i.Tag).VerseRef.ToString()), Is.EqualTo(new[] { "MAT 1:1", "MAT 1:2", "MAT 1:2" }));
 				form.SetFilter(ThreadFactoryFilterType.Unresolved);
-				Assert.That(form.ListedThreads.Select(t => t.VerseRef.ToString()), Is.EqualTo(new[] { "MAT 1:1", "MAT 1:2" }));
+				Assert.That(Listed(form, "lstThreads").Select(i => ((CommentThread)i.Tag).VerseRef.ToString()), Is.EqualTo(new[] { "MAT 1:1", "MAT 1:2" }));
 				form.SetUnresolvedFilterWithTags(new[] { CommentTag.ConflictTag }.ToList());
-				Assert.That(form.ListedThreads, Is.Empty);
+				Assert.That(Listed(form, "lstThreads"), Is.Empty);
 			}
 		}
 	
@@ -120,10 +121,10 @@ namespace ParatextTools.Tests
 		public void WordListListsTheProjectsWordsAndFiltersBySpelling()
 		{
 			using (var form = new WordListForm(scrText, null))
-				Assert.That(form.ListedWords, Is.EqualTo(new[] { "one", "three", "two" }));
+				Assert.That(Listed(form, "lstWords").Select(i => i.Text), Is.EqualTo(new[] { "one", "three", "two" }));
 			SpellingStatuses.Get(scrText).RecordSpellingIncorrect("two", null);
 			using (var form = new WordListForm(scrText, null, InitialFilterOption.IncorrectSpelled))
-				Assert.That(form.ListedWords, Is.EqualTo(new[] { "two" }));
+				Assert.That(Listed(form, "lstWords").Select(i => i.Text), Is.EqualTo(new[] { "two" }));
 		}
 	
 		[Test, Apartment(ApartmentState.STA)]
@@ -173,6 +174,13 @@ namespace ParatextTools.Tests
 			StringAssert.Contains("<span class=\"diffadd\">two", body);
 		}
 
+		private static T Field<T>(Form form, Type declaringType, string name) =>
+			(T)declaringType.GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+
+		/// <summary>The items of the window's list (a private field of its class or of the class given)</summary>
+		private static IEnumerable<ListViewItem> Listed(Form form, string list, Type declaringType = null) =>
+			Field<ListView>(form, declaringType ?? form.GetType(), list).Items.Cast<ListViewItem>();
+
 		private static void Pump()
 		{
 			for (int i = 0; i < 20; i++)
@@ -212,7 +220,7 @@ namespace ParatextTools.Tests
 
 			using (var form = new StudyBibleUndoForm(additions))
 			{
-				Assert.That(form.ListedRevisions.Select(r => r.Id), Has.Member(first.Id));
+				Assert.That(Listed(form, "lstRevisions", typeof(StudyBibleLogForm)).Select(i => ((HgRevision)i.Tag).Id), Has.Member(first.Id));
 				form.RevertTo(first);
 			}
 			Assert.That(additions.StudyBibleOperations.AllAdditions.Select(a => a.UsfmContent), Has.Exactly(1).Contains("First."));
@@ -243,7 +251,7 @@ namespace ParatextTools.Tests
 			layouts.Save();
 			using (var form = new ShareSavedLayoutForm(scrText))
 			{
-				form.SetLayoutChecked("Drafting", true);
+				Field<CheckedListBox>(form, typeof(ShareSavedLayoutForm), "lstLayouts").SetItemChecked(0, true);
 				form.ShareCheckedLayouts();
 			}
 			Assert.That(SharedWindowCollectionManager.IsCollectionInProject(scrText, "Drafting"), Is.True);

@@ -512,7 +512,6 @@ namespace Paratext.Checking
 		{
 			switch ((QuoteType)combo.Tag)
 			{
-				// The combos' tags are these seven types (the cases named types no combo has, so every combo threw).
 				// Speech and quotations are expected to be marked, indirect and implicit speech not, the rest may be.
 				case QuoteType.NormalOrDialogue:
 				case QuoteType.Quotation:

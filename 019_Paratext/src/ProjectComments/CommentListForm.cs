@@ -51,9 +51,6 @@ namespace Paratext.ProjectComments
 		/// <summary>Id of the selected thread (null when none is selected).</summary>
 		public string SelectedThreadId => (lstThreads.SelectedItems.Cast<ListViewItem>().FirstOrDefault()?.Tag as CommentThread)?.Id;
 
-		/// <summary>The threads listed, in list order.</summary>
-		public IEnumerable<CommentThread> ListedThreads => lstThreads.Items.Cast<ListViewItem>().Select(i => (CommentThread)i.Tag);
-
 		/// <summary>Shows only unresolved threads that have one of the tags.</summary>
 		public void SetUnresolvedFilterWithTags(List<CommentTag> tags)
 		{

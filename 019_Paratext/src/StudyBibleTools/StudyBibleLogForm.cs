@@ -24,9 +24,6 @@ namespace Paratext.StudyBibleTools
 					revision.CommitTimeStamp.LocalDateTime.ToString("g"), revision.User, revision.Description }) { Tag = revision });
 		}
 
-		/// <summary>The revisions listed (newest first).</summary>
-		public IEnumerable<HgRevision> ListedRevisions => lstRevisions.Items.Cast<ListViewItem>().Select(i => (HgRevision)i.Tag);
-
 		protected HgRevision SelectedRevision => lstRevisions.SelectedItems.Cast<ListViewItem>().FirstOrDefault()?.Tag as HgRevision;
 
 		/// <summary>Whether the file (path in the project) holds Study Bible Additions.</summary>

@@ -47,12 +47,6 @@ namespace Paratext.WindowMenu
 			}
 		}
 
-		/// <summary>Checks or unchecks the layout of the name.</summary>
-		public void SetLayoutChecked(string name, bool isChecked)
-		{
-			lstLayouts.SetItemChecked(layouts.FindIndex(l => l.Key == name), isChecked);
-		}
-
 		private void btnOk_Click(object sender, EventArgs e)
 		{
 			ShareCheckedLayouts();

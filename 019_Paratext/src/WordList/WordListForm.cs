@@ -73,9 +73,6 @@ namespace Paratext.WordList
 
 		public override ScrText ScriptureText => scrText;
 
-		/// <summary>The words listed, in list order.</summary>
-		public IEnumerable<string> ListedWords => lstWords.Items.Cast<ListViewItem>().Select(i => i.Text);
-
 		private void LoadWords()
 		{
 			var cache = WordOccurrencesCache.Get(scrText);
