@@ -161,9 +161,10 @@ namespace Paratext.ProjectProgress
 
 			selectedBooks = GetSelectedBooksForViewType(viewType);
 			// a view of books with none chosen shows the book asked for, else the window's book
-			if (selectedBooks.PassageType == PassageType.Book && !selectedBooks.SelectedBookNumbers.Any())
-				selectedBooks = new SelectedBooks(new BookSet(requestedBookNum > 0 ? requestedBookNum : Reference.BookNum), PassageType.Book);
+			int bookNum = requestedBookNum > 0 ? requestedBookNum : Reference.BookNum;
 			requestedBookNum = 0;
+			if (selectedBooks.PassageType == PassageType.Book && !selectedBooks.SelectedBookNumbers.Any() && bookNum > 0)
+				selectedBooks = new SelectedBooks(bookNum);
 			view.Setup(selectedBooks, settings);
 			LoadView();
 			UpdateMenuStatus();
