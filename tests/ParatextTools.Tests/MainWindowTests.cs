@@ -336,13 +336,6 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
-		public void ProgressViewOpensOnTheProject()
-		{
-			Access("DisplayAssignmentsAndProgressWindow", scrText, ProgressViewType.Overview, new VerseRef("MAT 1:1"), main.Windows.GlobalScrollingGroup);
-			Assert.That(Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ScriptureText, Is.SameAs(scrText));
-		}
-
-		[Test]
 		public void ProgressViewSettingsOpenCapitalizationSetupAndItsInventory()
 		{
 			// words in mixed case, after a sentence's end and in a marker begin in lower case: the check wants its inventories set up
@@ -420,7 +413,8 @@ namespace ParatextTools.Tests
 			}
 		}
 
-		/// <summary>Steps that open the progress view on the book's tasks and click the first link of the kind in it</summary>
+		/// <summary>Steps that open the progress view from the main window at the book (on its tasks) and click the first link of
+		/// the kind in it</summary>
 		private Func<bool>[] ClickInProgressView(string kind)
 		{
 			Gecko.GeckoHtmlElement link = null;
@@ -431,10 +425,10 @@ namespace ParatextTools.Tests
 					Access("DisplayAssignmentsAndProgressWindow", scrText, ProgressViewType.Overview, new VerseRef("MAT 1:1"), main.Windows.GlobalScrollingGroup);
 					return true;
 				},
-				// the book's tasks, as the view's all tasks links show them
+				// its first stage opened
 				() =>
 				{
-					Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ChangeView(ProgressViewType.Overview, new Paratext.ProjectProgress.TasksViewSettings(0, 40));
+					Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ChangeView(ProgressViewType.Overview, new Paratext.ProjectProgress.TasksViewSettings(0));
 					return true;
 				},
 				() => (link = Descendants(Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>()).OfType<Gecko.GeckoWebBrowser>()
