@@ -13,16 +13,12 @@ namespace Paratext.SubsystemInterfaces
 		Remove,
 		/// <summary>Keep only the verses the list shares with these</summary>
 		SharedWith,
-		/// <summary>Replace the list, and keep it from being replaced by later searches</summary>
-		Permanent,
-		/// <summary>Append the verses after the list</summary>
-		Append,
-		/// <summary>Open a new list window</summary>
-		NewList,
-		/// <summary>Reload the list</summary>
-		Refresh,
-		/// <summary>Replace the verses of the list</summary>
-		Replace,
+		/// <summary>The other names callers give: each replaces the list (Append adds to it)</summary>
+		Permanent = Initial,
+		Append = Add,
+		NewList = Initial,
+		Refresh = Initial,
+		Replace = Initial,
 
 		ClearSaveType = Initial,
 		AddToListType = Add,

@@ -224,9 +224,10 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		// (Replace as the source-language interlinear sends its search results)
 		public void VersesSentToTheListWindowAreSearchedInTheirProject()
 		{
-			main.SendVerseList("Sent", ListWindowLoadType.Initial, new List<ScriptureSelection> { new ScriptureSelection(new VerseRef("MAT 1:1")) }, textWindow);
+			main.SendVerseList("Sent", ListWindowLoadType.Replace, new List<ScriptureSelection> { new ScriptureSelection(new VerseRef("MAT 1:1")) }, textWindow);
 			var list = Docked<Paratext.EditMenu.ListForm>();
 			var find = (ToolStripItem)typeof(Paratext.EditMenu.ListForm).GetField("findInProjectToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
 			Opens<Paratext.EditMenu.FindReplaceForm>(() => find.PerformClick());
