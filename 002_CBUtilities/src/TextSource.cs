@@ -147,10 +147,14 @@ namespace CBUtilities
 				{
 					if (verseText.VerseRef.VerseNum == 0)
 						continue;
-					string key = verseText.VerseRef.BBBCCCVVV.ToString("000000000");
-					string text;
-					// A verse split over several paragraphs is read as one text.
-					verses[key] = verses.TryGetValue(key, out text) ? text + " " + verseText.Text : verseText.Text;
+					// Each verse of a bridge has the bridge's text, as in the glossing corpus.
+					foreach (VerseRef verseRef in verseText.VerseRef.AllVerses())
+					{
+						string key = verseRef.BBBCCCVVV.ToString("000000000");
+						string text;
+						// A verse split over several paragraphs is read as one text.
+						verses[key] = verses.TryGetValue(key, out text) ? text + " " + verseText.Text : verseText.Text;
+					}
 				}
 			}
 			booksRead[bookNum] = verses;

@@ -61,6 +61,11 @@ namespace ConcordanceTool.Tests
 			Assert.That(source.GetGeneralizedForm("040001003", 0, 7), Is.EqualTo("amor ka"));
 			Assert.That(source.GetVerseRefsContaining(new SIL.Scripture.BookSet("MAT"), "BUENO", IndexDataCulture),
 				Is.EqualTo(new[] { "040001002", "040001004" }));
+
+			// Each verse of a bridge has the bridge's text, as the glossing corpus gives it.
+			WriteProject("BRG", "0c0c", "xx", "\\id MAT\n\\c 1\n\\p\n\\v 1-2 Ka amor.\n");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			Assert.That(new TextSource(ScrTextCollection.Get("BRG")).GetVerse("040001002"), Is.EqualTo("Ka amor."));
 		}
 
 		[Test, Apartment(System.Threading.ApartmentState.STA)]
