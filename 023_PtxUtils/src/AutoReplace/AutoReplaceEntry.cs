@@ -15,8 +15,9 @@ namespace PtxUtils.AutoReplace
 	/// </summary>
 	public class AutoReplaceEntry
 	{
-		/// <summary>The characters offered, by Code.</summary>
-		public static readonly IReadOnlyDictionary<string, AutoReplaceEntry> DefaultEntries = new[]
+		/// <summary>The characters offered, by Code, with their default sequences (new entries each time: a user's own
+		/// sequence, set on an entry, leaves the default).</summary>
+		public static IReadOnlyDictionary<string, AutoReplaceEntry> DefaultEntries => new[]
 		{
 			new AutoReplaceEntry("emsp", "Em Space", 0x2003, "\u2423\u2423", ""),
 			new AutoReplaceEntry("ensp", "En Space", 0x2002, "\u2423", ""),
