@@ -15,11 +15,6 @@ namespace quavitra
 	/// </summary>
 	public class HtmlTextBox : HtmlBaseControl, IHtmlControlEditDesignerTarget, ISupportInitialize
 	{
-		/// <summary>Designer code brackets its settings with these; each setting applies at once.</summary>
-		public void BeginInit() { }
-
-		public void EndInit() { }
-
 		/// <summary>Replaces the theme's tokens in the page's style.</summary>
 		public static Func<string, string> ThemeReplaceTokens;
 
