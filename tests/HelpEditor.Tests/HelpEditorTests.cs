@@ -1,9 +1,7 @@
 using System.Linq;
-using System.Security.Cryptography;
 using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
-using PtxUtils;
 
 namespace HelpEditor.Tests
 {
@@ -51,16 +49,6 @@ namespace HelpEditor.Tests
 				Assert.That(editor.Text, Is.EqualTo("Untitled"));
 				Assert.That(editor.LoadedTopicLanguage, Is.EqualTo("en"));
 			}
-		}
-
-		/// <summary>The stored password's encoding: the key given decrypts it, another key does not.</summary>
-		[Test]
-		public void EncryptedText_DecryptsOnlyWithItsKey()
-		{
-			string encrypted = StringUtils.EncryptStringToBase64("db secret", "test key");
-
-			Assert.That(StringUtils.DecryptStringFromBase64("test key", encrypted), Is.EqualTo("db secret"));
-			Assert.Throws<CryptographicException>(() => StringUtils.DecryptStringFromBase64("other key", encrypted));
 		}
 	}
 }

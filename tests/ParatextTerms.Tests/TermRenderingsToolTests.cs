@@ -267,14 +267,27 @@ namespace ParatextTerms.Tests
 			using (renderings.UpdateLock())
 			using (new RenderingChangeWatcher(renderings, "Add Rendering", king))
 				king.RenderingsEntries = new[] { "rey" };
+			using (new RenderingChangeWatcher(renderings, "Nothing", king)) { }   // nothing changed: nothing recorded
 
 			Assert.That(king.Changes.Single().After, Is.EqualTo("rey"));
 			Assert.That(renderings.UndoStack.UndoDescription, Is.EqualTo("Add Rendering"));
 
 			renderings.UndoStack.Undo();
 
+			king = renderings.GetRendering("βασιλεύς");
 			Assert.That(king.RenderingsEntries, Is.Empty);
 			Assert.That(king.Changes, Is.Empty);
+			Assert.That(renderings.UndoStack.CanUndo, Is.False);
+			renderings.UndoStack.Redo();
+			Assert.That(renderings.GetRendering("βασιλεύς").RenderingsEntries, Is.EqualTo(new[] { "rey" }));
+
+			// A new change after an undo drops what could be redone.
+			renderings.UndoStack.Undo();
+			king = renderings.GetRendering("βασιλεύς");
+			using (renderings.UpdateLock())
+			using (new RenderingChangeWatcher(renderings, "Add Rendering", king))
+				king.RenderingsEntries = new[] { "monarca" };
+			Assert.That(renderings.UndoStack.CanRedo, Is.False);
 		}
 
 		[Test]

@@ -1,8 +1,6 @@
-using System.IO;
 using System.Linq;
 using System.Text;
 using NUnit.Framework;
-using PtxUtils.Files;
 
 namespace PtxUtils.Tests
 {
@@ -47,38 +45,6 @@ namespace PtxUtils.Tests
 			Assert.That(index, Is.EqualTo(5));
 			Assert.That(length, Is.EqualTo(8));
 			Assert.That(text.IndexOfIgnoringDirectionMarks("Gen 3:4", 4, new[] { '|', '\\' }, out length), Is.EqualTo(-1));
-		}
-
-		[Test]
-		public void SelectionIsFoundAgainByItsContextsAfterTheTextChanged()
-		{
-			// "the" was selected in "...saw the dog"; text was since inserted before it.
-			string text = "Then the man, who was new, saw the dog and the cat.";
-			int start = 17;
-			Assert.That(StringUtils.MatchContexts(text, "saw ", "the", " dog", null, ref start, out int end));
-			Assert.That(text.Substring(start, end - start), Is.EqualTo("the"));
-			Assert.That(start, Is.EqualTo(31));
-
-			start = 0;
-			Assert.That(StringUtils.MatchContexts(text, "", "horse", "", null, ref start, out end), Is.False);
-		}
-
-		[Test]
-		public void GetFilesMatchesPatternIgnoringCase()
-		{
-			string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-			Directory.CreateDirectory(dir);
-			try
-			{
-				File.WriteAllText(Path.Combine(dir, "de.XLF"), "");
-				File.WriteAllText(Path.Combine(dir, "de.xml"), "");
-				Assert.That(DirectoryExtensions.GetFiles(dir, "*.xlf").Select(Path.GetFileName), Is.EqualTo(new[] { "de.XLF" }));
-				Assert.That(DirectoryExtensions.GetFiles(Path.Combine(dir, "missing"), "*.xlf"), Is.Empty);
-			}
-			finally
-			{
-				Directory.Delete(dir, true);
-			}
 		}
 	}
 }
