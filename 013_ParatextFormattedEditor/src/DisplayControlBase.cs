@@ -12,6 +12,7 @@ namespace Paratext.FormattedEditor
     using Adaptor;
     using NetLoc;
     using PtxUtils.Progress;
+    using PtxUtils.Extensions;
 
     /// <summary>
     /// Hosts the HTML editor and loads BaseHtml with CSS, script and zoom filled in. Work that
@@ -53,7 +54,7 @@ namespace Paratext.FormattedEditor
         {
             RightToLeft = RightToLeft.No;
             InitializeComponent();
-            ParatextLocalizer.Ctrl(this);
+            this.Ctrl();
             
             uiHtmlEditor = new HtmlEditorAdaptorWithoutWsPreWrap (new FirefoxHtmlEditorOptions { CopyPasteImplementation = new HtmlFormCopyPasteImplementation() });
             uiHtmlEditor.Dock = DockStyle.Fill;

@@ -2,6 +2,7 @@ namespace Paratext.FormattedEditor
 {
 	using System.Windows.Forms;
 	using NetLoc;
+	using PtxUtils.Extensions;
 
 	/// <summary>
 	/// Display control that uses the BaseHtml5 template and has no extra setup step. All content is
@@ -22,7 +23,7 @@ namespace Paratext.FormattedEditor
             base (handleZoom)
 		{
 			InitializeComponent();
-			ParatextLocalizer.Ctrl(this);
+			this.Ctrl();
 		}
 		#endregion
 

@@ -6,6 +6,7 @@ namespace Paratext.FormattedEditor
     using System.Windows.Forms;
     using NetLoc;
     using PtxUtils;
+    using PtxUtils.Extensions;
 
     /// <summary>
     /// Window that shows an HTML report with a Print button and an optional Save as HTML button.
@@ -57,7 +58,7 @@ namespace Paratext.FormattedEditor
             uiHtmlDisplayControl.Dock = DockStyle.Fill;
             saveToolStripButton.Visible = displaySaveAsHtmlBtn;
             toolStripSeparator1.Visible = displaySaveAsHtmlBtn;
-            ParatextLocalizer.Ctrl(this);
+            this.Ctrl();
         }
         #endregion
 
