@@ -38,7 +38,7 @@ namespace Paratext.Python
         /// <summary>
         /// A marker counts as an end marker purely because its text ends in '*'.
         /// </summary>
-        public bool IsEndMarker => StringUtils.EndsWith(tag.Marker, '*');
+        public bool IsEndMarker => tag.Marker.EndsWith('*');
 
         public bool Italic => tag.Italic;
 

@@ -71,7 +71,7 @@ namespace Paratext.Python
                 var path = ScrTextCollection.SettingsDirectory;
                 // Callers get the settings path with a trailing backslash so they can append file
                 // names directly.
-                if (!StringUtils.EndsWith(path, '\\'))
+                if (!path.EndsWith('\\'))
                     path += '\\';
                 return path;
             }
