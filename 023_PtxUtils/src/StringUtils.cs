@@ -580,7 +580,8 @@ namespace PtxUtils
 		}
 
 		/// <summary>
-		/// True when url contains page; then value is what follows page (without a leading '?' or '/').
+		/// True when url contains page; then value is what follows page (without a leading '?', '/' or ':', as in
+		/// "page.php?value" and "page:value").
 		/// Used to catch the fake page names that HTML views navigate to.
 		/// </summary>
 		public static bool ParseUrl(this string url, string page, out string value)
@@ -591,7 +592,7 @@ namespace PtxUtils
 			int pos = url.IndexOf(page, StringComparison.OrdinalIgnoreCase);
 			if (pos < 0)
 				return false;
-			value = url.Substring(pos + page.Length).TrimStart('?', '/');
+			value = url.Substring(pos + page.Length).TrimStart('?', '/', ':');
 			return true;
 		}
 		#endregion

@@ -46,5 +46,16 @@ namespace PtxUtils.Tests
 			Assert.That(length, Is.EqualTo(8));
 			Assert.That(text.IndexOfIgnoringDirectionMarks("Gen 3:4", 4, new[] { '|', '\\' }, out length), Is.EqualTo(-1));
 		}
+
+		/// <summary>The value of the made-up pages the HTML views link to, in the forms the program writes them.</summary>
+		[Test]
+		public void FakePageLinkGivesTheValueAfterThePage()
+		{
+			Assert.That("editAutoReplace:nbsp".ParseUrl("editautoreplace", out string value) && value == "nbsp", value);
+			Assert.That("goto:GEN 1:1".ParseUrl("goto", out value) && value == "GEN 1:1", value);
+			Assert.That("http://somehost.com/checkbox.php?name=a&state=checked".ParseUrl("checkbox.php", out value) &&
+				value == "name=a&state=checked", value);
+			Assert.That("goto:GEN 1:1".ParseUrl("close.php", out value), Is.False);
+		}
 	}
 }
