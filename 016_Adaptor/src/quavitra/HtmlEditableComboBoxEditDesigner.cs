@@ -44,13 +44,13 @@ namespace quavitra
 					// falls through to the checks below.
 					switch(FormZoomer.InterpretKeyCode((Keys)e.keyCode))
 					{
-						case FormZoomer.ZoomAction.Larger:
+						case FormZoomer.ZoomAction.ZoomIn:
 							_comboBox.ZoomLarger();
 							return S_OK;
-						case FormZoomer.ZoomAction.Smaller:
+						case FormZoomer.ZoomAction.ZoomOut:
 							_comboBox.ZoomSmaller();
 							return S_OK;
-						case FormZoomer.ZoomAction.Actual:
+						case FormZoomer.ZoomAction.ZoomReset:
 							_comboBox.ZoomActual();
 							return S_OK;
 					}

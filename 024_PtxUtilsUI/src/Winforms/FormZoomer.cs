@@ -12,12 +12,9 @@ namespace PtxUtils.UI.Winforms
 			Actual,
 			NoAction,
 			ZoomIn = Larger,
-			IncreaseZoom = Larger,
 			ZoomOut = Smaller,
-			DecreaseZoom = Smaller,
 			ZoomReset = Actual,
 			ZoomNormal = Actual,
-			ResetZoom = Actual,
 			Nothing = NoAction,
 			None = NoAction
 		}
