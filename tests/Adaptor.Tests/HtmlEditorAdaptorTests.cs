@@ -83,5 +83,35 @@ namespace Adaptor.Tests
 
 			Assert.That(target, Is.EqualTo("file:///tmp/notes/note1.html"));
 		}
+
+		/// <summary>A window that takes F3 as a shortcut key, as the program's windows take their menus' keys.</summary>
+		private sealed class ShortcutWindow : Form
+		{
+			public Keys Pressed;
+
+			protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+			{
+				Pressed = keyData;
+				return keyData == Keys.F3;
+			}
+		}
+
+		/// <summary>A key pressed in the editor is offered to its window as a shortcut, a function key too.</summary>
+		[Test]
+		public void ShortcutKeyPressedInTheEditorGoesToItsWindow()
+		{
+			_form.Dispose();
+			_form = new ShortcutWindow();
+			_adaptor = new HtmlEditorAdaptor { Dock = DockStyle.Fill };
+			_form.Controls.Add(_adaptor);
+			Load("<html><head></head><body><p>In the beginning</p></body></html>");
+			var editor = (global::Adaptor.FirefoxHtmlEditor)((IHtmlEditorAdaptor)_adaptor).Control;
+
+			// The editor's keydown handler hands each key on in the KeyPress mode; F3 types no character.
+			Assert.That(editor.DoProcessCmdKey(new DomKeyEventArgs(null, "keydown", (uint)Keys.F3), GeckoKeyConverterMode.KeyPress), Is.True);
+			// A typed character comes with no key code: Ctrl+s is known by its character.
+			editor.DoProcessCmdKey(new DomKeyEventArgs(null, "keypress", 0, 's') { CtrlKey = true }, GeckoKeyConverterMode.KeyPress);
+			Assert.That(((ShortcutWindow)_form).Pressed, Is.EqualTo(Keys.Control | Keys.S));
+		}
 	}
 }

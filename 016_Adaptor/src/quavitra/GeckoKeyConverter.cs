@@ -16,7 +16,8 @@ namespace quavitra
 
 		public GeckoKeyConverter(IntPtr handle, GeckoKeyConverterMode mode, DomKeyEventArgs args)
 		{
-			var keyCode = mode == GeckoKeyConverterMode.KeyPress ? ConvertKeyCharCodeToKeys(args.KeyChar) : (Keys)FirefoxVKtoWinVK(args.KeyCode);
+			// A key press without a key code (a typed character) is known by its character.
+			var keyCode = mode == GeckoKeyConverterMode.KeyPress && args.KeyCode == 0 ? ConvertKeyCharCodeToKeys(args.KeyChar) : (Keys)FirefoxVKtoWinVK(args.KeyCode);
 			Keys = keyCode | (args.CtrlKey ? Keys.Control : Keys.None) | (args.ShiftKey ? Keys.Shift : Keys.None) | (args.AltKey ? Keys.Alt : Keys.None);
 			var msg = mode == GeckoKeyConverterMode.KeyDown ? WM_KEYDOWN : mode == GeckoKeyConverterMode.KeyUp ? WM_KEYUP : WM_CHAR;
 			var wParam = mode == GeckoKeyConverterMode.KeyPress ? (IntPtr)args.KeyChar : (IntPtr)(int)keyCode;
