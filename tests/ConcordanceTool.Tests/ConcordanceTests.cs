@@ -21,29 +21,6 @@ namespace ConcordanceTool.Tests
 		}
 
 		[Test]
-		public void SaveAndOpen_KeepsTopicsCanonAndText()
-		{
-			string path = Path.GetTempFileName();
-			try
-			{
-				Concordance.Save(MakeConcordance(), path);
-				Concordance loaded = Concordance.Load(path);
-
-				Assert.That(loaded.TextId, Is.EqualTo(HexId.FromStr("0a1b2c")));
-				Assert.That(loaded.Canon.Books, Is.EqualTo(new[] { "GEN", "MAT" }));
-				Assert.That(loaded.Topics.Single().Entries.Single().VerseRef, Is.EqualTo("040005044"));
-				Assert.That(loaded.Path, Is.EqualTo(path));
-				Assert.That(CBGlobal.CurrentIndex, Is.SameAs(loaded));
-				// A topic id created after loading follows the highest loaded one.
-				Assert.That(loaded.CreateTopicId(), Is.EqualTo(1));
-			}
-			finally
-			{
-				File.Delete(path);
-			}
-		}
-
-		[Test]
 		public void MainForm_OpenUndoRedoAndSave()
 		{
 			string path = Path.GetTempFileName();
@@ -54,7 +31,11 @@ namespace ConcordanceTool.Tests
 				using (var form = new MainForm(path))
 				{
 					Concordance conc = form.Concordance;
+					Assert.That(conc.TextId, Is.EqualTo(HexId.FromStr("0a1b2c")));
+					Assert.That(conc.Canon.Books, Is.EqualTo(new[] { "GEN", "MAT" }));
+					Assert.That(CBGlobal.CurrentIndex, Is.SameAs(conc));
 					var topic = new ConcTopic { Id = conc.CreateTopicId(), Title = "peace" };
+					Assert.That(topic.Id, Is.EqualTo(1), "an id made after opening follows the highest one opened");
 
 					form.PerformAction(new AddTopicAction(conc, topic), "Add heading");
 					Assert.That(conc.Topics.Length, Is.EqualTo(2));
@@ -66,7 +47,10 @@ namespace ConcordanceTool.Tests
 
 					form.SaveFile(savedPath);
 				}
-				Assert.That(Concordance.Load(savedPath).Topics.Select(t => t.Title), Is.EqualTo(new[] { "love", "peace" }));
+				Concordance saved = Concordance.Load(savedPath);
+				Assert.That(saved.Topics.Select(t => t.Title), Is.EqualTo(new[] { "love", "peace" }));
+				Assert.That(saved.Topics[0].Entries.Single().VerseRef, Is.EqualTo("040005044"));
+				Assert.That(saved.Path, Is.EqualTo(savedPath));
 			}
 			finally
 			{

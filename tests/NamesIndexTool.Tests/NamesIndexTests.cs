@@ -50,25 +50,6 @@ namespace NamesIndexTool.Tests
 		}
 
 		[Test]
-		public void SaveAndLoad_KeepsEntries()
-		{
-			NamesIndex ni = MakeIndex();
-			var entry = new NIEntry { Id = ni.CreateTopicId(), Name = "Aaron", Category = "person" };
-			entry.Verses.Add("002004014");
-			ni.AddEntry(entry);
-			string path = Path.Combine(folder, "test.nix");
-
-			NamesIndex.Save(ni, path);
-			NamesIndex loaded = NamesIndex.Load(path);
-
-			Assert.That(loaded.Entries.Single().Name, Is.EqualTo("Aaron"));
-			Assert.That(loaded.Entries.Single().Verses, Is.EqualTo(new[] { "002004014" }));
-			Assert.That(loaded.Canon.Books, Is.EqualTo(new[] { "EXO", "MAT" }));
-			Assert.That(loaded.CreateTopicId(), Is.EqualTo(1));
-		}
-	
-
-		[Test]
 		public void MainForm_OpenMergeAndUndoRedo()
 		{
 			NamesIndex ni = MakeIndex();
@@ -87,10 +68,12 @@ namespace NamesIndexTool.Tests
 
 			using (var form = new MainForm(path))
 			{
+				Assert.That(form.NamesIndex.Canon.Books, Is.EqualTo(new[] { "EXO", "MAT" }));
 				form.MergeFile(otherPath);
 				NamesIndex merged = form.NamesIndex;
 				Assert.That(merged.Entries.Select(e => e.Name), Is.EqualTo(new[] { "Aaron", "Abel", "Cain" }));
 				NIEntry mergedAbel = merged.Entries.Single(e => e.Name == "Abel");
+				Assert.That(mergedAbel.Id, Is.EqualTo(1), "the ids given follow the highest one opened");
 				Assert.That(merged.Entries.Single(e => e.Name == "Cain").See, Is.EqualTo(new[] { mergedAbel.Id }));
 
 				form.ActionManager.DoAction(new DeleteEntryAction(merged, mergedAbel), form, "Delete name");
