@@ -47,10 +47,9 @@ namespace CBUtilities
 			get { return value; }
 			set
 			{
-				int newValue = System.Math.Max(minimum, System.Math.Min(maximum, value));
-				if (newValue == this.value)
-					return;
-				this.value = newValue;
+				// Setting the same value again also tells of it: the owner sets the first screen after each Setup to
+				// show the screen anew.
+				this.value = System.Math.Max(minimum, System.Math.Min(maximum, value));
 				uiCaption.Text = string.Format(format, this.value, maximum);
 				ValueChanged?.Invoke(this, new PropertyChangedEventArgs("Value"));
 			}

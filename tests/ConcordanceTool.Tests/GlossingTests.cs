@@ -248,6 +248,18 @@ namespace ConcordanceTool.Tests
 				Assert.That(quotations.UncutEntriesCount, Is.EqualTo(0));
 				var list = (ConcEntryListBox)quotations.Controls.Find("uiEntryList", true).Single();
 				Assert.That(list.Entries, Is.EqualTo(new[] { entry }));
+
+				// The list's menu: only the verses without a quotation (none; the box telling so is closed).
+				var closer = new System.Windows.Forms.Timer { Interval = 100 };
+				closer.Tick += (s, e) =>
+				{
+					foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f != dlg).ToList())
+						box.Close();
+				};
+				closer.Start();
+				list.ContextMenuStrip.Items.Find("uiPopupShowUncut", true).Single().PerformClick();
+				closer.Dispose();
+				Assert.That(list.Entries, Is.Empty);
 			}
 		}
 }
