@@ -61,6 +61,11 @@ namespace ConcordanceTool.Tests
 			Assert.That(source.GetGeneralizedForm("040001003", 0, 7), Is.EqualTo("amor ka"));
 			Assert.That(source.GetVerseRefsContaining(new SIL.Scripture.BookSet("MAT"), "BUENO", IndexDataCulture),
 				Is.EqualTo(new[] { "040001002", "040001004" }));
+
+			// Each verse of a bridge has the bridge's text, as the glossing corpus gives it.
+			WriteProject("BRG", "0c0c", "xx", "\\id MAT\n\\c 1\n\\p\n\\v 1-2 Ka amor.\n");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			Assert.That(new TextSource(ScrTextCollection.Get("BRG")).GetVerse("040001002"), Is.EqualTo("Ka amor."));
 		}
 
 		[Test, Apartment(System.Threading.ApartmentState.STA)]
@@ -243,6 +248,18 @@ namespace ConcordanceTool.Tests
 				Assert.That(quotations.UncutEntriesCount, Is.EqualTo(0));
 				var list = (ConcEntryListBox)quotations.Controls.Find("uiEntryList", true).Single();
 				Assert.That(list.Entries, Is.EqualTo(new[] { entry }));
+
+				// The list's menu: only the verses without a quotation (none; the box telling so is closed).
+				var closer = new System.Windows.Forms.Timer { Interval = 100 };
+				closer.Tick += (s, e) =>
+				{
+					foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f != dlg).ToList())
+						box.Close();
+				};
+				closer.Start();
+				list.ContextMenuStrip.Items.Find("uiPopupShowUncut", true).Single().PerformClick();
+				closer.Dispose();
+				Assert.That(list.Entries, Is.Empty);
 			}
 		}
 }
