@@ -79,7 +79,7 @@ namespace Paratext.Terms
 						LanguageId id = LanguageId.FromEthnologueCode(langId);
 						// Add throws if two language codes share one display name; keying by name
 						// is what gives the alphabetical order.
-						sortedList.Add(LanguageIdHelper.GetUILanguageName(id), id);
+						sortedList.Add(id.GetUILanguageName(), id);
 					}
 
 					foreach (KeyValuePair<string, LanguageId> kvp in sortedList)

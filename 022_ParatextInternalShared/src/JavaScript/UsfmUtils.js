@@ -137,13 +137,14 @@ function findTextPosition(state, usfmOffset) {
 	return null;
 }
 
-// Selects the text from a USFM offset of the document for the given USFM length.
-function selectUsfmOffset(usfmOffset, usfmLength) {
+// Selects the text between two USFM offsets of the document (the start and the end StringUtils.MatchContexts
+// gives the selection restorer).
+function selectUsfmOffset(usfmOffset, usfmEnd) {
 	var state = walkUsfm();
 	var start = findTextPosition(state, usfmOffset);
 	if (start == null)
 		return;
-	var end = findTextPosition(state, usfmOffset + usfmLength) || start;
+	var end = findTextPosition(state, usfmEnd) || start;
 	var range = document.createRange();
 	range.setStart(start.node, start.offset);
 	range.setEnd(end.node, end.offset);

@@ -76,7 +76,7 @@ namespace Paratext.Data.Languages
 		}
 
 		/// <summary>The name of the language in the user interface's language (its ISO 639 name when that is not known).</summary>
-		public static string GetUILanguageName(LanguageId languageId)
+		public static string GetUILanguageName(this LanguageId languageId)
 		{
 			if (languageId == null)
 				return "";
