@@ -45,6 +45,17 @@ namespace ParatextData.Notes.Tests
 		}
 
 		[Test]
+		public void ReplyToUserOfAMigratedNotesFileIsRead()
+		{
+			// as the first commit's MigrateComments writes a legacy "replyto" field
+			System.IO.File.WriteAllText(System.IO.Path.Combine(scrText.Directory, "Notes_Ann.xml"),
+				"<CommentList><Comment Thread='t1' User='Ann' Date='2020-01-01T00:00:00Z' VerseRef='MAT 1:1' Language=''>" +
+				"<ReplyTo>Bob</ReplyTo><Contents><p>Bob?</p></Contents></Comment></CommentList>");
+
+			Assert.That(CommentManager.Get(scrText).FindThread("t1").ReplyToUser, Is.EqualTo("Bob"));
+		}
+
+		[Test]
 		public void ThreadListsOfTheNotesToolsKeepResolvedNotesButNotDeletedOnes()
 		{
 			CommentManager manager = CommentManager.Get(scrText);

@@ -82,6 +82,14 @@ namespace ParatextData.Usfm.Tests
 		}
 
 		[Test]
+		public void NoStyleOfTheStandardStylesheetIsOneTheArchiveLeavesOut()
+		{
+			// the DBL bundle's style sheet (XmlStylesheetCreator) leaves out CHAPTER and HIDDEN styles only
+			Assert.That(stylesheet.Tags.Where(t => t.StyleType == ScrStyleType.CHAPTER || t.StyleType == ScrStyleType.HIDDEN)
+				.Select(t => t.Marker), Is.Empty);
+		}
+
+		[Test]
 		public void ChapterIsConvertedToUsx()
 		{
 			string usx = UsfmToUsx.ConvertToXmlString(stylesheet, Book.Substring(0, Book.IndexOf("\\c 2")), false);

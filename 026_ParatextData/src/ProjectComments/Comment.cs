@@ -149,7 +149,7 @@ namespace Paratext.Data.ProjectComments
 			AddElement(elem, "ConflictMessageDetails", ConflictMessageDetails);
 			if (AssignedUser != null)
 				elem.Add(new XElement("AssignedUser", AssignedUser));
-			AddElement(elem, "ReplyToUser", ReplyToUser);
+			AddElement(elem, "ReplyTo", ReplyToUser);
 			if (TagsAdded?.Length > 0)
 				elem.Add(new XElement("TagAdded", string.Join(",", TagsAdded)));
 			if (TagsRemoved?.Length > 0)
@@ -190,7 +190,7 @@ namespace Paratext.Data.ProjectComments
 				Type = new Enum<NoteType>((string)elem.Element("Type") ?? ""),
 				ConflictMessageDetails = (string)elem.Element("ConflictMessageDetails"),
 				AssignedUser = (string)elem.Element("AssignedUser"),
-				ReplyToUser = (string)elem.Element("ReplyToUser"),
+				ReplyToUser = (string)elem.Element("ReplyTo"),
 				TagsAdded = ((string)elem.Element("TagAdded"))?.Split(','),
 				TagsRemoved = ((string)elem.Element("TagRemoved"))?.Split(','),
 				BiblicalTermId = (string)elem.Element("BiblicalTermId"),

@@ -21,11 +21,11 @@ namespace Paratext.Data
 		Milestone,
 		/// <summary>A character style of a word list (glossary, index)</summary>
 		WordList,
-		scCharacterStyle = Character,
-		scParagraphStyle = Paragraph,
 		/// <summary>Kinds the stylesheet export leaves out; no style sheet read here gives them</summary>
 		CHAPTER,
-		HIDDEN
+		HIDDEN,
+		scCharacterStyle = Character,
+		scParagraphStyle = Paragraph
 	}
 
 	/// <summary>
