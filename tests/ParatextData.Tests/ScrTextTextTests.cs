@@ -72,6 +72,21 @@ namespace ParatextData.Tests
 		}
 
 		[Test]
+		public void VerseUsfmKeepsItsAlternateNumber()
+		{
+			WriteProject("ABC", settings, "41MATABC.SFM", "\\id MAT\n\\c 1\n\\p\n\\v 1 One\n\\v 2 \\va 3\\va* Two\n");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			ScrText scrText = ScrTextCollection.Get("ABC");
+
+			// as the window reattaching a note shows the verse
+			string verse = scrText.Parser.GetVerseUsfmText(new VerseRef(40, 1, 2));
+			Assert.That(verse, Is.EqualTo("\\v 2 \\va 3\\va* Two"));
+			// a check's finding is placed in the verse at its text token's offset
+			ParatextTextToken two = scrText.Parser.GetTextTokens(40, 1).Single(t => t.Text.Trim() == "Two");
+			Assert.That(verse.Substring(two.VerseOffset).Trim(), Is.EqualTo("Two"));
+		}
+
+		[Test]
 		public void ChapterWrittenAsReadGoesBackToItsOwnChapter()
 		{
 			WriteProject("ABC", settings, "01GENABC.SFM", "\\id GEN\n\\c 31\n\\v 55 Laban\n\\c 32\n\\v 1 Jacob\n");

@@ -319,6 +319,7 @@ namespace Paratext.Data
 				new VerseRef(verseRef.BookNum, verseRef.ChapterNum > 0 ? verseRef.ChapterNum : 1, 0, verseRef.Versification));
 			var parser = new UsfmParser(state.ScrStylesheet, tokens, state);
 			VerseTokens current = null;
+			int next = 0;
 			while (parser.ProcessToken())
 			{
 				UsfmToken token = parser.Token;
@@ -329,7 +330,9 @@ namespace Paratext.Data
 						yield return current;
 					current = new VerseTokens(state.VerseRef);
 				}
-				current.Tokens.Add(token);
+				// with the tokens the parser read along with it (\va ...\va* after \v)
+				current.Tokens.AddRange(tokens.GetRange(next, state.Index + 1 - next));
+				next = state.Index + 1;
 			}
 			if (current != null)
 				yield return current;

@@ -302,6 +302,7 @@ namespace Paratext.Data
 				tokens[i + 1].Type == UsfmTokenType.Text && tokens[i + 2].Type == UsfmTokenType.End)
 			{
 				state.Index = i + 2;
+				state.VerseOffset += tokens.Skip(i).Take(3).Sum(t => t.ToUsfm(false, !tokensPreserveWhitespace).Length);
 				return tokens[i + 1].Text.Trim();
 			}
 			return null;
