@@ -200,6 +200,13 @@ namespace Paratext.Data
 				if (number == chapterNum)
 					start = chapterNum == 1 ? 0 : match.Index;
 			}
+			if (start < 0 && chapterNum == 1)
+			{
+				// a book without chapter 1 (front matter, a glossary): its text before any chapter
+				Match first = chapterMarker.Match(bookText);
+				start = 0;
+				end = first.Success ? first.Index : bookText.Length;
+			}
 			if (start < 0)
 			{
 				start = 0;

@@ -87,6 +87,24 @@ namespace ParatextData.Tests
 		}
 
 		[Test]
+		public void BookWithoutChaptersIsReadAndWrittenAsChapterOne()
+		{
+			WriteProject("ABC", settings, "41MATABC.SFM", matthew);
+			ScrTextCollection.Initialize(projectsFolder, false);
+			ScrText scrText = ScrTextCollection.Get("ABC");
+			int glo = Canon.BookIdToNumber("GLO");
+			const string glossary = "\\id GLO\n\\p \\k Word\\k* meaning\n";
+			File.WriteAllText(scrText.BookFilePath(glo), glossary);
+
+			// as a text window showing a chapter loads and saves the book
+			var chapter = new VerseRef(glo, 1, 0);
+			Assert.That(scrText.GetText(chapter, true), Is.EqualTo(glossary));
+			scrText.PutText(glo, 1, false, glossary.Replace("meaning", "sense"), null);
+			Assert.That(scrText.GetText(glo), Is.EqualTo(glossary.Replace("meaning", "sense")));
+			Assert.That(UsfmToken.ToUsfm(scrText.Parser.GetUsfmTokens(chapter)), Does.Contain("sense"));
+		}
+
+		[Test]
 		public void ChapterWrittenAsReadGoesBackToItsOwnChapter()
 		{
 			WriteProject("ABC", settings, "01GENABC.SFM", "\\id GEN\n\\c 31\n\\v 55 Laban\n\\c 32\n\\v 1 Jacob\n");

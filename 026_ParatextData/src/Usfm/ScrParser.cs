@@ -78,7 +78,11 @@ namespace Paratext.Data
 					start = includeChapterMarker ? i : i + 1;
 			}
 			if (start < 0)
-				return new List<UsfmToken>();
+			{
+				// a book without chapter 1 (front matter, a glossary): its tokens before any chapter
+				return verseRef.ChapterNum == 1 && includeBookIntroduction ?
+					tokens.TakeWhile(t => t.Type != UsfmTokenType.Chapter).ToList() : new List<UsfmToken>();
+			}
 			if (verseRef.ChapterNum == 1 && includeBookIntroduction)
 				start = 0;
 			return tokens.GetRange(start, end - start);
