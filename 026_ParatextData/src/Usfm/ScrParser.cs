@@ -78,7 +78,11 @@ namespace Paratext.Data
 					start = includeChapterMarker ? i : i + 1;
 			}
 			if (start < 0)
-				return new List<UsfmToken>();
+			{
+				// a book without chapter 1 (front matter, a glossary): its tokens before any chapter
+				return verseRef.ChapterNum == 1 && includeBookIntroduction ?
+					tokens.TakeWhile(t => t.Type != UsfmTokenType.Chapter).ToList() : new List<UsfmToken>();
+			}
 			if (verseRef.ChapterNum == 1 && includeBookIntroduction)
 				start = 0;
 			return tokens.GetRange(start, end - start);
@@ -319,6 +323,7 @@ namespace Paratext.Data
 				new VerseRef(verseRef.BookNum, verseRef.ChapterNum > 0 ? verseRef.ChapterNum : 1, 0, verseRef.Versification));
 			var parser = new UsfmParser(state.ScrStylesheet, tokens, state);
 			VerseTokens current = null;
+			int next = 0;
 			while (parser.ProcessToken())
 			{
 				UsfmToken token = parser.Token;
@@ -329,7 +334,9 @@ namespace Paratext.Data
 						yield return current;
 					current = new VerseTokens(state.VerseRef);
 				}
-				current.Tokens.Add(token);
+				// with the tokens the parser read along with it (\va ...\va* after \v)
+				current.Tokens.AddRange(tokens.GetRange(next, state.Index + 1 - next));
+				next = state.Index + 1;
 			}
 			if (current != null)
 				yield return current;
