@@ -82,7 +82,7 @@ namespace Paratext.Base
 			var renderings = TermRenderings.GetTermRenderings(settingsScrText);
 			var analyser = ParatextLexicalAnalyser.GetBTAnalyserForProject(settingsScrText);
 			var annotations = new List<Annotation>();
-			foreach (Term term in terms.Terms.Where(t => t.VerseRefs().Any(v => v.BBBCCCVVV == verseRef.BBBCCCVVV)))
+			foreach (Term term in terms.Terms.Where(t => t.VerseRefs().Any(v => v.ChangeVersification(verseRef.Versification) && v.BBBCCCVVV == verseRef.BBBCCCVVV)))
 			{
 				TermRendering rendering = renderings.GetRendering(term.Id);
 				bool isActive = active != null && active.Item1.Id == term.Id;
