@@ -2,10 +2,13 @@ using System.Collections.Generic;
 using System.IO;
 using NUnit.Framework;
 using Paratext.Data;
+using Paratext.Data.Terms;
+using Paratext.Data.Terms.Filters;
 using Paratext.Data.Users;
 using Paratext.InternalShared;
 using Paratext.InternalShared.ScriptureEditor;
 using Paratext.InternalShared.Terms;
+using SIL.Scripture;
 
 namespace ParatextInternalShared.Tests
 {
@@ -49,6 +52,17 @@ namespace ParatextInternalShared.Tests
 			var stylesheet = new ScrStylesheet(Path.Combine(TestContext.CurrentContext.TestDirectory, "usfm.sty"));
 
 			Assert.That(UsfmHtmlUtilities.PostprocessUsfm("\\v 1 caf\u00e9", scrText, stylesheet, true), Is.EqualTo("\\v 1 cafe\u0301"));
+		}
+
+		[Test]
+		public void TermsReferenceSearch_TakesTheTypedVerseInTheProjectsVersification()
+		{
+			// the terms list gives GEN 32:1 in the original numbering: GEN 31:55 in the project's English numbering
+			var kiss = new Term { References = { new Verse(new VerseRef(1032001, ScrVers.Original)) } };
+			var scrText = new ScrText(new ParatextUser("Ann"));
+
+			Assert.That(new FindTextFilter("GEN 31:55", TextFilterType.ScriptureReference, scrText).Accept(kiss), Is.True);
+			Assert.That(new FindTextFilter("GEN 32", TextFilterType.ScriptureReference, scrText).Accept(kiss), Is.False);
 		}
 
 		[Test]

@@ -422,7 +422,8 @@ namespace Paratext.Data.Terms.Filters
         }
 
         /// <summary>
-        /// True when the term occurs in the verse (or the chapter, or the book) the filter text names.
+        /// True when the term occurs in the verse (or the chapter, or the book) the filter text names, in the
+        /// project's versification.
         /// </summary>
         private bool AcceptsReferenceOf(Term term)
         {
@@ -430,7 +431,7 @@ namespace Paratext.Data.Terms.Filters
             if (!VerseRef.TryParse(filterText.Trim(), out typed) && !VerseRef.TryParse(filterText.Trim() + ":0", out typed) &&
                 !VerseRef.TryParse(filterText.Trim() + " 0:0", out typed))
                 return false;
-            return term.VerseRefs().Any(vref => vref.BookNum == typed.BookNum && (typed.ChapterNum == 0 ||
+            return term.VerseRefs().Any(vref => vref.ChangeVersification(scrText?.Settings.Versification) && vref.BookNum == typed.BookNum && (typed.ChapterNum == 0 ||
                 vref.ChapterNum == typed.ChapterNum && (typed.VerseNum == 0 || vref.VerseNum == typed.VerseNum)));
         }
 
