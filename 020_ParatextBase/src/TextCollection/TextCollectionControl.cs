@@ -152,7 +152,7 @@ namespace Paratext.Base.TextCollection
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public ScriptureSelection Selection
 		{
-			get => new ScriptureSelection(Reference, SelectedText, SelectedBox?.SelectionStart ?? 0);
+			get => new ScriptureSelection(SelectedScrText != null ? ReferenceIn(SelectedScrText) : Reference, SelectedText, SelectedBox?.SelectionStart ?? 0);
 			set
 			{
 				Reference = value.VerseRef;
