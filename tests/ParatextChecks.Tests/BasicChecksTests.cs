@@ -122,6 +122,16 @@ namespace ParatextChecks.Tests
 		}
 
 		[Test]
+		public void CapitalizationCheckSetupNoticeNamesOnlyTheInventoriesNotSetUp()
+		{
+			WriteMatthew("\\v 1 The wOrd came.\n");
+			var notices = RunBasicChecks.Run(new List<ScriptureCheckBase> { new CapitalizationCheck() }, scrText, new BookSet(40), false)
+				.Where(item => !item.ValidVerseRef).Select(item => item.ToString()).ToList();
+			Assert.That(notices, Has.One.Contain("Mixed capitalization'"));
+			Assert.That(notices, Has.None.Contain("followed by lowercase"));
+		}
+
+		[Test]
 		public void QuotationTypesCheckReportsUnexpectedAndMissingQuotes()
 		{
 			// The character data has a speaker in MAT 1:20-21 only

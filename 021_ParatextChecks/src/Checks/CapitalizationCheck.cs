@@ -52,15 +52,15 @@ namespace Paratext.Checks.Checks
                     commands.Add(mixedCapitalizationCheck.LocalizedSetupCommand);
                 if (!sentenceCapitalizationCheck.SetupComplete)
                     commands.Add(sentenceCapitalizationCheck.LocalizedSetupCommand);
-                // The styles command is always included, even when the uncapitalized styles check
-                // is already set up, so the list is never empty and commands[0] is always valid.
-                commands.Add(uncapitalizedStylesCheck.LocalizedSetupCommand);
+                if (!uncapitalizedStylesCheck.SetupComplete)
+                    commands.Add(uncapitalizedStylesCheck.LocalizedSetupCommand);
                 string str = Localizer.Str(" and ");
                 // Three commands are joined as "A, B and C", and two as "A and B".
                 if (commands.Count == 3)
                     return commands[0] + ", " + commands[1] + str + commands[2];
                 if (commands.Count == 2)
                     return commands[0] + str + commands[1];
+                // Asked only while some part is not set up, so there is at least one command.
                 return commands[0];
             }
         }
