@@ -667,7 +667,7 @@ div#content{
             PostScrollEvent?.Invoke(this, EventArgs.Empty);
         }
 
-        public void ScrollSelectedIntoView(int margin = 0)
+        public void ScrollSelectedIntoView(int margin)
         {
             if (selectedIndex == -1)
                 return;
