@@ -667,7 +667,7 @@ div#content{
             PostScrollEvent?.Invoke(this, EventArgs.Empty);
         }
 
-        public void ScrollSelectedIntoView(int margin)
+        public void ScrollSelectedIntoView(int margin = 0)
         {
             if (selectedIndex == -1)
                 return;
