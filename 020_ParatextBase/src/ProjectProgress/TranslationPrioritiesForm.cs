@@ -499,7 +499,7 @@ html[dir=rtl] #table  {
 			}
 
 			UpdateState();
-			lstPriorities.ScrollSelectedIntoView(1);
+			lstPriorities.ScrollSelectedIntoView();
 		}
 
 		/// <summary>
@@ -574,7 +574,7 @@ html[dir=rtl] #table  {
 			}
 			LoadLists();
 			lstPriorities.SelectedIndices = Enumerable.Range(0, prioritizedRows.Count).Where(i => prioritizedRows[i].GroupIndex == newGroupIndex).ToList();
-			lstPriorities.ScrollSelectedIntoView(1);
+			lstPriorities.ScrollSelectedIntoView();
 			UpdateState();
 		}
 
@@ -631,7 +631,7 @@ html[dir=rtl] #table  {
 				MoveBooksOutOfGroup(row.GroupIndex, row.BookIndex, -1, prioritiesSelectedIndices.Count);
 			}
 
-			lstPriorities.ScrollSelectedIntoView(1);
+			lstPriorities.ScrollSelectedIntoView();
 		}
 
 		private void btnDown_Click(object sender, EventArgs e)
@@ -658,7 +658,7 @@ html[dir=rtl] #table  {
 			{
 				MoveBooksOutOfGroup(row.GroupIndex, firstBookIndex, 1, prioritiesSelectedIndices.Count);
 			}
-			lstPriorities.ScrollSelectedIntoView(1);
+			lstPriorities.ScrollSelectedIntoView();
 		}
 
 		private void btnOk_Click(object sender, EventArgs e)

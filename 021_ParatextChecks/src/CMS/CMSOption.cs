@@ -14,7 +14,6 @@ namespace Paratext.Checks.CMS
 		public string DefaultValue;
 
 		public bool Hide;                   // Hide from UI; often because the flag can't be set by the users
-		public bool ListAllTexts;           // List all texts when on margin (instead of awkward changable list), even if no text loaded
 		public bool AllowAutoCorrect;       // Means the option can be an autocorrection, status can be "Auto"
 
 		// ------------------
@@ -36,11 +35,6 @@ namespace Paratext.Checks.CMS
 
 		// null value for strings = setting was never set (default)
 		public const string nullValue = "NullValue";
-		public const string yesValue = "Yes";
-		public const string noValue = "No";
-
-		// determines if a setting 'looks' like a yes/no setting - so we can hide it if there is more than one text.
-		public bool IsYesNo => DefaultValue == yesValue || DefaultValue == noValue;
 
 		/// <summary>
 		/// Matches a case-insensitive "err_" prefix; names shorter than four characters are never
