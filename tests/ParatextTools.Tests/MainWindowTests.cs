@@ -382,6 +382,31 @@ namespace ParatextTools.Tests
 			});
 		}
 
+		[Test]
+		public void StagesTableBookLinkShowsThatBooksTasks()
+		{
+			WithBasicCheckInThePlan("ChapterVerse", "Text.", () =>
+			{
+				Gecko.GeckoHtmlElement link = null;
+				Func<IEnumerable<Gecko.GeckoWebBrowser>> pages = () =>
+					Descendants(Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>()).OfType<Gecko.GeckoWebBrowser>();
+				InMessageLoop(
+					() =>
+					{
+						// the window at another book: the link hands on its own
+						Access("DisplayAssignmentsAndProgressWindow", scrText, ProgressViewType.StagesChart, new VerseRef("MRK 1:1"), main.Windows.GlobalScrollingGroup);
+						return true;
+					},
+					() => (link = pages().SelectMany(b => b.Document.GetElementsByTagName("a")).FirstOrDefault(a => a.GetAttribute("href") == "alltasks:MAT")) != null,
+					() =>
+					{
+						link.Click();
+						return true;
+					},
+					() => pages().Any(b => b.Document.Body?.TextContent.Contains("Current book: MAT") == true));
+			});
+		}
+
 		/// <summary>Gives the project's book the verse and its plan one stage with the basic check, for the job; then puts back
 		/// the text and plan</summary>
 		private void WithBasicCheckInThePlan(string check, string verse, Action job)

@@ -56,18 +56,9 @@ namespace Paratext.ProjectProgress
 				//Row with just buttons to show and to hide more tasks
 				MoreRow,
 				FewerRow,
-				ShowMoreRow,
-				ShowLessRow,
-
-				//Row ending the tasks of a portion
-				EndOfPortionRow,
 
 				//Row heading the tasks being worked on
 				ActiveTasksRow,
-
-				//Rows shown when the user has no tasks at all, or none that are shown
-				NoTasksAssigned,
-				NoVisibleTasks,
 
 				//Row for showing blocked tasks, if any
 				BlockedTasksRow,
@@ -82,7 +73,15 @@ namespace Paratext.ProjectProgress
 				PreFooterRow,
 
 				//Row at end of scrollable part of table
-				FooterRow
+				FooterRow,
+
+				//The names the task list makes the rows above under: the rows to show more or fewer tasks, the one ending
+				//a portion's tasks, and the message for no tasks at all or none shown
+				ShowMoreRow = MoreRow,
+				ShowLessRow = FewerRow,
+				EndOfPortionRow = NoMoreRow,
+				NoTasksAssigned = NoTasks,
+				NoVisibleTasks = NoTasks
 			}
 
 			public readonly MyRowType RowType;
