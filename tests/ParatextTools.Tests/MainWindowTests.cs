@@ -407,6 +407,22 @@ namespace ParatextTools.Tests
 			});
 		}
 
+		[Test]
+		public void ProgressChartShowsTheBooksOfThePlan()
+		{
+			WithBasicCheckInThePlan("ChapterVerse", "Text.", () =>
+			{
+				InMessageLoop(
+					() =>
+					{
+						Access("DisplayProgressChartsWindow", scrText, ProgressViewType.BarChartByBookAndStage, new VerseRef("MAT 1:1"));
+						return true;
+					},
+					() => Descendants(Docked<Paratext.ProjectProgress.ProgressChartsViewsForm>()).OfType<Gecko.GeckoWebBrowser>()
+						.Any(b => b.Document.Body?.TextContent.Contains("Matthew") == true));
+			});
+		}
+
 		/// <summary>Gives the project's book the verse and its plan one stage with the basic check, for the job; then puts back
 		/// the text and plan</summary>
 		private void WithBasicCheckInThePlan(string check, string verse, Action job)

@@ -119,10 +119,12 @@ namespace Paratext.ProjectProgress
 			}
 		}
 
-		/// <summary>Index of the view chosen in the scope drop-down (-1 when none is).</summary>
+		/// <summary>Index of the view chosen in the scope drop-down (-1 when none is); before the window shows its first
+		/// view, that of the view it is to show.</summary>
 		protected int GetSelectedScopeIndex()
 		{
-			return cmbxProgressScope.DropDownItems.OfType<ToolStripMenuItem>().ToList().FindIndex(i => i.Checked);
+			int index = cmbxProgressScope.DropDownItems.OfType<ToolStripMenuItem>().ToList().FindIndex(i => i.Checked);
+			return index >= 0 || CurrentView != null || cmbxProgressScope.DropDownItems.Count == 0 ? index : GetIndexForViewType(progressViewType);
 		}
 
 		/// <summary>Shows the view of the type (with the settings it is to start with).</summary>
