@@ -423,6 +423,22 @@ namespace ParatextTools.Tests
 			});
 		}
 
+		[Test]
+		public void TasksTableShowsTheStagesOfThePlan()
+		{
+			WithBasicCheckInThePlan("ChapterVerse", "Text.", () =>
+			{
+				InMessageLoop(
+					() =>
+					{
+						Access("DisplayAssignmentsAndProgressWindow", scrText, ProgressViewType.TasksChart, new VerseRef("MAT 1:1"), main.Windows.GlobalScrollingGroup);
+						return true;
+					},
+					() => Descendants(Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>()).OfType<Gecko.GeckoWebBrowser>()
+						.Any(b => b.Document.Body?.TextContent.Contains("Stage 1 - Drafting") == true));
+			});
+		}
+
 		/// <summary>Gives the project's book the verse and its plan one stage with the basic check, for the job; then puts back
 		/// the text and plan</summary>
 		private void WithBasicCheckInThePlan(string check, string verse, Action job)
