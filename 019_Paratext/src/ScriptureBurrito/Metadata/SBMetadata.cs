@@ -160,7 +160,6 @@ namespace Paratext.ScriptureBurrito.Metadata
 	{
 		public EnumWrapper<FlavorType> Name { get; set; } = FlavorType.Scripture;
 		public ScriptureFlavor Flavor { get; set; } = new ScriptureFlavor();
-		public Scope CurrentScope { get; set; }
 	}
 
 	public sealed class ProjectBaseType : EnumType
