@@ -60,5 +60,26 @@ namespace ParatextTools.Tests
 			Assert.That(manager.BeginSession(), Is.False);
 			Assert.That(statuses, Is.EqualTo(new[] { PTLiveSessionManager.StatusValues.Connecting, PTLiveSessionManager.StatusValues.Off }));
 		}
+
+		[Test]
+		public void LocalServerShutdownWarningListsConnectedUsers()
+		{
+			// as LocalSyncServer.IsEndingOkay opens it when Paratext exits while other users use this computer's server
+			PtxUtils.Progress.ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();
+			var status = new ServerStatusResponse { Clients = new[] { new ServerClientStatus { User = "Ann", Project = "ABC", Active = true } } };
+			using (var form = new PTLiveLocalServerShutdownForm(status, "End?"))
+			{
+				form.Show();
+				var list = form.Controls.OfType<Paratext.Base.HtmlVirtualListControl>().Single();
+				for (int i = 0; i < 200 && list.HtmlEditor.DocumentHTML?.GetElementByID("table") == null; i++)
+				{
+					System.Windows.Forms.Application.DoEvents();
+					System.Windows.Forms.Application.RaiseIdle(EventArgs.Empty);
+				}
+				var page = list.HtmlEditor.DocumentHTML.GetElementByID("table").innerHTML;
+				Assert.That(page, Does.Contain("<td>Ann</td>"));
+			}
+			PtxUtils.Progress.ProgressUtils.ResetImplementation();
+		}
 	}
 }
