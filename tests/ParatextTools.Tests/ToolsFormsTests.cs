@@ -95,6 +95,8 @@ namespace ParatextTools.Tests
 			using (var form = new Paratext.Checking.Reference.ScriptureReferenceSettingsForm(scrText))
 			{
 				form.Show();
+				var xtSource = Find<ComboBox>(form, "cmbXtSource");
+				Assert.That(new[] { xtSource.GetItemText(xtSource.Items[0]), xtSource.GetItemText(xtSource.Items[1]) }, Is.EqualTo(new[] { "Abbreviation", "Short name" }));
 				Find<TextBox>(form, "txtChapterVerseSeparator").Text = ".";
 				Find<DataGridView>(form, "dgvBookNames").Rows[0].Cells[1].Value = "Mt";
 				Find<Button>(form, "cmdOK").PerformClick();

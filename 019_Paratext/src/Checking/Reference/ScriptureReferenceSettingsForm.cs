@@ -51,6 +51,10 @@ namespace Paratext.Checking.Reference
 				punctuation[setting].Text = scrText.Settings.GetSetting(setting);
 			chkNoSpace.Checked = scrText.Settings.NoSpaceBetweenBookAndChapter;
 			var sources = new object[] { BookNameSource.Abbreviation, BookNameSource.ShortName, BookNameSource.LongName };
+			var sourceTexts = new Dictionary<BookNameSource, string> { { BookNameSource.Abbreviation, Localizer.Str("Abbreviation") },
+				{ BookNameSource.ShortName, Localizer.Str("Short name") }, { BookNameSource.LongName, Localizer.Str("Long name") } };
+			cmbXtSource.Format += (s, e) => e.Value = sourceTexts[(BookNameSource)e.ListItem];
+			cmbRSource.Format += (s, e) => e.Value = sourceTexts[(BookNameSource)e.ListItem];
 			cmbXtSource.Items.AddRange(sources);
 			cmbRSource.Items.AddRange(sources);
 			cmbXtSource.SelectedItem = scrText.Settings.XtSource;
@@ -127,8 +131,8 @@ namespace Paratext.Checking.Reference
 			for (int i = 0; i < punctuationSettings.Length; i++)
 				punctuation[punctuationSettings[i]] = AddRow("txt" + punctuationSettings[i], labels[i], new TextBox { Width = 120 });
 			chkNoSpace = AddRow("chkNoSpace", "", new CheckBox { Text = "No space between book and chapter", AutoSize = true });
-			cmbXtSource = AddRow("cmbXtSource", "Book names in cross references:", new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 160 });
-			cmbRSource = AddRow("cmbRSource", "Book names in parallel passages:", new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 160 });
+			cmbXtSource = AddRow("cmbXtSource", "Book names in cross references:", new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 160, FormattingEnabled = true });
+			cmbRSource = AddRow("cmbRSource", "Book names in parallel passages:", new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 160, FormattingEnabled = true });
 
 			dgvBookNames.Columns.Add("colBook", "Book");
 			dgvBookNames.Columns.Add("colAbbreviation", "Abbreviation");
