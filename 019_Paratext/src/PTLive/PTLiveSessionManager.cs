@@ -68,7 +68,9 @@ namespace Paratext.PTLive
 			}
 		}
 
-		public bool IsActive(string user) => StatusValue == StatusValues.Active;
+		/// <summary>True when the user is an active client of the session (as the server's status lists its clients)</summary>
+		public bool IsActive(string user) => StatusValue == StatusValues.Active &&
+			(server?.Status()?.Clients?.Any(c => c.Active && c.User == user) ?? false);
 
 		/// <summary>Starts (or finds) the server and joins the session.</summary>
 		/// <returns>false when no session could be joined (the status is then Off)</returns>
