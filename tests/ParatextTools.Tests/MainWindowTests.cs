@@ -217,6 +217,28 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		public void EnhancedResourceImageOpensInTheMediaViewer()
+		{
+			ScrText bible = Paratext.Marble.MarbleDataAccess.Default.AvailableBibles.Single();
+			main.Windows.OpenNewWindows(new List<ItemToOpen> { new ItemToOpen { Project = bible } }, OpenAsType.Default, false);
+			var page = (TabPage)Docked<Paratext.Marble.MarbleForm>().Controls.Find("mediaTabPage", true).Single();
+			((TabControl)page.Parent).SelectedTab = page;	// the Images tab, which lists the media of the reference
+			var media = page.Controls.OfType<Paratext.Marble.MediaTab>().Single();
+			media.ReferenceChanged();	// as the window tells its tabs when it goes to a reference: the tab lists its media
+			// what the list's link to an image (launchViewer('<id>,<row>'), as MediaTab.GetOnClick writes it) calls
+			typeof(Paratext.Marble.MediaTab).GetMethod("LaunchImageViewer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(media, new object[] { "IMG1,0" });
+			var viewer = ((Paratext.Marble.MediaViewer)typeof(Paratext.Marble.MediaTab).GetField("viewer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(media)).Viewer;
+			for (int i = 0; i < 200 && viewer.DocumentHTML?.GetElementByID("pictureDiv") == null; i++)
+			{
+				Application.DoEvents();
+				Application.RaiseIdle(EventArgs.Empty);
+			}
+			// the picture with its close button, and the script defining what the button calls
+			Assert.That(viewer.DocumentHTML.GetElementByID("closeButton"), Is.Not.Null);
+			Assert.That(viewer.GetDocument(), Does.Contain("function closeWindow()"));
+		}
+
+		[Test]
 		public void ListMenuOpensTheListWindow()
 		{
 			Click("listToolStripMenuItem");
