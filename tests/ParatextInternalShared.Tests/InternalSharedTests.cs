@@ -66,6 +66,19 @@ namespace ParatextInternalShared.Tests
 		}
 
 		[Test]
+		public void TermsOfABookPortion_AreThoseOfItsChaptersAlone()
+		{
+			var scrText = new ScrText(new ParatextUser("Ann"));
+			using (var adapter = new TermFilterSelectionAdapter(scrText, null))
+			{
+				adapter.UpdateBookPortionFilter(new Paratext.Data.ProjectProgress.BookPriority(40, "1-3,7"), scrText.Settings.Versification);
+
+				Assert.That(adapter.CurrentLocationFilter.Accept(new Term { References = { new Verse(new VerseRef(40007001, ScrVers.Original)) } }), Is.True);
+				Assert.That(adapter.CurrentLocationFilter.Accept(new Term { References = { new Verse(new VerseRef(40005001, ScrVers.Original)) } }), Is.False);
+			}
+		}
+
+		[Test]
 		public void TermsWindowRenderingsPane_IsStyledByItsStyleSheet()
 		{
 			string projectsFolder = Path.Combine(Path.GetTempPath(), "InternalSharedTests-" + System.Guid.NewGuid().ToString("N"));

@@ -213,6 +213,12 @@ namespace Paratext.Data.Filters
 			SetLocationFilter(ConvertToLocationFilter(new CustomBookFilter(false, books, "")));
 		}
 
+		/// <summary>Sets the location filter accepting the chapters of the book portion (the whole book when all are chosen)</summary>
+		public void UpdateBookPortionFilter(ProjectProgress.BookPriority bookPortion, ScrVers versification)
+		{
+			SetLocationFilter(new BookPortionFilter<T>(bookPortion, versification, GetRefForItem));
+		}
+
 		/// <summary>Sets the location filter accepting the references from one verse to another</summary>
 		public void UpdateVerseRangeFilter(VerseRef firstRef, VerseRef lastRef)
 		{

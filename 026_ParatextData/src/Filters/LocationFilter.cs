@@ -73,6 +73,29 @@ namespace Paratext.Data.Filters
 		}
 	}
 
+	/// <summary>Accepts the references in the chapters of a book portion (given in the project's versification)</summary>
+	public class BookPortionFilter<T> : LocationFilter<T>
+	{
+		private readonly ProjectProgress.BookPriority portion;
+		private readonly ScrVers versification;
+		private readonly HashSet<int> chapters;
+
+		public BookPortionFilter(ProjectProgress.BookPriority portion, ScrVers versification, Func<T, IEnumerable<VerseRef>> getReferences)
+			: base(new CustomBookFilter(false, new BookSet(portion.BookNum), portion.ToString()), getReferences)
+		{
+			this.portion = portion;
+			this.versification = versification;
+			chapters = new HashSet<int>(portion.GetChapterList(versification.GetLastChapter(portion.BookNum)));
+		}
+
+		public override bool AcceptReference(VerseRef verseRef)
+		{
+			verseRef = verseRef.Clone();
+			verseRef.ChangeVersification(versification);
+			return verseRef.BookNum == portion.BookNum && chapters.Contains(verseRef.ChapterNum);
+		}
+	}
+
 	/// <summary>Accepts the references in a set of books</summary>
 	public class BookFilter<T> : LocationFilter<T>
 	{

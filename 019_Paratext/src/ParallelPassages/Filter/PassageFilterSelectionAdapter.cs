@@ -31,12 +31,6 @@ namespace Paratext.ParallelPassages.Filter
 			set { CompoundFilter = GetFactoryFilter(value); }
 		}
 
-		/// <summary>Sets the location filter accepting the chapters of the book portion (the whole book when all are chosen)</summary>
-		public void UpdateBookPortionFilter(BookPriority bookPortion, ScrVers versification)
-		{
-			SetLocationFilter(new BookPortionFilter(bookPortion, versification, GetRefForItem));
-		}
-
 		/// <summary>Brings the filters up to date before the passages are filtered</summary>
 		public void Initialize()
 		{
@@ -139,29 +133,6 @@ namespace Paratext.ParallelPassages.Filter
 			{
 				var filter = (PassageStateFilter)other;
 				return filter.scrText == scrText && filter.FilterType == FilterType;
-			}
-		}
-
-		/// <summary>Accepts the references in the chapters of a book portion (given in the project's versification)</summary>
-		private sealed class BookPortionFilter : LocationFilter<SLTParallelPassage>
-		{
-			private readonly BookPriority portion;
-			private readonly ScrVers versification;
-			private readonly HashSet<int> chapters;
-
-			public BookPortionFilter(BookPriority portion, ScrVers versification, Func<SLTParallelPassage, IEnumerable<VerseRef>> getReferences)
-				: base(new CustomBookFilter(false, new BookSet(portion.BookNum), portion.ToString()), getReferences)
-			{
-				this.portion = portion;
-				this.versification = versification;
-				chapters = new HashSet<int>(portion.GetChapterList(versification.GetLastChapter(portion.BookNum)));
-			}
-
-			public override bool AcceptReference(VerseRef verseRef)
-			{
-				verseRef = verseRef.Clone();
-				verseRef.ChangeVersification(versification);
-				return verseRef.BookNum == portion.BookNum && chapters.Contains(verseRef.ChapterNum);
 			}
 		}
 	}

@@ -258,22 +258,6 @@ namespace Paratext.Data.Terms.Filters
         }
 
         /// <summary>
-        /// Lists the terms occurring in a book portion: the whole book, or its chapters from the first to the
-        /// last of the portion.
-        /// </summary>
-        public void UpdateBookPortionFilter(ProjectProgress.BookPriority bookPortion, ScrVers versification)
-        {
-            if (bookPortion.IsWholeBook)
-            {
-                UpdateBookFilter(new BookSet(bookPortion.BookNum));
-                return;
-            }
-            List<int> chapters = bookPortion.GetChapterList(versification.GetLastChapter(bookPortion.BookNum));
-            UpdateVerseRangeFilter(new VerseRef(bookPortion.BookNum, chapters.Min(), 1, versification),
-                new VerseRef(bookPortion.BookNum, chapters.Max(), versification.GetLastVerse(bookPortion.BookNum, chapters.Max()), versification));
-        }
-
-        /// <summary>
         /// Initializes all the filters that require initialization.
         /// </summary>
         /// <param name="textProvider">Provides the text of our translation.</param>
