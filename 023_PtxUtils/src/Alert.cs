@@ -54,8 +54,8 @@ namespace PtxUtils
 		Button2,
 		Second = Button2,
 		No = Button2,
+		Cancel = Button2,
 		Button3,
-		Cancel = Button3,
 		Button3Cancels = Button3,
 	}
 

@@ -623,7 +623,7 @@ namespace PtxUtils
 		}
 
 		/// <summary>MD5 of the UTF-8 text as hex; maxLength &gt; 0 cuts it to that length.</summary>
-		public static string FindHashHex(string str, int maxLength)
+		public static string FindHashHex(string str, int maxLength = 0)
 		{
 			string hex = string.Concat(Hash(str).Select(b => b.ToString("x2")));
 			return maxLength > 0 && hex.Length > maxLength ? hex.Substring(0, maxLength) : hex;

@@ -73,6 +73,16 @@ namespace PtxUtilsUI.Tests
 			Assert.That(result, Is.EqualTo(AlertResult.No));
 		}
 
+		[Test]
+		public void DualButtonFormWithCancelAsDefaultStartsOnTheSecondButton()
+		{
+			// The help editor's "Delete help topic" asks Delete or Cancel with Cancel as the default.
+			OnUiThreadLater(300, () => ((Button)Application.OpenForms.Cast<Form>().Last().ActiveControl).PerformClick());
+			var result = PtxUtils.UI.CustomDualButtonForm.Show("Delete help topic", "Delete", "Delete", "Cancel", AlertLevel.Warning,
+				new PtxUtils.UI.CustomDualButtonFormOptions { DefaultButton = AlertDefaultButton.Cancel });
+			Assert.That(result, Is.EqualTo(DialogResult.No));
+		}
+
 		private static System.Collections.Generic.IEnumerable<Button> AllButtons(Control parent)
 		{
 			foreach (Control child in parent.Controls)
