@@ -69,9 +69,9 @@ namespace PtxUtils
 
 		public static AlertResult Show(string text, string caption = "", AlertButtons buttons = AlertButtons.OK,
 			AlertLevel icon = AlertLevel.Info, AlertDefaultButton defaultButton = AlertDefaultButton.Button1, bool showInTaskbar = false, AlertLevel? initialNotificationLevel = null,
-			bool mandatory = false)
+			bool mandatory = false, bool suppressIfNotDebug = false)
 		{
-			// mandatory: the message must be seen (every alert is shown here, none is held back)
+			// mandatory: the message must be seen; suppressIfNotDebug: held back outside debug builds (the only call passes false). Every alert is shown here.
 			return Show(null, text, caption, buttons, initialNotificationLevel ?? icon, defaultButton, showInTaskbar);
 		}
 

@@ -25,6 +25,18 @@ namespace PtxUtils
 		}
 
 		/// <summary>Exchanges the items at the two positions of the list</summary>
+		public static int IndexOf<T>(IEnumerable<T> items, T item)
+		{
+			int index = 0;
+			foreach (T each in items)
+			{
+				if (EqualityComparer<T>.Default.Equals(each, item))
+					return index;
+				index++;
+			}
+			return -1;
+		}
+
 		public static void Swap<T>(this IList<T> list, int index1, int index2)
 		{
 			T item = list[index1];

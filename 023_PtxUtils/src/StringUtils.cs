@@ -418,6 +418,11 @@ namespace PtxUtils
 			return int.TryParse(ConvertVernacularNumbers(str), style, CultureInfo.InvariantCulture, out number);
 		}
 
+		public static string Fmt(this string format, params object[] args)
+		{
+			return string.Format(format, args);
+		}
+
 		public static string FormatInvariant(string format, params object[] args)
 		{
 			return string.Format(CultureInfo.InvariantCulture, format, args);

@@ -57,5 +57,13 @@ namespace PtxUtils.Tests
 				value == "name=a&state=checked", value);
 			Assert.That("goto:GEN 1:1".ParseUrl("close.php", out value), Is.False);
 		}
+
+		[Test]
+		public void TextWrittenAsKeyBarEnglishShowsTheEnglish()
+		{
+			// As the Biblical Terms window writes its captions: "BiblicalTermsForm_16|Copy Biblical Terms?".Localize()
+			NetLoc.Localizer.Default = null;
+			Assert.That(NetLoc.LocalizeExtensions.Localize("BiblicalTermsForm_16|Copy Biblical Terms?"), Is.EqualTo("Copy Biblical Terms?"));
+		}
 	}
 }
