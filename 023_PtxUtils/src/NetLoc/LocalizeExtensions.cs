@@ -1,3 +1,5 @@
+using System.Windows.Forms;
+
 namespace NetLoc
 {
 	/// <summary>Localizing English text written in the code.</summary>
@@ -16,6 +18,12 @@ namespace NetLoc
 		public static string Loc(this string english)
 		{
 			return Localize(english);
+		}
+
+		/// <summary>Localizes the control (and its children) with the installed localizer.</summary>
+		public static void Ctrl(this Control ctrl)
+		{
+			Localizer.Ctrl(ctrl);
 		}
 	}
 }
