@@ -17,5 +17,9 @@ namespace Paratext.LexicalContracts
 		HomographGroup,
 		StemGroup,
 		PhraseGroup,
+		// Names the word list's morphology search uses
+		PrefixMorpheme = Prefix,
+		SuffixMorpheme = Suffix,
+		InfixMorpheme = Infix,
 	}
 }
