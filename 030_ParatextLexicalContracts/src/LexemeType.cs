@@ -17,9 +17,5 @@ namespace Paratext.LexicalContracts
 		HomographGroup,
 		StemGroup,
 		PhraseGroup,
-		// Names the word list's morphology search uses
-		PrefixMorpheme = Prefix,
-		SuffixMorpheme = Suffix,
-		InfixMorpheme = Infix,
 	}
 }
