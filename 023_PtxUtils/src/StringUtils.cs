@@ -418,6 +418,11 @@ namespace PtxUtils
 			return int.TryParse(ConvertVernacularNumbers(str), style, CultureInfo.InvariantCulture, out number);
 		}
 
+		public static string Fmt(this string format, params object[] args)
+		{
+			return string.Format(format, args);
+		}
+
 		public static string FormatInvariant(string format, params object[] args)
 		{
 			return string.Format(CultureInfo.InvariantCulture, format, args);
@@ -623,7 +628,7 @@ namespace PtxUtils
 		}
 
 		/// <summary>MD5 of the UTF-8 text as hex; maxLength &gt; 0 cuts it to that length.</summary>
-		public static string FindHashHex(string str, int maxLength)
+		public static string FindHashHex(string str, int maxLength = 0)
 		{
 			string hex = string.Concat(Hash(str).Select(b => b.ToString("x2")));
 			return maxLength > 0 && hex.Length > maxLength ? hex.Substring(0, maxLength) : hex;
