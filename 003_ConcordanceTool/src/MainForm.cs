@@ -167,6 +167,8 @@ namespace ConcordanceTool
 		/// </summary>
 		public bool VerifyText()
 		{
+			// The verses read before (kept by the text source) may have changed since.
+			textSource = null;
 			bool verified = ConcVerifier.VerifyAndCorrect(conc, TextSource, this, out bool changesMade);
 			if (changesMade)
 			{

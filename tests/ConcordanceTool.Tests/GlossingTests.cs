@@ -196,6 +196,24 @@ namespace ConcordanceTool.Tests
 		}
 
 		[Test]
+		public void VerifyText_ReadsTheTextAsItIsNow()
+		{
+			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
+			AddTopic(conc, "amor", "040001003:0").Entries.Single().SelText = "Amor";
+			string path = Path.Combine(projectsFolder, "PRJ.cnc");
+			Concordance.Save(conc, path);
+
+			using (var form = new MainForm(path))
+			{
+				form.VerifyText();
+				ScrTextCollection.Get("PRJ").PutText(40, 0, false,
+					"\\id MAT\n\\c 1\n\\p\n\\v 1 Ka amor na Dios.\n\\v 2 Dios bueno.\n\\v 3 Y Amor ka amigo.\n\\v 4 Ka hombre bueno.\n", null);
+				Assert.That(form.VerifyText(), Is.True);
+				Assert.That(form.Concordance.Topics.Single().Entries.Single().SelStart, Is.EqualTo(2));
+			}
+		}
+
+		[Test]
 		public void Checks_DuplicateHeadingsAreNumberedByTheChosenCorrection()
 		{
 			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
