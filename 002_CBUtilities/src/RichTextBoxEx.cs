@@ -79,20 +79,22 @@ namespace CBUtilities
 		}
 
 		/// <summary>
-		/// The character at a point of the layout last drawn or measured.
+		/// The character at a point of the text laid out at the box's width.
 		/// </summary>
 		public override int GetCharIndexFromPosition(Point pt)
 		{
-			Piece piece = pieces.FirstOrDefault(p => p.Bounds.Contains(pt));
-			if (piece == null)
-				return pieces.Count == 0 ? 0 : pieces.Last().Start + pieces.Last().Text.Length - 1;
 			using (Graphics g = CreateGraphics())
 			{
+				// Laid out anew: the text may have changed since it was last drawn or measured.
+				Layout(g, Width, 0, TextLength);
+				Piece piece = pieces.FirstOrDefault(p => p.Bounds.Contains(pt));
+				if (piece == null)
+					return pieces.Count == 0 ? 0 : pieces.Last().Start + pieces.Last().Text.Length - 1;
 				for (int i = 1; i <= piece.Text.Length; i++)
 					if (piece.Bounds.Left + Measure(g, piece.Text.Substring(0, i), piece.Font) > pt.X)
 						return piece.Start + i - 1;
+				return piece.Start + piece.Text.Length - 1;
 			}
-			return piece.Start + piece.Text.Length - 1;
 		}
 
 		private void DrawPieces(Graphics graphics, Rectangle bounds, int firstLine, int lastLine)

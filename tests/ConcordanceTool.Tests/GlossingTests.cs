@@ -214,6 +214,40 @@ namespace ConcordanceTool.Tests
 		}
 
 		[Test]
+		public void DoubleClickedWordIsFoundInTheVerseOfItsRow()
+		{
+			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
+			ConcEntry first = AddTopic(conc, "Dios", "040001001:11").Entries.Single();
+			ConcEntry second = AddTopic(conc, "Dios", "040001002:0").Entries.Single();
+			using (var form = new System.Windows.Forms.Form { Width = 600, Height = 300 })
+			{
+				var list = new ConcEntryListBox { Dock = System.Windows.Forms.DockStyle.Fill };
+				form.Controls.Add(list);
+				form.Show();
+				list.SetEntries(new TextSource(ScrTextCollection.Get("PRJ")), conc, new System.Collections.Generic.List<ConcEntry> { first, second });
+				System.Windows.Forms.Application.DoEvents();
+				DoubleClickWordEventArgs clicked = null;
+				list.DoubleClickWord += (s, e) => clicked = e;
+				var listBox = (System.Windows.Forms.ListBox)typeof(ConcEntryListBox).GetField("listBox",
+					System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list);
+				listBox.SelectedIndex = 0;
+				var drawer = (ColumnedStringDrawer)typeof(ConcEntryListBox).GetField("verseDrawer",
+					System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list);
+				float beforeDios;
+				using (var g = listBox.CreateGraphics())
+					beforeDios = g.MeasureString("Ka amor na ", conc.Format.DisplayFont, System.Drawing.PointF.Empty,
+						System.Drawing.StringFormat.GenericTypographic).Width;
+				// a double click inside "Dios" of the first row
+				typeof(ConcEntryListBox).GetMethod("listBox_MouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+					.Invoke(list, new object[] { listBox, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 2,
+						(int)(drawer.Width + beforeDios) + 3, listBox.GetItemRectangle(0).Top + 3, 0) });
+
+				Assert.That(clicked?.Entry, Is.SameAs(first));
+				Assert.That(clicked.Index, Is.EqualTo(11));
+			}
+		}
+
+		[Test]
 		public void Checks_DuplicateHeadingsAreNumberedByTheChosenCorrection()
 		{
 			var conc = new Concordance { TextName = "PRJ", TextId = HexId.FromStr("0b0b"), Canon = new CustomCanon(new[] { "MAT" }) };
