@@ -394,7 +394,7 @@ namespace Paratext.Terms.Internal
 				// WarnIfNotAllowed returns true when the action must not go ahead, so the
 				// rendering is only added on false.
 				if (!WarnIfNotAllowed(scrText))
-					btGridLogic.AddRendering(btGrid.SelectedTerm, SelectedText, scrText, false);
+					btGridLogic.AddRendering(btGrid.SelectedTerm, SelectedText, scrText);
 			}
 			btGrid.Focus();
 		}

@@ -525,7 +525,7 @@ namespace Paratext.Terms.Internal
         /// the biblical terms list ScrText (which holds the settings for the list) if we are using a relative path (~/) so<br />
         /// that the biblical terms list in one child project inherits its renderings from an entirely different parent project).</param>
         /// <param name="replace"><c>true</c> if we should replace, rather than add a rendering</param>
-        public void AddRendering(Term selectedTerm, string renderingText, ScrText renderingScrText, bool replace)
+        public void AddRendering(Term selectedTerm, string renderingText, ScrText renderingScrText, bool replace = false)
         {
             if (selectedTerm == null)
                 return;
