@@ -345,7 +345,7 @@ namespace HelpSystem.Internal
 
 			var found = helpManager.Search("", MoreHelpTags);
 			// Holding Shift shows the More help link even when the search finds nothing.
-			uiMoreHelp.Visible = (found != null && found.Count > 0) || PtxUtils.UI.Winforms.ControlExtensions.PortableModifierKeys == Keys.Shift;
+			uiMoreHelp.Visible = (found != null && found.Count > 0) || ControlExtensions.PortableModifierKeys == Keys.Shift;
 		}
 
 		// This timer is used only if PollVisibility is true.

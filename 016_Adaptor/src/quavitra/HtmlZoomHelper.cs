@@ -79,7 +79,7 @@ namespace quavitra
 				return 1;
 			// A zero delta falls through to DecreaseZoom, because only a positive delta zooms in.
 			int scroll = ((IHTMLEventObj4)e).wheelDelta;
-			return ZoomAction(scroll > 0 ? FormZoomer.ZoomAction.Larger : FormZoomer.ZoomAction.Smaller);
+			return ZoomAction(scroll > 0 ? FormZoomer.ZoomAction.IncreaseZoom : FormZoomer.ZoomAction.DecreaseZoom);
 		}
 
 		public virtual int PostHandleEvent(int inEvtDispId, IHTMLEventObj e)
@@ -110,18 +110,18 @@ namespace quavitra
 		{
 			switch (action)
 			{
-				case FormZoomer.ZoomAction.Larger:
+				case FormZoomer.ZoomAction.IncreaseZoom:
 					// Steps are multiplicative. For example, 1.0 becomes 1.1 and then 1.21, and
 					// dividing by the same factor walks back down.
 					zoomable.Zoom *= 1.1;
 					ZoomChanged(this, EventArgs.Empty);
 					// Suppress browser zoom
 					return 0;
-				case FormZoomer.ZoomAction.Smaller:
+				case FormZoomer.ZoomAction.DecreaseZoom:
 					zoomable.Zoom /= 1.1;
 					ZoomChanged(this, EventArgs.Empty);
 					return 0;
-				case FormZoomer.ZoomAction.Actual:
+				case FormZoomer.ZoomAction.ResetZoom:
 					zoomable.Zoom = 1.0;
 					ZoomChanged(this, EventArgs.Empty);
 					return 0;

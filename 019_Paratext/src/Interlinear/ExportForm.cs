@@ -161,7 +161,7 @@ namespace Paratext.Interlinear
 				// The export runs on the UI thread. The result is passed out through the captured
 				// local, which stays false if the scope matches no case.
 				ProgressUtils.ExecuteOnSameThread(
-					string.Format(Localizer.Str("ExportForm_10", "Exporting"), VerseRefX.LocalizedBook(verseRef)),
+					Localizer.Str("ExportForm_10", "Exporting").Fmt(VerseRefX.LocalizedBook(verseRef)),
 					CancelModes.CancelWithoutPrompt, () =>
 					{
 						switch (scope)

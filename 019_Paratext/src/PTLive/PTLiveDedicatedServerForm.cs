@@ -126,7 +126,7 @@ namespace Paratext.PTLive
 			var canCheckForUpdates = InternetAccess.Status != InternetUse.Never;
 			// Exact equality: the Advanced menu appears only when Shift alone is held as Help
 			// opens.
-			var advancedKeyDown = PtxUtils.UI.Winforms.ControlExtensions.PortableModifierKeys == Keys.Shift;
+			var advancedKeyDown = ControlExtensions.PortableModifierKeys == Keys.Shift;
 			enableAutomaticUpdatesToolStripMenuItem.Checked = Settings.Default.AutomaticUpdates;
 			enableAutomaticUpdatesToolStripMenuItem.Enabled = canCheckForUpdates;
 			uiHelpAdvancedToolStripMenuItem.Visible = advancedKeyDown;

@@ -39,7 +39,7 @@ namespace Paratext.ProjectProgress
 		public static int GetSortOrderValue(this Paratext.Data.ProjectProgress.Check check)
 		{
 			if (check.Type == TaskType.BasicCheck)
-				return 100 + BasicChecks.AvailableChecks.ToList().IndexOf(check.BasicCheckType);
+				return 100 + ListUtils.IndexOf(BasicChecks.AvailableChecks, check.BasicCheckType);
 
 			if (check.Type == TaskType.SpellCheckUnknown)
 				return 200;

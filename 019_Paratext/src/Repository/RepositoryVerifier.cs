@@ -196,7 +196,7 @@ namespace Paratext.Repository
 			if (toRestore.Count == 0)
 			{
 				Alert.Show(Localizer.Str("RepositoryVerifier_12", "Errors found! Click OK for details."),
-							Localizer.Str("RepositoryVerifier_13", "Paratext"), AlertButtons.OK, AlertLevel.Error);
+							Localizer.Str("RepositoryVerifier_13", "Paratext"), AlertButtons.OK, AlertLevel.Error, suppressIfNotDebug:false);
 			}
 			ErrorUtils.IgnoreErrors("Ignore error trying to open output file",
 									() => System.Diagnostics.Process.Start(reportPath));

@@ -166,7 +166,7 @@ namespace Paratext.SourceLanguageTools
 			set { _fIsPopup = value; }
 		}
 
-		private string RepairMessage => "Since dictionaries are included in the Paratext installer, you need to repair your installation of Paratext. If necessary, contact your Paratext support person for help.".Localize();
+		private string RepairMessage => "Since dictionaries are included in the Paratext installer, you need to repair your installation of Paratext. If necessary, contact your Paratext support person for help.".Loc();
 
 		private string StandardCSS =>
 		@"a.logos-link:before { padding-right: 16px; content:""""; background-repeat: no-repeat; background-image: url(""(image: logos_icon)"")}";
@@ -257,7 +257,7 @@ namespace Paratext.SourceLanguageTools
 			// repair advice; LoadMemento then never runs.
 			if (modSLT.FindDictionary(dictionaryName) == null)
 			{
-				string txt = "Could not find Dictionary: {0}".Localize();
+				string txt = "Could not find Dictionary: {0}".Loc();
 				throw new ArgumentException(string.Format(txt, dictionaryName) + "\n\n" + RepairMessage);
 			}
 
@@ -300,7 +300,7 @@ namespace Paratext.SourceLanguageTools
 		public override void UpdateWindowTitle()
 		{
 			string dictionaryText = _fDictionaryIndex >= 0 ? modSLT.VDictionary[_fDictionaryIndex].FullName : "";
-			string windowTitle = "Dictionary".Localize();
+			string windowTitle = "Dictionary".Loc();
 			DockHandler.ToolTipText = Text = windowTitle + ": " + dictionaryText;
 		}
 
@@ -345,8 +345,8 @@ namespace Paratext.SourceLanguageTools
 				var loadSettings = dbInfo.LoadSettings(tName, GetFirstSupportedLanguage);
 				if (!loadSettings)
 				{
-					var message = String.Format("Unable to load settings for dictionary {0}. This dictionary will not be available!".Localize(), tName) + "\n\n" + RepairMessage;
-					Alert.ShowLater(message, "Load Dictionary".Localize(), AlertLevel.Warning);
+					var message = String.Format("Unable to load settings for dictionary {0}. This dictionary will not be available!".Loc(), tName) + "\n\n" + RepairMessage;
+					Alert.ShowLater(message, "Load Dictionary".Loc(), AlertLevel.Warning);
 					// On failure the slot is replaced by an empty DatabaseInfo so the bad name is
 					// not kept, and the method returns before the list is filled.
 					modSLT.VDictionary[_fDictionaryIndex] = new DatabaseInfo();
@@ -467,13 +467,13 @@ namespace Paratext.SourceLanguageTools
 			// reports 0 through SelectedIndex + 1.
 			if (lstDictionary.Items.Count > 0)
 			{
-				statusText = "Entry: {0} of: {1}; Filter: {2} of {3}".Localize();
+				statusText = "Entry: {0} of: {1}; Filter: {2} of {3}".Loc();
 				labelStatusStrip.Text = string.Format(statusText, lstDictionary.SelectedIndex + 1, lstDictionary.Items.Count,
 					lstFilter.SelectedIndex + 1, lstFilter.Items.Count);
 			}
 			else
 			{
-				statusText = "Entry: {0} of: {1}".Localize();
+				statusText = "Entry: {0} of: {1}".Loc();
 				labelStatusStrip.Text = string.Format(statusText, lstDictionary.SelectedIndex + 1, lstDictionary.Items.Count);
 			}
 		}

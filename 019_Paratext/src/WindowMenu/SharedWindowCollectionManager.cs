@@ -118,7 +118,7 @@ namespace Paratext.WindowMenu
 			// The same name always maps to the same file, which lets a save overwrite it and a
 			// removal find it. The extension must match the "*.ptwc2" pattern that
 			// UpdateCollectionForProject scans for.
-			string filename	= Path.Combine(directoryName, StringUtils.FindHashHex(collectionName, 0) + ".ptwc2");
+			string filename	= Path.Combine(directoryName, StringUtils.FindHashHex(collectionName) + ".ptwc2");
 			
 			if (isChecked)
 			{
