@@ -161,18 +161,19 @@ namespace PtxUtils
 		}
 
 		/// <summary>
-		/// Substring from start to end that does not split a surrogate pair; start and end are moved outwards
-		/// to whole characters (and clipped to the string).
+		/// Substring of length characters from start that does not split a surrogate pair; start and length are moved
+		/// outwards to whole characters (and clipped to the string).
 		/// </summary>
-		public static string SubstringWithSurrogates(this string str, ref int start, ref int end)
+		public static string SubstringWithSurrogates(this string str, ref int start, ref int length)
 		{
 			start = Math.Max(0, Math.Min(start, str.Length));
-			end = Math.Max(start, Math.Min(end, str.Length));
+			int end = Math.Max(start, Math.Min(start + length, str.Length));
 			if (start > 0 && char.IsLowSurrogate(str[start]))
 				start--;
 			if (end < str.Length && end > 0 && char.IsHighSurrogate(str[end - 1]))
 				end++;
-			return str.Substring(start, end - start);
+			length = end - start;
+			return str.Substring(start, length);
 		}
 
 		/// <summary>The string cut to maxLength characters, with "..." when cut.</summary>

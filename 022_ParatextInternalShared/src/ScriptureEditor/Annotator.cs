@@ -417,8 +417,7 @@ namespace Paratext.InternalShared.ScriptureEditor
             }
 
             // Offset and length may be adjusted so a surrogate pair is never split.
-            int endInFragment = offsetInFragment + lenInFragment;
-            var annSubstring = fragment.Text.SubstringWithSurrogates(ref offsetInFragment, ref endInFragment);
+            var annSubstring = fragment.Text.SubstringWithSurrogates(ref offsetInFragment, ref lenInFragment);
 
             var nav = fragment.Nav.CreateNavigator();
 
