@@ -32,6 +32,8 @@ namespace ParatextData.Checking.Tests
 			// find and replace's "current chapter only": chapter 2 (not in the book) is all that may change
 			var chapterTwo = new SelectedPassages(new Paratext.Data.ProjectProgress.BookPriority(40, "2"));
 			Assert.That(FindReplaceInFiles.DoReplaceOperation(scrText, "the", "a", wholeWords, false, chapterTwo, false, false), Is.EqualTo(0));
+			var withMarkers = new FindReplaceOptions { MatchAtBeginningOfWord = true, MatchAtEndOfWord = true, IgnoreUsfmMarkers = false };
+			Assert.That(FindReplaceInFiles.DoReplaceOperation(scrText, "the", "a", withMarkers, false, chapterTwo, false, false), Is.EqualTo(0));
 			Assert.That(FindReplaceInFiles.DoReplaceOperation(scrText, "the", "a", wholeWords, false, passages, false, false), Is.EqualTo(3));
 			Assert.That(File.ReadAllText(Path.Combine(projectsFolder, "CHK", "41MATCHK.SFM")),
 				Does.Contain("\\v 1 In a beginning was a other word.").And.Contain("\\v 2 Then a end."));

@@ -49,6 +49,8 @@ namespace ParatextData.Terms.Tests
 				rendering.Glossary = "rey";
 			}
 			Assert.That(renderings.IsModified);
+			scrText.Reload(); // (as saving an inventory does) changes not yet saved stay
+			Assert.That(renderings.GetRendering(king.Id).RenderingsEntries, Is.EqualTo(new[] { "rey (title)", "monarca" }));
 			renderings.Save();
 			renderings.CancelChanges();
 

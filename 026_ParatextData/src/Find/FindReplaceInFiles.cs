@@ -88,7 +88,7 @@ namespace Paratext.Data.Find
 					int count = 0;
 					string newText = options.IgnoreUsfmMarkers
 						? ReplaceInText(scrText, bookNum, oldText, matcher, replaceText, options, passages, ref count)
-						: matcher.Replace(oldText, replaceText, ref count);
+						: ReplaceInChapters(scrText, bookNum, oldText, matcher, replaceText, passages, ref count);
 					if (count > 0)
 					{
 						scrText.PutText(bookNum, 0, false, newText, null);
@@ -200,6 +200,21 @@ namespace Paratext.Data.Find
 			}
 			if (verse != null)
 				yield return verse;
+		}
+
+		/// <summary>Replaces the matches within the book's USFM (markers too), in the chapters selected</summary>
+		private static string ReplaceInChapters(ScrText scrText, int bookNum, string usfm, Matcher matcher, string replaceText,
+			SelectedPassages passages, ref int count)
+		{
+			if (passages.CombinedPassages.Any(p => p.BookNum == bookNum && p.IsWholeBook))
+				return matcher.Replace(usfm, replaceText, ref count);
+			List<string> chapters = ScrText.SplitIntoChapters(scrText.Name, bookNum, usfm);
+			for (int i = 0; i < chapters.Count; i++)
+			{
+				if (passages.IsChapterSelected(new VerseRef(bookNum, i + 1, 0, scrText.Settings.Versification)))
+					chapters[i] = matcher.Replace(chapters[i], replaceText, ref count);
+			}
+			return string.Concat(chapters);
 		}
 
 		/// <summary>Replaces the matches within the text (not the markers) of the book's USFM, in the chapters selected</summary>

@@ -23,11 +23,12 @@ namespace Paratext.Data.Terms
 			Read();
 		}
 
-		/// <summary>Reads the renderings of the project again when they were loaded (its files changed underneath).</summary>
+		/// <summary>Reads the renderings of the project again when they were loaded and have no unsaved changes (its files
+		/// changed underneath).</summary>
 		internal static void Reread(ScrText scrText)
 		{
 			lock (loaded)
-				if (loaded.TryGetValue(scrText, out TermRenderings result))
+				if (loaded.TryGetValue(scrText, out TermRenderings result) && !result.IsModified)
 					result.Read();
 		}
 
