@@ -71,7 +71,7 @@ namespace PtxUtils
 			AlertLevel icon = AlertLevel.Info, AlertDefaultButton defaultButton = AlertDefaultButton.Button1, bool showInTaskbar = false, AlertLevel? initialNotificationLevel = null,
 			bool mandatory = false, bool suppressIfNotDebug = false)
 		{
-			// mandatory: the message must be seen; suppressIfNotDebug: held back outside debug builds (the only call passes false). Every alert is shown here.
+			// mandatory: the message must be seen; suppressIfNotDebug: held back outside debug builds. Every alert is shown here.
 			return Show(null, text, caption, buttons, initialNotificationLevel ?? icon, defaultButton, showInTaskbar);
 		}
 

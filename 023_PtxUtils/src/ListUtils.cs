@@ -24,7 +24,7 @@ namespace PtxUtils
 			return string.Join(", ", ranges);
 		}
 
-		/// <summary>Exchanges the items at the two positions of the list</summary>
+		/// <summary>The position of the first item equal to item (-1 when there is none)</summary>
 		public static int IndexOf<T>(IEnumerable<T> items, T item)
 		{
 			int index = 0;
@@ -37,6 +37,7 @@ namespace PtxUtils
 			return -1;
 		}
 
+		/// <summary>Exchanges the items at the two positions of the list</summary>
 		public static void Swap<T>(this IList<T> list, int index1, int index2)
 		{
 			T item = list[index1];

@@ -419,6 +419,7 @@ namespace PtxUtils
 			return int.TryParse(ConvertVernacularNumbers(str), style, CultureInfo.InvariantCulture, out number);
 		}
 
+		/// <summary>string.Format of this format with the arguments</summary>
 		public static string Fmt(this string format, params object[] args)
 		{
 			return string.Format(format, args);

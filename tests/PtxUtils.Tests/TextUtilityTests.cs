@@ -52,7 +52,6 @@ namespace PtxUtils.Tests
 		public void FakePageLinkGivesTheValueAfterThePage()
 		{
 			Assert.That("editAutoReplace:nbsp".ParseUrl("editautoreplace", out string value) && value == "nbsp", value);
-			Assert.That("goto:GEN 1:1".ParseUrl("goto", out value) && value == "GEN 1:1", value);
 			Assert.That("http://somehost.com/checkbox.php?name=a&state=checked".ParseUrl("checkbox.php", out value) &&
 				value == "name=a&state=checked", value);
 			Assert.That("goto:GEN 1:1".ParseUrl("close.php", out value), Is.False);

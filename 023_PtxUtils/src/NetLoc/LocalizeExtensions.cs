@@ -15,6 +15,7 @@ namespace NetLoc
 			return Localizer.Str(key ?? english, english);
 		}
 
+		/// <summary>The English text in the interface language, as Localize</summary>
 		public static string Loc(this string english)
 		{
 			return Localize(english);
