@@ -30,6 +30,12 @@ namespace CBUtilities
 		[DllImport("user32.dll", EntryPoint = "HideCaret")]
 		private static extern bool NativeHideCaret(IntPtr hWnd);
 
+		// Measures and draws the spaces that end each word's piece, so pieces stand where the text's characters are.
+		private static readonly StringFormat format = new StringFormat(StringFormat.GenericTypographic)
+		{
+			FormatFlags = StringFormat.GenericTypographic.FormatFlags | StringFormatFlags.MeasureTrailingSpaces
+		};
+
 		private List<Piece> pieces = new List<Piece>();
 		private List<float> lineTops = new List<float>();
 		private float height;
@@ -83,7 +89,9 @@ namespace CBUtilities
 		/// </summary>
 		public override int GetCharIndexFromPosition(Point pt)
 		{
-			using (Graphics g = CreateGraphics())
+			// The screen's Graphics: creating the box's window here (a box only drawn into others has none) would lose
+			// the formats set through its selection.
+			using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
 			{
 				// Laid out anew: the text may have changed since it was last drawn or measured.
 				Layout(g, Width, 0, TextLength);
@@ -111,7 +119,7 @@ namespace CBUtilities
 					using (var back = new SolidBrush(piece.BackColor))
 						graphics.FillRectangle(back, r);
 				using (var brush = new SolidBrush(piece.Color))
-					graphics.DrawString(piece.Text, piece.Font, brush, r.Location, StringFormat.GenericTypographic);
+					graphics.DrawString(piece.Text, piece.Font, brush, r.Location, format);
 			}
 		}
 
@@ -128,7 +136,7 @@ namespace CBUtilities
 
 		private static float Measure(Graphics g, string text, Font font)
 		{
-			return g.MeasureString(text, font, PointF.Empty, StringFormat.GenericTypographic).Width;
+			return g.MeasureString(text, font, PointF.Empty, format).Width;
 		}
 
 		/// <summary>

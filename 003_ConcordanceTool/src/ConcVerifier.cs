@@ -70,7 +70,7 @@ namespace ConcordanceTool
 					if (entry.VerseHash.Length == 0)
 					{
 						entry.VerseHash = verseHash;
-						string verse = textSource.GetVerse(entry.VerseRef);
+						string verse = textSource.GetVerse(entry.VerseRef) ?? "";
 						if (entry.SelStart >= verse.Length || entry.SelStart + entry.SelLen > verse.Length)
 						{
 							entry.SelStart = -1;
@@ -83,7 +83,7 @@ namespace ConcordanceTool
 						success = false;
 					else if (entry.SelStart == -1)
 					{
-						string verse = textSource.GetVerse(entry.VerseRef);
+						string verse = textSource.GetVerse(entry.VerseRef) ?? "";
 						List<MatchRange> instances = new List<MatchRange>(
 							scrText.Language.SearchTextAll(verse, 0, entry.SelText,
 								new FindReplaceOptions { MatchCase = true, MatchAtBeginningOfWord = true, MatchAtEndOfWord = true }));
@@ -121,7 +121,7 @@ namespace ConcordanceTool
 						entry.ManualCut = false;
 						entry.VerseHash = verseHash;
 
-						string verse = textSource.GetVerse(entry.VerseRef);
+						string verse = textSource.GetVerse(entry.VerseRef) ?? "";
 
 						// Did the vernacular text somehow get normalized or otherwise alter in length?
 

@@ -13,7 +13,7 @@ namespace ConcordanceTool
 	public class ManualCorrectionForm : Form
 	{
 		private readonly TextSource textSource;
-		private readonly ListBox uiEntries = new ListBox { Dock = DockStyle.Top, Height = 160 };
+		private readonly ListBox uiEntries = new ListBox { Dock = DockStyle.Top, Height = 160, FormattingEnabled = true };
 		private readonly TextBox uiVerse = new TextBox { Dock = DockStyle.Fill, Multiline = true, ReadOnly = true, HideSelection = false };
 
 		public ManualCorrectionForm(Concordance conc, TextSource textSource)

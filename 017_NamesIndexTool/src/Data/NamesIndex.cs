@@ -215,6 +215,8 @@ namespace NamesIndexTool.Data
 			{
 				ErrorUtils.LogParameters("path", path);
 				NamesIndex ni = Memento.GetGZipXml<NamesIndex>(path);
+				if (ni == null)
+					return null;
 
 				// 2. Make sure the verses are in the new format.
 				foreach (NIEntry entry in ni.Entries)
