@@ -236,7 +236,7 @@ namespace ConcordanceTool.Tests
 				float beforeDios;
 				using (var g = listBox.CreateGraphics())
 					beforeDios = g.MeasureString("Ka amor na ", conc.Format.DisplayFont, System.Drawing.PointF.Empty,
-						new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic) { FormatFlags = System.Drawing.StringFormatFlags.MeasureTrailingSpaces }).Width;
+						System.Drawing.StringFormat.GenericTypographic).Width;
 				// a double click inside "Dios" of the first row
 				typeof(ConcEntryListBox).GetMethod("listBox_MouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 					.Invoke(list, new object[] { listBox, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 2,
