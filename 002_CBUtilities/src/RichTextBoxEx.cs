@@ -85,10 +85,18 @@ namespace CBUtilities
 		}
 
 		/// <summary>
-		/// The character at a point of the text laid out at the box's width.
+		/// The character at a point of the text: as the box draws it in its window, else as Draw lays it out at the box's width.
 		/// </summary>
 		public override int GetCharIndexFromPosition(Point pt)
 		{
+			// A box placed in a window draws its text itself: its own layout finds the character there. It gives the
+			// nearest place between two characters; where that lies after the point, the character is the one before.
+			if (Parent != null)
+			{
+				int index = base.GetCharIndexFromPosition(pt);
+				Point place = GetPositionFromCharIndex(index);
+				return index > 0 && (place.X > pt.X || place.Y > pt.Y) ? index - 1 : index;
+			}
 			// The screen's Graphics: creating the box's window here (a box only drawn into others has none) would lose
 			// the formats set through its selection.
 			using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
