@@ -107,7 +107,7 @@ namespace ConcordanceTool.Tests
 				InWindowOf(form, "&Verify against the text", window =>
 				{
 					shown = window;
-					var list = (ListBox)window.Controls.OfType<ListBox>().Single();
+					var list = window.Controls.OfType<ListBox>().Single();
 					rows = list.Items.Cast<object>().Select(list.GetItemText).ToArray();
 				});
 				Assert.That(shown, Is.InstanceOf<ManualCorrectionForm>());
