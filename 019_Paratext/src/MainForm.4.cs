@@ -665,6 +665,12 @@ namespace Paratext
 
 		#region overrides
 
+		private void pluginManagerToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			using (var form = new Plugins.Legacy.LegacyPluginListForm(Plugins.Legacy.LegacyPluginManager.Default.InstalledPlugins))
+				form.ShowDialog(this);
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)

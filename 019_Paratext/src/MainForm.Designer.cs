@@ -520,6 +520,7 @@ namespace Paratext
             this.pluginManagerToolStripMenuItem.Name = "pluginManagerToolStripMenuItem";
             this.pluginManagerToolStripMenuItem.Text = "Plugin manager...";
             this.theme.SetThemeForeColor(this.pluginManagerToolStripMenuItem, "text_normal");
+            this.pluginManagerToolStripMenuItem.Click += new System.EventHandler(this.pluginManagerToolStripMenuItem_Click);
             // 
             // accessLogosResourcesToolStripMenuItem
             // 
