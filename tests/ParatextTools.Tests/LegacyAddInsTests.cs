@@ -105,6 +105,12 @@ namespace ParatextTools.Tests
 			item.PerformClick();
 			string result = Path.Combine(scrText.Directory, "pluginData", "LegacyAddInSample", "LegacyAddInSample", "result");
 			Assert.That(File.ReadAllText(result), Is.EqualTo("1 The book of the genealogy of Jesus.|Jesus"));
+			for (int i = 0; i < 100 && main.Reference.BBBCCCVVV != 40001002; i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(20);
+			}
+			Assert.That(main.Reference.ToString(), Is.EqualTo("MAT 1:2"));
 		}
 
 		[Test, Order(2)]

@@ -14,7 +14,6 @@ using Paratext.Data;
 using Paratext.Data.Terms;
 using Paratext.Data.Users;
 using Paratext.InternalShared.ScriptureEditor;
-using Paratext.InternalShared.Terms;
 using Paratext.Terms;
 using SIL.Scripture;
 
@@ -164,7 +163,11 @@ namespace Paratext.Plugins.Legacy
 				var end = new VerseRef(endBBBCCCVVV, scrText.Settings.Versification);
 				var kept = new List<UsfmToken>();
 				string noteEnd = null;
-				foreach (VerseTokens verse in scrText.Parser.GetVerseTokensList(scrText.Parser.GetUsfmTokens(start.BookNum), start, end, true))
+				IEnumerable<VerseTokens> verses = Enumerable.Range(start.BookNum, end.BookNum - start.BookNum + 1).SelectMany(book =>
+					scrText.Parser.GetVerseTokensList(scrText.Parser.GetUsfmTokens(book),
+						book == start.BookNum ? start : new VerseRef(book, 1, 0, start.Versification),
+						book == end.BookNum ? end : new VerseRef(book, 999, 999, end.Versification), true));
+				foreach (VerseTokens verse in verses)
 				{
 					foreach (UsfmToken token in verse.Tokens)
 					{
