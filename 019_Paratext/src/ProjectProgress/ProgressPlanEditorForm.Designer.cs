@@ -470,7 +470,7 @@ namespace Paratext.ProjectProgress
 			this.grpSpelling.Controls.Add(this.tblSpelling);
 			this.grpOther.Controls.Add(this.tblOther);
 			this.tblBasicChecksLayout.ColumnCount = 3;
-			this.tblBasicChecksLayout.RowCount = 0;
+			this.tblBasicChecksLayout.RowCount = 1;
 			this.tblBasicChecksLayout.AutoSize = true;
 			this.tblBasicChecksLayout.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
 			this.tblBasicChecksLayout.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
