@@ -86,12 +86,13 @@ namespace ParatextTools.Tests
 		private void WhileShown(IModalWindow window, Action<Form> check)
 		{
 			Exception failure = null;
+			List<Form> before = Application.OpenForms.Cast<Form>().ToList();
 			using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
 			{
 				timer.Tick += (s, e) =>
 				{
-					var form = (Form)window;
-					if (!form.Visible)
+					Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !before.Contains(f) && f.Visible);
+					if (form == null)
 						return;
 					timer.Stop();
 					try
@@ -102,13 +103,22 @@ namespace ParatextTools.Tests
 					{
 						failure = ex;
 					}
-					form.Close();
+					if (!form.IsDisposed)
+						form.Close();
 				};
 				window.ShowModalWindow(main);
 			}
 			if (failure != null)
 				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
 		}
+
+		private static IEnumerable<Control> Descendants(Control control) =>
+			control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+		/// <summary>Presses the mouse on the page's element, as a user's click begins (what the program's HTML windows answer)</summary>
+		private static void MouseDown(Gecko.GeckoWebBrowser browser, Gecko.GeckoElement element) =>
+			typeof(Gecko.GeckoWebBrowser).GetMethod("RaiseDomEvent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.Invoke(browser, new object[] { "mousedown", element, new Gecko.DomMouseEventArgs(element, "mousedown", Gecko.GeckoMouseButton.Left) });
 
 		[Test]
 		public void ProgressPlanEditorOpensOnTheProjectWithItsBasicChecks()
@@ -131,6 +141,36 @@ namespace ParatextTools.Tests
 			var history = main.Windows.ParatextWindows.OfType<Paratext.Repository.HistorySummaryForm>().Single();
 			Assert.That(history.Visible, Is.True);
 			Assert.That(history.ScriptureText, Is.SameAs(scrText));
+		}
+
+		[Test]
+		public void ConvertProjectMakesAUtf8CopyOfACodePageProjectWithNoHistoryYet()
+		{
+			string folder = MakeProject("CPG", "", "<Encoding>1252</Encoding>");
+			File.WriteAllBytes(Path.Combine(folder, "41MATCPG.SFM"), System.Text.Encoding.GetEncoding(1252).GetBytes("\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 La généalogie.\r\n"));
+			ScrTextCollection.Initialize();
+			ScrText cpg = ScrTextCollection.Get("CPG");
+			using (var window = (IDisposable)Access("CreateConvertProjectWindow", cpg))
+			{
+				// the project's history begins while the window is up: two versions
+				VersioningManager.Get(cpg);
+				File.AppendAllText(Path.Combine(folder, "41MATCPG.SFM"), "\\v 2 Two.\r\n");
+				VersioningManager.Get(cpg).Commit("verse 2", true);
+				WhileShown((IModalWindow)window, form =>
+				{
+					var page = (IHtmlHelpWindow)form;
+					page.SetHtmlTextBoxValue("NewProjectName", "CPU");
+					Gecko.GeckoWebBrowser browser = Descendants(form).OfType<Gecko.GeckoWebBrowser>().Single();
+					browser.Document.GetElementById("ConvertToUnicode").SetAttribute("checked", "checked");
+					MouseDown(browser, browser.Document.GetElementById("Ok"));
+				});
+			}
+
+			ScrText converted = ScrTextCollection.Get("CPU");
+			Assert.That(converted.GetText(40), Does.Contain("La généalogie."));
+			string repository = converted.Directory;
+			Assert.That(Hg.Default.GetLog(repository).Count(r => r.ParentRevNumbers.Count == 0), Is.EqualTo(1), "roots");
+			Assert.That(Hg.Default.GetLog(repository).SelectMany(r => Hg.Default.GetFilesAvailableAtRevision(repository, r.Id)), Has.None.StartsWith(".hg"));
 		}
 	}
 }

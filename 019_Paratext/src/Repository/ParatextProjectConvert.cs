@@ -434,7 +434,7 @@ namespace Paratext.Repository
 			if (_convertToUTF8)
 			{
 				// 65001 is the UTF-8 code page and matches the book files rewritten in history.
-				newScrText.Settings.SetSetting(ProjectSettingsAccess.Setting.Converted, "65001");
+				newScrText.Settings.SetSetting(ProjectSettingsAccess.Setting.Encoding, "65001");
 			}
 			if (_normalization != ProjectNormalization.NoConversion)
 			{

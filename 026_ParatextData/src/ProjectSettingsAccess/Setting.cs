@@ -12,7 +12,6 @@ namespace Paratext.Data.ProjectSettingsAccess
 		LanguageID,
 		languageName,
 		Encoding,
-		Converted,
 		Editable,
 		Versification,
 		BooksPresent,

@@ -280,11 +280,12 @@ namespace Paratext.Data.Repository
 		#endregion
 
 		#region Revisions
-		/// <summary>Commits all changes in the working folder (new files added, missing ones removed).</summary>
+		/// <summary>Commits all changes in the working folder (new files added, missing ones removed; not the repository
+		/// stores kept beside .hg, .hg_old and .hg_new, while a history is rebuilt).</summary>
 		/// <returns>false when there was nothing to commit</returns>
 		public virtual bool Commit(string repository, string username, string message, DateTimeOffset date = default)
 		{
-			Run(repository, "addremove", null, true);
+			Run(repository, "addremove -X \"glob:.hg_*\"", null, true);
 			string args = "commit -u " + Quote(username) + " -l -";
 			if (date != default(DateTimeOffset))
 				args += " -d " + Quote(date.ToUnixTimeSeconds() + " " + (-(int)date.Offset.TotalSeconds));
@@ -296,9 +297,12 @@ namespace Paratext.Data.Repository
 			return true;
 		}
 
-		/// <summary>Revisions from fromRev to toRev (all when both are null), oldest first.</summary>
+		/// <summary>Revisions from fromRev to toRev (all when both are null), oldest first; none in a folder with no
+		/// history yet.</summary>
 		public virtual List<HgRevision> GetLog(string repository, string fromRev = null, string toRev = null)
 		{
+			if (!IsRepository(repository))
+				return new List<HgRevision>();
 			string range = fromRev == null && toRev == null ? "all()" : (fromRev ?? "0") + ":" + (toRev ?? "tip");
 			return Log(repository, "-r " + Quote(range));
 		}
