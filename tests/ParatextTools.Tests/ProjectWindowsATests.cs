@@ -172,5 +172,21 @@ namespace ParatextTools.Tests
 			Assert.That(Hg.Default.GetLog(repository).Count(r => r.ParentRevNumbers.Count == 0), Is.EqualTo(1), "roots");
 			Assert.That(Hg.Default.GetLog(repository).SelectMany(r => Hg.Default.GetFilesAvailableAtRevision(repository, r.Id)), Has.None.StartsWith(".hg"));
 		}
+
+		[Test]
+		public void InsertCrossReferencesPutsTheDottedReferencesOfAFileIntoTheBook()
+		{
+			string folder = MakeProject("XRF", "", "<ReferenceSettingsHaveBeenReviewed>T</ReferenceSettingsHaveBeenReviewed>");
+			File.Delete(Path.Combine(folder, "41MATXRF.SFM"));
+			File.WriteAllText(Path.Combine(folder, "01GENXRF.SFM"), "\\id GEN\r\n\\c 5\r\n\\p\r\n\\v 1 Book of generations.\r\n");
+			File.WriteAllText(Path.Combine(folder, "BookNames.xml"), "<BookNames><book code=\"LUK\" abbr=\"Lk\" short=\"Luke\" long=\"Luke\" /></BookNames>");
+			Directory.CreateDirectory(Path.Combine(projects, "_Cross References"));
+			File.WriteAllText(Path.Combine(projects, "_Cross References", "gen.xrf"), "Versification=English\r\nVerseSegmentCount=1\r\nGEN.5.1 {LUK.3.23-38}\r\n");
+			ScrTextCollection.Initialize();
+			ScrText xrf = ScrTextCollection.Get("XRF");
+			using (var window = (IModalWindow)Access("CreateInsertCrossReferencesWindow", xrf))
+				WhileShown(window, form => ((Button)form.AcceptButton).PerformClick());
+			Assert.That(xrf.GetText(1), Does.StartWith("\\id GEN").And.Contain("\\v 1 \\x - \\xo 5:1: \\xt Lk 3:23-38.\\x*"));
+		}
 	}
 }

@@ -112,14 +112,15 @@ namespace Paratext.Data
 		/// <summary>
 		/// USFM of this token.
 		/// </summary>
-		/// <param name="includeNewlines">start book, chapter, paragraph and verse markers on a new line</param>
+		/// <param name="includeNewlines">start chapter, paragraph and verse markers on a new line (a book marker begins the
+		/// text of its book)</param>
 		/// <param name="addSpaces">write the space that separates a marker (and its number or caller) from what follows</param>
 		/// <param name="useText">write the text of a text token</param>
 		/// <param name="withPua">write the text as it is held (no replacement of the characters USFM gives a meaning)</param>
 		public string ToUsfm(bool includeNewlines = false, bool addSpaces = true, bool useText = true, bool withPua = false)
 		{
 			string separator = addSpaces ? " " : "";
-			string newline = includeNewlines && StartsLine ? "\r\n" : "";
+			string newline = includeNewlines && StartsLine && Type != UsfmTokenType.Book ? "\r\n" : "";
 			switch (Type)
 			{
 				case UsfmTokenType.Text:

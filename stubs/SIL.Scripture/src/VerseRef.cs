@@ -246,7 +246,7 @@ namespace SIL.Scripture
 
 		#region Parsing and printing
 		/// <summary>
-		/// Sets this reference from text such as "GEN 1:1", "MAT 5:3-7" or "ROM 2:1a" (the book id in any case).
+		/// Sets this reference from text such as "GEN 1:1", "MAT 5:3-7", "ROM 2:1a" or "GEN 5 1" (the book id in any case).
 		/// Throws VerseRefException if the text is not a reference.
 		/// </summary>
 		public void Parse(string verseStr)
@@ -276,6 +276,8 @@ namespace SIL.Scripture
 			str = str.Trim();
 			int space = str.IndexOf(' ');
 			int colon = str.IndexOf(':');
+			if (colon < 0 && space > 0)
+				colon = str.IndexOf(' ', space + 1);	// "GEN 5 1" (a cross reference file's GEN.5.1, as its reader hands it on)
 			if (space <= 0 || colon < space)
 				return false;
 			int bookNum = Canon.BookIdToNumber(str.Substring(0, space), true);
