@@ -36,6 +36,7 @@ namespace ParatextTools.Tests
 				programsReporter = ErrorReporter.Default;
 				ErrorReporter.Default = new ParatextErrorReporter((e, attachments) => errors.Add(e));
 			});
+			PtxUtils.Progress.ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();	// as Main sets it
 			main = new MainForm();
 			main.Show();
 			Application.DoEvents();
@@ -50,6 +51,7 @@ namespace ParatextTools.Tests
 			main?.Close();
 			main?.Dispose();
 			ErrorReporter.Default = programsReporter;
+			PtxUtils.Progress.ProgressUtils.ResetImplementation();
 			ProgramStart.End();
 			Directory.Delete(projects, true);
 		}
@@ -187,6 +189,27 @@ namespace ParatextTools.Tests
 			using (var window = (IModalWindow)Access("CreateInsertCrossReferencesWindow", xrf))
 				WhileShown(window, form => ((Button)form.AcceptButton).PerformClick());
 			Assert.That(xrf.GetText(1), Does.StartWith("\\id GEN").And.Contain("\\v 1 \\x - \\xo 5:1: \\xt Lk 3:23-38.\\x*"));
+		}
+
+		[Test]
+		public void BookTitlesChecklistShowsTheTitlesBesideABookMadeByCreateBooks()
+		{
+			MakeProject("CLT", "\\id MAT\r\n\\mt Matthew\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
+			ScrTextCollection.Initialize();
+			ScrText clt = ScrTextCollection.Get("CLT");
+			new Paratext.Base.ScriptureTemplate(null).CreateOneBook(clt, 42, true, true);	// what Create books does with no model
+			using (var checklist = (Form)Access("CreateChecklistWindow", clt, ChecklistType.BookTitles))
+			{
+				checklist.Show(main);
+				Gecko.GeckoWebBrowser page = Descendants(checklist).OfType<Gecko.GeckoWebBrowser>().Single();
+				for (int i = 0; i < 100 && string.IsNullOrEmpty(page.Document.Body?.TextContent); i++)
+				{
+					Application.DoEvents();
+					Application.RaiseIdle(EventArgs.Empty);
+					Thread.Sleep(10);
+				}
+				Assert.That(page.Document.Body.TextContent, Does.Contain("Matthew"));
+			}
 		}
 	}
 }

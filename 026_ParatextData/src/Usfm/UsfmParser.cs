@@ -363,7 +363,10 @@ namespace Paratext.Data
 			switch (element.Type)
 			{
 				case UsfmElementTypes.Book: sink.EndBook(state, element.Marker); break;
-				case UsfmElementTypes.Para: sink.EndPara(state, element.Marker); break;
+				case UsfmElementTypes.Para:
+					state.ParaStart = false;	// no paragraph is current now
+					sink.EndPara(state, element.Marker);
+					break;
 				case UsfmElementTypes.Char: sink.EndChar(state, element.Marker, element.Attributes); break;
 				case UsfmElementTypes.Note: sink.EndNote(state, element.Marker); break;
 				case UsfmElementTypes.Table: sink.EndTable(state); break;
