@@ -71,7 +71,7 @@ namespace ParatextTools.Tests
 		{
 			string folder = Path.Combine(projects, name);
 			Directory.CreateDirectory(folder);
-			File.WriteAllText(Path.Combine(folder, "Settings.xml"), $"<ScriptureText><Name>{name}</Name><Guid>{name}01</Guid>" +
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"), $"<ScriptureText><Name>{name}</Name><Guid>{Guid.NewGuid():N}</Guid>" +
 				$"<FileNamePostPart>{name}.SFM</FileNamePostPart><LanguageID>eng</LanguageID>{settings}</ScriptureText>");
 			File.WriteAllText(Path.Combine(folder, $"41MAT{name}.SFM"), book);
 			return folder;
@@ -84,8 +84,8 @@ namespace ParatextTools.Tests
 			return access.GetType().GetMethod(method).Invoke(access, args);
 		}
 
-		/// <summary>Shows the modal window the program hands out and gives it to the check while it is up; then closes it</summary>
-		private void WhileShown(IModalWindow window, Action<Form> check)
+		/// <summary>Opens the modal window and gives it to the check while it is up; then closes it</summary>
+		private static void WhileShown(Action open, Action<Form> check)
 		{
 			Exception failure = null;
 			List<Form> before = Application.OpenForms.Cast<Form>().ToList();
@@ -108,7 +108,7 @@ namespace ParatextTools.Tests
 					if (!form.IsDisposed)
 						form.Close();
 				};
-				window.ShowModalWindow(main);
+				open();
 			}
 			if (failure != null)
 				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
@@ -126,7 +126,7 @@ namespace ParatextTools.Tests
 		public void ProgressPlanEditorOpensOnTheProjectWithItsBasicChecks()
 		{
 			using (var editor = (IModalWindow)Access("CreateProgressPlanEditorWindow", scrText))
-				WhileShown(editor, form => Assert.That(form.Controls.Find("tblBasicChecksLayout", true).Single().Controls.OfType<ComboBox>(), Is.Not.Empty));
+				WhileShown(() => editor.ShowModalWindow(main), form => Assert.That(form.Controls.Find("tblBasicChecksLayout", true).Single().Controls.OfType<ComboBox>(), Is.Not.Empty));
 		}
 
 		[Test]
@@ -158,7 +158,7 @@ namespace ParatextTools.Tests
 				VersioningManager.Get(cpg);
 				File.AppendAllText(Path.Combine(folder, "41MATCPG.SFM"), "\\v 2 Two.\r\n");
 				VersioningManager.Get(cpg).Commit("verse 2", true);
-				WhileShown((IModalWindow)window, form =>
+				WhileShown(() => ((IModalWindow)window).ShowModalWindow(main), form =>
 				{
 					var page = (IHtmlHelpWindow)form;
 					page.SetHtmlTextBoxValue("NewProjectName", "CPU");
@@ -187,7 +187,7 @@ namespace ParatextTools.Tests
 			ScrTextCollection.Initialize();
 			ScrText xrf = ScrTextCollection.Get("XRF");
 			using (var window = (IModalWindow)Access("CreateInsertCrossReferencesWindow", xrf))
-				WhileShown(window, form => ((Button)form.AcceptButton).PerformClick());
+				WhileShown(() => window.ShowModalWindow(main), form => ((Button)form.AcceptButton).PerformClick());
 			Assert.That(xrf.GetText(1), Does.StartWith("\\id GEN").And.Contain("\\v 1 \\x - \\xo 5:1: \\xt Lk 3:23-38.\\x*"));
 		}
 
@@ -210,6 +210,28 @@ namespace ParatextTools.Tests
 				}
 				Assert.That(page.Document.Body.TextContent, Does.Contain("Matthew"));
 			}
+		}
+
+		[Test]
+		public void ProjectHealthReportShowsTheProgressOfAProjectWithNoHistory()
+		{
+			MakeProject("PHR", "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
+			ScrTextCollection.Initialize();
+			ScrText phr = ScrTextCollection.Get("PHR");
+			Paratext.Data.ProjectProgress.ProjectProgressInfo plan = phr.Progress;
+			var draft = new Paratext.Data.ProjectProgress.Task(Paratext.Data.ProjectProgress.TaskType.ManualByChapter, "draft", "Draft", "en");
+			using (plan.UpdateLock())
+			{
+				plan.PlannedBooks.Add(40);
+				plan.AddStage("Drafting", 0).AddTask(draft);
+			}
+			draft.SetCompleteStatus(40, 1, true, "Ann", DateTimeOffset.Now);
+			// the chapters complete at each stage recorded, as the progress views do when progress is marked
+			Paratext.ProjectProgress.TaskAndCheckProgressManager.Get(phr).RecordCompletedChaptersForAllBooks();
+			string report = null;
+			WhileShown(() => Access("PrintProjectHealthWindow", new List<ScrText> { phr }),
+				form => report = Descendants(form).OfType<Gecko.GeckoWebBrowser>().Single().Document.Body.TextContent);
+			Assert.That(report, Does.Contain("PHR").And.Contain("Drafting"));
 		}
 	}
 }

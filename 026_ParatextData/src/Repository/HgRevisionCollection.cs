@@ -22,12 +22,12 @@ namespace Paratext.Data.Repository
 
 		public VersionedText VersionedText { get; }
 
-		/// <summary>The revisions of the project (null for a project without a repository); read again when refresh
+		/// <summary>The revisions of the project (none for a project without a repository); read again when refresh
 		/// or when the repository has changed.</summary>
 		public static HgRevisionCollection Get(ScrText scrText, bool refresh = false)
 		{
 			if (!VersioningManager.IsTextVersioned(scrText))
-				return null;
+				return new HgRevisionCollection(null, new HgRevision[0]);
 			VersionedText versionedText = VersioningManager.Get(scrText);
 			string tip = Hg.Default.GetTipId(versionedText.Repository);
 			lock (collections)
