@@ -114,6 +114,22 @@ namespace ParatextTools.Tests
 				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
 		}
 
+		/// <summary>Runs the message loop, where alone the program does its posted work, until done or 10 seconds</summary>
+		private static void InMessageLoop(Func<bool> done)
+		{
+			var loop = new ApplicationContext();
+			int ticks = 0;
+			using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
+			{
+				timer.Tick += (s, e) =>
+				{
+					if (done() || ++ticks == 100)
+						loop.ExitThread();
+				};
+				Application.Run(loop);
+			}
+		}
+
 		private static IEnumerable<Control> Descendants(Control control) =>
 			control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
@@ -139,10 +155,10 @@ namespace ParatextTools.Tests
 				versioned.Commit("Version " + i, true);
 			}
 			Access("DisplayHistorySummaryWindow", scrText, new VerseRef("MAT 1:1"));
-			Application.DoEvents();
 			var history = main.Windows.ParatextWindows.OfType<Paratext.Repository.HistorySummaryForm>().Single();
+			InMessageLoop(() => history.Text.Contains("(3 Versions)"));
 			Assert.That(history.Visible, Is.True);
-			Assert.That(history.ScriptureText, Is.SameAs(scrText));
+			Assert.That(history.Text, Is.EqualTo("Project History (3 Versions): PWA"));
 		}
 
 		[Test]
@@ -202,12 +218,7 @@ namespace ParatextTools.Tests
 			{
 				checklist.Show(main);
 				Gecko.GeckoWebBrowser page = Descendants(checklist).OfType<Gecko.GeckoWebBrowser>().Single();
-				for (int i = 0; i < 100 && string.IsNullOrEmpty(page.Document.Body?.TextContent); i++)
-				{
-					Application.DoEvents();
-					Application.RaiseIdle(EventArgs.Empty);
-					Thread.Sleep(10);
-				}
+				InMessageLoop(() => !string.IsNullOrEmpty(page.Document.Body?.TextContent));
 				Assert.That(page.Document.Body.TextContent, Does.Contain("Matthew"));
 			}
 		}
