@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
 using Paratext;
@@ -16,7 +15,7 @@ using SIL.Scripture;
 namespace ParatextTools.Tests
 {
 	/// <summary>Project windows the main program offers its parts (Program.ParatextAccessImpl), opened in the running
-	/// program on a project with a history and its job done in them; needs Mercurial ("hg")</summary>
+	/// program on projects made for each job and the job done in them; needs Mercurial ("hg")</summary>
 	[TestFixture]
 	public class ProjectWindowsATests
 	{
@@ -142,7 +141,8 @@ namespace ParatextTools.Tests
 		public void ProgressPlanEditorOpensOnTheProjectWithItsBasicChecks()
 		{
 			using (var editor = (IModalWindow)Access("CreateProgressPlanEditorWindow", scrText))
-				WhileShown(() => editor.ShowModalWindow(main), form => Assert.That(form.Controls.Find("tblBasicChecksLayout", true).Single().Controls.OfType<ComboBox>(), Is.Not.Empty));
+				WhileShown(() => editor.ShowModalWindow(main), form =>
+					Assert.That(form.Controls.Find("tblBasicChecksLayout", true).Single().Controls.OfType<ComboBox>(), Is.Not.Empty));
 		}
 
 		[Test]
