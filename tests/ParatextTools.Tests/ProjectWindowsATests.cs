@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using NUnit.Framework;
+using Paratext;
+using Paratext.Base.ParatextWindows;
+using Paratext.Data;
+using Paratext.Data.ProblemReporter;
+using Paratext.Data.Repository;
+using Paratext.SubsystemInterfaces;
+using SIL.Scripture;
+
+namespace ParatextTools.Tests
+{
+	/// <summary>Project windows the main program offers its parts (Program.ParatextAccessImpl), opened in the running
+	/// program on projects made for each job and the job done in them; needs Mercurial ("hg")</summary>
+	[TestFixture]
+	public class ProjectWindowsATests
+	{
+		private string projects;
+		private MainForm main;
+		private ScrText scrText;
+		private readonly List<Exception> errors = new List<Exception>();
+		private ErrorReporter programsReporter;
+
+		[OneTimeSetUp]
+		public void StartMainWindowOnAProject()
+		{
+			projects = ProgramStart.MakeProjectsFolder();	// removed at the end of the run
+			MakeProject("PWA", "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
+			ProgramStart.Run(() =>
+			{
+				programsReporter = ErrorReporter.Default;
+				ErrorReporter.Default = new ParatextErrorReporter((e, attachments) => errors.Add(e));
+			});
+			PtxUtils.Progress.ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();	// as Main sets it
+			main = new MainForm();
+			main.Show();
+			Application.DoEvents();
+			scrText = ScrTextCollection.Get("PWA");
+		}
+
+		[OneTimeTearDown]
+		public void CloseMainWindow()
+		{
+			if (projects == null)
+				return;
+			main?.Close();
+			main?.Dispose();
+			ErrorReporter.Default = programsReporter;
+			PtxUtils.Progress.ProgressUtils.ResetImplementation();
+			ProgramStart.End();
+			Directory.Delete(projects, true);
+		}
+
+		[TearDown]
+		public void CloseTheJobsWindows()
+		{
+			foreach (ParatextWindow window in main.Windows.ParatextWindows.ToList())
+				window.Close();
+			Application.DoEvents();
+			List<string> reported = errors.Select(e => e.ToString()).ToList();
+			errors.Clear();
+			Assert.That(reported, Is.Empty);
+		}
+
+		private string MakeProject(string name, string book, string settings = "")
+		{
+			string folder = Path.Combine(projects, name);
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"), $"<ScriptureText><Name>{name}</Name><Guid>{Guid.NewGuid():N}</Guid>" +
+				$"<FileNamePostPart>{name}.SFM</FileNamePostPart><LanguageID>eng</LanguageID>{settings}</ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, $"41MAT{name}.SFM"), book);
+			return folder;
+		}
+
+		/// <summary>Calls a method of the program's IParatextAccess (what the main program offers its parts)</summary>
+		private static object Access(string method, params object[] args)
+		{
+			object access = PtxUtils.DependencyLookup.Get<IParatextAccess>();
+			return access.GetType().GetMethod(method).Invoke(access, args);
+		}
+
+		/// <summary>Opens the modal window and gives it to the check while it is up; then closes it</summary>
+		private static void WhileShown(Action open, Action<Form> check)
+		{
+			Exception failure = null;
+			List<Form> before = Application.OpenForms.Cast<Form>().ToList();
+			using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
+			{
+				timer.Tick += (s, e) =>
+				{
+					Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !before.Contains(f) && f.Visible);
+					if (form == null)
+						return;
+					timer.Stop();
+					try
+					{
+						check(form);
+					}
+					catch (Exception ex)
+					{
+						failure = ex;
+					}
+					if (!form.IsDisposed)
+						form.Close();
+				};
+				open();
+			}
+			if (failure != null)
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
+		}
+
+		/// <summary>Runs the message loop, where alone the program does its posted work, until done or 10 seconds</summary>
+		private static void InMessageLoop(Func<bool> done)
+		{
+			var loop = new ApplicationContext();
+			int ticks = 0;
+			using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
+			{
+				timer.Tick += (s, e) =>
+				{
+					if (done() || ++ticks == 100)
+						loop.ExitThread();
+				};
+				Application.Run(loop);
+			}
+		}
+
+		private static IEnumerable<Control> Descendants(Control control) =>
+			control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+		/// <summary>Presses the mouse on the page's element, as a user's click begins (what the program's HTML windows answer)</summary>
+		private static void MouseDown(Gecko.GeckoWebBrowser browser, Gecko.GeckoElement element) =>
+			typeof(Gecko.GeckoWebBrowser).GetMethod("RaiseDomEvent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.Invoke(browser, new object[] { "mousedown", element, new Gecko.DomMouseEventArgs(element, "mousedown", Gecko.GeckoMouseButton.Left) });
+
+		[Test]
+		public void ProgressPlanEditorOpensOnTheProjectWithItsBasicChecks()
+		{
+			using (var editor = (IModalWindow)Access("CreateProgressPlanEditorWindow", scrText))
+				WhileShown(() => editor.ShowModalWindow(main), form =>
+					Assert.That(form.Controls.Find("tblBasicChecksLayout", true).Single().Controls.OfType<ComboBox>(), Is.Not.Empty));
+		}
+
+		[Test]
+		public void HistorySummaryShowsTheProjectsVersions()
+		{
+			VersionedText versioned = VersioningManager.Get(scrText);
+			for (int i = 2; i <= 3; i++)
+			{
+				scrText.PutText(40, 0, false, $"\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text {i}.\r\n", null);
+				versioned.Commit("Version " + i, true);
+			}
+			Access("DisplayHistorySummaryWindow", scrText, new VerseRef("MAT 1:1"));
+			var history = main.Windows.ParatextWindows.OfType<Paratext.Repository.HistorySummaryForm>().Single();
+			InMessageLoop(() => history.Text.Contains("(3 Versions)"));
+			Assert.That(history.Visible, Is.True);
+			Assert.That(history.Text, Is.EqualTo("Project History (3 Versions): PWA"));
+		}
+
+		[Test]
+		public void ConvertProjectMakesAUtf8CopyOfACodePageProjectWithNoHistoryYet()
+		{
+			string folder = MakeProject("CPG", "", "<Encoding>1252</Encoding>");
+			File.WriteAllBytes(Path.Combine(folder, "41MATCPG.SFM"), System.Text.Encoding.GetEncoding(1252).GetBytes("\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 La généalogie.\r\n"));
+			ScrTextCollection.Initialize();
+			ScrText cpg = ScrTextCollection.Get("CPG");
+			using (var window = (IDisposable)Access("CreateConvertProjectWindow", cpg))
+			{
+				// the project's history begins while the window is up: two versions
+				VersioningManager.Get(cpg);
+				File.AppendAllText(Path.Combine(folder, "41MATCPG.SFM"), "\\v 2 Two.\r\n");
+				VersioningManager.Get(cpg).Commit("verse 2", true);
+				WhileShown(() => ((IModalWindow)window).ShowModalWindow(main), form =>
+				{
+					var page = (IHtmlHelpWindow)form;
+					page.SetHtmlTextBoxValue("NewProjectName", "CPU");
+					Gecko.GeckoWebBrowser browser = Descendants(form).OfType<Gecko.GeckoWebBrowser>().Single();
+					browser.Document.GetElementById("ConvertToUnicode").SetAttribute("checked", "checked");
+					MouseDown(browser, browser.Document.GetElementById("Ok"));
+				});
+			}
+
+			ScrText converted = ScrTextCollection.Get("CPU");
+			Assert.That(converted.GetText(40), Does.Contain("La généalogie."));
+			string repository = converted.Directory;
+			Assert.That(Hg.Default.GetLog(repository).Count(r => r.ParentRevNumbers.Count == 0), Is.EqualTo(1), "roots");
+			Assert.That(Hg.Default.GetLog(repository).SelectMany(r => Hg.Default.GetFilesAvailableAtRevision(repository, r.Id)), Has.None.StartsWith(".hg"));
+		}
+
+		[Test]
+		public void InsertCrossReferencesPutsTheDottedReferencesOfAFileIntoTheBook()
+		{
+			string folder = MakeProject("XRF", "", "<ReferenceSettingsHaveBeenReviewed>T</ReferenceSettingsHaveBeenReviewed>");
+			File.Delete(Path.Combine(folder, "41MATXRF.SFM"));
+			File.WriteAllText(Path.Combine(folder, "01GENXRF.SFM"), "\\id GEN\r\n\\c 5\r\n\\p\r\n\\v 1 Book of generations.\r\n");
+			File.WriteAllText(Path.Combine(folder, "BookNames.xml"), "<BookNames><book code=\"LUK\" abbr=\"Lk\" short=\"Luke\" long=\"Luke\" /></BookNames>");
+			Directory.CreateDirectory(Path.Combine(projects, "_Cross References"));
+			File.WriteAllText(Path.Combine(projects, "_Cross References", "gen.xrf"), "Versification=English\r\nVerseSegmentCount=1\r\nGEN.5.1 {LUK.3.23-38}\r\n");
+			ScrTextCollection.Initialize();
+			ScrText xrf = ScrTextCollection.Get("XRF");
+			using (var window = (IModalWindow)Access("CreateInsertCrossReferencesWindow", xrf))
+				WhileShown(() => window.ShowModalWindow(main), form => ((Button)form.AcceptButton).PerformClick());
+			Assert.That(xrf.GetText(1), Does.StartWith("\\id GEN").And.Contain("\\v 1 \\x - \\xo 5:1: \\xt Lk 3:23-38.\\x*"));
+		}
+
+		[Test]
+		public void BookTitlesChecklistShowsTheTitlesBesideABookMadeByCreateBooks()
+		{
+			MakeProject("CLT", "\\id MAT\r\n\\mt Matthew\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
+			ScrTextCollection.Initialize();
+			ScrText clt = ScrTextCollection.Get("CLT");
+			new Paratext.Base.ScriptureTemplate(null).CreateOneBook(clt, 42, true, true);	// what Create books does with no model
+			using (var checklist = (Form)Access("CreateChecklistWindow", clt, ChecklistType.BookTitles))
+			{
+				checklist.Show(main);
+				Gecko.GeckoWebBrowser page = Descendants(checklist).OfType<Gecko.GeckoWebBrowser>().Single();
+				InMessageLoop(() => !string.IsNullOrEmpty(page.Document.Body?.TextContent));
+				Assert.That(page.Document.Body.TextContent, Does.Contain("Matthew"));
+			}
+		}
+
+		[Test]
+		public void ProjectHealthReportShowsTheProgressOfAProjectWithNoHistory()
+		{
+			MakeProject("PHR", "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
+			ScrTextCollection.Initialize();
+			ScrText phr = ScrTextCollection.Get("PHR");
+			Paratext.Data.ProjectProgress.ProjectProgressInfo plan = phr.Progress;
+			var draft = new Paratext.Data.ProjectProgress.Task(Paratext.Data.ProjectProgress.TaskType.ManualByChapter, "draft", "Draft", "en");
+			using (plan.UpdateLock())
+			{
+				plan.PlannedBooks.Add(40);
+				plan.AddStage("Drafting", 0).AddTask(draft);
+			}
+			draft.SetCompleteStatus(40, 1, true, "Ann", DateTimeOffset.Now);
+			// the chapters complete at each stage recorded, as the progress views do when progress is marked
+			Paratext.ProjectProgress.TaskAndCheckProgressManager.Get(phr).RecordCompletedChaptersForAllBooks();
+			string report = null;
+			WhileShown(() => Access("PrintProjectHealthWindow", new List<ScrText> { phr }),
+				form => report = Descendants(form).OfType<Gecko.GeckoWebBrowser>().Single().Document.Body.TextContent);
+			Assert.That(report, Does.Contain("PHR").And.Contain("Drafting"));
+		}
+	}
+}
