@@ -6,14 +6,16 @@ using Paratext.Data;
 namespace Paratext
 {
 	/// <summary>
-	/// Asked after a first registration: how this computer may use the internet. OK gives the choice in
-	/// ChosenInternetUse; Cancel leaves it unchosen.
+	/// Asked after a first registration, and by Paratext > Settings...: how this computer may use the internet
+	/// (through a proxy, which OK saves). OK gives the choice in ChosenInternetUse; Cancel leaves it unchosen.
 	/// </summary>
 	internal sealed class InternetSettingsForm : Form
 	{
 		private readonly RadioButton uiUnrestricted;
 		private readonly RadioButton uiRestricted;
 		private readonly RadioButton uiNever;
+		private readonly RadioButton uiProxy;
+		private readonly TextBox uiProxyHost, uiProxyPort, uiProxyUsername, uiProxyPassword;
 
 		public InternetSettingsForm()
 		{
@@ -44,22 +46,34 @@ namespace Paratext
 				Size = new Size(388, 22),
 				Checked = InternetAccess.RawStatus == InternetUse.Never
 			};
+			uiProxy = new RadioButton
+			{
+				Text = Localizer.Str("Use the internet through this proxy (host, port, user name, password):"),
+				Location = new Point(24, 118),
+				Size = new Size(388, 22),
+				Checked = InternetAccess.RawStatus == InternetUse.Manual
+			};
+			uiProxyHost = new TextBox { Name = "uiProxyHost", Text = InternetAccess.ProxyHost, Location = new Point(40, 144), Size = new Size(160, 20) };
+			uiProxyPort = new TextBox { Name = "uiProxyPort", Text = InternetAccess.ProxyPort.ToString(), Location = new Point(204, 144), Size = new Size(50, 20) };
+			uiProxyUsername = new TextBox { Name = "uiProxyUsername", Text = InternetAccess.ProxyUsername, Location = new Point(258, 144), Size = new Size(75, 20) };
+			uiProxyPassword = new TextBox { Name = "uiProxyPassword", Text = InternetAccess.ProxyPassword, Location = new Point(337, 144), Size = new Size(75, 20), UseSystemPasswordChar = true };
 			Button okButton = new Button
 			{
 				Text = Localizer.Str("OK"),
 				DialogResult = DialogResult.OK,
-				Location = new Point(256, 128)
+				Location = new Point(256, 180)
 			};
 			Button cancelButton = new Button
 			{
 				Text = Localizer.Str("Cancel"),
 				DialogResult = DialogResult.Cancel,
-				Location = new Point(337, 128)
+				Location = new Point(337, 180)
 			};
-			Controls.AddRange(new Control[] { message, uiUnrestricted, uiRestricted, uiNever, okButton, cancelButton });
+			Controls.AddRange(new Control[] { message, uiUnrestricted, uiRestricted, uiNever, uiProxy, uiProxyHost, uiProxyPort,
+				uiProxyUsername, uiProxyPassword, okButton, cancelButton });
 			AcceptButton = okButton;
 			CancelButton = cancelButton;
-			ClientSize = new Size(424, 163);
+			ClientSize = new Size(424, 215);
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			MaximizeBox = false;
 			MinimizeBox = false;
@@ -74,8 +88,18 @@ namespace Paratext
 			{
 				if (uiNever.Checked)
 					return InternetUse.Never;
+				if (uiProxy.Checked)
+					return InternetUse.Manual;
 				return uiRestricted.Checked ? InternetUse.Restricted : InternetUse.Unrestricted;
 			}
+		}
+
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			base.OnFormClosed(e);
+			if (DialogResult == DialogResult.OK && uiProxy.Checked)
+				InternetAccess.SetProxy(uiProxyHost.Text, int.TryParse(uiProxyPort.Text, out int port) ? port : 0,
+					uiProxyUsername.Text, uiProxyPassword.Text, "Http");
 		}
 	}
 }

@@ -83,6 +83,14 @@ namespace Paratext
                 Keys modifier = (Keys) m.WParam.ToInt32() | ControlExtensions.PortableModifierKeys;
                 if (modifier == Keys.Menu) return true; // Swallows the event
             }
+            else if (m.Msg == NativeMethods.WM_LBUTTONDOWN || m.Msg == NativeMethods.WM_RBUTTONDOWN) {
+                // The pane clicked in (a tab or a window) makes its window the active one once the click has chosen it
+                Control clicked = Control.FromChildHandle(m.HWnd);
+                while (clicked != null && !(clicked is DockPane))
+                    clicked = clicked.Parent;
+                if (clicked is DockPane pane)
+                    BeginInvoke((Action)(() => Windows.WindowActivated(pane.ActiveContent as ParatextWindow)));
+            }
 
             return false;
         }
@@ -656,7 +664,122 @@ namespace Paratext
         }
         private void uiEnableDBLColumnSR_Click(object sender, EventArgs e)
         {
-            Properties.Settings.Default.DBLStatusColumnSR = uiEnableDBLColumnSR.Checked;
+            Properties.Settings.Default.DBLStatusColumnSR = !uiEnableDBLColumnSR.Checked;
+        }
+
+        private void optionsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            using (var form = new InternetSettingsForm())
+            {
+                if (form.ShowDialog(this) != DialogResult.OK)
+                    return;
+                InternetAccess.RawStatus = form.ChosenInternetUse;
+            }
+            if (!Program.SetupProxy())
+                Alert.Show(Localizer.Str("The internet proxy settings appear to be invalid. Please check your proxy settings under 'Paratext > Paratext settings'."),
+                    Localizer.Str("Paratext"), icon: AlertLevel.Warning);
+            SetWindowCaption();
+            UpdateState();
+        }
+
+        private void fullMenusToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            // the check mark is the inverse of SimplifiedUi, which SaveState keeps from safe mode
+            SafeModeManager.Default.SafeMode = !SafeModeManager.Default.SafeMode;
+            fullMenusToolStripMenuItem.Checked = !SafeModeManager.Default.SafeMode;
+            SaveState();
+        }
+
+        private void uiReleaseStageNormal_Click(object sender, EventArgs e)
+        {
+            RobustFile.WriteAllText(Program.ReleaseStagePath, "");
+            UpdateMenuStatus();
+        }
+
+        private void uiReleaseStageBeta_Click(object sender, EventArgs e)
+        {
+            RobustFile.WriteAllText(Program.ReleaseStagePath, "Beta");
+            UpdateMenuStatus();
+        }
+
+        private void advancedLoggingStatusMenuItem_Click(object sender, EventArgs e)
+        {
+            AdvancedLogging = !AdvancedLogging;
+            advancedLoggingStatusMenuItem.Checked = AdvancedLogging;
+        }
+
+        private void traceLogToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            // Flush first so the opened log holds pending entries.
+            Trace.Flush();
+            try
+            {
+                Process.Start(Platform.IsWindows ? "notepad.exe" : "/usr/bin/gedit", Program.Logger.LogFilePath);
+            }
+            catch (Exception)
+            {
+                Alert.Show(string.Format(Localizer.Str("Unable to start viewer for the trace log. The trace log is available at: {0}"),
+                    Program.Logger.LogFilePath), Localizer.Str("Paratext"));
+            }
+        }
+
+        private void verifyProjectRepositoriesToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            List<ScrText> toRestore = RepositoryVerifier.Verify(ScrTextCollection.ScrTexts(IncludeProjects.Everything).ToList());
+            if (toRestore.Count > 0)
+                RestoreRepositories(toRestore);
+        }
+
+        private void checkForPossibleGlossDataLossToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            ScrText scrText = ActiveScriptureText;
+            if (scrText == null || !Data.Repository.VersioningManager.IsTextVersioned(scrText))
+                return;
+            string problems = new CheckerForGlossDataLoss(scrText).CheckForProblems();
+            Alert.Show(this, problems ?? string.Format(Localizer.Str("No possible gloss data loss found in {0}."), scrText.Name),
+                Localizer.Str("Paratext"));
+        }
+
+        private void undoMoveToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Windows.UndoLayoutChange();
+            UpdateMenuStatus();
+        }
+
+        private void closeAllToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            foreach (Form form in GetOpenFormsNonParatextWindows())
+                form.Close();
+            Windows.CloseAllWindows();
+            UpdateMenuStatus();
+        }
+
+        private void contentsIndexSearchToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            // as the title bar's help icon does with no search text
+            HelpSystem.HelpSystemAccess.ShowHelp(this, "", "");
+        }
+
+        private void reportAProblemToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            ReportProblemForm.Display(this, Paratext.Data.Feedback.FeedbackType.UserSuppliedError, null);
+        }
+
+        private void uiHelpCheckUpdates_Click(object sender, EventArgs e)
+        {
+            CheckForUpdates();
+        }
+
+        private void helpChangeRegistration_Click(object sender, EventArgs e)
+        {
+            using (var registration = new RegistrationForm(true, false))
+                registration.ShowDialog(this);
+            SetWindowCaption();
+        }
+
+        private void aboutParatextToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Program.ShowSplashScreen(true, false);
         }
     }
 }

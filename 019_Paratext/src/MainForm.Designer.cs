@@ -471,12 +471,14 @@ namespace Paratext
             this.optionsToolStripMenuItem.Name = "optionsToolStripMenuItem";
             this.optionsToolStripMenuItem.Text = "Settings...";
             this.theme.SetThemeForeColor(this.optionsToolStripMenuItem, "text_normal");
+            this.optionsToolStripMenuItem.Click += new System.EventHandler(this.optionsToolStripMenuItem_Click);
             // 
             // fullMenusToolStripMenuItem
             // 
             this.fullMenusToolStripMenuItem.Name = "fullMenusToolStripMenuItem";
             this.fullMenusToolStripMenuItem.Text = "Full menus";
             this.theme.SetThemeForeColor(this.fullMenusToolStripMenuItem, "text_normal");
+            this.fullMenusToolStripMenuItem.Click += new System.EventHandler(this.fullMenusToolStripMenuItem_Click);
             // 
             // toolStripSeparator1
             // 
@@ -603,12 +605,14 @@ namespace Paratext
             this.advancedLoggingStatusMenuItem.Name = "advancedLoggingStatusMenuItem";
             this.advancedLoggingStatusMenuItem.Text = "Advanced logging";
             this.theme.SetThemeForeColor(this.advancedLoggingStatusMenuItem, "text_normal");
+            this.advancedLoggingStatusMenuItem.Click += new System.EventHandler(this.advancedLoggingStatusMenuItem_Click);
             // 
             // traceLogToolStripMenuItem
             // 
             this.traceLogToolStripMenuItem.Name = "traceLogToolStripMenuItem";
             this.traceLogToolStripMenuItem.Text = "Trace log";
             this.theme.SetThemeForeColor(this.traceLogToolStripMenuItem, "text_normal");
+            this.traceLogToolStripMenuItem.Click += new System.EventHandler(this.traceLogToolStripMenuItem_Click);
             // 
             // traceMemToolStripMenuItem
             // 
@@ -664,12 +668,14 @@ namespace Paratext
             this.uiReleaseStageNormal.Name = "uiReleaseStageNormal";
             this.uiReleaseStageNormal.Text = "Normal";
             this.theme.SetThemeForeColor(this.uiReleaseStageNormal, "text_normal");
+            this.uiReleaseStageNormal.Click += new System.EventHandler(this.uiReleaseStageNormal_Click);
             // 
             // uiReleaseStageBeta
             // 
             this.uiReleaseStageBeta.Name = "uiReleaseStageBeta";
             this.uiReleaseStageBeta.Text = "Beta";
             this.theme.SetThemeForeColor(this.uiReleaseStageBeta, "text_normal");
+            this.uiReleaseStageBeta.Click += new System.EventHandler(this.uiReleaseStageBeta_Click);
             // 
             // validateProjectsToolStripMenuItem
             // 
@@ -682,6 +688,7 @@ namespace Paratext
             this.verifyProjectRepositoriesToolStripMenuItem.Name = "verifyProjectRepositoriesToolStripMenuItem";
             this.verifyProjectRepositoriesToolStripMenuItem.Text = "Verify project repositories";
             this.theme.SetThemeForeColor(this.verifyProjectRepositoriesToolStripMenuItem, "text_normal");
+            this.verifyProjectRepositoriesToolStripMenuItem.Click += new System.EventHandler(this.verifyProjectRepositoriesToolStripMenuItem_Click);
             // 
             // fixCaseFoldingProblemToolStripMenuItem
             // 
@@ -694,6 +701,7 @@ namespace Paratext
             this.checkForPossibleGlossDataLossToolStripMenuItem.Name = "checkForPossibleGlossDataLossToolStripMenuItem";
             this.checkForPossibleGlossDataLossToolStripMenuItem.Text = "Check for possible gloss data loss";
             this.theme.SetThemeForeColor(this.checkForPossibleGlossDataLossToolStripMenuItem, "text_normal");
+            this.checkForPossibleGlossDataLossToolStripMenuItem.Click += new System.EventHandler(this.checkForPossibleGlossDataLossToolStripMenuItem_Click);
             // 
             // fixExtraHeadRevisionsToolStripMenuItem
             // 
@@ -856,12 +864,14 @@ namespace Paratext
             this.undoMoveToolStripMenuItem.Name = "undoMoveToolStripMenuItem";
             this.undoMoveToolStripMenuItem.Text = "Undo move";
             this.theme.SetThemeForeColor(this.undoMoveToolStripMenuItem, "text_normal");
+            this.undoMoveToolStripMenuItem.Click += new System.EventHandler(this.undoMoveToolStripMenuItem_Click);
             // 
             // closeAllToolStripMenuItem
             // 
             this.closeAllToolStripMenuItem.Name = "closeAllToolStripMenuItem";
             this.closeAllToolStripMenuItem.Text = "Close all";
             this.theme.SetThemeForeColor(this.closeAllToolStripMenuItem, "text_normal");
+            this.closeAllToolStripMenuItem.Click += new System.EventHandler(this.closeAllToolStripMenuItem_Click);
             // 
             // toolStripMenuItem1
             // 
@@ -888,6 +898,7 @@ namespace Paratext
             this.contentsIndexSearchToolStripMenuItem.Name = "contentsIndexSearchToolStripMenuItem";
             this.contentsIndexSearchToolStripMenuItem.Text = "Help contents";
             this.theme.SetThemeForeColor(this.contentsIndexSearchToolStripMenuItem, "text_normal");
+            this.contentsIndexSearchToolStripMenuItem.Click += new System.EventHandler(this.contentsIndexSearchToolStripMenuItem_Click);
             // 
             // toolStripMenuItem3
             // 
@@ -898,12 +909,14 @@ namespace Paratext
             this.reportAProblemToolStripMenuItem.Name = "reportAProblemToolStripMenuItem";
             this.reportAProblemToolStripMenuItem.Text = "Report a problem...";
             this.theme.SetThemeForeColor(this.reportAProblemToolStripMenuItem, "text_normal");
+            this.reportAProblemToolStripMenuItem.Click += new System.EventHandler(this.reportAProblemToolStripMenuItem_Click);
             // 
             // uiHelpCheckUpdates
             // 
             this.uiHelpCheckUpdates.Name = "uiHelpCheckUpdates";
             this.uiHelpCheckUpdates.Text = "Check for updates";
             this.theme.SetThemeForeColor(this.uiHelpCheckUpdates, "text_normal");
+            this.uiHelpCheckUpdates.Click += new System.EventHandler(this.uiHelpCheckUpdates_Click);
             // 
             // enableAutomaticUpdatesToolStripMenuItem
             // 
@@ -921,6 +934,7 @@ namespace Paratext
             this.helpChangeRegistration.Name = "helpChangeRegistration";
             this.helpChangeRegistration.Text = "Registration information...";
             this.theme.SetThemeForeColor(this.helpChangeRegistration, "text_normal");
+            this.helpChangeRegistration.Click += new System.EventHandler(this.helpChangeRegistration_Click);
             // 
             // goXXXXToolStripMenuItem
             // 
@@ -938,6 +952,7 @@ namespace Paratext
             this.aboutParatextToolStripMenuItem.Name = "aboutParatextToolStripMenuItem";
             this.aboutParatextToolStripMenuItem.Text = "About Paratext";
             this.theme.SetThemeForeColor(this.aboutParatextToolStripMenuItem, "text_normal");
+            this.aboutParatextToolStripMenuItem.Click += new System.EventHandler(this.aboutParatextToolStripMenuItem_Click);
             // 
             // backToolStripSplitButton
             // 

@@ -8,5 +8,7 @@ namespace Paratext
 		public const int WM_SYSKEYDOWN = 0x0104;
 		public const int WM_SYSKEYUP = 0x0105;
 		public const int WM_SYSCHAR = 0x0106;
+		public const int WM_LBUTTONDOWN = 0x0201;
+		public const int WM_RBUTTONDOWN = 0x0204;
 	}
 }

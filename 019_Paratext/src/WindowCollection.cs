@@ -89,6 +89,7 @@ namespace Paratext
 					ptWindow.Show(dockPanel, DockState.Document);
 					break;
 			}
+			WindowActivated(ptWindow);
 		}
 
 		public override ITextWindow FindOrCreateTextWindow(ScrText scrText, VerseRef desiredStartingRef = new VerseRef(), bool forceReferenceUpdate = false, bool makeActive = true)
@@ -403,6 +404,7 @@ namespace Paratext
 			{
 				try
 				{
+					windows.ForEach(w => w.DockHandler.DockPanel = null);	// the dock panel reads a layout only while it holds no windows
 					using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(layoutXml)))
 					{
 						dockPanel.LoadFromXml(stream, persistString =>

@@ -156,6 +156,51 @@ namespace ParatextTools.Tests
 		#endregion
 
 		[Test]
+		public void ZZProbe()
+		{
+			var log = new List<string>();
+			var dp = (WeifenLuo.WinFormsUI.Docking.DockPanel)typeof(MainForm).GetField("dockPanel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+			dp.ActiveContentChanged += (s, e) => log.Add("dp.ActiveContentChanged " + dp.ActiveContent);
+			dp.ActiveDocumentChanged += (s, e) => log.Add("dp.ActiveDocumentChanged " + dp.ActiveDocument);
+			dp.ActivePaneChanged += (s, e) => log.Add("dp.ActivePaneChanged");
+			Click("listToolStripMenuItem");
+			Application.DoEvents();
+			var list = main.Windows.ParatextWindows.First(w => w != textWindow);
+			foreach (var w in new[] { textWindow, list })
+			{
+				var ww = w;
+				ww.Enter += (s, e) => log.Add("Enter " + ww.GetType().Name);
+				ww.GotFocus += (s, e) => log.Add("GotFocus " + ww.GetType().Name);
+				ww.Activated += (s, e) => log.Add("Activated " + ww.GetType().Name);
+				ww.WindowActivated += (s, e) => log.Add("WindowActivated " + ww.GetType().Name);
+			}
+			log.Add("-- text MakeActive");
+			textWindow.MakeActive(); Application.DoEvents();
+			log.Add("-- list MakeActive");
+			list.MakeActive(); Application.DoEvents();
+			log.Add("-- text MakeActive");
+			textWindow.MakeActive(); Application.DoEvents();
+			log.Add("-- list Select " + main.ContainsFocus + " " + Form.ActiveForm);
+			list.Select(); Application.DoEvents();
+			log.Add("-- text Focus " + list.ContainsFocus);
+			textWindow.Focus(); Application.DoEvents();
+			log.Add("-- list click " + list.Visible + " " + textWindow.Visible + string.Join(",", list.Controls.Cast<Control>().Select(c => c.GetType().Name + c.Visible)));
+			list.MakeActive(); Application.DoEvents();
+			log.Add("-- text MakeActive " + list.Visible + " " + textWindow.Visible + string.Join(",", list.Controls.Cast<Control>().Select(c => c.GetType().Name + c.Visible)));
+			log.Add("-- list MakeActive+Select");
+			list.MakeActive(); list.Select(); Application.DoEvents();
+			log.Add("-- text MakeActive+Select");
+			textWindow.MakeActive(); textWindow.Select(); Application.DoEvents();
+			log.Add("-- list MakeActive");
+			list.MakeActive(); Application.DoEvents();
+			var tc = Descendants(list).LastOrDefault(c => c.Visible && c.Width > 20 && c.CanSelect);
+			log.Add("clicking " + tc);
+			if (tc != null) MouseClick(tc); Application.DoEvents();
+			log.Add("active: " + main.ActiveWindow?.GetType().Name + " global " + main.Windows.GlobalActiveWindow?.GetType().Name + " dp " + dp.ActiveContent);
+			Assert.Fail(string.Join("\n", log));
+		}
+
+		[Test]
 		public void TitleBarMenuButtonShowsTheMainMenusItems()
 		{
 			Control button = Descendants(main).OfType<Paratext.Base.MegaMenu.MegaMenuButton>().Single(b => b.IsMainMenuIcon);

@@ -273,7 +273,10 @@ namespace Paratext.Base.ParatextWindows
 		public void MakeActive()
 		{
 			if (DockPanel != null)
+			{
 				Activate();
+				ParentWindow?.BaseWindows?.WindowActivated(this);
+			}
 		}
 
 		/// <summary>Moves the window to another dock state (tab, floating, auto-hide)</summary>

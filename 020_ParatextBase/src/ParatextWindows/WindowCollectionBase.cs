@@ -422,7 +422,7 @@ namespace Paratext.Base.ParatextWindows
 			VerseRef nextRef = backButtonStack[1];
 			backButtonStack.RemoveRange(0, 1);
 			ReferenceHistoryChanged?.Invoke();
-			GotoReference(nextRef);
+			ScrollWindowGroup(nextRef, scrollingGroup);
 		}
 
 		public void GoForwards(Enum<ScrollGroup> scrollingGroup)
@@ -437,7 +437,7 @@ namespace Paratext.Base.ParatextWindows
 			VerseRef nextRef = fwdButtonStack[0];
 			fwdButtonStack.RemoveAt(0);
 			ReferenceHistoryChanged?.Invoke();
-			GotoReference(nextRef);
+			ScrollWindowGroup(nextRef, scrollingGroup);
 		}
 
 		#endregion
@@ -447,7 +447,23 @@ namespace Paratext.Base.ParatextWindows
 		private void DockPanel_ActiveContentChanged(object sender, EventArgs e)
 		{
 			// Keep track of the active window
-			if (!(dockPanel.ActiveContent is ParatextWindow window) || mainWindow.IsDisposed)
+			if (dockPanel.ActiveContent is ParatextWindow window)
+				ContentActivated(window);
+		}
+
+		/// <summary>
+		/// The window was activated (shown, made active or clicked in). Under Mono the dock panel tracks no focus and
+		/// never changes its active content, so the window becomes the active one here, as the focus makes it on Windows.
+		/// </summary>
+		public void WindowActivated(ParatextWindow window)
+		{
+			if (window != null && dockPanel.ActiveContent != window && window.DockPanel == dockPanel)
+				ContentActivated(window);
+		}
+
+		private void ContentActivated(ParatextWindow window)
+		{
+			if (mainWindow.IsDisposed)
 				return;
 			var oldPriorityActive = GlobalActiveWindow as ParatextWindow;
 			GlobalActiveWindow = window;

@@ -426,6 +426,7 @@ namespace Paratext.Base.ParatextWindows
                 try
                 {
                     winActive.Reference = verseControl.VerseRef.ToVerseRef();
+                    windows.AddVerseRefToHistory(winActive.Reference, winActive.ScrollingGroup);
                 }
                 finally
                 {
