@@ -684,10 +684,11 @@ namespace Paratext
 
         private void fullMenusToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // the check mark is the inverse of SimplifiedUi, which SaveState keeps from safe mode
-            SafeModeManager.Default.SafeMode = !SafeModeManager.Default.SafeMode;
-            fullMenusToolStripMenuItem.Checked = !SafeModeManager.Default.SafeMode;
-            SaveState();
+            // as at the start: the check mark is the inverse of SimplifiedUi, and safe mode follows it
+            Properties.Settings.Default.SimplifiedUi = !Properties.Settings.Default.SimplifiedUi;
+            PtxUtils.Extensions.SettingsExtensions.SafeSave(Properties.Settings.Default);
+            fullMenusToolStripMenuItem.Checked = !Properties.Settings.Default.SimplifiedUi;
+            SafeModeManager.Default.SafeMode = Properties.Settings.Default.SimplifiedUi;
         }
 
         private void uiReleaseStageNormal_Click(object sender, EventArgs e)

@@ -257,7 +257,7 @@ namespace Paratext
 				return;
 			WindowCollectionMemento state = undoState;
 			undoState = null;
-			SetState(state, mainForm.Reference, false);
+			SetState(state, mainForm.Reference, true);
 		}
 
 		/// <summary>Asks every window to save</summary>

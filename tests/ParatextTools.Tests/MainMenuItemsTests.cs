@@ -11,6 +11,7 @@ using Paratext;
 using Paratext.Base.ParatextWindows;
 using Paratext.Data;
 using Paratext.Data.ProblemReporter;
+using Paratext.SubsystemInterfaces;
 using SIL.Scripture;
 
 namespace ParatextTools.Tests
@@ -66,8 +67,10 @@ namespace ParatextTools.Tests
 		[TearDown]
 		public void CloseTheJobsWindows()
 		{
+			textWindow = main.Windows.ParatextWindows.OfType<TextForm>().FirstOrDefault() ?? (TextForm)main.Windows.OpenNewWindow(scrText);
 			foreach (ParatextWindow window in main.Windows.ParatextWindows.Where(w => w != textWindow).ToList())
 				window.Close();
+			textWindow.ScrollingGroup = ScrollGroup.A;
 			textWindow.MakeActive();
 			Application.DoEvents();
 			List<string> reported = errors.Select(e => e.ToString()).ToList();
@@ -110,6 +113,84 @@ namespace ParatextTools.Tests
 			return title;
 		}
 
+		/// <summary>Runs the job; the window of type T it opens is answered as the user would</summary>
+		private static void Answer<T>(Action job, Action<T> answer) where T : Form
+		{
+			bool answered = false;
+			List<Form> before = Application.OpenForms.Cast<Form>().ToList();
+			using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
+			{
+				timer.Tick += (s, e) =>
+				{
+					T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && !before.Contains(f));
+					if (form == null)
+						return;
+					timer.Stop();
+					answered = true;
+					answer(form);
+				};
+				job();
+			}
+			Assert.That(answered, Is.True, typeof(T).Name + " did not open");
+		}
+
+		private class RecordingAlert : PtxUtils.AlertImpl
+		{
+			public readonly List<string> Texts = new List<string>();
+
+			protected override PtxUtils.AlertResult ShowInternal(System.ComponentModel.IComponent owner, string text, string caption,
+				PtxUtils.AlertButtons alertButtons, PtxUtils.AlertLevel alertLevel, PtxUtils.AlertDefaultButton defaultButton, bool showInTaskbar)
+			{
+				Texts.Add(text);
+				return PtxUtils.AlertResult.OK;
+			}
+		}
+
+		/// <summary>The messages the job shows the user (answered with OK)</summary>
+		private static string AlertsOf(Action job)
+		{
+			PtxUtils.AlertImpl alerts = PtxUtils.Alert.Implementation;
+			var recording = new RecordingAlert();
+			PtxUtils.Alert.Implementation = recording;
+			try
+			{
+				job();
+			}
+			finally
+			{
+				PtxUtils.Alert.Implementation = alerts;
+			}
+			return string.Join("\n", recording.Texts);
+		}
+
+		/// <summary>Opens the main menu with a mouse click on the title bar's menu button; gives the menu's page</summary>
+		private Adaptor.FirefoxHtmlEditor OpenMainMenu()
+		{
+			Thread.Sleep(600);	// the button takes no second click within half a second
+			MouseClick(Descendants(main).OfType<Paratext.Base.MegaMenu.MegaMenuButton>().Single(b => b.IsMainMenuIcon));
+			Control menu = null;
+			for (int i = 0; i < 100 && menu == null; i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(10);
+				var popup = (ToolStripDropDown)typeof(Paratext.Base.MegaMenu.MegaMenuButton)
+					.GetField("activePopup", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);	// the menu shown
+				menu = popup?.Items.OfType<ToolStripControlHost>().Select(h => h.Control).FirstOrDefault();
+			}
+			Assert.That(menu, Is.Not.Null, "the menu did not open");
+			return Descendants(menu).OfType<Adaptor.FirefoxHtmlEditor>().Single();
+		}
+
+		/// <summary>Two windows in two panes, as the user makes them by dragging the list window's tab to a side</summary>
+		private ParatextWindow ListBesideText(WeifenLuo.WinFormsUI.Docking.DockAlignment side = WeifenLuo.WinFormsUI.Docking.DockAlignment.Right)
+		{
+			Click("listToolStripMenuItem");
+			var list = main.Windows.ParatextWindows.OfType<Paratext.EditMenu.ListForm>().Single();
+			list.Show(textWindow.Pane, side, 0.5);
+			Application.DoEvents();
+			return list;
+		}
+
 		private static IEnumerable<Control> Descendants(Control control)
 		{
 			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
@@ -138,10 +219,14 @@ namespace ParatextTools.Tests
 			public IntPtr time; public int x, y, x_root, y_root; public uint state, button; public int same_screen;
 		}
 
+		private static int clickTime;
+
 		private static void MouseClick(Control control)
 		{
 			IntPtr display = XOpenDisplay(IntPtr.Zero);
-			var click = new XButtonEvent { window = control.Handle, display = display, x = control.Width / 2, y = control.Height / 2, button = 1, same_screen = 1 };
+			clickTime += 5000;	// clicks seconds apart, no double click
+			var click = new XButtonEvent { window = control.Handle, display = display, x = control.Width / 2, y = control.Height / 2, button = 1, same_screen = 1,
+				time = (IntPtr)clickTime };
 			foreach (int type in new[] { 4, 5 })	// ButtonPress, ButtonRelease
 			{
 				click.type = type;
@@ -156,68 +241,199 @@ namespace ParatextTools.Tests
 		#endregion
 
 		[Test]
-		public void ZZProbe()
+		public void TitleBarMenuButtonShowsTheMainMenusItems()
 		{
-			var log = new List<string>();
-			var dp = (WeifenLuo.WinFormsUI.Docking.DockPanel)typeof(MainForm).GetField("dockPanel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
-			dp.ActiveContentChanged += (s, e) => log.Add("dp.ActiveContentChanged " + dp.ActiveContent);
-			dp.ActiveDocumentChanged += (s, e) => log.Add("dp.ActiveDocumentChanged " + dp.ActiveDocument);
-			dp.ActivePaneChanged += (s, e) => log.Add("dp.ActivePaneChanged");
-			Click("listToolStripMenuItem");
-			Application.DoEvents();
-			var list = main.Windows.ParatextWindows.First(w => w != textWindow);
-			foreach (var w in new[] { textWindow, list })
-			{
-				var ww = w;
-				ww.Enter += (s, e) => log.Add("Enter " + ww.GetType().Name);
-				ww.GotFocus += (s, e) => log.Add("GotFocus " + ww.GetType().Name);
-				ww.Activated += (s, e) => log.Add("Activated " + ww.GetType().Name);
-				ww.WindowActivated += (s, e) => log.Add("WindowActivated " + ww.GetType().Name);
-			}
-			log.Add("-- text MakeActive");
-			textWindow.MakeActive(); Application.DoEvents();
-			log.Add("-- list MakeActive");
-			list.MakeActive(); Application.DoEvents();
-			log.Add("-- text MakeActive");
-			textWindow.MakeActive(); Application.DoEvents();
-			log.Add("-- list Select " + main.ContainsFocus + " " + Form.ActiveForm);
-			list.Select(); Application.DoEvents();
-			log.Add("-- text Focus " + list.ContainsFocus);
-			textWindow.Focus(); Application.DoEvents();
-			log.Add("-- list click " + list.Visible + " " + textWindow.Visible + string.Join(",", list.Controls.Cast<Control>().Select(c => c.GetType().Name + c.Visible)));
-			list.MakeActive(); Application.DoEvents();
-			log.Add("-- text MakeActive " + list.Visible + " " + textWindow.Visible + string.Join(",", list.Controls.Cast<Control>().Select(c => c.GetType().Name + c.Visible)));
-			log.Add("-- list MakeActive+Select");
-			list.MakeActive(); list.Select(); Application.DoEvents();
-			log.Add("-- text MakeActive+Select");
-			textWindow.MakeActive(); textWindow.Select(); Application.DoEvents();
-			log.Add("-- list MakeActive");
-			list.MakeActive(); Application.DoEvents();
-			var tc = Descendants(list).LastOrDefault(c => c.Visible && c.Width > 20 && c.CanSelect);
-			log.Add("clicking " + tc);
-			if (tc != null) MouseClick(tc); Application.DoEvents();
-			log.Add("active: " + main.ActiveWindow?.GetType().Name + " global " + main.Windows.GlobalActiveWindow?.GetType().Name + " dp " + dp.ActiveContent);
-			Assert.Fail(string.Join("\n", log));
+			string text = OpenMainMenu().GetDocument();
+			Paratext.Base.MegaMenu.MegaMenuButton.ClosePopupMenu();
+			Assert.That(text, Does.Contain("Send/Receive projects...").And.Contain("Exit").And.Contain("Help contents"));
 		}
 
 		[Test]
-		public void TitleBarMenuButtonShowsTheMainMenusItems()
+		public void ClickingInAWindowMakesItTheActiveOne()
 		{
-			Control button = Descendants(main).OfType<Paratext.Base.MegaMenu.MegaMenuButton>().Single(b => b.IsMainMenuIcon);
-			MouseClick(button);
-			Control menu = null;
-			for (int i = 0; i < 100 && menu == null; i++)
+			ParatextWindow list = ListBesideText();
+			MouseClick(Descendants(list).First(c => c.Visible && c.Width > 20 && c.Height > 20));
+			Application.DoEvents();
+			Assert.That(main.ActiveWindow, Is.SameAs(list));
+			Control inText = Descendants(textWindow).First(c => c.Visible && c.Width > 20 && c.Height > 20);
+			MouseClick(inText);
+			Application.DoEvents();
+			Assert.That(main.ActiveWindow, Is.SameAs(textWindow));
+			Assert.That(main.ActiveScriptureText, Is.SameAs(scrText));
+		}
+
+		[Test]
+		public void BackReturnsTheWindowsGroupToTheReferenceTypedBefore()
+		{
+			textWindow.ScrollingGroup = ScrollGroup.B;
+			main.VerseControl.VerseRef = new VerseRef("MAT 1:1", scrText.Settings.Versification);
+			main.VerseControl.NextVerse();	// the verse box's next verse and next chapter (Ctrl+Down, F8)
+			main.VerseControl.NextChapter();
+			Assert.That(textWindow.Reference.ChapterNum, Is.EqualTo(2));
+			((ToolStripSplitButton)Item("backToolStripSplitButton")).PerformButtonClick();
+			Assert.That(textWindow.Reference.ToString(), Is.EqualTo("MAT 1:2"));
+		}
+
+		[Test]
+		public void SettingsKeepTheProxyChosen()
+		{
+			InternetUse before = InternetAccess.RawStatus;
+			System.Net.IWebProxy proxy = System.Net.WebRequest.DefaultWebProxy;
+			try
 			{
-				Application.DoEvents();
-				Thread.Sleep(10);
-				var popup = (ToolStripDropDown)typeof(Paratext.Base.MegaMenu.MegaMenuButton)
-					.GetField("activePopup", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);	// the menu shown
-				menu = popup?.Items.OfType<ToolStripControlHost>().Select(h => h.Control).FirstOrDefault();
+				Answer<Form>(() => Click("optionsToolStripMenuItem"), form =>
+				{
+					Descendants(form).OfType<RadioButton>().Single(r => r.Text.Contains("proxy")).Checked = true;
+					Descendants(form).Single(c => c.Name == "uiProxyHost").Text = "127.0.0.1";
+					Descendants(form).Single(c => c.Name == "uiProxyPort").Text = "3128";
+					((Button)form.AcceptButton).PerformClick();
+				});
+				Assert.That(InternetAccess.RawStatus, Is.EqualTo(InternetUse.Manual));
+				Assert.That(InternetAccess.ProxyHost + ":" + InternetAccess.ProxyPort, Is.EqualTo("127.0.0.1:3128"));
 			}
-			Assert.That(menu, Is.Not.Null, "the menu did not open");
-			string text = Descendants(menu).OfType<Adaptor.FirefoxHtmlEditor>().Single().GetDocument();	// the menu's page
-			Paratext.Base.MegaMenu.MegaMenuButton.ClosePopupMenu();
-			Assert.That(text, Does.Contain("Send/Receive projects...").And.Contain("Exit").And.Contain("Help contents"));
+			finally
+			{
+				InternetAccess.SetProxy(null, 0, null, null, null);
+				InternetAccess.RawStatus = before;
+				System.Net.WebRequest.DefaultWebProxy = proxy;
+			}
+		}
+
+		[Test]
+		public void FullMenusSwitchesTheSimplifiedMenus()
+		{
+			bool full = ((ToolStripMenuItem)Item("fullMenusToolStripMenuItem")).Checked;
+			Click("fullMenusToolStripMenuItem");
+			Assert.That(((ToolStripMenuItem)Item("fullMenusToolStripMenuItem")).Checked, Is.EqualTo(!full));
+			Click("fullMenusToolStripMenuItem");
+			Assert.That(((ToolStripMenuItem)Item("fullMenusToolStripMenuItem")).Checked, Is.EqualTo(full));
+		}
+
+		[Test]
+		public void ReleaseStageBetaIsKeptForTheUpdates()
+		{
+			string path = Program.ReleaseStagePath;
+			Program.ReleaseStagePath = Path.Combine(projects, "ReleaseStage.txt");	// one folder: mono's IOMAP may see the data folder twice
+			try
+			{
+				Click("uiReleaseStageBeta");
+				Assert.That(File.ReadAllText(Program.ReleaseStagePath), Is.EqualTo("Beta"));
+				Assert.That(((ToolStripMenuItem)Item("uiReleaseStageBeta")).Checked, Is.True);
+				Click("uiReleaseStageNormal");
+				Assert.That(((ToolStripMenuItem)Item("uiReleaseStageNormal")).Checked, Is.True);
+			}
+			finally
+			{
+				Program.ReleaseStagePath = path;
+			}
+		}
+
+		[Test]
+		public void AdvancedLoggingSwitchesOnAndOff()
+		{
+			Click("advancedLoggingStatusMenuItem");
+			Assert.That(MainForm.AdvancedLogging, Is.True);
+			Click("advancedLoggingStatusMenuItem");
+			Assert.That(MainForm.AdvancedLogging, Is.False);
+		}
+
+		[Test]
+		public void TraceLogShowsWhereTheLogIs()
+		{
+			Assert.That(AlertsOf(() => Click("traceLogToolStripMenuItem")), Does.Contain(Program.Logger.LogFilePath));
+		}
+
+		[Test]
+		public void VerifyProjectRepositoriesFindsNoErrors()
+		{
+			Assert.That(AlertsOf(() => Click("verifyProjectRepositoriesToolStripMenuItem")), Does.Contain("No errors found"));
+		}
+
+		[Test]
+		public void GlossDataLossCheckReportsOnTheProject()
+		{
+			Assert.That(AlertsOf(() => Click("checkForPossibleGlossDataLossToolStripMenuItem")), Does.Contain("MMI"));
+		}
+
+		[Test]
+		public void UndoLayoutChangeClosesTheWindowJustOpened()
+		{
+			Click("listToolStripMenuItem");
+			Click("undoMoveToolStripMenuItem");
+			Application.DoEvents();
+			Assert.That(string.Join(",", main.Windows.ParatextWindows.Select(w => w.GetType().Name)), Is.EqualTo("TextForm"));
+		}
+
+		[Test]
+		public void CloseAllClosesEveryWindow()
+		{
+			Click("listToolStripMenuItem");
+			Click("closeAllToolStripMenuItem");
+			Application.DoEvents();
+			Assert.That(main.Windows.ParatextWindows, Is.Empty);
+		}
+
+		[Test]
+		public void SavedLayoutOpensWithItsArrangement()
+		{
+			ListBesideText();
+			Answer<Paratext.WindowMenu.SaveTextCombinationsForm>(() => Click("saveTextCombinationToolStripMenuItem"), form =>
+			{
+				form.Controls[0].Controls.OfType<TextBox>().Single().Text = "Side by side";
+				((Button)form.AcceptButton).PerformClick();
+			});
+			main.Windows.CloseAllWindows();
+			main.UpdateMenuStatus();
+			var layouts = (ToolStripMenuItem)Item("layoutToolStripMenuItem");
+			layouts.DropDownItems.OfType<ToolStripMenuItem>().Concat(((ToolStripMenuItem)Item("moreCombinationsToolStripMenuItem")).DropDownItems.OfType<ToolStripMenuItem>())
+				.First(i => i.Text.Contains("Side by side")).PerformClick();
+			Application.DoEvents();
+			Assert.That(main.Windows.ParatextWindows.Count(), Is.EqualTo(2));
+			Assert.That(main.Windows.MainWindowPanes.Count(), Is.EqualTo(2), "the windows come back side by side, not as tabs");
+		}
+
+		[Test]
+		public void HelpContentsOpensTheHelpBrowser()
+		{
+			Assert.That(Opens<Form>(() => Click("contentsIndexSearchToolStripMenuItem")), Does.Contain("Help"));
+		}
+
+		[Test]
+		public void ReportAProblemOpensTheReportWindow()
+		{
+			Opens<ReportProblemForm>(() => Click("reportAProblemToolStripMenuItem"));
+		}
+
+		[Test]
+		public void RegistrationInformationOpensTheRegistration()
+		{
+			Opens<RegistrationForm>(() => Click("helpChangeRegistration"));
+		}
+
+		[Test]
+		public void AboutShowsTheVersion()
+		{
+			Opens<Form>(() => Click("aboutParatextToolStripMenuItem"));
+		}
+
+		[Test]
+		public void CheckForUpdatesAndTheDBLColumnWorkWhenTheInternetMayBeUsed()
+		{
+			InternetUse before = InternetAccess.RawStatus;
+			InternetAccess.RawStatus = InternetUse.Unrestricted;
+			try
+			{
+				Opens<UpdateStatusForm>(() => Click("uiHelpCheckUpdates"));
+				bool shown = ((ToolStripMenuItem)Item("uiEnableDBLColumnSR")).Checked;
+				Click("uiEnableDBLColumnSR");
+				main.UpdateMenuStatus();
+				Assert.That(((ToolStripMenuItem)Item("uiEnableDBLColumnSR")).Checked, Is.EqualTo(!shown));
+				Click("uiEnableDBLColumnSR");
+			}
+			finally
+			{
+				InternetAccess.RawStatus = before;
+			}
 		}
 	}
 }
