@@ -48,7 +48,8 @@ namespace Paratext
 			};
 			uiProxy = new RadioButton
 			{
-				Text = Localizer.Str("Use the internet through this proxy (host, port, user name, password):"),
+				Name = "uiProxy",
+				Text = Localizer.Str("Use this proxy (host, port, user name, password):"),
 				Location = new Point(24, 118),
 				Size = new Size(388, 22),
 				Checked = InternetAccess.RawStatus == InternetUse.Manual

@@ -88,7 +88,7 @@ namespace Paratext
                 Control clicked = Control.FromChildHandle(m.HWnd);
                 while (clicked != null && !(clicked is DockPane))
                     clicked = clicked.Parent;
-                if (clicked is DockPane pane)
+                if (clicked is DockPane pane && pane.DockPanel == dockPanel)
                     BeginInvoke((Action)(() => Windows.WindowActivated(pane.ActiveContent as ParatextWindow)));
             }
 
