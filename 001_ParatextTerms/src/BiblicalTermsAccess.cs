@@ -44,7 +44,7 @@ namespace Paratext.Terms
 		/// The window choosing a terms list among the kinds of lists given (standard, project, the user's own);
 		/// it also imports a list file into the project's own list.
 		/// </summary>
-		internal static SelectTermsListForm CreateListSelectionWindow(BiblicalTermsInfo current, ScrText scrText,
+		public static SelectTermsListForm CreateListSelectionWindow(BiblicalTermsInfo current, ScrText scrText,
 			bool showStandardLists, bool showProjectLists, bool showMyList)
 		{
 			return new SelectTermsListForm(scrText, current, showStandardLists, showProjectLists, showMyList);

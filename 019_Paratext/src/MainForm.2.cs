@@ -778,6 +778,15 @@ namespace Paratext
             SetWindowCaption();
         }
 
+        private void importBTListToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            // as the Biblical Terms window's own import, into the active project's list
+            if (ActiveScriptureText == null)
+                return;
+            using (var frm = Terms.BiblicalTermsAccess.CreateListSelectionWindow(null, ActiveScriptureText, true, true, true))
+                frm.ImportBiblicalTermsList(null);
+        }
+
         private void aboutParatextToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Program.ShowSplashScreen(true, false);

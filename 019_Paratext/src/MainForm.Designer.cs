@@ -563,6 +563,7 @@ namespace Paratext
             this.importBTListToolStripMenuItem.Name = "importBTListToolStripMenuItem";
             this.importBTListToolStripMenuItem.Text = "Import biblical terms list...";
             this.theme.SetThemeForeColor(this.importBTListToolStripMenuItem, "text_normal");
+            this.importBTListToolStripMenuItem.Click += new System.EventHandler(this.importBTListToolStripMenuItem_Click);
             // 
             // importTNENotesToolStripMenuItem
             // 

@@ -411,6 +411,12 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		public void ImportBiblicalTermsListAsksForTheListFile()
+		{
+			Opens<Form>(() => Click("importBTListToolStripMenuItem"));
+		}
+
+		[Test]
 		public void AboutShowsTheVersion()
 		{
 			Opens<Form>(() => Click("aboutParatextToolStripMenuItem"));

@@ -16,7 +16,7 @@ namespace Paratext.Terms.Internal
 	/// Chooses the biblical terms list a terms window shows: a standard list shipped with the program, the
 	/// project list of any project that has one, or the user's own list. Also exports lists to a file.
 	/// </summary>
-	internal sealed class SelectTermsListForm : Form
+	public sealed class SelectTermsListForm : Form
 	{
 		private readonly ListBox lists = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
 		private readonly ScrText scrText;
