@@ -31,6 +31,8 @@ namespace PtxUtils.UI.Progress
 		private readonly SynchronizationContext uiSynchronizationContext;
 		private readonly Thread uiSynchronizationThread;
 		private readonly List<ThreadStart> postponedInvokeLaterOnUIThreadActions = new List<ThreadStart>();
+		/// <summary>True once the UI thread's main message loop has ended (read under Mono only)</summary>
+		private bool mainLoopEnded;
 		public static bool RightToLeft = false;
 
 		/// <summary>
@@ -46,6 +48,7 @@ namespace PtxUtils.UI.Progress
 
 			uiSynchronizationContext = SynchronizationContext.Current;
 			uiSynchronizationThread = Thread.CurrentThread;
+			Application.ThreadExit += (s, e) => mainLoopEnded |= Thread.CurrentThread == uiSynchronizationThread;
 		}
 
 
@@ -202,8 +205,9 @@ namespace PtxUtils.UI.Progress
 		            return;
 	            }
 
-	            // Once the message loop has ended, the action is dropped without running.
-	            if (!Application.MessageLoop)
+	            // Once the message loop has ended, the action is dropped without running. Mono's MessageLoop
+	            // also turns false when a modal dialog's loop ends; there the main loop's end is told by ThreadExit.
+	            if (!Application.MessageLoop && (Platform.IsDotNet || mainLoopEnded))
 		            return; // Information of last resort could not be delivered because MessageLoop was smashed.
 
 	            //=> Block re-entrancy
