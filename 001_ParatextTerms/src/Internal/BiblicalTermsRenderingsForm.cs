@@ -62,6 +62,7 @@ namespace Paratext.Terms.Internal
 			base.OnReferenceChanged(oldReference, newReference);
 			btGridLogic.Reference = newReference;
 			filterSelectionAdapter?.UpdateVerseRangeFilter(newReference, newReference);
+			btGridLogic.ReloadList(true);
 		}
 
 		public override void Save()

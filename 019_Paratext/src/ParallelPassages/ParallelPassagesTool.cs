@@ -523,6 +523,15 @@ namespace Paratext.ParallelPassages
 		}
 
 		/// <summary>
+		/// The passage list is filled once the passages have loaded (BeginInitialLoad may run in the
+		/// background, after LoadMemento's refresh found none).
+		/// </summary>
+		protected override void FinalizeInitialLoad()
+		{
+			UpdatePassageList();
+		}
+
+		/// <summary>
 		/// The passage list is refreshed here, after SetState has restored scrText and the
 		/// comparison list.
 		/// </summary>
