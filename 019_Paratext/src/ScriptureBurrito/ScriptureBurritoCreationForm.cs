@@ -157,8 +157,9 @@ namespace Paratext.ScriptureBurrito
             }
             
             //Ingredients
-            //Localization
-            AddIngredient(scrText.LdmlPath, metadata, role: IngredientRole.Localedata);
+            //Localization (a project without a language file goes without: its importer finds the language by its tag)
+            if (File.Exists(scrText.LdmlPath))
+                AddIngredient(scrText.LdmlPath, metadata, role: IngredientRole.Localedata);
             //Versification
             var versification = new SBVersification(scrText);
             // The versification file is written into the project directory so it can be copied

@@ -1,0 +1,3 @@
+"""The part of the standard library's io module that the program's Python scripts import: the built-in _io's
+streams and open."""
+from _io import *
