@@ -1,3 +1,4 @@
+# Stand-in for the Python standard library module of this name (IronPython's standard library is served by no package here).
 """The part of the standard library's json module that the program's Python scripts use: load and loads read JSON
 text into dicts, lists, strings, numbers, True, False and None; malformed text raises JSONDecodeError (a ValueError)
 telling what was expected where."""

@@ -1,3 +1,4 @@
+# Stand-in for the Python standard library module of this name (IronPython's standard library is served by no package here).
 """The part of the standard library's encodings package that the program's Python scripts need: the codec search
 function, for UTF-8 (the encoding of the streams the program hands its scripts), with the incremental encoder and
 decoder that text streams use."""
