@@ -1,12 +1,23 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using NetLoc;
 using Paratext.Base.ParatextWindows;
+using Paratext.Base.Plugins;
 using Paratext.Base.ScriptureEditor;
+using Paratext.Checking;
+using Paratext.Checking.Checks;
+using Paratext.Checking.Reference;
 using Paratext.Data;
+using Paratext.Data.Interlinear;
+using Paratext.EditMenu;
 using Paratext.InternalShared.ProjectComments;
 using Paratext.InternalShared.ScriptureEditor;
 using Paratext.SubsystemInterfaces;
+using Paratext.ToolsMenu;
+using PtxUtils;
+using PtxUtils.Progress;
 using SIL.Scripture;
 
 namespace Paratext
@@ -14,8 +25,9 @@ namespace Paratext
 	/// <summary>
 	/// The text window: a project's text (a chapter, or the whole book) in the scripture editor, edited and saved
 	/// there. Moving to another chapter or book loads that one (unsaved edits are saved or dropped as the user says).
+	/// Its menus open the windows and jobs that act on its project or at its verse.
 	/// </summary>
-	public class TextForm : ParatextWindow, ITextWindow
+	public partial class TextForm : ParatextWindowWithMenus, ITextWindow, IUpdateMenus
 	{
 		private ScrText scrText;
 		/// <summary>Whether the view can be chosen for the book of the project: module specification views only for books
@@ -50,9 +62,11 @@ namespace Paratext
 		public TextForm()
 		{
 			InitializeComponent();
+			AddChecklistItems();
 			ParatextLocalizer.Ctrl(this);
 			Editor.ReferenceChanged += (s, e) => base.Reference = Editor.Reference;
 			Editor.AutoSaveChanges = Properties.Settings.Default.TextForm_AutoSaveChanges;
+			WriteLockManager.Default.AddFormChangeListener(this, ChangeListener);
 		}
 
 		public TextForm(ScrText scrText, VerseRef verseRef) : this()
@@ -80,6 +94,28 @@ namespace Paratext
 					LoadText(value);
 				Editor.Reference = value;
 			}
+		}
+
+		protected override MenuType MenuType => MenuType.ScrText;
+
+		/// <summary>
+		/// Shows the project's text again when a change elsewhere (Send/Receive receiving, a restore, another window)
+		/// made the text on disk differ from the text shown, so that no later save writes the old text back. The
+		/// editor's own saves leave the two alike; unsaved edits give way only to a change of the whole project.
+		/// </summary>
+		private void ChangeListener(WriteLock writeLock, WriteScope writeScope)
+		{
+			ProgressUtils.InvokeLaterOnUIThread(() =>
+			{
+				if (IsDisposed || scrText == null || loadedRef.IsDefault ||
+					!writeScope.Overlaps(WriteScope.ProjectText(scrText, loadedRef.BookNum, byChapter ? loadedRef.ChapterNum : 0)) ||
+					Editor.Modified && !writeScope.ContainsEntireProject())
+					return;
+				if (scrText.GetText(loadedRef, byChapter, false) == Editor.UsfmPane.Usfm.ToString())
+					return;
+				Editor.LoadText(scrText, scrText, scrText, view, Reference, byChapter);
+				Editor.Reference = Reference;
+			});
 		}
 
 		private void LoadText(VerseRef verseRef)
@@ -126,11 +162,230 @@ namespace Paratext
 			Reference = base.Reference;
 		}
 
-		private void InitializeComponent()
+		#region Menus
+		private static IParatextAccess Access => DependencyLookup.Get<IParatextAccess>();
+
+		/// <summary>The window the dialogs opened from the menus belong to</summary>
+		private Form OwnerForm => (TopLevelControl as Form) ?? this;
+
+		/// <summary>Saves the edits shown, then shows the window modally and disposes of it</summary>
+		private void ShowModal(IModalWindow window)
 		{
-			Editor = new ScriptureEditorControl { Dock = DockStyle.Fill };
-			Controls.Add(Editor);
-			ClientSize = new System.Drawing.Size(600, 500);
+			Save();
+			using (window)
+				window.ShowModalWindow(OwnerForm);
 		}
+
+		private void ShowNonModal(INonModalWindow window)
+		{
+			Save();
+			((Form)window).Show(OwnerForm);
+		}
+
+		/// <summary>The checklists, with the titles their window gives them</summary>
+		private void AddChecklistItems()
+		{
+			var checklists = new[]
+			{
+				Tuple.Create(ChecklistType.BookTitles, "Book Titles"), Tuple.Create(ChecklistType.SectionHeadings, "Section Headings"),
+				Tuple.Create(ChecklistType.VerseText, "Verse Text"), Tuple.Create(ChecklistType.Footnotes, "Footnotes"),
+				Tuple.Create(ChecklistType.CrossReferences, "References"), Tuple.Create(ChecklistType.Markers, "Markers"),
+				Tuple.Create(ChecklistType.RelativelyLongVerses, "Relatively Long Verses"),
+				Tuple.Create(ChecklistType.RelativelyShortVerses, "Relatively Short Verses"),
+				Tuple.Create(ChecklistType.LongSentences, "Long Sentences"), Tuple.Create(ChecklistType.LongParagraphs, "Long Paragraphs"),
+				Tuple.Create(ChecklistType.QuotationMarks, "Quotation Marks"), Tuple.Create(ChecklistType.Punctuation, "Punctuation"),
+				Tuple.Create(ChecklistType.WordOrPhrase, "Word or Phrase")
+			};
+			foreach (var checklist in checklists)
+			{
+				ChecklistType type = checklist.Item1;
+				checklistsToolStripMenuItem.DropDownItems.Add(new ToolStripMenuItem(checklist.Item2, null,
+					(s, e) => ShowNonModal(Access.CreateChecklistWindow(scrText, type))) { Name = "checklist" + type + "ToolStripMenuItem" });
+			}
+		}
+
+		/// <summary>The \toc markers whose book names differ from the project's book names in some book</summary>
+		private List<InconsistentBookNameTypes> InconsistentTocMarkers()
+		{
+			return Enum.GetValues(typeof(InconsistentBookNameTypes)).Cast<InconsistentBookNameTypes>()
+				.Where(type => type != InconsistentBookNameTypes.None && scrText.Settings.BooksPresentSet.SelectedBookNumbers.Any(bookNum =>
+					scrText.BookNames.GetConflictingTocBookName(bookNum, SyncTocMarkersForm.GetSourceFromInconsistencyType(type)) != null))
+				.ToList();
+		}
+
+		/// <summary>The project the converter writes into: the project's sister, named with a "2" after it</summary>
+		private ScrText ConverterTarget => ScrTextCollection.Find(scrText.Name + "2", false, false);
+
+		public override void UpdateMenuStatus()
+		{
+			base.UpdateMenuStatus();
+			if (scrText == null)
+			{
+				SetAllMenus(false);
+				return;
+			}
+			bool editable = scrText.Settings.Editable && !scrText.IsResourceProject;
+			bool studyBibleAdditions = scrText.Settings.IsStudyBibleAdditions;
+			foreach (ToolStripItem item in new ToolStripItem[] { createBooksToolStripMenuItem, importBooksToolStripMenuItem,
+				deleteBooksToolStripMenuItem, insertCrossReferencesToolStripMenuItem, insertOriginReferencesToolStripMenuItem,
+				scriptureReferenceConflictsToolStripMenuItem, progressPlanToolStripMenuItem, canonsToolStripMenuItem, numberSettingsToolStripMenuItem })
+				item.Enabled = editable;
+			projectUsersToolStripMenuItem.Enabled = !scrText.IsResourceProject;
+			createStudyBibleToolStripMenuItem.Enabled = editable && !studyBibleAdditions;
+			updateStudyBibleToolStripMenuItem.Enabled = mergeStudyBibleToolStripMenuItem.Enabled = studyBibleAdditions;
+			startLiveSessionToolStripMenuItem.Enabled = editable && !Access.PTLiveSessionManagerExists(scrText);
+			converterToolStripMenuItem.Enabled = editable && ConverterTarget != null;
+			moduleSpecificationCheckToolStripMenuItem.Enabled = scrText.Settings.BibleModuleAssociations.GetAssociatedModule(Reference.BookNum) != null;
+			if (scriptureReferenceConflictsToolStripMenuItem.Enabled)
+				scriptureReferenceConflictsToolStripMenuItem.Enabled = InconsistentTocMarkers().Count > 0;
+		}
+
+		private void findToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			Save();
+			using (var findReplaceForm = FindReplaceForm.CreateStandardFindReplaceForm((int)FindType.Normal, scrText, Reference, "", this))
+				findReplaceForm.ShowDialog(OwnerForm);
+		}
+
+		private void projectPropertiesToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			Save();
+			MainForm.Current.ShowProjectProperties(scrText);
+		}
+
+		private void projectUsersToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateProjectUsersWindow(scrText));
+
+		private void canonsToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateCanonsWindow(scrText));
+
+		private void numberSettingsToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateNumberSettingsWindow(scrText));
+
+		private void showBooksToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateShowBooksWindow(scrText));
+
+		private void createBooksToolStripMenuItem_Click(object sender, EventArgs e) =>
+			ShowModal(Access.CreateCreateBooksWindow(scrText, Reference.BookNum));
+
+		private void copyBooksToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateCopyBooksWindow(scrText));
+
+		private void importBooksToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateImportBooksWindow(scrText));
+
+		private void deleteBooksToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateDeleteBooksWindow(scrText));
+
+		private void backupToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateBackupProjectWindow(scrText));
+
+		private void exportUsxToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateExportUsxWindow(scrText));
+
+		private void exportRtfToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateRtfExportWindow(scrText, Reference));
+
+		private void exportHtmlToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			Save();
+			using (var form = new ExportHtmlForm(scrText, view, Reference))
+				form.ShowDialog(OwnerForm);
+		}
+
+		private void wrapInScriptureBurritoToolStripMenuItem_Click(object sender, EventArgs e) =>
+			ShowModal(Access.CreateWrapProjectInScriptureBurritoWindow(scrText));
+
+		private void createTextBundleToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateTextBundleWindow(scrText));
+
+		private void markPointInHistoryToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			Save();
+			Access.ShowCommitChangesWindow(scrText);
+		}
+
+		private void projectHistoryToolStripMenuItem_Click(object sender, EventArgs e) => Access.DisplayHistorySummaryWindow(scrText, Reference);
+
+		private void recentChangesToolStripMenuItem_Click(object sender, EventArgs e) => ShowNonModal(Access.CreateChangeListWindow(scrText));
+
+		private void progressPlanToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateProgressPlanEditorWindow(scrText));
+
+		private void assignmentsAndProgressToolStripMenuItem_Click(object sender, EventArgs e) =>
+			Access.DisplayAssignmentsAndProgressWindow(scrText, ProgressViewType.Overview, Reference, ScrollingGroup);
+
+		private void progressChartsToolStripMenuItem_Click(object sender, EventArgs e) =>
+			Access.DisplayProgressChartsWindow(scrText, ProgressViewType.BarChartByBookAndStage, Reference);
+
+		private void projectHealthToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			Save();
+			Access.PrintProjectHealthWindow(new List<ScrText> { scrText });
+		}
+
+		private void notesListToolStripMenuItem_Click(object sender, EventArgs e) =>
+			MainForm.Current.ShowCommentList(notesListToolStripMenuItem.Text.TrimEnd('.'));
+
+		private void shareSavedLayoutsToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateShareSavedLayoutWindow(scrText));
+
+		private void startLiveSessionToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			Save();
+			Access.StartPTLiveSession(scrText);
+		}
+
+		private void createStudyBibleToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateStudyBibleWindow(scrText));
+
+		private void updateStudyBibleToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateMigrateStudyBibleWindow(scrText));
+
+		private void mergeStudyBibleToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.StudyBibleMergeProjectWindow(scrText));
+
+		private void deleteProjectToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateDeleteProjectWindow(scrText));
+
+		private void wordListToolStripMenuItem_Click(object sender, EventArgs e) => Access.DisplayWordlistWindow(scrText, Reference, ScrollingGroup);
+
+		private void biblicalTermsToolStripMenuItem_Click(object sender, EventArgs e) =>
+			Access.DisplayBiblicalTermsWindow(null, new VerseRef(), new VerseRef(), Reference, scrText, ScrollingGroup);
+
+		private void interlinearizerToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			Save();
+			InterlinearSetup setup = Access.SetupInterlinear(OwnerForm, scrText, Reference.BookNum);
+			if (setup != null)
+				Access.DisplayInterlinearWindow(scrText, setup, Reference, ScrollingGroup);
+		}
+
+		private void parallelPassagesToolStripMenuItem_Click(object sender, EventArgs e) =>
+			Access.DisplayParallelPassagesWindow(scrText, ScrollingGroup, Reference);
+
+		private void regexPalToolStripMenuItem_Click(object sender, EventArgs e) => Access.DisplayRegexPal(scrText);
+
+		private void quotationRulesToolStripMenuItem_Click(object sender, EventArgs e) => Access.OpenQuotationRulesForProject(scrText);
+
+		private void scriptureReferenceSettingsToolStripMenuItem_Click(object sender, EventArgs e) =>
+			Access.DisplayScriptureReferenceSettingsWindow(scrText, Reference, OwnerForm);
+
+		private void scriptureReferenceConflictsToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			Save();
+			using (var form = new SyncTocMarkersForm(scrText, InconsistentTocMarkers()))
+				form.ShowDialog(OwnerForm);
+		}
+
+		private void insertCrossReferencesToolStripMenuItem_Click(object sender, EventArgs e) =>
+			ShowModal(Access.CreateInsertCrossReferencesWindow(scrText));
+
+		private void insertOriginReferencesToolStripMenuItem_Click(object sender, EventArgs e) =>
+			ShowModal(Access.CreateInsertOriginReferencesWindow(scrText));
+
+		private void convertProjectToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateConvertProjectWindow(scrText));
+
+		private void converterToolStripMenuItem_Click(object sender, EventArgs e) =>
+			ShowNonModal(Access.CreateConverterWindow(scrText, ConverterTarget, Reference));
+
+		private void createBibleModuleToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateBibleModuleWindow(scrText));
+
+		private void runBasicChecksToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			Save();
+			using (var form = new RunBasicChecksForm(scrText, Reference.BookNum, this))
+				form.ShowDialog(OwnerForm);
+		}
+
+		private void moduleSpecificationCheckToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			Save();
+			new ModuleSpecificationCheck(scrText, Reference.BookNum).Run(this);
+		}
+		#endregion
 	}
 }
