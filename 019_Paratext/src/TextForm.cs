@@ -200,7 +200,7 @@ namespace Paratext
 			{
 				ChecklistType type = checklist.Item1;
 				checklistsToolStripMenuItem.DropDownItems.Add(new ToolStripMenuItem(checklist.Item2, null,
-					(s, e) => ShowNonModal(Access.CreateChecklistWindow(scrText, type))) { Name = "checklist" + type + "ToolStripMenuItem" });
+					(s, e) => ShowNonModal(Access.CreateChecklistWindow(scrText, type))) { Name = "checklist" + checklist.Item2.Replace(" ", "") + "ToolStripMenuItem" });
 			}
 		}
 
@@ -301,7 +301,7 @@ namespace Paratext
 		private void progressPlanToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateProgressPlanEditorWindow(scrText));
 
 		private void assignmentsAndProgressToolStripMenuItem_Click(object sender, EventArgs e) =>
-			Access.DisplayAssignmentsAndProgressWindow(scrText, ProgressViewType.Overview, Reference, ScrollingGroup);
+			Access.DisplayAssignmentsAndProgressWindow(scrText, ProgressViewType.LastViewed, Reference, ScrollingGroup);
 
 		private void progressChartsToolStripMenuItem_Click(object sender, EventArgs e) =>
 			Access.DisplayProgressChartsWindow(scrText, ProgressViewType.BarChartByBookAndStage, Reference);

@@ -77,6 +77,162 @@ namespace Paratext.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Check_ChapterVerse {
+            get {
+                return ((bool)(this["Check_ChapterVerse"]));
+            }
+            set {
+                this["Check_ChapterVerse"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Check_Markers {
+            get {
+                return ((bool)(this["Check_Markers"]));
+            }
+            set {
+                this["Check_Markers"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Check_Characters {
+            get {
+                return ((bool)(this["Check_Characters"]));
+            }
+            set {
+                this["Check_Characters"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Check_Punctuation {
+            get {
+                return ((bool)(this["Check_Punctuation"]));
+            }
+            set {
+                this["Check_Punctuation"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Check_CrossReferences {
+            get {
+                return ((bool)(this["Check_CrossReferences"]));
+            }
+            set {
+                this["Check_CrossReferences"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Check_QuotedText {
+            get {
+                return ((bool)(this["Check_QuotedText"]));
+            }
+            set {
+                this["Check_QuotedText"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Check_Capitalization {
+            get {
+                return ((bool)(this["Check_Capitalization"]));
+            }
+            set {
+                this["Check_Capitalization"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Check_RepeatedWords {
+            get {
+                return ((bool)(this["Check_RepeatedWords"]));
+            }
+            set {
+                this["Check_RepeatedWords"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Check_MatchedPairs {
+            get {
+                return ((bool)(this["Check_MatchedPairs"]));
+            }
+            set {
+                this["Check_MatchedPairs"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Check_Quotations {
+            get {
+                return ((bool)(this["Check_Quotations"]));
+            }
+            set {
+                this["Check_Quotations"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Check_QuotationTypes {
+            get {
+                return ((bool)(this["Check_QuotationTypes"]));
+            }
+            set {
+                this["Check_QuotationTypes"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Check_Numbers {
+            get {
+                return ((bool)(this["Check_Numbers"]));
+            }
+            set {
+                this["Check_Numbers"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Check_Schema {
+            get {
+                return ((bool)(this["Check_Schema"]));
+            }
+            set {
+                this["Check_Schema"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("-1")]
         public int Check_FirstChapter {
             get {
