@@ -36,8 +36,10 @@ namespace ParatextTools.Tests
 				Directory.CreateDirectory(Path.Combine(projects, name));
 				File.WriteAllText(Path.Combine(projects, name, "Settings.xml"), "<ScriptureText><Name>" + name + "</Name><Guid>0e5" +
 					name.Length + "</Guid><FileNamePostPart>" + name + ".SFM</FileNamePostPart><LanguageID>eng</LanguageID></ScriptureText>");
-				File.WriteAllText(Path.Combine(projects, name, "41MAT" + name + ".SFM"), "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
+				File.WriteAllText(Path.Combine(projects, name, "41MAT" + name + ".SFM"), "\\id MAT\r\n\\toc1 Book of Matthew\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
 			}
+			// the book's long name in its \toc1 differs from the project's book names
+			File.WriteAllText(Path.Combine(projects, "TWM", "BookNames.xml"), "<BookNames><book code=\"MAT\" abbr=\"Mt\" short=\"Matthew\" long=\"Matthew\" /></BookNames>");
 			ProgramStart.Run(() =>
 			{
 				((ParatextErrorReporter)ErrorReporter.Default).ApplicationThreadExceptionThrown += (s, e) => errors.Add(e.Exception);
@@ -58,6 +60,7 @@ namespace ParatextTools.Tests
 			main.Windows.OpenNewWindows(new List<ItemToOpen> { new ItemToOpen { Project = scrText } }, OpenAsType.Default, false);
 			Application.DoEvents();
 			textWindow = main.Windows.ParatextWindows.OfType<TextForm>().Single();
+			textWindow.Reference = new VerseRef("MAT 1:1");
 		}
 
 		[OneTimeTearDown]
@@ -86,13 +89,14 @@ namespace ParatextTools.Tests
 
 		/// <summary>Clicks the text window's menu item as the user does: the menus are brought up to date as the window's menu
 		/// button does before showing them</summary>
-		private void Click(string menuItem)
+		private void Click(string menuItem, TextForm window = null)
 		{
-			textWindow.SetAllMenus(true);
-			textWindow.UpdateMenuStatus();
+			window = window ?? textWindow;
+			window.SetAllMenus(true);
+			window.UpdateMenuStatus();
 			Func<ToolStripItemCollection, IEnumerable<ToolStripItem>> all = null;
 			all = items => items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem d ? all(d.DropDownItems) : new ToolStripItem[0]));
-			ToolStripItem item = textWindow.Menus.SelectMany(m => all(m.Items)).Single(i => i.Name == menuItem);
+			ToolStripItem item = window.Menus.SelectMany(m => all(m.Items)).Single(i => i.Name == menuItem);
 			Assert.That(item.Enabled, Is.True, menuItem + " is disabled");
 			item.PerformClick();
 		}
@@ -130,6 +134,52 @@ namespace ParatextTools.Tests
 			}
 			Assert.That(found, Is.Not.Null, formType + " did not open");
 			return title;
+		}
+
+		/// <summary>Runs the steps inside a message loop, where alone the program does its deferred work
+		/// (ProgressUtils.InvokeLaterOnUIThread): each on a later tick, again until it gives true (as MainWindowTests does)</summary>
+		private static void InMessageLoop(params Func<bool>[] steps)
+		{
+			PtxUtils.Progress.ProgressUtils previous = PtxUtils.Progress.ProgressUtils.Implementation;
+			PtxUtils.Progress.ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();	// as Main sets it
+			var loop = new ApplicationContext();
+			int next = 0, tries = 0;
+			Exception failure = null;
+			try
+			{
+				using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
+				{
+					timer.Tick += (s, e) =>
+					{
+						timer.Stop();
+						try
+						{
+							if (steps[next]())
+							{
+								next++;
+								tries = 0;
+							}
+							else if (++tries == 100)
+								throw new TimeoutException("Step " + (next + 1) + " did not come about");
+						}
+						catch (Exception ex)
+						{
+							failure = ex;
+						}
+						if (failure != null || next == steps.Length)
+							loop.ExitThread();
+						else
+							timer.Start();
+					};
+					Application.Run(loop);
+				}
+			}
+			finally
+			{
+				PtxUtils.Progress.ProgressUtils.Implementation = previous;
+			}
+			if (failure != null)
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
 		}
 
 		private ParatextWindow Docked(string windowType)
@@ -177,6 +227,7 @@ namespace ParatextTools.Tests
 		[TestCase("createBibleModuleToolStripMenuItem", "CreateBibleModuleForm")]
 		[TestCase("runBasicChecksToolStripMenuItem", "RunBasicChecksForm")]
 		[TestCase("checklistVerseTextToolStripMenuItem", "ChecklistsTool")]
+		[TestCase("scriptureReferenceConflictsToolStripMenuItem", "SyncTocMarkersForm")]
 		public void MenuItemOpensItsWindowOnTheProject(string menuItem, string window)
 		{
 			Opens(window, () => Click(menuItem));
@@ -192,6 +243,112 @@ namespace ParatextTools.Tests
 		{
 			Click(menuItem);
 			Assert.That(Docked(window).ScriptureText, Is.SameAs(scrText));
+		}
+	
+		[Test]
+		public void BibleModuleCheckListsTheVersesTheBookLacks()
+		{
+			File.WriteAllText(Path.Combine(scrText.Directory, "mat.sfm"), "\\id MAT\n\\c 1\n\\v 1 Text.\n\\v 2 More.\n");
+			scrText.Settings.SetSetting("BibleModuleAssociations", "MAT=mat.sfm");
+			try
+			{
+				Paratext.EditMenu.ListForm list = null;
+				InMessageLoop(() =>
+				{
+					Click("moduleSpecificationCheckToolStripMenuItem");
+					return true;
+				}, () => (list = main.Windows.ParatextWindows.OfType<Paratext.EditMenu.ListForm>().FirstOrDefault(l => !l.IsVerseListEmpty)) != null);
+				Assert.That(list.Items.Select(i => i.Selection.VerseRef + " " + i.Message), Is.EqualTo(new[] { "MAT 1:2 Verse of the module missing" }));
+			}
+			finally
+			{
+				scrText.Settings.SetSetting("BibleModuleAssociations", "");
+			}
+		}
+
+		private class RecordingAlert : PtxUtils.AlertImpl
+		{
+			public readonly List<string> Texts = new List<string>();
+
+			protected override PtxUtils.AlertResult ShowInternal(System.ComponentModel.IComponent owner, string text, string caption,
+				PtxUtils.AlertButtons alertButtons, PtxUtils.AlertLevel alertLevel, PtxUtils.AlertDefaultButton defaultButton, bool showInTaskbar)
+			{
+				Texts.Add(text);
+				return PtxUtils.AlertResult.OK;
+			}
+		}
+
+		[Test]
+		public void LiveSessionIsNotStartedWithoutAProjectLicence()
+		{
+			PtxUtils.AlertImpl alerts = PtxUtils.Alert.Implementation;
+			var alert = new RecordingAlert();
+			PtxUtils.Alert.Implementation = alert;
+			try
+			{
+				Click("startLiveSessionToolStripMenuItem");
+			}
+			finally
+			{
+				PtxUtils.Alert.Implementation = alerts;
+			}
+			Assert.That(alert.Texts, Is.EqualTo(new[] { "The Paratext Live session for TWM could not be started." }));
+		}
+
+		[TestCase("updateStudyBibleToolStripMenuItem", "MigrateStudyBibleForm")]
+		[TestCase("mergeStudyBibleToolStripMenuItem", "StudyBibleMergeProjectForm")]
+		public void StudyBibleAdditionsWindowOpensItsStudyBibleJobs(string menuItem, string window)
+		{
+			ScrText additions = ScrTextCollection.Find("TWMSB", false, false);
+			if (additions == null)
+			{
+				using (var form = new Paratext.StudyBibleTools.StudyBibleForm(scrText))
+					additions = form.CreateProject("TWMSB", "TWM Study Bible");
+			}
+			var additionsWindow = (TextForm)main.Windows.FindOrCreateTextWindow(additions, new VerseRef("MAT 1:1"));
+			try
+			{
+				Opens(window, () => Click(menuItem, additionsWindow));
+			}
+			finally
+			{
+				additionsWindow.Close();
+			}
+		}
+
+		[Test]
+		public void TextWindowShowsTheChapterSendReceiveReceived()
+		{
+			string server = Path.Combine(Path.GetTempPath(), "twm-server-" + Guid.NewGuid().ToString("N"));
+			string other = server + "-other";
+			SendReceiveProjectsForm.ServerAddress = server;
+			var options = new SRProjectSelectionOptions(new[] { scrText.Guid }, true, true);
+			try
+			{
+				InMessageLoop(() =>
+				{
+					Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true, options), Is.True);
+					// another user changes the verse and sends it
+					Hg.Default.Clone(Path.Combine(server, "TWM." + scrText.Guid), other);
+					string book = File.ReadAllText(Path.Combine(other, "41MATTWM.SFM"));
+					File.WriteAllText(Path.Combine(other, "41MATTWM.SFM"), book.Replace("Text.", "Received text."));
+					Hg.Default.Commit(other, "Bob", "verse 1");
+					Hg.Default.Push(other, Path.Combine(server, "TWM." + scrText.Guid));
+
+					Assert.That(SendReceiveProjectsForm.PerformSendReceive(null, false, true, options), Is.True);
+					return true;
+				}, () => textWindow.Editor.UsfmPane.Usfm.ToString().Contains("Received text."));
+				// what the window shows, and so what its next save writes, is the text received
+				Assert.That(textWindow.Editor.UsfmPane.Usfm.ToString(), Does.Contain("Received text."));
+			}
+			finally
+			{
+				File.WriteAllText(Path.Combine(scrText.Directory, "41MATTWM.SFM"), "\\id MAT\r\n\\toc1 Book of Matthew\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
+				scrText.Reload();
+				Application.DoEvents();
+				foreach (string folder in new[] { server, other }.Where(Directory.Exists))
+					Directory.Delete(folder, true);
+			}
 		}
 	}
 }
