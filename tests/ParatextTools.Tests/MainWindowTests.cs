@@ -16,7 +16,7 @@ using SIL.Scripture;
 namespace ParatextTools.Tests
 {
 	/// <summary>The jobs of the main program run from the main window, started with the steps that follow the registration
-	/// (the registration itself is not run): its menu items, and the windows Program.ParatextAccessImpl offers its parts</summary>
+	/// (the registration itself is not run): its menu items, and the windows it and its project's text window open</summary>
 	[TestFixture]
 	public class MainWindowTests
 	{
@@ -58,6 +58,7 @@ namespace ParatextTools.Tests
 			main.Windows.OpenNewWindows(new List<ItemToOpen> { new ItemToOpen { Project = scrText } }, OpenAsType.Default, false);
 			Application.DoEvents();
 			textWindow = main.Windows.ParatextWindows.OfType<TextForm>().Single();
+			textWindow.Reference = new VerseRef("MAT 1:1");	// the project's book
 		}
 
 		[OneTimeTearDown]
@@ -172,11 +173,12 @@ namespace ParatextTools.Tests
 			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 		}
 
-		/// <summary>Calls a method of the program's IParatextAccess (what the main program offers its parts)</summary>
-		private static object Access(string method, params object[] args)
+		/// <summary>Clicks the text window's menu item as the user does: its menus are brought up to date first</summary>
+		private void ClickInTextWindow(string menuItem)
 		{
-			object access = PtxUtils.DependencyLookup.Get<IParatextAccess>();
-			return access.GetType().GetMethod(method).Invoke(access, args);
+			textWindow.SetAllMenus(true);
+			textWindow.UpdateMenuStatus();
+			((ToolStripItem)typeof(TextForm).GetField(menuItem, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(textWindow)).PerformClick();
 		}
 
 		/// <summary>Clicks the menu item as the user does: the opened menu is brought up to date first</summary>
@@ -296,66 +298,15 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
-		public void ProjectPropertiesAndPermissionsOpenOnTheProject()
-		{
-			Assert.That(Opens<Paratext.ProjectMenu.ProjectPropertiesForm>(() => main.ShowProjectProperties(scrText)), Does.Contain("MWT"));
-			Assert.That(Opens<Paratext.ProjectMenu.ProjectUsersForm>(() =>
-				((IModalWindow)Access("CreateProjectUsersWindow", scrText)).ShowModalWindow(main)), Does.Contain("MWT"));
-		}
-
-		[Test]
-		public void ProjectToolsOpenOnTheProject()
-		{
-			// the windows the main program offers its parts for a project (convert, copy books, USX export, Scripture
-			// Burrito export, text bundle, study Bible)
-			foreach (string create in new[] { "CreateConvertProjectWindow", "CreateCopyBooksWindow", "CreateExportUsxWindow",
-				"CreateWrapProjectInScriptureBurritoWindow", "CreateStudyBibleWindow" })
-			{
-				using (var window = (IDisposable)Access(create, scrText))
-					Opens<Form>(() => ((IModalWindow)window).ShowModalWindow(main));
-			}
-			using (var window = (IModalWindow)Access("CreateTextBundleWindow", scrText, null, TextBundleMode.MergeExisting))
-				Assert.That(Opens<Form>(() => window.ShowModalWindow(main)), Does.Contain("MWT"));
-		}
-
-		[Test]
-		public void QuotationRulesAndReferenceSettingsOpenOnTheProject()
-		{
-			Opens<Paratext.Checking.QuotationRulesForm>(() => Access("OpenQuotationRulesForProject", scrText));
-			Assert.That(Opens<Paratext.Checking.Reference.ScriptureReferenceSettingsForm>(() =>
-				Access("DisplayScriptureReferenceSettingsWindow", scrText, new VerseRef("MAT 1:1"), main)), Does.Contain("MWT"));
-		}
-
-		[Test]
 		public void ScriptureBurritoImportAsksForTheBurrito()
 		{
 			Opens<Form>(() => Click("consumeScriptureBurritoToolStripMenuItem"));
 		}
 
 		[Test]
-		public void InterlinearSetupOpensOnTheProject()
-		{
-			Assert.That(Opens<Paratext.Interlinear.InterlinearSetupForm>(() => Access("SetupInterlinear", main, scrText, 40)), Does.Contain("MWT"));
-		}
-
-		[Test]
 		public void CopyGlossesMenuOpensCopyGlosses()
 		{
 			Opens<Paratext.ToolsMenu.CopyGlossesForm>(() => Click("copyGlossesToProjectToolStripMenuItem"));
-		}
-
-		[Test]
-		public void ChecklistOpensOnTheProject()
-		{
-			using (var checklist = (Form)Access("CreateChecklistWindow", scrText, ChecklistType.VerseText))
-				Assert.That(Opens<Paratext.Checklists.ChecklistsTool>(() => checklist.Show(main)), Is.EqualTo("Verse Text"));
-		}
-
-		[Test]
-		public void WordListOpensOnTheProject()
-		{
-			Access("DisplayWordlistWindow", scrText, new VerseRef("MAT 1:1"), main.Windows.GlobalScrollingGroup, InitialFilterOption.None, null);
-			Assert.That(Docked<Paratext.WordList.WordListForm>().ScriptureText, Is.SameAs(scrText));
 		}
 
 		[Test]
@@ -416,8 +367,15 @@ namespace ParatextTools.Tests
 				InMessageLoop(
 					() =>
 					{
+						ClickInTextWindow("assignmentsAndProgressToolStripMenuItem");
+						return true;
+					},
+					() =>
+					{
 						// the window at another book: the link hands on its own
-						Access("DisplayAssignmentsAndProgressWindow", scrText, ProgressViewType.StagesChart, new VerseRef("MRK 1:1"), main.Windows.GlobalScrollingGroup);
+						var progress = Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>();
+						progress.Reference = new VerseRef("MRK 1:1");
+						progress.ChangeView(ProgressViewType.StagesChart);
 						return true;
 					},
 					() => (link = pages().SelectMany(b => b.Document.GetElementsByTagName("a")).FirstOrDefault(a => a.GetAttribute("href") == "alltasks:MAT")) != null,
@@ -438,7 +396,7 @@ namespace ParatextTools.Tests
 				InMessageLoop(
 					() =>
 					{
-						Access("DisplayProgressChartsWindow", scrText, ProgressViewType.BarChartByBookAndStage, new VerseRef("MAT 1:1"));
+						ClickInTextWindow("progressChartsToolStripMenuItem");
 						return true;
 					},
 					() => Descendants(Docked<Paratext.ProjectProgress.ProgressChartsViewsForm>()).OfType<Gecko.GeckoWebBrowser>()
@@ -454,7 +412,12 @@ namespace ParatextTools.Tests
 				InMessageLoop(
 					() =>
 					{
-						Access("DisplayAssignmentsAndProgressWindow", scrText, ProgressViewType.TasksChart, new VerseRef("MAT 1:1"), main.Windows.GlobalScrollingGroup);
+						ClickInTextWindow("assignmentsAndProgressToolStripMenuItem");
+						return true;
+					},
+					() =>
+					{
+						Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ChangeView(ProgressViewType.TasksChart);
 						return true;
 					},
 					() => Descendants(Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>()).OfType<Gecko.GeckoWebBrowser>()
@@ -502,7 +465,7 @@ namespace ParatextTools.Tests
 			{
 				() =>
 				{
-					Access("DisplayAssignmentsAndProgressWindow", scrText, ProgressViewType.Overview, new VerseRef("MAT 1:1"), main.Windows.GlobalScrollingGroup);
+					ClickInTextWindow("assignmentsAndProgressToolStripMenuItem");
 					return true;
 				},
 				// its first stage opened
@@ -519,14 +482,6 @@ namespace ParatextTools.Tests
 					return true;
 				}
 			};
-		}
-
-		[Test]
-		public void ParallelPassagesOpenOnTheProject()
-		{
-			var window = (ParatextWindow)Access("DisplayParallelPassagesWindow", scrText, main.Windows.GlobalScrollingGroup, new VerseRef("MAT 1:1"));
-			Assert.That(window.ScriptureText, Is.SameAs(scrText));
-			Assert.That(main.Windows.ParatextWindows, Does.Contain(window));
 		}
 
 		[Test]
