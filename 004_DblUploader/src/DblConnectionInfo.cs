@@ -11,8 +11,8 @@ namespace DblUploader
 		/// Computed once, when the class is first used. Unlike GetProjectUrl, later changes to
 		/// DBLNextBaseURL are not picked up here.
 		/// </summary>
-		internal static string LoginBaseUrl = @"https://auth." + InternetAccess.DBLNextBaseURL;
-		internal static string RequestsBaseUrl = @"https://upload." + InternetAccess.DBLNextBaseURL + @"/v1/";
+		internal static string LoginBaseUrl = InternetAccess.DBLNextServiceUrl("auth");
+		internal static string RequestsBaseUrl = InternetAccess.DBLNextServiceUrl("upload") + @"/v1/";
 
 		/// <summary>
 		/// Construct Url that can be used to open up DBL page for specific project.

@@ -23,10 +23,10 @@ namespace DblUploader.Tests
 			portFinder.Stop();
 			using (var server = new StandInServer(port, folder))
 			{
-				// The upload host is named "upload." + the DBL base, which an address of this
-				// machine can't carry, so the requests base is pointed at the stand-in's DBL path.
+				// The stand-in runs on a free port here, not on the one of the ServerBase setting, so the
+				// requests base is pointed at its upload path.
 				typeof(DblConnectionInfo).GetField("RequestsBaseUrl", BindingFlags.Static | BindingFlags.NonPublic)
-					.SetValue(null, server.BaseAddress + "dblnext/v1/");
+					.SetValue(null, server.BaseAddress + "dblnext/upload/v1/");
 				var token = new DblToken { TokenId = "id", ExpiresIn = 3600 };
 
 				var result = new DblAdapter(token).PostUploadJobStart(new JObject { ["project"] = "ABC" });

@@ -99,6 +99,12 @@ namespace Paratext.Data
 		/// <summary>Host (and path) of the newer DBL, without scheme</summary>
 		public static string DBLNextBaseURL => new Uri(ServerBase).Authority + "/dblnext";
 
+		/// <summary>
+		/// Address of a service of the newer DBL ("auth", "upload"), without final "/". The DBL has each service on a
+		/// host of its own (the service's name before DBLNextBaseURL); here they are folders of the DBL's address.
+		/// </summary>
+		public static string DBLNextServiceUrl(string service) => new Uri(ServerBase).Scheme + "://" + DBLNextBaseURL + "/" + service;
+
 		public static string DBLEmail
 		{
 			get { return Get("DBLEmail") ?? ""; }
