@@ -210,7 +210,6 @@ namespace ParatextTools.Tests
 		[TestCase("createTextBundleToolStripMenuItem", "CreateTextBundleForm")]
 		[TestCase("markPointInHistoryToolStripMenuItem", "CommitChangesForm")]
 		[TestCase("recentChangesToolStripMenuItem", "ChangeListForm")]
-		[TestCase("progressPlanToolStripMenuItem", "ProgressPlanEditorForm")]
 		[TestCase("projectHealthToolStripMenuItem", "HtmlReportForm")]
 		[TestCase("notesListToolStripMenuItem", "SelectScrTextsForm")]
 		[TestCase("shareSavedLayoutsToolStripMenuItem", "ShareSavedLayoutForm")]
@@ -233,7 +232,6 @@ namespace ParatextTools.Tests
 			Opens(window, () => Click(menuItem));
 		}
 
-		[TestCase("projectHistoryToolStripMenuItem", "HistorySummaryForm")]
 		[TestCase("assignmentsAndProgressToolStripMenuItem", "AssignmentsAndProgressViewsForm")]
 		[TestCase("progressChartsToolStripMenuItem", "ProgressChartsViewsForm")]
 		[TestCase("wordListToolStripMenuItem", "WordListForm")]
