@@ -236,8 +236,6 @@ namespace Paratext
 			startLiveSessionToolStripMenuItem.Enabled = editable && !Access.PTLiveSessionManagerExists(scrText);
 			converterToolStripMenuItem.Enabled = editable && ConverterTarget != null;
 			moduleSpecificationCheckToolStripMenuItem.Enabled = scrText.Settings.BibleModuleAssociations.GetAssociatedModule(Reference.BookNum) != null;
-			if (scriptureReferenceConflictsToolStripMenuItem.Enabled)
-				scriptureReferenceConflictsToolStripMenuItem.Enabled = InconsistentTocMarkers().Count > 0;
 		}
 
 		private void findToolStripMenuItem_Click(object sender, EventArgs e)
@@ -353,7 +351,14 @@ namespace Paratext
 		private void scriptureReferenceConflictsToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			Save();
-			using (var form = new SyncTocMarkersForm(scrText, InconsistentTocMarkers()))
+			List<InconsistentBookNameTypes> inconsistentMarkers = InconsistentTocMarkers();
+			if (inconsistentMarkers.Count == 0)
+			{
+				Alert.Show(OwnerForm, Localizer.Str("TextForm_1", "The book names in the \\toc markers agree with the project's book names."),
+					scrText.Name, AlertButtons.OK, AlertLevel.Info);
+				return;
+			}
+			using (var form = new SyncTocMarkersForm(scrText, inconsistentMarkers))
 				form.ShowDialog(OwnerForm);
 		}
 
