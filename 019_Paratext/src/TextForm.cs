@@ -230,6 +230,10 @@ namespace Paratext
 				deleteBooksToolStripMenuItem, insertCrossReferencesToolStripMenuItem, insertOriginReferencesToolStripMenuItem,
 				scriptureReferenceConflictsToolStripMenuItem, canonsToolStripMenuItem, numberSettingsToolStripMenuItem })
 				item.Enabled = editable;
+			// a protected text's contents are not copied out of it (backed up, exported or copied)
+			foreach (ToolStripItem item in new ToolStripItem[] { backupToolStripMenuItem, exportUsxToolStripMenuItem, exportRtfToolStripMenuItem,
+				exportHtmlToolStripMenuItem, wrapInScriptureBurritoToolStripMenuItem, createTextBundleToolStripMenuItem, copyBooksToolStripMenuItem })
+				item.Enabled = !scrText.IsProtectedText;
 			projectUsersToolStripMenuItem.Enabled = !scrText.IsResourceProject;
 			createStudyBibleToolStripMenuItem.Enabled = editable && !studyBibleAdditions;
 			updateStudyBibleToolStripMenuItem.Enabled = mergeStudyBibleToolStripMenuItem.Enabled = studyBibleAdditions;
