@@ -25,8 +25,10 @@ namespace Paratext
 		private System.Windows.Forms.ToolStripMenuItem createTextBundleToolStripMenuItem;
 		private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
 		private System.Windows.Forms.ToolStripMenuItem markPointInHistoryToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem projectHistoryToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem recentChangesToolStripMenuItem;
 		private System.Windows.Forms.ToolStripSeparator toolStripSeparator4;
+		private System.Windows.Forms.ToolStripMenuItem progressPlanToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem assignmentsAndProgressToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem progressChartsToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem projectHealthToolStripMenuItem;
@@ -84,8 +86,10 @@ namespace Paratext
 			this.createTextBundleToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
 			this.markPointInHistoryToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.projectHistoryToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.recentChangesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.toolStripSeparator4 = new System.Windows.Forms.ToolStripSeparator();
+			this.progressPlanToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.assignmentsAndProgressToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.progressChartsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.projectHealthToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -172,8 +176,10 @@ namespace Paratext
 			this.createTextBundleToolStripMenuItem,
 			this.toolStripSeparator3,
 			this.markPointInHistoryToolStripMenuItem,
+			this.projectHistoryToolStripMenuItem,
 			this.recentChangesToolStripMenuItem,
 			this.toolStripSeparator4,
+			this.progressPlanToolStripMenuItem,
 			this.assignmentsAndProgressToolStripMenuItem,
 			this.progressChartsToolStripMenuItem,
 			this.projectHealthToolStripMenuItem,
@@ -298,6 +304,12 @@ namespace Paratext
 			this.markPointInHistoryToolStripMenuItem.Text = "Mark point in project history...";
 			this.markPointInHistoryToolStripMenuItem.Click += new System.EventHandler(this.markPointInHistoryToolStripMenuItem_Click);
 			//
+			// projectHistoryToolStripMenuItem
+			//
+			this.projectHistoryToolStripMenuItem.Name = "projectHistoryToolStripMenuItem";
+			this.projectHistoryToolStripMenuItem.Text = "Project history";
+			this.projectHistoryToolStripMenuItem.Click += new System.EventHandler(this.projectHistoryToolStripMenuItem_Click);
+			//
 			// recentChangesToolStripMenuItem
 			//
 			this.recentChangesToolStripMenuItem.Name = "recentChangesToolStripMenuItem";
@@ -307,6 +319,12 @@ namespace Paratext
 			// toolStripSeparator4
 			//
 			this.toolStripSeparator4.Name = "toolStripSeparator4";
+			//
+			// progressPlanToolStripMenuItem
+			//
+			this.progressPlanToolStripMenuItem.Name = "progressPlanToolStripMenuItem";
+			this.progressPlanToolStripMenuItem.Text = "Project plan...";
+			this.progressPlanToolStripMenuItem.Click += new System.EventHandler(this.progressPlanToolStripMenuItem_Click);
 			//
 			// assignmentsAndProgressToolStripMenuItem
 			//

@@ -228,7 +228,7 @@ namespace Paratext
 			bool studyBibleAdditions = scrText.Settings.IsStudyBibleAdditions;
 			foreach (ToolStripItem item in new ToolStripItem[] { createBooksToolStripMenuItem, importBooksToolStripMenuItem,
 				deleteBooksToolStripMenuItem, insertCrossReferencesToolStripMenuItem, insertOriginReferencesToolStripMenuItem,
-				scriptureReferenceConflictsToolStripMenuItem, canonsToolStripMenuItem, numberSettingsToolStripMenuItem })
+				scriptureReferenceConflictsToolStripMenuItem, progressPlanToolStripMenuItem, canonsToolStripMenuItem, numberSettingsToolStripMenuItem })
 				item.Enabled = editable;
 			// a protected text's contents are not copied out of it (backed up, exported or copied)
 			foreach (ToolStripItem item in new ToolStripItem[] { backupToolStripMenuItem, exportUsxToolStripMenuItem, exportRtfToolStripMenuItem,
@@ -296,7 +296,11 @@ namespace Paratext
 			Access.ShowCommitChangesWindow(scrText);
 		}
 
+		private void projectHistoryToolStripMenuItem_Click(object sender, EventArgs e) => Access.DisplayHistorySummaryWindow(scrText, Reference);
+
 		private void recentChangesToolStripMenuItem_Click(object sender, EventArgs e) => ShowNonModal(Access.CreateChangeListWindow(scrText));
+
+		private void progressPlanToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateProgressPlanEditorWindow(scrText));
 
 		private void assignmentsAndProgressToolStripMenuItem_Click(object sender, EventArgs e) =>
 			Access.DisplayAssignmentsAndProgressWindow(scrText, ProgressViewType.LastViewed, Reference, ScrollingGroup);

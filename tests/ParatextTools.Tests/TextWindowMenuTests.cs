@@ -210,6 +210,7 @@ namespace ParatextTools.Tests
 		[TestCase("createTextBundleToolStripMenuItem", "CreateTextBundleForm")]
 		[TestCase("markPointInHistoryToolStripMenuItem", "CommitChangesForm")]
 		[TestCase("recentChangesToolStripMenuItem", "ChangeListForm")]
+		[TestCase("progressPlanToolStripMenuItem", "ProgressPlanEditorForm")]
 		[TestCase("projectHealthToolStripMenuItem", "HtmlReportForm")]
 		[TestCase("notesListToolStripMenuItem", "SelectScrTextsForm")]
 		[TestCase("shareSavedLayoutsToolStripMenuItem", "ShareSavedLayoutForm")]
@@ -232,6 +233,7 @@ namespace ParatextTools.Tests
 			Opens(window, () => Click(menuItem));
 		}
 
+		[TestCase("projectHistoryToolStripMenuItem", "HistorySummaryForm")]
 		[TestCase("assignmentsAndProgressToolStripMenuItem", "AssignmentsAndProgressViewsForm")]
 		[TestCase("progressChartsToolStripMenuItem", "ProgressChartsViewsForm")]
 		[TestCase("wordListToolStripMenuItem", "WordListForm")]
