@@ -56,6 +56,7 @@ namespace Paratext
 		private System.Windows.Forms.ToolStripMenuItem convertProjectToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem converterToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem createBibleModuleToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem customToolsToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem checkingToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem runBasicChecksToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem checklistsToolStripMenuItem;
@@ -117,6 +118,7 @@ namespace Paratext
 			this.convertProjectToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.converterToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.createBibleModuleToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.customToolsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.checkingToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.runBasicChecksToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.checklistsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -407,7 +409,8 @@ namespace Paratext
 			this.insertOriginReferencesToolStripMenuItem,
 			this.convertProjectToolStripMenuItem,
 			this.converterToolStripMenuItem,
-			this.createBibleModuleToolStripMenuItem});
+			this.createBibleModuleToolStripMenuItem,
+			this.customToolsToolStripMenuItem});
 			this.toolsToolStripMenuItem.MergeAction = System.Windows.Forms.MergeAction.Insert;
 			this.toolsToolStripMenuItem.MergeIndex = 3;
 			this.toolsToolStripMenuItem.Name = "toolsToolStripMenuItem";
@@ -498,6 +501,11 @@ namespace Paratext
 			this.createBibleModuleToolStripMenuItem.Name = "createBibleModuleToolStripMenuItem";
 			this.createBibleModuleToolStripMenuItem.Text = "Create Bible module...";
 			this.createBibleModuleToolStripMenuItem.Click += new System.EventHandler(this.createBibleModuleToolStripMenuItem_Click);
+			//
+			// customToolsToolStripMenuItem
+			//
+			this.customToolsToolStripMenuItem.Name = "customToolsToolStripMenuItem";
+			this.customToolsToolStripMenuItem.Text = "Custom tools";
 			//
 			// checkingToolStripMenuItem
 			//

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using NetLoc;
+using Paratext.Base.CommonForms;
 using Paratext.Base.ParatextWindows;
 using Paratext.Base.Plugins;
 using Paratext.Base.ScriptureEditor;
@@ -240,6 +241,28 @@ namespace Paratext
 			startLiveSessionToolStripMenuItem.Enabled = editable && !Access.PTLiveSessionManagerExists(scrText);
 			converterToolStripMenuItem.Enabled = editable && ConverterTarget != null;
 			moduleSpecificationCheckToolStripMenuItem.Enabled = scrText.Settings.BibleModuleAssociations.GetAssociatedModule(Reference.BookNum) != null;
+			// the custom tools the projects folder's cms folder lists now
+			customToolsToolStripMenuItem.DropDownItems.Clear();
+			foreach (CMSItem tool in CMSItem.ReadAll(ScrTextCollection.CMSDirectory))
+				customToolsToolStripMenuItem.DropDownItems.Add(new ToolStripMenuItem(tool.CheckName, null, (s, e) => RunCustomTool(tool))
+					{ Name = "customTool" + tool.CheckName.Replace(" ", "") + "ToolStripMenuItem" });
+			customToolsToolStripMenuItem.Visible = customToolsToolStripMenuItem.DropDownItems.Count > 0;
+		}
+
+		/// <summary>Runs the custom tool on all the project's books, after asking for the values of the parameters it
+		/// names; its results go where the tool says (the list window, or the file it writes opened)</summary>
+		private void RunCustomTool(CMSItem tool)
+		{
+			Save();
+			var values = new List<string>();
+			foreach (string caption in new[] { tool.Parameter1Caption, tool.Parameter2Caption })
+			{
+				string value = caption == "" ? null : InputBoxForm.Show(OwnerForm, caption, tool.CheckName, "");
+				if (caption != "" && value == null)
+					return;
+				values.Add(value);
+			}
+			new CMSRunner(tool).Run(null, values[0], values[1], scrText, tool.OutputToProject ? scrText : null, this, null);
 		}
 
 		private void findToolStripMenuItem_Click(object sender, EventArgs e)

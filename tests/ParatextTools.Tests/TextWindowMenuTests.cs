@@ -18,7 +18,7 @@ namespace ParatextTools.Tests
 	/// <summary>The jobs of a project's text window, each run as the user does: main window, project opened in its text
 	/// window, the window's menu item clicked, the job's window (set-up as MainWindowTests does it)</summary>
 	[TestFixture]
-	public class TextWindowMenuTests
+	public partial class TextWindowMenuTests
 	{
 		private string projects;
 		private MainForm main;

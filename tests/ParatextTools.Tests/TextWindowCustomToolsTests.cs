@@ -1,0 +1,39 @@
+using System.IO;
+using System.Linq;
+using NUnit.Framework;
+using Paratext.Data;
+using SIL.Scripture;
+
+namespace ParatextTools.Tests
+{
+	public partial class TextWindowMenuTests
+	{
+		/// <summary>The custom tool shipped in cms/ (put in the projects folder as the installer does), run from its item under
+		/// the text window's Tools > Custom tools: its results are listed in the list window at their verses</summary>
+		[Test]
+		public void CustomToolListsItsResults()
+		{
+			string[] files = { "repeatedwords.cms", "repeatedwords.py" };
+			foreach (string file in files)
+				File.Copy(Path.Combine(TestContext.CurrentContext.TestDirectory, "cms", file), Path.Combine(ScrTextCollection.CMSDirectory, file));
+			string text = scrText.GetText(new VerseRef("MAT 1:1"), false, false);
+			scrText.PutText(40, 0, false, "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text to the the end.\r\n", null);
+			try
+			{
+				Paratext.EditMenu.ListForm list = null;
+				InMessageLoop(() =>
+				{
+					Click("customToolRepeatedwordsToolStripMenuItem");
+					return true;
+				}, () => (list = main.Windows.ParatextWindows.OfType<Paratext.EditMenu.ListForm>().FirstOrDefault(l => !l.IsVerseListEmpty)) != null);
+				Assert.That(list.Items.Select(i => i.Selection.VerseRef + " " + i.Message), Is.EqualTo(new[] { "MAT 1:1 the the\tRepeated word" }));
+			}
+			finally
+			{
+				scrText.PutText(40, 0, false, text, null);
+				foreach (string file in files)
+					File.Delete(Path.Combine(ScrTextCollection.CMSDirectory, file));
+			}
+		}
+	}
+}
