@@ -55,7 +55,7 @@ namespace Paratext
 		#region Moving to a reference
 		public override void GotoReference(VerseRef verseRef, IParatextWindow sourceWindow = null, bool allowFocus = true)
 		{
-			ScrollWindowGroup(verseRef, sourceWindow?.ScrollingGroup ?? GlobalScrollingGroup, allowFocus, sourceWindow);
+			ScrollWindowGroup(verseRef, sourceWindow?.ScrollingGroup ?? GlobalScrollingGroup, allowFocus);
 		}
 
 		public override void ScrollWindowGroup(VerseRef verseRef, Enum<ScrollGroup> scrollingGroup, bool allowFocus = true, IParatextWindow sourceWindows = null)

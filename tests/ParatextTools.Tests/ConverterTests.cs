@@ -24,7 +24,7 @@ namespace ParatextTools.Tests
 			try
 			{
 				ScrTextCollection.Initialize(folder, false);
-				var data = new TextConverterData(ScrTextCollection.Get("ABC"));
+				var data = new TextConverterData(ScrTextCollection.Get("ABC"), ScrTextCollection.Get("ABC2"));
 				data.ReadAll();
 				Assert.That(data.RegexsValid, Is.True);
 				data.ConvertBook(40);

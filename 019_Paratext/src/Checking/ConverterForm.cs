@@ -50,7 +50,7 @@ namespace Paratext.Checking
 			InitializeComponent();
 			settings = scrTextFrom.Settings;
 			this.verseRef = verseRef;
-			data = new TextConverterData(scrTextFrom);
+			data = new TextConverterData(scrTextFrom, scrTextTo);
 			// Shown 25% larger than the project size, e.g. 12 gives 12 + 3 = 15.
 			fromFont = new Font(scrTextFrom.Language.FontName, scrTextFrom.Language.FontSize + (scrTextFrom.Language.FontSize / 4));
 			toFont = new Font(scrTextTo.Language.FontName, scrTextTo.Language.FontSize + (scrTextTo.Language.FontSize / 4));

@@ -16,7 +16,7 @@ using SIL.Scripture;
 namespace Paratext.Checking
 {
     /// <summary>
-    /// Settings and state for converting a project into its sister project named with a "2" suffix.
+    /// Settings and state for converting a project into the project it is handed as the target.
     /// Conversion runs the initial regexes, then the character rules, then the final regexes on
     /// text outside markers.
     /// </summary>
@@ -52,16 +52,10 @@ namespace Paratext.Checking
 (\p{IC})%(\p{IC}\p{IH}?) $2$1";
         string regexs;
 
-        public TextConverterData(ScrText scrTextFrom)
+        public TextConverterData(ScrText scrTextFrom, ScrText scrTextTo)
         {
             this.scrTextFrom = scrTextFrom;
-            // The target project is found by name only; when it is missing the user is told, but
-            // scrTextTo stays null and converting or saving will then fail.
-            scrTextTo = ScrTextCollection.Find(scrTextFrom.Name + "2", false, false);
-            if (scrTextTo == null)
-            {
-                Alert.Show(scrTextFrom.Name + "2 " + NetLoc.Localizer.Str("TextConverterData_1", "project does not exist"));
-            }
+            this.scrTextTo = scrTextTo;
         }
 
         public TextConverterData() // for testing

@@ -62,7 +62,11 @@ namespace Paratext.PTLive
 					case "New":
 						text = string.Format(Localizer.Str("PTLiveButtonActions_2", "Start a Paratext Live session for {0} ({1})"),
 							scrText.Name, (string)item.Attribute("Server"));
-						click = (s, a) => StartLiveSession(scrText);
+						// the first start on this computer (no server chosen yet) asks for the server
+						if ((string)item.Attribute("FirstTime") == "true")
+							click = (s, a) => StartLiveSessionOnChosenServer(scrText);
+						else
+							click = (s, a) => StartLiveSession(scrText);
 						break;
 					case "Select":
 						text = string.Format(Localizer.Str("PTLiveButtonActions_3", "Start a Paratext Live session for {0} on another server..."),

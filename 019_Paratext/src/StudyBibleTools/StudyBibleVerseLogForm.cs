@@ -222,9 +222,9 @@ namespace Paratext.StudyBibleTools
             {
                 count++;
                 var newAdditions = GetAdditionsForRevInVerse(_studyBibleAdditionsProject.Directory, revs[i].Id).ToArray();
-                // ParentRevNumbers[0] is assumed to exist; a revision with no parent would fail
-                // here.
-                var parent1Additions = GetAdditionsForRevInVerse(_studyBibleAdditionsProject.Directory, revs[i].ParentRevNumbers[0].ToString());
+                // The first revision has no parent: all it holds was added by it.
+                bool hasParent = revs[i].ParentRevNumbers.Count > 0;
+                var parent1Additions = hasParent ? GetAdditionsForRevInVerse(_studyBibleAdditionsProject.Directory, revs[i].ParentRevNumbers[0].ToString()) : new UsfmModify[0];
                 IEnumerable<UsfmModify> parent2Additions = null;
                 if (revs[i].ParentRevNumbers.Count > 1)
                     parent2Additions = GetAdditionsForRevInVerse(_studyBibleAdditionsProject.Directory, revs[i].ParentRevNumbers[1].ToString());
@@ -233,7 +233,7 @@ namespace Paratext.StudyBibleTools
                 // shows up as a MERGE entry.
                 if (parent2Additions == null)
                 {
-                    var parentRev = Hg.Default.GetLog(_studyBibleAdditionsProject.Directory, revs[i].ParentRevNumbers[0].ToString(), revs[i].ParentRevNumbers[0].ToString()).First();
+                    var parentRev = !hasParent ? null : Hg.Default.GetLog(_studyBibleAdditionsProject.Directory, revs[i].ParentRevNumbers[0].ToString(), revs[i].ParentRevNumbers[0].ToString()).First();
                     CompareAdditions(revs[i], newAdditions, parentRev, parent1Additions, false);
                 }
                 else

@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Gecko;
+using NUnit.Framework;
+using Paratext;
+using Paratext.Base.ParatextWindows;
+using Paratext.Data;
+using Paratext.Data.ProblemReporter;
+using Paratext.Data.Repository;
+using Paratext.Data.StudyBible;
+using Paratext.PTLive;
+using PtxUtils.Progress;
+using SIL.Scripture;
+
+namespace ParatextTools.Tests
+{
+	/// <summary>Project windows opened as the running main program opens them, and the job done in each</summary>
+	[TestFixture]
+	public class ProjectWindowsBTests
+	{
+		private string projects;
+		private MainForm main;
+		private ScrText scrText;
+		private TextForm textWindow;
+		private readonly List<Exception> errors = new List<Exception>();
+		private ErrorReporter programsReporter;
+		private ProgressUtils programsProgress;
+
+		[OneTimeSetUp]
+		public void StartMainWindowOnAProject()
+		{
+			projects = ProgramStart.MakeProjectsFolder();	// removed at the end of the run
+			foreach (string name in new[] { "TRY", "TWO" })
+			{
+				Directory.CreateDirectory(Path.Combine(projects, name));
+				File.WriteAllText(Path.Combine(projects, name, "Settings.xml"), "<ScriptureText><Name>" + name + "</Name><Guid>0e" + (int)name[1] +
+					"</Guid><FileNamePostPart>" + name + ".SFM</FileNamePostPart><LanguageID>eng</LanguageID></ScriptureText>");
+			}
+			File.WriteAllText(Path.Combine(projects, "TRY", "41MATTRY.SFM"), "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text one.\r\n\\v 2 Text two.\r\n");
+			ProgramStart.Run(() =>
+			{
+				programsReporter = ErrorReporter.Default;
+				ErrorReporter.Default = new ParatextErrorReporter((e, attachments) => errors.Add(e));
+			});
+			programsProgress = ProgressUtils.Implementation;
+			ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();	// as Main sets it
+			main = new MainForm();
+			main.Show();
+			Application.DoEvents();
+			scrText = ScrTextCollection.Get("TRY");
+			main.Windows.OpenNewWindows(new List<ItemToOpen> { new ItemToOpen { Project = scrText } }, OpenAsType.Default, false);
+			Application.DoEvents();
+			textWindow = main.Windows.ParatextWindows.OfType<TextForm>().Single();
+		}
+
+		[OneTimeTearDown]
+		public void CloseMainWindow()
+		{
+			if (projects == null)
+				return;
+			main?.Close();
+			main?.Dispose();
+			ErrorReporter.Default = programsReporter;
+			ProgressUtils.Implementation = programsProgress;
+			ProgramStart.End();
+			Directory.Delete(projects, true);
+		}
+
+		[TearDown]
+		public void NoErrorsReported()
+		{
+			List<string> reported = errors.Select(e => e.ToString()).ToList();
+			errors.Clear();
+			Assert.That(reported, Is.Empty);
+		}
+
+		/// <summary>Calls a method of the program's ParatextAccessImpl (what the main program offers its parts)</summary>
+		private static object Access(string method, params object[] args)
+		{
+			object access = PtxUtils.DependencyLookup.Get<Paratext.SubsystemInterfaces.IParatextAccess>();
+			return access.GetType().GetMethod(method).Invoke(access, args);
+		}
+
+		/// <summary>Lets the main window do its later work until the condition holds (or 10 seconds have gone)</summary>
+		private static bool Until(Func<bool> condition)
+		{
+			var watch = Stopwatch.StartNew();
+			while (!condition() && watch.ElapsedMilliseconds < 10000)
+			{
+				Application.DoEvents();
+				Application.RaiseIdle(EventArgs.Empty);
+				Thread.Sleep(10);
+			}
+			return condition();
+		}
+
+		/// <summary>What the HTML engine does on the user's mouse (the stand-in has no input of its own)</summary>
+		private static void Mouse(GeckoWebBrowser browser, string type, GeckoNode target)
+		{
+			typeof(GeckoWebBrowser).GetMethod("RaiseDomEvent", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(browser, new object[] { type, target, new DomMouseEventArgs(target, type, GeckoMouseButton.Left) });
+		}
+
+		private static IEnumerable<Control> Descendants(Control control) =>
+			control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+		[Test]
+		public void ConverterWindowConvertsIntoTheProjectItIsHanded()
+		{
+			Directory.CreateDirectory(Path.Combine(scrText.Directory, "shared"));
+			File.WriteAllText(Path.Combine(scrText.Directory, "shared", "converterRules.txt"), "Text Texte\r\n");
+			ScrText two = ScrTextCollection.Get("TWO");
+			using (var window = (Form)Access("CreateConverterWindow", scrText, two, new VerseRef("MAT 1:1")))
+			{
+				window.Show();
+				window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripItem>())
+					.Single(i => i.Text == "Convert Book").PerformClick();
+			}
+			Assert.That(two.GetText(40), Does.Contain("\\v 1 Texte one."));
+			Assert.That(ScrTextCollection.Find("TRY2", false, false), Is.Null);
+		}
+	}
+}
