@@ -126,5 +126,89 @@ namespace ParatextTools.Tests
 			Assert.That(two.GetText(40), Does.Contain("\\v 1 Texte one."));
 			Assert.That(ScrTextCollection.Find("TRY2", false, false), Is.Null);
 		}
+			/// <summary>Runs the job; each window it opens (the first of type T is answered by answer) is closed; the titles of
+		/// the others are given back</summary>
+		private static List<string> Answering<T>(Action job, Action<T> answer) where T : Form
+		{
+			List<Form> before = Application.OpenForms.Cast<Form>().ToList();
+			var others = new List<string>();
+			using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
+			{
+				timer.Tick += (s, e) =>
+				{
+					foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !before.Contains(f) && f.Visible).ToList())
+					{
+						before.Add(form);
+						if (form is T chooser && answer != null)
+						{
+							answer(chooser);
+							answer = null;
+						}
+						else
+						{
+							others.Add(form.Text);
+							form.Close();
+						}
+					}
+				};
+				job();
+			}
+			Assert.That(answer, Is.Null, typeof(T).Name + " did not open");
+			return others;
+		}
+
+		[Test]
+		public void FirstLiveSessionAsksForTheServerAndEndsAtOnce()
+		{
+			Paratext.Properties.Settings.Default.DefaultPTLiveServer = "";	// no server chosen on this computer yet
+			Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges = true;
+			VersioningManager.Get(scrText);	// a project with history
+			try
+			{
+				// this computer chosen by its address (as the user types it)
+				Assert.That(Answering<SelectServerForm>(() => Access("StartPTLiveSession", scrText), chooser =>
+				{
+					chooser.Controls.Find("uiOtherName", true).Single().Text = "127.0.0.1";
+					((Button)chooser.Controls.Find("uiOK", true).Single()).PerformClick();
+				}), Is.Empty);
+				PTLiveSessionManager session = PTLiveControlCentre.Default.GetManager(scrText);
+				Assert.That(session?.StatusValue, Is.EqualTo(PTLiveSessionManager.StatusValues.Active));
+
+				// ended from the Paratext Live button's drop down
+				var button = (ToolStripSplitButton)typeof(MainForm).GetField("uiPTLiveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+				button.PerformButtonClick();
+				Application.DoEvents();
+				var watch = Stopwatch.StartNew();
+				button.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "End the Paratext Live session for TRY (Active)").PerformClick();
+				Assert.That(session.StatusValue, Is.EqualTo(PTLiveSessionManager.StatusValues.Off));
+				Assert.That(watch.Elapsed, Is.LessThan(TimeSpan.FromSeconds(20)));
+			}
+			finally
+			{
+				Paratext.Properties.Settings.Default.DefaultPTLiveServer = "";
+				Paratext.Properties.Settings.Default.Save();
+			}
+		}
+
+		[Test]
+		public void LiveSessionOfAProjectWithoutHistoryGivesUpAtOnce()
+		{
+			Paratext.Properties.Settings.Default.DefaultPTLiveServer = Dns.GetHostName();	// this computer, chosen before
+			Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges = true;
+			ScrText two = ScrTextCollection.Get("TWO");
+			try
+			{
+				var watch = Stopwatch.StartNew();
+				List<string> shown = Answering<Form>(() => Access("StartPTLiveSession", two), null);
+				Assert.That(shown, Is.EqualTo(new[] { "Paratext Live" }));	// could not be started
+				Assert.That(watch.Elapsed, Is.LessThan(TimeSpan.FromSeconds(30)));
+				Assert.That(PTLiveControlCentre.Default.GetManager(two), Is.Null);
+			}
+			finally
+			{
+				Paratext.Properties.Settings.Default.DefaultPTLiveServer = "";
+				Paratext.Properties.Settings.Default.Save();
+			}
+		}
 	}
 }

@@ -62,11 +62,7 @@ namespace Paratext.PTLive
 					case "New":
 						text = string.Format(Localizer.Str("PTLiveButtonActions_2", "Start a Paratext Live session for {0} ({1})"),
 							scrText.Name, (string)item.Attribute("Server"));
-						// the first start on this computer (no server chosen yet) asks for the server
-						if ((string)item.Attribute("FirstTime") == "true")
-							click = (s, a) => StartLiveSessionOnChosenServer(scrText);
-						else
-							click = (s, a) => StartLiveSession(scrText);
+						click = (s, a) => StartLiveSession(scrText);
 						break;
 					case "Select":
 						text = string.Format(Localizer.Str("PTLiveButtonActions_3", "Start a Paratext Live session for {0} on another server..."),
@@ -88,6 +84,12 @@ namespace Paratext.PTLive
 		/// <summary>Starts a session for the project on the default server choice.</summary>
 		public void StartLiveSession(ScrText scrText)
 		{
+			// the first start on this computer (no server chosen yet: FirstTime in the drop down) asks for the server
+			if (Settings.Default.DefaultPTLiveServer == "")
+			{
+				StartLiveSessionOnChosenServer(scrText);
+				return;
+			}
 			PTLiveControlCentre.Default.Initiate(scrText);
 			if (PTLiveControlCentre.Default.GetManager(scrText) == null)
 				Alert.Show(string.Format(Localizer.Str("PTLiveButtonActions_6", "The Paratext Live session for {0} could not be started."),

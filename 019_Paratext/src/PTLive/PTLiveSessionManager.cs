@@ -85,9 +85,11 @@ namespace Paratext.PTLive
 					StatusValue = StatusValues.Off;
 					return false;
 				}
+				// the tip first: a client made (its connection open) and never used holds up every later call to the server
+				string tip = Hg.Default.GetTipId(ScrText.Directory);
 				server = new LANSyncServer(localServer.LocalServerURL, ScrText.Guid + "+" + ScrText.Name, ScrText.User.Name,
 					localServer.ServerAddress, localServer.ServerDisplayName);
-				server.JoinSession(Hg.Default.GetTipId(ScrText.Directory));
+				server.JoinSession(tip);
 				StatusValue = StatusValues.Active;
 				return true;
 			}
