@@ -16,6 +16,7 @@ using Paratext.Data.ProblemReporter;
 using Paratext.Data.Repository;
 using Paratext.Data.StudyBible;
 using Paratext.PTLive;
+using Paratext.SubsystemInterfaces;
 using PtxUtils.Progress;
 using SIL.Scripture;
 
@@ -132,6 +133,7 @@ namespace ParatextTools.Tests
 		{
 			List<Form> before = Application.OpenForms.Cast<Form>().ToList();
 			var others = new List<string>();
+			Exception failure = null;
 			using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
 			{
 				timer.Tick += (s, e) =>
@@ -141,7 +143,15 @@ namespace ParatextTools.Tests
 						before.Add(form);
 						if (form is T chooser && answer != null)
 						{
-							answer(chooser);
+							try
+							{
+								answer(chooser);
+							}
+							catch (Exception ex)
+							{
+								failure = ex;
+								form.Close();
+							}
 							answer = null;
 						}
 						else
@@ -152,7 +162,10 @@ namespace ParatextTools.Tests
 					}
 				};
 				job();
+				Until(() => answer == null);
 			}
+			if (failure != null)
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
 			Assert.That(answer, Is.Null, typeof(T).Name + " did not open");
 			return others;
 		}
@@ -209,6 +222,139 @@ namespace ParatextTools.Tests
 				Paratext.Properties.Settings.Default.DefaultPTLiveServer = "";
 				Paratext.Properties.Settings.Default.Save();
 			}
+		}
+		/// <summary>Runs the steps inside a message loop, where alone the program does its later work (ProgressUtils.
+		/// InvokeLaterOnUIThread): each on a later tick, again until it gives true</summary>
+		private static void InMessageLoop(params Func<bool>[] steps)
+		{
+			var loop = new ApplicationContext();
+			int next = 0, tries = 0;
+			Exception failure = null;
+			using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
+			{
+				timer.Tick += (s, e) =>
+				{
+					timer.Stop();	// a step's own message loop (a dialog) does not run the next
+					try
+					{
+						if (steps[next]())
+						{
+							next++;
+							tries = 0;
+						}
+						else if (++tries == 100)
+							throw new TimeoutException("Step " + (next + 1) + " did not come about");
+					}
+					catch (Exception ex)
+					{
+						failure = ex;
+					}
+					if (failure != null || next == steps.Length)
+						loop.ExitThread();
+					else
+						timer.Start();
+				};
+				Application.Run(loop);
+			}
+			if (failure != null)
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
+		}
+
+		[Test]
+		public void ListItemDoubleClickedMovesTheTextWindowToIt()
+		{
+			textWindow.Reference = new VerseRef("MAT 1:1", scrText.Settings.Versification);
+			// the verses a window sends to the list window (as the interlinear sends its search results)
+			main.SendVerseList("Sent", ListWindowLoadType.Replace, new List<ScriptureSelection> { new ScriptureSelection(new VerseRef("MAT 1:2")) }, textWindow);
+			var list = main.Windows.ParatextWindows.OfType<Paratext.EditMenu.ListForm>().Single();
+			var verses = Descendants(list).OfType<Paratext.EditMenu.VerseListControl>().Single();
+			GeckoWebBrowser page = Descendants(verses).OfType<GeckoWebBrowser>().Single();
+			try
+			{
+				InMessageLoop(() => verses.Count == 1 && page.Document?.Body != null, () =>
+				{
+					verses.SelectedIndex = 0;
+					Mouse(page, "dblclick", page.Document.Body);
+					return true;
+				}, () => textWindow.Reference.VerseNum == 2);
+			}
+			finally
+			{
+				list.Close();
+			}
+		}
+
+		[Test]
+		public void WhitespaceButtonDropDownListsTheCharacters()
+		{
+			string table = null;
+			Answering<Paratext.Checking.QuotationRulesForm>(() => Access("OpenQuotationRulesForProject", scrText), rules =>
+			{
+				var button = Descendants(rules).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<Paratext.Base.ToolStripSplitButtonCheckable>()).Single();
+				button.ShowDropDown();
+				GeckoWebBrowser page = Descendants(button.DropDown.Items.OfType<ToolStripControlHost>().Single().Control).OfType<GeckoWebBrowser>().Single();
+				Until(() => page.Document?.GetElementById("list") != null);
+				table = page.Document?.GetElementById("list")?.TextContent;
+				button.HideDropDown();
+				rules.Close();
+			});
+			Assert.That(table, Does.Contain("U+00A0"));
+		}
+
+		[Test]
+		public void VerseLogShowsTheChangesOfEveryRevisionUpToTheFirst()
+		{
+			ScrText additions;
+			using (var form = new Paratext.StudyBibleTools.StudyBibleForm(scrText))
+				additions = form.CreateProject("TRYSB", "TRY Study Bible");
+			additions.FileManager.WriteAllText("StudyBibleAdditions.xml", "<StudyBibleAdditions/>");	// the single additions file
+			var note = new UsfmModify { Type = ModificationType.AddUsfm };
+			note.Attachment.Type = AttachmentType.Word;
+			note.Attachment.VerseRefStr = "MAT 1:1";
+			note.Attachment.SelectedText = "Text";
+			note.SetUsfmContent("\\f + \\ft first note\\f*", null, 40, false);
+			additions.StudyBibleOperations.AddAddition(note);
+			additions.StudyBibleOperations.Save(-1, false);
+			VersionedText history = VersioningManager.Get(additions);	// its first revision holds the note
+			additions.StudyBibleOperations.RemoveAddition(note);
+			note.SetUsfmContent("\\f + \\ft second note\\f*", null, 40, false);
+			additions.StudyBibleOperations.AddAddition(note);
+			additions.StudyBibleOperations.Save(-1, false);
+			Assert.That(history.Commit("Changed the note"), Is.True);
+			// the additions' window, the only one (so the active one: the tool works on the active window's project)
+			textWindow.Close();
+			main.Windows.OpenNewWindows(new List<ItemToOpen> { new ItemToOpen { Project = additions } }, OpenAsType.Default, false);
+			Application.DoEvents();
+			ParatextWindow window = main.Windows.ParatextWindows.Single();
+			string log = null;
+			try
+			{
+				Assert.That(main.ActiveScriptureText, Is.SameAs(additions));
+				InMessageLoop(() =>
+				{
+					Answering<Form>(() => ((ToolStripItem)typeof(MainForm).GetField("studyBibleVerseLog",
+						BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main)).PerformClick(), form =>
+					{
+						GeckoWebBrowser page = Descendants(form).OfType<GeckoWebBrowser>().Single();
+						// the verse and the number of changes typed, and Search clicked
+						page.Document.GetElementById("verseref").SetAttribute("value", "MAT 1:1");
+						page.Document.GetElementById("numberofrevs").SetAttribute("value", "10");
+						Mouse(page, "mouseup", page.Document.GetElementById("search"));
+						Until(() => page.Document.GetElementById("status").TextContent.Contains("DONE"));
+						log = page.Document.GetElementById("status").TextContent + " " + page.Document.GetElementById("logcontainer").TextContent;
+						form.Close();
+					});
+					return true;
+				});
+			}
+			finally
+			{
+				window.Close();
+				main.Windows.OpenNewWindows(new List<ItemToOpen> { new ItemToOpen { Project = scrText } }, OpenAsType.Default, false);
+				Application.DoEvents();
+				textWindow = main.Windows.ParatextWindows.OfType<TextForm>().Single();
+			}
+			Assert.That(log, Does.Contain("Changes: 2 of 2. DONE.").And.Contain("Added: \\f + \\ft first note\\f*").And.Contain("second note"));
 		}
 	}
 }
