@@ -287,17 +287,30 @@ namespace ParatextTools.Tests
 		[Test]
 		public void WhitespaceButtonDropDownListsTheCharacters()
 		{
+			scrText.Settings.AllowInvisibleChars = true;	// the project's whitespace button is shown
+			// Find and replace, opened from the list window (Find in project)
+			main.SendVerseList("Sent", ListWindowLoadType.Replace, new List<ScriptureSelection> { new ScriptureSelection(new VerseRef("MAT 1:2")) }, textWindow);
+			var list = main.Windows.ParatextWindows.OfType<Paratext.EditMenu.ListForm>().Single();
+			var find = (ToolStripItem)typeof(Paratext.EditMenu.ListForm).GetField("findInProjectToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
 			string table = null;
-			Answering<Paratext.Checking.QuotationRulesForm>(() => Access("OpenQuotationRulesForProject", scrText), rules =>
+			try
 			{
-				var button = Descendants(rules).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<Paratext.Base.ToolStripSplitButtonCheckable>()).Single();
-				button.ShowDropDown();
-				GeckoWebBrowser page = Descendants(button.DropDown.Items.OfType<ToolStripControlHost>().Single().Control).OfType<GeckoWebBrowser>().Single();
-				Until(() => page.Document?.GetElementById("list") != null);
-				table = page.Document?.GetElementById("list")?.TextContent;
-				button.HideDropDown();
-				rules.Close();
-			});
+				Answering<Paratext.EditMenu.FindReplaceForm>(() => find.PerformClick(), form =>
+				{
+					// the drop down of its whitespace button
+					var button = Descendants(form).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<Paratext.Base.ToolStripSplitButtonCheckable>()).First(b => b.Available);
+					button.ShowDropDown();
+					var page = (GeckoWebBrowser)button.DropDown.Items.OfType<ToolStripControlHost>().Single().Control;
+					Until(() => page.Document?.GetElementById("list") != null);
+					table = page.Document?.GetElementById("list")?.TextContent;
+					button.HideDropDown();
+					form.CancelButton.PerformClick();
+				});
+			}
+			finally
+			{
+				list.Close();
+			}
 			Assert.That(table, Does.Contain("U+00A0"));
 		}
 
