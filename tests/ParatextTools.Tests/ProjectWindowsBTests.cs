@@ -85,7 +85,7 @@ namespace ParatextTools.Tests
 		/// <summary>Calls a method of the program's ParatextAccessImpl (what the main program offers its parts)</summary>
 		private static object Access(string method, params object[] args)
 		{
-			object access = PtxUtils.DependencyLookup.Get<Paratext.SubsystemInterfaces.IParatextAccess>();
+			object access = PtxUtils.DependencyLookup.Get<IParatextAccess>();
 			return access.GetType().GetMethod(method).Invoke(access, args);
 		}
 
@@ -127,7 +127,8 @@ namespace ParatextTools.Tests
 			Assert.That(two.GetText(40), Does.Contain("\\v 1 Texte one."));
 			Assert.That(ScrTextCollection.Find("TRY2", false, false), Is.Null);
 		}
-			/// <summary>Runs the job; each window it opens (the first of type T is answered by answer) is closed; the titles of
+
+		/// <summary>Runs the job; each window it opens (the first of type T is answered by answer) is closed; the titles of
 		/// the others are given back</summary>
 		private static List<string> Answering<T>(Action job, Action<T> answer) where T : Form
 		{
