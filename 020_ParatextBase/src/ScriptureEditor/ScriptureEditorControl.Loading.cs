@@ -19,6 +19,7 @@ namespace Paratext.Base.ScriptureEditor
 		public void LoadText(ScrText scrText, IGetText getText, IPutText putText, ScriptureView view,
 			VerseRef verseRef, bool byChapter)
 		{
+			ReleaseLock();
 			this.scrText = scrText;
 			this.getText = getText;
 			this.putText = putText;

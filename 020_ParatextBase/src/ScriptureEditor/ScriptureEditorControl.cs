@@ -26,6 +26,7 @@ namespace Paratext.Base.ScriptureEditor
 		private bool byChapter;
 		private bool loading;
 		private ShowNotes showNotes = ShowNotes.All;
+		private WriteLock writeLock;
 		private readonly List<Tuple<SecondaryViewSetting, UsfmSinglePaneControl>> secondaryPanes =
 			new List<Tuple<SecondaryViewSetting, UsfmSinglePaneControl>>();
 
@@ -42,6 +43,8 @@ namespace Paratext.Base.ScriptureEditor
 			UsfmPane.SelectionChanged += (s, e) => SelectionChanged(this, e);
 			UsfmPane.UsfmChanged += UsfmPane_UsfmChanged;
 			UsfmPane.ScriptureSelectionGoto += (s, e) => Selection = e.ScriptureSelection;
+			UsfmPane.FocusNotify += UsfmPane_FocusNotify;
+			Disposed += (s, e) => ReleaseLock();
 			SetMainPane(UsfmPane);
 		}
 
@@ -119,8 +122,32 @@ namespace Paratext.Base.ScriptureEditor
 			if (putText == null || !Modified)
 				return;
 			putText.PutText(baseVerseRef.BookNum, byChapter ? baseVerseRef.ChapterNum : 0, false,
-				UsfmPane.Usfm.ToString(), null);
+				UsfmPane.Usfm.ToString(), writeLock);
 			Modified = false;
+		}
+
+		/// <summary>
+		/// Before the first edit of the loaded text the pane takes its write lock (the edit is blocked when another
+		/// holds it); the lock is kept until the text is loaded again, or saved and let go when another asks for it.
+		/// </summary>
+		private void UsfmPane_FocusNotify(object sender, FocusNotifyEventArgs e)
+		{
+			if (!e.ValidateLocking || writeLock != null || scrText == null)
+				return;
+			writeLock = scrText.ObtainLock(baseVerseRef.BookNum, byChapter ? baseVerseRef.ChapterNum : 0, (s, args) =>
+			{
+				Save();
+				ReleaseLock();
+			}, false);
+			UsfmPane.LockHeld = writeLock != null;
+			e.FocusBlocked |= writeLock == null;
+		}
+
+		private void ReleaseLock()
+		{
+			writeLock?.Release();
+			writeLock = null;
+			UsfmPane.LockHeld = false;
 		}
 
 		/// <summary>

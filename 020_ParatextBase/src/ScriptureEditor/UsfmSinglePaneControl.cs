@@ -236,7 +236,7 @@ namespace Paratext.Base.ScriptureEditor
 				var form = FindForm();
 				if (form != null)
 					Zoom = DefaultZoomMemento.GetZoom(scrText, form.Name);
-				Setup(editHandlers, baseHtml, usfmXhtmlConverter.Reversible, view.Settings.EditMode == ViewEditMode.Edit);
+				Setup(editHandlers, baseHtml, usfmXhtmlConverter.Reversible, view.Settings.EditMode == ViewEditMode.ReadOnly);
 				calledSetupAtLeastOnce = true;
 				if (view.Settings.EditMode == ViewEditMode.ReadOnly)
 					MakeBodyReadOnly();

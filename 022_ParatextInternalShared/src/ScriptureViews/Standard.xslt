@@ -26,8 +26,10 @@ USFM is in elements of class "exclude".
 		<xsl:comment>usfm:<xsl:value-of select="ext:EscapeComment($text)"/></xsl:comment>
 	</xsl:template>
 
+	<!-- The editors find a verse by its element's id, "cv" + chapter + "_" + verse; verse 0 of chapter 1 is the book's
+	line, verse 0 of a later chapter its chapter number -->
 	<xsl:template match="book">
-		<div class="usfm_id">
+		<div class="usfm_id" id="cv1_0">
 			<xsl:call-template name="usfm">
 				<xsl:with-param name="text" select="concat('\id ', @code, ' ')"/>
 			</xsl:call-template>
@@ -38,6 +40,9 @@ USFM is in elements of class "exclude".
 
 	<xsl:template match="chapter[@number]">
 		<div class="usfm_c">
+			<xsl:if test="@number != '1'">
+				<xsl:attribute name="id">cv<xsl:value-of select="@number"/>_0</xsl:attribute>
+			</xsl:if>
 			<xsl:call-template name="usfm">
 				<xsl:with-param name="text" select="'\c '"/>
 			</xsl:call-template>
@@ -69,7 +74,7 @@ USFM is in elements of class "exclude".
 	</xsl:template>
 
 	<xsl:template match="verse[@number]">
-		<span class="verse usfm_v">
+		<span class="verse usfm_v" id="cv{(ancestor::chapter[@number] | preceding::chapter[@number])[last()]/@number}_{@number}">
 			<xsl:call-template name="usfm">
 				<xsl:with-param name="text" select="'\v '"/>
 			</xsl:call-template>

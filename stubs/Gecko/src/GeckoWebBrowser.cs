@@ -10,7 +10,7 @@ using Gecko.Events;
 
 namespace Gecko
 {
-	public class GeckoWebBrowser : Control
+	public partial class GeckoWebBrowser : Control
 	{
 		private GeckoDocument m_document;
 		private GeckoWindow m_window;
@@ -213,7 +213,13 @@ namespace Gecko
 
 			public nsIDOMElement GetFocusedElementAttribute() => m_focused ?? m_browser.Document?.ActiveElement;
 			public mozIDOMWindowProxy GetFocusedWindowAttribute() => m_browser.ContainsFocus ? m_browser.Window : null;
-			public void Activate() { }
+			/// <summary>Takes the keyboard into the browser, as the engine gives its own window the focus.</summary>
+			public void Activate()
+			{
+				if (!m_browser.ContainsFocus)
+					m_browser.Focus();
+			}
+
 			public void Deactivate() { }
 			public void SetVisibilityAttribute(bool visible) => m_visible = visible;
 			public uint GetBusyFlagsAttribute() => 0;
