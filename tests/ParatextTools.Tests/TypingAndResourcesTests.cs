@@ -1,12 +1,20 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
 using Paratext;
 using Paratext.Data;
+using ICSharpCode.SharpZipLib.Zip;
+using Paratext.FileMenu;
+using ServerStandIns;
 using SIL.Scripture;
 
 namespace ParatextTools.Tests
@@ -88,6 +96,90 @@ namespace ParatextTools.Tests
 				}
 				window.Save();
 				StringAssert.Contains("\\v 2 New Second verse.", File.ReadAllText(book));
+			}
+		}
+	}
+
+	/// <summary>Download/Install resources, from the main window's menu, with the resource server's resources</summary>
+	[TestFixture, Apartment(ApartmentState.STA)]
+	public class ResourceServerTests
+	{
+		private static IEnumerable<Control> Descendants(Control control)
+		{
+			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+		}
+
+		[Test]
+		public void ResourceOfTheResourceServerIsInstalledAndItsWindowOpens()
+		{
+			string projects = ProgramStart.MakeProjectsFolder();	// removed at the end
+			string served = Path.Combine(Path.GetTempPath(), "ck030s-" + Guid.NewGuid().ToString("N"));
+			string api = Path.Combine(served, "dbl", "api");
+			Directory.CreateDirectory(Path.Combine(api, "resource"));
+			File.WriteAllText(Path.Combine(api, "resources"), "{\"resources\":[{\"name\":\"SRVR\",\"fullname\":\"Served\",\"version\":\"1.0\"}]}");
+			using (var zip = new ZipOutputStream(File.Create(Path.Combine(api, "resource", "SRVR.p8z"))))
+			{
+				zip.PutNextEntry(new ZipEntry("Settings.xml"));
+				byte[] settings = Encoding.UTF8.GetBytes("<ScriptureText><Name>SRVR</Name><Guid>0e6f</Guid></ScriptureText>");
+				zip.Write(settings, 0, settings.Length);
+			}
+			var portFinder = new TcpListener(IPAddress.Loopback, 0);
+			portFinder.Start();
+			int port = ((IPEndPoint)portFinder.LocalEndpoint).Port;
+			portFinder.Stop();
+			InternetUse use = InternetAccess.RawStatus;
+			string dblServer = InternetAccess.OverrideDBLServer;
+			PtxUtils.Progress.ProgressUtils previous = PtxUtils.Progress.ProgressUtils.Implementation;
+			MainForm main = null;
+			try
+			{
+				using (var server = new StandInServer(port, served))
+				{
+					// the user's settings: internet use, and the DBL server the resources come from
+					InternetAccess.RawStatus = InternetUse.Unrestricted;
+					InternetAccess.OverrideDBLServer = server.BaseAddress + "dbl/";
+					ProgramStart.Run();
+					PtxUtils.Progress.ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();	// as Main sets it
+					main = new MainForm();
+					main.Show();
+					var menuItem = (ToolStripItem)typeof(MainForm).GetField("installResourcesToolStripMenuItem",
+						BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+					var loop = new ApplicationContext();
+					int ticks = 0;
+					using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+					{
+						// in the window that opens the user checks the server's resource and installs it
+						timer.Tick += (s, e) =>
+						{
+							InstallResourcesForm form = Application.OpenForms.OfType<InstallResourcesForm>().FirstOrDefault(f => f.Visible);
+							ListViewItem item = form == null ? null : Descendants(form).OfType<ListView>().Single().Items.Cast<ListViewItem>()
+								.FirstOrDefault(i => i.Text == "SRVR");
+							if (item != null)
+							{
+								item.Checked = true;
+								Descendants(form).OfType<Button>().Single(b => b.Text == "Install").PerformClick();
+							}
+							else if (form == null && main.Windows.ParatextWindows.Any(w => w.ScriptureText?.Name == "SRVR") || ++ticks == 100)
+								loop.ExitThread();
+						};
+						timer.Start();
+						main.BeginInvoke((Action)(() => menuItem.PerformClick()));
+						Application.Run(loop);
+					}
+					Assert.That(File.Exists(Path.Combine(ScrTextCollection.ResourcesDirectory, "SRVR", "Settings.xml")), Is.True);
+					Assert.That(main.Windows.ParatextWindows.Select(w => w.ScriptureText?.Name), Has.Member("SRVR"));
+				}
+			}
+			finally
+			{
+				main?.Close();
+				main?.Dispose();
+				PtxUtils.Progress.ProgressUtils.Implementation = previous;
+				InternetAccess.RawStatus = use;
+				InternetAccess.OverrideDBLServer = dblServer;
+				ProgramStart.End();
+				Directory.Delete(projects, true);
+				Directory.Delete(served, true);
 			}
 		}
 	}
