@@ -109,6 +109,13 @@ namespace ParatextTools.Tests
 			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 		}
 
+		/// <summary>The program's start hands the internet settings to the server clients: here, after they changed</summary>
+		private static void SetUpServerAccess()
+		{
+			RESTClient.Setup(InternetAccess.Status, InternetAccess.ProxyMode, InternetAccess.ProxyHost,
+				InternetAccess.ProxyPort, InternetAccess.ProxyUsername, InternetAccess.ProxyPassword);
+		}
+
 		[Test]
 		public void ResourceOfTheResourceServerIsInstalledAndItsWindowOpens()
 		{
@@ -135,37 +142,61 @@ namespace ParatextTools.Tests
 			{
 				using (var server = new StandInServer(port, served))
 				{
-					// the user's settings: internet use, and the DBL server the resources come from
-					InternetAccess.RawStatus = InternetUse.Unrestricted;
-					InternetAccess.OverrideDBLServer = server.BaseAddress + "dbl/";
 					ProgramStart.Run();
 					PtxUtils.Progress.ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();	// as Main sets it
 					main = new MainForm();
 					main.Show();
+					// the user's settings: internet use, and the DBL server the resources come from
+					InternetAccess.RawStatus = InternetUse.Unrestricted;
+					InternetAccess.OverrideDBLServer = server.BaseAddress + "dbl/";
+					SetUpServerAccess();
 					var menuItem = (ToolStripItem)typeof(MainForm).GetField("installResourcesToolStripMenuItem",
 						BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
 					var loop = new ApplicationContext();
 					int ticks = 0;
+					Exception failure = null;
 					using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
 					{
 						// in the window that opens the user checks the server's resource and installs it
 						timer.Tick += (s, e) =>
 						{
 							InstallResourcesForm form = Application.OpenForms.OfType<InstallResourcesForm>().FirstOrDefault(f => f.Visible);
-							ListViewItem item = form == null ? null : Descendants(form).OfType<ListView>().Single().Items.Cast<ListViewItem>()
-								.FirstOrDefault(i => i.Text == "SRVR");
-							if (item != null)
+							try
 							{
-								item.Checked = true;
-								Descendants(form).OfType<Button>().Single(b => b.Text == "Install").PerformClick();
+								ListViewItem item = form == null ? null : Descendants(form).OfType<ListView>().Single().Items.Cast<ListViewItem>()
+									.FirstOrDefault(i => i.Text == "SRVR");
+								if (item != null)
+								{
+									item.Checked = true;
+									Descendants(form).OfType<Button>().Single(b => b.Text == "Install").PerformClick();
+									return;
+								}
+								if (++ticks < 100 && (form != null || !main.Windows.ParatextWindows.Any(w => w.ScriptureText?.Name == "SRVR")))
+									return;
 							}
-							else if (form == null && main.Windows.ParatextWindows.Any(w => w.ScriptureText?.Name == "SRVR") || ++ticks == 100)
-								loop.ExitThread();
+							catch (Exception ex)
+							{
+								failure = ex;
+							}
+							// an open dialog is closed first: its own loop would take the loop's end
+							if (form != null)
+							{
+								form.CancelButton.PerformClick();
+								return;
+							}
+							timer.Stop();
+							loop.ExitThread();
 						};
 						timer.Start();
-						main.BeginInvoke((Action)(() => menuItem.PerformClick()));
+						main.BeginInvoke((Action)(() =>
+						{
+							main.UpdateMenuStatus();	// as the opened menu does
+							menuItem.PerformClick();
+						}));
 						Application.Run(loop);
 					}
+					if (failure != null)
+						System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
 					Assert.That(File.Exists(Path.Combine(ScrTextCollection.ResourcesDirectory, "SRVR", "Settings.xml")), Is.True);
 					Assert.That(main.Windows.ParatextWindows.Select(w => w.ScriptureText?.Name), Has.Member("SRVR"));
 				}
@@ -177,6 +208,7 @@ namespace ParatextTools.Tests
 				PtxUtils.Progress.ProgressUtils.Implementation = previous;
 				InternetAccess.RawStatus = use;
 				InternetAccess.OverrideDBLServer = dblServer;
+				SetUpServerAccess();
 				ProgramStart.End();
 				Directory.Delete(projects, true);
 				Directory.Delete(served, true);

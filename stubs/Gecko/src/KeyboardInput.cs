@@ -79,7 +79,10 @@ namespace Gecko
 			if (type == "keypress" && !prevented && (args.CtrlKey == args.AltKey || keyChar == 0))
 			{
 				if (target is GeckoTextControlElement box)
-					EditValue(box, keyCode, keyChar);
+				{
+					if (!(box is GeckoInputElement input) || input.Type == "text" || input.Type == "search")
+						EditValue(box, keyCode, keyChar);
+				}
 				else
 					EditAtSelection(keyCode, keyChar);
 			}
@@ -96,7 +99,7 @@ namespace Gecko
 			int end = (int)System.Math.Min(System.Math.Max(box.SelectionStart, box.SelectionEnd), (uint)value.Length);
 			string insert = "";
 			if (keyChar != 0)
-				insert = char.ConvertFromUtf32(keyChar);
+				insert = KeyText(keyChar);
 			else if (keyCode == (uint)Keys.Return && box is GeckoTextAreaElement)
 				insert = "\n";
 			else if (keyCode == (uint)Keys.Back && start == end && start > 0)
@@ -140,13 +143,13 @@ namespace Gecko
 			}
 			else if (node.NodeType == NodeType.Text)
 			{
-				string text = char.ConvertFromUtf32(keyChar);
+				string text = KeyText(keyChar);
 				node.ReplaceData(offset, 0, text);
 				selection.Collapse(node, offset + text.Length);
 			}
 			else
 			{
-				var text = m_document.CreateTextNode(char.ConvertFromUtf32(keyChar));
+				var text = m_document.CreateTextNode(KeyText(keyChar));
 				node.InsertBefore(text, offset < node.m_children.Count ? node.m_children[offset] : null);
 				selection.Collapse(text, text.m_data.Length);
 			}
@@ -178,6 +181,9 @@ namespace Gecko
 			text.ReplaceData(at, count, "");
 			selection.Collapse(text, at);
 		}
+
+		/// <summary>The text of a key's character (a character beyond the first plane comes whole, or in its two halves).</summary>
+		private static string KeyText(int keyChar) => keyChar > 0xFFFF ? char.ConvertFromUtf32(keyChar) : ((char)keyChar).ToString();
 
 		/// <summary>Whether the node lies in content made editable: its nearest element that says so says "true".</summary>
 		private static bool IsEditable(GeckoNode node)
