@@ -334,13 +334,11 @@ namespace Paratext
             {
                 if( frm.ShowDialog(this) == DialogResult.OK )
                 {
-                    // Posted to the main window: ProgressUtils drops a later action once Application.MessageLoop is false,
-                    // which under Mono it stays after a dialog's message loop ended
-                    BeginInvoke((Action)(() =>
+                    ProgressUtils.InvokeLaterOnUIThread(() =>
                     {
                         if (frm.LastInstalledResource != null)
                             Windows.OpenNewWindow(frm.LastInstalledResource, OpenAsType.Default, false);
-                    }));
+                    });
                 }
             }
         }

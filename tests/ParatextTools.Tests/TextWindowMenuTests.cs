@@ -266,33 +266,11 @@ namespace ParatextTools.Tests
 			}
 		}
 
-		private class RecordingAlert : PtxUtils.AlertImpl
-		{
-			public readonly List<string> Texts = new List<string>();
-
-			protected override PtxUtils.AlertResult ShowInternal(System.ComponentModel.IComponent owner, string text, string caption,
-				PtxUtils.AlertButtons alertButtons, PtxUtils.AlertLevel alertLevel, PtxUtils.AlertDefaultButton defaultButton, bool showInTaskbar)
-			{
-				Texts.Add(text);
-				return PtxUtils.AlertResult.OK;
-			}
-		}
-
 		[Test]
-		public void LiveSessionIsNotStartedWithoutAProjectLicence()
+		public void LiveSessionFirstStartAsksForTheServer()
 		{
-			PtxUtils.AlertImpl alerts = PtxUtils.Alert.Implementation;
-			var alert = new RecordingAlert();
-			PtxUtils.Alert.Implementation = alert;
-			try
-			{
-				Click("startLiveSessionToolStripMenuItem");
-			}
-			finally
-			{
-				PtxUtils.Alert.Implementation = alerts;
-			}
-			Assert.That(alert.Texts, Is.EqualTo(new[] { "The Paratext Live session for TWM could not be started." }));
+			Paratext.Properties.Settings.Default.DefaultPTLiveServer = "";	// no server chosen on this computer yet
+			Opens("SelectServerForm", () => Click("startLiveSessionToolStripMenuItem"));
 		}
 
 		[TestCase("updateStudyBibleToolStripMenuItem", "MigrateStudyBibleForm")]
