@@ -23,6 +23,7 @@ namespace Paratext
 		private System.Windows.Forms.ToolStripMenuItem exportHtmlToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem wrapInScriptureBurritoToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem createTextBundleToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem publishAudioToolStripMenuItem;
 		private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
 		private System.Windows.Forms.ToolStripMenuItem markPointInHistoryToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem projectHistoryToolStripMenuItem;
@@ -84,6 +85,7 @@ namespace Paratext
 			this.exportHtmlToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.wrapInScriptureBurritoToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.createTextBundleToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.publishAudioToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
 			this.markPointInHistoryToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.projectHistoryToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -174,6 +176,7 @@ namespace Paratext
 			this.exportHtmlToolStripMenuItem,
 			this.wrapInScriptureBurritoToolStripMenuItem,
 			this.createTextBundleToolStripMenuItem,
+			this.publishAudioToolStripMenuItem,
 			this.toolStripSeparator3,
 			this.markPointInHistoryToolStripMenuItem,
 			this.projectHistoryToolStripMenuItem,
@@ -293,6 +296,12 @@ namespace Paratext
 			this.createTextBundleToolStripMenuItem.Name = "createTextBundleToolStripMenuItem";
 			this.createTextBundleToolStripMenuItem.Text = "Create text bundle...";
 			this.createTextBundleToolStripMenuItem.Click += new System.EventHandler(this.createTextBundleToolStripMenuItem_Click);
+			//
+			// publishAudioToolStripMenuItem
+			//
+			this.publishAudioToolStripMenuItem.Name = "publishAudioToolStripMenuItem";
+			this.publishAudioToolStripMenuItem.Text = "Publish audio to DBL...";
+			this.publishAudioToolStripMenuItem.Click += new System.EventHandler(this.publishAudioToolStripMenuItem_Click);
 			//
 			// toolStripSeparator3
 			//

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using NetLoc;
+using Paratext.Archiving.Audio;
+using Paratext.Base.Archiving;
 using Paratext.Base.ParatextWindows;
 using Paratext.Base.Plugins;
 using Paratext.Base.ScriptureEditor;
@@ -234,7 +236,7 @@ namespace Paratext
 			foreach (ToolStripItem item in new ToolStripItem[] { backupToolStripMenuItem, exportUsxToolStripMenuItem, exportRtfToolStripMenuItem,
 				exportHtmlToolStripMenuItem, wrapInScriptureBurritoToolStripMenuItem, createTextBundleToolStripMenuItem, copyBooksToolStripMenuItem })
 				item.Enabled = !scrText.IsProtectedText;
-			projectUsersToolStripMenuItem.Enabled = !scrText.IsResourceProject;
+			projectUsersToolStripMenuItem.Enabled = publishAudioToolStripMenuItem.Enabled = !scrText.IsResourceProject;
 			createStudyBibleToolStripMenuItem.Enabled = editable && !studyBibleAdditions;
 			updateStudyBibleToolStripMenuItem.Enabled = mergeStudyBibleToolStripMenuItem.Enabled = studyBibleAdditions;
 			startLiveSessionToolStripMenuItem.Enabled = editable && !Access.PTLiveSessionManagerExists(scrText);
@@ -289,6 +291,11 @@ namespace Paratext
 			ShowModal(Access.CreateWrapProjectInScriptureBurritoWindow(scrText));
 
 		private void createTextBundleToolStripMenuItem_Click(object sender, EventArgs e) => ShowModal(Access.CreateTextBundleWindow(scrText));
+
+		/// <summary>The DBL publishing wizard for the project's audio recordings (an audio entry linked to its text entry)</summary>
+		private void publishAudioToolStripMenuItem_Click(object sender, EventArgs e) =>
+			ShowNonModal(new PublishWizardForm(scrText, DBLUser.Create, AudioEditMetadataControl.CreateMetadataControl,
+				AudioDetailsControl.CreateDetailsControl, publishAudioToolStripMenuItem.Text.TrimEnd('.')));
 
 		private void markPointInHistoryToolStripMenuItem_Click(object sender, EventArgs e)
 		{
