@@ -1350,8 +1350,8 @@ namespace Paratext
 			public void DisplayHistorySummaryWindow(ScrText scrText, VerseRef reference)
 			{
 				HistorySummaryForm form = new HistorySummaryForm();
-				form.Setup(scrText, reference, null, null, false);
 				MainForm.Current.Windows.AddWindow(form);
+				form.Setup(scrText, reference, null, null, false);
 				MainForm.Current.Windows.ShowWindow(form);
 			}
 

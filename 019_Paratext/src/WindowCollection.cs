@@ -430,7 +430,8 @@ namespace Paratext
 				return;
 			undoState = lastState;
 			LastLayoutChange = change;
-			lastState = GetState(false);
+			// the layout after the change, once the window added or closed is set up and placed (as its memento needs)
+			mainForm.BeginInvoke((Action)(() => lastState = mainForm.IsDisposed ? lastState : GetState(false)));
 		}
 		#endregion
 	}

@@ -113,7 +113,6 @@ namespace ParatextTools.Tests
 			RunMainWindow(OpenProjectThroughTheOpenDialog,
 				main =>
 				{
-					main.Windows.ParatextWindows.OfType<TextForm>().Single().MakeActive();	// the user clicks into the text window
 					((ToolStripItem)typeof(MainForm).GetField("uiParallelPassagesButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main)).PerformClick();
 					return true;
 				},

@@ -622,6 +622,9 @@ namespace Paratext.Checks.References
 						VerseRef end = new VerseRef(verses[1].Replace('.', ' '), sourceVers);
 						start1.ChangeVersification(destVers);
 						end.ChangeVersification(destVers);
+						// within one chapter the start carries the verse bridge, as a range in a list does above (written alone)
+						if (start1.BookNum == end.BookNum && start1.ChapterNum == end.ChapterNum)
+							start1.Verse += "-" + end.Verse;
 						targets.Add(new VerseRange(start1, end));
 					}
 				}
