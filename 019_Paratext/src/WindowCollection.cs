@@ -426,12 +426,20 @@ namespace Paratext
 
 		private void LayoutChanged(LayoutChangeType change)
 		{
-			if (LoadingMemento || mainForm.IsDisposed)
+			if (LoadingMemento || mainForm.IsDisposed || !mainForm.IsHandleCreated)
 				return;
 			undoState = lastState;
 			LastLayoutChange = change;
 			// the layout after the change, once the window added or closed is set up and placed (as its memento needs)
-			mainForm.BeginInvoke((Action)(() => lastState = mainForm.IsDisposed ? lastState : GetState(false)));
+			mainForm.BeginInvoke((Action)(() =>
+			{
+				if (mainForm.IsDisposed)
+					return;
+				lastState = GetState(false);
+				// the window shown where the active one closed becomes active, as the dock panel makes it on Windows
+				if (GlobalActiveWindow == null)
+					WindowActivated(MainWindowPanes.Select(p => p.ActiveContent).OfType<ParatextWindow>().FirstOrDefault());
+			}));
 		}
 		#endregion
 	}

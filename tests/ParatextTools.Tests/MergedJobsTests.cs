@@ -127,6 +127,30 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		public void ClosingTheActiveWindowMakesTheWindowShownInItsPlaceActive()
+		{
+			string active = null;
+			RunMainWindow(OpenProjectThroughTheOpenDialog,
+				main =>
+				{
+					Click(main, "uiParallelPassagesButton");	// the toolbar's Parallel passages opens in front of the text
+					return true;
+				},
+				main =>
+				{
+					main.Windows.ParatextWindows.OfType<Paratext.ParallelPassages.ParallelPassagesTool>().Single().Close();	// its tab closed
+					return true;
+				},
+				main =>
+				{
+					active = main.ActiveWindow?.GetType().Name + " " + main.ActiveScriptureText?.Name;
+					return true;
+				});
+
+			Assert.That(active, Is.EqualTo("TextForm MJT"));
+		}
+
+		[Test]
 		public void InsertCrossReferencesKeepsARangeWithinAChapter()
 		{
 			string genesis = null;
