@@ -43,6 +43,8 @@ namespace ParatextTools.Tests
 					timer.Tick += (s, e) =>
 					{
 						timer.Stop();	// a step's dialog runs its own message loop
+						if (step == 0 && tries == 0)	// the layout an earlier test's main window left (its projects are gone)
+							main.Windows.ParatextWindows.ToList().ForEach(window => window.Close());
 						if (steps[step](main))
 							step++;
 						if (step == steps.Length || ++tries == 60)
