@@ -12,6 +12,7 @@ using Paratext.Data;
 using Paratext.ScriptureBurrito;
 using Paratext.ScriptureBurrito.Metadata;
 using PtxUtils;
+using static ParatextTools.Tests.WindowSteps;
 
 namespace ParatextTools.Tests
 {
@@ -114,9 +115,6 @@ namespace ParatextTools.Tests
 			};
 			return BurritoUtensils.ProcessBurrito();
 		}
-
-		private static IEnumerable<Control> Descendants(Control control) =>
-			control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
 		[Test]
 		public void ImportTakesTheBooksOfAValidBurrito()

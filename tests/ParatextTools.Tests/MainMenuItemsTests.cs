@@ -13,6 +13,7 @@ using Paratext.Data;
 using Paratext.Data.ProblemReporter;
 using Paratext.SubsystemInterfaces;
 using SIL.Scripture;
+using static ParatextTools.Tests.WindowSteps;
 
 namespace ParatextTools.Tests
 {
@@ -76,41 +77,6 @@ namespace ParatextTools.Tests
 			List<string> reported = errors.Select(e => e.ToString()).ToList();
 			errors.Clear();
 			Assert.That(reported, Is.Empty);
-		}
-
-		/// <summary>Runs the job; the first window of type T it opens (modal or not) is closed, with the windows it opened,
-		/// and its title given back</summary>
-		private static string Opens<T>(Action job) where T : Form
-		{
-			List<Form> before = Application.OpenForms.Cast<Form>().ToList();
-			T found = null;
-			string title = null;
-			int ticks = 0;
-			using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
-			{
-				timer.Tick += (s, e) =>
-				{
-					found = found ?? Application.OpenForms.OfType<T>().FirstOrDefault(f => !before.Contains(f) && f.Visible);
-					if (found == null && ++ticks < 100)
-						return;
-					timer.Stop();
-					title = found?.Text;
-					foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !before.Contains(f)).Reverse().ToList())
-					{
-						form.CancelButton?.PerformClick();
-						if (!form.IsDisposed && form.Visible)
-							form.Close();
-					}
-				};
-				job();
-				while (timer.Enabled)
-				{
-					Application.DoEvents();
-					Thread.Sleep(10);
-				}
-			}
-			Assert.That(found, Is.Not.Null, typeof(T).Name + " did not open");
-			return title;
 		}
 
 		/// <summary>Runs the job; the window of type T it opens is answered as the user would</summary>
@@ -189,11 +155,6 @@ namespace ParatextTools.Tests
 			list.Show(textWindow.Pane, side, 0.5);
 			Application.DoEvents();
 			return list;
-		}
-
-		private static IEnumerable<Control> Descendants(Control control)
-		{
-			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 		}
 
 		private ToolStripItem Item(string menuItem) =>

@@ -11,6 +11,7 @@ using Paratext.Data.ProblemReporter;
 using Paratext.Data.Repository;
 using Paratext.SubsystemInterfaces;
 using SIL.Scripture;
+using static ParatextTools.Tests.WindowSteps;
 
 namespace ParatextTools.Tests
 {
@@ -128,9 +129,6 @@ namespace ParatextTools.Tests
 				Application.Run(loop);
 			}
 		}
-
-		private static IEnumerable<Control> Descendants(Control control) =>
-			control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
 		/// <summary>Presses the mouse on the page's element, as a user's click begins (what the program's HTML windows answer)</summary>
 		private static void MouseDown(Gecko.GeckoWebBrowser browser, Gecko.GeckoElement element) =>

@@ -19,6 +19,7 @@ using Paratext.PTLive;
 using Paratext.SubsystemInterfaces;
 using PtxUtils.Progress;
 using SIL.Scripture;
+using static ParatextTools.Tests.WindowSteps;
 
 namespace ParatextTools.Tests
 {
@@ -108,9 +109,6 @@ namespace ParatextTools.Tests
 			typeof(GeckoWebBrowser).GetMethod("RaiseDomEvent", BindingFlags.NonPublic | BindingFlags.Instance)
 				.Invoke(browser, new object[] { type, target, new DomMouseEventArgs(target, type, GeckoMouseButton.Left) });
 		}
-
-		private static IEnumerable<Control> Descendants(Control control) =>
-			control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
 		[Test]
 		public void ConverterWindowConvertsIntoTheProjectItIsHanded()
@@ -223,42 +221,6 @@ namespace ParatextTools.Tests
 				Paratext.Properties.Settings.Default.DefaultPTLiveServer = "";
 				Paratext.Properties.Settings.Default.Save();
 			}
-		}
-		/// <summary>Runs the steps inside a message loop, where alone the program does its later work (ProgressUtils.
-		/// InvokeLaterOnUIThread): each on a later tick, again until it gives true</summary>
-		private static void InMessageLoop(params Func<bool>[] steps)
-		{
-			var loop = new ApplicationContext();
-			int next = 0, tries = 0;
-			Exception failure = null;
-			using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
-			{
-				timer.Tick += (s, e) =>
-				{
-					timer.Stop();	// a step's own message loop (a dialog) does not run the next
-					try
-					{
-						if (steps[next]())
-						{
-							next++;
-							tries = 0;
-						}
-						else if (++tries == 100)
-							throw new TimeoutException("Step " + (next + 1) + " did not come about");
-					}
-					catch (Exception ex)
-					{
-						failure = ex;
-					}
-					if (failure != null || next == steps.Length)
-						loop.ExitThread();
-					else
-						timer.Start();
-				};
-				Application.Run(loop);
-			}
-			if (failure != null)
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
 		}
 
 		[Test]

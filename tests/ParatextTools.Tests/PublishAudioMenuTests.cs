@@ -12,6 +12,7 @@ using Paratext.Base.ParatextWindows;
 using Paratext.Data;
 using Paratext.Data.ProblemReporter;
 using PtxUtils;
+using static ParatextTools.Tests.WindowSteps;
 
 namespace ParatextTools.Tests
 {
@@ -31,9 +32,6 @@ namespace ParatextTools.Tests
 				return AlertResult.OK;
 			}
 		}
-
-		private static IEnumerable<Control> Descendants(Control control) =>
-			control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
 		private static void Click(Control form, string button) => ((Button)form.Controls.Find(button, true).Single()).PerformClick();
 

@@ -12,6 +12,7 @@ using Paratext.Base.Archiving;
 using Paratext.Data;
 using PtxUtils;
 using SIL.Scripture;
+using static ParatextTools.Tests.WindowSteps;
 
 namespace ParatextTools.Tests
 {
@@ -63,9 +64,6 @@ namespace ParatextTools.Tests
 			var panel = (TableLayoutPanel)labelControl.Parent;
 			panel.GetControlFromPosition(1, panel.GetRow(labelControl)).Text = value;
 		}
-
-		private static IEnumerable<Control> Descendants(Control control) =>
-			control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
 		[Test]
 		public void WizardWithoutDblLoginSavesTheAudioBundleInTheChosenFolder()

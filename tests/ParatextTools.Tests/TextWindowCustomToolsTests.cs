@@ -3,6 +3,7 @@ using System.Linq;
 using NUnit.Framework;
 using Paratext.Data;
 using SIL.Scripture;
+using static ParatextTools.Tests.WindowSteps;
 
 namespace ParatextTools.Tests
 {

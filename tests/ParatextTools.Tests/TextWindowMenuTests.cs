@@ -12,6 +12,7 @@ using Paratext.Data.ProblemReporter;
 using Paratext.Data.Repository;
 using Paratext.Repository;
 using SIL.Scripture;
+using static ParatextTools.Tests.WindowSteps;
 
 namespace ParatextTools.Tests
 {
@@ -134,52 +135,6 @@ namespace ParatextTools.Tests
 			}
 			Assert.That(found, Is.Not.Null, formType + " did not open");
 			return title;
-		}
-
-		/// <summary>Runs the steps inside a message loop, where alone the program does its deferred work
-		/// (ProgressUtils.InvokeLaterOnUIThread): each on a later tick, again until it gives true (as MainWindowTests does)</summary>
-		private static void InMessageLoop(params Func<bool>[] steps)
-		{
-			PtxUtils.Progress.ProgressUtils previous = PtxUtils.Progress.ProgressUtils.Implementation;
-			PtxUtils.Progress.ProgressUtils.Implementation = new PtxUtils.UI.Progress.ProgressUtilsImpl();	// as Main sets it
-			var loop = new ApplicationContext();
-			int next = 0, tries = 0;
-			Exception failure = null;
-			try
-			{
-				using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
-				{
-					timer.Tick += (s, e) =>
-					{
-						timer.Stop();
-						try
-						{
-							if (steps[next]())
-							{
-								next++;
-								tries = 0;
-							}
-							else if (++tries == 100)
-								throw new TimeoutException("Step " + (next + 1) + " did not come about");
-						}
-						catch (Exception ex)
-						{
-							failure = ex;
-						}
-						if (failure != null || next == steps.Length)
-							loop.ExitThread();
-						else
-							timer.Start();
-					};
-					Application.Run(loop);
-				}
-			}
-			finally
-			{
-				PtxUtils.Progress.ProgressUtils.Implementation = previous;
-			}
-			if (failure != null)
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
 		}
 
 		private ParatextWindow Docked(string windowType)

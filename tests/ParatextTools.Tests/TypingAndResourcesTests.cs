@@ -16,6 +16,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using Paratext.FileMenu;
 using ServerStandIns;
 using SIL.Scripture;
+using static ParatextTools.Tests.WindowSteps;
 
 namespace ParatextTools.Tests
 {
@@ -104,10 +105,6 @@ namespace ParatextTools.Tests
 	[TestFixture, Apartment(ApartmentState.STA)]
 	public class ResourceServerTests
 	{
-		private static IEnumerable<Control> Descendants(Control control)
-		{
-			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
-		}
 
 		/// <summary>The program's start hands the internet settings to the server clients: here, after they changed</summary>
 		private static void SetUpServerAccess()
