@@ -113,6 +113,24 @@ namespace Adaptor
 		}
 	}
 
+	/// <summary>Hands a DOM event of the page on as the editor's HTML event of that type.</summary>
+	public class HtmlEventListener : nsIDOMEventListener
+	{
+		private readonly FirefoxHtmlEditor _browser;
+		private readonly string _type;
+
+		public HtmlEventListener(FirefoxHtmlEditor browser, string type)
+		{
+			_browser = browser;
+			_type = type;
+		}
+
+		public void HandleEvent(nsIDOMEvent @event)
+		{
+			_browser.InvokeHtmlEvent(_type);
+		}
+	}
+
 	/// <summary>
 	/// Writes Gecko user preferences once per process; later calls return at once, whatever options
 	/// they pass.

@@ -550,6 +550,11 @@ namespace Adaptor
                 // the listener.
                 target.AddEventListener(nsString, _domSubtreeModifiedEventListener, true, false, 1);
             }
+            using (var nsString = new nsAString("input"))
+            {
+                // A text box the user changed tells the page's controls through the HTML event.
+                target.AddEventListener(nsString, new HtmlEventListener(this, "input"), true, false, 1);
+            }
             Marshal.ReleaseComObject(target);
         }
 

@@ -188,6 +188,14 @@ namespace quavitra
 				_htmlEditor.SetEditDesigner(new HtmlControlEditDesigner(this));
 		}
 
+		/// <summary>The keyboard goes into the box's text, as a click into the box puts it there.</summary>
+		protected override void OnEnter(EventArgs e)
+		{
+			base.OnEnter(e);
+			if (ControlReady)
+				TextBoxElement.Focus();
+		}
+
 		protected override void OnControlReady()
 		{
 			_htmlEditor.SetEditDesigner(new HtmlControlEditDesigner(this));

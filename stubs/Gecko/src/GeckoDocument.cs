@@ -149,11 +149,17 @@ namespace Gecko
 		{
 			if (m_notifySuspended > 0 || !IsInclusiveAncestorOf(target))
 				return;
-			var domEvent = new DomEvent("DOMSubtreeModified", target);
-			for (var node = target; node != null && !domEvent.Stopped; node = node.m_parent)
-				foreach (var listener in node.m_listeners?.Where(l => l.Item1 == "DOMSubtreeModified").ToList() ?? Enumerable.Empty<Tuple<string, nsIDOMEventListener, bool>>())
-					listener.Item2.HandleEvent(domEvent);
+			DispatchEvent("DOMSubtreeModified", target);
 			Browser?.OnDocumentModified();
+		}
+
+		/// <summary>Tells the listeners of the type on the target and its ancestors of an event.</summary>
+		internal void DispatchEvent(string type, GeckoNode target)
+		{
+			var domEvent = new DomEvent(type, target);
+			for (var node = target; node != null && !domEvent.Stopped; node = node.m_parent)
+				foreach (var listener in node.m_listeners?.Where(l => l.Item1 == type).ToList() ?? Enumerable.Empty<Tuple<string, nsIDOMEventListener, bool>>())
+					listener.Item2.HandleEvent(domEvent);
 		}
 
 		#endregion

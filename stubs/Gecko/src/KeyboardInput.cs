@@ -1,7 +1,8 @@
 // Stand-in for the Gecko HTML engine: what the engine does with the keyboard. A key reaching the browser control is
 // raised as the DOM key events (keydown, keypress, keyup) on the focused element; unless a handler prevented it, the
 // key press then does its default action in an editable place: the character goes in at the selection, Backspace and
-// Delete remove the selection or the character before or after the caret, Enter breaks the line.
+// Delete remove the selection or the character before or after the caret, Enter breaks the line. A text box whose
+// value the key changed then raises its "input" event.
 using System.Linq;
 using System.Windows.Forms;
 using Gecko.DOM;
@@ -80,8 +81,11 @@ namespace Gecko
 			{
 				if (target is GeckoTextControlElement box)
 				{
+					string before = box.Value;
 					if (!(box is GeckoInputElement input) || input.Type == "text" || input.Type == "search")
 						EditValue(box, keyCode, keyChar);
+					if (box.Value != before)
+						m_document.DispatchEvent("input", box);
 				}
 				else
 					EditAtSelection(keyCode, keyChar);
