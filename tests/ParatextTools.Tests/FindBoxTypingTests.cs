@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using NUnit.Framework;
 using Paratext.Base.ParatextWindows;
 using Paratext.Base.ScriptureEditor;
+using static ParatextTools.Tests.WindowSteps;
 
 namespace ParatextTools.Tests
 {
