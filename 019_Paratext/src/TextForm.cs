@@ -188,22 +188,14 @@ namespace Paratext
 		/// <summary>The checklists, with the titles their window gives them</summary>
 		private void AddChecklistItems()
 		{
-			var checklists = new[]
+			foreach (ChecklistType type in new[] { ChecklistType.BookTitles, ChecklistType.SectionHeadings, ChecklistType.VerseText,
+				ChecklistType.Footnotes, ChecklistType.CrossReferences, ChecklistType.Markers, ChecklistType.RelativelyLongVerses,
+				ChecklistType.RelativelyShortVerses, ChecklistType.LongSentences, ChecklistType.LongParagraphs,
+				ChecklistType.QuotationMarks, ChecklistType.Punctuation, ChecklistType.WordOrPhrase })
 			{
-				Tuple.Create(ChecklistType.BookTitles, "Book Titles"), Tuple.Create(ChecklistType.SectionHeadings, "Section Headings"),
-				Tuple.Create(ChecklistType.VerseText, "Verse Text"), Tuple.Create(ChecklistType.Footnotes, "Footnotes"),
-				Tuple.Create(ChecklistType.CrossReferences, "References"), Tuple.Create(ChecklistType.Markers, "Markers"),
-				Tuple.Create(ChecklistType.RelativelyLongVerses, "Relatively Long Verses"),
-				Tuple.Create(ChecklistType.RelativelyShortVerses, "Relatively Short Verses"),
-				Tuple.Create(ChecklistType.LongSentences, "Long Sentences"), Tuple.Create(ChecklistType.LongParagraphs, "Long Paragraphs"),
-				Tuple.Create(ChecklistType.QuotationMarks, "Quotation Marks"), Tuple.Create(ChecklistType.Punctuation, "Punctuation"),
-				Tuple.Create(ChecklistType.WordOrPhrase, "Word or Phrase")
-			};
-			foreach (var checklist in checklists)
-			{
-				ChecklistType type = checklist.Item1;
-				checklistsToolStripMenuItem.DropDownItems.Add(new ToolStripMenuItem(checklist.Item2, null,
-					(s, e) => ShowNonModal(Access.CreateChecklistWindow(scrText, type))) { Name = "checklist" + checklist.Item2.Replace(" ", "") + "ToolStripMenuItem" });
+				string title = Checklists.ChecklistsTool.TitleOf(type);
+				checklistsToolStripMenuItem.DropDownItems.Add(new ToolStripMenuItem(title, null,
+					(s, e) => ShowNonModal(Access.CreateChecklistWindow(scrText, type))) { Name = "checklist" + title.Replace(" ", "") + "ToolStripMenuItem" });
 			}
 		}
 

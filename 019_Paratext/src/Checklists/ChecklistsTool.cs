@@ -333,51 +333,45 @@ namespace Paratext.Checklists
             uiXmlDisplayControl.Setup(Paratext.Data.Themes.Theme.Current.ReplaceTokens(css, true), xslForward);
         }
 
+        /// <summary>The title of a kind of checklist, as its window and the menus show it</summary>
+        internal static string TitleOf(ChecklistType type)
+        {
+            switch (type)
+            {
+                case ChecklistType.BookTitles:
+                    return Localizer.Str("Book Titles");
+                case ChecklistType.CrossReferences:
+                    return Localizer.Str("References");
+                case ChecklistType.Footnotes:
+                    return Localizer.Str("Footnotes");
+                case ChecklistType.Markers:
+                    return Localizer.Str("Markers");
+                case ChecklistType.LongParagraphs:
+                    return Localizer.Str("Long Paragraphs");
+                case ChecklistType.LongSentences:
+                    return Localizer.Str("Long Sentences");
+                case ChecklistType.RelativelyLongVerses:
+                    return Localizer.Str("Relatively Long Verses");
+                case ChecklistType.RelativelyShortVerses:
+                    return Localizer.Str("Relatively Short Verses");
+                case ChecklistType.SectionHeadings:
+                    return Localizer.Str("Section Headings");
+                case ChecklistType.VerseText:
+                    return Localizer.Str("Verse Text");
+                case ChecklistType.WordOrPhrase:
+                    return Localizer.Str("Word or Phrase");
+                case ChecklistType.QuotationMarks:
+                    return Localizer.Str("Quotation Marks");
+                case ChecklistType.Punctuation:
+                    return Localizer.Str("Punctuation");
+            }
+            return "";
+        }
+
         string GetTitleText()
         {
             StringBuilder stb = new StringBuilder();
-            switch (checklistType)
-            {
-                case ChecklistType.BookTitles:
-                    stb.Append(Localizer.Str("Book Titles"));
-                    break;
-                case ChecklistType.CrossReferences:
-                    stb.Append(Localizer.Str("References"));
-                    break;
-                case ChecklistType.Footnotes:
-                    stb.Append(Localizer.Str("Footnotes"));
-                    break;
-                case ChecklistType.Markers:
-                    stb.Append(Localizer.Str("Markers"));
-                    break;
-                case ChecklistType.LongParagraphs:
-                    stb.Append(Localizer.Str("Long Paragraphs"));
-                    break;
-                case ChecklistType.LongSentences:
-                    stb.Append(Localizer.Str("Long Sentences"));
-                    break;
-                case ChecklistType.RelativelyLongVerses:
-                    stb.Append(Localizer.Str("Relatively Long Verses"));
-                    break;
-                case ChecklistType.RelativelyShortVerses:
-                    stb.Append(Localizer.Str("Relatively Short Verses"));
-                    break;
-                case ChecklistType.SectionHeadings:
-                    stb.Append(Localizer.Str("Section Headings"));
-                    break;
-                case ChecklistType.VerseText:
-                    stb.Append(Localizer.Str("Verse Text"));
-                    break;
-                case ChecklistType.WordOrPhrase:
-                    stb.Append(Localizer.Str("Word or Phrase"));
-                    break;
-                case ChecklistType.QuotationMarks:
-                    stb.Append(Localizer.Str("Quotation Marks"));
-                    break;
-                case ChecklistType.Punctuation:
-                    stb.Append(Localizer.Str("Punctuation"));
-                    break;
-            }
+            stb.Append(TitleOf(checklistType));
             if (!firstVerseRef.IsDefault && !lastVerseRef.IsDefault)
             {
                 stb.Append(" - (");
