@@ -27,6 +27,7 @@ using Paratext.WindowMenu;
 using Microsoft.CSharp.RuntimeBinder;
 using Paratext.PTLive;
 using PtxUtils;
+using PtxUtils.Extensions;
 using PtxUtils.Progress;
 using Paratext.SubsystemInterfaces;
 using PtxUtils.UI.Winforms;
@@ -664,7 +665,7 @@ namespace Paratext
         }
         private void uiEnableDBLColumnSR_Click(object sender, EventArgs e)
         {
-            Properties.Settings.Default.DBLStatusColumnSR = !uiEnableDBLColumnSR.Checked;
+            Properties.Settings.Default.DBLStatusColumnSR = uiEnableDBLColumnSR.Checked;
         }
 
         private void optionsToolStripMenuItem_Click(object sender, EventArgs e)
@@ -676,8 +677,8 @@ namespace Paratext
                 InternetAccess.RawStatus = form.ChosenInternetUse;
             }
             if (!Program.SetupProxy())
-                Alert.Show(Localizer.Str("The internet proxy settings appear to be invalid. Please check your proxy settings under 'Paratext > Paratext settings'."),
-                    Localizer.Str("Paratext"), icon: AlertLevel.Warning);
+                Alert.Show(Localizer.Str("MainForm_93", "The internet proxy settings appear to be invalid. Please check your proxy settings under 'Paratext > Paratext settings'."),
+                    Localizer.Str("MainForm_94", "Paratext"), icon: AlertLevel.Warning);
             SetWindowCaption();
             UpdateState();
         }
@@ -686,7 +687,7 @@ namespace Paratext
         {
             // as at the start: the check mark is the inverse of SimplifiedUi, and safe mode follows it
             Properties.Settings.Default.SimplifiedUi = !Properties.Settings.Default.SimplifiedUi;
-            PtxUtils.Extensions.SettingsExtensions.SafeSave(Properties.Settings.Default);
+            Properties.Settings.Default.SafeSave();
             fullMenusToolStripMenuItem.Checked = !Properties.Settings.Default.SimplifiedUi;
             SafeModeManager.Default.SafeMode = Properties.Settings.Default.SimplifiedUi;
         }
@@ -719,8 +720,8 @@ namespace Paratext
             }
             catch (Exception)
             {
-                Alert.Show(string.Format(Localizer.Str("Unable to start viewer for the trace log. The trace log is available at: {0}"),
-                    Program.Logger.LogFilePath), Localizer.Str("Paratext"));
+                Alert.Show(string.Format(Localizer.Str("MainForm_95", "Unable to start viewer for the trace log. The trace log is available at: {0}"),
+                    Program.Logger.LogFilePath), Localizer.Str("MainForm_96", "Paratext"));
             }
         }
 
@@ -737,8 +738,8 @@ namespace Paratext
             if (scrText == null || !Data.Repository.VersioningManager.IsTextVersioned(scrText))
                 return;
             string problems = new CheckerForGlossDataLoss(scrText).CheckForProblems();
-            Alert.Show(this, problems ?? string.Format(Localizer.Str("No possible gloss data loss found in {0}."), scrText.Name),
-                Localizer.Str("Paratext"));
+            Alert.Show(this, problems ?? string.Format(Localizer.Str("MainForm_97", "No possible gloss data loss found in {0}."), scrText.Name),
+                Localizer.Str("MainForm_98", "Paratext"));
         }
 
         private void undoMoveToolStripMenuItem_Click(object sender, EventArgs e)

@@ -663,13 +663,13 @@ namespace Paratext
 			return promptDict;
 		}
 
-		#region overrides
-
 		private void pluginManagerToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			using (var form = new Plugins.Legacy.LegacyPluginListForm(Plugins.Legacy.LegacyPluginManager.Default.InstalledPlugins))
 				form.ShowDialog(this);
 		}
+
+		#region overrides
 
 		protected override void Dispose(bool disposing)
 		{

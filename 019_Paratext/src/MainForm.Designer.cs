@@ -586,6 +586,7 @@ namespace Paratext
             // 
             // uiEnableDBLColumnSR
             // 
+            this.uiEnableDBLColumnSR.CheckOnClick = true;
             this.uiEnableDBLColumnSR.Name = "uiEnableDBLColumnSR";
             this.uiEnableDBLColumnSR.Text = "Show DBL status in Send/Receive";
             this.theme.SetThemeForeColor(this.uiEnableDBLColumnSR, "text_normal");

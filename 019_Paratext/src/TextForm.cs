@@ -195,7 +195,7 @@ namespace Paratext
 			{
 				string title = Checklists.ChecklistsTool.TitleOf(type);
 				checklistsToolStripMenuItem.DropDownItems.Add(new ToolStripMenuItem(title, null,
-					(s, e) => ShowNonModal(Access.CreateChecklistWindow(scrText, type))) { Name = "checklist" + title.Replace(" ", "") + "ToolStripMenuItem" });
+					(s, e) => ShowNonModal(Access.CreateChecklistWindow(scrText, type))) { Name = "checklist" + type + "ToolStripMenuItem" });
 			}
 		}
 

@@ -543,6 +543,7 @@ namespace Adaptor
                 return;
             }
             _domSubtreeModifiedEventListener = new DOMSubtreeModifiedEventListener(this);
+            _inputEventListener = new HtmlEventListener(this, "input");
             var target = Xpcom.QueryInterface<nsIDOMEventTarget>(handle);
             using (var nsString = new nsAString("DOMSubtreeModified"))
             {
@@ -553,7 +554,7 @@ namespace Adaptor
             using (var nsString = new nsAString("input"))
             {
                 // A text box the user changed tells the page's controls through the HTML event.
-                target.AddEventListener(nsString, new HtmlEventListener(this, "input"), true, false, 1);
+                target.AddEventListener(nsString, _inputEventListener, true, false, 1);
             }
             Marshal.ReleaseComObject(target);
         }
@@ -574,9 +575,14 @@ namespace Adaptor
             {
                 target.RemoveEventListener(nsString, _domSubtreeModifiedEventListener, true);
             }
+            using (var nsString = new nsAString("input"))
+            {
+                target.RemoveEventListener(nsString, _inputEventListener, true);
+            }
             _domSubtreeModifiedEventListener?.Dispose();
             Marshal.ReleaseComObject(target);
             _domSubtreeModifiedEventListener = null;
+            _inputEventListener = null;
         }
 
         internal void InvokeDomSubtreeModified()
@@ -2091,6 +2097,7 @@ namespace Adaptor
         private ISelectionDetails _selectionDetails;
 
         private DOMSubtreeModifiedEventListener _domSubtreeModifiedEventListener;
+        private HtmlEventListener _inputEventListener;
         private int? _cachedBodyLength;
 
         private nsIBaseWindow _baseWindow;
