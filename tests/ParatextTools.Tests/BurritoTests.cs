@@ -37,36 +37,6 @@ namespace ParatextTools.Tests
 		[TearDown]
 		public void TearDown() => Directory.Delete(projects, true);
 
-		/// <summary>Keeps the messages shown instead of showing them</summary>
-		private class RecordingAlert : AlertImpl
-		{
-			public readonly List<string> Texts = new List<string>();
-
-			protected override AlertResult ShowInternal(IComponent owner, string text, string caption, AlertButtons alertButtons,
-				AlertLevel alertLevel, AlertDefaultButton defaultButton, bool showInTaskbar)
-			{
-				Texts.Add(text);
-				return AlertResult.OK;
-			}
-		}
-
-		/// <summary>Runs the job with the messages it shows kept, and gives them back</summary>
-		private static List<string> Alerts(Action job)
-		{
-			AlertImpl alerts = Alert.Implementation;
-			var alert = new RecordingAlert();
-			Alert.Implementation = alert;
-			try
-			{
-				job();
-			}
-			finally
-			{
-				Alert.Implementation = alerts;
-			}
-			return alert.Texts;
-		}
-
 		/// <summary>A burrito of project ABC (its metadata as the export writes it, less the members named) holding a new
 		/// Matthew</summary>
 		private string MakeBurrito(params string[] membersLeftOut)

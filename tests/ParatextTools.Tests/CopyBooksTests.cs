@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
 using NUnit.Framework;
@@ -11,6 +10,7 @@ using Paratext.LexicalContracts;
 using Paratext.ToolsMenu;
 using PtxUtils;
 using PtxUtils.UI;
+using static ParatextTools.Tests.WindowSteps;
 
 namespace ParatextTools.Tests
 {
@@ -18,15 +18,6 @@ namespace ParatextTools.Tests
 	public class CopyBooksTests
 	{
 		private string folder;
-
-		private class OkAlert : AlertImpl
-		{
-			protected override AlertResult ShowInternal(IComponent owner, string text, string caption, AlertButtons alertButtons,
-				AlertLevel alertLevel, AlertDefaultButton defaultButton, bool showInTaskbar)
-			{
-				return AlertResult.OK;
-			}
-		}
 
 		private void CreateProject(string name, string guid, string book)
 		{
@@ -57,9 +48,7 @@ namespace ParatextTools.Tests
 		{
 			ScrText from = ScrTextCollection.Get("ABC");
 			ScrText to = ScrTextCollection.Get("XYZ");
-			AlertImpl alerts = Alert.Implementation;
-			Alert.Implementation = new OkAlert();
-			try
+			Alerts(() =>
 			{
 				using (var form = new CopyBooksForm(null))
 				{
@@ -69,11 +58,7 @@ namespace ParatextTools.Tests
 					Find<Button>(form, "cmdSelectAll").PerformClick();
 					Find<Button>(form, "cmdOK").PerformClick();
 				}
-			}
-			finally
-			{
-				Alert.Implementation = alerts;
-			}
+			});
 			Assert.That(to.GetText(40), Is.EqualTo(from.GetText(40)));
 		}
 
@@ -86,9 +71,7 @@ namespace ParatextTools.Tests
 			Lexeme lexeme = fromLexicon.CreateLexeme(LexemeType.Word, "one");
 			fromLexicon.AddLexeme(lexeme);
 			lexeme.AddSense().AddGloss("en", "first");
-			AlertImpl alerts = Alert.Implementation;
-			Alert.Implementation = new OkAlert();
-			try
+			Alerts(() =>
 			{
 				using (var form = new CopyGlossesForm())
 				{
@@ -97,11 +80,7 @@ namespace ParatextTools.Tests
 					Find<ScrTextComboBox>(form, "scrTextComboBoxTo").ScrText = to;
 					Find<Button>(form, "cmdOk").PerformClick();
 				}
-			}
-			finally
-			{
-				Alert.Implementation = alerts;
-			}
+			});
 			Assert.That(LexiconManager.GetFileLexicon(to).Lexemes.Single().Senses.Single().Glosses.Single().Text, Is.EqualTo("first"));
 		}
 	}

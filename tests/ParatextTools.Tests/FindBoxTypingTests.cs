@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using NUnit.Framework;
 using Paratext.Base.ParatextWindows;
@@ -13,15 +11,6 @@ namespace ParatextTools.Tests
 	/// <summary>Typing into a text box the HTML editor shows: the Biblical Terms window's find box</summary>
 	public partial class TextWindowMenuTests
 	{
-		[DllImport("libX11")]
-		private static extern IntPtr XOpenDisplay(IntPtr name);
-
-		[DllImport("libX11")]
-		private static extern int XSetInputFocus(IntPtr display, IntPtr window, int revertTo, IntPtr time);
-
-		[DllImport("libX11")]
-		private static extern int XCloseDisplay(IntPtr display);
-
 		private static void Type(params string[] keys)
 		{
 			foreach (string key in keys)
@@ -55,9 +44,7 @@ namespace ParatextTools.Tests
 			}, () => (all = grid.Rows.Count) > 1, () =>
 			{
 				// the user clicks into the find box (the window manager gives the main window the keyboard) and types
-				IntPtr display = XOpenDisplay(IntPtr.Zero);
-				XSetInputFocus(display, main.Handle, 2, IntPtr.Zero);
-				XCloseDisplay(display);
+				GiveKeyboardTo(main);
 				findBox.Focus();
 				Type("k", "i", "n", "g");
 				typed = findBox.Text;

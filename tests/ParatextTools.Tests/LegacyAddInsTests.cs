@@ -10,6 +10,7 @@ using Paratext;
 using Paratext.Base.ParatextWindows;
 using Paratext.Data;
 using Paratext.Plugins.Legacy;
+using static ParatextTools.Tests.WindowSteps;
 
 namespace ParatextTools.Tests
 {
@@ -65,37 +66,6 @@ namespace ParatextTools.Tests
 		{
 			main.UpdateMenuStatus();
 			return (ToolStripMenuItem)typeof(MainForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
-		}
-
-		/// <summary>Runs the job and gives back what is read of the first new window of type T seen (closed by the test
-		/// when close is set)</summary>
-		private static string Opens<T>(Action job, Func<T, string> read, bool close = true) where T : Form
-		{
-			List<Form> before = Application.OpenForms.Cast<Form>().ToList();
-			T found = null;
-			string seen = null;
-			int ticks = 0;
-			using (var timer = new System.Windows.Forms.Timer { Interval = 50, Enabled = true })
-			{
-				timer.Tick += (s, e) =>
-				{
-					found = found ?? Application.OpenForms.OfType<T>().FirstOrDefault(f => !before.Contains(f) && f.Visible);
-					if (found == null && ++ticks < 200)
-						return;
-					timer.Stop();
-					seen = found == null ? null : read(found);
-					if (close && found != null && !found.IsDisposed && found.Visible)
-						found.Close();
-				};
-				job();
-				while (timer.Enabled)
-				{
-					Application.DoEvents();
-					Thread.Sleep(10);
-				}
-			}
-			Assert.That(found, Is.Not.Null, typeof(T).Name + " did not open");
-			return seen;
 		}
 
 		[Test, Order(1)]

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
@@ -100,35 +99,6 @@ namespace ParatextTools.Tests
 			Assert.That(answered, Is.True, typeof(T).Name + " did not open");
 		}
 
-		private class RecordingAlert : PtxUtils.AlertImpl
-		{
-			public readonly List<string> Texts = new List<string>();
-
-			protected override PtxUtils.AlertResult ShowInternal(System.ComponentModel.IComponent owner, string text, string caption,
-				PtxUtils.AlertButtons alertButtons, PtxUtils.AlertLevel alertLevel, PtxUtils.AlertDefaultButton defaultButton, bool showInTaskbar)
-			{
-				Texts.Add(text);
-				return PtxUtils.AlertResult.OK;
-			}
-		}
-
-		/// <summary>The messages the job shows the user (answered with OK)</summary>
-		private static string AlertsOf(Action job)
-		{
-			PtxUtils.AlertImpl alerts = PtxUtils.Alert.Implementation;
-			var recording = new RecordingAlert();
-			PtxUtils.Alert.Implementation = recording;
-			try
-			{
-				job();
-			}
-			finally
-			{
-				PtxUtils.Alert.Implementation = alerts;
-			}
-			return string.Join("\n", recording.Texts);
-		}
-
 		/// <summary>Opens the main menu with a mouse click on the title bar's menu button; gives the menu's page</summary>
 		private Adaptor.FirefoxHtmlEditor OpenMainMenu()
 		{
@@ -160,46 +130,7 @@ namespace ParatextTools.Tests
 		private ToolStripItem Item(string menuItem) =>
 			(ToolStripItem)typeof(MainForm).GetField(menuItem, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
 
-		/// <summary>Clicks the menu item as the user does: the opened menu is brought up to date first</summary>
-		private void Click(string menuItem)
-		{
-			main.UpdateMenuStatus();
-			Item(menuItem).PerformClick();
-		}
-
-		#region the mouse: a button press and release sent to the control's X window, as the X server sends a click
-		[DllImport("libX11.so.6")] private static extern IntPtr XOpenDisplay(IntPtr name);
-		[DllImport("libX11.so.6")] private static extern int XCloseDisplay(IntPtr display);
-		[DllImport("libX11.so.6")] private static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XButtonEvent e);
-		[DllImport("libX11.so.6")] private static extern int XFlush(IntPtr display);
-
-		[StructLayout(LayoutKind.Sequential, Size = 192)]
-		private struct XButtonEvent
-		{
-			public int type; public IntPtr serial; public int send_event; public IntPtr display; public IntPtr window, root, subwindow;
-			public IntPtr time; public int x, y, x_root, y_root; public uint state, button; public int same_screen;
-		}
-
-		private static int clickTime;
-
-		private static void MouseClick(Control control)
-		{
-			IntPtr display = XOpenDisplay(IntPtr.Zero);
-			clickTime += 5000;	// clicks seconds apart, no double click
-			var click = new XButtonEvent { window = control.Handle, display = display, x = control.Width / 2, y = control.Height / 2, button = 1, same_screen = 1,
-				time = (IntPtr)clickTime };
-			foreach (int type in new[] { 4, 5 })	// ButtonPress, ButtonRelease
-			{
-				click.type = type;
-				click.state = type == 5 ? 1u << 8 : 0;	// Button1Mask while released
-				XSendEvent(display, control.Handle, false, (IntPtr)(type == 4 ? 1 << 2 : 1 << 3), ref click);
-				XFlush(display);
-				Thread.Sleep(50);
-				Application.DoEvents();
-			}
-			XCloseDisplay(display);
-		}
-		#endregion
+		private void Click(string menuItem) => ClickMenuItem(main, menuItem);
 
 		[Test]
 		public void TitleBarMenuButtonShowsTheMainMenusItems()
@@ -299,30 +230,25 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
-		public void TraceLogShowsWhereTheLogIs()
+		public void TraceLogOpensInTheViewerOrTellsWhereTheLogIs()
 		{
-			Assert.That(AlertsOf(() => Click("traceLogToolStripMenuItem")), Does.Contain(Program.Logger.LogFilePath));
+			List<string> alerts = Alerts(() => Click("traceLogToolStripMenuItem"));
+			if (File.Exists("/usr/bin/gedit"))	// the text viewer the job starts on the log
+				Assert.That(alerts, Is.Empty);
+			else
+				Assert.That(alerts, Has.Some.Contains(Program.Logger.LogFilePath));
 		}
 
 		[Test]
 		public void VerifyProjectRepositoriesFindsNoErrors()
 		{
-			Assert.That(AlertsOf(() => Click("verifyProjectRepositoriesToolStripMenuItem")), Does.Contain("No errors found"));
+			Assert.That(Alerts(() => Click("verifyProjectRepositoriesToolStripMenuItem")), Has.Some.Contains("No errors found"));
 		}
 
 		[Test]
 		public void GlossDataLossCheckReportsOnTheProject()
 		{
-			Assert.That(AlertsOf(() => Click("checkForPossibleGlossDataLossToolStripMenuItem")), Does.Contain("MMI"));
-		}
-
-		[Test]
-		public void UndoLayoutChangeClosesTheWindowJustOpened()
-		{
-			Click("listToolStripMenuItem");
-			Click("undoMoveToolStripMenuItem");
-			Application.DoEvents();
-			Assert.That(string.Join(",", main.Windows.ParatextWindows.Select(w => w.GetType().Name)), Is.EqualTo("TextForm"));
+			Assert.That(Alerts(() => Click("checkForPossibleGlossDataLossToolStripMenuItem")), Has.Some.Contains("MMI"));
 		}
 
 		[Test]

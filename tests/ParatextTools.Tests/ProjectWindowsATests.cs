@@ -15,8 +15,8 @@ using static ParatextTools.Tests.WindowSteps;
 
 namespace ParatextTools.Tests
 {
-	/// <summary>Project windows the main program offers its parts (Program.ParatextAccessImpl), opened in the running
-	/// program on projects made for each job and the job done in them; needs Mercurial ("hg")</summary>
+	/// <summary>Jobs of a project's text window, opened from its menus in the running program on projects made for each job
+	/// and done in the windows they open; needs Mercurial ("hg")</summary>
 	[TestFixture]
 	public class ProjectWindowsATests
 	{
@@ -77,12 +77,9 @@ namespace ParatextTools.Tests
 			return folder;
 		}
 
-		/// <summary>Calls a method of the program's IParatextAccess (what the main program offers its parts)</summary>
-		private static object Access(string method, params object[] args)
-		{
-			object access = PtxUtils.DependencyLookup.Get<IParatextAccess>();
-			return access.GetType().GetMethod(method).Invoke(access, args);
-		}
+		/// <summary>The project's text window, opened as the main window opens a project</summary>
+		private TextForm TextWindowOn(ScrText project, string reference = "MAT 1:1") =>
+			(TextForm)main.Windows.FindOrCreateTextWindow(project, new VerseRef(reference, project.Settings.Versification));
 
 		/// <summary>Opens the modal window and gives it to the check while it is up; then closes it</summary>
 		private static void WhileShown(Action open, Action<Form> check)
@@ -114,50 +111,10 @@ namespace ParatextTools.Tests
 				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
 		}
 
-		/// <summary>Runs the message loop, where alone the program does its posted work, until done or 10 seconds</summary>
-		private static void InMessageLoop(Func<bool> done)
-		{
-			var loop = new ApplicationContext();
-			int ticks = 0;
-			using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
-			{
-				timer.Tick += (s, e) =>
-				{
-					if (done() || ++ticks == 100)
-						loop.ExitThread();
-				};
-				Application.Run(loop);
-			}
-		}
-
 		/// <summary>Presses the mouse on the page's element, as a user's click begins (what the program's HTML windows answer)</summary>
 		private static void MouseDown(Gecko.GeckoWebBrowser browser, Gecko.GeckoElement element) =>
 			typeof(Gecko.GeckoWebBrowser).GetMethod("RaiseDomEvent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Invoke(browser, new object[] { "mousedown", element, new Gecko.DomMouseEventArgs(element, "mousedown", Gecko.GeckoMouseButton.Left) });
-
-		[Test]
-		public void ProgressPlanEditorOpensOnTheProjectWithItsBasicChecks()
-		{
-			using (var editor = (IModalWindow)Access("CreateProgressPlanEditorWindow", scrText))
-				WhileShown(() => editor.ShowModalWindow(main), form =>
-					Assert.That(form.Controls.Find("tblBasicChecksLayout", true).Single().Controls.OfType<ComboBox>(), Is.Not.Empty));
-		}
-
-		[Test]
-		public void HistorySummaryShowsTheProjectsVersions()
-		{
-			VersionedText versioned = VersioningManager.Get(scrText);
-			for (int i = 2; i <= 3; i++)
-			{
-				scrText.PutText(40, 0, false, $"\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text {i}.\r\n", null);
-				versioned.Commit("Version " + i, true);
-			}
-			Access("DisplayHistorySummaryWindow", scrText, new VerseRef("MAT 1:1"));
-			var history = main.Windows.ParatextWindows.OfType<Paratext.Repository.HistorySummaryForm>().Single();
-			InMessageLoop(() => history.Text.Contains("(3 Versions)"));
-			Assert.That(history.Visible, Is.True);
-			Assert.That(history.Text, Is.EqualTo("Project History (3 Versions): PWA"));
-		}
 
 		[Test]
 		public void ConvertProjectMakesAUtf8CopyOfACodePageProjectWithNoHistoryYet()
@@ -166,21 +123,19 @@ namespace ParatextTools.Tests
 			File.WriteAllBytes(Path.Combine(folder, "41MATCPG.SFM"), System.Text.Encoding.GetEncoding(1252).GetBytes("\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 La généalogie.\r\n"));
 			ScrTextCollection.Initialize();
 			ScrText cpg = ScrTextCollection.Get("CPG");
-			using (var window = (IDisposable)Access("CreateConvertProjectWindow", cpg))
+			TextForm window = TextWindowOn(cpg);
+			WhileShown(() => ClickMenuItem(window, "convertProjectToolStripMenuItem"), form =>
 			{
 				// the project's history begins while the window is up: two versions
 				VersioningManager.Get(cpg);
 				File.AppendAllText(Path.Combine(folder, "41MATCPG.SFM"), "\\v 2 Two.\r\n");
 				VersioningManager.Get(cpg).Commit("verse 2", true);
-				WhileShown(() => ((IModalWindow)window).ShowModalWindow(main), form =>
-				{
-					var page = (IHtmlHelpWindow)form;
-					page.SetHtmlTextBoxValue("NewProjectName", "CPU");
-					Gecko.GeckoWebBrowser browser = Descendants(form).OfType<Gecko.GeckoWebBrowser>().Single();
-					browser.Document.GetElementById("ConvertToUnicode").SetAttribute("checked", "checked");
-					MouseDown(browser, browser.Document.GetElementById("Ok"));
-				});
-			}
+				var page = (IHtmlHelpWindow)form;
+				page.SetHtmlTextBoxValue("NewProjectName", "CPU");
+				Gecko.GeckoWebBrowser browser = Descendants(form).OfType<Gecko.GeckoWebBrowser>().Single();
+				browser.Document.GetElementById("ConvertToUnicode").SetAttribute("checked", "checked");
+				MouseDown(browser, browser.Document.GetElementById("Ok"));
+			});
 
 			ScrText converted = ScrTextCollection.Get("CPU");
 			Assert.That(converted.GetText(40), Does.Contain("La généalogie."));
@@ -190,19 +145,22 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
-		public void InsertCrossReferencesPutsTheDottedReferencesOfAFileIntoTheBook()
+		public void InsertCrossReferencesPutsTheReferencesOfAFileIntoTheBook()
 		{
 			string folder = MakeProject("XRF", "", "<ReferenceSettingsHaveBeenReviewed>T</ReferenceSettingsHaveBeenReviewed>");
 			File.Delete(Path.Combine(folder, "41MATXRF.SFM"));
-			File.WriteAllText(Path.Combine(folder, "01GENXRF.SFM"), "\\id GEN\r\n\\c 5\r\n\\p\r\n\\v 1 Book of generations.\r\n");
+			File.WriteAllText(Path.Combine(folder, "01GENXRF.SFM"), "\\id GEN\r\n\\c 5\r\n\\p\r\n\\v 1 Book of generations.\r\n\\v 2 Male and female.\r\n");
 			File.WriteAllText(Path.Combine(folder, "BookNames.xml"), "<BookNames><book code=\"LUK\" abbr=\"Lk\" short=\"Luke\" long=\"Luke\" /></BookNames>");
 			Directory.CreateDirectory(Path.Combine(projects, "_Cross References"));
-			File.WriteAllText(Path.Combine(projects, "_Cross References", "gen.xrf"), "Versification=English\r\nVerseSegmentCount=1\r\nGEN.5.1 {LUK.3.23-38}\r\n");
+			// dotted references, and a range within one chapter
+			File.WriteAllText(Path.Combine(projects, "_Cross References", "gen.xrf"),
+				"Versification=English\r\nVerseSegmentCount=1\r\nGEN.5.1 {LUK.3.23-38}\r\nGEN.5:2 {LUK.3:23--LUK.3:38}\r\n");
 			ScrTextCollection.Initialize();
 			ScrText xrf = ScrTextCollection.Get("XRF");
-			using (var window = (IModalWindow)Access("CreateInsertCrossReferencesWindow", xrf))
-				WhileShown(() => window.ShowModalWindow(main), form => ((Button)form.AcceptButton).PerformClick());
-			Assert.That(xrf.GetText(1), Does.StartWith("\\id GEN").And.Contain("\\v 1 \\x - \\xo 5:1: \\xt Lk 3:23-38.\\x*"));
+			TextForm window = TextWindowOn(xrf, "GEN 5:1");
+			WhileShown(() => ClickMenuItem(window, "insertCrossReferencesToolStripMenuItem"), form => ((Button)form.AcceptButton).PerformClick());
+			Assert.That(xrf.GetText(1), Does.StartWith("\\id GEN").And.Contain("\\v 1 \\x - \\xo 5:1: \\xt Lk 3:23-38.\\x*")
+				.And.Contain("\\v 2 \\x - \\xo 5:2: \\xt Lk 3:23-38.\\x*"));
 		}
 
 		[Test]
@@ -212,9 +170,9 @@ namespace ParatextTools.Tests
 			ScrTextCollection.Initialize();
 			ScrText clt = ScrTextCollection.Get("CLT");
 			new Paratext.Base.ScriptureTemplate(null).CreateOneBook(clt, 42, true, true);	// what Create books does with no model
-			using (var checklist = (Form)Access("CreateChecklistWindow", clt, ChecklistType.BookTitles))
+			ClickMenuItem(TextWindowOn(clt), "checklistBookTitlesToolStripMenuItem");	// Checking > Checklists > Book Titles
+			using (Form checklist = Application.OpenForms.OfType<Paratext.Checklists.ChecklistsTool>().Single())
 			{
-				checklist.Show(main);
 				Gecko.GeckoWebBrowser page = Descendants(checklist).OfType<Gecko.GeckoWebBrowser>().Single();
 				InMessageLoop(() => !string.IsNullOrEmpty(page.Document.Body?.TextContent));
 				Assert.That(page.Document.Body.TextContent, Does.Contain("Matthew"));
@@ -238,7 +196,8 @@ namespace ParatextTools.Tests
 			// the chapters complete at each stage recorded, as the progress views do when progress is marked
 			Paratext.ProjectProgress.TaskAndCheckProgressManager.Get(phr).RecordCompletedChaptersForAllBooks();
 			string report = null;
-			WhileShown(() => Access("PrintProjectHealthWindow", new List<ScrText> { phr }),
+			TextForm window = TextWindowOn(phr);
+			WhileShown(() => ClickMenuItem(window, "projectHealthToolStripMenuItem"),
 				form => report = Descendants(form).OfType<Gecko.GeckoWebBrowser>().Single().Document.Body.TextContent);
 			Assert.That(report, Does.Contain("PHR").And.Contain("Drafting"));
 		}

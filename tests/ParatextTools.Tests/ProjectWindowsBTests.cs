@@ -83,13 +83,6 @@ namespace ParatextTools.Tests
 			Assert.That(reported, Is.Empty);
 		}
 
-		/// <summary>Calls a method of the program's ParatextAccessImpl (what the main program offers its parts)</summary>
-		private static object Access(string method, params object[] args)
-		{
-			object access = PtxUtils.DependencyLookup.Get<IParatextAccess>();
-			return access.GetType().GetMethod(method).Invoke(access, args);
-		}
-
 		/// <summary>Lets the main window do its later work until the condition holds (or 10 seconds have gone)</summary>
 		private static bool Until(Func<bool> condition)
 		{
@@ -108,22 +101,6 @@ namespace ParatextTools.Tests
 		{
 			typeof(GeckoWebBrowser).GetMethod("RaiseDomEvent", BindingFlags.NonPublic | BindingFlags.Instance)
 				.Invoke(browser, new object[] { type, target, new DomMouseEventArgs(target, type, GeckoMouseButton.Left) });
-		}
-
-		[Test]
-		public void ConverterWindowConvertsIntoTheProjectItIsHanded()
-		{
-			Directory.CreateDirectory(Path.Combine(scrText.Directory, "shared"));
-			File.WriteAllText(Path.Combine(scrText.Directory, "shared", "converterRules.txt"), "Text Texte\r\n");
-			ScrText two = ScrTextCollection.Get("TWO");
-			using (var window = (Form)Access("CreateConverterWindow", scrText, two, new VerseRef("MAT 1:1")))
-			{
-				window.Show();
-				window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripItem>())
-					.Single(i => i.Text == "Convert Book").PerformClick();
-			}
-			Assert.That(two.GetText(40), Does.Contain("\\v 1 Texte one."));
-			Assert.That(ScrTextCollection.Find("TRY2", false, false), Is.Null);
 		}
 
 		/// <summary>Runs the job; each window it opens (the first of type T is answered by answer) is closed; the titles of
@@ -172,13 +149,15 @@ namespace ParatextTools.Tests
 		[Test]
 		public void FirstLiveSessionAsksForTheServerAndEndsAtOnce()
 		{
+			string server = Paratext.Properties.Settings.Default.DefaultPTLiveServer;
+			bool autoSave = Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges;
 			Paratext.Properties.Settings.Default.DefaultPTLiveServer = "";	// no server chosen on this computer yet
 			Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges = true;
 			VersioningManager.Get(scrText);	// a project with history
 			try
 			{
 				// this computer chosen by its address (as the user types it)
-				Assert.That(Answering<SelectServerForm>(() => Access("StartPTLiveSession", scrText), chooser =>
+				Assert.That(Answering<SelectServerForm>(() => ClickMenuItem(textWindow, "startLiveSessionToolStripMenuItem"), chooser =>
 				{
 					chooser.Controls.Find("uiOtherName", true).Single().Text = "127.0.0.1";
 					((Button)chooser.Controls.Find("uiOK", true).Single()).PerformClick();
@@ -197,7 +176,8 @@ namespace ParatextTools.Tests
 			}
 			finally
 			{
-				Paratext.Properties.Settings.Default.DefaultPTLiveServer = "";
+				Paratext.Properties.Settings.Default.DefaultPTLiveServer = server;
+				Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges = autoSave;
 				Paratext.Properties.Settings.Default.Save();
 			}
 		}
@@ -205,20 +185,25 @@ namespace ParatextTools.Tests
 		[Test]
 		public void LiveSessionOfAProjectWithoutHistoryGivesUpAtOnce()
 		{
+			string server = Paratext.Properties.Settings.Default.DefaultPTLiveServer;
+			bool autoSave = Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges;
 			Paratext.Properties.Settings.Default.DefaultPTLiveServer = Dns.GetHostName();	// this computer, chosen before
 			Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges = true;
 			ScrText two = ScrTextCollection.Get("TWO");
+			var twoWindow = (TextForm)main.Windows.FindOrCreateTextWindow(two, new VerseRef("MAT 1:1"));
 			try
 			{
 				var watch = Stopwatch.StartNew();
-				List<string> shown = Answering<Form>(() => Access("StartPTLiveSession", two), null);
+				List<string> shown = Answering<Form>(() => ClickMenuItem(twoWindow, "startLiveSessionToolStripMenuItem"), null);
 				Assert.That(shown, Is.EqualTo(new[] { "Paratext Live" }));	// could not be started
 				Assert.That(watch.Elapsed, Is.LessThan(TimeSpan.FromSeconds(30)));
 				Assert.That(PTLiveControlCentre.Default.GetManager(two), Is.Null);
 			}
 			finally
 			{
-				Paratext.Properties.Settings.Default.DefaultPTLiveServer = "";
+				twoWindow.Close();
+				Paratext.Properties.Settings.Default.DefaultPTLiveServer = server;
+				Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges = autoSave;
 				Paratext.Properties.Settings.Default.Save();
 			}
 		}

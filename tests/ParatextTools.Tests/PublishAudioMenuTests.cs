@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -21,18 +20,6 @@ namespace ParatextTools.Tests
 	[TestFixture]
 	public class PublishAudioMenuTests
 	{
-		private class RecordingAlert : AlertImpl
-		{
-			public readonly List<string> Texts = new List<string>();
-
-			protected override AlertResult ShowInternal(IComponent owner, string text, string caption, AlertButtons alertButtons,
-				AlertLevel alertLevel, AlertDefaultButton defaultButton, bool showInTaskbar)
-			{
-				Texts.Add(text);
-				return AlertResult.OK;
-			}
-		}
-
 		private static void Click(Control form, string button) => ((Button)form.Controls.Find(button, true).Single()).PerformClick();
 
 		/// <summary>Types the value into the metadata step's field of the label</summary>
@@ -57,8 +44,7 @@ namespace ParatextTools.Tests
 			File.WriteAllText(Path.Combine(projects, "PAU", "Settings.xml"), "<ScriptureText><Name>PAU</Name><Guid>0e53</Guid>" +
 				"<FileNamePostPart>PAU.SFM</FileNamePostPart><LanguageID>eng</LanguageID></ScriptureText>");
 			File.WriteAllText(Path.Combine(projects, "PAU", "41MATPAU.SFM"), "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
-			AlertImpl alerts = Alert.Implementation;
-			var alert = new RecordingAlert();
+			InternetUse internetUse = InternetAccess.RawStatus;
 			MainForm main = null;
 			var errors = new List<Exception>();
 			ErrorReporter programsReporter = null;
@@ -71,59 +57,57 @@ namespace ParatextTools.Tests
 					ErrorReporter.Default = new ParatextErrorReporter((e, attachments) => errors.Add(e));
 				});
 				InternetAccess.RawStatus = InternetUse.Never;	// no internet use, so the wizard asks for no DBL login
-				Alert.Implementation = alert;
 				main = new MainForm();
 				main.Show();
 				Application.DoEvents();
 				main.Windows.OpenNewWindows(new List<ItemToOpen> { new ItemToOpen { Project = ScrTextCollection.Get("PAU") } }, OpenAsType.Default, false);
 				Application.DoEvents();
 				TextForm textWindow = main.Windows.ParatextWindows.OfType<TextForm>().Single();
-				textWindow.SetAllMenus(true);
-				textWindow.UpdateMenuStatus();
-				ToolStripMenuItem item = textWindow.Menus.SelectMany(m => m.Items.OfType<ToolStripMenuItem>())
-					.Single(m => m.Name == "projectToolStripMenuItem").DropDownItems.OfType<ToolStripMenuItem>()
-					.Single(i => i.Name == "publishAudioToolStripMenuItem");
-				Assert.That(item.Enabled, Is.True);
-				item.PerformClick();
-				Assert.That(errors, Is.Empty);
-
-				var wizard = Application.OpenForms.OfType<PublishWizardForm>().Single();
-				Assert.That(wizard.Text, Is.EqualTo("Publish audio to DBL"));
-				wizard.Controls.Find("uiAudioFolder", true).Single().Text = audioFolder;
-				Click(wizard, "uiNext");
-				Fill(wizard, "Name", "Matthew audio");
-				Fill(wizard, "Language code", "eng");
-				Click(wizard, "uiNext");
-				// the folder dialog answers with the export folder
-				var folderDialog = (PtxUtils.UI.FolderBrowserDialogAdapter)typeof(PublishWizardForm)
-					.GetField("uiFolderBrowserDialog", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(wizard);
-				folderDialog.SelectedPath = exportFolder;
-				using (var timer = new Timer { Interval = 500 })
+				List<string> alerts = Alerts(() =>
 				{
-					timer.Tick += (sender, e) =>
+					ClickMenuItem(textWindow, "publishAudioToolStripMenuItem");
+					Assert.That(errors, Is.Empty);
+
+					var wizard = Application.OpenForms.OfType<PublishWizardForm>().Single();
+					Assert.That(wizard.Text, Is.EqualTo("Publish audio to DBL"));
+					wizard.Controls.Find("uiAudioFolder", true).Single().Text = audioFolder;
+					Click(wizard, "uiNext");
+					Fill(wizard, "Name", "Matthew audio");
+					Fill(wizard, "Language code", "eng");
+					Click(wizard, "uiNext");
+					// the folder dialog answers with the export folder
+					var folderDialog = (PtxUtils.UI.FolderBrowserDialogAdapter)typeof(PublishWizardForm)
+						.GetField("uiFolderBrowserDialog", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(wizard);
+					folderDialog.SelectedPath = exportFolder;
+					using (var timer = new Timer { Interval = 500 })
 					{
-						foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != wizard && f.Modal).ToList())
-							dialog.DialogResult = DialogResult.OK;
-					};
-					timer.Start();
-					Click(wizard, "uiPublish");
-				}
+						timer.Tick += (sender, e) =>
+						{
+							foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != wizard && f.Modal).ToList())
+								dialog.DialogResult = DialogResult.OK;
+						};
+						timer.Start();
+						Click(wizard, "uiPublish");
+					}
+				});
 				Application.DoEvents();
 
 				Assert.That(errors, Is.Empty);
-				Assert.That(alert.Texts, Has.Count.EqualTo(1), string.Join("\n", alert.Texts)); // continuing without a login
+				Assert.That(alerts, Has.Count.EqualTo(1), string.Join("\n", alerts)); // continuing without a login
 				string export = Directory.GetDirectories(exportFolder).Single();
 				Assert.That(Path.GetFileName(export), Does.StartWith("export_audio_dbl-"));
 				XElement metadata = XElement.Load(Path.Combine(export, "metadata.xml"));
 				Assert.That(metadata.Element("identification").Element("name").Value, Is.EqualTo("Matthew audio"));
 				string uri = (string)metadata.Element("manifest").Element("resource").Attribute("uri");
 				Assert.That(File.ReadAllBytes(Path.Combine(export, uri)), Is.EqualTo(new byte[] { 1, 2, 3 }));
+				Assert.That(metadata.Element("publications").Element("publication").Element("structure").Element("content").Attribute("role").Value,
+					Is.EqualTo("MAT 1"));
 				// the project's workspace keeps the recordings published
 				Assert.That(File.ReadAllText(Path.Combine(projects, "PAU", ".workspace", "bundleFiles.txt")), Does.Contain("MAT_001.mp3"));
 			}
 			finally
 			{
-				Alert.Implementation = alerts;
+				InternetAccess.RawStatus = internetUse;
 				ErrorReporter.Default = programsReporter ?? ErrorReporter.Default;
 				main?.Close();
 				main?.Dispose();

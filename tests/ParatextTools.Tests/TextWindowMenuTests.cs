@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
 using Paratext;
@@ -88,54 +87,13 @@ namespace ParatextTools.Tests
 			Assert.That(reported, Is.Empty);
 		}
 
-		/// <summary>Clicks the text window's menu item as the user does: the menus are brought up to date as the window's menu
-		/// button does before showing them</summary>
-		private void Click(string menuItem, TextForm window = null)
-		{
-			window = window ?? textWindow;
-			window.SetAllMenus(true);
-			window.UpdateMenuStatus();
-			Func<ToolStripItemCollection, IEnumerable<ToolStripItem>> all = null;
-			all = items => items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem d ? all(d.DropDownItems) : new ToolStripItem[0]));
-			ToolStripItem item = window.Menus.SelectMany(m => all(m.Items)).Single(i => i.Name == menuItem);
-			Assert.That(item.Enabled, Is.True, menuItem + " is disabled");
-			item.PerformClick();
-		}
+		private void Click(string menuItem, TextForm window = null) => ClickMenuItem(window ?? textWindow, menuItem);
 
-		/// <summary>Runs the job; the first window of the type (or title) named it opens (modal or not) is closed, with the
-		/// windows it opened, and its title given back</summary>
-		private static string Opens(string formType, Action job)
-		{
-			List<Form> before = Application.OpenForms.Cast<Form>().ToList();
-			Form found = null;
-			string title = null;
-			int ticks = 0;
-			using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
-			{
-				timer.Tick += (s, e) =>
-				{
-					found = found ?? Application.OpenForms.Cast<Form>().FirstOrDefault(f => !before.Contains(f) && f.Visible && (f.GetType().Name == formType || f.Text == formType));
-					if (found == null && ++ticks < 100)
-						return;
-					timer.Stop();
-					title = found?.Text;
-					foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !before.Contains(f)).Reverse().ToList())
-					{
-						form.CancelButton?.PerformClick();	// closes without asking about changes
-						if (!form.IsDisposed && form.Visible)
-							form.Close();
-					}
-				};
-				job();
-				while (timer.Enabled)
-				{
-					Application.DoEvents();
-					Thread.Sleep(10);
-				}
-			}
-			Assert.That(found, Is.Not.Null, formType + " did not open");
-			return title;
-		}
+		/// <summary>What the window shows: its title, its controls' texts, the rows chosen in its lists, its grids' cells</summary>
+		private static string Shown(Form window) => window.Text + "|" + string.Join("|", Descendants(window).SelectMany(c =>
+			c is ListView list ? list.SelectedItems.Cast<ListViewItem>().SelectMany(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))
+			: c is DataGridView grid ? grid.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>().Select(cell => cell.FormattedValue as string))
+			: new[] { c.Text }));
 
 		private ParatextWindow Docked(string windowType)
 		{
@@ -166,7 +124,6 @@ namespace ParatextTools.Tests
 		[TestCase("markPointInHistoryToolStripMenuItem", "CommitChangesForm")]
 		[TestCase("recentChangesToolStripMenuItem", "ChangeListForm")]
 		[TestCase("progressPlanToolStripMenuItem", "ProgressPlanEditorForm")]
-		[TestCase("projectHealthToolStripMenuItem", "HtmlReportForm")]
 		[TestCase("notesListToolStripMenuItem", "SelectScrTextsForm")]
 		[TestCase("shareSavedLayoutsToolStripMenuItem", "ShareSavedLayoutForm")]
 		[TestCase("createStudyBibleToolStripMenuItem", "StudyBibleForm")]
@@ -175,17 +132,36 @@ namespace ParatextTools.Tests
 		[TestCase("regexPalToolStripMenuItem", "RegexPalForm")]
 		[TestCase("quotationRulesToolStripMenuItem", "QuotationRulesForm")]
 		[TestCase("scriptureReferenceSettingsToolStripMenuItem", "ScriptureReferenceSettingsForm")]
-		[TestCase("insertCrossReferencesToolStripMenuItem", "InsertCrossReferencesForm")]
 		[TestCase("insertOriginReferencesToolStripMenuItem", "InsertOriginReferencesForm")]
-		[TestCase("convertProjectToolStripMenuItem", "Convert Project")]
-		[TestCase("converterToolStripMenuItem", "ConverterForm")]
 		[TestCase("createBibleModuleToolStripMenuItem", "CreateBibleModuleForm")]
 		[TestCase("runBasicChecksToolStripMenuItem", "RunBasicChecksForm")]
-		[TestCase("checklistVerseTextToolStripMenuItem", "ChecklistsTool")]
-		[TestCase("scriptureReferenceConflictsToolStripMenuItem", "SyncTocMarkersForm")]
-		public void MenuItemOpensItsWindowOnTheProject(string menuItem, string window)
+		[TestCase("scriptureReferenceConflictsToolStripMenuItem", "SyncTocMarkersForm", "Book of Matthew")]	// its \toc1
+		public void MenuItemOpensItsWindowOnTheProject(string menuItem, string window, string shows = "TWM")
 		{
-			Opens(window, () => Click(menuItem));
+			Assert.That(Opens(window, () => Click(menuItem), Shown), Does.Contain(shows));
+		}
+
+		[Test]
+		public void ConverterConvertsTheBookIntoTheSisterProject()
+		{
+			string rules = Path.Combine(scrText.Directory, "shared", "converterRules.txt");
+			Directory.CreateDirectory(Path.GetDirectoryName(rules));
+			File.WriteAllText(rules, "Text Texte\r\n");
+			try
+			{
+				Opens("ConverterForm", () => Click("converterToolStripMenuItem"), form =>
+				{
+					form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripItem>())
+						.Single(i => i.Text == "Convert Book").PerformClick();
+					return null;
+				});
+				Assert.That(ScrTextCollection.Get("TWM2").GetText(40), Does.Contain("\\v 1 Texte."));
+			}
+			finally
+			{
+				File.Delete(rules);
+				ScrTextCollection.Get("TWM2").PutText(40, 0, false, "\\id MAT\r\n\\toc1 Book of Matthew\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n", null);
+			}
 		}
 
 		[TestCase("projectHistoryToolStripMenuItem", "HistorySummaryForm")]
@@ -219,13 +195,6 @@ namespace ParatextTools.Tests
 			{
 				scrText.Settings.SetSetting("BibleModuleAssociations", "");
 			}
-		}
-
-		[Test]
-		public void LiveSessionFirstStartAsksForTheServer()
-		{
-			Paratext.Properties.Settings.Default.DefaultPTLiveServer = "";	// no server chosen on this computer yet
-			Opens("SelectServerForm", () => Click("startLiveSessionToolStripMenuItem"));
 		}
 
 		[TestCase("updateStudyBibleToolStripMenuItem", "MigrateStudyBibleForm")]

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -52,24 +51,6 @@ namespace ParatextTools.Tests
 			}
 		}
 
-		[DllImport("libX11")]
-		private static extern IntPtr XOpenDisplay(IntPtr name);
-
-		[DllImport("libX11")]
-		private static extern int XSetInputFocus(IntPtr display, IntPtr window, int revertTo, IntPtr time);
-
-		[DllImport("libX11")]
-		private static extern int XCloseDisplay(IntPtr display);
-
-		/// <summary>Gives the form the keyboard, as a window manager does for the window the user works in</summary>
-		private static void GiveKeyboardTo(Form form)
-		{
-			IntPtr display = XOpenDisplay(IntPtr.Zero);
-			XSetInputFocus(display, form.Handle, 2, IntPtr.Zero);
-			XCloseDisplay(display);
-			Pump();
-		}
-
 		[Test]
 		public void TypedVerseTextReachesTheBookFile()
 		{
@@ -87,6 +68,7 @@ namespace ParatextTools.Tests
 				host.Controls.Add(window);
 				Pump();
 				GiveKeyboardTo(host);
+				Pump();
 				window.Editor.SetFocus();
 				Pump();
 				// each key as the keyboard gives it: its key down, character and key up
