@@ -36,9 +36,38 @@ namespace CBUtilities
 			FormatFlags = StringFormat.GenericTypographic.FormatFlags | StringFormatFlags.MeasureTrailingSpaces
 		};
 
+		// The back colour of each character as set through the selection (none: the box's BackColor). Kept here, since
+		// Mono's box gives its whole text the last back colour set on any range.
+		private Color[] backColors = new Color[0];
 		private List<Piece> pieces = new List<Piece>();
 		private List<float> lineTops = new List<float>();
 		private float height;
+
+		public override string Text
+		{
+			get { return base.Text; }
+			set
+			{
+				base.Text = value;
+				backColors = new Color[0];
+			}
+		}
+
+		/// <summary>
+		/// The back colour of the selected characters, as Draw shades them.
+		/// </summary>
+		public new Color SelectionBackColor
+		{
+			get { return base.SelectionBackColor; }
+			set
+			{
+				base.SelectionBackColor = value;
+				if (backColors.Length < TextLength)
+					Array.Resize(ref backColors, TextLength);
+				for (int i = SelectionStart; i < SelectionStart + SelectionLength; i++)
+					backColors[i] = value;
+			}
+		}
 
 		/// <summary>
 		/// Hides the caret of the box, for text that is shown to be read (Windows draws it; elsewhere there is none to hide).
@@ -158,7 +187,7 @@ namespace CBUtilities
 			{
 				Select(i, 1);
 				Font font = SelectionFont ?? Font;
-				Color color = SelectionColor, back = SelectionBackColor;
+				Color color = SelectionColor, back = i < backColors.Length && !backColors[i].IsEmpty ? backColors[i] : BackColor;
 				Piece last = runs.LastOrDefault();
 				bool wordStart = i > start && char.IsWhiteSpace(Text[i - 1]) && !char.IsWhiteSpace(Text[i]);
 				if (last != null && !wordStart && last.Font.Equals(font) && last.Color == color && last.BackColor == back)

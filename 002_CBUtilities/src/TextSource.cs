@@ -59,13 +59,12 @@ namespace CBUtilities
 		}
 
 		/// <summary>
-		/// The hash of the verse text (empty when there is no such verse), kept with an entry to
-		/// see later whether the verse changed.
+		/// The hash of the verse text (that of an empty text when there is no such verse: an empty
+		/// hash marks an entry never checked), kept with an entry to see later whether the verse changed.
 		/// </summary>
 		public string GetVerseHash(string bbbcccvvv)
 		{
-			string verse = GetVerse(bbbcccvvv);
-			return verse == null ? "" : GetVerseStringHash(verse);
+			return GetVerseStringHash(GetVerse(bbbcccvvv) ?? "");
 		}
 
 		public static string GetVerseStringHash(string verseText)

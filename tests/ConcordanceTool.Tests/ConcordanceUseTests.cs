@@ -90,7 +90,7 @@ namespace ConcordanceTool.Tests
 		}
 
 		[Test, Apartment(System.Threading.ApartmentState.STA)]
-		public void VerifyText_ADeletedVerseLeavesItsQuotationToCorrect()
+		public void VerifyText_ADeletedVerseLeavesItsQuotationToCorrectAtEachVerify()
 		{
 			string path = SaveConcordance(conc =>
 			{
@@ -99,21 +99,63 @@ namespace ConcordanceTool.Tests
 				entry.VerseHash = "checked before";
 			});
 			ScrTextCollection.Get("PRJ").PutText(40, 0, false, "\\id MAT\n\\c 1\n\\p\n\\v 1 Ka amor na Dios.\n\\v 2 Dios bueno.\n\\v 4 Ka hombre bueno.\n", null);
-			Form shown = null;
-			string[] rows = null;
 			using (var form = new MainForm(path))
 			{
 				form.Show();
-				InWindowOf(form, "&Verify against the text", window =>
+				// The window is closed without a correction: the next Verify finds the verse still missing.
+				for (int verify = 1; verify <= 2; verify++)
 				{
-					shown = window;
-					var list = window.Controls.OfType<ListBox>().Single();
-					rows = list.Items.Cast<object>().Select(list.GetItemText).ToArray();
-				});
-				Assert.That(shown, Is.InstanceOf<ManualCorrectionForm>());
-				Assert.That(rows, Is.EqualTo(new[] { "040001003 Amor" }));
-				Assert.That(form.Concordance.Topics.Single().Entries.Single().SelStart, Is.EqualTo(-1));
+					Form shown = null;
+					string[] rows = null;
+					InWindowOf(form, "&Verify against the text", window =>
+					{
+						shown = window;
+						var list = window.Controls.OfType<ListBox>().Single();
+						rows = list.Items.Cast<object>().Select(list.GetItemText).ToArray();
+					});
+					Assert.That(shown, Is.InstanceOf<ManualCorrectionForm>(), "Verify " + verify);
+					Assert.That(rows, Is.EqualTo(new[] { "040001003 Amor" }));
+					Assert.That(form.Concordance.Topics.Single().Entries.Single().SelStart, Is.EqualTo(-1));
+				}
 			}
+		}
+
+		[Test, Apartment(System.Threading.ApartmentState.STA)]
+		public void ChooseQuotations_ShadesTheQuotationAlone()
+		{
+			string path = SaveConcordance(conc =>
+			{
+				ConcEntry entry = AddTopic(conc, "amor", "040001001:3").Entries.Single();
+				entry.CutStart = 0;
+				entry.CutLen = 7;
+			});
+			int shadedTo = 0;
+			float cutWidth, verseWidth;
+			using (var form = new MainForm(path))
+			{
+				form.Show();
+				InWindowOf(form, "Choose &quotations...", window => { },
+					window =>
+					{
+						// The verse of the chosen quotation as the window shows it, shaded from its start.
+						Control verse = window.Controls.Find("uiManualCutControl", true).Single();
+						verse.Refresh();
+						using (var shot = new Bitmap(verse.Width, verse.Height))
+						{
+							using (Graphics g = Graphics.FromImage(shot))
+								g.CopyFromScreen(verse.PointToScreen(Point.Empty), Point.Empty, verse.Size);
+							Color shade = shot.GetPixel(1, 1);
+							shadedTo = Enumerable.Range(0, shot.Width).Last(x => shot.GetPixel(x, 1) == shade);
+						}
+					});
+				using (Graphics g = form.CreateGraphics())
+				{
+					Font font = form.Concordance.Format.DisplayFont;
+					cutWidth = g.MeasureString("Ka amor", font, PointF.Empty, StringFormat.GenericTypographic).Width;
+					verseWidth = g.MeasureString("Ka amor na Dios.", font, PointF.Empty, StringFormat.GenericTypographic).Width;
+				}
+			}
+			Assert.That(shadedTo, Is.LessThan((cutWidth + verseWidth) / 2), "shaded from 0 to " + shadedTo);
 		}
 	}
 }

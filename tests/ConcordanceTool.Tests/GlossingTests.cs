@@ -206,8 +206,9 @@ namespace ConcordanceTool.Tests
 			using (var form = new MainForm(path))
 			{
 				form.VerifyText();
-				ScrTextCollection.Get("PRJ").PutText(40, 0, false,
-					"\\id MAT\n\\c 1\n\\p\n\\v 1 Ka amor na Dios.\n\\v 2 Dios bueno.\n\\v 3 Y Amor ka amigo.\n\\v 4 Ka hombre bueno.\n", null);
+				// The verse is edited in the main program, which writes the book file.
+				File.WriteAllText(Path.Combine(projectsFolder, "PRJ", "41MATPRJ.SFM"),
+					"\\id MAT\n\\c 1\n\\p\n\\v 1 Ka amor na Dios.\n\\v 2 Dios bueno.\n\\v 3 Y Amor ka amigo.\n\\v 4 Ka hombre bueno.\n");
 				Assert.That(form.VerifyText(), Is.True);
 				Assert.That(form.Concordance.Topics.Single().Entries.Single().SelStart, Is.EqualTo(2));
 			}

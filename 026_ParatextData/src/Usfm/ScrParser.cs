@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using SIL.Scripture;
@@ -12,6 +13,7 @@ namespace Paratext.Data
 		private readonly ScrText scrText;
 		private readonly Dictionary<int, List<UsfmToken>> bookTokens = new Dictionary<int, List<UsfmToken>>();
 		private readonly Dictionary<int, string> bookUsfm = new Dictionary<int, string>();
+		private readonly Dictionary<int, DateTime> bookWriteTimes = new Dictionary<int, DateTime>();
 
 		public ScrParser(ScrText scrText)
 		{
@@ -30,13 +32,19 @@ namespace Paratext.Data
 			}
 		}
 
-		/// <summary>The text of a book</summary>
+		/// <summary>The text of a book (read again, with its tokens, when its file was written since, by any program)</summary>
 		public string GetBookUsfm(int bookNum)
 		{
 			lock (bookTokens)
 			{
-				if (!bookUsfm.TryGetValue(bookNum, out string usfm))
+				string fileName = scrText.Settings.BookFileName(bookNum);
+				DateTime written = scrText.FileManager.Exists(fileName) ? scrText.FileManager.GetLastWriteTime(fileName) : DateTime.MinValue;
+				if (!bookUsfm.TryGetValue(bookNum, out string usfm) || bookWriteTimes[bookNum] != written)
+				{
 					bookUsfm[bookNum] = usfm = scrText.GetText(bookNum);
+					bookWriteTimes[bookNum] = written;
+					bookTokens.Remove(bookNum);
+				}
 				return usfm;
 			}
 		}
@@ -47,8 +55,9 @@ namespace Paratext.Data
 			List<UsfmToken> tokens;
 			lock (bookTokens)
 			{
+				string usfm = GetBookUsfm(bookNum);
 				if (!bookTokens.TryGetValue(bookNum, out tokens))
-					bookTokens[bookNum] = tokens = UsfmToken.Tokenize(scrText.ScrStylesheet(bookNum), GetBookUsfm(bookNum));
+					bookTokens[bookNum] = tokens = UsfmToken.Tokenize(scrText.ScrStylesheet(bookNum), usfm);
 			}
 			return tokens.Select(t => t.Clone()).ToList();
 		}
