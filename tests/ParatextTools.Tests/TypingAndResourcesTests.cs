@@ -99,6 +99,43 @@ namespace ParatextTools.Tests
 				StringAssert.Contains("\\v 2 New Second verse.", File.ReadAllText(book));
 			}
 		}
+
+		/// <summary>Opens the text window on MAT 1:2 of the project, types the keys there and saves; then the window
+		/// is given to the check</summary>
+		private static void TypeInTextWindow(ScrText scrText, Action<TextForm> check, params string[] keys)
+		{
+			using (var host = new Form())
+			{
+				host.Show();
+				var window = new TextForm(scrText, new VerseRef(40, 1, 2, scrText.Settings.Versification)) { TopLevel = false, Visible = true };
+				host.Controls.Add(window);
+				Pump();
+				GiveKeyboardTo(host);
+				window.Editor.SetFocus();
+				Pump();
+				foreach (string key in keys)
+				{
+					SendKeys.SendWait(key);
+					Pump();
+				}
+				window.Save();
+				check(window);
+			}
+		}
+
+		[Test]
+		public void EnterTypedInAVerseBreaksTheParagraphAtTheCaret()
+		{
+			Directory.CreateDirectory(Path.Combine(projects, "TYP"));
+			File.WriteAllText(Path.Combine(projects, "TYP", "Settings.xml"),
+				"<ScriptureText><Name>TYP</Name><Guid>0e5f</Guid><FileNamePostPart>TYP.SFM</FileNamePostPart></ScriptureText>");
+			ScrTextCollection.Initialize(projects, false);
+			ScrText scrText = ScrTextCollection.Get("TYP");
+			string book = Path.Combine(projects, "TYP", scrText.Settings.BookFileName(40));
+			File.WriteAllText(book, "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 First verse.\r\n\\v 2 Second verse.\r\n");
+			TypeInTextWindow(scrText, window => { }, "H", "i", "{ENTER}", "N", "e", "w", " ");
+			StringAssert.Contains("\\v 2 Hi\r\n\\p New Second verse.", File.ReadAllText(book));
+		}
 	}
 
 	/// <summary>Download/Install resources, from the main window's menu, with the resource server's resources</summary>

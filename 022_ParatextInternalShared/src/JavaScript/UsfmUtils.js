@@ -55,7 +55,7 @@ function walkUsfm(points) {
 			var text = node.nodeValue.replace(/\ufeff/g, "");
 			for (var i = 0; i < points.length; i++) {
 				if (points[i].node == node && points[i].usfmOffset === undefined)
-					points[i].usfmOffset = state.usfm.length + Math.min(points[i].offset, text.length);
+					points[i].usfmOffset = state.usfm.length + node.nodeValue.substring(0, points[i].offset).replace(/\ufeff/g, "").length;
 			}
 			if (!isIncluded(node))
 				return;
