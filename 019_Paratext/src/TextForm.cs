@@ -223,7 +223,8 @@ namespace Paratext
 			bool studyBibleAdditions = scrText.Settings.IsStudyBibleAdditions;
 			foreach (ToolStripItem item in new ToolStripItem[] { createBooksToolStripMenuItem, importBooksToolStripMenuItem,
 				deleteBooksToolStripMenuItem, insertCrossReferencesToolStripMenuItem, insertOriginReferencesToolStripMenuItem,
-				scriptureReferenceConflictsToolStripMenuItem, progressPlanToolStripMenuItem, canonsToolStripMenuItem, numberSettingsToolStripMenuItem })
+				scriptureReferenceConflictsToolStripMenuItem, progressPlanToolStripMenuItem, canonsToolStripMenuItem, numberSettingsToolStripMenuItem,
+				markPointInHistoryToolStripMenuItem })
 				item.Enabled = editable;
 			// a protected text's contents are not copied out of it (backed up, exported or copied)
 			foreach (ToolStripItem item in new ToolStripItem[] { backupToolStripMenuItem, exportUsxToolStripMenuItem, exportRtfToolStripMenuItem,

@@ -136,6 +136,37 @@ namespace ParatextTools.Tests
 			TypeInTextWindow(scrText, window => { }, "H", "i", "{ENTER}", "N", "e", "w", " ");
 			StringAssert.Contains("\\v 2 Hi\r\n\\p New Second verse.", File.ReadAllText(book));
 		}
+
+		[Test]
+		public void InstalledResourceIsNotWrittenByTypingNorMarkedInHistory()
+		{
+			ScrTextCollection.Initialize(projects, false);
+			string resourceFile = Path.Combine(projects, "RES.p8z");
+			using (var zip = new ZipOutputStream(File.Create(resourceFile)))
+			{
+				foreach (var entry in new Dictionary<string, string> {
+					{ "Settings.xml", "<ScriptureText><Name>RES</Name><Guid>0e7f</Guid><FileNamePostPart>RES.SFM</FileNamePostPart></ScriptureText>" },
+					{ "41MATRES.SFM", "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 First verse.\r\n\\v 2 Second verse.\r\n" } })
+				{
+					zip.PutNextEntry(new ZipEntry(entry.Key));
+					byte[] bytes = Encoding.UTF8.GetBytes(entry.Value);
+					zip.Write(bytes, 0, bytes.Length);
+				}
+			}
+			new Paratext.Data.Archiving.InstallableResource(resourceFile, null, null, null).Install();
+			string book = Path.Combine(ScrTextCollection.ResourcesDirectory, "RES", "41MATRES.SFM");
+			string text = File.ReadAllText(book);
+			bool markPointEnabled = true;
+			TypeInTextWindow(ScrTextCollection.Get("RES"), window =>
+			{
+				window.UpdateMenuStatus();	// as the opened menu does
+				Func<ToolStripItemCollection, IEnumerable<ToolStripItem>> all = null;
+				all = items => items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem d ? all(d.DropDownItems) : new ToolStripItem[0]));
+				markPointEnabled = window.Menus.SelectMany(m => all(m.Items)).Single(i => i.Name == "markPointInHistoryToolStripMenuItem").Enabled;
+			}, "N", "e", "w", " ");
+			Assert.That(File.ReadAllText(book), Is.EqualTo(text));
+			Assert.That(markPointEnabled, Is.False);
+		}
 	}
 
 	/// <summary>Download/Install resources, from the main window's menu, with the resource server's resources</summary>

@@ -267,9 +267,10 @@ namespace Paratext.Data.ProjectSettingsAccess
 			get { return TranslationInfo.Type == ProjectType.StudyBibleAdditions; }
 		}
 
+		/// <summary>Whether the project's text may be changed (as its settings say; never in a resource)</summary>
 		public bool Editable
 		{
-			get { return GetBool(Setting.Editable, true); }
+			get { return GetBool(Setting.Editable, true) && scrText?.IsResourceProject != true; }
 			set { SetBool(Setting.Editable, value); }
 		}
 
