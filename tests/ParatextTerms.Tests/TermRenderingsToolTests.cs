@@ -167,7 +167,7 @@ namespace ParatextTerms.Tests
 				Assert.That(window.ShowModalWindow(), Is.EqualTo(PtxUtils.AlertResult.OK));
 
 			Assert.That(king.RenderingsEntries, Is.EqualTo(new[] { "rey", "monarca (title)" }));
-			Assert.That(king.Changes.Single().After, Is.EqualTo("rey||monarca (title)"));
+			Assert.That(king.Changes.Single().After, Is.EqualTo("monarca||rey"));	// the search strings of the entries
 			Assert.That(renderings.IsModified);
 		}
 	

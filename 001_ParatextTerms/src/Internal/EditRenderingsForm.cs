@@ -21,7 +21,6 @@ namespace Paratext.Terms.Internal
 	{
 		private readonly TermRenderings renderings;
 		private readonly TermRendering rendering;
-		private readonly ScrText scrText;
 		private readonly Term term;
 		private readonly Label termLabel = new Label { Dock = DockStyle.Top, AutoSize = true, Padding = new Padding(4) };
 		private readonly TextBox renderingsBox = NewBox(120);
@@ -33,7 +32,6 @@ namespace Paratext.Terms.Internal
 		{
 			this.renderings = renderings;
 			this.rendering = rendering;
-			this.scrText = scrText;
 			this.term = term;
 			Text = string.Format(Localizer.Str("EditRenderingsForm_1", "Renderings for {0}"), term.Id);
 			StartPosition = FormStartPosition.CenterParent;
@@ -106,13 +104,12 @@ namespace Paratext.Terms.Internal
 				return;
 			}
 
+			// the watcher keeps a change of the entries in the term's history and tells the windows (their counts)
 			using (renderings.UpdateLock(true))
+			using (new RenderingChangeWatcher(renderings, Localizer.Str("EditRenderingsForm_7", "Edit Renderings"), rendering))
 			{
 				if (!entries.SequenceEqual(rendering.RenderingsEntries))
-				{
-					rendering.Changes.Add(new TermRenderingChange(rendering.RenderingsEntries, entries, "", scrText));
 					rendering.RenderingsEntries = entries;
-				}
 				rendering.Guess = false;
 				rendering.Notes = notesBox.Text.Trim();
 				rendering.Glossary = glossaryBox.Text.Trim();
