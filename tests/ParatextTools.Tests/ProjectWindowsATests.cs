@@ -130,11 +130,6 @@ namespace ParatextTools.Tests
 			}
 		}
 
-		/// <summary>Presses the mouse on the page's element, as a user's click begins (what the program's HTML windows answer)</summary>
-		private static void MouseDown(Gecko.GeckoWebBrowser browser, Gecko.GeckoElement element) =>
-			typeof(Gecko.GeckoWebBrowser).GetMethod("RaiseDomEvent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-				.Invoke(browser, new object[] { "mousedown", element, new Gecko.DomMouseEventArgs(element, "mousedown", Gecko.GeckoMouseButton.Left) });
-
 		[Test]
 		public void ProgressPlanEditorOpensOnTheProjectWithItsBasicChecks()
 		{

@@ -133,6 +133,16 @@ namespace Gecko
 		/// <summary>Dispatches a DOM event to the matching Dom* event, as the engine does on user input.</summary>
 		internal void RaiseDomEvent(string type, GeckoNode target, DomEventArgs e)
 		{
+			// A click on a check box toggles it, on a radio button chooses it (its group's others cleared), before the
+			// click's handlers run; a handler that prevents the click undoes it, else the input's "change" event follows.
+			var box = type == "click" && target is DOM.GeckoInputElement input && (input.Type == "checkbox" || input.Type == "radio") &&
+				!input.HasAttribute("disabled") ? input : null;
+			var group = box == null ? null : box.Type == "checkbox" ? new[] { box } : m_document.GetElementsByTagName("input")
+				.OfType<DOM.GeckoInputElement>().Where(i => i == box || i.Type == "radio" && box.HasAttribute("name") && i.GetAttribute("name") == box.GetAttribute("name")).ToArray();
+			bool[] wasChecked = group?.Select(i => i.Checked).ToArray();
+			if (box != null)
+				foreach (var i in group)
+					i.Checked = box.Type == "checkbox" ? !i.Checked : i == box;
 			switch (type)
 			{
 				case "click": OnDomClick((DomMouseEventArgs)e); break;
@@ -149,6 +159,11 @@ namespace Gecko
 			}
 			if (type == "click" && !e.DefaultPrevented && target is DOM.GeckoAnchorElement anchor && !string.IsNullOrEmpty(anchor.Href))
 				Navigate(anchor.Href);
+			if (box != null && e.DefaultPrevented)
+				for (int i = 0; i < group.Length; i++)
+					group[i].Checked = wasChecked[i];
+			else if (box != null && box.Checked != wasChecked[Array.IndexOf(group, box)])
+				m_document.DispatchEvent("change", box);
 		}
 
 		protected virtual void OnDomClick(DomMouseEventArgs e) => DomClick?.Invoke(this, e);
