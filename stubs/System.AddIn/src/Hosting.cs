@@ -45,13 +45,13 @@ namespace System.AddIn.Hosting
 	/// <summary>Finds the add-ins of a pipeline folder that a host view can be activated through</summary>
 	public static class AddInStore
 	{
-		/// <summary>Reads the segments of the pipeline folder again; gives back a warning for each add-in no chain of
-		/// adapters reaches</summary>
+		/// <summary>Reads the segments of the pipeline folder again; gives back a warning for each assembly whose types
+		/// can't be loaded (it is skipped) and each add-in no chain of adapters reaches</summary>
 		public static string[] Update(string pipelineRootFolderPath)
 		{
 			var pipeline = new Segments(pipelineRootFolderPath);
-			return pipeline.AddIns.Where(addIn => !pipeline.Chains(addIn).Any())
-				.Select(addIn => "No pipeline leads to the add-in " + addIn.FullName + " in " + addIn.Assembly.Location).ToArray();
+			return pipeline.Warnings.Concat(pipeline.AddIns.Where(addIn => !pipeline.Chains(addIn).Any())
+				.Select(addIn => "No pipeline leads to the add-in " + addIn.FullName + " in " + addIn.Assembly.Location)).ToArray();
 		}
 
 		/// <summary>The add-ins of the folder that the host view can be activated through, one token each</summary>
@@ -70,6 +70,7 @@ namespace System.AddIn.Hosting
 		private sealed class Segments
 		{
 			public readonly List<Type> Contracts, Views, AddInAdapters, HostAdapters, AddIns;
+			public readonly List<string> Warnings = new List<string>();
 
 			public Segments(string root)
 			{
@@ -97,12 +98,27 @@ namespace System.AddIn.Hosting
 				adapter.GetConstructors().Any(c => c.GetParameters().Length == 1 && c.GetParameters()[0].ParameterType == parameter);
 
 			/// <summary>The public types marked with the attribute in the assemblies of the folder</summary>
-			private static List<Type> Find(string folder, Type attribute, bool addIns = false)
+			private List<Type> Find(string folder, Type attribute, bool addIns = false)
 			{
 				if (!Directory.Exists(folder))
 					return new List<Type>();
 				return Directory.GetFiles(folder, "*.dll").Select(path => Load(path, addIns)).Where(assembly => assembly != null)
-					.SelectMany(assembly => assembly.GetExportedTypes()).Where(type => type.IsDefined(attribute, false)).ToList();
+					.SelectMany(ExportedTypes).Where(type => type.IsDefined(attribute, false)).ToList();
+			}
+
+			/// <summary>The public types of the assembly; none, with a warning, when some of them can't be loaded (e.g. one
+			/// derives from a type of an assembly that is not there)</summary>
+			private IEnumerable<Type> ExportedTypes(Assembly assembly)
+			{
+				try
+				{
+					return assembly.GetExportedTypes();
+				}
+				catch (ReflectionTypeLoadException e)
+				{
+					Warnings.Add("The types of " + assembly.Location + " can't be loaded: " + e.LoaderExceptions.FirstOrDefault(l => l != null)?.Message);
+					return new Type[0];
+				}
 			}
 		}
 
