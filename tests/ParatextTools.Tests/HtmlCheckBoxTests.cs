@@ -20,7 +20,7 @@ namespace ParatextTools.Tests
 		{
 			Directory.CreateDirectory(Path.Combine(projects, "TCP"));	// a project in a code page
 			File.WriteAllText(Path.Combine(projects, "TCP", "Settings.xml"),
-				"<ScriptureText><Name>TCP</Name><Guid>0e5c</Guid><FileNamePostPart>TCP.SFM</FileNamePostPart><Encoding>1252</Encoding></ScriptureText>");
+				"<ScriptureText><Name>TCP</Name><Guid>0e5c</Guid><FileNamePostPart>TCP.SFM</FileNamePostPart><LanguageID>eng</LanguageID><Encoding>1252</Encoding></ScriptureText>");
 			File.WriteAllText(Path.Combine(projects, "TCP", "41MATTCP.SFM"), "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 Text.\r\n");
 			ScrTextCollection.RefreshScrTexts();
 			ScrText codePage = ScrTextCollection.Get("TCP");
