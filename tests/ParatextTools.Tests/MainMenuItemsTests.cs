@@ -20,7 +20,7 @@ namespace ParatextTools.Tests
 	/// <summary>The main window's menu as the user opens it (the title bar's menu button) and its items that had no job,
 	/// started as MainWindowTests starts the main window (behind the registration check)</summary>
 	[TestFixture]
-	public class MainMenuItemsTests
+	public partial class MainMenuItemsTests
 	{
 		private string projects;
 		private MainForm main;
@@ -182,7 +182,9 @@ namespace ParatextTools.Tests
 
 		private static int clickTime;
 
-		private static void MouseClick(Control control)
+		/// <summary>Clicks the control, the click handled at once, or, byTheLoop, left to the running message loop (as the
+		/// program's Application.Run takes clicks)</summary>
+		private static void MouseClick(Control control, bool byTheLoop = false)
 		{
 			IntPtr display = XOpenDisplay(IntPtr.Zero);
 			clickTime += 5000;	// clicks seconds apart, no double click
@@ -195,7 +197,8 @@ namespace ParatextTools.Tests
 				XSendEvent(display, control.Handle, false, (IntPtr)(type == 4 ? 1 << 2 : 1 << 3), ref click);
 				XFlush(display);
 				Thread.Sleep(50);
-				Application.DoEvents();
+				if (!byTheLoop)
+					Application.DoEvents();
 			}
 			XCloseDisplay(display);
 		}

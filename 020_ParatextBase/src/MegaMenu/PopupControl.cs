@@ -1,5 +1,7 @@
 using System;
+using System.Reflection;
 using System.Windows.Forms;
+using PtxUtils;
 
 namespace Paratext.Base.MegaMenu
 {
@@ -12,6 +14,16 @@ namespace Paratext.Base.MegaMenu
 			if ((keyData & Keys.Menu) != 0)
 				return false;
 			return base.ProcessDialogKey(keyData);
+		}
+
+		protected override void OnClosed(ToolStripDropDownClosedEventArgs e)
+		{
+			// Mono gives the shown drop-down the keyboard (Application.KeyboardCapture) and takes it back only when it
+			// dismisses the drop-down itself; closed by the menus, the drop-down lets go of it here, or Mono reads its
+			// handle on the next mouse-down or key, after its disposal too
+			if (Platform.IsMono)
+				typeof(ToolStrip).GetProperty("KeyboardActive", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this, false);
+			base.OnClosed(e);
 		}
 
 		protected override void WndProc(ref Message m)
