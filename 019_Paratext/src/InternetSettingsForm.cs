@@ -30,7 +30,8 @@ namespace Paratext
 				Text = Localizer.Str("Use the internet (Send/Receive, resources, updates, help)"),
 				Location = new Point(24, 40),
 				Size = new Size(388, 22),
-				Checked = InternetAccess.RawStatus != InternetUse.Restricted && InternetAccess.RawStatus != InternetUse.Never
+				Checked = InternetAccess.RawStatus != InternetUse.Restricted && InternetAccess.RawStatus != InternetUse.Never &&
+					InternetAccess.RawStatus != InternetUse.Manual
 			};
 			uiRestricted = new RadioButton
 			{

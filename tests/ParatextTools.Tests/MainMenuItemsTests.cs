@@ -254,6 +254,13 @@ namespace ParatextTools.Tests
 				});
 				Assert.That(InternetAccess.RawStatus, Is.EqualTo(InternetUse.Manual));
 				Assert.That(InternetAccess.ProxyHost + ":" + InternetAccess.ProxyPort, Is.EqualTo("127.0.0.1:3128"));
+				// opened again, the proxy is the one option ticked: a click on another chooses it
+				Answer<Form>(() => Click("optionsToolStripMenuItem"), form =>
+				{
+					Descendants(form).OfType<RadioButton>().Single(r => r.Text.StartsWith("Use the internet")).PerformClick();
+					((Button)form.AcceptButton).PerformClick();
+				});
+				Assert.That(InternetAccess.RawStatus, Is.EqualTo(InternetUse.Unrestricted));
 			}
 			finally
 			{
