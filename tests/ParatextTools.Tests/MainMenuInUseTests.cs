@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using NUnit.Framework;
@@ -28,6 +29,22 @@ namespace ParatextTools.Tests
 				MouseClick(windows, true);	// the next click, anywhere, taken by the program's message loop
 				return true;
 			}, () => clickTaken);
+		}
+
+		[Test]
+		public void VerifyProjectRepositoriesTellsOfAProjectItCanNotRestore()
+		{
+			string lost = Directory.GetFiles(Path.Combine(scrText.Directory, ".hg", "store", "data")).First();
+			byte[] kept = File.ReadAllBytes(lost);
+			File.Delete(lost);	// a file of the project's history lost
+			try
+			{
+				Assert.That(AlertsOf(() => Click("verifyProjectRepositoriesToolStripMenuItem")), Does.Contain("Unable to restore MMI"));
+			}
+			finally
+			{
+				File.WriteAllBytes(lost, kept);
+			}
 		}
 	}
 }

@@ -68,13 +68,21 @@ namespace Paratext.Data.Repository
 		#region Commits
 		/// <summary>Brings a project back from its local history: the project folder is made again as the newest commit
 		/// left it (changes made since and files not in the history go) and the project is read again.</summary>
-		/// <returns>false when the project has no history or it holds no revision</returns>
+		/// <returns>false when the project has no history, it holds no revision or the project can't be made again from it
+		/// (a damaged history)</returns>
 		public static bool RestoreProject(ScrText scrText)
 		{
 			if (!BackupExists(scrText))
 				return false;
-			Hg.Default.Update(scrText.Directory, "tip");
-			Hg.Default.Purge(scrText.Directory);
+			try
+			{
+				Hg.Default.Update(scrText.Directory, "tip");
+				Hg.Default.Purge(scrText.Directory);
+			}
+			catch (HgCommandException)
+			{
+				return false;
+			}
 			scrText.Reload();
 			return true;
 		}
