@@ -175,8 +175,13 @@ namespace ParatextTools.Tests
 			Paratext.Properties.Settings.Default.DefaultPTLiveServer = "";	// no server chosen on this computer yet
 			Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges = true;
 			VersioningManager.Get(scrText);	// a project with history
+			InternetUse internetUse = InternetAccess.RawStatus;
 			try
 			{
+				// the Internet server, preselected where the internet may be used, can't start a session: the next start asks again
+				InternetAccess.RawStatus = InternetUse.Unrestricted;
+				Answering<SelectServerForm>(() => Access("StartPTLiveSession", scrText), chooser => ((Button)chooser.Controls.Find("uiOK", true).Single()).PerformClick());
+
 				// this computer chosen by its address (as the user types it)
 				Assert.That(Answering<SelectServerForm>(() => Access("StartPTLiveSession", scrText), chooser =>
 				{
@@ -197,6 +202,7 @@ namespace ParatextTools.Tests
 			}
 			finally
 			{
+				InternetAccess.RawStatus = internetUse;
 				Paratext.Properties.Settings.Default.DefaultPTLiveServer = "";
 				Paratext.Properties.Settings.Default.Save();
 			}

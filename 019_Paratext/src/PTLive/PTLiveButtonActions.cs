@@ -98,12 +98,15 @@ namespace Paratext.PTLive
 
 		private void StartLiveSessionOnChosenServer(ScrText scrText)
 		{
-			using (var form = new SelectServerForm(ServerChoiceFactory.CreateServerChoice(Settings.Default.DefaultPTLiveServer).ReadableName))
+			string chosenBefore = Settings.Default.DefaultPTLiveServer;
+			using (var form = new SelectServerForm(ServerChoiceFactory.CreateServerChoice(chosenBefore).ReadableName))
 			{
 				if (form.ShowDialog() != DialogResult.OK || form.Choice == null)
 					return;
-				Settings.Default.DefaultPTLiveServer = form.Choice.SettingsId;
 				PTLiveControlCentre.Default.Initiate(scrText, form.Choice);
+				// the chooser keeps its choice; it stays chosen only once a session started on it, so a failed start asks again
+				if (PTLiveControlCentre.Default.GetManager(scrText) == null)
+					Settings.Default.DefaultPTLiveServer = chosenBefore;
 			}
 		}
 
