@@ -19,7 +19,7 @@ namespace ParatextTools.Tests
 	/// <summary>The main window's menu as the user opens it (the title bar's menu button) and its items that had no job,
 	/// started as MainWindowTests starts the main window (behind the registration check)</summary>
 	[TestFixture]
-	public class MainMenuItemsTests
+	public partial class MainMenuItemsTests
 	{
 		private string projects;
 		private MainForm main;
@@ -182,6 +182,13 @@ namespace ParatextTools.Tests
 				});
 				Assert.That(InternetAccess.RawStatus, Is.EqualTo(InternetUse.Manual));
 				Assert.That(InternetAccess.ProxyHost + ":" + InternetAccess.ProxyPort, Is.EqualTo("127.0.0.1:3128"));
+				// opened again, the proxy is the one option ticked: a click on another chooses it
+				Answer<Form>(() => Click("optionsToolStripMenuItem"), form =>
+				{
+					Descendants(form).OfType<RadioButton>().Single(r => r.Text.StartsWith("Use the internet")).PerformClick();
+					((Button)form.AcceptButton).PerformClick();
+				});
+				Assert.That(InternetAccess.RawStatus, Is.EqualTo(InternetUse.Unrestricted));
 			}
 			finally
 			{

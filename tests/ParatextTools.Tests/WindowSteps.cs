@@ -261,8 +261,9 @@ namespace ParatextTools.Tests
 			XCloseDisplay(display);
 		}
 
-		/// <summary>A button press and release sent to the control's X window, as the X server sends a click</summary>
-		public static void MouseClick(Control control)
+		/// <summary>A button press and release sent to the control's X window, as the X server sends a click, handled at once,
+		/// or, byTheLoop, left to the running message loop (as the program's Application.Run takes clicks)</summary>
+		public static void MouseClick(Control control, bool byTheLoop = false)
 		{
 			IntPtr display = XOpenDisplay(IntPtr.Zero);
 			clickTime += 5000;	// clicks seconds apart, no double click
@@ -275,7 +276,8 @@ namespace ParatextTools.Tests
 				XSendEvent(display, control.Handle, false, (IntPtr)(type == 4 ? 1 << 2 : 1 << 3), ref click);
 				XFlush(display);
 				Thread.Sleep(50);
-				Application.DoEvents();
+				if (!byTheLoop)
+					Application.DoEvents();
 			}
 			XCloseDisplay(display);
 		}
