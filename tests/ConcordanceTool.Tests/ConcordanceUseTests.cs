@@ -76,7 +76,8 @@ namespace ConcordanceTool.Tests
 			using (var form = new MainForm(path))
 			{
 				form.Show();
-				InWindowOf(form, "View by &verse...",
+				// A tick for the window to take the pointer's entering (where the pointer was) before it is moved.
+				InWindowOf(form, "View by &verse...", window => { },
 					window =>
 					{
 						// The pointer is put on the middle of the word where the box draws it.
