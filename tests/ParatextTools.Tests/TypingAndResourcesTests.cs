@@ -51,35 +51,26 @@ namespace ParatextTools.Tests
 			}
 		}
 
-		[Test]
-		public void TypedVerseTextReachesTheBookFile()
+		/// <summary>Makes the project TYP with MAT 1:1-2 and gives its book file</summary>
+		private string TypProject(out ScrText scrText)
 		{
 			Directory.CreateDirectory(Path.Combine(projects, "TYP"));
 			File.WriteAllText(Path.Combine(projects, "TYP", "Settings.xml"),
 				"<ScriptureText><Name>TYP</Name><Guid>0e5f</Guid><FileNamePostPart>TYP.SFM</FileNamePostPart></ScriptureText>");
 			ScrTextCollection.Initialize(projects, false);
-			ScrText scrText = ScrTextCollection.Get("TYP");
+			scrText = ScrTextCollection.Get("TYP");
 			string book = Path.Combine(projects, "TYP", scrText.Settings.BookFileName(40));
 			File.WriteAllText(book, "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 First verse.\r\n\\v 2 Second verse.\r\n");
-			using (var host = new Form())
-			{
-				host.Show();
-				var window = new TextForm(scrText, new VerseRef(40, 1, 2, scrText.Settings.Versification)) { TopLevel = false, Visible = true };
-				host.Controls.Add(window);
-				Pump();
-				GiveKeyboardTo(host);
-				Pump();
-				window.Editor.SetFocus();
-				Pump();
-				// each key as the keyboard gives it: its key down, character and key up
-				foreach (string key in new[] { "N", "e", "w", "x", "{BACKSPACE}", " " })
-				{
-					SendKeys.SendWait(key);
-					Pump();
-				}
-				window.Save();
-				StringAssert.Contains("\\v 2 New Second verse.", File.ReadAllText(book));
-			}
+			return book;
+		}
+
+		[Test]
+		public void TypedVerseTextReachesTheBookFile()
+		{
+			string book = TypProject(out ScrText scrText);
+			// each key as the keyboard gives it: its key down, character and key up
+			TypeInTextWindow(scrText, window => { }, "N", "e", "w", "x", "{BACKSPACE}", " ");
+			StringAssert.Contains("\\v 2 New Second verse.", File.ReadAllText(book));
 		}
 
 		/// <summary>Opens the text window on MAT 1:2 of the project, types the keys there and saves; then the window
@@ -93,6 +84,7 @@ namespace ParatextTools.Tests
 				host.Controls.Add(window);
 				Pump();
 				GiveKeyboardTo(host);
+				Pump();
 				window.Editor.SetFocus();
 				Pump();
 				foreach (string key in keys)
@@ -108,13 +100,7 @@ namespace ParatextTools.Tests
 		[Test]
 		public void EnterTypedInAVerseBreaksTheParagraphAtTheCaret()
 		{
-			Directory.CreateDirectory(Path.Combine(projects, "TYP"));
-			File.WriteAllText(Path.Combine(projects, "TYP", "Settings.xml"),
-				"<ScriptureText><Name>TYP</Name><Guid>0e5f</Guid><FileNamePostPart>TYP.SFM</FileNamePostPart></ScriptureText>");
-			ScrTextCollection.Initialize(projects, false);
-			ScrText scrText = ScrTextCollection.Get("TYP");
-			string book = Path.Combine(projects, "TYP", scrText.Settings.BookFileName(40));
-			File.WriteAllText(book, "\\id MAT\r\n\\c 1\r\n\\p\r\n\\v 1 First verse.\r\n\\v 2 Second verse.\r\n");
+			string book = TypProject(out ScrText scrText);
 			TypeInTextWindow(scrText, window => { }, "H", "i", "{ENTER}", "N", "e", "w", " ");
 			StringAssert.Contains("\\v 2 Hi\r\n\\p New Second verse.", File.ReadAllText(book));
 		}
