@@ -1,4 +1,6 @@
 using System;
+using System.Configuration;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using CBUtilities;
@@ -79,6 +81,20 @@ namespace ConcordanceTool.Tests
 			Assert.That(dest.Topics.Length, Is.EqualTo(3));
 			Assert.That(joy.Id, Is.Not.EqualTo(0));
 			Assert.That(gladness.See, Is.EqualTo(new[] { joy.Id }));
+		}
+
+		[Test]
+		public void Settings_KeepTheirDefaultsThroughTheSaveAtExitAndTheNextStart()
+		{
+			// The program's settings are internal. At exit the program keeps the interface language and saves them; the
+			// next start reads them from the settings file.
+			var settings = (ApplicationSettingsBase)typeof(MainForm).Assembly.GetType("ConcordanceTool.Properties.Settings").GetProperty("Default").GetValue(null);
+			settings["LanguageId"] = "en";
+			settings.Save();
+			settings.Reload();
+
+			Assert.That(settings["ChapterVerseDivider"], Is.EqualTo(":"));
+			Assert.That(settings["CutStringHighlightColor"], Is.EqualTo(Color.Yellow));
 		}
 
 		[Test]

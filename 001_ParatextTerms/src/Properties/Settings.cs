@@ -1,4 +1,5 @@
 using System.Configuration;
+using PtxUtils.Extensions;
 
 namespace Paratext.Terms
 {
@@ -8,6 +9,11 @@ namespace Paratext.Terms
 	internal sealed class Settings : ApplicationSettingsBase
 	{
 		private static readonly Settings defaultInstance = (Settings)Synchronized(new Settings());
+
+		public Settings()
+		{
+			SettingsSaving += SettingsExtensions.KeepDefaults;
+		}
 
 		public static Settings Default => defaultInstance;
 

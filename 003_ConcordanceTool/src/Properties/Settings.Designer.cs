@@ -7,6 +7,11 @@ namespace ConcordanceTool.Properties
 	{
 		private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
 
+		public Settings()
+		{
+			SettingsSaving += global::PtxUtils.Extensions.SettingsExtensions.KeepDefaults;
+		}
+
 		public static Settings Default
 		{
 			get { return defaultInstance; }

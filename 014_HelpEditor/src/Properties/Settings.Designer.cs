@@ -5,6 +5,10 @@ namespace HelpEditor.Properties {
 
         private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
 
+        public Settings() {
+            this.SettingsSaving += global::PtxUtils.Extensions.SettingsExtensions.KeepDefaults;
+        }
+
         public static Settings Default {
             get {
                 return defaultInstance;

@@ -85,6 +85,7 @@ namespace HelpSystem.Properties {
 
         private Settings() {
             this.SettingsLoaded += this.Settings_SettingsLoaded;
+            this.SettingsSaving += global::PtxUtils.Extensions.SettingsExtensions.KeepDefaults;
         }
 
         void Settings_SettingsLoaded(object sender, global::System.Configuration.SettingsLoadedEventArgs e)

@@ -9,6 +9,10 @@ namespace Paratext.Properties {
     internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
         
         private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+
+        public Settings() {
+            this.SettingsSaving += global::PtxUtils.Extensions.SettingsExtensions.KeepDefaults;
+        }
         
         public static Settings Default {
             get {

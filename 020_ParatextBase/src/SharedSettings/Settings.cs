@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Diagnostics;
 using PtxUtils;
+using PtxUtils.Extensions;
 
 namespace Paratext.Base.SharedSettings
 {
@@ -11,6 +12,11 @@ namespace Paratext.Base.SharedSettings
 	public sealed class Settings : ApplicationSettingsBase
 	{
 		private static readonly Settings defaultInstance = (Settings)Synchronized(new Settings());
+
+		public Settings()
+		{
+			SettingsSaving += SettingsExtensions.KeepDefaults;
+		}
 
 		public static Settings Default => defaultInstance;
 

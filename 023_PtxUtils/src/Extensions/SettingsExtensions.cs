@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Configuration;
 using System.Diagnostics;
 
@@ -20,6 +21,23 @@ namespace PtxUtils.Extensions
 			catch (ConfigurationException e)
 			{
 				Trace.TraceError("Saving the settings failed: " + e.Message);
+			}
+		}
+
+		/// <summary>
+		/// Each settings class runs this before it is saved (its SettingsSaving). Mono writes every setting, and one still
+		/// at its default (not read, or read as the default) with an empty value, which the next run reads as "" or
+		/// Color.Empty; given its default as its value, it is written as that.
+		/// </summary>
+		public static void KeepDefaults(object sender, CancelEventArgs e)
+		{
+			if (!Platform.IsMono)
+				return;
+			foreach (SettingsPropertyValue value in ((SettingsBase)sender).PropertyValues)
+			{
+				object current = value.PropertyValue;
+				if (value.UsingDefaultValue)
+					value.PropertyValue = current;
 			}
 		}
 	}

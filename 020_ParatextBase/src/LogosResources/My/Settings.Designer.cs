@@ -5,6 +5,7 @@ using System.ComponentModel.Design;
 using System.Configuration;
 using System.Diagnostics;
 using PtxUtils;
+using PtxUtils.Extensions;
 
 namespace LogosResources.My
 {
@@ -17,6 +18,7 @@ namespace LogosResources.My
 		public MySettings()
 		{
 			SettingsLoaded += MySettings_SettingsLoaded;
+			SettingsSaving += SettingsExtensions.KeepDefaults;
 		}
 
 		public static MySettings Default
