@@ -106,6 +106,15 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		public void BackspaceAfterEnterTakesTheBreakBack()
+		{
+			string book = TypProject(out ScrText scrText);
+			// at the verse's start, then inside its text
+			TypeInTextWindow(scrText, window => { }, "{ENTER}", "{BACKSPACE}", "H", "i", "{ENTER}", "{BACKSPACE}", " ");
+			StringAssert.Contains("\\p\r\n\\v 1 First verse.\r\n\\v 2 Hi Second verse.", File.ReadAllText(book));
+		}
+
+		[Test]
 		public void InstalledResourceIsNotWrittenByTypingNorMarkedInHistory()
 		{
 			ScrTextCollection.Initialize(projects, false);

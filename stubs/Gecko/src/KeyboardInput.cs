@@ -1,8 +1,8 @@
 // Stand-in for the Gecko HTML engine: what the engine does with the keyboard. A key reaching the browser control is
 // raised as the DOM key events (keydown, keypress, keyup) on the focused element; unless a handler prevented it, the
 // key press then does its default action in an editable place: the character goes in at the selection, Backspace and
-// Delete remove the selection or the character before or after the caret, Enter breaks the line. A text box whose
-// value the key changed then raises its "input" event.
+// Delete remove the selection or the character before or after the caret (at a block's start or end, join the block to
+// the one before or after), Enter breaks the line. A text box whose value the key changed then raises its "input" event.
 using System.Linq;
 using System.Windows.Forms;
 using Gecko.DOM;
@@ -159,7 +159,10 @@ namespace Gecko
 			}
 		}
 
-		/// <summary>Removes the editable character before (or after) the caret, in its text or the text before (after) it.</summary>
+		/// <summary>
+		/// Removes the editable character before (or after) the caret, in its text or the text before (after) it; where that
+		/// text lies in another block, the two blocks are joined instead.
+		/// </summary>
 		private void DeleteCharacter(GeckoSelection selection, GeckoNode node, int offset, bool forward)
 		{
 			GeckoNode host = node;
@@ -175,6 +178,12 @@ namespace Gecko
 					: texts.LastOrDefault(n => TreeOrder.ComparePoints(n, n.m_data.Length, node, offset) <= 0);
 				if (text == null || !IsEditable(text))
 					return;
+				GeckoNode block = BlockOf(node), textBlock = BlockOf(text);
+				if (block != textBlock)
+				{
+					JoinBlocks(selection, forward ? block : textBlock, forward ? textBlock : block);
+					return;
+				}
 				offset = forward ? 0 : text.m_data.Length;
 			}
 			int at = forward ? offset : offset - 1;
@@ -184,6 +193,40 @@ namespace Gecko
 				at -= count - 1;
 			text.ReplaceData(at, count, "");
 			selection.Collapse(text, at);
+		}
+
+		/// <summary>The nearest element around the node that is laid out as a block.</summary>
+		private static GeckoHtmlElement BlockOf(GeckoNode node)
+		{
+			var element = node as GeckoHtmlElement ?? node.ParentElement;
+			while (element.Parent != null && element.ComputedStyle.GetPropertyValue("display") == "inline")
+				element = element.Parent;
+			return element;
+		}
+
+		/// <summary>
+		/// Joins the later block to the earlier one, the boundary between them going and no character: the later block's
+		/// nodes (those after the earlier block, where it holds it) go where the earlier block ends (before the later
+		/// block, where the earlier holds it), its comments dropped, and the emptied block goes. The caret is put at the join.
+		/// </summary>
+		private static void JoinBlocks(GeckoSelection selection, GeckoNode earlier, GeckoNode later)
+		{
+			if (!IsEditable(earlier) || !IsEditable(later))
+				return;
+			GeckoNode before = later;
+			while (before != null && before.m_parent != earlier)
+				before = before.m_parent;
+			int join = before == null ? earlier.m_children.Count : before.IndexInParent;
+			foreach (GeckoNode moved in later.m_children.Skip(later.m_children.FindIndex(n => n.IsInclusiveAncestorOf(earlier)) + 1).ToList())
+			{
+				if (moved.NodeType == NodeType.Text || moved.NodeType == NodeType.Element)
+					earlier.InsertBefore(moved, before);
+				else
+					later.RemoveChild(moved);
+			}
+			if (later.m_children.Count == 0)
+				later.m_parent.RemoveChild(later);
+			selection.Collapse(earlier, join);
 		}
 
 		/// <summary>The text of a key's character (a character beyond the first plane comes whole, or in its two halves).</summary>
