@@ -12,11 +12,17 @@ using static ParatextTools.Tests.WindowSteps;
 
 namespace ParatextTools.Tests
 {
-	/// <summary>A check box of an HTML window clicked: the Convert project window's "Convert encoding"</summary>
+	/// <summary>A check box of an HTML window clicked, on itself or on its label: the Convert project window's "Convert encoding"</summary>
 	public partial class TextWindowMenuTests
 	{
 		[Test]
-		public void ClickOnConvertEncodingTicksItAndOffersTheNormalizationForms()
+		public void ClickOnConvertEncodingTicksItAndOffersTheNormalizationForms() => ClickInConvertProjectTicksConvertEncoding("ConvertToUnicode");
+
+		[Test]
+		public void ClickOnTheWordsConvertEncodingTicksTheBox() => ClickInConvertProjectTicksConvertEncoding("chkConvertEncoding");
+
+		/// <summary>In the Convert project window of a project in a code page, the user clicks the element (the box, or its label)</summary>
+		private void ClickInConvertProjectTicksConvertEncoding(string clicked)
 		{
 			Directory.CreateDirectory(Path.Combine(projects, "TCP"));	// a project in a code page
 			File.WriteAllText(Path.Combine(projects, "TCP", "Settings.xml"),
@@ -37,9 +43,9 @@ namespace ParatextTools.Tests
 						return;
 					timer.Stop();
 					GeckoWebBrowser browser = Descendants(page).OfType<GeckoWebBrowser>().Single();
-					var box = (GeckoHtmlElement)browser.Document.GetElementById("ConvertToUnicode");
-					MouseDown(browser, box);
-					box.Click();
+					GeckoHtmlElement element = browser.Document.GetElementById(clicked);
+					MouseDown(browser, element);
+					element.Click();
 					ticked = ((IHtmlHelpWindow)page).GetHtmlCheckBoxValue("ConvertToUnicode");
 					offered = browser.Document.GetElementById("NormalizationForm").TextContent;
 					page.Close();

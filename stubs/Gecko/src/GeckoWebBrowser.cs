@@ -164,6 +164,14 @@ namespace Gecko
 					group[i].Checked = wasChecked[i];
 			else if (box != null && box.Checked != wasChecked[Array.IndexOf(group, box)])
 				m_document.DispatchEvent("change", box);
+			// A click on a label (not on its control) then clicks the label's control: its "for" element, else the input inside it.
+			var label = type == "click" && !e.DefaultPrevented ? (target as GeckoHtmlElement ?? target.ParentElement) : null;
+			while (label != null && label.LocalName != "label")
+				label = label.Parent;
+			var control = label == null ? null : label.HasAttribute("for") ? m_document.GetElementById(label.GetAttribute("for")) :
+				label.GetElementsByTagName("input").FirstOrDefault();
+			if (control != null && !control.IsInclusiveAncestorOf(target))
+				control.Click();
 		}
 
 		protected virtual void OnDomClick(DomMouseEventArgs e) => DomClick?.Invoke(this, e);
