@@ -157,9 +157,10 @@ namespace ParatextTools.Tests
 			InternetUse internetUse = InternetAccess.RawStatus;
 			try
 			{
-				// the Internet server, preselected where the internet may be used, can't start a session: the next start asks again
+				// the Internet server, preselected where the internet may be used, can't start a session: the user is told, and the next start asks again
 				InternetAccess.RawStatus = InternetUse.Unrestricted;
-				Answering<SelectServerForm>(() => ClickMenuItem(textWindow, "startLiveSessionToolStripMenuItem"), chooser => ((Button)chooser.Controls.Find("uiOK", true).Single()).PerformClick());
+				Assert.That(Answering<SelectServerForm>(() => ClickMenuItem(textWindow, "startLiveSessionToolStripMenuItem"),
+					chooser => ((Button)chooser.Controls.Find("uiOK", true).Single()).PerformClick()), Is.EqualTo(new[] { "Paratext Live" }));	// could not be started
 
 				// this computer chosen by its address (as the user types it)
 				Assert.That(Answering<SelectServerForm>(() => ClickMenuItem(textWindow, "startLiveSessionToolStripMenuItem"), chooser =>

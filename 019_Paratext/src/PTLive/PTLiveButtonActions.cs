@@ -90,10 +90,19 @@ namespace Paratext.PTLive
 				StartLiveSessionOnChosenServer(scrText);
 				return;
 			}
-			PTLiveControlCentre.Default.Initiate(scrText);
-			if (PTLiveControlCentre.Default.GetManager(scrText) == null)
-				Alert.Show(string.Format(Localizer.Str("PTLiveButtonActions_6", "The Paratext Live session for {0} could not be started."),
-					scrText.Name), Localizer.Str("PTLiveButtonActions_7", "Paratext Live"));
+			Initiate(scrText, null);
+		}
+
+		/// <summary>Starts the session on the server choice (null: the default); tells the user when it could not be started</summary>
+		/// <returns>true when the session started</returns>
+		private bool Initiate(ScrText scrText, ServerChoice choice)
+		{
+			PTLiveControlCentre.Default.Initiate(scrText, choice);
+			if (PTLiveControlCentre.Default.GetManager(scrText) != null)
+				return true;
+			Alert.Show(string.Format(Localizer.Str("PTLiveButtonActions_6", "The Paratext Live session for {0} could not be started."),
+				scrText.Name), Localizer.Str("PTLiveButtonActions_7", "Paratext Live"));
+			return false;
 		}
 
 		private void StartLiveSessionOnChosenServer(ScrText scrText)
@@ -103,9 +112,8 @@ namespace Paratext.PTLive
 			{
 				if (form.ShowDialog() != DialogResult.OK || form.Choice == null)
 					return;
-				PTLiveControlCentre.Default.Initiate(scrText, form.Choice);
 				// the chooser keeps its choice; it stays chosen only once a session started on it, so a failed start asks again
-				if (PTLiveControlCentre.Default.GetManager(scrText) == null)
+				if (!Initiate(scrText, form.Choice))
 					Settings.Default.DefaultPTLiveServer = chosenBefore;
 			}
 		}
