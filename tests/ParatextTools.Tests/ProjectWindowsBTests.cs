@@ -170,9 +170,11 @@ namespace ParatextTools.Tests
 				}), Is.Empty);
 				PTLiveSessionManager session = PTLiveControlCentre.Default.GetManager(scrText);
 				Assert.That(session?.StatusValue, Is.EqualTo(PTLiveSessionManager.StatusValues.Active));
+				var button = (ToolStripSplitButton)typeof(MainForm).GetField("uiPTLiveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+				Until(() => button.ToolTipText == "Paratext Live: Active");
+				Assert.That(button.ToolTipText, Is.EqualTo("Paratext Live: Active"));
 
 				// ended from the Paratext Live button's drop down
-				var button = (ToolStripSplitButton)typeof(MainForm).GetField("uiPTLiveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
 				button.PerformButtonClick();
 				Application.DoEvents();
 				var watch = Stopwatch.StartNew();

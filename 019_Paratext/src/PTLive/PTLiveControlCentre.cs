@@ -106,13 +106,9 @@ namespace Paratext.PTLive
 			{
 				if (traceFlusher != null)
 				{
-					// The flusher checks for cancellation only every 20 s, so this wait can block
-					// the caller for up to about 20 s.
+					// The flusher ends at its next check (every 20 s). Its end is not waited for:
+					// it is reported on the thread that started it, which may be this one.
 					traceFlusher.CancelAsync();
-					while (traceFlusher != null && traceFlusher.IsBusy)
-					{
-						Thread.Sleep(1000);
-					}
 					traceFlusher = null;
 				}
 			}
@@ -137,7 +133,7 @@ namespace Paratext.PTLive
 		/// </summary>
 		private static void traceFlusher_DoWork(object sender, DoWorkEventArgs e)
 		{
-			while (traceFlusher != null && !traceFlusher.CancellationPending)
+			while (!((BackgroundWorker)sender).CancellationPending)
 			{
 				Thread.Sleep(20000);
 				Trace.Flush();
@@ -349,8 +345,9 @@ namespace Paratext.PTLive
 				try
 				{
 					var sessionManager = new PTLiveSessionManager(scrText, choice);
-					// Connecting is shown before BeginSession. If it fails, OnStatusChanged
-					// recomputes the status so it does not stay Connecting.
+					// Connecting is shown before BeginSession. OnStatusChanged then recomputes the
+					// status (the session's own changes came before it was listened to), so it does
+					// not stay Connecting.
 					StatusValue = PTLiveSessionManager.StatusValues.Connecting;
 					if (sessionManager.BeginSession())
 					{
@@ -365,8 +362,7 @@ namespace Paratext.PTLive
 						sessionManagers.Add(sessionManager);
 						sessionManager.StatusChanged += OnStatusChanged;
 					}
-					else
-						OnStatusChanged();
+					OnStatusChanged();
 				}
 				finally
 				{
