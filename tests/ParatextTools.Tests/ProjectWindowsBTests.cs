@@ -157,9 +157,10 @@ namespace ParatextTools.Tests
 			InternetUse internetUse = InternetAccess.RawStatus;
 			try
 			{
-				// the Internet server, preselected where the internet may be used, can't start a session: the next start asks again
+				// the Internet server, preselected where the internet may be used, can't start a session: the user is told, and the next start asks again
 				InternetAccess.RawStatus = InternetUse.Unrestricted;
-				Answering<SelectServerForm>(() => ClickMenuItem(textWindow, "startLiveSessionToolStripMenuItem"), chooser => ((Button)chooser.Controls.Find("uiOK", true).Single()).PerformClick());
+				Assert.That(Answering<SelectServerForm>(() => ClickMenuItem(textWindow, "startLiveSessionToolStripMenuItem"),
+					chooser => ((Button)chooser.Controls.Find("uiOK", true).Single()).PerformClick()), Is.EqualTo(new[] { "Paratext Live" }));	// could not be started
 
 				// this computer chosen by its address (as the user types it)
 				Assert.That(Answering<SelectServerForm>(() => ClickMenuItem(textWindow, "startLiveSessionToolStripMenuItem"), chooser =>
@@ -169,9 +170,11 @@ namespace ParatextTools.Tests
 				}), Is.Empty);
 				PTLiveSessionManager session = PTLiveControlCentre.Default.GetManager(scrText);
 				Assert.That(session?.StatusValue, Is.EqualTo(PTLiveSessionManager.StatusValues.Active));
+				var button = (ToolStripSplitButton)typeof(MainForm).GetField("uiPTLiveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+				Until(() => button.ToolTipText == "Paratext Live: Active");
+				Assert.That(button.ToolTipText, Is.EqualTo("Paratext Live: Active"));
 
 				// ended from the Paratext Live button's drop down
-				var button = (ToolStripSplitButton)typeof(MainForm).GetField("uiPTLiveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
 				button.PerformButtonClick();
 				Application.DoEvents();
 				var watch = Stopwatch.StartNew();
