@@ -7,6 +7,7 @@ using Paratext.Data.Terms.Filters;
 using Paratext.Terms;
 using Paratext.Terms.Internal;
 using Paratext.Terms.Internal.UI;
+using quavitra;
 using SIL.Scripture;
 
 namespace ParatextTerms.Tests
@@ -14,7 +15,7 @@ namespace ParatextTerms.Tests
 	public partial class TermRenderingsToolTests
 	{
 		[Test]
-		public void RenderingEnteredInTheBiblicalTermsWindowIsCountedInItsRow()
+		public void RenderingEnteredInTheBiblicalTermsWindowIsCountedInItsRowAndShownInItsPanes()
 		{
 			UseMessageLoop();
 			var form = new BiblicalTermsForm();
@@ -22,7 +23,9 @@ namespace ParatextTerms.Tests
 				ColumnWidths = new List<int>(), ColumnOrder = new List<int>(),
 				MissingProjects = new List<ReferencedProject>(), MissingResources = new List<ReferencedProject>() }, new VerseRef("MAT 2:1"));
 			var grid = form.Controls.Find("btGrid", true).OfType<BiblicalTermsGridControl>().Single();
-			string before = null, after = null;
+			var pane = (HtmlEditorAdaptor)form.Controls.Find("renderingsPane", true).Single();
+			var countLine = form.Controls.Find("statusStrip", true).OfType<StatusStrip>().Single().Items["lblRenderingsCount"];
+			string before = null, after = null, paneAfter = null, countLineAfter = null;
 			string Counts() => (string)grid.Rows[grid.SelectedRows[0].Index].Cells["uiCountColumn"].FormattedValue;
 			Run(form, () => form.UpdateFilter(TermsFactoryFilterType.All, new VerseRef("MAT 2:1"), null),
 				() =>
@@ -44,10 +47,17 @@ namespace ParatextTerms.Tests
 					form.MainMenuStrip.Items.Cast<ToolStripMenuItem>()
 						.SelectMany(m => m.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Name == "editRenderingsToolStripMenuItem").PerformClick();
 				},
-				() => after = Counts());
+				() =>
+				{
+					after = Counts();
+					paneAfter = pane.HtmlDocument2.GetBody().innerHTML;
+					countLineAfter = countLine.Text;
+				});
 
 			Assert.That(before, Does.StartWith("0/"));
 			Assert.That(after, Does.StartWith("1/"));
+			Assert.That(paneAfter, Does.Contain("rey"));
+			Assert.That(countLineAfter, Does.Contain("found in 1,"));
 		}
 	}
 }

@@ -122,12 +122,16 @@ namespace Paratext.Data.Terms
 				list.Renderings.AddRange(renderings.Values.Where(r => r.HasRenderingsDefined || r.Guess || r.Denials.Count > 0 ||
 					r.Changes.Count > 0 || !string.IsNullOrEmpty(r.Notes) || !string.IsNullOrEmpty(r.Glossary)).OrderBy(r => r.Id, StringComparer.Ordinal));
 			}
-			ScrText.FileManager.WriteFileCreatingBackup(FileName, path =>
+			using (WriteLock writeLock = WriteLockManager.Default.ObtainLock(WriteScope, "Renderings", null, false))
 			{
-				using (var writer = new StreamWriter(path))
-					list.Serialize(writer);
-			});
-			IsModified = false;
+				ScrText.FileManager.WriteFileCreatingBackup(FileName, path =>
+				{
+					using (var writer = new StreamWriter(path))
+						list.Serialize(writer);
+				});
+				IsModified = false;
+				writeLock?.NotifyChange(); // none when the caller holds a lock over the file (it notifies on release)
+			}
 		}
 
 		/// <summary>Drops the changes since the last save, reading the file again.</summary>
