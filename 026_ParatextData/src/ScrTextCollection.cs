@@ -133,6 +133,9 @@ namespace Paratext.Data
 			string folder = Path.GetFullPath(projectsFolder ?? Implementation.DefaultSettingsDirectory);
 			if (!Directory.Exists(folder))
 				throw new ProjectsFolderMissingException(folder);
+			if (!string.Equals(folder, settingsDirectory, StringComparison.OrdinalIgnoreCase))
+				lock (sync)
+					scrTexts.Clear();
 			settingsDirectory = folder;
 			Implementation.allowMigration = allowMigration;
 			RefreshScrTexts(true);
@@ -140,20 +143,29 @@ namespace Paratext.Data
 
 		private bool allowMigration = true;
 
-		/// <summary>Loads the projects folder again (all projects when reloadExisting is set, otherwise only new ones).</summary>
+		/// <summary>
+		/// Loads the projects folder again: the new projects, and with reloadExisting the loaded ones too, which stay the same
+		/// objects, read again (those whose folder has gone leave the collection).
+		/// </summary>
 		public static void RefreshScrTexts(bool reloadExisting = false)
 		{
 			if (settingsDirectory == null)
 				return;
-			lock (sync)
+			if (reloadExisting)
 			{
-				if (reloadExisting)
+				List<ScrText> loaded;
+				lock (sync)
 				{
-					scrTexts.Clear();
 					errorMessages.Clear();
 					unsupportedByName.Clear();
 					unsupportedById.Clear();
+					loaded = scrTexts.Values.ToList();
 				}
+				foreach (ScrText scrText in loaded)
+					ReloadProject(scrText);
+			}
+			lock (sync)
+			{
 				LoadFolder(settingsDirectory);
 				if (Directory.Exists(ResourcesDirectory))
 					LoadFolder(ResourcesDirectory);
@@ -175,6 +187,29 @@ namespace Paratext.Data
 			}
 		}
 
+		/// <summary>Reads a loaded project again; it leaves the collection when its folder has gone or it can't be read.</summary>
+		private static void ReloadProject(ScrText scrText)
+		{
+			if (scrText.Directory == null || !File.Exists(Path.Combine(scrText.Directory, ProjectSettingsAccess.ProjectSettings.SettingsFileName)))
+			{
+				lock (sync)
+					scrTexts.Remove(scrText.Name);
+				return;
+			}
+			try
+			{
+				scrText.Reload(true, false);
+			}
+			catch (Exception e)
+			{
+				lock (sync)
+				{
+					scrTexts.Remove(scrText.Name);
+					RecordLoadError(scrText.Name, e);
+				}
+			}
+		}
+
 		/// <summary>Opens the project in a folder; records an error message and gives null when it can't be opened.</summary>
 		protected virtual ScrText LoadProject(string projectFolder)
 		{
@@ -188,14 +223,19 @@ namespace Paratext.Data
 			}
 			catch (Exception e)
 			{
-				errorMessages.Add(string.Format("{0}: {1}", name, e.Message));
-				var versionError = e as ProjectSettingsAccess.UnsupportedProjectVersionException;
-				UnsupportedReason reason = versionError != null ? UnsupportedReason.UpgradeRequired : UnsupportedReason.CannotLoad;
-				unsupportedByName[name] = reason;
-				if (versionError?.ProjectId != null)
-					unsupportedById[versionError.ProjectId] = reason;
+				RecordLoadError(name, e);
 				return null;
 			}
+		}
+
+		private static void RecordLoadError(string name, Exception e)
+		{
+			errorMessages.Add(string.Format("{0}: {1}", name, e.Message));
+			var versionError = e as ProjectSettingsAccess.UnsupportedProjectVersionException;
+			UnsupportedReason reason = versionError != null ? UnsupportedReason.UpgradeRequired : UnsupportedReason.CannotLoad;
+			unsupportedByName[name] = reason;
+			if (versionError?.ProjectId != null)
+				unsupportedById[versionError.ProjectId] = reason;
 		}
 
 		/// <summary>Makes the project object for a project folder (the program makes its own kinds of project here).</summary>

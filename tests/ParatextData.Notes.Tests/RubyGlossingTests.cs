@@ -15,6 +15,8 @@ namespace ParatextData.Notes.Tests
 			File.WriteAllText(Path.Combine(scrText.Directory, "41MATABC.SFM"),
 				"\\id MAT\n\\c 1\n\\v 1 \\rb 天地|ten:chi\\rb* \\rb 天地|ame:tsuchi\\rb* \\rb 天地|ten:chi\\rb*\n");
 			RubyGlossing.EnsureFileExists(scrText);
+			// the projects folder loaded afresh, as at the next start (another folder in between)
+			ScrTextCollection.Initialize(Directory.CreateDirectory(Path.Combine(projectsFolder, "_other")).FullName, false);
 			ScrTextCollection.Initialize(projectsFolder, false);
 			ScrText reread = ScrTextCollection.Get("ABC");
 			Assert.That(reread, Is.Not.SameAs(scrText));

@@ -55,7 +55,9 @@ namespace ParatextData.Terms.Tests
 			lexicon.Save();
 			Assert.That(added.Text, Is.EqualTo("king"));
 
-			ScrTextCollection.RefreshScrTexts(true);
+			// the projects folder loaded afresh, as at the next start (another folder in between)
+			ScrTextCollection.Initialize(Directory.CreateDirectory(Path.Combine(projectsFolder, "_other")).FullName, false);
+			ScrTextCollection.Initialize(projectsFolder, false);
 			ScrText reloaded = ScrTextCollection.Get("ABC");
 			Assert.That(reloaded, Is.Not.SameAs(scrText));
 			VerseData readBack = InterlinearDataFile.Get(reloaded, "en", "MAT").GetVerseData(verse);

@@ -59,6 +59,35 @@ namespace ParatextData.Tests
 		}
 
 		[Test]
+		public void ReloadKeepsTheProjectsStillThereAndInitializeElsewhereStartsAfresh()
+		{
+			WriteProject("KEPT", "<ScriptureText><Name>KEPT</Name><Guid>0a1b</Guid><FullName>Before</FullName></ScriptureText>");
+			string gone = WriteProject("GONE", "<ScriptureText><Name>GONE</Name><Guid>0a1c</Guid></ScriptureText>");
+			WriteProject("BROKEN", "<ScriptureText><Name>BROKEN</Name><Guid>0a1d</Guid></ScriptureText>");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			ScrText kept = ScrTextCollection.Get("KEPT");
+			Assert.That(kept.FullName, Is.EqualTo("Before"));
+
+			WriteProject("KEPT", "<ScriptureText><Name>KEPT</Name><Guid>0a1b</Guid><FullName>After</FullName></ScriptureText>");
+			Directory.Delete(gone, true);
+			WriteProject("BROKEN", "<ScriptureText><Name>BROKEN</Name>");
+			WriteProject("ADDED", "<ScriptureText><Name>ADDED</Name><Guid>0a1e</Guid></ScriptureText>");
+			ScrTextCollection.RefreshScrTexts(true);
+
+			Assert.That(ScrTextCollection.Get("KEPT"), Is.SameAs(kept));
+			Assert.That(kept.FullName, Is.EqualTo("After"));
+			Assert.That(ScrTextCollection.Find("GONE", false), Is.Null);
+			Assert.That(ScrTextCollection.Find("BROKEN", false), Is.Null);
+			Assert.That(ScrTextCollection.ErrorMessagesFormatted, Does.Contain("BROKEN").And.Not.Contain("GONE"));
+			Assert.That(ScrTextCollection.Find("ADDED", false), Is.Not.Null);
+
+			string otherFolder = Path.Combine(projectsFolder, "_other");
+			Directory.CreateDirectory(otherFolder);
+			ScrTextCollection.Initialize(otherFolder, false);
+			Assert.That(ScrTextCollection.Find("KEPT", false), Is.Null);
+		}
+
+		[Test]
 		public void MissingProjectsFolderStopsInitialize()
 		{
 			Assert.Throws<ProjectsFolderMissingException>(() =>

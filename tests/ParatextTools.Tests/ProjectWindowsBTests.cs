@@ -218,6 +218,43 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		public void LiveSessionStartedBeforeAConvertEndsFromTheLiveButton()
+		{
+			string server = Paratext.Properties.Settings.Default.DefaultPTLiveServer;
+			bool autoSave = Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges;
+			Paratext.Properties.Settings.Default.DefaultPTLiveServer = Dns.GetHostName();	// this computer, chosen before
+			Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges = true;
+			VersioningManager.Get(scrText);	// a project with history
+			try
+			{
+				Assert.That(Answering<Form>(() => ClickMenuItem(textWindow, "startLiveSessionToolStripMenuItem"), null), Is.Empty);
+				PTLiveSessionManager session = PTLiveControlCentre.Default.GetManager(scrText);
+				Assert.That(session?.StatusValue, Is.EqualTo(PTLiveSessionManager.StatusValues.Active));
+
+				// Tools > Convert project, to a new project TRC
+				Answering<Form>(() => ClickMenuItem(textWindow, "convertProjectToolStripMenuItem"), page =>
+				{
+					((IHtmlHelpWindow)page).SetHtmlTextBoxValue("NewProjectName", "TRC");
+					GeckoWebBrowser browser = Descendants(page).OfType<GeckoWebBrowser>().Single();
+					MouseDown(browser, browser.Document.GetElementById("Ok"));
+				});
+				Assert.That(ScrTextCollection.Find("TRC"), Is.Not.Null);
+
+				var button = (ToolStripSplitButton)typeof(MainForm).GetField("uiPTLiveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+				button.PerformButtonClick();
+				Application.DoEvents();
+				button.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "End the Paratext Live session for TRY (Active)").PerformClick();
+				Assert.That(session.StatusValue, Is.EqualTo(PTLiveSessionManager.StatusValues.Off));
+			}
+			finally
+			{
+				Paratext.Properties.Settings.Default.DefaultPTLiveServer = server;
+				Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges = autoSave;
+				Paratext.Properties.Settings.Default.Save();
+			}
+		}
+
+		[Test]
 		public void ListItemDoubleClickedMovesTheTextWindowToIt()
 		{
 			textWindow.Reference = new VerseRef("MAT 1:1", scrText.Settings.Versification);

@@ -443,8 +443,6 @@ namespace Paratext.ToolsMenu
           sessionLock.ReleaseAndNotify();
         }
       }
-      // The window closes after success, cancel or failure alike.
-      htmlHelpWindow.Close();
     }
 
     private void PerformConvertWithProgress()
@@ -453,6 +451,9 @@ namespace Paratext.ToolsMenu
       // confirmation first.
       ProgressUtils.ExecuteOnSameThread(Localizer.Str("ConvertProjectForm_28", "Converting"), CancelModes.CancelWithConfirm,
                                         this.PerformConvert);
+      // The window closes after success, cancel or failure alike, once the progress display is gone (a window under a
+      // modal one is disabled, and a disabled window does not close under Mono).
+      htmlHelpWindow.Close();
     }
 
     private void RefreshUserMapDisplay()
