@@ -192,6 +192,46 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		public void LiveSessionOnTheLocalDefaultEndsOnceTheOtherUserHasLeft()
+		{
+			string server = Paratext.Properties.Settings.Default.DefaultPTLiveServer;
+			bool autoSave = Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges;
+			Paratext.Properties.Settings.Default.DefaultPTLiveServer = "";	// none chosen yet, the internet not used
+			Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges = true;
+			VersioningManager.Get(scrText);	// a project with history
+			try
+			{
+				// the Local default (none running), preselected in the chooser: this computer starts it
+				Assert.That(Answering<SelectServerForm>(() => ClickMenuItem(textWindow, "startLiveSessionToolStripMenuItem"), chooser =>
+				{
+					Assert.That(((RadioButton)chooser.Controls.Find("uiDefaultButton", true).Single()).Checked);
+					((Button)chooser.Controls.Find("uiOK", true).Single()).PerformClick();
+				}), Is.Empty);
+				PTLiveSessionManager session = PTLiveControlCentre.Default.GetManager(scrText);
+				Assert.That(session?.StatusValue, Is.EqualTo(PTLiveSessionManager.StatusValues.Active));
+
+				// another user's Paratext joins the session; that user leaves 12 seconds after this one ended it
+				var other = new LANSyncServer(LocalSyncServer.CalculateLocalServerURL("127.0.0.1", true), scrText.Guid + "+" + scrText.Name, "Other", null, null);
+				other.JoinSession(Hg.Default.GetTipId(scrText.Directory));
+				var button = (ToolStripSplitButton)typeof(MainForm).GetField("uiPTLiveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+				button.PerformButtonClick();
+				Application.DoEvents();
+				var watch = Stopwatch.StartNew();
+				var leaving = System.Threading.Tasks.Task.Delay(12000).ContinueWith(t => other.LeaveSession(true));
+				button.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "End the Paratext Live session for TRY (Active)").PerformClick();
+				Assert.That(session.StatusValue, Is.EqualTo(PTLiveSessionManager.StatusValues.Off));
+				Assert.That(watch.Elapsed, Is.LessThan(TimeSpan.FromSeconds(30)));
+				leaving.Wait();
+			}
+			finally
+			{
+				Paratext.Properties.Settings.Default.DefaultPTLiveServer = server;
+				Paratext.Properties.Settings.Default.TextForm_AutoSaveChanges = autoSave;
+				Paratext.Properties.Settings.Default.Save();
+			}
+		}
+
+		[Test]
 		public void LiveSessionOfAProjectWithoutHistoryGivesUpAtOnce()
 		{
 			string server = Paratext.Properties.Settings.Default.DefaultPTLiveServer;

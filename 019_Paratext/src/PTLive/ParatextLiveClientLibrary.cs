@@ -154,9 +154,9 @@ namespace Paratext.PTLive
 			try
 			{
 				int bringUpRetryCount = 60;
+				var server = LANSyncServer.CreateSimpleServer();
 				while (bringUpRetryCount-- > 0)
 				{
-					var server = LANSyncServer.CreateSimpleServer();
 					var result = server.BringDownLocalServer();
 					if (result == "<Load>0</Load>")
 					{
