@@ -222,6 +222,13 @@ namespace ParatextTools.Tests
 				Assert.That(session.StatusValue, Is.EqualTo(PTLiveSessionManager.StatusValues.Off));
 				Assert.That(watch.Elapsed, Is.LessThan(TimeSpan.FromSeconds(30)));
 				leaving.Wait();
+
+				// the next start of the program reads the choice saved in the chooser: the session starts on it at once
+				Paratext.Properties.Settings.Default.Save();
+				Paratext.Properties.Settings.Default.Reload();
+				Assert.That(Answering<Form>(() => ClickMenuItem(textWindow, "startLiveSessionToolStripMenuItem"), null), Is.Empty);
+				Assert.That(PTLiveControlCentre.Default.GetManager(scrText)?.StatusValue, Is.EqualTo(PTLiveSessionManager.StatusValues.Active));
+				PTLiveControlCentre.Default.GetManager(scrText).EndSession();
 			}
 			finally
 			{
@@ -274,6 +281,7 @@ namespace ParatextTools.Tests
 				// Tools > Convert project, to a new project TRC
 				Answering<Form>(() => ClickMenuItem(textWindow, "convertProjectToolStripMenuItem"), page =>
 				{
+					Until(() => ((IHtmlHelpWindow)page).GetHtmlTextBoxValue("OldProjectName") == "TRY");	// the page is ready
 					((IHtmlHelpWindow)page).SetHtmlTextBoxValue("NewProjectName", "TRC");
 					GeckoWebBrowser browser = Descendants(page).OfType<GeckoWebBrowser>().Single();
 					MouseDown(browser, browser.Document.GetElementById("Ok"));
