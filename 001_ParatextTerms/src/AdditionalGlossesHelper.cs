@@ -122,6 +122,9 @@ namespace Paratext.Terms
 			// due to columns that became visible.
 			List<LanguageId> prevGlossCols = btGrid.AdditionalGlossColumns.ToList();
 
+			if (glossLanguageColumnToolStripMenuItem.DropDownItems.Count == 0)
+				return;
+
 			ToolStripMenuItem uiLanguageMenuItem = (ToolStripMenuItem)glossLanguageColumnToolStripMenuItem.DropDownItems[0];
 			btGrid.ShowGlossColumn = uiLanguageMenuItem.Checked;
 
