@@ -64,6 +64,37 @@ namespace ParatextTerms.Tests
 			Assert.That(gloss, Is.EqualTo("king"));
 		}
 
+		private class CancelAlert : PtxUtils.AlertImpl
+		{
+			protected override PtxUtils.AlertResult ShowInternal(System.ComponentModel.IComponent owner, string text, string caption,
+				PtxUtils.AlertButtons alertButtons, PtxUtils.AlertLevel alertLevel, PtxUtils.AlertDefaultButton defaultButton,
+				bool showInTaskbar) => PtxUtils.AlertResult.Cancel;
+		}
+
+		[Test]
+		public void CancellingTheCopyOfAllTermsLeavesMyBiblicalTermsEmpty()
+		{
+			UseMessageLoop();
+			var form = new BiblicalTermsForm();
+			form.RestoreMemento(new BiblicalTermsFormMemento { Projects = new List<string> { scrText.Name },
+				ColumnWidths = new List<int>(), ColumnOrder = new List<int>(),
+				MissingProjects = new List<ReferencedProject>(), MissingResources = new List<ReferencedProject>() }, new VerseRef("MAT 2:1"));
+			var copyAll = (ToolStripMenuItem)typeof(BiblicalTermsForm).GetField("copyAllTermsToolStripMenuItem",
+				System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+			var alerts = PtxUtils.Alert.Implementation;
+			PtxUtils.Alert.Implementation = new CancelAlert();
+			try
+			{
+				Run(form, () => copyAll.PerformClick());
+			}
+			finally
+			{
+				PtxUtils.Alert.Implementation = alerts;
+			}
+
+			Assert.That(BiblicalTerms.GetMyBiblicalTerms().Terms, Is.Empty);
+		}
+
 		[Test]
 		public void RenderingTypedInTheRenderingsWindowIsSaved()
 		{

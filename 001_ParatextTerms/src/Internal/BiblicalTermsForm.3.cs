@@ -39,9 +39,9 @@ internal partial class BiblicalTermsForm : ParatextWindowWithMenus, IZoomable, I
     private void copyAllTermsToolStripMenuItem_Click(object sender, EventArgs e)
     {
         var prompt = $"{btGridLogic.BiblicalTerms.Caption}: \n{"BiblicalTermsForm_15|Do you want to copy all terms from this list to My Biblical Terms?".Localize()}";
-        // Only an explicit No stops the copy here; Cancel or closing the dialog still goes on to
-        // merge.
-        if (Alert.Show(prompt, "BiblicalTermsForm_16|Copy Biblical Terms?".Localize(), AlertButtons.YesNoCancel, AlertLevel.Info) == AlertResult.No)
+        // Only an explicit Yes goes on to merge; No, Cancel or closing the dialog stops the copy
+        // here.
+        if (Alert.Show(prompt, "BiblicalTermsForm_16|Copy Biblical Terms?".Localize(), AlertButtons.YesNoCancel, AlertLevel.Info) != AlertResult.Yes)
             return;
 
         var mbt = BiblicalTerms.GetMyBiblicalTerms();
@@ -57,7 +57,7 @@ internal partial class BiblicalTermsForm : ParatextWindowWithMenus, IZoomable, I
             return;
 
         var prompt = $"{btGridLogic.BiblicalTerms.Caption}: \n{string.Format("BiblicalTermsForm_17|Do you want to copy all terms from this list to the {0} project?".Localize(), ScriptureText.Name)}";
-        if (Alert.Show(prompt, "BiblicalTermsForm_18|Copy Biblical Terms?".Localize(), AlertButtons.YesNoCancel, AlertLevel.Info) == AlertResult.No)
+        if (Alert.Show(prompt, "BiblicalTermsForm_18|Copy Biblical Terms?".Localize(), AlertButtons.YesNoCancel, AlertLevel.Info) != AlertResult.Yes)
             return;
 
         var projectTerms = BiblicalTerms.GetProjectBiblicalTerms(ScriptureText);
