@@ -233,9 +233,9 @@ namespace Paratext.Terms.Internal
 			webBrowser.DragDropStarted -= webBrowser_DragDropStarted;
 			webBrowser.DragEntered -= webBrowser_DragEntered;
 			webBrowser.DragDropped -= webBrowser_DragDropped;
-			// The renderings pane handler is detached from webBrowser while the attach below goes
-			// to renderingsPane, so the pane's handler is never removed here.
-			webBrowser.DragDropped -= renderingsPane_DragDropped;
+			// The renderings pane handler is detached from renderingsPane, where the attach below
+			// puts it.
+			renderingsPane.DragDropped -= renderingsPane_DragDropped;
 
 			//PT-13878 Handle drag and drop
 			if (ScriptureText.Permissions.HaveRoleNotObserver && ScriptureText.Settings.TranslationInfo.Type != ProjectType.TransliterationWithEncoder)
