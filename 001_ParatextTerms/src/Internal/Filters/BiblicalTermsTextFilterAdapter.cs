@@ -144,11 +144,6 @@ namespace Paratext.Terms.Internal.Filters
 
 		private void cboTextFilter_SelectedIndexChanged (object sender, EventArgs e)
 		{
-			// When the items are rebuilt, the font, direction and autocorrect stay as they were,
-			// because the old item is put back.
-			if (restoringPreviousSelection)
-				return;
-
 			var selectedFilterType = (FilterTypeItem)cboTextFilter.SelectedItem;
 			switch (selectedFilterType.FilterType)
 			{
@@ -188,8 +183,8 @@ namespace Paratext.Terms.Internal.Filters
 
 			// When the selection is made from code through SelectFilterItem, the font and
 			// autocorrect still follow the new type, but the typed text is kept and focus stays
-			// where it is.
-			if (ignoreTextFilterChange)
+			// where it is. The same holds when the old item is put back after the items are rebuilt.
+			if (ignoreTextFilterChange || restoringPreviousSelection)
 				return;
 
 			// Text from one filter type means nothing under another, so it is cleared. The check
@@ -266,18 +261,18 @@ namespace Paratext.Terms.Internal.Filters
 				cboTextFilter.Items.Add (new FilterTypeItem (TextFilterType.ProjectSentence));
 			}
 
-			// If the old item is no longer in the rebuilt list, nothing matches and no item ends
-			// up selected.
+			// If the old item is no longer in the rebuilt list, nothing matches and the Gloss
+			// item is selected instead.
 			if (previousItem != null)
 			{
-				// Reselecting the old item after the list is rebuilt must not reset the font,
-				// clear the typed text or move focus, so the change handler returns at once while
-				// this flag is set.
+				// Reselecting the old item after the list is rebuilt must not clear the typed
+				// text or move focus, so the change handler only updates the font, direction and
+				// autocorrect while this flag is set.
 				restoringPreviousSelection = true;
 				SelectFilterItemInternal (previousItem.FilterType, previousItem.LanguageId);
 				restoringPreviousSelection = false;
 			}
-			else
+			if (cboTextFilter.SelectedItem == null)
 			{
 				SelectFilterItemInternal(TextFilterType.Gloss);
 			}
