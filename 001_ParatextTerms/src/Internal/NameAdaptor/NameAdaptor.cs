@@ -50,6 +50,8 @@ namespace Paratext.Terms.Internal.NameAdaptor
 
 		private string Substitute(string before)
 		{
+			if (substitutions.Count == 0)
+				return before;
 			return substitutionRegex.Replace(before, ReplaceMatch);
 		}
 
@@ -90,7 +92,7 @@ namespace Paratext.Terms.Internal.NameAdaptor
 				// lowercased approved destination name.
 				if (!nameDestination.GetApproved(kvp.Key))
 					continue;
-				data.Add(new KeyValuePair<string, string>(kvp.Value, nameDestination.ToLowerCase(nameDestination.GetName(kvp.Key))));
+				data.Add(new KeyValuePair<string, string>(nameSource.ToLowerCase(kvp.Value), nameDestination.ToLowerCase(nameDestination.GetName(kvp.Key))));
 			}
 			Train(data);
 		}
