@@ -83,7 +83,14 @@ namespace ConcordanceTool
 		public bool ShowModelHeading
 		{
 			get { return showModelHeading; }
-			set { showModelHeading = value; listBox.Refresh(); }
+			set
+			{
+				showModelHeading = value;
+				// Re-adding the items makes the owner-drawn list call MeasureItem again,
+				// so row heights include the appended heading.
+				listBox.Items.Clear();
+				listBox.Items.AddRange(entries.ToArray());
+			}
 		}
 
 		public bool ShowCuts
@@ -381,11 +388,14 @@ namespace ConcordanceTool
 
 			if (e.Clicks == 2 && e.Button == MouseButtons.Left)
 			{
-				ConcEntry entry = (ConcEntry)listBox.SelectedItem;
+				int clicked = listBox.IndexFromPoint(e.X, e.Y);
+				if (clicked == ListBox.NoMatches)
+					return;
+				ConcEntry entry = (ConcEntry)listBox.Items[clicked];
 				if (entry == null)
 					return;
 
-				Rectangle itemRect = listBox.GetItemRectangle(listBox.SelectedIndex);
+				Rectangle itemRect = listBox.GetItemRectangle(clicked);
 				var textBounds = new Rectangle(
 					itemRect.Left + (int)verseDrawer.Width, itemRect.Top,
 					itemRect.Width - (int)verseDrawer.Width, itemRect.Height);
