@@ -488,9 +488,13 @@ namespace ConcordanceTool
                                 // than by the glossing engine.
                                 prjEntry.ModelTopic += "*";
                                 prjTopic.Entries.Add(prjEntry);
+                                found = true;
                                 break;
                             }
                         }
+
+                        if (found)
+                            continue;
 
                         // loop through the range candidates
                         // check to see if each has a tentative topic

@@ -116,6 +116,24 @@ namespace ConcordanceTool.Tests
 		}
 
 		[Test]
+		public void GlossModel_AForcedEntryOnTheSameWordIsPlacedOnce()
+		{
+			WriteProject("MDL", "0a0a", "en", "\\id MAT\n\\c 1\n\\p\n\\v 1 The love of God.\n\\v 2 God is good.\n\\v 3 Love your friend.\n\\v 4 The good man.\n\\v 5 Pedro went home.\n");
+			WriteProject("PRJ", "0b0b", "xx", "\\id MAT\n\\c 1\n\\p\n\\v 1 Ka amor na Dios.\n\\v 2 Dios bueno.\n\\v 3 Amor ka amigo.\n\\v 4 Ka hombre bueno.\n\\v 5 Pedro amor casa.\n");
+			ScrTextCollection.Initialize(projectsFolder, false);
+			var mdl = new Concordance { TextName = "MDL", TextId = HexId.FromStr("0a0a") };
+			AddTopic(mdl, "love", "040001001:4", "040001003:0");
+			AddTopic(mdl, "Pedro", "040001005:0").Entries.Single().SelText = "Pedro";
+
+			Concordance conc = ConcordanceUtilities.CreateConcordance(HexId.FromStr("0b0b"), "PRJ",
+				new CustomCanon(new[] { "MAT" }), mdl, 1, true);
+
+			// The name, glossed nowhere else, goes on the same word of the project verse and on no other heading.
+			Assert.That(conc.Topics.SelectMany(t => t.Entries).Where(e => e.VerseRef == "040001005").Select(e => e.SelText),
+				Is.EqualTo(new[] { "Pedro" }));
+		}
+
+		[Test]
 		public void ImportLst_PlacesTopicsOnTheirWords()
 		{
 			string lstFolder = Path.Combine(projectsFolder, "lst");
