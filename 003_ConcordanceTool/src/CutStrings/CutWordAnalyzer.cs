@@ -146,8 +146,8 @@ namespace ConcordanceTool.CutStrings
 		{
 			for (int i = 0; i < wordRanges.Length; i++)
 			{
-				// Uses a strict >, so a word starting exactly at the index is skipped.
-				if (wordRanges[i].First > index)
+				// Uses >=, so a word starting exactly at the index is included.
+				if (wordRanges[i].First >= index)
 					return verseStr.Substring(wordRanges[i].First, wordRanges[i].Length).ToLower(IndexData.CultureInfo);
 			}
 			return null;
