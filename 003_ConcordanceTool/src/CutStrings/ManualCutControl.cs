@@ -143,7 +143,7 @@ namespace ConcordanceTool.CutStrings
 			
 			// Starts one past the selection end, since that index was added just above. The test
 			// uses str[i - 1], so breaks land just after a word ends.
-			for (int i = entry.SelStart + entry.SelLen + 1; i < str.Length; i++)
+			for (int i = entry.SelStart + entry.SelLen + 1; i <= str.Length; i++)
 			{
 				// Check if it is in the word range.
 				bool inRange = false;
