@@ -17,6 +17,10 @@ namespace ConcordanceTool.CutStrings
 
 		ConcEntry entry;
 		CompoundAction action;
+		int origCutStart;
+		int origCutLen;
+		bool origManualCut;
+		double origCutQuality;
 
 		private IContainer components;
 		private TableLayoutPanel tableLayoutPanel1;
@@ -48,6 +52,10 @@ namespace ConcordanceTool.CutStrings
 			InitializeComponent();
 
 			this.entry = entry;
+			origCutStart = entry.CutStart;
+			origCutLen = entry.CutLen;
+			origManualCut = entry.ManualCut;
+			origCutQuality = entry.CutQuality;
 
 			string verseText = textSource.GetVerse(entry.VerseRef);
 			uiManualCutControl.DisplayFont = conc.Format.DisplayFont;
@@ -91,7 +99,8 @@ namespace ConcordanceTool.CutStrings
 				return;
 			}
 
-			// Records the fields CutChanged already set, so the cut can be undone as one step.
+			// Records the cut fields against their original values, so the cut can be undone as one step.
+			SetCut(origCutStart, origCutLen, origManualCut, origCutQuality);
 			action = new CompoundAction();
 			action.AddAction(new FieldAction(entry,
 				"CutStart", uiManualCutControl.CutStart));
@@ -101,6 +110,24 @@ namespace ConcordanceTool.CutStrings
 				"ManualCut", true));
 			action.AddAction(new FieldAction(entry,
 				"CutQuality", 1));
+			SetCut(uiManualCutControl.CutStart, uiManualCutControl.CutLen, true, 1.0);
+		}
+
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			if (action == null)
+			{
+				SetCut(origCutStart, origCutLen, origManualCut, origCutQuality);
+			}
+			base.OnFormClosing(e);
+		}
+
+		private void SetCut(int cutStart, int cutLen, bool manualCut, double cutQuality)
+		{
+			entry.CutStart = cutStart;
+			entry.CutLen = cutLen;
+			entry.ManualCut = manualCut;
+			entry.CutQuality = cutQuality;
 		}
 
 		#endregion
