@@ -215,11 +215,11 @@ namespace ConcordanceTool
 					}
 
 					// When the first and last IndexOf agree, the word occurs once in the verse and
-					// the ordinal is ignored. These IndexOf calls are culture-sensitive, unlike
-					// the ordinal searches used for the delimiters.
-					if (text.IndexOf(word) == text.LastIndexOf(word))
+					// the ordinal is ignored. These IndexOf calls are ordinal, like the Contains
+					// check above and the searches used for the delimiters.
+					if (text.IndexOf(word, StringComparison.Ordinal) == text.LastIndexOf(word, StringComparison.Ordinal))
 					{
-						start = text.IndexOf(word);
+						start = text.IndexOf(word, StringComparison.Ordinal);
 						// Common situation, where the word is either unique in the verse, or its
 						// first occurance is the one the UBS wants to identify. Nothing more
 						// to do here; we already have the two needed numbers.
