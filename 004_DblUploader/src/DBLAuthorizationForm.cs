@@ -196,6 +196,7 @@ namespace DblUploader
 				// Some messages have a null response, ignore those.
 				return;
 			}
+			int statusCode = e.Response.StatusCode;
 			var responseTask = e.Response.GetContentAsync();
 			var awaiter = responseTask.GetAwaiter();
 			// TaskAwaiter continues on the captured UI synchronization context, so setting
@@ -212,8 +213,13 @@ namespace DblUploader
 							text = reader.ReadToEnd();
 							// A non-JSON body throws and is only logged, which leaves
 							// tokenResponse null so the next response is tried. An empty body
-							// deserializes to null and shows the error page.
+							// deserializes to null and shows the error page, as does a JSON body
+							// sent with a non-success status.
 							tokenResponse = JsonConvert.DeserializeObject<DblToken>(text);
+							if (statusCode < 200 || statusCode > 299)
+							{
+								tokenResponse = null;
+							}
 						}
 
 						if (tokenResponse == null)
