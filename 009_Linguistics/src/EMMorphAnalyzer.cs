@@ -59,7 +59,7 @@ namespace Linguistics
 			double suffPerTreePerStem =
 				analyses.Count / (double) analyses.Select(a => a.Stem + a.Suffix).Distinct().Count() - 1.0;
 			double prefPerTreePerStem = analyses.Count /
-				(double) analyses.Select(a => a.Prefix ?? a.Stem ?? "").Distinct().Count() -
+				(double) analyses.Select(a => a.Prefix + a.Stem).Distinct().Count() -
 				1.0;
 			// The suffix ratio maps to Prefix and the prefix ratio to Suffix; callers depend on
 			// this mapping as it stands.
