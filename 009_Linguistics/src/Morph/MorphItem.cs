@@ -76,16 +76,12 @@ namespace Linguistics.Morph
 
 		public void AddMorphGroupInfl(MorphGroupInfl morphGroupInfl)
 		{
-			// When the inflection set is already present, only SumMatchCount changes.
+			// When the inflection set is already present, its surface forms are extended and its MatchCount stays.
 			if (morphGroupInfls.ContainsKey(morphGroupInfl.InflSet))
 			{
 				MorphGroupInfl curMorphGroupInfl = this[morphGroupInfl.InflSet];
-				var newSurfForms = new string[morphGroupInfl.SurfForms.Length + curMorphGroupInfl.SurfForms.Length];
-				curMorphGroupInfl.SurfForms.CopyTo(newSurfForms, 0);
-				morphGroupInfl.SurfForms.CopyTo(newSurfForms, curMorphGroupInfl.SurfForms.Length);
-				var newMorphGroupInfl = new MorphGroupInfl();
-				newMorphGroupInfl.InflSet = morphGroupInfl.InflSet;
-				newMorphGroupInfl.SurfForms = newSurfForms;
+				foreach (string surfForm in morphGroupInfl.SurfForms)
+					curMorphGroupInfl.AddSurfaceForm(surfForm);
 			}
 			else
 			{
