@@ -72,7 +72,7 @@ namespace Linguistics
 		{
 			string ret = Items[0].ToSimpleString();
 			for (int i = 1; i < Items.Length; i++)
-				ret += " " + Items[i];
+				ret += " " + Items[i].ToSimpleString();
 			return ret;
 		}
 
