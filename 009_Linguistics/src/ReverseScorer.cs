@@ -44,9 +44,8 @@ namespace Linguistics
 
 		static Juncture ReverseJuncture(Juncture junc)
 		{
-			// Only the items and their counts are swapped; the catalogs stay in their original
-			// order.
-			return new Juncture(junc.SrcCatalog, junc.TrgtCatalog, junc.TrgtItem, junc.SrcItem,
+			// The catalogs, the items and their counts are all swapped.
+			return new Juncture(junc.TrgtCatalog, junc.SrcCatalog, junc.TrgtItem, junc.SrcItem,
 				junc.VerseCount, junc.TrgtCount, junc.SrcCount, junc.MatchCount);
 		}
 	}
