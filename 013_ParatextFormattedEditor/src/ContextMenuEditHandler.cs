@@ -77,6 +77,8 @@ namespace Paratext.FormattedEditor
                 return;
             if (_menu.Items[0] is ToolStripSeparator)
                 _menu.Items.RemoveAt (0);
+            if (_menu.Items.Count == 0)
+                return;
             if (_menu.Items[_menu.Items.Count-1] is ToolStripSeparator)
                 _menu.Items.RemoveAt (_menu.Items.Count-1);
             for (var i = 0; i < _menu.Items.Count - 1; i++)
@@ -108,6 +110,8 @@ namespace Paratext.FormattedEditor
                 return;
             if (_menu.Items[0] is ToolStripSeparator)
                 _menu.Items.RemoveAt (0);
+            if (_menu.Items.Count == 0)
+                return;
             if (_menu.Items[_menu.Items.Count-1] is ToolStripSeparator)
                 _menu.Items.RemoveAt (_menu.Items.Count-1);
             for (var i = 0; i < _menu.Items.Count - 1; i++)
