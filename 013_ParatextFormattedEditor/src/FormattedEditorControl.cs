@@ -485,10 +485,12 @@ namespace Paratext.FormattedEditor
 				// When an action has called Setup again, the queue now belongs to the new load and
 				// is kept; it is cleared only when this load is still the current one.
 				if (setupComplete)
+				{
 					postSetupActions.Clear();
-				// The handler is only needed for one load. Setup removes it and then adds it
-				// again, so repeated calls never attach it twice.
-				uiHtmlEditor.ReadyStateChanged -= uiHtmlEditor_ReadyStateChanged;
+					// The handler is only needed for one load. Setup removes it and then adds it
+					// again, so repeated calls never attach it twice.
+					uiHtmlEditor.ReadyStateChanged -= uiHtmlEditor_ReadyStateChanged;
+				}
 			}
 		}
 
@@ -633,6 +635,8 @@ namespace Paratext.FormattedEditor
 				// The editor content is converted to source and then reloaded from that source
 				// with the selection restored. The round trip is what normalises the formatting.
 				var convertedSource = SaveToSource();
+				if (convertedSource == null)
+					return;
 				LoadFromSource(convertedSource, true, null);
 				RecordUndoState(convertedSource);
 				if (AfterReformat != null)
