@@ -203,13 +203,13 @@ namespace HelpEditor
 
         private void clearSearchButton_MouseEnter(object sender, EventArgs e)
         {
-            // Assumes themeExtender was found; with none it is null here.
-            themeExtender.SetThemeImage(clearSearchButton, "close_mouseover");
+            // Does nothing when no themeExtender was found.
+            themeExtender?.SetThemeImage(clearSearchButton, "close_mouseover");
         }
 
         private void clearSearchButton_MouseLeave(object sender, EventArgs e)
         {
-            themeExtender.SetThemeImage(clearSearchButton, "close");
+            themeExtender?.SetThemeImage(clearSearchButton, "close");
         }
 
         private void HandleKeyDown(object sender, KeyEventArgs e)
