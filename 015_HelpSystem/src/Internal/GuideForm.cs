@@ -426,6 +426,7 @@ namespace HelpSystem.Internal
                     guidedForm.LocationChanged -= guidedForm_LocationChanged;
                     guidedForm.SizeChanged -= guidedForm_SizeChanged;
                     guidedForm.VisibleChanged -= guidedForm_VisibleChanged;
+                    guidedForm.ParentChanged -= GuidedForm_ParentChanged;
                     guidedForm.Activated -= GuidedForm_Activated;
                     guidedForm.Deactivate -= GuidedForm_Deactivate;
 
