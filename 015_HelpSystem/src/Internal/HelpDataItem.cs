@@ -71,8 +71,8 @@ namespace HelpSystem.Internal
 		}
 
 		/// <summary>
-		/// Used for rows loaded from storage and by Clone; Language is always "en" here and
-		/// IsChanged stays false because fields are set directly.
+		/// Used for rows loaded from storage and by Clone; Language is "en" here (Clone then copies
+		/// its own) and IsChanged stays false because fields are set directly.
 		/// </summary>
 		public HelpDataItem(string id, string question, string answer, string translationLink,
 							string tags, string keywords, string createdBy, DateTime createdOn,
@@ -336,7 +336,7 @@ namespace HelpSystem.Internal
 		{
 			// Enums are passed through ToString so the constructor can parse them back. The clone
 			// comes out unchanged regardless of the source's flag.
-			return new HelpDataItem(Id, question, answer, TranslationLink, tags, keywords, CreatedBy, CreatedOn, modifiedBy, modifiedOn, dialogs, component, altSearchTerms, youTrackCases, topicType.ToString(), topicStatus.ToString(), topicPriority.ToString());
+			return new HelpDataItem(Id, question, answer, TranslationLink, tags, keywords, CreatedBy, CreatedOn, modifiedBy, modifiedOn, dialogs, component, altSearchTerms, youTrackCases, topicType.ToString(), topicStatus.ToString(), topicPriority.ToString()) { Language = this.Language };
 		}
 
 		#endregion IHelpItem Member
