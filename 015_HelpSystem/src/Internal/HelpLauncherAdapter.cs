@@ -39,6 +39,7 @@ namespace HelpSystem.Internal
 		private bool ignoreTextChanges = false;
 		private long _ticksLastSearch;
 		private string longestSearch = "";
+		private string lastSearchText = "";
 		private bool showingHint;
 		private bool successfulSearch;
 		private bool noHitsRecorded;
@@ -389,6 +390,7 @@ namespace HelpSystem.Internal
 
 			Action<long> performSearchDelegate = PerformSearchThreaded;
 			_ticksLastSearch = DateTime.Now.Ticks;
+			lastSearchText = adaptedTextBox.Text;
 			// Runs the search on a thread-pool thread so typing is not blocked. The tick value
 			// passed in identifies this particular request for the staleness check.
 			performSearchDelegate.BeginInvoke(_ticksLastSearch, null, null);
@@ -400,8 +402,9 @@ namespace HelpSystem.Internal
 			if (showingHint)
 				return; // The user might have given up searching already...
 
-			List<IHelpItem> helpMatches = helpManager.Search(adaptedTextBox.Text, false, SearchTags.ToArray());
-			List<WindowMenuItem> menuMatches = helpManager.SearchMenus(adaptedTextBox.Text);
+			var text = lastSearchText;
+			List<IHelpItem> helpMatches = helpManager.Search(text, false, SearchTags.ToArray());
+			List<WindowMenuItem> menuMatches = helpManager.SearchMenus(text);
 
 			var totalMatches = helpMatches.Count + menuMatches.Count;
 			ProgressUtils.InvokeOnUIThread(() =>
@@ -416,18 +419,18 @@ namespace HelpSystem.Internal
 			if (totalMatches == 0)
 			{
 				//no matches and the search is not empty
-				if (adaptedTextBox.Text.Length > 0 && !noHitsRecorded)
+				if (text.Length > 0 && !noHitsRecorded)
 				{
-					UsageTrackingCallbacks.TrackHelpItemSearch(adaptedTextBox.Text, HelpSearchResult.SearchNoResults);
+					UsageTrackingCallbacks.TrackHelpItemSearch(text, HelpSearchResult.SearchNoResults);
 					noHitsRecorded = true;
 				}
 			}
 			else
 			{
 				//keep track of the longest term we've searched
-				if (longestSearch.Length < adaptedTextBox.Text.Length)
+				if (longestSearch.Length < text.Length)
 				{
-					longestSearch = adaptedTextBox.Text;
+					longestSearch = text;
 					noHitsRecorded = false;
 				}
 			}
@@ -437,6 +440,8 @@ namespace HelpSystem.Internal
 			// tracking above still runs for stale searches. ClosePopupIfNotFocused sets the stamp
 			// to 0, which no DateTime.Now value matches, so results still pending at close are
 			// dropped.
+			ProgressUtils.InvokeOnUIThread(() =>
+			{
 			if (ticks != _ticksLastSearch)
 			{
 				return;
@@ -493,8 +498,6 @@ namespace HelpSystem.Internal
 				html.Append("</tr>");
 			}
 			html.Append("</table>");
-			ProgressUtils.InvokeOnUIThread(() =>
-			{
 				if (adaptedTextBox.IsDisposed ||
 					content?.HtmlDocument2?.GetBody() == null)
 					return;
@@ -535,11 +538,11 @@ namespace HelpSystem.Internal
 		{
 			// Only the first case-insensitive occurrence is marked. For example, "Find Next"
 			// searched with "nex" becomes "Find <span class='match'>Nex</span>t".
-			var match = menuText.IndexOf(adaptedTextBox.Text, StringComparison.OrdinalIgnoreCase);
+			var match = menuText.IndexOf(lastSearchText, StringComparison.OrdinalIgnoreCase);
 			if (match >= 0)
 				return menuText.Substring(0, match) + "<span class='match'>" +
-					   menuText.Substring(match, adaptedTextBox.Text.Length) + "</span>" +
-					   menuText.Substring(match + adaptedTextBox.Text.Length);
+					   menuText.Substring(match, lastSearchText.Length) + "</span>" +
+					   menuText.Substring(match + lastSearchText.Length);
 			return menuText;
 		}
 
@@ -596,6 +599,7 @@ namespace HelpSystem.Internal
 			adaptedTextBox.Text = "";
 			ignoreTextChanges = false;
 			showingHint = false;
+			_ticksLastSearch = 0;
 			curMenuItems = null;
 			curHelpMatches = null;
 			curSelectedRow = -1;
