@@ -1029,6 +1029,7 @@ namespace Adaptor
 				// DoProcessCmdKey runs.
 				if (m_nextEventDropper.BeforeEvent(anAdaptorHTMLEventObj))
 				{
+					e.PreventDefault();
 					return;
 				}
 
