@@ -30,6 +30,9 @@ namespace Adaptor.GeckoExtensions
 
 		public static bool IsAnchorAfterFocus(this GeckoSelection selection)
 		{
+			if (selection.AnchorNode != null && selection.AnchorNode.Equals(selection.FocusNode))
+				return selection.AnchorOffset > selection.FocusOffset;
+
 			var anchorNode = GetComparableAnchorNode(selection);
 			var focusNode = GetComparableFocusNode(selection);
 
