@@ -533,7 +533,7 @@ namespace Adaptor.GeckoExtensions
             // The end point is moved only when the shifted selection still has its end at or after
             // the new anchor. Otherwise the caret stays collapsed at the new anchor.
             if (offsetEndPoint - delta >= offsetAnchor)
-                browser.MoveSelectionEndPoint(delta - (offsetEndPoint - offsetAnchor));
+                browser.MoveSelectionEndPoint((offsetEndPoint - offsetAnchor) - delta);
         }
 
         public static void MoveSelectionEndPoint(this GeckoWebBrowser browser, int delta)
