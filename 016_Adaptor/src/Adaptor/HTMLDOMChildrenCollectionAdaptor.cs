@@ -17,11 +17,6 @@ namespace Adaptor
         {
             m_geckoWebBrowser = adaptor;
             m_wrappedElements = elements;
-            // One enumerator is built here and returned by every GetEnumerator call, so two
-            // foreach loops share its position. The second loop starts where the first stopped
-            // unless Reset runs in between.
-            m_htmlElementEnumerator =
-                new HTMLElementCollectionEnumerator(m_geckoWebBrowser, m_wrappedElements.GetEnumerator());
         }
 
         /// <summary>
@@ -75,7 +70,8 @@ namespace Adaptor
 
         public IEnumerator GetEnumerator()
         {
-            return m_htmlElementEnumerator;
+            // A fresh enumerator on every call, so each foreach loop starts at the first child.
+            return new HTMLElementCollectionEnumerator(m_geckoWebBrowser, m_wrappedElements.GetEnumerator());
         }
 
         public object item(int lIndex)
@@ -96,6 +92,5 @@ namespace Adaptor
 
         private readonly FirefoxHtmlEditor m_geckoWebBrowser;
         private readonly IEnumerable<GeckoNode> m_wrappedElements;
-        private readonly IEnumerator m_htmlElementEnumerator;
     }
 }
