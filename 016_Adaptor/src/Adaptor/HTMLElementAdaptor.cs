@@ -143,7 +143,7 @@ namespace Adaptor
 			{
 				if (m_cachedClassName != null)
 				{
-					return m_cachedClassName;
+					return m_cachedClassName.Length == 0 ? null : m_cachedClassName;
 				}
 				var className = m_wrappedElement.ClassName;
 				if (String.IsNullOrEmpty(className))
