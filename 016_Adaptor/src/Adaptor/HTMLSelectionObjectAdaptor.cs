@@ -121,7 +121,7 @@ namespace Adaptor
 				if (geckoNodeCollection is GeckoImageElement)
 					return "Control";
 			}
-			else if (node is GeckoHtmlElement && selection.FocusOffset > 0 && selection.FocusOffset < node.ChildNodes.Length)
+			else if (node is GeckoHtmlElement && selection.FocusOffset > 0 && selection.FocusOffset <= node.ChildNodes.Length)
 			{
 				// The focus offset counts child positions, so the node just before the caret is at
 				// offset minus one; e.g. offset 3 checks child 2.
