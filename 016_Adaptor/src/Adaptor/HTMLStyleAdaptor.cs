@@ -867,14 +867,15 @@ namespace Adaptor
 		}
 
 		/// <summary>
-		/// Missing or non-numeric values read as 0; a value with a unit such as "12px" does not
-		/// parse as a float and also yields 0.
+		/// Missing or non-numeric values read as 0; a trailing unit such as the "px" of "12px" is
+		/// dropped before parsing.
 		/// </summary>
 		public float GetPosTop()
 		{
 			string top = m_wrappedElement.Style.GetPropertyValue("Top");
 			if (String.IsNullOrEmpty(top))
 				return 0;
+			top = top.Trim().TrimEnd("abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ%".ToCharArray());
 			float value;
 			// Parsing uses the current culture.
 			if (!Single.TryParse(top, out value))
@@ -959,15 +960,14 @@ namespace Adaptor
 				if (String.IsNullOrEmpty(str) || !str.Contains(':'))
 					continue;
 
-				string[] attribute = str.Split(new[] { ':' });
-				// A value containing a further colon splits into more than two parts and that
-				// declaration is skipped entirely.
+				string[] attribute = str.Split(new[] { ':' }, 2);
+				// Only the first colon separates name and value; a value may contain further colons.
 				if (attribute.Length != 2)
 					continue;
 
-				// Add throws if the same property appears twice after lower-casing, e.g.
-				// "color:red;COLOR:blue".
-				ret.Add(attribute[0].ToLowerInvariant().Trim(), attribute[1].Trim());
+				// If the same property appears twice after lower-casing, e.g.
+				// "color:red;COLOR:blue", the later value is kept.
+				ret[attribute[0].ToLowerInvariant().Trim()] = attribute[1].Trim();
 			}
 
 			return ret;
@@ -995,17 +995,16 @@ namespace Adaptor
 			var styleAttr = m_wrappedElement.GetAttribute("style");
 			var attributes = ParseStyleAttributes(styleAttr);
 
-			// The name is stored as given, without lower-casing, so a mixed-case name can sit
-			// beside a parsed lower-case key of the same property. The cast requires a string
-			// value.
-			attributes[strAttributeName] = (string)AttributeValue;
+			// The name is lower-cased to match the parsed keys, and the value is stored in its
+			// culture-invariant string form.
+			attributes[strAttributeName.ToLowerInvariant()] = Convert.ToString(AttributeValue, CultureInfo.InvariantCulture);
 			if (strAttributeName.ToLowerInvariant() == "zoom")
 			{
 				double zoomVal;
 				// Only plain non-negative decimal numbers are accepted for zoom; percentages,
 				// signs, exponents and thousands separators all throw, and parsing is culture
 				// invariant so "1.5" works everywhere.
-				if (AttributeValue.ToString().Contains('%') || !Double.TryParse(AttributeValue.ToString(), NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out zoomVal) || zoomVal < 0)
+				if (attributes["zoom"].Contains('%') || !Double.TryParse(attributes["zoom"], NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out zoomVal) || zoomVal < 0)
 					throw new NotImplementedException(String.Format("Non Firefox CSS style zoom emulation doesn't support this value: {0}.", AttributeValue));
 
 				// Zoom is emulated through the docshell's full-page zoom, so it affects the whole
