@@ -35,9 +35,8 @@ namespace Adaptor
 			if (!(pvarIndex is int))
 				throw new ArgumentException("pvarIndex");
 #pragma warning disable CS0618 // Type or member is obsolete
-			// The given index is not used here; the first style sheet is returned for every valid
-			// call, and an empty sheet list reaches the indexer with 0.
-			return new HTMLStyleSheetAdaptor(m_geckoWebBrowser.Document.StyleSheets[0u]);
+			// The style sheet at the given index is returned.
+			return new HTMLStyleSheetAdaptor(m_geckoWebBrowser.Document.StyleSheets[(uint)(int)pvarIndex]);
 #pragma warning restore CS0618 // Type or member is obsolete
 		}
 
