@@ -245,6 +245,8 @@ namespace Adaptor
 		{
 			// Both ends must be editable, so a selection that starts or ends in read-only content
 			// is refused.
+			if (selection == null)
+				return false;
 			if (!_browser.IsNodeEditable(selection.AnchorNode))
 				return false;
 
