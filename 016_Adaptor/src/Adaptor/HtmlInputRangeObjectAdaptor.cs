@@ -135,9 +135,10 @@ namespace Adaptor
 
 			set
 			{
-				// Replaces only the selected span; the cached offsets are left unchanged
-				// afterwards.
+				// Replaces only the selected span; the cached end offset is then moved to the
+				// end of the inserted text.
 				SetFieldValue(GetFieldValue().Remove(_selectionStart, _selectionEnd - _selectionStart).Insert(_selectionStart, value));
+				_selectionEnd = _selectionStart + value.Length;
 			}
 		}
 
@@ -148,9 +149,11 @@ namespace Adaptor
 
 		public IHTMLTxtRange duplicate()
 		{
-			// The copy re-reads the offsets from the live input, so moves made on this range that
-			// have not been written back by select() are not carried over.
+			// The copy takes this range's cached offsets, so moves made on this range that
+			// have not been written back by select() are carried over.
 			HtmlInputRangeObjectAdaptor newRange = new HtmlInputRangeObjectAdaptor(_adaptor, _inputAdaptor);
+			newRange._selectionStart = _selectionStart;
+			newRange._selectionEnd = _selectionEnd;
 			return newRange;
 		}
 
