@@ -56,6 +56,19 @@ namespace Adaptor.Tests
 		}
 
 		[Test]
+		public void TextWithALineBreakIsInsertedWithItsAngleBrackets()
+		{
+			Load("<html><head></head><body><p id=\"v1\">In the beginning</p></body></html>");
+
+			var range = ((IHTMLBodyElement)_adaptor.HtmlDocument2.GetBody()).createTextRange();
+			range.moveToElementText(_adaptor.DocumentHTML.GetElementByID("v1"));
+			range.collapse(true);
+			range.text = "a <b> & c\r\nd ";
+
+			StringAssert.Contains("<p id=\"v1\">a &lt;b&gt; &amp; c<br>d In the beginning</p>", _adaptor.GetDocument());
+		}
+
+		[Test]
 		public void ContextBeforeTheSelectionKeepsARubyInItsPlace()
 		{
 			Load("<html><head></head><body><p>one <ruby><rb>X</rb><rt>y</rt></ruby> two three</p></body></html>");

@@ -874,6 +874,9 @@ namespace Adaptor
 
             var builder = new StringBuilder(str);
 
+            builder.Replace("&", "&amp;");
+            builder.Replace("<", "&lt;");
+            builder.Replace(">", "&gt;");
             builder.Replace("\r\n", "<br>");
             builder.Replace("\n ", "<br>&nbsp;");
             builder.Replace("\r ", "<br>&nbsp;");
