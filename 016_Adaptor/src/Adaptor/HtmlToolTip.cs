@@ -138,7 +138,7 @@ namespace Adaptor
 			style.SetPropertyValue("max-width", browserControlWidth.ToString() + "px");
 			style.SetPropertyValue("direction", rtl ? "rtl" : "ltr");
 			style.SetPropertyValue("font-family", font.Name);
-			style.SetPropertyValue("font-size", string.Format("{0}pt", font.SizeInPoints));
+			style.SetPropertyValue("font-size", string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}pt", font.SizeInPoints));
 			style.SetPropertyValue("background-color", color);
 			browser.Document.Body.Style.SetPropertyValue("padding", "1px");
 			browser.Document.Body.Style.SetPropertyValue("background-color", color);
