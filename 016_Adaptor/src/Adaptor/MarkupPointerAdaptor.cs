@@ -1034,14 +1034,17 @@ namespace Adaptor
         case 2:
           {
             MarkupPointerLocation.GeckoNodeAndScope startNode = new MarkupPointerLocation.GeckoNodeAndScope { CachedNode = (CachedGeckoNode)dom.m_wrappedNode, Scope = MARKUP_CONTEXT_TYPE.CONTEXT_TYPE_ExitScope };
-            MarkupPointerLocation.GeckoNodeAndScope leftNode = MarkupPointerLocation.CalculateNextLeftNode(startNode);
+            MarkupPointerLocation.GeckoNodeAndScope leftNode = MarkupPointerLocation.CalculateNextLeftNode(dom.m_wrappedNode, MARKUP_CONTEXT_TYPE.CONTEXT_TYPE_EnterScope);
+            MARKUP_CONTEXT_TYPE leftScope = leftNode.Scope;
+            MarkupPointerLocation.FlipScope(ref leftScope);
+            leftNode.Scope = leftScope;
             // Heading is not set here, so it stays Right.
             m_location = new MarkupPointerLocation
                            {
                              CharacterOffset = dom.CachedCharacterPosition.Value + nodeLength,
                              LeftNode = leftNode,
                              RightNode = startNode,
-                             LeftNodeLocalOffset = 0
+                             LeftNodeLocalOffset = leftNode.Scope == MARKUP_CONTEXT_TYPE.CONTEXT_TYPE_Text ? leftNode.CachedNode.Node.GetNodeLength() : 0
                            };
           }
           break;
@@ -1307,12 +1310,12 @@ namespace Adaptor
         else
         {
           // Walks left from the other pointer until its step matches this pointer's right side in
-          // scope, node or end of tree. Meeting text or a br first returns false.
+          // both scope and node. Meeting text, a br or the end of the tree first returns false.
           var moveResult = MarkupPointerLocation.CalculateNextLeftNode(otherLocation.LeftNode.CachedNode.Node,
                                                                        otherLocation.LeftNode.Scope);
-          while (moveResult.Scope != m_location.RightNode.Scope
-                 && moveResult.CachedNode.Node != null
-                 && !moveResult.CachedNode.Node.Equals(m_location.RightNode.CachedNode.Node))
+          while (moveResult.CachedNode.Node == null
+                 || moveResult.Scope != m_location.RightNode.Scope
+                 || !moveResult.CachedNode.Node.Equals(m_location.RightNode.CachedNode.Node))
           {
             if (moveResult.Scope == MARKUP_CONTEXT_TYPE.CONTEXT_TYPE_Text
                 || moveResult.CachedNode.Node == null || moveResult.CachedNode.Node.IsBr())
