@@ -160,6 +160,9 @@ namespace quavitra
                 IntPtr display = NativeReplacements.MonoGetDisplayHandle();
                 NativeX11Methods.RevertTo revertTo;
                 NativeX11Methods.XGetInputFocus(display, out w, out revertTo);
+                // Put the previous handler back and keep this one alive until native code is done with it.
+                NativeX11Methods.XSetErrorHandler(setErrorHandler);
+                GC.KeepAlive(del);
                 // When the X focus window has no Mono handle, the window is closing, and
                 // refocusing it could segfault.
                 if (NativeReplacements.MonoGetHandleFromWindowHandle(w) == IntPtr.Zero)
