@@ -29,6 +29,7 @@ namespace quavitra
         private BeforeShortcutEventHandler BeforeShortcutHandler;
         private BeforePasteHandler BeforePasteHandler;
         private EventHandler ContentChangedHandler;
+        private EventHandler DOMSubtreeModifiedHandler;
         private DragLeavedHandler DragLeavedHandler;
         private DragDropStartedHandler DragDropStartedHandler;
         private DragEnteredHandler DragEnteredHandler;
@@ -135,7 +136,7 @@ namespace quavitra
                 BeforeShortcutHandler = (s,e) => BeforeShortcut?.Invoke(s,e);
                 BeforePasteHandler = (s, e) => BeforePaste?.Invoke(s, e);
                 ContentChangedHandler = (s, e) => ContentChanged?.Invoke(s, e);
-                DOMSubtreeModified = (sender, e) => DOMSubtreeModified?.Invoke(sender, e);
+                DOMSubtreeModifiedHandler = (sender, e) => DOMSubtreeModified?.Invoke(sender, e);
                 DragLeavedHandler = () => DragLeaved?.Invoke();
                 // With no subscriber, a drag start reports false.
                 DragDropStartedHandler = () => DragDropStarted != null && DragDropStarted();
@@ -156,6 +157,7 @@ namespace quavitra
            _adaptor.BeforeShortcut += BeforeShortcutHandler;
            _adaptor.BeforePaste += BeforePasteHandler;
            _adaptor.ContentChanged += ContentChangedHandler;
+           _adaptor.DOMSubtreeModified += DOMSubtreeModifiedHandler;
            _adaptor.DragLeaved +=DragLeavedHandler;
            _adaptor.DragDropStarted += DragDropStartedHandler;
            _adaptor.DragEntered += DragEnteredHandler;
@@ -175,6 +177,7 @@ namespace quavitra
             _adaptor.BeforeShortcut -= BeforeShortcutHandler;
             _adaptor.BeforePaste -= BeforePasteHandler;
             _adaptor.ContentChanged -= ContentChangedHandler;
+            _adaptor.DOMSubtreeModified -= DOMSubtreeModifiedHandler;
             _adaptor.DragLeaved -=DragLeavedHandler;
             _adaptor.DragDropStarted -= DragDropStartedHandler;
             _adaptor.DragEntered -= DragEnteredHandler;
