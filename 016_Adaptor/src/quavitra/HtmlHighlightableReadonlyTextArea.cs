@@ -113,6 +113,8 @@ namespace quavitra
 					// After the text is set, Text getter returns body text, which can differ from
 					// what was assigned.
 					GetBodyElement().innerHTML = SecurityElement.Escape(value); // Encoding is required for text with markups like '<<data' to get displayed properly.
+					if (_cachedFont != null)
+						WriteFontFaceBlock(_cachedFont.Name);
 				}
 					
 			}
