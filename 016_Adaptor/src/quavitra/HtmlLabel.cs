@@ -184,7 +184,7 @@ namespace quavitra
 				// While whitespace marks are shown, innerHTML holds the marked-up text, so the
 				// cached raw text is returned instead.
 				if (IsLabelReady && !showWhitespace)
-					return GetTextContainerElement().innerHTML ?? _cachedText;
+					return _cachedText ?? GetTextContainerElement().innerHTML;
 
 				return _cachedText ?? String.Empty; // For markup purpose, innerText is not appropriate as it strips off the tags
 			}
