@@ -75,7 +75,7 @@ namespace quavitra
 		public int PreHandleEvent(int inEvtDispId, IHTMLEventObj e)
 		{
 			// translate mouse events here if desired
-			if (e.EventType != "mousewheel" || !e.CtrlKey)
+			if (!Enabled || e.EventType != "mousewheel" || !e.CtrlKey)
 				return 1;
 			// A zero delta falls through to DecreaseZoom, because only a positive delta zooms in.
 			int scroll = ((IHTMLEventObj4)e).wheelDelta;
