@@ -52,7 +52,7 @@ namespace NamesIndexTool.Data
 			entryA.See.Remove(entryB.Id);
 			// Add any references from See entry B to entry A's See list.
 			foreach (int x in entryB.See)
-				if (!entryA.See.Contains(x))
+				if (x != entryA.Id && !entryA.See.Contains(x))
 					entryA.See.Add(x);
 
 			// Save entryA's verses for later.
