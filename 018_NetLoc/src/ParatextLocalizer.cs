@@ -115,7 +115,8 @@ namespace NetLoc
 			{
 				form.RightToLeftLayout = Localizer.RightToLeft;
 				SetRightToLeftLayout(form.Controls);
-				UpdateLocationInPanels(form);
+				if (!form.Visible)
+					UpdateLocationInPanels(form);
 			}
 
 			var updaters = FindControlLoc(ctrl);
@@ -321,11 +322,11 @@ namespace NetLoc
 		{
 			ErrorUtils.LogParameters("langId", langId, "langName", langName, "customFileSavePath", customFileSavePath);
 			if (!File.Exists(GetLocLanguagePath(langId, customFileSavePath)))
-				CreateLanguage(langId, langName);
+				CreateLanguage(langId, langName, customFileSavePath);
 			var copyLocLang = XLiffFileUtils.ReadLocLanguageData(GetLocLanguagePath(langId, customFileSavePath));
 			foreach (LocLanguageEntry entry in locLanguage.Entries)
 				copyLocLang[entry.Path] = entry.Value;
-			copyLocLang.Save(GetLocLanguagePath(copyLocLang.Id));
+			copyLocLang.Save(GetLocLanguagePath(copyLocLang.Id, customFileSavePath));
 		}
 
 		public void MergeLocData(string path, string customFileSavePath = null)
@@ -344,7 +345,7 @@ namespace NetLoc
 			}
 		
 			if (!File.Exists(GetLocLanguagePath(mergeLocLanguage.Id, customFileSavePath)))
-				CreateLanguage(mergeLocLanguage.Id, mergeLocLanguage.CombinedName);
+				CreateLanguage(mergeLocLanguage.Id, mergeLocLanguage.CombinedName, customFileSavePath);
 			string destinationPath = GetLocLanguagePath(mergeLocLanguage.Id, customFileSavePath);
 			var locLanguageDest = XLiffFileUtils.ReadLocLanguageData(destinationPath);
 			if (locLanguageDest == null)
@@ -361,10 +362,10 @@ namespace NetLoc
 			// keeps its own format.
 			if (!XLiffFileUtils.IsXLiffFile(destinationPath))
 			{
-				locLanguageDest.Save(GetLocLanguagePath(locLanguageDest.Id));
+				locLanguageDest.Save(GetLocLanguagePath(locLanguageDest.Id, customFileSavePath));
 				return;
 			}
-			XLiffFileUtils.SaveXLiffFile(GetLocLanguagePath(locLanguageDest.Id, forceXLiff: true),
+			XLiffFileUtils.SaveXLiffFile(GetLocLanguagePath(locLanguageDest.Id, customFileSavePath, forceXLiff: true),
 				locLanguageDest, XLiffFileUtils.ReadXLiffAsLocKeys(destinationPath),
 				Application.ProductName, Application.ProductVersion);
 		}
