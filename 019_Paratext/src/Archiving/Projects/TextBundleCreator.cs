@@ -161,6 +161,7 @@ namespace Paratext.Archiving.Projects
 				Directory.Delete(stageFolderPath, recursive: true);
 				while (Directory.Exists(stageFolderPath)) // deleting can take some time
 					System.Threading.Thread.Sleep(10);
+				filePathsOnDisk.Clear();
 			}
 		}
 
