@@ -112,7 +112,7 @@ namespace Paratext.Checking
             int additionalErrors;
             int additionalDenied;
 
-            // An overflow list counts every entry, including the marker, as an error, and denials
+            // An overflow list counts every new entry, including the marker, as an error, and denials
             // are not applied.
             if (ListHasOverflow(errorList))
             {
@@ -120,7 +120,7 @@ namespace Paratext.Checking
                 if (errorList.Count == info.Count)
                     return;
                 // The following line uses info.Count before overwriting it
-                additionalErrors = errorList.Count;
+                additionalErrors = errorList.Count - info.Count;
                 info.Count = errorList.Count;
                 additionalDenied = 0;
             }
