@@ -57,6 +57,14 @@ namespace ParatextChecks.Tests
 		}
 
 		[Test]
+		public void ChapterVerseCheckReportsVerseSegmentsOutOfOrder()
+		{
+			File.WriteAllText(Path.Combine(scrText.Directory, "custom.vrs"), "*MAT 1:1,a,b\n");
+			WriteMatthew("\\v 1b One\n\\v 1a Two\n\\v 2 Three\n");
+			Assert.That(Run(new ChapterVerseCheck()), Is.EqualTo(new[] { "MAT 1:1a #Verse segment out of order: a", "MAT 1:2 #Verses missing: 1:3 - 28:20" }));
+		}
+
+		[Test]
 		public void MarkerCheckOfTextBundlesReportsOnlyAMajorTitleInsideAChapter()
 		{
 			File.WriteAllText(scrText.BookFilePath(40), "\\id MAT\n\\mt1 Matthew\n\\c 1\n\\p\n\\v 1 One\n\\mt2 Late\n");

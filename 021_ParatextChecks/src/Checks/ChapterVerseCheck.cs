@@ -719,12 +719,10 @@ namespace Paratext.Checks.Checks
 				for (int i = 0; i < segValues.Length; ++i)
 				{
 					string value = segValues[i];
-					// Verses without segment values are considered to be the "1" value.
-					var suffix = (i == 0) ? "" : value;
+					// Each segment value, the first included, is matched as a suffix of the verse text.
+					var suffix = value;
 					// Segment i+1 matches when the verse text is the verse number followed by more
-					// text ending in that segment's last character. The first entry in the order
-					// matches with an empty suffix; this struct would index suffix[-1] there, so
-					// the order must not cause that path to be taken with an empty suffix.
+					// text ending in that segment's last character.
 					int lastDigit = vref.VerseNum.ToString().Length;
 					if (segText.Length > lastDigit && segText[segText.Length - 1] == suffix[suffix.Length - 1] && segText.Substring(0, lastDigit) == vref.VerseNum.ToString())
 					{
