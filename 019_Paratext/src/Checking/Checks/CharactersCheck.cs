@@ -149,6 +149,7 @@ namespace Paratext.Checking.Checks
                 // Verse and chapter numbers are left out of the inventory, matching
                 // HandleSequences.
                 if (tok.TextType == TextType.VerseNumber || tok.TextType == TextType.ChapterNumber) continue;
+                if (tok.Text == null) continue;
 
                 if (characterAdvancedView)
                 {
@@ -166,7 +167,7 @@ namespace Paratext.Checking.Checks
             foreach (var tok in tokens)
             {
                 if (tok.TextType == TextType.VerseNumber || tok.TextType == TextType.ChapterNumber) continue;
-                // Null text is skipped here. InventoryTokens reads tok.Text without this check.
+                // Null text is skipped here. InventoryTokens skips it as well.
                 if (tok.Text == null) continue;
 
                 var sequences = checksDataSource.CharacterShowCombinations
