@@ -245,6 +245,7 @@ namespace Paratext.Checking
 				{
 					data.AddApprovedConversion(GetCellValue(uiTestGrid, row, 0), GetCellValue(uiTestGrid, row, 1));
 					uiTestGrid.Rows.RemoveAt(row);
+					row--;
 				}
 				else
 					row--;
