@@ -162,11 +162,11 @@ namespace Paratext.Checking.GrammarCheck
 				for (var i = 0; i < C; i++)
 				{
 					text.WriteLine("Class {0} ------------------", i);
-					// For each class, lists up to 100 words whose GetProbDataValueByClass entry
-					// exceeds 0.8, highest GetProbClassByDataValue first.
+					// For each class, lists up to 100 words whose GetProbClassByDataValue entry
+					// exceeds 0.8, highest GetProbDataValueByClass first.
 					var mostLikely =
 						Enumerable.Range(0, wordIndex.Count)
-							.Select(j => new { Word = wordIndex[j], Prob = probClassByDataValue[i, j], Belonging = probDataValueByClass[j, i] })
+							.Select(j => new { Word = wordIndex[j], Prob = probDataValueByClass[j, i], Belonging = probClassByDataValue[i, j] })
 							.Where(w => w.Belonging > 0.8)
 							.OrderByDescending(w => w.Prob)
 							.Take(100)
