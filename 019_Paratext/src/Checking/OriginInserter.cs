@@ -94,10 +94,12 @@ namespace Paratext.Checking
 					if (replaceInXref && marker == "xo")
 					{
 						bookTokens[parser.Index + 1].Text = GetReference(state);
+						isModified = true;
 					}
 					else if (replaceInFootnote && marker == "fr")
 					{
 						bookTokens[parser.Index + 1].Text = GetReference(state);
+						isModified = true;
 					}
 				}
 				else if (noteTextIndex > 0)
@@ -129,8 +131,8 @@ namespace Paratext.Checking
 				}
 			}
 
-			// The book is written back only when a note was changed; replacements alone leave
-			// isModified false.
+			// The book is written back only when a note was changed; replacements also set
+			// isModified.
 			if (isModified)
 				scrText.PutText(context.BookNum, 0, true, UsfmToken.NormalizeTokenUsfm(bookTokens, scrText, false), writeLock);
 		}
