@@ -125,7 +125,8 @@ namespace Paratext.Checking
             // ValidateConsistentWhitespace and must survive a re-check of a single level.
             warningProvider.SetError(whitespaceCbx[numberOfQuoteLevels], null);
 			ResetErrors(comboBegin, comboContinuer, comboEnd);
-            errorProvider1.SetError(txtContinueAt, null);
+            if (numberOfQuoteLevels == 0)
+                errorProvider1.SetError(txtContinueAt, null);
 
             // The rules are checked in a fixed order and the first failure returns, so each level
             // shows at most one error icon at a time.
@@ -291,7 +292,7 @@ namespace Paratext.Checking
 			}
 			// For a begin mark, a trailing '|' means a blank alternate; for continuers and end
 			// marks it is allowed.
-			if (beginningQuote && pos == val.Length - 1)
+			if (beginningQuote && pos >= 0 && pos == val.Length - 1)
 			{
 				errorProvider1.SetError(combo, Localizer.Str("QuotationRulesForm_13",
 					"Alternate value for beginning quote cannot be blank."));
