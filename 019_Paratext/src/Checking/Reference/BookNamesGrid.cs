@@ -326,7 +326,7 @@ namespace Paratext.Checking.Reference
 				DataGridViewCellCollection cells = dgvBookNames.Rows[i].Cells;
 				for (int j = 1; j <= longBookNameColumnIndex; j++)
 				{
-					var str = (string)cells[j].Value;
+					var str = (string)cells[j].Value ?? "";
 					// SetBookNameCell joins a conflict as "local / other", so choice 0 keeps the
 					// project's own name and choice 1 takes the conflicting one. Trim removes the
 					// spaces around the separator.
