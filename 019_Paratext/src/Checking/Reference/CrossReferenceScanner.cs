@@ -207,6 +207,11 @@ namespace Paratext.Checking.Reference
                 // When we see an origin marker, add the reference part to the list and start a new one.
                 (originText) =>
                 {
+                    // Targets gathered so far are grouped under the origin that preceded them, and a
+                    // new group is started. A group with no targets is dropped.
+                    if (partTargets.Count > 0)
+                        xRefParts.Add(new XRefPart(xRefOrigin, new List<VerseRange>(partTargets)));
+                    partTargets.Clear();
                     VerseRef originRef;
                     ReferenceError xoError = ValidateXoMarkerText(originText, 0, true, false, out originRef);
                     // An invalid origin falls back to the note's own origin. A reference that
@@ -214,11 +219,6 @@ namespace Paratext.Checking.Reference
                     xRefOrigin = xoError == null ? originRef : origin;
                     if (xoError != null && xoError.MessageID != MessageId.Ref_DoesNotExist)
                         originError = xoError;
-                    // Targets gathered so far are grouped under the origin now in effect, and a
-                    // new group is started. A group with no targets is dropped.
-                    if (partTargets.Count > 0)
-                        xRefParts.Add(new XRefPart(xRefOrigin, new List<VerseRange>(partTargets)));
-                    partTargets.Clear();
                 });
             error = ParseXref(xrefUsfm, 0, scannerSettings, xRefFromUsfm);
             if (error != null)
@@ -860,7 +860,7 @@ namespace Paratext.Checking.Reference
             var temp2 = xdcRemover.Replace(temp1, "$1");
             var temp3 = xotRemover.Replace(temp2, "$1");
             var temp4 = xntRemover.Replace(temp3, "$1");
-            var temp5 = xdcXntXotToXt.Replace(temp4, "$1\\xt");
+            var temp5 = xdcXntXotToXt.Replace(temp4, "$1$3\\xt");
             var temp6 = extraneousMarkerRemover.Replace(temp5, "$2");
             var match = unmatchedMarkerDetector.Match(temp6);
             if (match.Success)
