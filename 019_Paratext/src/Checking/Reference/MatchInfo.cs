@@ -34,10 +34,9 @@ namespace Paratext.Checking.Reference
 				sb.Append(Chapter);
 				sb.Append(ChapVerseSep);
 				sb.Append(AllVerses);
-				// ExtraEnd is dropped when it is only whitespace, while ExtraStart is always kept
-				// as matched. WholeRef can therefore be shorter than the matched span that starts
-				// at Offset.
-				if (!String.IsNullOrWhiteSpace(ExtraEnd))
+				// ExtraEnd is kept as matched, like ExtraStart, so WholeRef covers the matched
+				// span that starts at Offset.
+				if (ExtraEnd.Matched)
 					sb.Append(ExtraEnd);
 				// Final comes after ExtraEnd, so a trailing character such as a period appears at
 				// the very end of the rebuilt text.
