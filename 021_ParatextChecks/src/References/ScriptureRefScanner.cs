@@ -672,11 +672,11 @@ namespace Paratext.Checks.References
 			}
 
 			// verify extra material after last verse is valid
-			if (match.Final.Matched && string.IsNullOrWhiteSpace(match.Final))
+			if (match.ExtraEnd.Matched && !settings.ExtraMaterialList.Contains(match.ExtraEnd))
 			{
 				return new ReferenceError(errInvalidExtraMaterial,
-					"||" + match.Final + "||", MessageId.Ref_ExtraMatInvalid, scrLanguage.RightToLeft,
-					state.Offset + match.Final.Index, match.Final);
+					"||" + match.ExtraEnd + "||", MessageId.Ref_ExtraMatInvalid, scrLanguage.RightToLeft,
+					state.Offset + match.ExtraEnd.Index, match.ExtraEnd);
 			}
 
 			return null;
