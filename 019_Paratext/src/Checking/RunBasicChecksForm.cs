@@ -166,7 +166,7 @@ namespace Paratext.Checking
 		/// which Run receives as the first chapter.
 		/// </summary>
 		private int FirstChapter => (!rdoChooseBooks.Checked &&
-			(cmbxChapterStart.SelectedIndex != 0 || cmbxChapterEnd.SelectedIndex - 1 != lastChapterInBook)) ?
+			(cmbxChapterStart.SelectedIndex != 0 || cmbxChapterEnd.SelectedIndex != lastChapterInBook - 1)) ?
 			cmbxChapterStart.SelectedIndex + 1: -1;
 
 		/// <summary>
@@ -174,7 +174,7 @@ namespace Paratext.Checking
 		/// checked this gives -1.
 		/// </summary>
 		private int LastChapter => (!rdoChooseBooks.Checked &&
-			(cmbxChapterStart.SelectedIndex != 0 || cmbxChapterEnd.SelectedIndex - 1 != lastChapterInBook)) ?
+			(cmbxChapterStart.SelectedIndex != 0 || cmbxChapterEnd.SelectedIndex != lastChapterInBook - 1)) ?
 			cmbxChapterEnd.SelectedIndex + 1: -1;
 
 		/// ------------------------------------------------------------------------------------
