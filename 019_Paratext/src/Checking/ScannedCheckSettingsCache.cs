@@ -321,6 +321,8 @@ namespace Paratext.Checking
             public override void StartBook(UsfmParserState state, string marker, string code)
             {
                 currentBook = code;
+                currentChapter = "1";
+                currentChapterHasText = false;
             }
 
             // Record a definition of a Chapter in a unique place.
