@@ -49,7 +49,7 @@ namespace Paratext.Checking.Spelling
 				.Where(a => a.orig.Length >= 6)	// it turns out in checking recordings, all words <= 5 letters are too noisy and not worth flagging
 
 				// Find words that could be mistypes
-				.SelectMany(a => GetEdits(a.orig, alphabet), (a, edit) => new { orig = a, edit })
+				.SelectMany(a => GetEdits(a.orig, alphabet).Distinct(), (a, edit) => new { orig = a, edit })
 				.Where(a => a.edit.Length >= 6 && decomposedWords.ContainsKey(a.edit))	// bump up threshold here, or we flag a lot of proper names
 				.Select(a => new { orig = a, editCount = decomposedWords[a.edit].Count }).Where(a => a.editCount >= 5)
 				.Select(a => new { Orig = a.orig.orig.orig, OrigCount = a.orig.orig.origCount, Edit = scrText.Normalize(a.orig.edit, true), EditCount = a.editCount })	// when we're done processing, normalize it
