@@ -228,7 +228,7 @@ namespace Paratext.Checking
                 {
                     continue;
                 }
-                string[] parts = line.Split();
+                string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 
                 try
                 {
@@ -373,7 +373,7 @@ namespace Paratext.Checking
                     continue;
                 }
                 int newChapterNumber;
-                if (int.TryParse(markerAndText[1], out newChapterNumber))
+                if (markerAndText.Length > 1 && int.TryParse(markerAndText[1], out newChapterNumber))
                 {
                     chapterNumber = newChapterNumber;
                 }
