@@ -123,8 +123,8 @@ namespace Paratext.Checklists
 
 			List<CLParagraphTokens> tokens = base.GetTokensForBook(vref);
 			// Loading the text runs the quotation check through the custom processor, which fills
-			// topLevelQuotes for this range before it is counted below.
-			checkSource.GetText(vref.BookNum, vref.ChapterNum, CheckDataFormat.Plain);
+			// topLevelQuotes for the whole book before it is counted below.
+			checkSource.GetText(vref.BookNum, 0, CheckDataFormat.Plain);
 			chapterToken.Capacity = tokens.Count;
 
 			// Verse 0 starts the parser before the first verse, so text before verse 1 has a valid
