@@ -1203,7 +1203,7 @@ namespace Paratext.EditMenu
 			// The match list must be rebuilt on tab change, because study-Bible projects offer two
 			// extra options only when not replacing.
 			SetMatchOptions();
-			if (NeedPTLiveRestriction())
+			if (!multibookOnly && NeedPTLiveRestriction())
 			{
 				EnforcePTLiveRestriction(false);
 			}
