@@ -419,7 +419,7 @@ namespace Paratext.EditMenu
 			if (allowDeny)
 				LoadCheckResults(handler, converted, textWindow);
 			else
-				LoadFindResults(handler, converted, ListWindowLoadType.Initial, ScrText, textWindow, false);
+				LoadFindResults(handler, converted, ListWindowLoadType.Initial, (project == null) ? null : project.Convert(), textWindow, false);
 		}
 		#endregion
 
