@@ -85,7 +85,7 @@ namespace Paratext.FileMenu
 				EmitFontTable(sb);
 				EmitColorTable(sb);
 				EmitStyleSheet(sb);
-				sb.Append(endNotes ? @"\fet0" : @"\fet1");
+				sb.Append(endNotes ? @"\fet1" : @"\fet0");
 			}
 		}
 
@@ -534,7 +534,7 @@ namespace Paratext.FileMenu
 					rtn.AppendFormat(@"\u{0}?", c - 0x10000);
 				else if (c > 127)
 					rtn.AppendFormat(@"\u{0}?", (int)c);
-				else if (c == '{' || c == '}')
+				else if (c == '{' || c == '}' || c == '\\')
 					rtn.AppendFormat(@"\{0}", c);
 				else
 					rtn.Append(c);
