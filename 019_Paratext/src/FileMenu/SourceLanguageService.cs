@@ -205,8 +205,10 @@ namespace Paratext.FileMenu
 					resources.Add(res);
 				}
 
-				// The dictionary is cleared and refilled here without taking the lock that the
+				// The dictionary is cleared and refilled here under the same lock that the
 				// accessors below use.
+				lock (resourcesWithUpdates)
+				{
 				resourcesWithUpdates.Clear();
 				foreach (var resource in resources)
 				{
@@ -231,6 +233,7 @@ namespace Paratext.FileMenu
 							}
 						}
 					}
+				}
 				}
 			} catch (Exception e)
 			{
