@@ -133,6 +133,7 @@ namespace Paratext.Interlinear
 			// that follows fails or is cancelled.
 			memento.Scope = scope;
 			MementoUI.Set(this, memento);
+			bool oldExportOnApprove = setup.ExportOnApprove;
 			setup.ExportOnApprove = uiExportOnApprove.Checked;
 			// On failure or cancel the dialog stays open and no success message is shown.
 			if (!ExportGlosses(exportText, curRef, scope))
@@ -140,7 +141,7 @@ namespace Paratext.Interlinear
 			// The destination window is opened at a default reference, not at the exported range.
 			MainForm.Current.Windows.FindOrCreateTextWindow(exportText, new VerseRef(), false, true);
 			Alert.Show(this, Localizer.Str("ExportForm_8", "Export successful"), Localizer.Str("ExportForm_9", "Paratext"));
-			if (uiExportOnApprove.Checked != setup.ExportOnApprove)
+			if (uiExportOnApprove.Checked != oldExportOnApprove)
 			{
 				setup.ExportOnApprove = uiExportOnApprove.Checked;
 				var setups = new InterlinearSetups(prjText);
