@@ -411,9 +411,9 @@ namespace Paratext.Interlinear
                 }
             }
             IParatextWindow window = MainForm.Current.Windows.FindOrCreateTextWindow(destText, new VerseRef(), false, true);
-            // Append adds these results to whatever the list window already holds.
+            // Replace discards whatever the list window already holds before showing these results.
             findWindow.LoadFindResults(new DefaultVerseListHandler(Localizer.Str("GuessTranslationsForm_11", "Word occurrences"),
-                                   VerseListType.OccurrencesInText, null), findlist, ListWindowLoadType.Append, destText, window, false);
+                                   VerseListType.OccurrencesInText, null), findlist, ListWindowLoadType.Replace, destText, window, false);
         }
 
 
