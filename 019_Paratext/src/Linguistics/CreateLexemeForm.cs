@@ -339,7 +339,7 @@ namespace Paratext.Linguistics
 			Controls.Add(glossPanel);
 			Controls.Add(lexemePanel);
 			FormBorderStyle = FormBorderStyle.FixedSingle;
-			IsMdiContainer = true;
+			IsMdiContainer = false;
 			MaximizeBox = false;
 			MinimizeBox = false;
 			Name = "CreateLexemeForm";
