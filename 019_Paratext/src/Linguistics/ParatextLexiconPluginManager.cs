@@ -104,7 +104,7 @@ namespace Paratext.Linguistics
                                 // Both plugin contracts are queried by contract name; each export
                                 // must carry ID, DisplayName and Version metadata.
                                 foreach (var export in compositionContainer.GetExports(
-                                    new ImportDefinition(ed => true, "LexiconPlugin", ImportCardinality.ZeroOrOne, false, false)))
+                                    new ImportDefinition(ed => true, "LexiconPlugin", ImportCardinality.ZeroOrMore, false, false)))
                                 {
                                     var id = GetExportedValue(export.Metadata["ID"]);
                                     var displayName = GetExportedValue(export.Metadata["DisplayName"]);
@@ -115,7 +115,7 @@ namespace Paratext.Linguistics
                                 }
 
                                 foreach (var export in compositionContainer.GetExports(
-                                    new ImportDefinition(ed => true, "LexiconPluginV2", ImportCardinality.ZeroOrOne, false, false)))
+                                    new ImportDefinition(ed => true, "LexiconPluginV2", ImportCardinality.ZeroOrMore, false, false)))
                                 {
                                     var id = GetExportedValue(export.Metadata["ID"]);
                                     var displayName = GetExportedValue(export.Metadata["DisplayName"]);
