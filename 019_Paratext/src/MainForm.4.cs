@@ -251,6 +251,7 @@ namespace Paratext
 				overflowItem.Visible = collectionList.Count > maxDisplayedItems;
 				overflowItem.DropDownItems.Clear();
 			}
+			int insertedCount = 0;
 			for (int i = 0; i < collectionList.Count; i++)
 			{
 				ToolStripMenuItem item = new ToolStripMenuItem(collectionList[i].Key);
@@ -259,8 +260,8 @@ namespace Paratext
 				item.Name = menuItemNamePrefix + "." + item.GetHashCode();
 				item.Tag = collectionList[i];
 				item.Click += menuClickHandler;
-				// A blocked item is skipped but keeps its index i. Later items then go in at iMenu
-				// + 1 + i, which can be past a gap.
+				// A blocked item is skipped but keeps its index i. Later items go in after the
+				// items already inserted, so no gap is left.
 				if (SafeModeManager.Default.IsControlBlocked(item))
 					continue;
 
@@ -269,7 +270,7 @@ namespace Paratext
 				// Index i counts items in the collection, not items already shown, so the overflow
 				// split follows the collection's order.
 				if (i < maxDisplayedItems || overflowItem == null)
-					menu.DropDownItems.Insert(iMenu + 1 + i, item);
+					menu.DropDownItems.Insert(iMenu + 1 + insertedCount++, item);
 				else
 					overflowItem.DropDownItems.Add(item);
 			}
