@@ -54,8 +54,8 @@ namespace Paratext.Marble
                                              "  if (event.keyCode == 39)  { location.href = 'http://somehost.com/next.php?'; } " +
                                              "  if (event.keyCode == 27)  { location.href = 'http://somehost.com/close.php?'; } " +
                                              "};\n\n" +
-                                             "document.getElementById(\"pictureDiv\").onkeydown=processKeyDown;\n\n" +
-                                             "document.getElementById(\"pictureDiv\").focus();\n\n";
+                                             "document.getElementById(\"articleDiv\").onkeydown=processKeyDown;\n\n" +
+                                             "document.getElementById(\"articleDiv\").focus();\n\n";
 
         #region Construction
 
