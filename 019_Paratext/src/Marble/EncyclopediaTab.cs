@@ -542,7 +542,16 @@ namespace Paratext.Marble
             if (!paragraph.Contains("<Image") && !paragraph.Contains("<image"))
                 return;
 
-            XElement parsed = XElement.Parse("<para>" + paragraph + "</para>");
+            XElement parsed;
+            try
+            {
+                parsed = XElement.Parse("<para>" + paragraph + "</para>");
+            }
+            catch (Exception e)
+            {
+                Trace.TraceWarning("Paragraph could not be parsed: " + paragraph + "\nError msg: " + e.Message);
+                return;
+            }
             foreach (XElement imageElem in parsed.Elements("image").Concat(parsed.Elements("Image")))
             {
                 var imageId = imageElem.Attribute("Id")?.Value ?? imageElem.Attribute("id")?.Value;
@@ -959,7 +968,10 @@ namespace Paratext.Marble
                         text = text.Substring(imgTagEnd);
                 }
                 else
-                    text = text.Substring(imgTagEnd);
+                {
+                    output.Append(text);
+                    break;
+                }
                 // `i` advances for every `<img` found, including ones without a usable `src`, so
                 // each tag keeps its slot in `imageIds`.
                 i++;
