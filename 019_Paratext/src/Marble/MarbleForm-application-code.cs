@@ -735,7 +735,7 @@ namespace Paratext.Marble
 					var verseText = GetDisplayedText(vref);
 					// The 4-char buffer before StartPosition is to work around a bug (https://github.com/quavitra/HtmlEditor/issues/49)
 					// where the reported StartPosition is off, even when ContextBefore/After match - See JIRA PT-25573
-					var start = value.StartPosition;
+					var start = Math.Max(0, value.StartPosition - 4);
 					// MatchContexts moves start to where the before-context, selected text and
 					// after-context actually line up in the displayed verse, and reports end. The
 					// range length is end minus start.
