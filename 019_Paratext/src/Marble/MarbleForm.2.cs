@@ -798,7 +798,7 @@ namespace Paratext.Marble
 		private static StringBuilder GetLemmaString(MarbleToken token)
 		{
 			string prevRef = "";
-			string[] lexicalLinkArray = token.LexicalLinks.Split(';');
+			string[] lexicalLinkArray = token.LexicalLinks.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 			StringBuilder lemmaBuilder = new StringBuilder();
 
 			foreach (string lexicalLink in lexicalLinkArray)
@@ -806,7 +806,7 @@ namespace Paratext.Marble
 				string[] lexicalIdArray = lexicalLink.Split(':');
 
 				// Takes the part after the first ':' as the lexical ID. A link with no ':' throws
-				// here, and the empty entry after a trailing ';' in LexicalLinks is such a link.
+				// here; the empty entry after a trailing ';' in LexicalLinks is removed by the split.
 				string currentRef = lexicalIdArray[1];
 				// Only adjacent repeats are dropped, so for "a:x;b:x;c:y;d:x" the result is
 				// "x;y;x;". An empty ID is also dropped while prevRef is still the empty string it
