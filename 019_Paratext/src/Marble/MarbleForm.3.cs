@@ -545,7 +545,7 @@ namespace Paratext.Marble
                         if (VerseRef.TryParse(token.VerseReference, out VerseRef vr))
                         {
                             sbHtml.Append(
-                                $"<a class='reficon' href='quickref:{vr.BBBCCCVVV}' title='{quickReferenceTooltipStr}'>&nbsp;</a><span class='reftext'>{token.Value}<span>");
+                                $"<a class='reficon' href='quickref:{vr.BBBCCCVVV}' title='{quickReferenceTooltipStr}'>&nbsp;</a><span class='reftext'>{token.Value}</span>");
                         }
                         break;
                 }
