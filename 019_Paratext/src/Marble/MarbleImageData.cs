@@ -173,6 +173,8 @@ namespace Paratext.Marble
                 idToImageData.Clear();
                 imageRanges.Clear();
                 Images = Images.Union(otherMedia.Images).ToArray();
+                oldIdToImageData = null;
+                lumoProjectVideoLanguages = null;
             }
 
             // *** Private methods and classes ***
