@@ -57,7 +57,7 @@ namespace Paratext.Marble
 			bool foundByCaller;
 			Term = termsList.GetTerm(BiblicalTerms.ParseReferenceList(targetLinks), link.Lemma, verseRef, out foundByCaller, lemmaIsFromER);
 
-			if (foundByCaller == false)
+			if (Term != null)
 			{
 				var entry = MarbleDataAccess.Default.GetEntry(link.DbKey);
 				if (entry == null)
@@ -65,7 +65,7 @@ namespace Paratext.Marble
 			}
 			else
 			{
-				// The first lookup reported the lemma as known, so Term is replaced by a match on
+				// The first lookup found no term, so Term is replaced by a match on
 				// the lemma for this verse.
 				Term = termsList.GetMatchingTerm(link.Lemma, verseRef, out foundByCaller, lemmaIsFromER);
 
