@@ -83,9 +83,9 @@ namespace Paratext.Migration
 					continue;
 
 				string displayName = String.IsNullOrEmpty(legacyLanguage.Name) ? originalNoteLanguageName : legacyLanguage.Name;
-				// When no distinct ID exists, the display name becomes the note language key
-				// instead of the raw legacy name.
-				string newNoteLanguageId = noteLanguageId != originalNoteLanguageName ? noteLanguageId : displayName;
+				// When no distinct ID exists, the original legacy name stays the note language
+				// key, since converted notes reference that name.
+				string newNoteLanguageId = noteLanguageId != originalNoteLanguageName ? noteLanguageId : originalNoteLanguageName;
 				if (!noteLanguages.IsKnownLanguage(newNoteLanguageId))
 				{
 					noteLanguages.AddLanguage(
