@@ -27,13 +27,17 @@ namespace Paratext.Migration
 		/// </summary>
 		protected override void Migrate(ScrText scrText)
 		{
-			// The file named after the project is tried first. The shared Denials.xml is read only
-			// when that file is missing, so at most one of the two is ever converted.
+			// The file named after the project and the shared Denials.xml are both read. When both
+			// exist, the entries of the shared file are added to those of the first one.
 			string pinsetDenialsFilePath = $@"Denials{scrText.Name}.xml";
-			// TryLoadDocument returns null when the file cannot be loaded, and that null is what
-			// lets the ?? fall through to the second name.
-			XDocument origDenialsXDoc = TryLoadDocument(scrText, pinsetDenialsFilePath) ??
-				TryLoadDocument(scrText, @"Denials.xml");
+			// TryLoadDocument returns null when the file cannot be loaded, so a missing first file
+			// leaves the shared file to be converted alone.
+			XDocument origDenialsXDoc = TryLoadDocument(scrText, pinsetDenialsFilePath);
+			XDocument sharedDenialsXDoc = TryLoadDocument(scrText, @"Denials.xml");
+			if (origDenialsXDoc == null)
+				origDenialsXDoc = sharedDenialsXDoc;
+			else if (sharedDenialsXDoc != null)
+				origDenialsXDoc.Root.Add(sharedDenialsXDoc.Root.Elements());
 			// With neither file present there is nothing to migrate. Returning here also means no
 			// ErrorDenials.xml is written and nothing is deleted.
 			if (origDenialsXDoc == null)
@@ -142,8 +146,8 @@ namespace Paratext.Migration
 				newDenialsXDoc.Root.Add(denialElement);
 			}
 
-			// Remove outer Denials element (since its parent list is gone)
-			newDenialsXDoc.Root.Element(@"Denials")?.Remove();
+			// Remove outer Denials elements (since their parent list is gone)
+			newDenialsXDoc.Root.Elements(@"Denials").Remove();
 			// After the rename the saved file has the shape Denials/Denial, which is the layout
 			// the newer format uses.
 			newDenialsXDoc.Root.Name = "Denials";
@@ -156,9 +160,8 @@ namespace Paratext.Migration
 			// The new file is saved before any old file is deleted. If saving throws, both old
 			// files are still on disk.
 			MigrationHelper.Save(newDenialsXDoc, scrText, @"ErrorDenials.xml");
-			// The project-named file is deleted even when Denials.xml was the one converted. Only
-			// one of the two is ever read, so any entries left in the project-named file are not
-			// carried over.
+			// The project-named file is deleted once its entries have been carried over into the
+			// new file.
 			if (scrText.FileManager.Exists(pinsetDenialsFilePath))
 				scrText.FileManager.Delete(pinsetDenialsFilePath);
 
