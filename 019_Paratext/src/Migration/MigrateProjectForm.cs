@@ -96,7 +96,7 @@ namespace Paratext.Migration
             string registryWebsiteInfo = "";
 
             // A blacklisted project hides the registration selector. UpdateState keeps Migrate
-            // disabled for shared ones.
+            // disabled for it.
             if (projInfo.Blacklisted)
             {
                 blacklistedProject = true;
@@ -411,10 +411,10 @@ namespace Paratext.Migration
         {
             if (!projInfo.IsSharedProject)
             {
-                // Non-shared projects skip the checklist. Migrate is enabled once loading is done,
-                // or whenever the registry server is unavailable, so the user is never stuck
-                // waiting on it.
-                btnMigrate.Enabled = allowMigrateButtonClick || !RegistryServer.IsAvailable;
+                // Non-shared projects skip the checklist. Unless blacklisted, Migrate is enabled
+                // once loading is done, or whenever the registry server is unavailable, so the
+                // user is never stuck waiting on it.
+                btnMigrate.Enabled = !blacklistedProject && (allowMigrateButtonClick || !RegistryServer.IsAvailable);
             }
             else
             {
