@@ -95,6 +95,7 @@ namespace Paratext.PTLive
         private object broadcastLock = new object();
 
         private ManualResetEventSlim waitingForResponseEvent = new ManualResetEventSlim();
+        private bool pingReplied;
         private int lastRequestMessageNbr;
         private string requestResult;
 
@@ -361,6 +362,10 @@ namespace Paratext.PTLive
         public bool Ping()
         {
             Trace.TraceInformation("AMQPSyncServer - sending Ping request");
+            lock (broadcastLock)
+            {
+                pingReplied = false;
+            }
             SendRequest(new AMQPSessionMessage
             {
                 Type = AMQPSessionMessageType.Ping,
@@ -481,6 +486,7 @@ namespace Paratext.PTLive
                     if (broadcastMessage.PingRequester == userName)
                     {
                         requestResult = broadcastMessage.RequestResponse;
+                        pingReplied = true;
                         waitingForResponseEvent.Set();
                         return;
                     }
@@ -573,6 +579,10 @@ namespace Paratext.PTLive
         {
             lock (broadcastLock)
             {
+                if (clientId != -1)
+                {
+                    return true;
+                }
                 waitingForResponseEvent.Reset();
             }
 
@@ -585,6 +595,11 @@ namespace Paratext.PTLive
         {
             lock (broadcastLock)
             {
+                if (pingReplied)
+                {
+                    response = requestResult;
+                    return true;
+                }
                 waitingForResponseEvent.Reset();
             }
 
