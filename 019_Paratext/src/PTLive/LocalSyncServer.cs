@@ -73,6 +73,12 @@ public class LocalSyncServer
 	static readonly Mutex serverMutex = new Mutex(false, "PTLiveWCFServer8");
 
 	/// <summary>
+	/// Whether the running local server was started while keeping serverMutex; changed only under
+	/// codeLock.
+	/// </summary>
+	static bool selfServerHoldsMutex = false;
+
+	/// <summary>
 	/// Identifies whether the user of this particular Paratext chose to use a local default server or
 	/// to use a specific server found at a specific server address.
 	/// </summary>
@@ -575,6 +581,7 @@ public class LocalSyncServer
 				serverAddress = selfAddress;
 				serverName = Dns.GetHostName();
 				Trace.TraceInformation("{0}", "LocalSyncServer MaybeStartSelfServer 68 (371)");
+				selfServerHoldsMutex = true;
 			}
 			else
 			{
@@ -671,6 +678,7 @@ public class LocalSyncServer
 				return false;
 			}
 			Trace.TraceInformation("{0}", "LocalSyncServer StartSelfServer 28 (438)");
+			selfServerHoldsMutex = true;
 		}
 		else
 		{
@@ -714,6 +722,7 @@ public class LocalSyncServer
 				return false;
 			}
 			Trace.TraceInformation("{0}", "LocalSyncServer StartSelfServer 63 (473)");
+			selfServerHoldsMutex = true;
 		}
 		Trace.TraceInformation("{0}", "LocalSyncServer StartSelfServer (stop) 65 (475)");
 
@@ -774,7 +783,7 @@ public class LocalSyncServer
 			Trace.TraceInformation("{0}", "LocalSyncServer CloseSelfServer 6 (519)");
 
 			// Stopping mirrors the start mode. The mutex is released only in the non-ad-hoc
-			// branch, because ad hoc mode never takes it.
+			// branch, and only when the start kept it.
 			advertiser.StopProcess();
 			if (wcfConfiguration.adHocMasterMode)
 			{
@@ -783,7 +792,11 @@ public class LocalSyncServer
 			else
 			{
 				WCFServer.StopProcess();
-				ProgressUtils.InvokeOnUIThread(serverMutex.ReleaseMutex);
+				if (selfServerHoldsMutex)
+				{
+					selfServerHoldsMutex = false;
+					ProgressUtils.InvokeOnUIThread(serverMutex.ReleaseMutex);
+				}
 			}
 			Trace.TraceInformation("{0}", "LocalSyncServer CloseSelfServer 17 (530)");
 		}
