@@ -49,7 +49,7 @@ namespace Paratext.PTLive
 			if (localServerButton.Checked)
 			{
 				Thread.Sleep(1000);
-				this.localSyncServer = localSyncServer = new LocalSyncServer(null, null);
+				this.localSyncServer = threadLocalSyncServer = localSyncServer = new LocalSyncServer(null, null);
 				localSyncServer.InitiateWithDefaultServer();
 				return new InternetSyncServer(localSyncServer.LocalServerURL, projectName, username,
 					localSyncServer.ServerAddress, localSyncServer.ServerDisplayName);
@@ -68,10 +68,14 @@ namespace Paratext.PTLive
 		{
 			// Only the local choice creates a server process that needs closing.
 			if (localServerButton.Checked)
-				localSyncServer.CloseServer();
+				threadLocalSyncServer.CloseServer();
 		}
 
 		private LocalSyncServer localSyncServer;
+
+		// Each user thread creates and closes its own local server.
+		[ThreadStatic]
+		private static LocalSyncServer threadLocalSyncServer;
 
 		private void SleepyUser(int uniqueIndex, TimeSpan duration, 
 						ICollection<Exception> exceptions, 
@@ -119,7 +123,8 @@ namespace Paratext.PTLive
 					}
 					catch(Exception ex)
 					{
-						exceptions.Add(ex);
+						lock (exceptions)
+							exceptions.Add(ex);
 					}
 					// Each user sleeps a slightly different time, so their calls drift apart
 					// instead of all landing together. userUpDown keeps the default maximum of
@@ -131,7 +136,8 @@ namespace Paratext.PTLive
 			}
 			catch (Exception ex)
 			{
-				exceptions.Add(ex);
+				lock (exceptions)
+					exceptions.Add(ex);
 			}
 			finally
 			{
@@ -140,7 +146,8 @@ namespace Paratext.PTLive
 			}
 			
 			// Added even when joining fails, so a user that never synced adds 0 to the total.
-			syncCalls.Add(callCount);
+			lock (syncCalls)
+				syncCalls.Add(callCount);
 		}
 
 		private void SleepyUsers(int userCount, TimeSpan duration)
