@@ -216,9 +216,9 @@ namespace Paratext.PTLive
 			{
 				var tipRevision = Hg.Default.GetRevision(vt.Repository, "tip");
 				TipRev = tipRevision.Id;
-				// SharedTipRev is always set equal to TipRev here, not found through
-				// FindSharedRevision.
-				SharedTipRev = TipRev;
+				// SharedTipRev is found through FindSharedRevision, which passes over an
+				// observer's own commits.
+				SharedTipRev = FindSharedRevision(tipRevision).Id;
 			}
 		}
 
