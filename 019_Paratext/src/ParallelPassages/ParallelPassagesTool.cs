@@ -786,7 +786,8 @@ namespace Paratext.ParallelPassages
 			{
 				// Key code 32 is the space bar; it approves or unapproves the whole row for the
 				// project.
-				if (e.Event.keyCode == 32)
+				if (e.Event.keyCode == 32 && scrText != null && !scrText.IsResourceProject &&
+					scrText.Permissions.CanEdit(PermissionType.Passages))
 				{
 					ToggleRow(scrText);
 				}
