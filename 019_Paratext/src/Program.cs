@@ -728,8 +728,9 @@ namespace Paratext
 			var proc = new Process();
 			var startInfo = proc.StartInfo;
 			startInfo.FileName = "cmd.exe";
-			// UseShellExecute runs cmd.exe through the shell.
+			// UseShellExecute runs cmd.exe through the shell, which the "runas" verb needs.
 			startInfo.UseShellExecute = true;
+			startInfo.Verb = "runas";
 			startInfo.Arguments = fullen;
 			proc.Start();
 			proc.WaitForExit();
@@ -1021,6 +1022,11 @@ namespace Paratext
 							Localizer.Str("Paratext"), AlertButtons.YesNo, AlertLevel.Critical);
 						if (retry == AlertResult.No)
 							return false;
+					}
+					else
+					{
+						Trace.TraceError("Error restoring user settings: {0}", ex);
+						return false;
 					}
 					continue;
 				}
