@@ -367,7 +367,7 @@ namespace Paratext.ProjectMenu
 			List<ScrText> dependentProjects = null;
 
 			// Check if this is a project deletion or a registration deletion
-			if (chosenAction.DeleteOnRegistry && chosenAction.DeleteOnSRServer && chosenAction.DeleteOnThisMachine)
+			if (chosenAction.DeleteOnRegistry)
 				dependentProjects = ScrTextCollection.ScrTexts(IncludeProjects.AllCopyableTranslations).Where(
 					scr => scr.Settings.TranslationInfo.IsDerivedFrom(currentProject) && scr.Settings.TranslationInfo.Type.SharesProjectLicenseWithParent()).ToList();
 
