@@ -51,7 +51,7 @@ namespace Paratext.ProjectMenu
 			DataGridView.HitTestInfo hit = grid.HitTest(e.X, e.Y);
 			rowIndexStartDrag = hit.RowIndex;
 			// Only allow dragging on cells in the given column
-			if (rowIndexStartDrag != -1 && hit.ColumnIndex == columnIndex)
+			if (rowIndexStartDrag != -1 && rowIndexStartDrag != grid.NewRowIndex && hit.ColumnIndex == columnIndex)
 			{
 				Size dragSize = SystemInformation.DragSize;
 				// Create a rectangle using the DragSize, with the mouse position being
@@ -84,6 +84,11 @@ namespace Paratext.ProjectMenu
 
 		void grid_DragOver(object sender, DragEventArgs e)
 		{
+			if (!e.Data.GetDataPresent(typeof(DataGridViewRow)))
+			{
+				e.Effect = DragDropEffects.None;
+				return;
+			}
 			e.Effect = DragDropEffects.Move;
 
 			var mouse = grid.PointToClient(new Point(e.X, e.Y));
