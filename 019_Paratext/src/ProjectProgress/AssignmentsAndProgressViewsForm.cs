@@ -72,7 +72,7 @@ namespace Paratext.ProjectProgress
             var existingWindow = MainForm.Current
                 .Windows
                 .FindWindows<AssignmentsAndProgressViewsForm>()
-                .FirstOrDefault(aapv => aapv.ScriptureText == scrText);
+                .FirstOrDefault(aapv => aapv.ScriptureText == scrText && !aapv.progress.IsReadOnly);
 
             //If we already have a window for this scrText that isn't a read-only progress backup, reuse it
             if (existingWindow != null && progress?.IsReadOnly != true)
