@@ -247,6 +247,8 @@ namespace Paratext.ProjectProgress
                 if (form.ShowDialog(this) == DialogResult.OK)
                 {
                     // Each setter rebuilds the provider's visible book list at once.
+                    showEmpty = form.ShowEmpty;
+                    showComplete = form.ShowComplete;
                     provider.ShowEmpty = form.ShowEmpty;
                     provider.ShowComplete = form.ShowComplete;
                     PersistState();
