@@ -61,6 +61,8 @@ namespace Paratext.ProjectProgress
             switch (e.KeyCode)
             {
                 case Keys.Enter:
+                    if (cmbSourceTask.SelectedItem == null)
+                        break;
                     // The rates are filled in before the dialog closes, so the caller can read
                     // them once ShowDialog returns OK.
                     DialogResult = DialogResult.OK;
@@ -105,8 +107,8 @@ namespace Paratext.ProjectProgress
         private void LoadSourceTaskCombo()
         {
             cmbSourceTask.Items.Clear();
-            // Index 0 is never read as a plan here; selecting it leaves the task list empty and OK
-            // disabled.
+            // Index 0 is the *None* entry (sorted first), which has no plan; selecting it leaves
+            // the task list empty and OK disabled.
             if (cmbSourcePlan.SelectedIndex > 0)
             {
                 var value = (ComboBoxValue)((DisplayValue)cmbSourcePlan.SelectedItem).Value;
