@@ -228,8 +228,9 @@ namespace Paratext.ProjectProgress
                         progress.BasePlanName), NetLoc.Localizer.Str("Paratext"),
                         NetLoc.Localizer.Str("Keep stage"), NetLoc.Localizer.Str("Delete stage"), AlertLevel.Warning);
                     DialogResult result = removeExtendedDataDialog.ShowDialog();
-                    // Yes is the "Keep stage" button, so only that answer stops the removal.
-                    if (result == DialogResult.Yes)
+                    // No is the "Delete stage" button. Any other result, including closing the
+                    // dialog, keeps the stage.
+                    if (result != DialogResult.No)
                         return;
                 }
 
