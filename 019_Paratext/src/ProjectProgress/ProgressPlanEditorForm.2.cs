@@ -316,8 +316,6 @@ namespace Paratext.ProjectProgress
 				return afterPrevTaskChapter;
 			if (whenStarts == AvailabilityType.AfterPreviousTaskForBook)
 			{
-				if (!(taskType == TaskType.ManualByChapter))
-					return afterPrevTaskChapter;
 				return NetLoc.Localizer.Str("ProgressPlanEditorForm_34", "After previous task is complete for book");
 			}
 			if (whenStarts == AvailabilityType.WhenStageIsComplete)
