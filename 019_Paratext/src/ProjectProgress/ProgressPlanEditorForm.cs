@@ -729,6 +729,10 @@ namespace Paratext.ProjectProgress
                         // open if the base plan is not saved.
                         SaveProgress();
                     }
+                    else if (answer == DialogResult.Cancel)
+                    {
+                        return;
+                    }
                     else
                     {
                         progress.CancelChanges();
