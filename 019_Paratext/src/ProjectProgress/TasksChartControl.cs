@@ -1125,6 +1125,11 @@ namespace Paratext.ProjectProgress
 			// stage index). Ids went through ToSafeId when written, so they are unescaped and
 			// converted back before splitting on '_'.
 			var args = Uri.UnescapeDataString(e.Target).ToUnSafeId().Split('_');
+			if (e.Target == "open:properties")
+			{
+				MainForm.Current.ShowProjectProperties(scrText, 1);
+				return;
+			}
 			if (args.Length < 3)
 			{
 				Trace.TraceWarning("Unexpected link: " + e.Target);
