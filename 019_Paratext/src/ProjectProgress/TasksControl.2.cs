@@ -606,9 +606,9 @@ namespace Paratext.ProjectProgress
         private ChapterAssignment GetAssignment(TaskBase task, string assignedName, BookPriority bookPortion, int numChapters)
         {
             // Underscores in the row name are unescaped and the rest become spaces before the task
-            // lookup. The pending assignment is compared with the name as received.
+            // lookup. The pending assignment is compared with the unescaped name.
             string unescapedName = assignedName.UnescapeString('_').Replace('_', ' ');
-            if (TryGetIncompleteAssignment(task, bookPortion, out var incompleteAssignment) && incompleteAssignment.ParatextUser == assignedName)
+            if (TryGetIncompleteAssignment(task, bookPortion, out var incompleteAssignment) && incompleteAssignment.ParatextUser == unescapedName)
                 return incompleteAssignment;
             ChapterAssignment chapterAssignment = task.GetChapterAssignment(bookPortion, unescapedName, numChapters);
             // An assignment with an empty user stands for the unassigned chapters, so its chapters
