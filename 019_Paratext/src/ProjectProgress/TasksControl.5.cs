@@ -171,7 +171,7 @@ namespace Paratext.ProjectProgress
 				GetCheckStatusInnerHtml(out unused, userIssues);
 				// RowStatus is readonly and is fixed here once; later changes to the issue count
 				// are not reflected in the status class until the row is rebuilt.
-				RowStatus = unused == 0 ? MyRowStatus.Available : MyRowStatus.Completed;
+				RowStatus = unused == 0 ? MyRowStatus.Completed : MyRowStatus.Available;
 			}
 
 			protected override string CheckStatusHtml
@@ -180,8 +180,8 @@ namespace Paratext.ProjectProgress
 				{
 					int status;
 					// The out value is the count of outstanding issues from
-					// GetCheckStatusInnerHtml; the constructor maps zero to Available and anything
-					// else to Completed, and GetHtml picks the status div class from that mapping.
+					// GetCheckStatusInnerHtml; the constructor maps zero to Completed and anything
+					// else to Available, and GetHtml picks the status div class from that mapping.
 					string innerHTML = GetCheckStatusInnerHtml(out status, userIssues);
 
 					return $"<td colspan='2'>{innerHTML}</td>";
@@ -555,9 +555,9 @@ namespace Paratext.ProjectProgress
 
 						//If there are more than my issues then team members being blocked by me
 						int allIssuesInBook = 0;
-						// Only the chapters assigned to this user are summed, so issues outside
-						// the portion never mark other users as blocking.
-						foreach (var chapter in portionAssignment.Chapters)
+						// Every chapter of the book is summed, to match the whole-book count of
+						// this user's own issues.
+						for (int chapter = 1; chapter <= NumChapters; chapter++)
 						{
 							allIssuesInBook += user.GetNumberOfIssuesForTask(taskOrCheck.Id, chapter);
 						}
