@@ -33,6 +33,7 @@ namespace Paratext.RegExPal
 		public void Open(ScrText scr)
 		{
 			_scr = scr;
+			_ref = default(VerseRef);
 			_bookIdWritten = false;
 		}
 
