@@ -347,7 +347,17 @@ namespace Paratext.Repository
 					});
 					// A run that has finished no longer needs cancelling when the form closes.
 					filterRevisionsExecution = null;
-				}, () => { }, exception => { }, null);
+				}, () => { }, exception =>
+				{
+					ProgressUtils.InvokeLaterOnUIThread(() =>
+					{
+						if (IsDisposed)
+							return;
+						toolStrip1.Enabled = true;
+						Alert.Show(exception.Message, Localizer.Str("HistorySummaryForm_5", "Paratext"),
+							AlertButtons.OK, AlertLevel.Warning);
+					});
+				}, null);
 		}
 
 		protected override void Dispose(bool disposing)
