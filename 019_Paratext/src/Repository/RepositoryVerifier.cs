@@ -127,7 +127,9 @@ namespace Paratext.Repository
 																fileSharedRepositorySource.RecoverAndRetryPush(repositoryDirectory, sharedRepository);
 																// A recovered repository is neither reported nor
 																// counted as an error.
-																continue; // Ignore this repo if it got verified ok after being recovered
+																message = source.Verify(sharedRepository);
+																if (message == null)
+																	continue; // Ignore this repo if it got verified ok after being recovered
 															}
 														}
 
@@ -187,8 +189,8 @@ namespace Paratext.Repository
 				return toRestore;
 			}
 
-			// When something can be restored, the caller handles it and no error report is shown.
-			if (toRestore.Count > 0)
+			// When every error found can be restored, the caller handles it and no error report is shown.
+			if (toRestore.Count > 0 && repositoryErrors == toRestore.Count && communcationErrors == 0)
 				return toRestore;
 
 			var reportPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".txt");
