@@ -16,8 +16,8 @@ namespace Paratext.ScriptureBurrito
 		/// folder (though it is recommended to use the metadata.json path), or the folder path as well.</remarks>
 		public LooseBurrito( string metadataLocation )
 		{
-			// Only the directory part is kept; the file named does not have to exist.
-			burritoPath = Path.GetDirectoryName( metadataLocation );
+			// A folder path is kept whole; otherwise only the directory part is kept, and the file named does not have to exist.
+			burritoPath = Directory.Exists( metadataLocation ) ? metadataLocation : Path.GetDirectoryName( metadataLocation );
 		}
 
 		/// <see cref="Burrito.GetMetadataInputStream"/>
@@ -27,7 +27,7 @@ namespace Paratext.ScriptureBurrito
 			if ( !File.Exists( metadataPath ) )
 				return null;
 			// Throws if the file disappears between the Exists check and the open.
-			return new FileStream( metadataPath, FileMode.Open );
+			return new FileStream( metadataPath, FileMode.Open, FileAccess.Read );
 		}
 
 		/// <see cref="Burrito.GetIngredientContents"/>
@@ -46,7 +46,7 @@ namespace Paratext.ScriptureBurrito
 			var path = ResolveIngredientPath( ingredientPath );
 			if ( path == null || !File.Exists( path ) )
 				return null;
-			return new FileStream( path, FileMode.Open );
+			return new FileStream( path, FileMode.Open, FileAccess.Read );
 		}
 
 		/// <summary>Returns the full path of the ingredient, or null if it lies outside the burrito folder</summary>
