@@ -329,20 +329,20 @@ namespace Paratext.SourceLanguageTools
         private void frmLibronix_Activated(object sender, EventArgs e)
         {
             // Tags outside the four list codes are accepted here. ARM opens the Hebrew tab, and
-            // LXX and DC open the Greek tab. Any other tag does nothing. If the tab actually
-            // changes, SelectedIndexChanged rewrites Tag to the tab's own code and calls
-            // UpdateForm first. If the tab is already selected, no event fires and Tag keeps the
-            // caller's value.
+            // LXX and DC open the Greek tab. Any other tag does nothing. Tag is set to the tab's
+            // own code here, so it matches the list whether or not the tab actually changes.
             switch ((string)this.Tag)
             {
                 case "HEB":
                 case "ARM":
+                    this.Tag = "HEB";
                     this.TabControl1.SelectTab(0);
                     UpdateForm();
                     break;
                 case "GRK":
                 case "LXX":
                 case "DC":
+                    this.Tag = "GRK";
                     this.TabControl1.SelectTab(1);
                     UpdateForm();
                     break;
