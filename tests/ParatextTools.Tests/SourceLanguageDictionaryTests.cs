@@ -225,5 +225,27 @@ namespace ParatextTools.Tests
 				Directory.Delete(projects, true);
 			}
 		}
+
+		[Test]
+		public void EntryFollowedByItsAlternateFormGivesItsReferences()
+		{
+			string projects = Path.Combine(Path.GetTempPath(), "slt019-" + Guid.NewGuid().ToString("N"));
+			MakeDictionary(projects);
+			ScrTextCollection.Implementation = null;
+			try
+			{
+				ScrTextCollection.Initialize(projects, false);
+				var dbInfo = new DatabaseInfo();
+				Assert.That(dbInfo.LoadSettings("SDBGX"), Is.True);
+				SLTDictionary dictionary = SLTDictionary.Get(dbInfo);
+				// λόγος is followed by its alternate form λογίζομαι; its \ref line comes after that
+				Assert.That(dictionary.GetReferencesForEntryIndex(dictionary.FindMatchingEntryIndex("λόγος")), Does.Contain("4000100100010000"));
+			}
+			finally
+			{
+				ScrTextCollection.Implementation = null;
+				Directory.Delete(projects, true);
+			}
+		}
 	}
 }

@@ -558,9 +558,12 @@ namespace Paratext.SourceLanguageTools
 		private void GetEntryBounds(int entryIndex, out int startIndex, out int endIndex)
 		{
 			startIndex = fPositions[entryIndex];
-			if (entryIndex < fPositions.Count - 1)
+			int nextIndex = entryIndex + 1;
+			while (nextIndex < fPositions.Count && fPositions[nextIndex] == startIndex)
+				nextIndex++;
+			if (nextIndex < fPositions.Count)
 			{
-				endIndex = fPositions[entryIndex + 1];
+				endIndex = fPositions[nextIndex];
 				return;
 			}
 
