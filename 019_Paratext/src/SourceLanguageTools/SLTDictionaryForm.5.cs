@@ -278,13 +278,12 @@ namespace Paratext.SourceLanguageTools
 
 			if (modSLT.VDictionary[_fDictionaryIndex].MultipleEntries)
 			{
-				// The count starts at -1, so the first hit makes it 0. The == on list items
-				// compares object references, so this counts the selected item's own occurrences
-				// at or before its index, and that count picks which of several same-key entries
-				// to show.
+				// The count starts at -1, so the first hit makes it 0. Items whose text equals the
+				// selected item's text are counted at or before its index, and that count picks
+				// which of several same-key entries to show.
 				for (int i = lstFilter.SelectedIndex; i >= 0; i--)
 				{
-					if (lstFilter.Items[i] == lstFilter.SelectedItem)
+					if (((RtlDisplayableListItem)lstFilter.Items[i]).Text == ((RtlDisplayableListItem)lstFilter.SelectedItem).Text)
 					{
 						count++;
 					}
