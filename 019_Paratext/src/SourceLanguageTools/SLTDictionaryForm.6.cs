@@ -88,6 +88,13 @@ namespace Paratext.SourceLanguageTools
 				// or before that index. The line before it therefore holds at most sixty
 				// characters.
 				var endOfLine = unformattedTitle.LastIndexOf(' ', substringStartIndex + 60);
+				if (endOfLine < substringStartIndex)
+				{
+					// No space in this run, so the line is broken at sixty characters.
+					newTitle.Append(unformattedTitle.Substring(substringStartIndex, 60) + "\n");
+					substringStartIndex += 60;
+					continue;
+				}
 				// The space itself is dropped and replaced by "\n". For example, a 70-character
 				// title with a space at index 50 gives a 50-character first line.
 				newTitle.Append(unformattedTitle.Substring(substringStartIndex, endOfLine - substringStartIndex) + "\n");
