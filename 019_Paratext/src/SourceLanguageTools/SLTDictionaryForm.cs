@@ -255,7 +255,7 @@ namespace Paratext.SourceLanguageTools
 			string dictionaryName = myMemento.DictionaryName;
 			// An unknown dictionary name stops the restore with an exception that includes the
 			// repair advice; LoadMemento then never runs.
-			if (modSLT.FindDictionary(dictionaryName) == null)
+			if (!string.IsNullOrEmpty(dictionaryName) && modSLT.FindDictionary(dictionaryName) == null)
 			{
 				string txt = "Could not find Dictionary: {0}".Loc();
 				throw new ArgumentException(string.Format(txt, dictionaryName) + "\n\n" + RepairMessage);
