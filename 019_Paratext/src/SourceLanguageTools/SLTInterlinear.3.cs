@@ -114,7 +114,7 @@ namespace Paratext.SourceLanguageTools
 						}
 
 						// lForms stays null when the gloss has no second field.
-						for (int i = 0; i < lForms.Length; i++)
+						for (int i = 0; lForms != null && i < lForms.Length; i++)
 						{
 							string lAction;
 							lAction = SearchModule.RemoveBrackets(lForms[i], "<", ">");
