@@ -95,6 +95,7 @@ namespace Paratext.SourceLanguageTools
       {
         // MultiSelect is off, so at most one item is selected.
         fSelectedText = listProjects.SelectedItems[0].Text;
+        DialogResult = DialogResult.OK;
         Close();
       }
     }
@@ -190,7 +191,7 @@ namespace Paratext.SourceLanguageTools
       //
       cmdOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
       cmdOK.AutoSize = true;
-      cmdOK.DialogResult = DialogResult.OK;
+      cmdOK.DialogResult = DialogResult.None;
       cmdOK.Location = new Point(251, 150);
       cmdOK.Margin = new Padding(2);
       cmdOK.Name = "cmdOK";
