@@ -33,10 +33,10 @@ namespace Paratext.SourceLanguageTools
 				if (j2 - j > 0)
 				{
 					var rs = tText.Substring(j, j2 - j);
-					// Drops the "\v " marker; the verse number is then cut at the first space.
+					// Drops the "\v " marker; the verse number is then cut at the first space or line break.
 					ls = rs.Substring(3);
 					ls = ls.Trim();
-					var j3 = ls.IndexOf(' ');
+					var j3 = ls.IndexOfAny(new[] { ' ', '\r', '\n' });
 					if (j3 > -1)
 						ls = ls.Substring(j3 + 1);
 					while (ls.EndsWith("\r") || ls.EndsWith("\n"))
