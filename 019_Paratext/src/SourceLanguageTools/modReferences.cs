@@ -50,8 +50,8 @@ namespace Paratext.SourceLanguageTools
 							tV = tRef[4] - 32;
 							if (iv > 1) tV = tV + 90;
 							// Word and morpheme are optional; a length check guards each one.
-							if (tRef.Length > 6) tW = tRef[5] - 32;
-							if (tRef.Length > 7) tM = tRef[6] - 32;
+							if (tRef.Length > 5) tW = tRef[5] - 32;
+							if (tRef.Length > 6) tM = tRef[6] - 32;
 							break;
 						case "GRK":
 							tC = tRef[1] - 32;
