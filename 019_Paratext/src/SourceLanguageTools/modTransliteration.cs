@@ -486,7 +486,7 @@ namespace Paratext.SourceLanguageTools
 				"iy([ʾbgdhwzḥṭklmnsʿpṣqrśšt])",
 				"î$1");
 			tString = RegexReplace(tString, "ēy(a[ʿhḥ])$", "ê$1");
-			tString = RegexReplace(tString, "iy(a[ʿh])$", "î$1");
+			tString = RegexReplace(tString, "iy(a[ʿhḥ])$", "î$1");
 			tString = RegexReplace(tString, "\\u0113y$|\\u0113y(?=-\\d+$)", "ê");
 			tString = RegexReplace(tString, "iy$|iy(?=-\\d+$)", "î");
 			// The hyphen placeholder is restored only after all rules, so the lookbehinds above
