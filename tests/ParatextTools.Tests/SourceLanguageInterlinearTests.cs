@@ -70,6 +70,46 @@ namespace ParatextTools.Tests
 			}
 		}
 		[Test]
+		public void WordWithoutAFormShowsNoFormOfTheWordBefore()
+		{
+			string projects = Path.Combine(Path.GetTempPath(), "slti019-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(projects, "HEB"));
+			File.WriteAllText(Path.Combine(projects, "HEB", "Settings.xml"),
+				"<ScriptureText><Name>HEB</Name><Guid>0e5a</Guid><FileNamePostPart>HEB.SFM</FileNamePostPart></ScriptureText>");
+			ScrTextCollection.Implementation = null;
+			var fullChapter = Paratext.Properties.Settings.Default.SLTViewFullChapter;
+			try
+			{
+				ScrTextCollection.Initialize(projects, false);
+				ScrText heb = ScrTextCollection.Get("HEB");
+				// the second word has no morphology
+				File.WriteAllText(Path.Combine(projects, "HEB", heb.Settings.BookFileName(1)), "\\id GEN\r\n\\c 1\r\n\\p\r\n" +
+					"\\v 1 \\w בָּרָא|lemma=\"ברא\" x-morph=\"HVqp3ms\" x-gloss=\"create\"\\w* \\w וְהָאָרֶץ|lemma=\"אֶרֶץ\" x-gloss=\"earth\"\\w*\r\n");
+				Paratext.Properties.Settings.Default.SLTViewFullChapter = false;
+				using (var host = new Form())
+				{
+					host.Show();
+					var window = new SLTInterlinear { TopLevel = false, Visible = true };
+					host.Controls.Add(window);
+					window.RestoreMemento(new SLTInterlinear.SourceTextFormMemento { SourceTextCanon = "HEB+NT", ShowForms = true },
+						new VerseRef(1, 1, 1, heb.Settings.Versification));
+					Application.DoEvents();
+
+					var view = (quavitra.HtmlEditorAdaptor)typeof(SLTInterlinear).GetField("webINT", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
+					string page = view.GetDocument();
+					Assert.That(page, Does.Contain("וְהָאָרֶץ"));
+					Assert.That(System.Text.RegularExpressions.Regex.Matches(page, "class=\"form\"").Count, Is.EqualTo(1));
+				}
+			}
+			finally
+			{
+				Paratext.Properties.Settings.Default.SLTViewFullChapter = fullChapter;
+				ScrTextCollection.Implementation = null;
+				Directory.Delete(projects, true);
+			}
+		}
+
+		[Test]
 		public void ChapterIsReadIntoMarkersWordsCallersAndHeadingLists()
 		{
 			string projects = Path.Combine(Path.GetTempPath(), "slti019-" + Guid.NewGuid().ToString("N"));

@@ -448,6 +448,7 @@ namespace Paratext.SourceLanguageTools {
 					vFormWidth = 0;
 					vGlossWidth = 0;
 					vGloss2Width = 0;
+					vArr2 = null;
 
 					if (lDisplayTrans)
 					{
@@ -993,10 +994,10 @@ namespace Paratext.SourceLanguageTools {
 						sLemmaRow = sLemmaRow + "</td>" + StringUtils.Crlf;
 					}
 
-					if (lDisplayForms && (vArr2 != null))
+					if (lDisplayForms)
 					{
 						sFormRow += "    <td class=\"word\">";
-						for (short k = 0; k <= (vArr2.Length - 1); k++)
+						for (short k = 0; vArr2 != null && k <= (vArr2.Length - 1); k++)
 						{
 							if (k > 0)
 							{
@@ -1012,9 +1013,8 @@ namespace Paratext.SourceLanguageTools {
 							}
 						}
 					}
-					// This "</td>" is added even when forms are hidden or vArr2 is null. vArr2 is
-					// also kept from the previous word when this word has no form, so that word
-					// repeats the previous form.
+					// This "</td>" is added even when forms are hidden. A word with no form gets
+					// an empty cell.
 					sFormRow = sFormRow + "</td>" + StringUtils.Crlf;
 
 					if (lDisplayGlosses)
