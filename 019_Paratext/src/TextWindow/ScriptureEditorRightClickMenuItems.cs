@@ -172,10 +172,10 @@ namespace Paratext.TextWindow
                         // move the first word of AfterContext to the end of BeforeContext
                         var beforeContext = new UString(studyBibleAttachment.AfterContext);
 
-                        // Scanning stops at the first character that does not form a word, so only
-                        // the leading word of AfterContext moves. If AfterContext starts with a
-                        // space or punctuation, nothing moves.
-                        int beginningOfWord = 0; // not at start
+                        // Scanning starts one character after the start, so the first character
+                        // always moves even if it is not word-forming. It then stops at the first
+                        // character that does not form a word, so only the leading word moves.
+                        int beginningOfWord = beforeContext.Length > 0 ? 1 : 0; // not at start
                                                  // Allow for a number of what would normally be a valid part of a word
                         while (beginningOfWord < beforeContext.Length && cat.IsWordFormingCharacter(beforeContext[beginningOfWord], true))
                             beginningOfWord++;
