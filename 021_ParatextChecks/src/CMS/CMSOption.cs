@@ -36,12 +36,6 @@ namespace Paratext.Checks.CMS
 		// null value for strings = setting was never set (default)
 		public const string nullValue = "NullValue";
 
-		/// <summary>
-		/// Matches a case-insensitive "err_" prefix; names shorter than four characters are never
-		/// error storage.
-		/// </summary>
-		private bool IsErrorStorage => Name.Length >= 4 && Name.Substring(0, 4).Equals("err_", System.StringComparison.OrdinalIgnoreCase);
-
 		public string GetValue(ScrText sText)
 		{
 			// The empty string fallback plus Trim means a missing, empty or whitespace-only
@@ -51,7 +45,7 @@ namespace Paratext.Checks.CMS
 			// An explicit "NullValue" setting returns an empty string, not the default.
 			if (value == nullValue) // our special value to explicitly say 'never set'
 				return "";
-			else if (value == "" || IsErrorStorage)
+			else if (value == "")
 				return DefaultValue; // never set
 			else
 				return value;
