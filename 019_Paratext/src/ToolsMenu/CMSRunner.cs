@@ -301,7 +301,17 @@ namespace Paratext.ToolsMenu
 				}
 			}
 
-			return new LockInfo(writeLockIn, writeLockOut, scrTextOut);
+			try
+			{
+				return new LockInfo(writeLockIn, writeLockOut, scrTextOut);
+			}
+			catch
+			{
+				if (writeLockOut != null && writeLockOut != writeLockIn)
+					writeLockOut.Release();
+				writeLockIn.Release();
+				throw;
+			}
 		}
 
 		/// <summary>
