@@ -290,8 +290,9 @@ namespace Paratext.ToolsMenu
     {
       if (id == "ConvertToUnicode")
       {
-        // The options are rebuilt from the checkbox state after the click. Checking the box offers
-        // NFC and NFD, and unchecking it offers only "Not Allowed".
+        // The click comes on mousedown, before the box toggles, so the state after the click is
+        // the negated one. Checking the box offers NFC and NFD, and unchecking it offers only
+        // "Not Allowed".
         htmlHelpWindow.SetHtmlElementsInnerHtml("NormalizationForm",
             NormalizationOptions(convertFromProject, !htmlHelpWindow.GetHtmlCheckBoxValue(id)));
       }
@@ -512,9 +513,12 @@ namespace Paratext.ToolsMenu
           }
           if (promptResult == AlertResult.Yes)
           {
-            // Allow mapping to unregistered new users
+            // Use the name the server suggested
+            userName = matchingUser;
             return true;
           }
+          // Cancel abandons the addition
+          return false;
         }
         // Otherwise, use the correct casing but proceed with the mapping
         userName = matchingUser;
