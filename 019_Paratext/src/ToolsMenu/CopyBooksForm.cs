@@ -645,6 +645,7 @@ namespace Paratext.ToolsMenu
 
 					if (projPropertiesForm.ShowDialog() != DialogResult.OK)
 					{
+						scrTextComboBoxToProject.SelectedIndex = 0;
 						return;
 					}
 
