@@ -70,13 +70,13 @@ namespace Paratext.ToolsMenu
 
 		private static void MakeCopyOfBase(ScrText scrText)
 		{
-			// Book numbers run from the first selected book up to, but not including, the last
+			// Book numbers run from the first selected book up to and including the last
 			// selected book, and only books present in the base project are kept.
 			ScrText scrTextBase = scrText.Settings.TranslationInfo.BaseScrText;
 
 			var books = new List<int>();
 			for (var bookNum = scrTextBase.Settings.Versification.ScriptureBooks.FirstSelectedBookNum;
-				bookNum < scrTextBase.Settings.Versification.ScriptureBooks.LastSelectedBookNum; bookNum++)
+				bookNum <= scrTextBase.Settings.Versification.ScriptureBooks.LastSelectedBookNum; bookNum++)
 			{
 				if (scrTextBase.BookPresent(bookNum))
 					books.Add(bookNum);
