@@ -342,6 +342,7 @@ namespace Paratext.EditMenu
 						break;
 				}
 				refStrings.Add(ReferencesForChapter(refs, i, j));
+				i = j - 1;
 			}
 			return CanonX.BookNumberToLocalizedId(refs[start].BookNum) + " " + string.Join("; ", refStrings);
 		}
@@ -363,6 +364,7 @@ namespace Paratext.EditMenu
 					refStrings.Add(refs[i].Verse);
 				else
 					refStrings.Add(refs[i].Verse + "-" + refs[j - 1].Verse);
+				i = j - 1;
 			}
 			return refs[start].Chapter + ":" + string.Join(",", refStrings);
 		}
@@ -423,7 +425,7 @@ namespace Paratext.EditMenu
 			// FootnoteSet alongside the VerseList. (TE-2096)
 			ProgressUtils.InvokeLaterOnUIThread(() =>
 			{
-				if (listVerses.SelectedIndex >= 0)
+				if (listVerses.SelectedIndex < 0)
 					listVerses.SelectedIndex = (verseItems.Count > 0) ? 0 : -1;
 			});
 		}
