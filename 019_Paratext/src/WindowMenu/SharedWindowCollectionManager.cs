@@ -218,10 +218,12 @@ namespace Paratext.WindowMenu
 		{
 			foreach (string filename in scrText.FileManager.ProjectFiles("*.ptwc2", directoryName))
 			{
+				try
+				{
 				using (TextReader reader = scrText.FileManager.OpenFileForRead(filename, null))
 				{
 					// The "using" closes the reader even if GetXml throws. Such an exception is
-					// not caught here, so it propagates to the caller.
+					// caught below, and the file is skipped.
 					WindowCollectionMemento	collection		= NetMemento.GetXml<WindowCollectionMemento>(reader, filename);
 					string					collectionName	= collection.LayoutName;
 
@@ -232,6 +234,11 @@ namespace Paratext.WindowMenu
 
 					SharedWindowCollection	sharedWindowCollection	= new SharedWindowCollection(collectionName, scrText, collection);
 					collections[sharedWindowCollection]				= sharedWindowCollection;
+				}
+				}
+				catch (Exception)
+				{
+					// A shared layout file that cannot be read is not listed.
 				}
 			}
 		}
