@@ -100,6 +100,7 @@ namespace Paratext.WordList
 			ISpellingStatuses statuses = SpellingStatuses.Get(scrText);
 			spellingEngine = createDelegate(scrText, wordOccs, ParatextLexicalAnalyser.Get(scrText, false), statuses);
 			spellingResults.Clear();
+			words.Clear();
 			return true;
 		}
 
