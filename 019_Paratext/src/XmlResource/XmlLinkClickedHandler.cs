@@ -105,7 +105,7 @@ namespace Paratext.XmlResource
           {
             prjRef = Paratext.Data.ScrTextCollection.Find(parsedLink[0].Substring(prjLinkPrefixStr.Length + verseRefLinkPrefixStr.Length));
             link = verseRefLinkPrefixStr + link.Substring(link.IndexOf('.') + 1);
-            verseref = GetVerseRefFromUrl(verseRefLinkPrefixStr + link.Substring(link.IndexOf('.') + 1));
+            verseref = GetVerseRefFromUrl(link.Substring(verseRefLinkPrefixStr.Length));
             if (prjRef == null)
             {
               Alert.Show(string.Format(Localizer.Str("XmlLinkClickedHandler_3", "{0} not installed"), parsedLink[0]), Localizer.Str("XmlLinkClickedHandler_4", "Paratext"));
