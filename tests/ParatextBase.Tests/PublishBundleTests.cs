@@ -145,6 +145,18 @@ namespace ParatextBase.Tests
 		}
 
 		[Test]
+		public void AFileOfWholeFiveMegabyteChunksHasFullChunkAtomsInTheManifest()
+		{
+			string recording = Path.Combine(folder, "staged", "MAT_002.mp3");
+			File.WriteAllBytes(recording, Enumerable.Range(0, 10 * 1024 * 1024).Select(i => (byte)(i % 251)).ToArray());
+
+			XmlDocument metadata = new DBLDetailsServices().GetResultsMetadata(null, null, null, user, new StagedAudioBundle(recording), null);
+
+			Assert.That(XElement.Parse(metadata.OuterXml).Descendants("atom").Select(atom => (long)atom.Attribute("size")),
+				Is.EqualTo(new[] { 5 * 1024 * 1024L, 5 * 1024 * 1024L }));
+		}
+
+		[Test]
 		public void UploadOfAStagedFileTheManifestLacksIsRefusedBeforeAnyRequest()
 		{
 			XmlDocument metadata = new DBLDetailsServices().GetResultsMetadata(null, null, null, user, new StagedAudioBundle(audio), null);

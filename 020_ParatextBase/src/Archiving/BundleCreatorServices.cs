@@ -94,8 +94,10 @@ namespace Paratext.Base.Archiving
 						else
 						{
 							// For a 12 MB file: chunks of 5 MB, 5 MB, then 12 MB % 5 MB = 2 MB. An
-							// exact multiple of 5 MB gives 0 here.
-							chunkSize = fileSize % (5 * 1024 * 1024);
+							// exact multiple of 5 MB keeps a full 5 MB last chunk.
+							var remainder = fileSize % (5 * 1024 * 1024);
+							if (remainder != 0)
+								chunkSize = remainder;
 						}
 					}
 					// Ids are 1-based, e.g. the third resource's second chunk is "r3a2", or
