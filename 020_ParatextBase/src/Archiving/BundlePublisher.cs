@@ -83,8 +83,8 @@ namespace Paratext.Base.Archiving
 			onPublishSuccess = onSuccess;
 			try
 			{
-				// If reading the staged files throws, filePaths keeps its previous value (an empty
-				// list on first use), and publishing still goes ahead with it.
+				// If reading the staged files throws, the error is reported and publishing does
+				// not go ahead.
 				filePaths = bundleCreator.StagedManifestResourceFiles;
 			}
 			catch (Exception exception)
@@ -93,6 +93,7 @@ namespace Paratext.Base.Archiving
 					Localizer.Str("BundlePublisher_1", "An error occurred while gathering files to upload: {0}"),
 					exception.Message));
 				ErrorReporter.Default.ReportException(exception);
+				return;
 			}
 
 			if (exportToDisk)
