@@ -268,7 +268,7 @@ namespace Paratext.Base.Archiving
             HexId dblId = HexId.FromStr(bible.GetIdentification("dbl", "text"));
             string ptName = bible.GetIdentification("paratext", "name");
             if (!string.IsNullOrEmpty(ptName))
-                ptName = GetPartBoldedOrNotHtmlString(ptName, settings.Name);
+                ptName = GetPartBoldedOrNotHtmlString(WebUtility.HtmlEncode(ptName), WebUtility.HtmlEncode(settings.Name));
 
             // The dbl indicator appears only for records already stored on the registry that carry
             // a dbl system id.
