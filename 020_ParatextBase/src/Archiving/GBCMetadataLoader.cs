@@ -131,10 +131,10 @@ namespace Paratext.Base.Archiving
                 if (gbcBible.Id == null)
                 {
                     GBCBible match = FindBibleWithMatchingSystemId(gbcBible);
-                    // The matched registry record replaces the caller's record completely, keeping
-                    // its id, so the upload becomes a PUT of the matched data.
+                    // The caller's record takes the matched registry record's id, so the upload
+                    // becomes a PUT of the caller's data.
                     if (match != null)
-                        gbcBible = match.ReCreate("");
+                        gbcBible = gbcBible.ReCreate(match.Id.ToString());
                 }
             }
 
