@@ -147,10 +147,11 @@ namespace Paratext.Base.Archiving
 
 						// now display the metadata form
 						Control metadataControl;
-						// Only audio and print entries can get a metadata step; any other type
+						// Only text, audio and print entries can get a metadata step; any other type
 						// throws.
 						switch (EntryType)
 						{
+							case "text":
 							case "audio":
 							case "print":
 								metadataControl = createMetadataControl(GetDBLUser(), updateExistingEntry, projectWorkspace);
