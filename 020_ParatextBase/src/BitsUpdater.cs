@@ -191,7 +191,9 @@ namespace Paratext.Base
 					if (!jobFiles.SequenceEqual(updateFiles))
 					{
 						Trace.TraceInformation("Job files changed. \r\nWere:\r\n" + String.Join("\r\n", jobFiles) + "\r\nAre:\r\n" + String.Join("\r\n", updateFiles));
+						bool wasCanceledThisSession = downloadCanceledThisSession;
 						Cancel();
+						downloadCanceledThisSession = wasCanceledThisSession;
 					}
 				}
 
