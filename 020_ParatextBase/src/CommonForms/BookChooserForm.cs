@@ -166,10 +166,10 @@ namespace Paratext.Base.CommonForms
 			btnPriorities.Visible = usePriorities;
 			// bookChooserCtrl.Visible is false whenever the Priority tab is selected, so this
 			// branch only applies on the Books tab.
-			if (bookChooserCtrl.Visible && enableControls &&
-				(bookChooserCtrl.SelectedBooks.Count > 0 || !RequireSelectedBook))
+			if (bookChooserCtrl.Visible)
 			{
-				cmdOK.Enabled = true;
+				cmdOK.Enabled = enableControls &&
+					(bookChooserCtrl.SelectedBooks.Count > 0 || !RequireSelectedBook);
 			}
 			else if (btnPriorities.Visible && !TranslationPriorities.Get(scrText).DefinedPriorities.Any())
 			{
