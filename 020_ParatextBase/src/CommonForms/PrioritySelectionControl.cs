@@ -14,6 +14,7 @@ namespace Paratext.Base.CommonForms
 	public partial class PrioritySelectionControl : UserControl
 	{
 		private ScrText scrText;
+		private int? checkAllDesignLeft;
 
 		public event EventHandler PrioritiesChanged;
 
@@ -114,7 +115,7 @@ namespace Paratext.Base.CommonForms
 		private void dgvPriorities_CellClick(object sender, DataGridViewCellEventArgs e)
 		{
 			// Header clicks have a row index of -1.
-			if (e.RowIndex < 0)
+			if (e.RowIndex < 0 || e.ColumnIndex == 0)
 				return;
 			DataGridViewCell cell = dgvPriorities.Rows[e.RowIndex].Cells[0];
 			cell.Value = !(bool)cell.Value;
@@ -162,10 +163,11 @@ namespace Paratext.Base.CommonForms
 
 		private void AdjustCheckAllLocation()
 		{
+			checkAllDesignLeft ??= cbxCheckAll.Left;
 			if (NetLoc.Localizer.RightToLeft)
 			{
 				// For example, 484 - 15 - 8 = 461 with the designer sizes.
-				cbxCheckAll.Location = new System.Drawing.Point(Width - cbxCheckAll.Width - cbxCheckAll.Left, cbxCheckAll.Top);
+				cbxCheckAll.Location = new System.Drawing.Point(Width - cbxCheckAll.Width - checkAllDesignLeft.Value, cbxCheckAll.Top);
 			}
 		}
 	}
