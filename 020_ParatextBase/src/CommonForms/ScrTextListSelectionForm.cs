@@ -665,7 +665,7 @@ namespace Paratext.Base.CommonForms
 			foreach (ScrText scrText in availableTexts)
 			{
 				// filter out secondary texts
-				if (scrText.IsSecondaryText)
+				if (scrText == null || scrText.IsSecondaryText)
 				{
 					continue;
 				}
