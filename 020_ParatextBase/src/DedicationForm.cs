@@ -80,11 +80,12 @@ div#text {
         protected override bool ShowGuide { get {return true;} set { } }
 
         /// <summary>
-        /// Navigation is not cancelled here; the embedded page has no real target, and the web page
+        /// Navigation is cancelled here; the embedded page has no real target, and the web page
         /// opens in the default browser.
         /// </summary>
         protected override void HandleBeforeNavigate(object s, quavitra.BeforeNavigateEventArgs e)
         {
+            e.Cancel = true;
             System.Diagnostics.Process.Start("https://product-site.example/about/history/?highlight=history");
         }
 
