@@ -22,5 +22,16 @@ namespace ParatextBase.Tests
 				Assert.That(chosen.SelectedBookIds, Is.EqualTo(new[] { "MAT", "MRK" }));
 			}
 		}
+
+		[Test]
+		public void WithControlsDisabledTheGivenBooksStayChosen()
+		{
+			using (var form = new BookChooserForm("Books", new BookSet("GEN EXO MAT MRK"), new BookSet("GEN MAT"), enableControls: false))
+			{
+				form.Show();
+				BookSet chosen = form.SelectedPassages;
+				Assert.That(chosen.SelectedBookIds, Is.EqualTo(new[] { "GEN", "MAT" }));
+			}
+		}
 	}
 }

@@ -115,7 +115,16 @@ namespace Paratext.Base.Filters
 			ignoreSelectionChanged = false;
 			// Selection events were suppressed while the list was filled, so this single call
 			// builds SelectedBooks from the list and raises BooksChanged once.
-			lstBooks_SelectedValueChanged(null, null);
+			bool wasEnabled = enableControls;
+			enableControls = true;
+			try
+			{
+				lstBooks_SelectedValueChanged(null, null);
+			}
+			finally
+			{
+				enableControls = wasEnabled;
+			}
 		}
 
 		private void btnAll_Click(object sender, EventArgs e)
