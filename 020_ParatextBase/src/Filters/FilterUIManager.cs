@@ -182,12 +182,9 @@ namespace Paratext.Base.Filters
 			}
 
 			currentCompoundFilter = compFilter;
-			// Unlike PreviousFilter, a null location filter leaves the current location filter in
-			// place.
-			if (locFilter != null)
-			{
-				currentLocationFilter = locFilter;
-			}
+			// As in PreviousFilter, the restored location filter replaces the current one, even
+			// when it is null.
+			currentLocationFilter = locFilter;
 			currentLocationFilter?.Update(filterAdapter.CurrentVerseRef, false);
 			filterAdapter.OnFilterChanged();
 		}
@@ -494,7 +491,7 @@ namespace Paratext.Base.Filters
 				scrText,
 				locationFilterManger,
 				displayVerseRef,
-				currentLocationFilter.FilterState,
+				currentLocationFilter?.FilterState,
 				filterAdapter.AllowPriorityFilters,
 				filterAdapter.AvailableBooks))
 			{
