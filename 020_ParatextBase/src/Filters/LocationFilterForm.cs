@@ -222,14 +222,14 @@ namespace Paratext.Base.Filters
 		{
 			get
 			{
-				// These indexes follow the designer's tab order: Books first, then Priority, then
-				// Range.
+				// Books is always the first tab; the Priority tab is matched by page because
+				// other tabs may have been removed.
 				if (tabControl1.SelectedIndex == 0)
 				{
 					// Book
 					return new CustomBookFilter(false, new BookSet(bookChooserCtrl.SelectedBooks), CurrentItemName);
 				}
-				if (tabControl1.SelectedIndex == 1)
+				if (tabControl1.SelectedTab == tabPriorities)
 				{
 					// Priority
 					return new CustomPriorityFilter(false, pscPriorities.SelectedPriorityIds.ToList(), CurrentItemName);
@@ -276,7 +276,15 @@ namespace Paratext.Base.Filters
 			// The new filter becomes the saved state, so the label clears right away.
 			this.savedFilterState = CurrentFilter;
 			this.customFilterManager.AddFilter(this.savedFilterState);
-			this.settingSaver.Setup(this.customFilterManager.Filters.ToList());
+			IEnumerable<CustomLocationFilterBase> shownFilters = this.customFilterManager.Filters;
+			if (!tabControl1.TabPages.Contains(tabRange))
+			{
+				shownFilters = shownFilters.Where(
+					filter => filter is CustomBookFilter ||
+					(tabControl1.TabPages.Contains(tabPriorities) && filter is CustomPriorityFilter))
+					.OrderBy(filter => filter.Description);
+			}
+			this.settingSaver.Setup(shownFilters.ToList());
 			this.UpdateUnsavedFilterLabel();
 		}
 
