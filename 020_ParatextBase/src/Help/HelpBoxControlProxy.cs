@@ -80,6 +80,8 @@ namespace Paratext.Base.Help
 		protected override void OnCreateControl()
 		{
 			base.OnCreateControl();
+			if (ReallyInDesignMode)
+				return;
 			// The real help box is made only at runtime creation and filled from the proxy's
 			// stored settings.
 			var hb = HelpSystemAccess.CreateHelpBoxControl();
