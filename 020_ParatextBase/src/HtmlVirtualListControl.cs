@@ -456,7 +456,7 @@ div#content{
             }
 
             ItemAbovePixels(usefulHeight, out bottomItem, out bottomRemainder);
-            if (pageStart == 0 && bottomItem >= itemCount)
+            if (pageStart == 0 && bottomItem >= itemCount - 1 && bottomRemainder == 0)
             {
                 vScrollBar1.Visible = false;
                 return;
@@ -1431,6 +1431,7 @@ div#content{
             // The new document has no rows, so the scroll position and selected index start over.
             pageStart = 0;
             selectedIndex = -1;
+            ResetMultiSelection();
             partialTopPixels = 0;
             partialBottomPixels = 0;
         }
