@@ -485,7 +485,7 @@ namespace Paratext.Base.LogosResources
 					{
 						string result = streamReader.ReadLine();
 						result = result.Trim();
-						if (!string.IsNullOrEmpty(result))
+						if (!string.IsNullOrEmpty(result) && result.Length > 4)
 						{
 							if (result.IndexOf(@"\heb", StringComparison.Ordinal) == 0)
 							{
