@@ -567,7 +567,7 @@ namespace Paratext.Base.ParatextWindows
             var pw = ActiveWindow;
             // A window without its own project list cannot switch projects, so the choice opens in
             // a new window instead.
-            if (pw == null || !pw.ProjectsToShowInProjectList.Any())
+            if (pw == null || pw.ProjectsToShowInProjectList?.Any() != true)
                 windows.OpenNewWindow(Project, OpenAsType.Default, false);
             else
             {
