@@ -317,9 +317,8 @@ namespace Paratext.Base.Plugins
 						InsertMenu(plugin, menus, menuType, menu, menuItemEntries);
 			}
 
-			// This filter reads PluginMenuEntries outside IgnorePluginCallbackErrors, so a window
-			// plugin that throws from that getter is not shielded here.
-			foreach (IParatextWindowPlugin plugin in plugins.OfType<IParatextWindowPlugin>().Where(p => p.PluginMenuEntries != null))
+			// PluginMenuEntries is read once per window plugin, inside IgnorePluginCallbackErrors.
+			foreach (IParatextWindowPlugin plugin in plugins.OfType<IParatextWindowPlugin>())
 			{
 				IEnumerable<WindowPluginMenuEntry> entries = PluginUtils.IgnorePluginCallbackErrors(() => plugin.PluginMenuEntries);
 				if (entries != null)
@@ -681,6 +680,9 @@ namespace Paratext.Base.Plugins
 						break;
 				}
 			}
+
+			if (mergeWithMenu == null)
+				return;
 
 			var uiMenu = CreateMenuItem(plugin, menuEntry);
 			// Copying the anchor's merge settings, with the index one higher for Insert, keeps the
