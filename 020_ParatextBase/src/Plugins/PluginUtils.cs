@@ -344,8 +344,10 @@ namespace Paratext.Base.Plugins
 		public static DataType Convert(this Enum<PermissionType> permission)
 		{
 			// Enum<PermissionType> is compared value by value instead of switched on. Any
-			// unmatched permission, including Spellings, maps to Renderings, so a round trip
+			// unmatched permission maps to Renderings, so a round trip
 			// through the DataType conversion below is not always lossless.
+			if (permission == PermissionType.Spellings)
+				return DataType.Spelling;
 			if (permission == PermissionType.TermsList)
 				return DataType.BiblicalTerms;
 			if (permission == PermissionType.Progress)
