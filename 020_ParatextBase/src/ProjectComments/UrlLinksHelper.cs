@@ -66,7 +66,7 @@ namespace Paratext.Base.ProjectComments
 						title = "Open in Libronix";
 
 					commentText = commentText.Substring(0, match.Index) + String.Format("<a href='openbrowser:{0}{1}' title='{0}{1}' class='{2}'>{3}</a>",
-						linkPrefix, match.Value, cssClass, title) + commentText.Substring(match.Index + match.Length);
+						linkPrefix, match.Value.Replace("'", "&#39;"), cssClass, title) + commentText.Substring(match.Index + match.Length);
 				}
 				else
 				{
