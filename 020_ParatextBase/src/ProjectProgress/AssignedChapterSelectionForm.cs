@@ -166,7 +166,7 @@ namespace Paratext.Base.ProjectProgress
 		protected override int HandleButton2()
 		{
 			// "None" counts as a change only when something was ticked before.
-			assignmentChanged = assignedToUserChapterSet.Count > 0;
+			assignmentChanged |= assignedToUserChapterSet.Count > 0;
 			assignedToUserChapterSet.Clear();
 			return updateAllChapters;
 		}
