@@ -130,7 +130,7 @@ namespace quavitra
 				{
 					WriteFontFaceBlock(value.Name);
 
-					GetBodyElement().style.SetFontSize(value.SizeInPoints.ToString() + "pt");
+					GetBodyElement().style.SetFontSize(value.SizeInPoints.ToString(System.Globalization.CultureInfo.InvariantCulture) + "pt");
 
 					/////////
 					// Note - double quotes for font family names seem to completely break containing style.

@@ -278,7 +278,7 @@ namespace quavitra
 			{
 				if (IsLabelReady)
 				{
-					GetTextContainerElement().style.SetFontSize(value.SizeInPoints.ToString() + "pt");
+					GetTextContainerElement().style.SetFontSize(value.SizeInPoints.ToString(System.Globalization.CultureInfo.InvariantCulture) + "pt");
 					GetTextContainerElement().style.SetFontFamily(value.FontFamily.Name);
 					GetTextContainerElement().style.SetFontWeight(value.Bold ? "bold" : "normal");
 					WriteFontFaceBlock(value.Name);
