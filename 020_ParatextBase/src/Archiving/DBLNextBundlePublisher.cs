@@ -62,8 +62,7 @@ namespace Paratext.Base.Archiving
 			onPublishSuccess = onSuccess;
 			try
 			{
-				// If gathering fails, the error is reported and publishing goes on with the
-				// previous file list.
+				// If gathering fails, the error is reported and publishing does not go ahead.
 				filePaths = bundleCreator.StagedManifestResourceFiles;
 			}
 			catch (Exception exception)
@@ -71,6 +70,7 @@ namespace Paratext.Base.Archiving
 				AppendMessage(string.Format(Localizer.Str("DBLNextBundlePublisher_1","An error occurred while gathering files to upload: {0}"),
 					exception.Message));
 				ErrorReporter.Default.ReportException(exception);
+				return;
 			}
 
  			if (exportToDisk)
