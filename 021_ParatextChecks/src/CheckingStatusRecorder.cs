@@ -112,13 +112,13 @@ namespace Paratext.Checks
 			int cumDenied;
 
 			// When the last item is an overflow marker (no selection, message starting with "##
-			// "), the whole list is counted as errors and no denials are checked. An unchanged
+			// "), every new item is counted as an error and no denials are checked. An unchanged
 			// overflowing list records nothing.
 			if (ListHasOverflow(errorList))
 			{
 				if (errorList.Count == listStateInfo.Count)
 					return;
-				cumErrors = errorList.Count;
+				cumErrors = errorList.Count - listStateInfo.Count;
 				listStateInfo.Count = errorList.Count;
 				cumDenied = 0;
 			}
