@@ -212,6 +212,11 @@ namespace Paratext.Checks.References
                 },
                 handleOrigin: (originText, offset) =>
                 {
+                    // Targets collected before this origin belong to the previous origin, so they
+                    // are flushed as one part before the list is cleared.
+                    if (partTargets.Count > 0)
+                        refParts.Add(new XRefPart(xRefOrigin, new List<VerseRange>(partTargets)));
+                    partTargets.Clear();
                     var originValidationError = ValidateXoMarkerText(originText, offset, isFirstXo: true, inFootnote: false, out var originRef);
                     // A failed origin falls back to the verse being annotated, so later targets
                     // still get an origin.
@@ -220,11 +225,6 @@ namespace Paratext.Checks.References
                     // the extraction.
                     if (originValidationError != null && originValidationError.MessageID != MessageId.Ref_DoesNotExist)
                         originError = originValidationError;
-                    // Targets collected before this origin belong to the previous origin, so they
-                    // are flushed as one part before the list is cleared.
-                    if (partTargets.Count > 0)
-                        refParts.Add(new XRefPart(xRefOrigin, new List<VerseRange>(partTargets)));
-                    partTargets.Clear();
                 });
 
             error = ParseXref(xrefUsfm, 0, scannerSettings, xRefFromUsfm);
@@ -586,7 +586,7 @@ namespace Paratext.Checks.References
             var step2 = xdcRemover.Replace(step1, "$1");
             var step3 = xotRemover.Replace(step2, "$1");
             var step4 = xntRemover.Replace(step3, "$1");
-            var step5 = xdcXntXotToXt.Replace(step4, "$1\\xt");
+            var step5 = xdcXntXotToXt.Replace(step4, "$1$3\\xt");
             var result = extraneousMarkerRemover.Replace(step5, "$2");
             var detectUnmatchedEndMarkers = unmatchedMarkerDetector.Match(result);
             if (detectUnmatchedEndMarkers.Success)
