@@ -58,8 +58,9 @@ namespace Paratext.Checks.References
                 sb.Append(Chapter);
                 sb.Append(ChapVerseSep);
                 sb.Append(AllVerses);
-                // ExtraEnd made only of whitespace is dropped from the whole reference.
-                if (!string.IsNullOrWhiteSpace(ExtraEnd))
+                // ExtraEnd is kept as matched, like ExtraStart, so the whole reference covers the
+                // matched span that starts at Offset.
+                if (ExtraEnd.Matched)
                     sb.Append(ExtraEnd);
                 sb.Append(Final);
                 return sb.ToString();
