@@ -118,6 +118,8 @@ namespace Paratext.Checks
             public override void StartBook(UsfmParserState state, string marker, string code)
             {
                 currentBook = code;
+                currentChapter = "1";
+                currentChapterHasText = false;
             }
 
             public override void Chapter(UsfmParserState state, string number, string marker, string altNumber, string pubNumber)
