@@ -1214,7 +1214,7 @@ namespace Paratext.EditMenu
 		private void cmbProjects_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			SetupForScrText(cmbProjects.ScrText);
-			if(NeedPTLiveRestriction())
+			if(!multibookOnly && NeedPTLiveRestriction())
 				EnforcePTLiveRestriction(false);
 		}
 
