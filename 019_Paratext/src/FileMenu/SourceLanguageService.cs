@@ -33,7 +33,7 @@ namespace Paratext.FileMenu
 		/// A variable used to determine if there are updates available for any of the resources
 		/// such as resources found from Help -> Check for Updates
 		/// </summary>
-		public static bool ResourcesHaveAvailableUpdates => resourcesWithUpdates.Any();
+		public static bool ResourcesHaveAvailableUpdates { get { lock (resourcesWithUpdates) return resourcesWithUpdates.Any(); } }
 
 		/// <summary>
 		/// A variable used to prevent a refresh -> main menu -> Update Avaiable notification
