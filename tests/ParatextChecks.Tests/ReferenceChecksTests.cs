@@ -66,6 +66,16 @@ namespace ParatextChecks.Tests
 		}
 
 		[Test]
+		public void CrossReferenceWithTwoOriginsGroupsEachTargetUnderItsOwnOrigin()
+		{
+			scrText.Settings.OriginRangeSetting = Paratext.Data.ProjectSettingsAccess.OriginRangeOption.SpecifiedVerseInCallerRange;
+			var scanner = new CrossReferenceScanner(scrText) { CurrentRef = new VerseRef("MAT 1:2") };
+			CrossReference xref = scanner.GetXrefFromUsfm("- \\xo 1:1-2 \\xt Mk 1:2; \\xo 1:2 \\xt Mk 1:4.", scanner.CurrentRef, out ReferenceError error);
+			Assert.That(error, Is.Null);
+			Assert.That(xref.Parts.Select(p => p.Origin.ChapterNum + ":" + p.Origin.Verse + " " + p.Targets[0].Start), Is.EqualTo(new[] { "1:1-2 MRK 1:2", "1:2 MRK 1:4" }));
+		}
+
+		[Test]
 		public void NumberCheckReportsABadNumber()
 		{
 			List<string> results = Run(new NumberCheck(), "\\v 1 They were 1,000 men.\n\\v 2 They were 10,00 men.\n");
