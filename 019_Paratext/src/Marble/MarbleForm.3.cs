@@ -687,7 +687,7 @@ namespace Paratext.Marble
                 // A ref element becomes a quick-reference link keyed by its BBBCCCVVV number,
                 // using the same markup as reference tokens in the main text.
                 int bbbcccvvv = new VerseRef(element.GetAttribute("loc")).BBBCCCVVV;
-                return string.Format("<a class='reficon' href='quickref:{0}' title='{1}'>&nbsp;</a><span class='reftext'>{2}<span>",
+                return string.Format("<a class='reficon' href='quickref:{0}' title='{1}'>&nbsp;</a><span class='reftext'>{2}</span>",
                     bbbcccvvv, quickReferenceTooltipStr, element.Value);
             }
 
