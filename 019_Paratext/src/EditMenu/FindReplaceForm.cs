@@ -1203,7 +1203,7 @@ namespace Paratext.EditMenu
 			// The match list must be rebuilt on tab change, because study-Bible projects offer two
 			// extra options only when not replacing.
 			SetMatchOptions();
-			if (NeedPTLiveRestriction())
+			if (!multibookOnly && NeedPTLiveRestriction())
 			{
 				EnforcePTLiveRestriction(false);
 			}
@@ -1214,7 +1214,7 @@ namespace Paratext.EditMenu
 		private void cmbProjects_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			SetupForScrText(cmbProjects.ScrText);
-			if(NeedPTLiveRestriction())
+			if(!multibookOnly && NeedPTLiveRestriction())
 				EnforcePTLiveRestriction(false);
 		}
 

@@ -33,7 +33,7 @@ namespace Paratext.FileMenu
 		/// A variable used to determine if there are updates available for any of the resources
 		/// such as resources found from Help -> Check for Updates
 		/// </summary>
-		public static bool ResourcesHaveAvailableUpdates => resourcesWithUpdates.Any();
+		public static bool ResourcesHaveAvailableUpdates { get { lock (resourcesWithUpdates) return resourcesWithUpdates.Any(); } }
 
 		/// <summary>
 		/// A variable used to prevent a refresh -> main menu -> Update Avaiable notification
@@ -205,8 +205,10 @@ namespace Paratext.FileMenu
 					resources.Add(res);
 				}
 
-				// The dictionary is cleared and refilled here without taking the lock that the
+				// The dictionary is cleared and refilled here under the same lock that the
 				// accessors below use.
+				lock (resourcesWithUpdates)
+				{
 				resourcesWithUpdates.Clear();
 				foreach (var resource in resources)
 				{
@@ -231,6 +233,7 @@ namespace Paratext.FileMenu
 							}
 						}
 					}
+				}
 				}
 			} catch (Exception e)
 			{

@@ -545,7 +545,7 @@ namespace Paratext.Marble
                         if (VerseRef.TryParse(token.VerseReference, out VerseRef vr))
                         {
                             sbHtml.Append(
-                                $"<a class='reficon' href='quickref:{vr.BBBCCCVVV}' title='{quickReferenceTooltipStr}'>&nbsp;</a><span class='reftext'>{token.Value}<span>");
+                                $"<a class='reficon' href='quickref:{vr.BBBCCCVVV}' title='{quickReferenceTooltipStr}'>&nbsp;</a><span class='reftext'>{token.Value}</span>");
                         }
                         break;
                 }
@@ -687,7 +687,7 @@ namespace Paratext.Marble
                 // A ref element becomes a quick-reference link keyed by its BBBCCCVVV number,
                 // using the same markup as reference tokens in the main text.
                 int bbbcccvvv = new VerseRef(element.GetAttribute("loc")).BBBCCCVVV;
-                return string.Format("<a class='reficon' href='quickref:{0}' title='{1}'>&nbsp;</a><span class='reftext'>{2}<span>",
+                return string.Format("<a class='reficon' href='quickref:{0}' title='{1}'>&nbsp;</a><span class='reftext'>{2}</span>",
                     bbbcccvvv, quickReferenceTooltipStr, element.Value);
             }
 
