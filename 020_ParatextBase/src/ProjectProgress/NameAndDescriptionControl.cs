@@ -223,7 +223,7 @@ namespace Paratext.Base.ProjectProgress
 		{
 			// Delay the update by half a second so it doesn't slow down the user's typing.
 			previewTimer.Stop();
-			descriptionWindow.UpdateContents(txtDescription.Text);
+			descriptionWindow?.UpdateContents(txtDescription.Text);
 
 			// Set focus back on the typed description so the user doesn't have to click back in it.
 			ProgressUtils.InvokeLaterOnUIThread(new ThreadStart(() => txtDescription.Select()));
