@@ -166,8 +166,8 @@ namespace Paratext.Base.SBMerger
                 return "";
 
             // cleanup characters:
-            quotedText = Regex.Replace(quotedText, @"\\S+\*", ""); // closing markers
-            quotedText = Regex.Replace(quotedText, @"\\S+\s?", ""); // character markup
+            quotedText = Regex.Replace(quotedText, @"\\\S+?\*", ""); // closing markers
+            quotedText = Regex.Replace(quotedText, @"\\\S+\s?", ""); // character markup
             quotedText = Regex.Replace(quotedText, @"\s\s+", " ");  // multi-whitespace
 
             // Strip out ignore characters:
