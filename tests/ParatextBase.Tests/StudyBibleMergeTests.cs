@@ -58,5 +58,17 @@ namespace ParatextBase.Tests
 			}
 		}
 
+		[Test]
+		public void SidebarIsMovedToTheEndOfItsChapter()
+		{
+			var merger = new Paratext.Base.SBMerger.SBMerger(null)
+			{
+				MergedText = "\\c 1\r\n\\p\r\n\\v 1 In the beginning.\\f esb1\\f*\r\n\\v 2 The earth.\r\n\\c 2\r\n\\p\r\n\\v 1 Then.\r\n",
+				MergedNotes = "esb1 \\esb \\p A sidebar.\r\n"
+			};
+
+			Assert.That(merger.MergedTextAndNotes(), Is.EqualTo("\\c 1\r\n\\p\r\n\\v 1 In the beginning.\r\n\\v 2 The earth.\r\n" +
+				"\\esb + \\p A sidebar.\\esb*\\c 2\r\n\\p\r\n\\v 1 Then.\r\n"));
+		}
 	}
 }

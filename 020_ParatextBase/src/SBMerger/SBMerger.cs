@@ -444,7 +444,7 @@ namespace Paratext.Base.SBMerger
 					text[i - 1] += sidebars; // put sidebars at end of chapter
 					sidebars = "";
 				}
-				else if (ExtractNoteType(text[i]) == "sb")
+				else if (ExtractNoteType(text[i]) == "esb")
 				{
 					// sidebars are put at the end
 					sidebars += notes[ExtractNoteNumber(text[i]) - 1];
