@@ -338,6 +338,7 @@ namespace Paratext.Base.ScriptureEditor
         {
             private readonly IHtmlEditorAdaptor editorControl;
             private readonly FormattedEditorControl editableCtrl;
+            private int lastTextLength;
 
             public HtmlEditorAdaptorAltXHandler(IHtmlEditorAdaptor editorControl, Control ctrl)
             {
@@ -387,6 +388,7 @@ namespace Paratext.Base.ScriptureEditor
                     // Writing text replaces the range's content; select() then makes the range the
                     // visible selection.
                     rng.text = value;
+                    lastTextLength = value.Length;
                     rng.select();
                 }
             }
@@ -400,9 +402,10 @@ namespace Paratext.Base.ScriptureEditor
                 var ipRange = GetHtmlInputElementRange();
                 if (ipRange == null)
                     return;
-                // Moves from the start of the input element by newPos characters.
-                ipRange.collapse(true);
-                ipRange.move("character", newPos);
+                // The replaced text ends at the end of the input element, so move back from there
+                // to newPos within that text.
+                ipRange.collapse(false);
+                ipRange.move("character", newPos - lastTextLength);
                 ipRange.select();
             }
 
