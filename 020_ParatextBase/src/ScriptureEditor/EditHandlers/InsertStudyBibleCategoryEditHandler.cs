@@ -67,10 +67,9 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 
 			var categoryMenu = new ContextMenuStrip();
 			categoryMenu.Items.Clear();
-			var categoriesList = context.ScriptureText.Settings.CategoriesList;
-			// Invalid categories are skipped in the menu, but indices still refer to
-			// categoriesList, so the clicked index matches the list only when every category is
-			// valid.
+			var categoriesList = context.ScriptureText.Settings.CategoriesList.Where(c => EditStudyBibleCategoriesForm.IsValidCategory(c)).ToList();
+			// Only valid categories are kept in categoriesList, so the clicked menu index matches
+			// the list index.
 			foreach (var item in categoriesList)
 			{
 				if (EditStudyBibleCategoriesForm.IsValidCategory(item))
