@@ -645,9 +645,10 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 
         /// <summary>
         /// Replaces the body of the footnote starting at attachmentOffset and keeps its closing
-        /// marker. The opening marker must end in a space 3 or 4 characters after the offset, e.g.
-        /// "\f " or "\ef "; otherwise, or if the closing marker is not found after the offset,
-        /// nothing changes. A null offset is treated as 0.
+        /// marker. The opening marker must end in a space 3 or 4 characters after the offset, as
+        /// "\ef ", "\ex " or "\efe " do (only extended notes get an offset); otherwise, or if the
+        /// closing marker is not found after the offset, nothing changes. A null offset is treated
+        /// as 0.
         /// </summary>
         internal static void UpdateFootnoteAtAttachmentOffset(ScrText scrText, UsfmModify item, string usfm, int? attachmentOffset)
         {
@@ -1459,7 +1460,7 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
                 menu.Checked = cat.Name == category;
                 items.Add(menu);
             }
-            // The "*none*" item is not localised, so its text matches what AssignCategory writes
+            // The "*none*" item is not localised, so AssignCategory can recognise its text
             // when it is picked.
             var noneMenu = new ToolStripMenuItem("*none*", null,(o, e) => AssignCategory(o, scrText, addition.Guid, source, formattedEditor, embeddedNote, footnoteOffset));
             noneMenu.Checked = category == null;
@@ -1495,8 +1496,9 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
             // backslash.
             int endOfMarker = usfmWithoutCat.IndexOf('\\', 1);
             string newCategory = menu.Text;
-            item.SetUsfmContent(usfmWithoutCat.Substring(0, endOfMarker) + "\\cat " + newCategory + "\\cat*" +
-                               usfmWithoutCat.Substring(endOfMarker), scrText, item.Attachment.BookNum);
+            if (newCategory != "*none*")
+                item.SetUsfmContent(usfmWithoutCat.Substring(0, endOfMarker) + "\\cat " + newCategory + "\\cat*" +
+                                   usfmWithoutCat.Substring(endOfMarker), scrText, item.Attachment.BookNum);
 
             formattedEditor.Usfm = new StudyBibleSourceObject(source.ToString(), additions, source.Pane);
         }
