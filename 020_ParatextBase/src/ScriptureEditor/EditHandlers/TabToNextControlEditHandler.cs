@@ -37,10 +37,10 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 				var form = editorControl.FindForm();
 				if (form != null)
 				{
-					// Shift reverses the direction and also whether the search wraps around;
-					// nested controls are included and only tab-stop controls are chosen.
+					// Shift reverses the direction; nested controls are included, only tab-stop
+					// controls are chosen and the search wraps around.
 					form.SelectNextControl(editorControl,
-						!(bool)e.ShiftKey, true, !(bool)e.ShiftKey, true);
+						!(bool)e.ShiftKey, true, true, true);
 					// Without a parent form nothing is consumed and the editor inserts the tab as
 					// usual.
 					return 0;	// consumed
