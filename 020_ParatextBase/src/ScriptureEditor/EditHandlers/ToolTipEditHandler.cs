@@ -245,7 +245,7 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 				offset = new Point(topPoint.X - toolTipSize.Width - 5, offset.Y);
 			}
 
-			Point htmlEditorScreenLoc = htmlEditor.Control.PointToScreen(htmlEditor.Control.Location);
+			Point htmlEditorScreenLoc = htmlEditor.Control.PointToScreen(Point.Empty);
 			Point offsetOnScreen = new Point(htmlEditorScreenLoc.X + offset.X, htmlEditorScreenLoc.Y + offset.Y);
 
 			// Calls the non-public ToolTip.SetTool through reflection to show the tip at an
