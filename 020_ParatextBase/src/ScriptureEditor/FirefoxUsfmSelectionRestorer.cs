@@ -110,7 +110,7 @@ namespace Paratext.Base.ScriptureEditor
 							endText = endText.Substring(1);
 
 						selIndex = startText.Length;
-						if (StringUtils.MatchContexts(startText + endText, contextBefore, selection, contextAfter, null, ref selIndex, out selLength))
+						if (StringUtils.MatchContexts(startText + endText, testContextBefore, selection, contextAfter, null, ref selIndex, out selLength))
 							break;
 					}
 					editor.ExecuteJavascript($"selectUsfmOffset({selIndex}, {selLength});");
