@@ -159,19 +159,21 @@ namespace Paratext.Base.ScriptureEditor
 							if (ctx == MARKUP_CONTEXT_TYPE.CONTEXT_TYPE_Text)
 							{
 								var textLen = fetchedText.TrimEnd(' ', noBreakSpace[0]).Length;
+								var keepLen = fetchedText.Length - 5;
 
 								// Only paste the text if it's just /n + (legacy) nbsp at the end
 								if (textLen + 5 <= fetchedText.Length)
 								{
-									if (maxUsfmLength == -1)
+									if (maxUsfmLength == -1 || maxUsfmLength - sb.Length >= keepLen)
 										fetchLen = 1024;
 									else
 										fetchLen = maxUsfmLength - sb.Length;
 									HtmlUtilities.IMarkupPointer_Right(startAt, true, out ctx, out elem, ref fetchLen, out fetchedText);
 
 									// Takes the text without its trailing 5 characters, which the
-									// check above found to be only spaces or no-break spaces.
-									var txt = fetchedText.Substring(0, fetchedText.Length - 5);
+									// check above found to be only spaces or no-break spaces, or
+									// as much of it as the length limit allows.
+									var txt = fetchedText.Substring(0, Math.Min(keepLen, fetchedText.Length));
 									sb.Append(postProcessUsfm(txt));
 								}
 							}
