@@ -489,7 +489,7 @@ namespace Paratext.Base.ScriptureEditor
 
 			// Only the first marker of the match is used: Substring(1) drops the backslash and
 			// Trim removes the separating space, e.g. "\p " gives "p".
-			var tag = beginningMarkersMatch.Value.Substring(1).Trim();
+			var tag = beginningMarkersMatch.Groups[1].Captures[0].Value.Substring(1).Trim();
 			var tagIndex = stylesheet.GetTagIndex(tag);
 			return tagIndex >= 0 && stylesheet[tagIndex].StyleType == ScrStyleType.Paragraph;
 		}
