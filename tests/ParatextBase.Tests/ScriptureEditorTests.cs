@@ -58,5 +58,23 @@ namespace ParatextBase.Tests
 				Directory.Delete(projects, true);
 			}
 		}
+
+		private sealed class Selectable : UsfmSelectable
+		{
+			public UsfmSelection UsfmSelection { get; set; }
+		}
+
+		[Test]
+		public void CategoryInStudyNoteGoesAfterTheCaller()
+		{
+			var selectable = new Selectable
+			{
+				UsfmSelection = new StudyBibleUsfmSelection(@"\ef + \fr 1.1 \ft Some ", "", @"text.\ef*", Guid.NewGuid(), "sb1")
+			};
+			UsfmSnippetInserter.InsertCategory(null, new VerseRef(40, 1, 1), selectable, "Names");
+			UsfmSelection sel = selectable.UsfmSelection;
+			Assert.That(sel.Before + sel.Selection + sel.After,
+				Is.EqualTo(@"\ef + \cat Names\cat* \fr 1.1 \ft Some text.\ef*"));
+		}
 	}
 }

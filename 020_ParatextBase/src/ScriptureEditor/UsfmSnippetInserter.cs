@@ -260,12 +260,14 @@ namespace Paratext.Base.ScriptureEditor
             var beforePart = string.Empty;
             var afterPart = string.Empty;
             var checkString = @"\ef ";
-            // In a study bible element the category goes after a leading \ef marker, or at the
-            // very start if there is none.
+            var callerMatch = Regex.Match(sel.Before, @"^\\ef \S+ ");
+            // In a study bible element the category goes after a leading \ef marker and its
+            // caller, or at the very start if there is none.
             if (sel.Before.StartsWith(checkString))
             {
-                beforePart = sel.Before.Substring(0, checkString.Length) + candidate;
-                afterPart = sel.Before.Substring(checkString.Length) + sel.Selection + sel.After;  
+                var prefixLength = callerMatch.Success ? callerMatch.Length : checkString.Length;
+                beforePart = sel.Before.Substring(0, prefixLength) + candidate;
+                afterPart = sel.Before.Substring(prefixLength) + sel.Selection + sel.After;  
             }
             else
             {
