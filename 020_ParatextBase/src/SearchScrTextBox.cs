@@ -26,7 +26,7 @@ namespace Paratext.Base.ScriptureEditor
 		private readonly Color noFilter = Theme.Current?.GetColor("background_window") ?? Color.White;
 		private int searchCount;
 		/// <summary>
-		/// This is the text the last time we did a delayed SearchPerformed action.
+		/// This is the text the last time we did a SearchPerformed action.
 		/// It is used to avoid duplicate events if the user e.g. presses Enter.
 		/// </summary>
 		private string lastSearchPerformedTextValue;
@@ -88,6 +88,7 @@ namespace Paratext.Base.ScriptureEditor
 			// Enter searches at once and always raises the event, even if the text has not
 			// changed.
 			this.uiTimer.Stop();
+			lastSearchPerformedTextValue = Text;
 			if (SearchPerformed != null)
 				SearchPerformed(this, EventArgs.Empty);
 		}
