@@ -78,9 +78,11 @@ namespace Paratext.Base.StudyBible
 		/// </returns>
 		private static bool IsChildOfReplaceNote(IHTMLElement element)
 		{
-			// Only the direct parent is checked here. The grandparent is not.
+			// Both the direct parent and the grandparent are checked here.
 			var parentElementClass = element.parentElement?.className;
-			return parentElementClass != null && parentElementClass.Contains("usfmModify_replacenote");
+			var grandparentElementClass = element.parentElement?.parentElement?.className;
+			return (parentElementClass != null && parentElementClass.Contains("usfmModify_replacenote"))
+				|| (grandparentElementClass != null && grandparentElementClass.Contains("usfmModify_replacenote"));
 		}
 
 		/// <summary>
@@ -559,7 +561,7 @@ namespace Paratext.Base.StudyBible
 				if (className != null)
 				{
 					// Addition elements are usfmModify_* classes, boxes (sidebars), and \ef or \ex
-					// notes that do not sit directly under a replace note.
+					// notes that do not sit under a replace note (as its child or grandchild).
 					if (usfmModifyRegex.IsMatch(className)
 						|| !IsChildOfReplaceNote(element) && (className.Contains("usfm_ef") || className.Contains("usfm_ex"))
 						|| className.StartsWith("box", StringComparison.Ordinal))
