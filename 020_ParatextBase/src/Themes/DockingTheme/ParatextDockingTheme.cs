@@ -810,7 +810,6 @@ namespace Paratext.Base.Themes.DockingTheme
                     // area shifted down by that amount.
                     int paneBottom = ((ParatextDockPane)dockPane).PaneContentRectangle.Height;
                     int shift = dockPane.Height - paneBottom;
-                    point.Y -= shift;
 
                     // The middle half in each direction is Fill. Example: Width 200 and content
                     // height 120 give Fill for x 50 to 150 and y 30 to 90 below the caption.
