@@ -255,7 +255,7 @@ namespace Paratext.Base.Themes.HtmlUI
 			// The fade always lasts 2500 ms and ends at the requested time, e.g. ms = 4000 starts
 			// it after 1500 ms; anything up to 2500 starts at once. The cast to long keeps the
 			// subtraction from wrapping the uint.
-			strBldr.AppendFormat("animation: fade 2500ms ease-in {0}ms;",
+			strBldr.AppendFormat("animation: fade 2500ms ease-in {0}ms forwards;",
 				Math.Max(0, (long)ms - 2500));
 			strBldr.AppendLine("}");
 			strBldr.AppendLine("@keyframes fade { 100% { opacity: 0.1 } 0% { opacity: 1 } }");
