@@ -137,7 +137,7 @@ namespace Paratext.Base.UsfmDiff
 			cachedDiffTokens = null;
 			scrStylesheet = scrText.ScrStylesheet(baseVerseRef.BookNum);
 
-			converter1 = new DiffViewUsfmXhtmlConverter(view, scrText, baseVerseRef, converter1Sources, ConvertUsfmToDiffXmlNew, usfmPane2 == null);
+			converter1 = new DiffViewUsfmXhtmlConverter(view, scrText, baseVerseRef, converter1Sources, ConvertUsfmToDiffXmlNew, showOnlyVerseText || usfmPane2 == null);
 			// Converters are rebuilt on each load so they pick up the new reference and the
 			// current ShowOnlyVerseText value.
 			converter2 = new DiffViewUsfmXhtmlConverter(view, scrText, baseVerseRef, converter2Sources, ConvertUsfmToDiffXmlOld, showOnlyVerseText);
