@@ -191,6 +191,7 @@ namespace Paratext.Base.UsfmDiff
                                        range.move("character", -2147483647);
                                        range.collapse(true);
                                        range.select();
+                                       curDiffIndex = -1;
                                        NextDiff(true);
                                    });
         }
