@@ -1068,7 +1068,7 @@ namespace Paratext.Base.UsfmDiff
 			}
 			// An index past the end, set by PrevDiff as Count, is clamped to Count and not
 			// decremented. The decrement after this step then lands on the last token.
-			if (curDiffIndex > diffLoadableUsfmEditor.CurrentDiffTokens.Count)
+			if (curDiffIndex >= diffLoadableUsfmEditor.CurrentDiffTokens.Count)
 				curDiffIndex = diffLoadableUsfmEditor.CurrentDiffTokens.Count;
 			else
 			{
