@@ -96,7 +96,7 @@ namespace Paratext.Checks.Checks
 			// Starting at 1 keeps a capital first letter from being taken as a split with an empty
 			// prefix.
 			var i = 1;
-			var mg = characters.GetMultigraph(text, 0);
+			var mg = characters.GetMultigraph(word, 0);
 			if (mg != null)
 			{
 				i = mg.Length;
@@ -109,7 +109,7 @@ namespace Paratext.Checks.Checks
 			}
 			for ( ; i < word.Length; i++)
 			{
-				mg = characters.GetMultigraph(text, i);
+				mg = characters.GetMultigraph(word, i);
 				if (mg != null && characters.IsCasedMultigraph(mg))
 				{
 					if (characters.IsUpperMultigraph(mg))
