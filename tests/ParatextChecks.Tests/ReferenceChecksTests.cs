@@ -83,6 +83,14 @@ namespace ParatextChecks.Tests
 		}
 
 		[Test]
+		public void NumberCheckReportsAnOverlongGroupAfterAThousandsSeparator()
+		{
+			// (a text direction mark that may end a word in a character style is no digit)
+			List<string> results = Run(new NumberCheck(), "\\v 1 They were 10,0000 men.\n\\v 2 They were \\w 1,000\u200F\\w* men.\n");
+			Assert.That(results, Is.EqualTo(new[] { "MAT 1:1 Missing thousands separator: ||10,0000||" }));
+		}
+
+		[Test]
 		public void UsxSchemaCheckReportsAnUnknownStyle()
 		{
 			List<string> results = Run(new UsxSchemaCheck(), "\\v 1 Text.\n\\v 2 Text \\zz odd\\zz*.\n");

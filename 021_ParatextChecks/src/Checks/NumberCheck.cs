@@ -435,8 +435,8 @@ namespace Paratext.Checks.Checks
 						return new InventoryMessage(errInvalidUseOfThousandsSeparator, MessageId.Num_ThousandsSepUseInvalid);
 				}
 				//if no thousands separator is defined, that's not an error
-				if (thousandsSeparator != '\0' && thousandsAscentCounter == -1 && decimalIndex == -1 &&
-					word.Length - startCurrentNumber > 3 && !hasTrailingThousandsSeparator)
+				if (thousandsSeparator != '\0' && decimalIndex == -1 &&
+					word.TrimEnd('\u200F', '\u200E').Length - startCurrentNumber > 3 && !hasTrailingThousandsSeparator)
 				{
 						return new InventoryMessage(errMissingThousandsSeparator, MessageId.Num_ThousandsSepMissing);
 				}
