@@ -130,6 +130,13 @@ namespace ParatextChecks.Tests
 		}
 
 		[Test]
+		public void QuotedTextCheckSeeksTheQuoteInTheChapterTheNoteNames()
+		{
+			WriteMatthew("\\v 1 In the beginning\\f + \\fr 2:1-2 \\fq zebra\\f* was the word.\n\\c 2\n\\p\n\\v 1-2 The zebra came.\n");
+			Assert.That(Run(new QuotedTextCheck()), Is.Empty);
+		}
+
+		[Test]
 		public void CapitalizationCheckSetupNoticeNamesOnlyTheInventoriesNotSetUp()
 		{
 			WriteMatthew("\\v 1 The wOrd came.\n");

@@ -168,7 +168,7 @@ namespace Paratext.Checks.Checks
 					string chap, verses;
 
 					// With ":" as separator, "3:16-18" splits into "3" and "16-18". The chapter is
-					// then taken from the current verse, not from the typed text.
+					// then taken from the typed text.
 					string[] parts = text.Trim().Split(new string[] { scrText.Settings.ChapterVerseSeparator }, StringSplitOptions.None);
 
 					// One part is read as verses only in a single-chapter book. More than two
@@ -177,7 +177,7 @@ namespace Paratext.Checks.Checks
 					{
 						if (parts.Length == 2)
 						{
-							chap = state.VerseRef.Chapter;
+							chap = parts[0].Trim();
 							verses = parts[1];
 						}
 						else
