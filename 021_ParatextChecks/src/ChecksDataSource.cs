@@ -337,10 +337,12 @@ namespace Paratext.Checks
 			foreach (var option in CMSOptions)
 			{
 				// Only empty settings get a default. Options with no default are skipped, and
-				// these values are written without the key routing of SetParameterValue.
-				if (!string.IsNullOrEmpty(option.DefaultValue) && ScrText.SettingsScrText.Settings.GetSetting(option.Name, "", true) == "")
+				// study-bible keys go to this text's own settings, as in SetParameterValue.
+				var settings = option.Name.EndsWith(studyBibleParameterSuffix, StringComparison.Ordinal) ?
+					ScrText.Settings : ScrText.SettingsScrText.Settings;
+				if (!string.IsNullOrEmpty(option.DefaultValue) && settings.GetSetting(option.Name, "", true) == "")
 				{
-					ScrText.SettingsScrText.Settings.SetSetting(option.Name, option.DefaultValue);
+					settings.SetSetting(option.Name, option.DefaultValue);
 				}
 			}
 		}
