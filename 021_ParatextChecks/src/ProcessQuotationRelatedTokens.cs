@@ -190,7 +190,8 @@ namespace Paratext.Checks
 
 		public virtual void ProcessCurrentResults()
 		{
-			potentialLevel1Characters.Clear();
+			if (level1 == null)
+				potentialLevel1Characters.Clear();
 			// currentToken persists between calls, so each call only handles tokens added since
 			// the last one. It also moves forward inside ProcessMarkerToken when continuers are
 			// consumed.
