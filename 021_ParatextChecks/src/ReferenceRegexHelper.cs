@@ -159,9 +159,9 @@ namespace Paratext.Checks
 
 		public static ReferenceRegexHelper Get(ScrText scrText, ProjectSettings prevProjectSettings = null, BookNames prevBookNames = null)
 		{
-			// Helpers for earlier settings are never cached, so they cannot replace the one built
-			// from current settings.
-			if (prevProjectSettings != null)
+			// Helpers for earlier settings or book names are never cached, so they cannot replace
+			// the one built from current settings.
+			if (prevProjectSettings != null || prevBookNames != null)
 				return new ReferenceRegexHelper(scrText, prevProjectSettings, prevBookNames);
 
 			return cache.Get(scrText.Guid, scr => new ReferenceRegexHelper(scrText));
