@@ -109,6 +109,7 @@ namespace Paratext.Checks.References
             // The parallel-passage pass rescans the already decorated output, so its offsets come
             // from a new tokenization and the search position must restart at zero.
             startOffsetCurrentRef = 0;
+            prevProcessingRef = new VerseRef();
             CrossReferencesManager.ParseProjectParallelRefs(scrText, currentRef.BookNum, pprsMain,
                 UsfmToken.Tokenize(scrText, currentRef.BookNum, output.ToString(), true),
                 false, true, (refOffset, xref, marker) =>
