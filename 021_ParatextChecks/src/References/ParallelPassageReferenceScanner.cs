@@ -174,7 +174,7 @@ namespace Paratext.Checks.References
                     return error;
                 // Leading whitespace and an opening parenthesis removed from the field shift the
                 // start of its references.
-                offset += fieldOffset;
+                int fieldStart = offset + fieldOffset;
 
                 // Need to iterate through the different refs after splitting based on the major punctuation
                 int i = 0;
@@ -189,7 +189,7 @@ namespace Paratext.Checks.References
                     if (majorSeparatorList.FirstOrDefault(sep => sep.SameIgnoringTypesOfWhitespace(scrRef)) != null)
                         continue;
 
-                    int refStartOffset = offset + offsetAdj + i;
+                    int refStartOffset = fieldStart + offsetAdj + i;
                     var position = (m == 0) ? PositionStatus.First : PositionStatus.NonFinal;
                     var refState = new RefScannerState(scrRef, refStartOffset, position);
 
