@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using NUnit.Framework;
 using Paratext.Data;
+using Paratext.Data.Linguistics;
 using Paratext.Data.Terms;
 using Paratext.Data.Terms.Filters;
 using Paratext.Data.Users;
@@ -52,6 +54,28 @@ namespace ParatextInternalShared.Tests
 			var stylesheet = new ScrStylesheet(Path.Combine(TestContext.CurrentContext.TestDirectory, "usfm.sty"));
 
 			Assert.That(UsfmHtmlUtilities.PostprocessUsfm("\\v 1 caf\u00e9", scrText, stylesheet, true), Is.EqualTo("\\v 1 cafe\u0301"));
+		}
+
+		[Test]
+		public void StemSearchEndingInAWildcard_TakesTheLastWordAfterTheRoot()
+		{
+			string projectsFolder = Path.Combine(Path.GetTempPath(), "InternalSharedTests-" + System.Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(projectsFolder, "MOR"));
+			File.WriteAllText(Path.Combine(projectsFolder, "MOR", "Settings.xml"), "<ScriptureText><Name>MOR</Name><Guid>00d1</Guid><LanguageID>en</LanguageID></ScriptureText>");
+			try
+			{
+				ScrTextCollection.Initialize(projectsFolder, false);
+				ScrText scrText = ScrTextCollection.Get("MOR");
+				ParatextLexicalAnalyser analyser = ParatextLexicalAnalyser.Get(scrText);
+
+				var matches = new MorphologicalMatcher("love *", scrText, analyser, true).GetMatches(new MorphologicalMatcher.Phrase("we love them", analyser));
+
+				Assert.That(matches.Select(m => "we love them".Substring(m.Index, m.Length)), Is.EqualTo(new[] { "love them" }));
+			}
+			finally
+			{
+				Directory.Delete(projectsFolder, true);
+			}
 		}
 
 		[Test]

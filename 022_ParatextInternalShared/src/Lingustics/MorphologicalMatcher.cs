@@ -561,7 +561,7 @@ public sealed class MorphologicalMatcher
 					{
 						// Trailing wildcards consume up to their maximum words; "**" is rejected
 						// at the ends, so only "*" reaches here.
-						p = Math.Min(phraseSeq.Count - 1, p + maxMatchDistance);
+						p = Math.Min(phraseSeq.Count, p + maxMatchDistance);
 						break;
 					}
 
