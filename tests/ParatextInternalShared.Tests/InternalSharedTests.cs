@@ -79,6 +79,30 @@ namespace ParatextInternalShared.Tests
 		}
 
 		[Test]
+		public void InterlinearAnalysis_OfAVerseWithAnApostropheWord_IsSkippedNotCrashed()
+		{
+			string projectsFolder = Path.Combine(Path.GetTempPath(), "InternalSharedTests-" + System.Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(projectsFolder, "APO"));
+			File.WriteAllText(Path.Combine(projectsFolder, "APO", "Settings.xml"),
+				"<ScriptureText><Name>APO</Name><Guid>00d2</Guid><LanguageID>en</LanguageID><MedialPunctuation>'</MedialPunctuation></ScriptureText>");
+			try
+			{
+				ScrTextCollection.Initialize(projectsFolder, false);
+				ScrText scrText = ScrTextCollection.Get("APO");
+				// a phrase of more than three words in the project's lexicon
+				LexiconManager.GetInternal(scrText).FindOrCreateLexeme(Paratext.LexicalContracts.LexemeType.PhraseGroup, "in the name of");
+				ParatextLexicalAnalyser analyser = ParatextLexicalAnalyser.Get(scrText);
+
+				// "don't" is one word of the text, but two once its apostrophe is taken as a gap
+				Assert.That(analyser.AnalyseText("don't come in the name of God", true), Is.Empty);
+			}
+			finally
+			{
+				Directory.Delete(projectsFolder, true);
+			}
+		}
+
+		[Test]
 		public void TermsReferenceSearch_TakesTheTypedVerseInTheProjectsVersification()
 		{
 			// the terms list gives GEN 32:1 in the original numbering: GEN 31:55 in the project's English numbering

@@ -221,11 +221,11 @@ namespace Paratext.Data.Linguistics
 								// overlapping occurrences are also found.
 								wordIndex = startWord + 1;
 								int i = 0;
-								while (niceWordRanges[i].Index < startWord)
+								while (i < niceWordRanges.Length && niceWordRanges[i].Index < startWord)
 									i++;
 								// A hit that starts inside a word rather than at a word start is
 								// ignored.
-								if (niceWordRanges[i].Index == startWord)
+								if (i < niceWordRanges.Length && niceWordRanges[i].Index == startWord)
 								{
 									var phraseRange = new StringRange { Index = wordRanges[i].Index};
 									// A listed phrase has at least four words, so the last word
@@ -583,8 +583,8 @@ namespace Paratext.Data.Linguistics
 			{
 				morphCache.Clear();
 			}
-			// strictMorphRegex isn't reset here, so once built it keeps the forms it was built
-			// from.
+			// strictMorphRegex is reset too, so it is rebuilt from the current analyses.
+			strictMorphRegex = null;
 			morphRegex = null;
 			phrases = null;
 		}
