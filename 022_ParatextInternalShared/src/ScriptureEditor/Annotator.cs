@@ -397,7 +397,7 @@ namespace Paratext.InternalShared.ScriptureEditor
             {
                 // all node references are probably bad now, thanks to the transform
                 // so we need to find them again
-                fragments = UsxFragmenter.FindFragments(stylesheet, topNode, annotateVerseStop, out usfm, replaceInvisibleChars);
+                fragments = FindFragments(stylesheet, topNode, ref usfm, replaceInvisibleChars);
             }
 
             // determine with node the annotation selection endpoint falls on
@@ -437,7 +437,14 @@ namespace Paratext.InternalShared.ScriptureEditor
                     nav.PrependChildElement("", /*nc*/"annot", "", "");
                 }
 
-                nav.MoveToChild(XPathNodeType.Element);
+                if (annot.Style.StartsWith(/*nc*/"sidebar"))
+                {
+                    nav = nav.SelectSingleNode(/*xp*/"annot[last()]");
+                }
+                else
+                {
+                    nav.MoveToChild(XPathNodeType.Element);
+                }
 
                 AddStandardAttributes(annot, nav, annId);
                 // tell code that attributes only apply within offset/length
