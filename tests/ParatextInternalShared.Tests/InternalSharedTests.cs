@@ -57,6 +57,16 @@ namespace ParatextInternalShared.Tests
 		}
 
 		[Test]
+		public void EditedUsfm_WithOnlyAZeroWidthNoBreakSpaceAfterAMarker_IsReadBack()
+		{
+			var scrText = new ScrText(new ParatextUser("Ann"));
+			scrText.Settings.AllowInvisibleChars = true;
+			var stylesheet = new ScrStylesheet(Path.Combine(TestContext.CurrentContext.TestDirectory, "usfm.sty"));
+
+			Assert.That(UsfmHtmlUtilities.PostprocessUsfm("\\v 1 a \\nd b\\nd*\ufeff", scrText, stylesheet, true), Is.EqualTo("\\v 1 a \\nd b\\nd*"));
+		}
+
+		[Test]
 		public void StemSearchEndingInAWildcard_TakesTheLastWordAfterTheRoot()
 		{
 			string projectsFolder = Path.Combine(Path.GetTempPath(), "InternalSharedTests-" + System.Guid.NewGuid().ToString("N"));

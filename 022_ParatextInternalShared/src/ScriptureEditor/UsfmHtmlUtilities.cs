@@ -38,7 +38,7 @@ namespace Paratext.InternalShared.ScriptureEditor
 					{
 						token.Text = stripBOM.Replace(token.Text, "");
 						//only replace nbsp at beginning of token if it is not the first token and not at beginning of usfm
-						if (i != 0 && token.Text[0] == (char)160)
+						if (i != 0 && token.Text.Length > 0 && token.Text[0] == (char)160)
 						{
 							token.Text = " " + token.Text.Substring(1, token.Text.Length - 1);
 						}
