@@ -94,7 +94,7 @@ namespace Paratext.InternalShared.ScriptureEditor
 					return v;
 			}
 
-			return DefaultView;
+			return name == DefaultViewName ? null : DefaultView;
 		}
 
 		/// <summary>
