@@ -40,5 +40,28 @@ namespace ParatextInternalShared.Tests
 				Directory.Delete(projectsFolder, true);
 			}
 		}
+
+		[Test]
+		public void NoUsfm_IsShownAsAnEmptyText()
+		{
+			string projectsFolder = Path.Combine(Path.GetTempPath(), "ViewConverterTests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(projectsFolder, "VUN"));
+			File.WriteAllText(Path.Combine(projectsFolder, "VUN", "Settings.xml"),
+				"<ScriptureText><Name>VUN</Name><Guid>0e2f</Guid><FileNamePostPart>VUN.SFM</FileNamePostPart></ScriptureText>");
+			try
+			{
+				ScrTextCollection.Initialize(projectsFolder, false);
+				ScrText scrText = ScrTextCollection.Get("VUN");
+				var vref = new VerseRef(40, 1, 1, scrText.Settings.Versification);
+				ScriptureView view = ScriptureViewSource.Instance.GetDefaultScriptureView(scrText, vref);
+				var converter = new ViewUsfmXhtmlConverter(view, scrText, vref, new List<AnnotationSource>(), ShowNotes.Footnotes);
+
+				Assert.That(converter.UsfmToXhtml(null), Is.EqualTo(converter.UsfmToXhtml("")));
+			}
+			finally
+			{
+				Directory.Delete(projectsFolder, true);
+			}
+		}
 	}
 }

@@ -152,7 +152,7 @@ namespace Paratext.InternalShared.ScriptureEditor
 					AnnotationsMapped(this, new AnnotationsMappedEventArgs(lastAnnotationsMap));
 				return ConvertUsxToXhtml(convertedUsx, Canon.BookNumberToId(verseRef.BookNum));
 			}
-			string usfm = usfmObj.ToString();
+			string usfm = usfmObj?.ToString();
 			List<UsfmModify> usfmUpdates = null;
 
 			// We only want to toggle the Connected/Disconnected state of footnotes when we reconstruct
