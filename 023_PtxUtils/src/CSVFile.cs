@@ -21,7 +21,7 @@ namespace PtxUtils
 				valuesInEntry.Clear();
 				bool quoting = false;
 				int entryStart = 0;
-				int entryEnd = 0;
+				int entryEnd = -1;
 				for (int i = 0; i < line.Length; i++)
 				{
 					char c = line[i];
@@ -50,12 +50,13 @@ namespace PtxUtils
 
 		private static void AppendEntry(int i, List<string> valuesInEntry, string line, ref int entryStart, ref int entryEnd)
 		{
-			// Equal start and end means no closing quote was seen, so the value runs up to the
+			// A negative end means no closing quote was seen, so the value runs up to the
 			// comma or line end.
-			if (entryEnd == entryStart)
+			if (entryEnd < 0)
 				entryEnd = i;
 			valuesInEntry.Add(line.Substring(entryStart, entryEnd - entryStart));
-			entryEnd = entryStart = i + 1;
+			entryStart = i + 1;
+			entryEnd = -1;
 		}
 	}
 }
