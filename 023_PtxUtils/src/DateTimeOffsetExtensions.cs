@@ -27,7 +27,7 @@ namespace PtxUtils
 				TimeSpan offset = new TimeSpan(int.Parse(offsetTimeSplit[0]), int.Parse(offsetTimeSplit[1]), 0);
 				// Fractional seconds are parsed as a double, so "05.250" gives 5 seconds and 250
 				// milliseconds.
-				double seconds = double.Parse(actualTimeSplit[2]);
+				double seconds = double.Parse(actualTimeSplit[2], System.Globalization.CultureInfo.InvariantCulture);
 				int intSeconds = (int)seconds;
 				int milliseconds = (int)((seconds - intSeconds) * 1000);
 				return new DateTimeOffset(int.Parse(dateSplit[0]), int.Parse(dateSplit[1]), int.Parse(dateSplit[2]), 
