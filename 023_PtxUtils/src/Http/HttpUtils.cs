@@ -23,10 +23,9 @@ namespace PtxUtils.Http
 				var sb = new StringBuilder();
 				foreach (string key in Keys)
 				{
-					// The base collection joins repeated values for a key with ',', so splitting
-					// here yields one pair per value; a single value that itself contained a comma
-					// is also split.
-					var values = this[key].Split(',');
+					// Each stored value for a key yields one pair, so repeated keys are kept
+					// and a value containing a comma stays whole.
+					var values = GetValues(key);
 					foreach (string value in values)
 					{
 						sb.Append(key + "=" + Uri.EscapeDataString(value).Replace("%20", "+") + "&");
@@ -42,11 +41,11 @@ namespace PtxUtils.Http
 			NameValueCollection query = new CustomNameValueCollection();
 
 			// Empty segments from "&&" or a trailing '&' are dropped; a segment with more than one
-			// '=' keeps only the text before the second '='.
+			// '=' splits at the first '=' only, so the value keeps any later '='.
 			string[] split = queryString.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
 			foreach (string s in split)
 			{
-				string[] split2 = s.Split('=');
+				string[] split2 = s.Split(new char[] { '=' }, 2);
 				if (split2.Length > 0)
 				{
 					// The leading '?' is trimmed so "?a=1" gives key "a".
