@@ -200,7 +200,7 @@ namespace PtxUtils
 
 		/// <summary>
 		/// Picks the first contract method whose name, arity and runtime argument types fit; a null
-		/// argument never fits, because IsInstanceOfType(null) is false.
+		/// argument fits any parameter type that accepts null.
 		/// </summary>
 		private MethodInfo GetContractMethod(string name, object[] args)
 		{
@@ -212,7 +212,10 @@ namespace PtxUtils
 
 					for (int i = 0; i < contractParameters.Length; i++)
 					{
-						if (!contractParameters[i].ParameterType.IsInstanceOfType(args[i]))
+						Type parameterType = contractParameters[i].ParameterType;
+						if (args[i] == null
+							? parameterType.IsValueType && Nullable.GetUnderlyingType(parameterType) == null
+							: !parameterType.IsInstanceOfType(args[i]))
 							return false;
 					}
 

@@ -42,5 +42,15 @@ namespace PtxUtils.Tests
 				forms.Add(entry.Form);
 			Assert.That(forms, Is.EqualTo(new[] { "walk-1", "walk-2" }));
 		}
+
+		[Test]
+		public void NullArgumentIsPassedOnToThePlugin()
+		{
+			ILexiconContract lexicon = IncompatibleContractWrapper.WrapObject<ILexiconContract>(new PluginLexicon());
+			var forms = new List<string>();
+			foreach (IEntryContract entry in lexicon.Find(null))
+				forms.Add(entry.Form);
+			Assert.That(forms, Is.EqualTo(new[] { "-1", "-2" }));
+		}
 	}
 }
