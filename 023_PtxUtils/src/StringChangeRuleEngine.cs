@@ -229,10 +229,10 @@ namespace PtxUtils
 						{
 							ruleStat = new RuleStat { Rule = rule };
 							// A newly created rule has its applicability counted against all
-							// cases, including the current one.
+							// other cases; the current one is counted below.
 							foreach (var key in cases.Keys)
 							{
-								if (StringUtils.FastIndexOf(key, rule.Find) >= 0)
+								if (key != input && StringUtils.FastIndexOf(key, rule.Find) >= 0)
 									ruleStat.ApplicableCount++;
 							}
 							ruleMap[rule] = ruleStat;
@@ -242,8 +242,8 @@ namespace PtxUtils
 				}
 			}
 
-			// This runs after the block above, so a newly created rule is counted twice for the
-			// current input: once in the case scan and once here.
+			// This runs after the block above, so every rule, including a newly created one, is
+			// counted once here for the current input.
 			lock (lockObject)
 			{
 				// count the number of times the find rule is applicable

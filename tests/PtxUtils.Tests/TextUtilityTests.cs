@@ -19,6 +19,15 @@ namespace PtxUtils.Tests
 		}
 
 		[Test]
+		public void RuleEngineAppliesAChangeLearnedFromOneExample()
+		{
+			var engine = new StringChangeRuleEngine();
+			engine.Train("kaba", "gaba");
+			engine.FinishTraining();
+			Assert.That(engine.ApplyRules("loka"), Is.EqualTo("loga"));
+		}
+
+		[Test]
 		public void CollatorOrdersByItsWeightsAndSearcherFindsByPrefix()
 		{
 			var collator = new StringCollator(1);
