@@ -175,9 +175,10 @@ namespace PtxUtils
 			if (str.Length == 0)
 				return "";
 
-			// Preparing may remove every character, after which FindBestEntry indexes past the
-			// end.
+			// Preparing may remove every character, leaving nothing to index.
 			str = PrepareString(str);
+			if (str.Length == 0)
+				return "";
 			int index = 0;
 			Entry firstEntry = FindBestEntry(str, ref index);
 
