@@ -83,7 +83,7 @@ namespace PtxUtils
 				return Enumerable.Empty<T>();
 
 			string start = text;
-			string end = (type == SearchType.PrefixSearch) ? text : text + "\uFFFF0";
+			string end = text + "\uFFFF0";
 			// get the range. Add char.MaxValue at the end to allow strings
 			// that start with the end to be searchable.
 
