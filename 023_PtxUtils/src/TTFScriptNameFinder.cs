@@ -92,9 +92,8 @@ namespace PtxUtils
                 // Hangul Jamo: Start of Hangul, main section
             scripts.Add(new TTFScriptRange("jamo", "ltr", "ko", '\u1100', '\u11ff'));
             scripts.Add(new TTFScriptRange("hang", "ltr", "ko", '\uac00', '\ud7af'));
-            // Covers only the first sixteen code points of the Hebrew block, so most Hebrew
-            // letters match no entry here.
-            scripts.Add(new TTFScriptRange("hebr", "rtl", "he", '\u0590', '\u059f'));
+            // Covers the whole Hebrew block.
+            scripts.Add(new TTFScriptRange("hebr", "rtl", "he", '\u0590', '\u05ff'));
                 // Additional CJK
             scripts.Add(new TTFScriptRange("kana", "ltr", "ja", '\u3040', '\u309f'));
             scripts.Add(new TTFScriptRange("knda", "ltr", "kn", '\u0c80', '\u0cff'));
