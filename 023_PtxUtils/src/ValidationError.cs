@@ -29,7 +29,7 @@ namespace PtxUtils
 
                 // Small hand-written version the closest thing we can get to an xpath,
                 // which we will compare across errors.
-                var processingNode = Node;
+                var processingNode = Node.Clone();
                 var displayXPath = new StringBuilder();
                 do
                 {
