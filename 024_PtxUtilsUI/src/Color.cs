@@ -114,7 +114,13 @@ namespace PtxUtils.UI
 		{
 			// Each group takes exactly two characters. The match may start anywhere in the string,
 			// and text after the six characters is ignored.
-			return ConvertToColorUsingRegEx("#(..)(..)(..)", hexColor);
+			Match match = new Regex("#(..)(..)(..)").Match(hexColor);
+			int red, green, blue;
+			if (!System.Int32.TryParse(match.Groups[1].Value, SystemGlobalization.NumberStyles.HexNumber, null, out red) ||
+				!System.Int32.TryParse(match.Groups[2].Value, SystemGlobalization.NumberStyles.HexNumber, null, out green) ||
+				!System.Int32.TryParse(match.Groups[3].Value, SystemGlobalization.NumberStyles.HexNumber, null, out blue))
+				return new System.Drawing.Color();
+			return System.Drawing.Color.FromArgb(red, green, blue);
 		}
 
 		/// <summary>
