@@ -595,14 +595,10 @@ namespace PtxUtils.UI.Progress
 				waitUntilWorkerThreadStartedExecution.Set();
 
 				// See if the ExecuteInBackground() operation was cancelled
-				if (newInstance == null || newInstance.IsDisposed)
-				{
-					// Since be set it as the current execution, we must clear it so that the next call
-					// doesn't get hung up waiting for this cancelled execution to finish.
-					return;
-				}
-
-				action(newInstance);
+				// Since be set it as the current execution, we must clear it below even when cancelled,
+				// so that the next call doesn't get hung up waiting for this cancelled execution to finish.
+				if (newInstance != null && !newInstance.IsDisposed)
+					action(newInstance);
 
 				// No need to Dispose the progress display; ExecuteInBackground will do that for us.
 
