@@ -24,8 +24,8 @@ namespace Paratext.Base.ScriptureEditor
 		/// <param name="formClosed">A function to run after the form closes.</param>
 		public static void Display(Control control, Control parent, int x, int y, EventHandler formClosed)
 		{
-			int left = parent.PointToScreen(parent.Location).X + x;
-			int top = parent.PointToScreen(parent.Location).Y + y;
+			int left = parent.PointToScreen(Point.Empty).X + x;
+			int top = parent.PointToScreen(Point.Empty).Y + y;
 
 			//Create a empty form and add the control to the form
 			PopupForm frmPopup = new PopupForm(control);
