@@ -450,9 +450,9 @@ namespace Paratext.Checking.Checks
 							return new InventoryMessage(errInvalidUseOfThousandsSeparator, MessageId.Num_ThousandsSepUseInvalid);
 						}
 					}
-					// With no separator and no decimal, a run longer than the first group needs
-					// one: "12345" fails unless it is a four-digit year word.
-					if (groupSeparatorPos == -1 && decimalPointPos == -1 && word.Length - digitStartPosition > digitsBetweenThousandsAndDecimal && !foundYear)
+					// With no decimal, a final run longer than a group needs a separator: "12345"
+					// and "1,2345" fail unless it is a four-digit year word.
+					if (decimalPointPos == -1 && word.TrimEnd('\u200F', '\u200E').Length - digitStartPosition > digitsBetweenThousandsAndDecimal && !foundYear)
 					{
 						return new InventoryMessage(errMissingThousandsSeparator, MessageId.Num_ThousandsSepMissing);
 					}
