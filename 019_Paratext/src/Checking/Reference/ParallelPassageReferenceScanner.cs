@@ -184,9 +184,8 @@ namespace Paratext.Checking.Reference
 					return error;
 				}
 
-				// The offset accumulates across fields and is never reset, so each field's
-				// parenthesis and whitespace shift adds to every later field's position.
-				offset += refOffset;
+				// The parenthesis and whitespace shift of a field moves only that field's references.
+				int fieldStart = offset + refOffset;
 
 				var subCurrentOffset = 0;
 				string[] majorReferenceMatches = majorReferenceDivider.Split(currentRef);
@@ -201,7 +200,7 @@ namespace Paratext.Checking.Reference
 					if (mulitpleSeperators.Any(majRef.Contains))
 						continue;
 
-					var currentOffset = offset + fieldOffset + subCurrentOffset;
+					var currentOffset = fieldStart + fieldOffset + subCurrentOffset;
 
 					var state = new RefScannerState(majRef, currentOffset,
 						refIndex == 0 ? PositionStatus.NewRef : PositionStatus.RefPart);
