@@ -239,6 +239,7 @@ namespace Paratext.Archiving.Projects
 			// The parallel pass searches the text again from the start, because the
 			// cross-reference pass has already inserted markup.
 			startOffsetCurrentRef = 0;
+			prevProcessingRef = new VerseRef();
 			CrossReferencesManager.ParseProjectParallelRefs(scrText, currentRef.BookNum, pprsMain,
 				// Use output.ToString() here so it incorporates the previously replaced refs.
 				UsfmToken.Tokenize(scrText, currentRef.BookNum, output.ToString(), true),
