@@ -49,8 +49,9 @@ namespace ParatextChecks.Tests
 		[Test]
 		public void CrossReferencesCheckReportsABadTarget()
 		{
-			List<string> results = Run(new CrossReferencesCheck(), "\\v 1 Text\\x - \\xo 1:1 \\xt Mk 1:2; Mk 1:4.\\x*\n" +
-				"\\v 2 Text\\x - \\xo 1:2 \\xt Mk 99:2.\\x*\n\\v 3 See \\xt Mk 99:1; Mk 98:1\\xt*.\n");
+			// (a parallel passage reference and a footnote origin that are right give no message)
+			List<string> results = Run(new CrossReferencesCheck(), "\\v 1 Text\\x - \\xo 1:1 \\xt Mk 1:2; Mk 1:4.\\x*\\f + \\fr 1:1 \\ft Note.\\f*\n" +
+				"\\v 2 Text\\x - \\xo 1:2 \\xt Mk 99:2.\\x*\n\\v 3 See \\xt Mk 99:1; Mk 98:1\\xt*.\n\\s Heading\n\\r (Mark 1:2)\n\\p\n\\v 4 Text.\n");
 			Assert.That(results, Has.Count.EqualTo(2));
 			Assert.That(results[0], Does.StartWith("MAT 1:2 ").And.Contain("99"));
 			// (a stand-alone \xt reports its first bad reference)

@@ -143,6 +143,12 @@ namespace Paratext.Data
 			}
 		}
 
+		/// <summary>The token's USFM: for a text token, its text</summary>
+		public override string ToString()
+		{
+			return ToUsfm();
+		}
+
 		/// <summary>Length of the token's USFM</summary>
 		public int GetLength(bool addSpaces = true)
 		{
