@@ -49,8 +49,9 @@ namespace ParatextChecks.Tests
 		[Test]
 		public void CrossReferencesCheckReportsABadTarget()
 		{
-			List<string> results = Run(new CrossReferencesCheck(), "\\v 1 Text\\x - \\xo 1:1 \\xt Mk 1:2; Mk 1:4.\\x*\n" +
-				"\\v 2 Text\\x - \\xo 1:2 \\xt Mk 99:2.\\x*\n\\v 3 See \\xt Mk 99:1; Mk 98:1\\xt*.\n");
+			// (a parallel passage reference and a footnote origin that are right give no message)
+			List<string> results = Run(new CrossReferencesCheck(), "\\v 1 Text\\x - \\xo 1:1 \\xt Mk 1:2; Mk 1:4.\\x*\\f + \\fr 1:1 \\ft Note.\\f*\n" +
+				"\\v 2 Text\\x - \\xo 1:2 \\xt Mk 99:2.\\x*\n\\v 3 See \\xt Mk 99:1; Mk 98:1\\xt*.\n\\s Heading\n\\r (Mark 1:2)\n\\p\n\\v 4 Text.\n");
 			Assert.That(results, Has.Count.EqualTo(2));
 			Assert.That(results[0], Does.StartWith("MAT 1:2 ").And.Contain("99"));
 			// (a stand-alone \xt reports its first bad reference)
@@ -80,6 +81,14 @@ namespace ParatextChecks.Tests
 		{
 			List<string> results = Run(new NumberCheck(), "\\v 1 They were 1,000 men.\n\\v 2 They were 10,00 men.\n");
 			Assert.That(results, Is.EqualTo(new[] { "MAT 1:2 Invalid use of thousands separator: ||10,00||" }));
+		}
+
+		[Test]
+		public void NumberCheckReportsAnOverlongGroupAfterAThousandsSeparator()
+		{
+			// (a text direction mark that may end a word in a character style is no digit)
+			List<string> results = Run(new NumberCheck(), "\\v 1 They were 10,0000 men.\n\\v 2 They were \\w 1,000\u200F\\w* men.\n");
+			Assert.That(results, Is.EqualTo(new[] { "MAT 1:1 Missing thousands separator: ||10,0000||" }));
 		}
 
 		[Test]
