@@ -71,10 +71,7 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 			// Only valid categories are kept in categoriesList, so the clicked menu index matches
 			// the list index.
 			foreach (var item in categoriesList)
-			{
-				if (EditStudyBibleCategoriesForm.IsValidCategory(item))
-					categoryMenu.Items.Add(item);
-			}
+				categoryMenu.Items.Add(item);
 
 			categoryMenu.Items.Add(new ToolStripSeparator());
 			categoryMenu.Items.Add(Localizer.Str("InsertStudyBibleCategoryEditHandler_3", "Edit categories..."));
