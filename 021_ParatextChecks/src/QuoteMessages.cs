@@ -144,11 +144,11 @@ namespace Paratext.Checks
 								break;
 						}
 
-						string s2 = ((string) details[1]).ToHexString().Trim();
-						string s3 = ((string) details[2]).ToHexString().Trim();
+						string primaryMark = ((string) details[1]).ToHexString().Trim();
+						string alternateMark = ((string) details[2]).ToHexString().Trim();
 
 						return new InventoryMessage(
-							string.Format(msg, s2, s3),
+							string.Format(msg, primaryMark, alternateMark),
 							MessageId.Quot_OpenAfterAlternate);
 					}
 					break;
@@ -194,20 +194,20 @@ namespace Paratext.Checks
 					{
 						// Only the found and expected marks go through ToHexString; the opening
 						// alternate mark is shown as is.
-						string s1 = details[0].ToString();
-						string s2 = details[1].ToString().ToHexString();
-						string s3 = details[2]?.ToString();
+						string alternateOpener = details[0].ToString();
+						string foundCloser = details[1].ToString().ToHexString();
+						string expectedCloser = details[2]?.ToString();
 						// A null or empty expected closer selects the wording saying no closing
 						// mark was expected.
-						if (string.IsNullOrEmpty(s3))
+						if (string.IsNullOrEmpty(expectedCloser))
 							return new InventoryMessage(
-								string.Format(NetLoc.Localizer.Str("ProcessQuotationRelatedTokens_18", "Quote opened with alternate quote mark [{0}]. No closing quote mark expected, but normal closing quote mark [{1}] found"), s1, s2),
+								string.Format(NetLoc.Localizer.Str("ProcessQuotationRelatedTokens_18", "Quote opened with alternate quote mark [{0}]. No closing quote mark expected, but normal closing quote mark [{1}] found"), alternateOpener, foundCloser),
 								MessageId.Quot_PrimQuotMarkFoundButAltExpected);
-						s3 = s3.ToHexString();
+						expectedCloser = expectedCloser.ToHexString();
 						// The format places {2} before {1}, so the expected closer appears ahead
 						// of the closer that was found.
 						return new InventoryMessage(
-							string.Format(NetLoc.Localizer.Str("ProcessQuotationRelatedTokens_19", "Quote opened with alternate quote mark [{0}]. Expected closing alternate quote mark [{2}], but normal closing quote mark [{1}] found"), s1, s2, s3),
+							string.Format(NetLoc.Localizer.Str("ProcessQuotationRelatedTokens_19", "Quote opened with alternate quote mark [{0}]. Expected closing alternate quote mark [{2}], but normal closing quote mark [{1}] found"), alternateOpener, foundCloser, expectedCloser),
 							MessageId.Quot_PrimQuotMarkFoundButAltExpected);
 					}
 					break;

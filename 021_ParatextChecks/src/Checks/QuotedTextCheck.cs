@@ -394,7 +394,7 @@ namespace Paratext.Checks.Checks
 						return "";
 					}
 
-					string temp = "";
+					string verseText = "";
 					bool skipText = false;
 					foreach (var tok in verseTokens.Tokens)
 					{
@@ -409,13 +409,13 @@ namespace Paratext.Checks.Checks
 							case UsfmTokenType.Text:
 								if (!skipText)
 								{
-									temp += tok.Text;
+									verseText += tok.Text;
 								}
 								break;
 						}
 					}
 
-					return temp;
+					return verseText;
 				}
 
 				var origVerseRef = this.targetRef ?? verseRef; // use the targetRef if it is not null

@@ -724,19 +724,19 @@ namespace Paratext.Checks.References
                 // previous segment was defined but this one is missing
                 if (!string.IsNullOrEmpty(prevXoSegment))
                 {
-                    var match1 = match.WholeRef.TrimEnd();
+                    var wholeRef = match.WholeRef.TrimEnd();
                     if (!string.IsNullOrEmpty(CurrentSegmentLabel))
                     {
                         return new ReferenceError(errOriginSegmentExpected,
                             "||" + CurrentSegmentLabel + "||",
-                            "||" + match1 + "||",
+                            "||" + wholeRef + "||",
                             MessageId.Ref_OriginSegFoundButWrong, scrLanguage.RightToLeft, state.Offset,
-                            match1);
+                            wholeRef);
                     }
 
                     return new ReferenceError(errOriginSegmentMissingButUndefined,
-                        "||" + match1 + "||",
-                        MessageId.Ref_OriginSegNotDefined, scrLanguage.RightToLeft, state.Offset, match1);
+                        "||" + wholeRef + "||",
+                        MessageId.Ref_OriginSegNotDefined, scrLanguage.RightToLeft, state.Offset, wholeRef);
                 }
             }
             else
@@ -752,10 +752,10 @@ namespace Paratext.Checks.References
                 // segment is defined but we've run out of segments
                 if (xoSegmentCount > verseSegments.Length - 1)
                 {
-                    var verseSeg2 = match.Segment.Text.TrimEnd();
+                    var matchedSegment = match.Segment.Text.TrimEnd();
                     return new ReferenceError(errOriginSegmentMissingButUndefined,
-                        "||" + verseSeg2  + "||",
-                        MessageId.Ref_OriginSegNotDefined, scrLanguage.RightToLeft, state.Offset, verseSeg2);
+                        "||" + matchedSegment  + "||",
+                        MessageId.Ref_OriginSegNotDefined, scrLanguage.RightToLeft, state.Offset, matchedSegment);
                 }
 
                 // segment is defined but it doesn't match expected value
@@ -782,14 +782,14 @@ namespace Paratext.Checks.References
             // needs a major divider ending it; the last split must be empty after trimming.
             if (isInCrossRef && nextFieldIsXo && !settings.SegmentsMustHaveFinalPunctuation && !string.IsNullOrEmpty(text))
             {
-                var splits2 = majorReferenceDivider.Split(text);
-                if (splits2.Length <= 1 || splits2[splits2.Length - 1].Trim() != "")
+                var segments = majorReferenceDivider.Split(text);
+                if (segments.Length <= 1 || segments[segments.Length - 1].Trim() != "")
                 {
-                    var text2 = splits2[splits2.Length - 1].TrimEnd();
+                    var lastSegment = segments[segments.Length - 1].TrimEnd();
                     return new ReferenceError(errMissingPunctuationBeforeXo,
-                        "||" + text2 + "||",
+                        "||" + lastSegment + "||",
                         MessageId.Ref_PuncBeforeOriginMissing, scrLanguage.RightToLeft,
-                        offset + GetOffset(splits2, splits2.Length - 1), text2);
+                        offset + GetOffset(segments, segments.Length - 1), lastSegment);
                 }
             }
 
