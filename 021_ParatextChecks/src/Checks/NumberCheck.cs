@@ -431,12 +431,12 @@ namespace Paratext.Checks.Checks
 				{
 					// The final group after the last separator must have at least three digits, so
 					// "1,23" fails.
-					if (startCurrentNumber == -1 || word.Length - startCurrentNumber < 3)
+					if (startCurrentNumber == -1 || word.Length - startCurrentNumber < digitsBetweenThousandsAndDecimal)
 						return new InventoryMessage(errInvalidUseOfThousandsSeparator, MessageId.Num_ThousandsSepUseInvalid);
 				}
 				//if no thousands separator is defined, that's not an error
 				if (thousandsSeparator != '\0' && decimalIndex == -1 &&
-					word.TrimEnd('\u200F', '\u200E').Length - startCurrentNumber > 3 && !hasTrailingThousandsSeparator)
+					word.TrimEnd(StringUtils.rightToLeftMark, StringUtils.leftToRightMark).Length - startCurrentNumber > digitsBetweenThousandsAndDecimal && !hasTrailingThousandsSeparator)
 				{
 						return new InventoryMessage(errMissingThousandsSeparator, MessageId.Num_ThousandsSepMissing);
 				}
