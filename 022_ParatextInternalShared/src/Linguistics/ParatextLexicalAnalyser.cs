@@ -270,7 +270,7 @@ namespace Paratext.Data.Linguistics
 			analyses = new List<WordAnalysis>();
 			// Matching runs on the shifted form, but analyses are recorded against the normalized
 			// word so they key and display as entered.
-			string word2 = ApplyMorphophonemicShift(word);
+			string shiftedWord = ApplyMorphophonemicShift(word);
 			if (morphRegex == null)
 			{
 				var stems = lexicon.Lexemes.Where(l => l.Type == LexemeType.Stem)
@@ -295,7 +295,7 @@ namespace Paratext.Data.Linguistics
 					string.Join("|", suffixes.Select(p => Regex.Escape(p.LexicalForm))));
 				morphRegex = new Regex(analysisPattern);
 			}
-			foreach (Match match in morphRegex.Matches(word2))
+			foreach (Match match in morphRegex.Matches(shiftedWord))
 			{
 				var lexemes = new List<Lexeme>();
 				foreach (Capture capture in match.Groups[1].Captures)
@@ -592,10 +592,10 @@ namespace Paratext.Data.Linguistics
 		public bool HasStrictWordAnalyses(string word)
 		{
 			word = scrText.Normalize(word, true);
-			string word2 = ApplyMorphophonemicShift(word);
+			string shiftedWord = ApplyMorphophonemicShift(word);
 			if (strictMorphRegex == null)
 				strictMorphRegex = BuildStrictMorphRegex();
-			return strictMorphRegex.Matches(word2).Count > 0;
+			return strictMorphRegex.Matches(shiftedWord).Count > 0;
 		}
 
 		private Regex BuildStrictMorphRegex()

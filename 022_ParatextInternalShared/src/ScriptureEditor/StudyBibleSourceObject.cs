@@ -46,9 +46,9 @@ namespace Paratext.InternalShared.ScriptureEditor
 		{
 			if(!(obj is StudyBibleSourceObject)) return false;
 
-			var obj2 = (StudyBibleSourceObject) obj;
-			if (_originalUsfm != obj2._originalUsfm) return false;
-			return _additionsState == obj2._additionsState;
+			var other = (StudyBibleSourceObject) obj;
+			if (_originalUsfm != other._originalUsfm) return false;
+			return _additionsState == other._additionsState;
 		}
 
 		public static implicit operator string(StudyBibleSourceObject d)
