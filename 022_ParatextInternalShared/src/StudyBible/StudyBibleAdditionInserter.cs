@@ -1068,16 +1068,16 @@ namespace Paratext.InternalShared.StudyBible
 			{
 				// Mark up the paragraph.
 				string usfmContent = GetUsfmContentOrDefault(usfmModify);
-				var xDocument2 = ConvertUsfmToUsx(usfmContent);
-				XElement paraElement = GetRootXElement(xDocument2);
+				var xDocument = ConvertUsfmToUsx(usfmContent);
+				XElement paraElement = GetRootXElement(xDocument);
 				if (MarkupAnyNotes(usfmModify, paraElement, usfmContent))
 				{
-					xDocument2.Load(paraElement.Document.CreateReader());
+					xDocument.Load(paraElement.Document.CreateReader());
 				}
 
 				// Might parse a series of XElements (start and end elements for nesting).
 				var parsedMarkedUpUsx
-					= XElement.Parse(xDocument2.OuterXml, LoadOptions.PreserveWhitespace)
+					= XElement.Parse(xDocument.OuterXml, LoadOptions.PreserveWhitespace)
 						.Nodes();
 
 				// reference the parsedMarkedUpUsx within a block so that the rendering can recognize the elements
@@ -1114,11 +1114,11 @@ namespace Paratext.InternalShared.StudyBible
 			{
 				// Mark up the paragraph.
 				string usfmContent = GetUsfmContentOrDefault(usfmModify);
-				var xDocument3 = ConvertUsfmToUsx(usfmContent);
-				XElement paraElement = GetRootXElement(xDocument3);
+				var xDocument = ConvertUsfmToUsx(usfmContent);
+				XElement paraElement = GetRootXElement(xDocument);
 				if (MarkupAnyNotes(usfmModify, paraElement, usfmContent))
 				{
-					xDocument3.Load(paraElement.Document.CreateReader());
+					xDocument.Load(paraElement.Document.CreateReader());
 				}
 
 				XElement removedElementsWrap = XElement.Parse(@"<block/>");
@@ -1129,7 +1129,7 @@ namespace Paratext.InternalShared.StudyBible
 
 				// Might parse a series of XElements (start and end elements for nesting).
 				var parsedMarkedUpUsx
-					= XElement.Parse(xDocument3.OuterXml, LoadOptions.PreserveWhitespace)
+					= XElement.Parse(xDocument.OuterXml, LoadOptions.PreserveWhitespace)
 						.Nodes();
 
 				XElement insertedElementsWrap = XElement.Parse(@"<block/>");
