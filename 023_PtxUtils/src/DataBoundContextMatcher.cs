@@ -114,10 +114,10 @@ namespace PtxUtils
 				int iCur = i % 2;	// 0 or 1
 				int iPrev = 1 - iCur;   // 1 or 0
 				matchingScoreMemory[iCur, 0] = 2 * (cMatching - i);
-				char ch2 = context[i - 1];
+				char contextChar = context[i - 1];
 				for (int j = 1; j <= cCurrent; j++)
 				{
-					if (ch2 == current[j - 1])
+					if (contextChar == current[j - 1])
 						matchingScoreMemory[iCur, j] = matchingScoreMemory[iPrev, j-1];
 					else
 						matchingScoreMemory[iCur, j] = Math.Max(Math.Max(matchingScoreMemory[iCur, j - 1] - 2, matchingScoreMemory[iPrev, j - 1] - 3),
@@ -623,22 +623,22 @@ namespace PtxUtils
 					if (currentText[i] == '\r' && currentText[i + 1] == '\n')
 						newLinesPrior++;
 				}
-				var okay2 = new bool[textLength - newLinesPrior + 1];
+				var okayWithoutLineFeeds = new bool[textLength - newLinesPrior + 1];
 				reverseIndex = new int[textLength - newLinesPrior + 1];
 				newLinesPrior = 0;
 				// The first letter is easy. We know it can't be preceded by '\n'.
-				okay2[0] = okay[0];
+				okayWithoutLineFeeds[0] = okay[0];
 				reverseIndex[0] = 0;
 				for (int i = 1; i < textLength; i++)
 				{
-					okay2[i - newLinesPrior] = okay[i];
+					okayWithoutLineFeeds[i - newLinesPrior] = okay[i];
 					reverseIndex[i - newLinesPrior] = i;
 					if (currentText[i - 1] == '\r' && currentText[i] == '\n')
 						newLinesPrior++;
 				}
-				okay2[textLength - newLinesPrior] = okay[textLength];
+				okayWithoutLineFeeds[textLength - newLinesPrior] = okay[textLength];
 				reverseIndex[textLength - newLinesPrior] = textLength;
-				okay = okay2;
+				okay = okayWithoutLineFeeds;
 				// Convert all "\r\n" to "\r":
 				var currentTextBefore = currentText.Substring(0, positionBefore).Replace("\r\n", "\r");
 				currentText = currentTextBefore + currentText.Substring(positionBefore).Replace("\r\n", "\r");

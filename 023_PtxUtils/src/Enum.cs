@@ -73,9 +73,9 @@ namespace PtxUtils
 				var type = typeof(T);
 				foreach (var field in type.GetFields().Where(f => f.IsStatic && f.IsPublic))
 				{
-					object val2 = field.GetValue(type);
-					if (val2 is Enum<T>)
-						knownValues.Add(((Enum<T>)val2).InternalValue);
+					object fieldValue = field.GetValue(type);
+					if (fieldValue is Enum<T>)
+						knownValues.Add(((Enum<T>)fieldValue).InternalValue);
 				}
 			}
 			return knownValues.Contains(val.InternalValue);

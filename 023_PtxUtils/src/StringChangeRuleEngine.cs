@@ -59,12 +59,12 @@ namespace PtxUtils
 						ContextAfter = diffs[i + 1].StartA - (diffs[i].StartA + diffs[i].deletedA)
 					});
 			// attempt to tighten the rules by concatenating consecutive changes
-			var changes2 = new List<Change>();
+			var mergedChanges = new List<Change>();
 			foreach (var change in changes)
 			{
-				if (changes2.Count > 0)
+				if (mergedChanges.Count > 0)
 				{
-					var prevChange = changes2[changes2.Count - 1];
+					var prevChange = mergedChanges[mergedChanges.Count - 1];
 					var noChangeCount = change.Index - prevChange.Index - prevChange.Find.Length;
 					// Changes separated by fewer than minNoChange unchanged characters are merged.
 					// For example, two edits with one character between them become a single
@@ -78,9 +78,9 @@ namespace PtxUtils
 						continue;
 					}
 				}
-				changes2.Add(change);
+				mergedChanges.Add(change);
 			}
-			changes = changes2;
+			changes = mergedChanges;
 			// add in the unchanged segments
 			if (createNoChangeRules)
 			{

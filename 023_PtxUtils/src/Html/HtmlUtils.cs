@@ -82,8 +82,8 @@ namespace PtxUtils.Html
 				{
 					// A high surrogate at the end of the text has nothing after it and is
 					// replaced.
-					var ch2 = (i < sb.Length - 1) ? sb[i + 1] : ' ';
-					if (ch2 < 0xdc00 || ch2 > 0xdfff)
+					var nextChar = (i < sb.Length - 1) ? sb[i + 1] : ' ';
+					if (nextChar < 0xdc00 || nextChar > 0xdfff)
 						sb[i] = ' ';
 				}
 				// if we encounter the second half of a surrogate pair (U+DC00 - U+DFFF) check to see if it is preceeded by the first half
@@ -92,8 +92,8 @@ namespace PtxUtils.Html
 				{
 					// This reads the buffer after earlier replacements, so a low surrogate whose
 					// high half was already replaced is replaced too.
-					var ch2 = (i > 0) ? sb[i - 1] : ' ';
-					if (ch2 < 0xd800 || ch2 > 0xdbff)
+					var prevChar = (i > 0) ? sb[i - 1] : ' ';
+					if (prevChar < 0xd800 || prevChar > 0xdbff)
 						sb[i] = ' ';
 				}
 			}

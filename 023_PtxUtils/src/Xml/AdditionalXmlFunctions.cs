@@ -172,11 +172,11 @@ namespace PtxUtils.Xml
 						list.Add(xmlReader.ReadOuterXml());
 						alreadyAdvanced = true;
 					}
-					else if (_fieldDeserializers.TryGetValue(xmlReader.Name, out var deserializer2))
+					else if (_fieldDeserializers.TryGetValue(xmlReader.Name, out var fieldDeserializer))
 					{
 						// Ordinary rules are deserialized and assigned immediately, in document
 						// order.
-						deserializer2.assign(ret, deserializer2.Deserialize(xmlReader.ReadOuterXml()));
+						fieldDeserializer.assign(ret, fieldDeserializer.Deserialize(xmlReader.ReadOuterXml()));
 						alreadyAdvanced = true;
 					}
 					else if (_fieldReaders.TryGetValue(xmlReader.Name, out var fieldReader))
