@@ -45,8 +45,7 @@ namespace PtxUtils
 				return string.Empty;
 			}
 			p.WaitForExit();
-			var output = p.StandardOutput.ReadToEnd();
-			return output;
+			return p.StandardOutput.ReadToEnd();
 		}
 	}
 }

@@ -60,17 +60,14 @@ namespace PtxUtils
 
             // Equality compares hash codes only, so two errors with different text but colliding
             // hashes count as equal.
-            bool res = GetHashCode() == obj.GetHashCode();
-
-            return res;
+            return GetHashCode() == obj.GetHashCode();
         }
 
         public override int GetHashCode()
         {
             // A missing or empty path hashes as "". Message is dereferenced here, so a null
             // Message throws.
-            int res = (!string.IsNullOrEmpty(XPath) ? XPath.GetHashCode() : "".GetHashCode()) ^ Message.GetHashCode();
-            return res;
+            return (!string.IsNullOrEmpty(XPath) ? XPath.GetHashCode() : "".GetHashCode()) ^ Message.GetHashCode();
         }
 
         public override string ToString()

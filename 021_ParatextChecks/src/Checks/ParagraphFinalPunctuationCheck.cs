@@ -365,8 +365,7 @@ namespace Paratext.Checks.Checks
 				sentenceFinalPunctuation = defaultSentenceFinalPunctuation;
 			// Spaces separate items in the setting, so ". ! ?" yields the three characters '.',
 			// '!' and '?'.
-			var charsToTrim = sentenceFinalPunctuation.Where(c => c != ' ').ToList();
-			return charsToTrim;
+			return sentenceFinalPunctuation.Where(c => c != ' ').ToList();
 		}
 
 		private static string DefaultMarkersToCheck(ChecksDataSource source)

@@ -136,8 +136,7 @@ namespace Paratext.InternalShared.StudyBible
 				Trace.TraceError("Failed to attach " + modify.Guid);
 			};
 
-			string s = usfmModifier.Apply(usfm, bookNum, true);
-			return s;
+			return usfmModifier.Apply(usfm, bookNum, true);
 		}
 
 		/// <summary>
@@ -379,8 +378,7 @@ namespace Paratext.InternalShared.StudyBible
 			{
 				int matchLength;
 				int ind = StudyBibleUtils.FindTextContentIndexIgnoringPunctuationDifferences(this._scrText.CharacterCategorizer, textContext, 0, textToSearch, out matchLength);
-				bool result = ind != -1;
-				return result;
+				return ind != -1;
 			};
 
 			// Text inside notes is left out, so quoted text is never matched inside a footnote.

@@ -31,8 +31,7 @@ namespace PtxUtils.Xml
 		public static XAttribute RenameAttribute(this XAttribute e, string newName)
 		{
 			// Only name and value carry over; the original attribute stays where it is.
-			var newE = new XAttribute(newName, e.Value);
-			return newE;
+			return new XAttribute(newName, e.Value);
 		}
 	}
 
