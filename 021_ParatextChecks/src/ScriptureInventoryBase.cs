@@ -167,7 +167,7 @@ namespace Paratext.Checks
             int numUnrecognizedTokens = uniqueStrings.Count(item => invalidItemsHashSet.Contains(item));
 
             // if 90% of the data in this case is decided to be valid or invalid, we have completed the setup
-            setupComplete = ((float)(numRecognizedTokens + numUnrecognizedTokens) / (float)uniqueStrings.Count >= minimumPercentKnown);
+            setupComplete = ((float)(numRecognizedTokens + numUnrecognizedTokens) / uniqueStrings.Count >= minimumPercentKnown);
 
             return result;
         }

@@ -277,7 +277,7 @@ namespace PtxUtils
 		private string HandleLigature(string str, char ligature, string expansion)
 		{
 			// A ligature added as an entry keeps its own weight instead of being expanded.
-			if (str.IndexOf((char)ligature) >= 0)
+			if (str.IndexOf(ligature) >= 0)
 			{
 				string sLigatureString = ligature.ToString();
 				// Only make the expansion if they haven't supplied a string with the
