@@ -484,20 +484,20 @@ namespace Paratext.Checks.Checks
 				// Add all verses that are not empty (verse = 0)
 				if (vref.VerseNum > 0)
 				{
-					foreach (VerseRef vref2 in vref.AllVerses(false))
+					foreach (VerseRef singleVerse in vref.AllVerses(false))
 					{
-						var verseSegments = vref2.GetSegments(this.segmentOrder);
-						var vseg = vref2.Segment();
+						var verseSegments = singleVerse.GetSegments(this.segmentOrder);
+						var vseg = singleVerse.Segment();
 						// A segment not in the configured order is reported and the verse left out
 						// of the sequence check.
 						if (string.IsNullOrEmpty(vseg) || verseSegments.Contains(vseg))
 						{
-							result.Add(vref2);
+							result.Add(singleVerse);
 						}
 						else
 						{
-							vref2.Simplify();
-							RecordError(vref2, Localizer.Str("Unknown verse segment") + ": " + vseg, 0, "", MessageId.CV_VerseSegUnknown);
+							singleVerse.Simplify();
+							RecordError(singleVerse, Localizer.Str("Unknown verse segment") + ": " + vseg, 0, "", MessageId.CV_VerseSegUnknown);
 						}
 					}
 				}

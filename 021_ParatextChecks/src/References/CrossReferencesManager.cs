@@ -618,14 +618,14 @@ namespace Paratext.Checks.References
 					{
 						// this is a range
 						string[] verses = target.Split(new[] { "--" }, StringSplitOptions.RemoveEmptyEntries);
-						VerseRef start1 = new VerseRef(verses[0].Replace('.', ' '), sourceVers);
+						VerseRef rangeStart = new VerseRef(verses[0].Replace('.', ' '), sourceVers);
 						VerseRef end = new VerseRef(verses[1].Replace('.', ' '), sourceVers);
-						start1.ChangeVersification(destVers);
+						rangeStart.ChangeVersification(destVers);
 						end.ChangeVersification(destVers);
 						// within one chapter the start carries the verse bridge, as a range in a list does above (written alone)
-						if (start1.BookNum == end.BookNum && start1.ChapterNum == end.ChapterNum)
-							start1.Verse += "-" + end.Verse;
-						targets.Add(new VerseRange(start1, end));
+						if (rangeStart.BookNum == end.BookNum && rangeStart.ChapterNum == end.ChapterNum)
+							rangeStart.Verse += "-" + end.Verse;
+						targets.Add(new VerseRange(rangeStart, end));
 					}
 				}
 				xrefParts.Add(new XRefPart(start, targets));
