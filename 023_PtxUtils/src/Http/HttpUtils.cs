@@ -45,12 +45,12 @@ namespace PtxUtils.Http
 			string[] split = queryString.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
 			foreach (string s in split)
 			{
-				string[] split2 = s.Split(new char[] { '=' }, 2);
-				if (split2.Length > 0)
+				string[] keyAndValue = s.Split(new char[] { '=' }, 2);
+				if (keyAndValue.Length > 0)
 				{
 					// The leading '?' is trimmed so "?a=1" gives key "a".
-					string key = split2[0].Trim(new char[] { '?', ' ' });
-					string val = split2.Length > 1 ? split2[1].Trim() : string.Empty;
+					string key = keyAndValue[0].Trim(new char[] { '?', ' ' });
+					string val = keyAndValue.Length > 1 ? keyAndValue[1].Trim() : string.Empty;
 
 					// gotta do this to prevent UnescapeDataString from blowing up
 					query.Add(key, Uri.UnescapeDataString(val.Replace("+", "%20")));
