@@ -45,9 +45,9 @@ namespace Paratext.Python
                 // The struct is boxed so reflection changes the boxed copy, which is then unboxed
                 // back into the field. Setting the field on the struct itself would only alter a
                 // temporary copy.
-                var obj = (object)verseRef;
-                ReflectionHelperLite.SetField(obj, "bookNum", (short)value);
-                verseRef = (VerseRef)obj;
+                var boxedRef = (object)verseRef;
+                ReflectionHelperLite.SetField(boxedRef, "bookNum", (short)value);
+                verseRef = (VerseRef)boxedRef;
             }
         }
 
