@@ -46,7 +46,7 @@ static public class GDI32
 			// ReleaseHdc must pair with GetHdc before the Graphics is disposed.
 			g.ReleaseHdc(desktop);
 
-			return (float)PhysicalScreenHeight / (float)LogicalScreenHeight;
+			return (float)PhysicalScreenHeight / LogicalScreenHeight;
 		}
     }
 }

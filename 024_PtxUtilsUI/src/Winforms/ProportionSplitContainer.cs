@@ -78,7 +78,7 @@ namespace PtxUtils.UI.Winforms
 
 			var sizeSplitterOut = containerSize - SplitterDistance;
 			// Double division: a zero size yields NaN or infinity rather than an exception.
-			currentProportion = (double)sizeSplitterOut / (double)containerSize;
+			currentProportion = (double)sizeSplitterOut / containerSize;
 		}
 	}
 }
