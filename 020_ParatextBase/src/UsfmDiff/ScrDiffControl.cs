@@ -1025,17 +1025,17 @@ namespace Paratext.Base.UsfmDiff
 		/// </summary>
 		bool PassagesSame(VerseRef vref)
 		{
-			string text1 = getText2.GetText(vref, byChapter, view.Settings.DoMapping);
-			string text2 = getText1.GetText(vref, byChapter, view.Settings.DoMapping);
+			string olderText = getText2.GetText(vref, byChapter, view.Settings.DoMapping);
+			string currentText = getText1.GetText(vref, byChapter, view.Settings.DoMapping);
 
 			// The cheap trimmed comparison runs first. USFM normalization only runs when the raw
 			// texts differ.
-			if (text1.Trim() == text2.Trim())
+			if (olderText.Trim() == currentText.Trim())
 				return true;
 
-			text1 = UsfmToken.NormalizeUsfm(scrText, vref.BookNum, text1).Normalize();
-			text2 = UsfmToken.NormalizeUsfm(scrText, vref.BookNum, text2).Normalize();
-			return text1 == text2;
+			olderText = UsfmToken.NormalizeUsfm(scrText, vref.BookNum, olderText).Normalize();
+			currentText = UsfmToken.NormalizeUsfm(scrText, vref.BookNum, currentText).Normalize();
+			return olderText == currentText;
 		}
 
 		void PerformUndoRedo(bool performUndo, bool pane1Active)
