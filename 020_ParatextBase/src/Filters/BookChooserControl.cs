@@ -232,10 +232,10 @@ namespace Paratext.Base.Filters
 			for (var i = 0; i < lstBooks.Items.Count; i++)
 			{
 				string bookName = (string)lstBooks.Items[i];
-				int num = Data.CanonX.BookNameToNumber(bookName);
+				int bookNum = Data.CanonX.BookNameToNumber(bookName);
 				// The range is inclusive and is matched by book number, which is derived back from
 				// the displayed name.
-				if (num >= startBookNum && num <= endBookNum)
+				if (bookNum >= startBookNum && bookNum <= endBookNum)
 				{
 					yield return i;
 				}

@@ -133,12 +133,12 @@ namespace Paratext.Base.ProjectComments
 					// fake book id returned by BookIdValidator for "Ps").
 					else if (Canon.BookIdToNumber(book) == 0)
 					{
-						var num = bookNames.GetBookNumFromName(book);
-						if (num == 0)
-							num = bookNames.GetBookNumFromName(book, false, ProjectSettingsAccess.BookNameSource.LongName);
-						if (num == 0)
+						var bookNum = bookNames.GetBookNumFromName(book);
+						if (bookNum == 0)
+							bookNum = bookNames.GetBookNumFromName(book, false, ProjectSettingsAccess.BookNameSource.LongName);
+						if (bookNum == 0)
 							continue; // This match doesn't map to a book
-						book = Canon.BookNumberToId(num);
+						book = Canon.BookNumberToId(bookNum);
 					}
 
 					if (string.IsNullOrEmpty(chapter))
@@ -194,12 +194,12 @@ namespace Paratext.Base.ProjectComments
 				// fake book id returned by BookIdValidator for "Ps").
 				else if (Canon.BookIdToNumber(book) == 0)
 				{
-					var num = bookNames.GetBookNumFromName(book);
-					if (num == 0)
-						num = bookNames.GetBookNumFromName(book, false, ProjectSettingsAccess.BookNameSource.LongName);
-					if (num == 0)
+					var bookNum = bookNames.GetBookNumFromName(book);
+					if (bookNum == 0)
+						bookNum = bookNames.GetBookNumFromName(book, false, ProjectSettingsAccess.BookNameSource.LongName);
+					if (bookNum == 0)
 						continue; // This match doesn't map to a book
-					book = Canon.BookNumberToId(num);
+					book = Canon.BookNumberToId(bookNum);
 				}
 				// If the book isn't present skip it
 				if (!scrtext.BooksPresentSet.IsSelected(Canon.BookIdToNumber(book, true)))
