@@ -208,16 +208,16 @@ namespace Paratext.Base.Archiving
             }
             catch (Exception e)
             {
-                string message2 = Localizer.Str("GBCMetadataLoader_2", "Could not query for GBC Bibles");
+                string errorMessage = Localizer.Str("GBCMetadataLoader_2", "Could not query for GBC Bibles");
 
                 if (dblId != null)
                 {
                     string additional = string.Format(Localizer.Str("GBCMetadataLoader_3", " for {0} DBL Matches"),
                         dblId);
-                    message2 += additional;
+                    errorMessage += additional;
                 }
-                message2 += $":\n{e.Message}";
-                PtxUtils.Alert.Show(message2, Localizer.Str("GBCMetadataLoader_4", "If this error continues please complete Help > Give feedback to report a problem"));
+                errorMessage += $":\n{e.Message}";
+                PtxUtils.Alert.Show(errorMessage, Localizer.Str("GBCMetadataLoader_4", "If this error continues please complete Help > Give feedback to report a problem"));
                 // The user is alerted and the error is then rethrown, so callers still see the
                 // failure.
                 throw;
