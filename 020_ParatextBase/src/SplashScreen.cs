@@ -277,7 +277,7 @@ namespace Paratext.Base
                 Close();
         }
 
-        private void lblDedication_LinkClicked(string obj)
+        private void lblDedication_LinkClicked(string target)
         {
             DedicationForm.Display();
         }
