@@ -223,16 +223,16 @@ namespace Paratext.Base
 						if (!String.IsNullOrEmpty(prxyUsername))
 						{
 							var credentials = new Credentials();
-							var secureString = new SecureString();
+							var secureUserName = new SecureString();
 							foreach (var chr in prxyUsername)
-								secureString.AppendChar(chr);
-							credentials.UserName = secureString;
+								secureUserName.AppendChar(chr);
+							credentials.UserName = secureUserName;
 							if (!String.IsNullOrEmpty(prxyPassword))
 							{
-								var secureString2 = new SecureString();
+								var securePassword = new SecureString();
 								foreach (var chr in prxyPassword)
-									secureString2.AppendChar(chr);
-								credentials.Password = secureString2;
+									securePassword.AppendChar(chr);
+								credentials.Password = securePassword;
 							}
 							credentials.Scheme = AuthScheme.Basic;
 							credentials.Target = AuthTarget.Proxy;
