@@ -407,8 +407,8 @@ namespace Paratext.Base
 				if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version.Major >= 6) // Windows since Vista
 				{
 					int enabled = 0;
-					var result1 = DwmIsCompositionEnabled(ref enabled);
-					compositionEnabled = result1 == (int)(0) && enabled == 1;
+					var hresult = DwmIsCompositionEnabled(ref enabled);
+					compositionEnabled = hresult == 0 && enabled == 1;
 				}
 
 				form.Paint += Form_Paint;
