@@ -783,8 +783,8 @@ div#content{
                 if (!string.IsNullOrEmpty(JavaScript))
                     uiHtmlEditor.ExecuteJavascript(JavaScript);
             }
-            IHTMLElement headerRow2 = uiHtmlEditor.DocumentHTML.GetElementByID("headerrow");
-            int headerRowOffset = headerRow2 != null ? headerRow2.offsetHeight : 0;
+            IHTMLElement headerRow = uiHtmlEditor.DocumentHTML.GetElementByID("headerrow");
+            int headerRowOffset = headerRow != null ? headerRow.offsetHeight : 0;
             // Calculate the useful height of the virtual list.  This should be how much of the list we can show
             // at any time.
             IHTMLElement body = uiHtmlEditor.HtmlDocument2?.GetBody();
