@@ -241,8 +241,8 @@ namespace Paratext.Base.Plugins
 			// Recurses through drop-downs; non-menu items such as separators are skipped.
 			if (string.IsNullOrEmpty(t.Name))
 				t.Name = ParatextPluginUtils.GenerateMenuName();
-			foreach (ToolStripItem item2 in t.DropDownItems)
-				AddMissingNames(item2);
+			foreach (ToolStripItem dropDownItem in t.DropDownItems)
+				AddMissingNames(dropDownItem);
 		}
 		Icon IPluginChildWindow.Icon { get => Icon; set => Icon = value; }
 	}
