@@ -41,15 +41,15 @@ namespace Paratext.Base.Plugins
 		{
 			// Only another wrapper can compare equal; any other ISelection implementation returns
 			// false.
-			ScriptureSelectionWrapper selection2 = other as ScriptureSelectionWrapper;
+			ScriptureSelectionWrapper otherSelection = other as ScriptureSelectionWrapper;
 
-			return selection2 != null &&
-					VerseRefStart.Equals(selection2.VerseRefStart) &&
-					VerseRefEnd.Equals(selection2.VerseRefEnd) &&
-					SelectedText == selection2.SelectedText &&
-					Offset == selection2.Offset &&
-					BeforeContext == selection2.BeforeContext &&
-					AfterContext == selection2.AfterContext;
+			return otherSelection != null &&
+					VerseRefStart.Equals(otherSelection.VerseRefStart) &&
+					VerseRefEnd.Equals(otherSelection.VerseRefEnd) &&
+					SelectedText == otherSelection.SelectedText &&
+					Offset == otherSelection.Offset &&
+					BeforeContext == otherSelection.BeforeContext &&
+					AfterContext == otherSelection.AfterContext;
 		}
 
 		public override string ToString()
