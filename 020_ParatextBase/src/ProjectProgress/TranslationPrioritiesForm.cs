@@ -242,8 +242,8 @@ html[dir=rtl] #table  {
 			}
 
 			// Display book
-			BookPriority book2 = group.BookPriorities[row.BookIndex];
-			e.Html = $"<td id='book_{row.GroupIndex}_{book2.BookId}' class='selectedBook'><a href='assign:{row.GroupIndex}:{row.BookIndex}'>{book2}</a></td>";
+			BookPriority bookPriority = group.BookPriorities[row.BookIndex];
+			e.Html = $"<td id='book_{row.GroupIndex}_{bookPriority.BookId}' class='selectedBook'><a href='assign:{row.GroupIndex}:{row.BookIndex}'>{bookPriority}</a></td>";
 		}
 
 		private void lstPriorities_SelectedIndexChanged(object sender, SelectedIndexChangedEventArgs e)
