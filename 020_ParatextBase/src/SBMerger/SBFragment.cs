@@ -260,13 +260,13 @@ namespace Paratext.Base.SBMerger
                 return WordStart() + reSpaces.Replace(Escape(quotedText), @"\s+") + WordEnd();
 
             // quotedText has an ellipsis
-            string text1 = quotedText.Substring(0, i).Trim();
-            string text2 = quotedText.Substring(EllipsisEnd(quotedText)).Trim();
+            string textBeforeEllipsis = quotedText.Substring(0, i).Trim();
+            string textAfterEllipsis = quotedText.Substring(EllipsisEnd(quotedText)).Trim();
 
             // abc...def => abc\s+def
-            return WordStart() + reSpaces.Replace(Escape(text1), @"\s+") + WordEnd()
+            return WordStart() + reSpaces.Replace(Escape(textBeforeEllipsis), @"\s+") + WordEnd()
                 + @".*?" +
-                WordStart() + reSpaces.Replace(Escape(text2), @"\s+") + WordEnd();
+                WordStart() + reSpaces.Replace(Escape(textAfterEllipsis), @"\s+") + WordEnd();
         }
 
         private string Escape(string text)
