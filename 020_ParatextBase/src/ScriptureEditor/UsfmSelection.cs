@@ -575,11 +575,11 @@ namespace Paratext.Base.ScriptureEditor
 			int moveIndex = 0;
 			// Finds the start of the word run ending Before; when Before is all word characters
 			// the whole of it moves to After.
-			for (int i2 = before.Length - 1; i2 >= 0; i2--)
+			for (int i = before.Length - 1; i >= 0; i--)
 			{
-				if (!cc.IsWordFormingCharacter(before[i2], true))
+				if (!cc.IsWordFormingCharacter(before[i], true))
 				{
-					moveIndex = i2 + 1;
+					moveIndex = i + 1;
 					break;
 				}
 			}
@@ -606,11 +606,11 @@ namespace Paratext.Base.ScriptureEditor
 			int moveIndex = 0;
 			// Finds the end of the word run at the start of After; when the first character is not
 			// word-forming the index stays 0 and all of After moves into Before.
-			for (int i2 = 0; i2 < after.Length; i2++)
+			for (int i = 0; i < after.Length; i++)
 			{
-				if (!cc.IsWordFormingCharacter(after[i2], true))
+				if (!cc.IsWordFormingCharacter(after[i], true))
 				{
-					moveIndex = i2;
+					moveIndex = i;
 					break;
 				}
 			}
