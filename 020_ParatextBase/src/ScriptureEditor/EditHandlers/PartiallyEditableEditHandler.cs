@@ -289,11 +289,11 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 				if (range.text != null) // if we're OK, delete the whole range
 					return 1;
 				// see if we're trying to delete a non-editable character
-				IHTMLTxtRange range2 = range.duplicate();
+				IHTMLTxtRange nextCharRange = range.duplicate();
 				// Delete removes the character after the caret, so that character must lie in the
 				// same editable element. At the end of a span this check fails.
-				range2.moveEnd("character", 1);
-				if (!IsRangeEditable(range2))
+				nextCharRange.moveEnd("character", 1);
+				if (!IsRangeEditable(nextCharRange))
 					return 0;
 			}
 			// pretend nothing happens if we're partially editable and try to delete a character that's selected
@@ -306,11 +306,11 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 				if (range.text != null) // if we're OK, delete the whole range
 					return 1;
 				// see if we're trying to delete a non-editable character
-				IHTMLTxtRange range2 = range.duplicate();
+				IHTMLTxtRange previousCharRange = range.duplicate();
 				// Backspace removes the character before the caret, so the range is extended
 				// backward instead.
-				range2.moveStart("character", -1);
-				if (!IsRangeEditable(range2))
+				previousCharRange.moveStart("character", -1);
+				if (!IsRangeEditable(previousCharRange))
 					return 0;
 			}
 
