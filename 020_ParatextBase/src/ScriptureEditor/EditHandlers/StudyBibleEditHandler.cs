@@ -106,8 +106,8 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
             // the string the USFM editor put into the HTML id attribute of the visible caller in the editor.
             if (linkClickedEventArgs.RawArg != null)
             {
-                var obj = _formattedEditorControl.Usfm;
-                if (obj is StudyBibleSourceObject sb)
+                var usfm = _formattedEditorControl.Usfm;
+                if (usfm is StudyBibleSourceObject sb)
                 {
                     // Project reference links pass through read-only enforcement first; a blocked
                     // event stops here and the link is not handled.
