@@ -26,8 +26,7 @@ namespace Paratext.Base.Archiving
 
 		static IList<IManifestResourceAtom> CreateAtoms(XElement xeResource)
 		{
-			var atoms =  new List<IManifestResourceAtom>(xeResource.Elements("atom").Select(ManifestResourceAtom.Create));
-			return atoms;
+			return new List<IManifestResourceAtom>(xeResource.Elements("atom").Select(ManifestResourceAtom.Create));
 		}
 
 		public static string GetResourceFullUriPath(XElement resource)
@@ -60,8 +59,7 @@ namespace Paratext.Base.Archiving
 				// with the hash of the whole file; callers rely on the last entry being the file
 				// hash.
 				var hashes = Paratext.Data.FileUtils.CalculateMd5PerBlockAndTotal(stream, atomBlockSize);
-				var md5s = hashes.Select(hash => Paratext.Data.FileUtils.ConvertHashToString(hash)).ToList();
-				return md5s;
+				return hashes.Select(hash => Paratext.Data.FileUtils.ConvertHashToString(hash)).ToList();
 			}
 		}
 

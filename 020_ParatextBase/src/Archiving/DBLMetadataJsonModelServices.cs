@@ -600,8 +600,7 @@ namespace Paratext.Base.Archiving
                     new JProperty("long", bookNamePair.Value.LongName ?? ""));
                 names.Add(bookInfo);
             }
-            var jsonModel = new JObject(new JProperty("names", names));
-            return jsonModel;
+            return new JObject(new JProperty("names", names));
         }
 
         internal static JObject CreateManifestResourceAtom(string id, string checksum, long size, AtomStatus status)
@@ -780,8 +779,7 @@ namespace Paratext.Base.Archiving
 
                 publicationJobject.Add("publication_structure", structure);
             }
-            var publicationsJobject = new JObject(new JProperty("publications", publicationsJArray));
-            return publicationsJobject;
+            return new JObject(new JProperty("publications", publicationsJArray));
         }
 
         /********************** Export and create json for a bundle ***************************/
@@ -819,8 +817,7 @@ namespace Paratext.Base.Archiving
 
             // This builds one object in list order. For example, sources A then B with template TA
             // give the merge order A, TA, B, so B wins any key it shares with TA.
-            JObject jsonModel = JsonServices.CreateWithMergeReplacements(sourcesAndMergeTemplates.ToArray());
-            return jsonModel;
+            return JsonServices.CreateWithMergeReplacements(sourcesAndMergeTemplates.ToArray());
         }
 
         /// <summary>

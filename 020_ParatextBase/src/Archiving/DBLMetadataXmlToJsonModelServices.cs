@@ -36,8 +36,7 @@ namespace Paratext.Base.Archiving
 			JObject defaults = DBLMetadataJsonModelServices.ExportDefaults(typeSignature, smart);
 			// Later arguments take precedence in the merge, so the signature overrides values read
 			// from the XML, which override defaults.
-			JObject jMetadata = JsonServices.CreateWithMergeReplacements(defaults, withBase, typeSignature);
-			return jMetadata;
+			return JsonServices.CreateWithMergeReplacements(defaults, withBase, typeSignature);
 		}
 	}
 }

@@ -25,8 +25,7 @@ namespace Paratext.Base.Archiving
 		public static string GetOrgUidInUrl(string url)
 		{
 			var uri = new Uri(url);
-			string dblOrgUid = uri.Segments[uri.Segments.Length - 1];
-			return dblOrgUid;
+			return uri.Segments[uri.Segments.Length - 1];
 		}
 
 		/// <summary>

@@ -166,8 +166,7 @@ namespace Paratext.Base.Archiving
             var users = (JArray) JObject.Parse(archivistRolesResponse)["users"];
             // Only the first user in the response is read; an empty "users" array throws.
             var user = (JObject) users[0];
-            var archivistRoles = user.GetArray("archivist_roles");
-            return archivistRoles;
+            return user.GetArray("archivist_roles");
         }
 
         internal JObject WhoAmIUser
@@ -216,8 +215,7 @@ namespace Paratext.Base.Archiving
             string orgJsonResponse = orgClient.Get(callOptions, orgUrl,
                 "email", Username,
                 "key", DBLKey);
-            var dblOrg = DBLOrgServices.CreateDBLOrgFromDBLOrgUrlJsonResponse(orgJsonResponse);
-            return dblOrg;
+            return DBLOrgServices.CreateDBLOrgFromDBLOrgUrlJsonResponse(orgJsonResponse);
         }
 
         public override string ToString() => Username;

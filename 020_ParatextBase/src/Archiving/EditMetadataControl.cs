@@ -103,8 +103,7 @@ namespace Paratext.Base.Archiving
 			// An empty JObject skips the fork, so a field with no data builder still yields a
 			// fresh copy of the unchanged document.
 			var newXml = newData.HasValues ? DBLMetadataJsonModelToXmlServices.Fork(oldXml, newData, null) : oldXml;
-			var newXmlDoc = newXml.XElementToXmlDocument();
-			return newXmlDoc;
+			return newXml.XElementToXmlDocument();
 		}
 
 		protected abstract void CreateControls();

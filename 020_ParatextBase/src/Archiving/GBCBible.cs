@@ -284,16 +284,14 @@ namespace Paratext.Base.Archiving
 
             // Empty parts are dropped so no dangling comma separators remain in the joined
             // summary.
-            string matchSummary = string.Join(", ", new string[] { summary.ToString(), ptName, res }.Where(str => !string.IsNullOrEmpty(str)));
-            return matchSummary;
+            return string.Join(", ", new string[] { summary.ToString(), ptName, res }.Where(str => !string.IsNullOrEmpty(str)));
         }
 
         static string GetPartBoldedOrNotHtmlString(string part, string partMatchPattern)
         {
             // The value is bolded only on an exact, case-sensitive match with the project name;
             // otherwise the span has an empty style.
-            string html = $"<span style='{(part == partMatchPattern ? "font-weight: bold;" : "")}'>{part}</span>";
-            return html;
+            return $"<span style='{(part == partMatchPattern ? "font-weight: bold;" : "")}'>{part}</span>";
         }
     }
 }

@@ -38,8 +38,7 @@ namespace Paratext.Base.Archiving
             string subPage = $"gbc/static/app.html#/bibles/edit/{gbcId}";
             // Only the host of the server URI is kept and plain http is used, so any port or path
             // in GBCServer is dropped.
-            Uri uri = new Uri(new Uri("http://" + gbcRoot.Host), subPage);
-            return uri;
+            return new Uri(new Uri("http://" + gbcRoot.Host), subPage);
         }
 
         /// <summary>

@@ -184,8 +184,7 @@ namespace Paratext.Base.Archiving
 				}
 			}
 			// The single summary string passes through unchanged, or becomes "" if it is empty.
-			var msg = string.Join(", ", new[] { sb.ToString() }.Where(str => !string.IsNullOrEmpty(str)));
-			return msg;
+			return string.Join(", ", new[] { sb.ToString() }.Where(str => !string.IsNullOrEmpty(str)));
 		}
 
 		/// <summary>
