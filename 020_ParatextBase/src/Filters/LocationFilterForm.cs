@@ -181,8 +181,7 @@ namespace Paratext.Base.Filters
 				// Even if whole book selected, need to return a book filter because visibility can change later e.g. with case conversion
 				if ((tabControl1.SelectedIndex == 0) && bookChooserCtrl.AllBooksSelected)
 				{
-					CustomLocationFilterBase factoryFilter = new FactoryLocationFilter(FactoryLocationFilterType.WholeBook);
-					return factoryFilter;
+					return new FactoryLocationFilter(FactoryLocationFilterType.WholeBook);
 				}
 
 				// Otherwise the user has been selecting books or doing verse
