@@ -399,8 +399,7 @@ namespace Paratext.Base.Plugins
 				// whatever the interface language is.
 				if (GetDefaultTextForItem(menuItem) == GetUndecoratedMenuText(path[pathIndex]))
 				{
-					var item = pathIndex == path.Count - 1 ? menuItem : FindMenu(menuItem.DropDownItems, path, pathIndex + 1);
-					return item;
+					return pathIndex == path.Count - 1 ? menuItem : FindMenu(menuItem.DropDownItems, path, pathIndex + 1);
 				}
 			}
 

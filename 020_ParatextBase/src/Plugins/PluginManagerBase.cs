@@ -85,8 +85,7 @@ namespace Paratext.Base.Plugins
 			var pluginFolder = Path.GetDirectoryName(pluginFullPath);
 			var pluginFilenameOnly = Path.GetFileNameWithoutExtension(pluginFullPath);
 			// Combine using the directory separator to support other platforms.
-			var pluginConfigPath = Path.Combine(pluginFolder, pluginFilenameOnly);
-			return pluginConfigPath;
+			return Path.Combine(pluginFolder, pluginFilenameOnly);
 		}
 
 		public string GetPluginDataFolder(string pluginFullPath)
