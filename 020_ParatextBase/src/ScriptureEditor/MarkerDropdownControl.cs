@@ -123,8 +123,7 @@ namespace Paratext.Base.ScriptureEditor
 		/// </summary>
 		private static IHTMLTxtRange GetSelectionRange(FormattedEditorControl editorControl)
 		{
-			var range = editorControl.HtmlEditor.HtmlDocument2.GetSelection()?.createRange() as IHTMLTxtRange;
-			return range; // NOTE: This can return null
+			return editorControl.HtmlEditor.HtmlDocument2.GetSelection()?.createRange() as IHTMLTxtRange; // NOTE: This can return null
 		}
 
 		private void uiMarkerGrid_KeyDown(object sender, KeyEventArgs e)

@@ -119,8 +119,7 @@ namespace Paratext.Base.ScriptureEditor
 			// Elements that do not map to a marker are skipped by the callers.
 			if (tagName == null)
 				return null;
-			var tag = UsfmHtmlUtilities.MarkerToTag (tagName, scrStylesheet);
-			return tag;
+			return UsfmHtmlUtilities.MarkerToTag (tagName, scrStylesheet);
 		}
 	}
 }

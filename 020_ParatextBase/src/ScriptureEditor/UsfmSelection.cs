@@ -164,8 +164,7 @@ namespace Paratext.Base.ScriptureEditor
 			//from one position and but then the IP would be a space off. Handle this to keep the IP in the right spot
 			// This is only a problem for Study Bible Additions, the rest of the selections work fine
 			after = after.Replace("  "," ");
-			var usfmSelection = new UsfmSelection(before, selection, after);
-			return usfmSelection;
+			return new UsfmSelection(before, selection, after);
 		}
 
 		/// <summary>

@@ -269,8 +269,7 @@ namespace Paratext.Base.ScriptureEditor
 
 			// Text and both contexts go through postProcessUsfm; the start position is used as
 			// returned.
-			ScriptureSelection scriptureSelection = new ScriptureSelection(scrVerseRef, endVerseRef, postProcessUsfm(ret["selectedText"].ToString()), (int)ret["startPosition"], postProcessUsfm(ret["contextBefore"].ToString()), postProcessUsfm(ret["contextAfter"].ToString()));
-			return scriptureSelection;
+			return new ScriptureSelection(scrVerseRef, endVerseRef, postProcessUsfm(ret["selectedText"].ToString()), (int)ret["startPosition"], postProcessUsfm(ret["contextBefore"].ToString()), postProcessUsfm(ret["contextAfter"].ToString()));
 		}
 
 		/// <summary>
@@ -323,8 +322,7 @@ namespace Paratext.Base.ScriptureEditor
 			var startPosition = UsfmHtmlUtilitiesUI.GetUsfmAfter(refElem.GetStartPointer(), txtRange.GetStartPointer(), postProcessUsfm);
 			// startPosition is the USFM from the anchor to the selection start, so its length is
 			// the offset within the verse.
-			ScriptureSelection ss = new ScriptureSelection(scrVerseRef, endVerseRef, selectedText, startPosition.Length, startPosition, contextAfter);
-			return ss;
+			return new ScriptureSelection(scrVerseRef, endVerseRef, selectedText, startPosition.Length, startPosition, contextAfter);
 		}
 	}
 }
