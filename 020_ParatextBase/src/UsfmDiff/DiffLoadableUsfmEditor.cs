@@ -323,8 +323,7 @@ namespace Paratext.Base.UsfmDiff
 			// The pane 1 view is built with the direction flag inverted relative to pane 2,
 			// matching the opposite HideDiffOp each pane uses.
 			var diffToXml = new DiffToXml(!firstOlderThenSecond, "add", "remove");
-			var xmlDoc = diffToXml.ConvertToXmlDocument(cachedDiffTokens);
-			return xmlDoc;
+			return diffToXml.ConvertToXmlDocument(cachedDiffTokens);
 		}
 
 		private XmlDocument ConvertUsfmToDiffXmlOld(string newUsfm2)
@@ -339,8 +338,7 @@ namespace Paratext.Base.UsfmDiff
 			}
 
 			var diffToXml = new DiffToXml(firstOlderThenSecond, "add", "remove");
-			var xmlDoc = diffToXml.ConvertToXmlDocument(cachedDiffTokens);
-			return xmlDoc;
+			return diffToXml.ConvertToXmlDocument(cachedDiffTokens);
 		}
 
 		private void CreateDiffTokens(string usfm1)
