@@ -193,8 +193,8 @@ namespace Paratext.Base.SBMerger
 		{
 			// Put original text into SBText class
 			baseText = new SBText(verseRef);
-			ExtactFragments(@"(\\id .*\n)(.*\n)*\\c\s+1\s*\n" + "|" +
-				@"(\\(z?m?s\d?|r) .*\r\n)(\\(z?m?s\d?|z?m?r|z?s?r|i\w+)\b.*\r\n)*" + "|" +
+			ExtactFragments(preChapter1RE + "|" +
+				sectionHeadingRE + "|" +
 				footnoteRE + "|" + xrefRE, originalText, baseText, out fragments);
 		}
 
@@ -257,8 +257,8 @@ namespace Paratext.Base.SBMerger
 			notesText = Regex.Replace(notesText, @"(\s*\\(ip|pi|p))?\s*(\\v \S+)\s*", "\r\n$3\r\n");
 
 			var extractedFragments = new SBText(verseRef);
-			ExtactFragments(@"(\\id .*\n)(.*\n)*\\c\s+1\s*\n" + "|" + // Workaround, so we can initialize lastRef.Verse
-				@"(\\(z?m?s\d?|r) .*\r\n)(\\(z?m?s\d?|z?m?r|z?s?r|i\w+)\b.*\r\n)*" + "|" +
+			ExtactFragments(preChapter1RE + "|" + // Workaround, so we can initialize lastRef.Verse
+				sectionHeadingRE + "|" +
 				footnoteRE + "|" + extendedFootnoteRE + "|" + notesFileXrefRE, notesText, extractedFragments, out fragments);
 			foreach (var fragment in fragments)
 			{
