@@ -303,7 +303,7 @@ namespace Paratext.Base.SafeMode
 
 				// a ToolStripItem can be owned either by its parent ToolStrip or the ToolStripItem that is the popup parent
 				GetComponentPath(ctrlItem.OwnerItem ?? (Component)ctrlItem.Owner, builder);
-				builder.Append('/');
+				builder.Append(pathDelimiter);
 				builder.Append(ctrlItem.Name);
 				return;
 			}
@@ -327,7 +327,7 @@ namespace Paratext.Base.SafeMode
 					}
 				}
 				GetComponentPath(control.Parent, builder);
-				builder.Append('/');
+				builder.Append(pathDelimiter);
 				builder.Append(name);
 				return;
 			}
