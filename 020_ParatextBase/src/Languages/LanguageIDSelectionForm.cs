@@ -188,10 +188,10 @@ namespace Paratext.Base.Languages
 
 			if (lstLanguages.SelectedIndices.Count != 1)
 				return false;
-			var temp = lstLanguages.SelectedIndices[0];
-			if (temp < 0 || temp >= lstLanguages.Items.Count)
+			var selectedIndex = lstLanguages.SelectedIndices[0];
+			if (selectedIndex < 0 || selectedIndex >= lstLanguages.Items.Count)
 				return false;
-			index = temp;
+			index = selectedIndex;
 			return true;
 		}
 
