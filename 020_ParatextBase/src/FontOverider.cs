@@ -16,17 +16,17 @@ namespace Paratext.Base
 				return null;
 
 			// settings are stored as a colon separated string, e.g. SIL Ezra:16:smcp;lign:fr
-			var temp = fontSettings.Split(':');
+			var fontFields = fontSettings.Split(':');
 			// Any field count other than four means no override. A non-numeric size makes
 			// int.Parse throw.
-			if (temp.Length != 4)
+			if (fontFields.Length != 4)
 				return null;
 
 			return new FontOverrideSettings {
-				FontName = temp[0],
-				FontSize = int.Parse(temp[1]),
-				FontFeatures = temp[2],
-				HtmlLang = temp[3]
+				FontName = fontFields[0],
+				FontSize = int.Parse(fontFields[1]),
+				FontFeatures = fontFields[2],
+				HtmlLang = fontFields[3]
 			};
 		}
 	}
