@@ -1012,12 +1012,12 @@ namespace Paratext.Base.ScriptureEditor
 			// clipped to the shorter string's length so both indexes stay valid.
 			for (int j = Math.Max(0, position - 10); j < Math.Min(length, position + 50); j++)
 			{
-				string s = DebugString(a[j]);
-				string s1 = DebugString(b[j]);
+				string sourceChar = DebugString(a[j]);
+				string outputChar = DebugString(b[j]);
 				if (a[j] == b[j])
-					Console.WriteLine("{0} - '{1}'", j, s);
+					Console.WriteLine("{0} - '{1}'", j, sourceChar);
 				else
-					Console.WriteLine("{0} - '{1}' / '{2}'", j, s, s1);
+					Console.WriteLine("{0} - '{1}' / '{2}'", j, sourceChar, outputChar);
 			}
 		}
 
