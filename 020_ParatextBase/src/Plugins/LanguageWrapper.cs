@@ -10,10 +10,7 @@ namespace Paratext.Base.Plugins
 {
 	internal class ScrLanguageWrapper : LanguageWrapper, IProjectLanguage
 	{
-		/// <summary>
-		/// Safe only because the constructor accepts just a ScrLanguage.
-		/// </summary>
-		private ScrLanguage ScrLanguage => (ScrLanguage) language;
+		private ScrLanguage ScrLanguage => language;
 
 		public ScrLanguageWrapper(ScrLanguage language) : base(language)
 		{
