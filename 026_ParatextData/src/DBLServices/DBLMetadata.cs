@@ -177,7 +177,7 @@ namespace Paratext.Data.DBLServices
 
       private static DBLOrg CreateDBLOrg(XElement rh)
       {
-         var result = new DBLOrg
+         return new DBLOrg
          {
             Uid = rh.Element("uid")?.Value,
             Abbr = rh.Element("abbr")?.Value,
@@ -185,7 +185,6 @@ namespace Paratext.Data.DBLServices
             NameLocal = rh.Element("nameLocal")?.Value,
             Url = rh.Element("url")?.Value,
          };
-         return result;
       }
 
       public IEnumerable<IContributor> AgenciesContributors => metadata.XPathSelectElements("/DBLMetadata/agencies/contributor").Select(Contributor.Create);
@@ -256,8 +255,7 @@ namespace Paratext.Data.DBLServices
          {
             if (_emptyDictObj != null)
                return _emptyDictObj;
-            var element = new XElement("empty");
-            _emptyDictObj = element.ToDictionary();
+            _emptyDictObj = new XElement("empty").ToDictionary();
             return _emptyDictObj;
          }
       }

@@ -330,11 +330,10 @@ namespace Paratext.Data.DBLServices
 
             // All four conditions must hold; isImportant is matched exactly, so false selects only
             // keys not marked important. skipKeys must not be null.
-            var isOk = (mdk.IsImportant == isImportant)
+            return (mdk.IsImportant == isImportant)
                        && (mdk.TypeVersion == typeVersion) 
                        && (!skipKeys.Contains(mdk.Key))
                        && (!skipEmptyValues || !string.IsNullOrEmpty(valuePath));
-            return isOk;
         }
 
         public static IEnumerable<DBLMetadataKeyValuePair> GetDBLMetadataKeyValuePairs(
@@ -343,12 +342,11 @@ namespace Paratext.Data.DBLServices
         {
             // OrderBy is stable, so equal Sort values keep CSV order. The query is lazy and
             // re-reads the CSV on each enumeration; the filter sees each computed value.
-            var valuePairs = DBLMetadataKeyServices.GetDBLMetadataKeys(schemaProvider)
+            return DBLMetadataKeyServices.GetDBLMetadataKeys(schemaProvider)
                 .OrderBy(mdk => mdk.Sort)
                 .Select(mdk => new DBLMetadataKeyValuePair(mdk, 
                     GetXpathValue(doc,doc.DocumentElement?.Name, mdk)))
                 .Where(mdkValuePair => filter(doc, mdkValuePair));
-            return valuePairs;
         }
 
         /// <summary>
@@ -368,17 +366,15 @@ namespace Paratext.Data.DBLServices
             XmlNode xpathNode = mdk.IsXhtml
                 ? valueNode?.ParentNode
                 : valueNode;
-            var valuePath = XpathValue(mdk, xpathNode);
-            return valuePath;
+            return XpathValue(mdk, xpathNode);
         }
 
         private static string XpathValue(DBLMetadataKeyServices.DBLMetadataKey mdk, XmlNode xpathNode)
         {
             // A missing node gives ""; InnerText joins all descendant text without markup.
-            string valuePath = mdk.IsXhtml
+            return mdk.IsXhtml
                 ? xpathNode?.InnerXml ?? "" 
                 : xpathNode?.InnerText ?? "";
-            return valuePath;
         }
     }
 }
