@@ -303,8 +303,8 @@ namespace Paratext.Data.DBLServices
             :Tuple<DBLMetadataKeyServices.DBLMetadataKey, string>
         {
             public DBLMetadataKeyValuePair(
-                DBLMetadataKeyServices.DBLMetadataKey item1,
-                string item2) : base(item1, item2)
+                DBLMetadataKeyServices.DBLMetadataKey mdk,
+                string xPathValue) : base(mdk, xPathValue)
             {
             }
             public DBLMetadataKeyServices.DBLMetadataKey Mdk => this.Item1;
