@@ -61,7 +61,7 @@ namespace ImpromptuInterface
 				if (args.Length == 0)
 					original.TryGetMember(new GetBinder(name.Substring(4)), out result);
 				else
-					original.TryGetIndex(new GetIndexBinder2(args.Length), args, out result);
+					original.TryGetIndex(new IndexGetBinder(args.Length), args, out result);
 				return result;
 			}
 			if (method.IsSpecialName && name.StartsWith("set_", StringComparison.Ordinal))
@@ -69,7 +69,7 @@ namespace ImpromptuInterface
 				if (args.Length == 1)
 					original.TrySetMember(new SetBinder(name.Substring(4)), args[0]);
 				else
-					original.TrySetIndex(new SetIndexBinder2(args.Length - 1), args.Take(args.Length - 1).ToArray(), args[args.Length - 1]);
+					original.TrySetIndex(new IndexSetBinder(args.Length - 1), args.Take(args.Length - 1).ToArray(), args[args.Length - 1]);
 				return null;
 			}
 			bool adding = name.StartsWith("add_", StringComparison.Ordinal);
@@ -109,16 +109,16 @@ namespace ImpromptuInterface
 			public override DynamicMetaObject FallbackInvoke(DynamicMetaObject target, DynamicMetaObject[] args, DynamicMetaObject errorSuggestion) => throw new NotSupportedException();
 		}
 
-		private sealed class GetIndexBinder2 : GetIndexBinder
+		private sealed class IndexGetBinder : GetIndexBinder
 		{
-			public GetIndexBinder2(int argCount) : base(new CallInfo(argCount)) { }
+			public IndexGetBinder(int argCount) : base(new CallInfo(argCount)) { }
 
 			public override DynamicMetaObject FallbackGetIndex(DynamicMetaObject target, DynamicMetaObject[] indexes, DynamicMetaObject errorSuggestion) => throw new NotSupportedException();
 		}
 
-		private sealed class SetIndexBinder2 : SetIndexBinder
+		private sealed class IndexSetBinder : SetIndexBinder
 		{
-			public SetIndexBinder2(int argCount) : base(new CallInfo(argCount)) { }
+			public IndexSetBinder(int argCount) : base(new CallInfo(argCount)) { }
 
 			public override DynamicMetaObject FallbackSetIndex(DynamicMetaObject target, DynamicMetaObject[] indexes, DynamicMetaObject value, DynamicMetaObject errorSuggestion) => throw new NotSupportedException();
 		}
