@@ -124,7 +124,7 @@ namespace Paratext.Data.Users
 			if (user == null || !MayChangeText(user.Role))
 				return false;
 			HashSet<int> chapters = Editable(user, bookNum, set);
-			return chapters.Contains(ProjectUser.AllChapters) || (chapterNum != 0 && chapters.Contains(chapterNum));
+			return chapters.Contains(ProjectUser.AllChapters) || (chapterNum != ProjectUser.AllChapters && chapters.Contains(chapterNum));
 		}
 
 		/// <summary>
@@ -334,7 +334,7 @@ namespace Paratext.Data.Users
 				return false;
 			Alert.Show(string.Format(Localizer.Str("PermissionManager_NoPermission",
 				"You do not have permission to edit {0} in the project {1}."),
-				chapterNum == 0 ? Canon.BookNumberToId(bookNum) : Canon.BookNumberToId(bookNum) + " " + chapterNum,
+				chapterNum == ProjectUser.AllChapters ? Canon.BookNumberToId(bookNum) : Canon.BookNumberToId(bookNum) + " " + chapterNum,
 				projectName));
 			return true;
 		}
