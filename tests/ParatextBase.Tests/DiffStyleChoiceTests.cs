@@ -8,7 +8,7 @@ using PtxUtils;
 namespace ParatextBase.Tests
 {
 	[TestFixture, Apartment(ApartmentState.STA)]
-	public class LeftoverTests
+	public class DiffStyleChoiceTests
 	{
 		private class UserSettings : IParatextUserSettings
 		{
