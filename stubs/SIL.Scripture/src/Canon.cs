@@ -34,7 +34,7 @@ namespace SIL.Scripture
 		};
 
 		private static readonly Dictionary<string, int> bookNumbers =
-			bookIds.Select((id, i) => new { id, num = i + 1 }).ToDictionary(b => b.id, b => b.num);
+			bookIds.Select((id, i) => new { id, number = i + 1 }).ToDictionary(b => b.id, b => b.number);
 
 		/// <summary>Number of the last book known</summary>
 		public static int LastBook => bookIds.Length;
@@ -60,7 +60,7 @@ namespace SIL.Scripture
 		{
 			if (id == null)
 				return 0;
-			return bookNumbers.TryGetValue(ignoreCase ? id.ToUpperInvariant() : id, out int num) ? num : 0;
+			return bookNumbers.TryGetValue(ignoreCase ? id.ToUpperInvariant() : id, out int number) ? number : 0;
 		}
 
 		/// <summary>

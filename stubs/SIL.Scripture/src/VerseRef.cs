@@ -116,17 +116,17 @@ namespace SIL.Scripture
 					bookNum = 0;
 					return;
 				}
-				int num = Canon.BookIdToNumber(value.Trim());
-				if (num == 0)
+				int book = Canon.BookIdToNumber(value.Trim());
+				if (book == 0)
 					throw new VerseRefException("Invalid book: " + value);
-				bookNum = (short)num;
+				bookNum = (short)book;
 			}
 		}
 
 		public string Chapter
 		{
 			get => chapterNum.ToString();
-			set => chapterNum = short.TryParse(value?.Trim(), out short num) && num >= 0 ? num : (short)-1;
+			set => chapterNum = short.TryParse(value?.Trim(), out short chapter) && chapter >= 0 ? chapter : (short)-1;
 		}
 
 		/// <summary>The verse text: a number, a segment ("1a"), a range ("3-7") or a sequence ("1,3")</summary>
@@ -225,15 +225,15 @@ namespace SIL.Scripture
 						return ValidStatusType.OutOfRange;
 					foreach (string end in ends)
 					{
-						int num = LeadingNumber(end, out string segment);
-						if (num < 0 || num > lastVerse || (segment.Length > 0 && !segment.All(char.IsLetter)))
+						int verseNumber = LeadingNumber(end, out string segment);
+						if (verseNumber < 0 || verseNumber > lastVerse || (segment.Length > 0 && !segment.All(char.IsLetter)))
 							return ValidStatusType.OutOfRange;
 						// Segments of one verse may follow each other ("1a,1b"), in order.
-						if (num == previous && segment == previousSegment)
+						if (verseNumber == previous && segment == previousSegment)
 							return ValidStatusType.VerseRepeated;
-						if (num < previous || (num == previous && string.CompareOrdinal(segment, previousSegment) < 0))
+						if (verseNumber < previous || (verseNumber == previous && string.CompareOrdinal(segment, previousSegment) < 0))
 							return ValidStatusType.VerseOutOfOrder;
-						previous = num;
+						previous = verseNumber;
 						previousSegment = segment;
 					}
 				}
@@ -347,7 +347,7 @@ namespace SIL.Scripture
 			while (digits < text.Length && char.IsDigit(text[digits]))
 				digits++;
 			rest = text.Substring(digits);
-			return digits > 0 && int.TryParse(text.Substring(0, digits), out int num) ? num : -1;
+			return digits > 0 && int.TryParse(text.Substring(0, digits), out int number) ? number : -1;
 		}
 		#endregion
 
@@ -373,13 +373,13 @@ namespace SIL.Scripture
 				string[] ends = part.Split(rangeSeparators, StringSplitOptions.RemoveEmptyEntries);
 				int first = LeadingNumber(ends[0], out string firstSegment);
 				int last = LeadingNumber(ends[ends.Length - 1], out string lastSegment);
-				for (int num = first; num <= last; num++)
+				for (int verseNumber = first; verseNumber <= last; verseNumber++)
 				{
-					VerseRef one = new VerseRef(bookNum, chapterNum, num, versification);
-					if (num == first && firstSegment.Length > 0 && (specifiedSplit || ends.Length == 1))
-						one.verse = num + firstSegment;
-					else if (num == last && lastSegment.Length > 0 && specifiedSplit)
-						one.verse = num + lastSegment;
+					VerseRef one = new VerseRef(bookNum, chapterNum, verseNumber, versification);
+					if (verseNumber == first && firstSegment.Length > 0 && (specifiedSplit || ends.Length == 1))
+						one.verse = verseNumber + firstSegment;
+					else if (verseNumber == last && lastSegment.Length > 0 && specifiedSplit)
+						one.verse = verseNumber + lastSegment;
 					yield return one;
 				}
 			}
@@ -412,8 +412,8 @@ namespace SIL.Scripture
 					continue;
 				int first = LeadingNumber(ends[0], out _);
 				int last = LeadingNumber(ends[ends.Length - 1], out _);
-				for (int num = first; num <= last; num++)
-					yield return num;
+				for (int verseNumber = first; verseNumber <= last; verseNumber++)
+					yield return verseNumber;
 			}
 		}
 
