@@ -106,8 +106,8 @@ namespace Paratext.Data.DBLServices
                 .FirstOrDefault(cd => cd.Attribute("contentType")?.Value == "text/csv");
             // No matching CSV yields an empty stream, which GetDBLMetadataKeys rejects on its
             // first read.
-            var templatesText = metadataKeysElm?.Value ?? "";
-            var data = Encoding.ASCII.GetBytes(templatesText);
+            var csvText = metadataKeysElm?.Value ?? "";
+            var data = Encoding.ASCII.GetBytes(csvText);
             return new MemoryStream(data);
         }
 
