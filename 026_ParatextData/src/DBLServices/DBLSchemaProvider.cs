@@ -67,7 +67,7 @@ namespace Paratext.Data.DBLServices
                 return File.OpenText(overridePath).BaseStream;
             }
 
-            // The resource name depends on this namespace and class path;
+            // The resource is embedded under this name (its LogicalName in the project file);
             // GetManifestResourceStream returns null when it does not match.
             return Assembly.GetExecutingAssembly().GetManifestResourceStream(
                 "Paratext.Base.DBLServices.DBLSchemaProvider." + dblEntryResourcesXml);

@@ -313,7 +313,7 @@ namespace Paratext.Data.DBLServices
 
         /// <summary>
         /// filters metadata are 'important', according to 
-        /// Paratext.Base.DBLServices.DBLMetadataKeyServices.DBLMetadataKeys,
+        /// Paratext.Data.DBLServices.DBLMetadataKeyServices.GetDBLMetadataKeys,
         /// which has definitions from DBL. That is, these metadata keys are
         /// important to the creation of a publication. The metadata key points
         /// to an 'XPath' within the published document (usx). 
