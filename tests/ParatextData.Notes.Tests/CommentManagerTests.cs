@@ -47,7 +47,7 @@ namespace ParatextData.Notes.Tests
 		[Test]
 		public void ReplyToUserOfAMigratedNotesFileIsRead()
 		{
-			// as the first commit's MigrateComments writes a legacy "replyto" field
+			// as the migration of project comments (MigrateComments) writes a legacy "replyto" field
 			System.IO.File.WriteAllText(System.IO.Path.Combine(scrText.Directory, "Notes_Ann.xml"),
 				"<CommentList><Comment Thread='t1' User='Ann' Date='2020-01-01T00:00:00Z' VerseRef='MAT 1:1' Language=''>" +
 				"<ReplyTo>Bob</ReplyTo><Contents><p>Bob?</p></Contents></Comment></CommentList>");
