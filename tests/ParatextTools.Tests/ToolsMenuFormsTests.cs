@@ -13,7 +13,7 @@ using Paratext.ToolsMenu;
 namespace ParatextTools.Tests
 {
 	[TestFixture]
-	public class ToolsFormsTests
+	public class ToolsMenuFormsTests
 	{
 		private string folder;
 		private ScrText scrText;
