@@ -403,8 +403,7 @@ namespace Paratext.Checking
 			// An empty cell reads as "", so callers can use Length and Trim without a null check.
 			if (cell.Value == null)
 				return "";
-			var val = ((string)cell.Value).TrimStart();
-			return val;
+			return ((string)cell.Value).TrimStart();
 		}
 
 		private static char HexValue(string val)

@@ -921,8 +921,7 @@ namespace Paratext.EditMenu
 		private TextForm GetOrCreateTextForm(ScrText scrText)
 		{
 			// need to search for open windows to see if is already open
-			var textWindow = (TextForm)MainForm.Current.Windows.FindOrCreateTextWindow(scrText, list.FirstValidVerseRef().GetValueOrDefault(), false, true);
-			return textWindow;
+			return (TextForm)MainForm.Current.Windows.FindOrCreateTextWindow(scrText, list.FirstValidVerseRef().GetValueOrDefault(), false, true);
 		}
 
 		[SuppressMessage("Gendarme.Rules.Maintainability", "VariableNamesShouldNotMatchFieldNamesRule")]

@@ -361,8 +361,7 @@ namespace Paratext.FileMenu
 					cache.GetOccurrences().Values.SelectMany(wo => wo.CaseForms).ToList());
 			}
 
-			string hyphenated = draftHyphenator.HyphenateUsfm(text, vref, draftHyphenator.SoftHyphenOut);
-			return hyphenated;
+			return draftHyphenator.HyphenateUsfm(text, vref, draftHyphenator.SoftHyphenOut);
 		}
 
 		/// <summary>

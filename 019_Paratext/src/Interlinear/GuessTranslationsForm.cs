@@ -191,8 +191,7 @@ namespace Paratext.Interlinear
                 return null;
 
             string destTextName = sourceText.Settings.GuessTranslationsDestinationText;
-            var ret = ScrTextCollection.Find(destTextName);
-            return ret;
+            return ScrTextCollection.Find(destTextName);
         }
 
         private void SetGuessTranslalationsDestText()

@@ -39,8 +39,7 @@ namespace Paratext.PTLive
 		public string[] FileNames()
 		{
 			// Get the file names of the books present
-			var fileNames = scrText.Settings.BooksPresentSet.SelectedBookNumbers.Select(n => scrText.Settings.BookFileName(n, false)).ToArray();
-			return fileNames;
+			return scrText.Settings.BooksPresentSet.SelectedBookNumbers.Select(n => scrText.Settings.BookFileName(n, false)).ToArray();
 		}
 
 		public Revision CreateRevision(Revision localRev)
@@ -79,8 +78,7 @@ namespace Paratext.PTLive
 					files.Add(cache[fullName]);
 				}
 			}
-			var rev = new Revision(files);
-			return rev;
+			return new Revision(files);
 		}
 		public void ApplyRevision(Revision applyRev)
 		{

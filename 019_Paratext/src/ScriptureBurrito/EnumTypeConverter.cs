@@ -59,8 +59,7 @@ namespace Paratext.ScriptureBurrito
 
             // Typed text becomes a new wrapper as it stands, and this converter does not check it
             // against the enum's values.
-            var wrapper = new EnumWrapper<T>((string)value);
-            return wrapper;
+            return new EnumWrapper<T>((string)value);
         }
     }
 }

@@ -18,8 +18,7 @@ namespace Paratext.ScriptureBurrito
         {
             // A new descriptor is created on every call, and each one keeps only the type it was
             // created for.
-            var descriptor = new EnumTypeDescriptor(objectType);
-            return descriptor;
+            return new EnumTypeDescriptor(objectType);
         }
 
         // A fancier TypeDescriptor tells the UI how to present each item.

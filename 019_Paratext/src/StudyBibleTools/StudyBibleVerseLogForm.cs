@@ -337,8 +337,7 @@ namespace Paratext.StudyBibleTools
             {
                 // The cache holds every addition at a revision, so searches of different verses
                 // share entries. Results are filtered by verse after the lock is released.
-                var x = _revToAdditions.Get(rev, k => GetAdditionsAtRev(repodir, k).UsfmModifyList);
-                return x;
+                return _revToAdditions.Get(rev, k => GetAdditionsAtRev(repodir, k).UsfmModifyList);
             }
         }
 

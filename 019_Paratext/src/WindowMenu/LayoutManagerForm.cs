@@ -402,8 +402,7 @@ namespace Paratext.WindowMenu
 			string title = Localizer.Str("LayoutManagerForm_3", "Delete saved layout");
 			var dualOptions = new CustomDualButtonFormOptions();
 			dualOptions.ShowCancelButton = true;
-			var result = CustomDualButtonForm.Show(this, mainInstruction, title, Localizer.Str("LayoutManagerForm_4", "Delete"), null, AlertLevel.Warning, dualOptions);
-			return result;
+			return CustomDualButtonForm.Show(this, mainInstruction, title, Localizer.Str("LayoutManagerForm_4", "Delete"), null, AlertLevel.Warning, dualOptions);
 		}
 
 		private void DeleteMultipleLayouts()

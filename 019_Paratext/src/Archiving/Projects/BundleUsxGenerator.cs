@@ -258,8 +258,7 @@ namespace Paratext.Archiving.Projects
 		{
 			// With no canon the folder is plain "USX", and a canon adds "_" followed by its id,
 			// for example "USX_abc".
-			string folder = "USX" + (canon != null ? $"_{canon.Id}" : "");
-			return folder;
+			return "USX" + (canon != null ? $"_{canon.Id}" : "");
 		}
 
 		public static IDictionary<BookAndVariant, bool> GetBookVariantStatus(CustomCanon canon)

@@ -42,8 +42,7 @@ namespace Paratext.Archiving.Projects;
         public static string GetParatextRepoChangeSetId(ScrText scrText)
         {
             var vText = VersioningManager.Get(scrText);
-            var repoTipId = Hg.Default.GetId(vText.Repository, null, true, true);
-            return repoTipId;
+            return Hg.Default.GetId(vText.Repository, null, true, true);
         }
 
         /// <summary>

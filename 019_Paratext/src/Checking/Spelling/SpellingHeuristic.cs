@@ -85,8 +85,7 @@ namespace Paratext.Checking.Spelling
 			double arti = NI0 / (NC0 + NI0);
 			double hscore = score * targ + (1.0 - score) * arti;
 			double priorpc = (NI0 + NI1) / (NC0 + NC1 + NI0 + NI1);
-			double hll = Math.Log10(hscore * (1.0 - priorpc) / ((1.0 - hscore) * priorpc));
-			return hll;
+			return Math.Log10(hscore * (1.0 - priorpc) / ((1.0 - hscore) * priorpc));
 		}
 
 		/// <summary>
