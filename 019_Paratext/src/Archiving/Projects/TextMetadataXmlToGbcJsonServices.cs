@@ -367,9 +367,9 @@ namespace Paratext.Archiving.Projects
 			        {
 				        // The search for \c is skipped when not found, so the \v search starts
 				        // from the old position.
-				        int c_16 = StringUtils.IndexOf(output, @"\c " + currentProcessingRef.Chapter, startOffsetCurrentRef);
-				        if (c_16 >= 0)
-					        startOffsetCurrentRef = c_16;
+				        int chapterStart = StringUtils.IndexOf(output, @"\c " + currentProcessingRef.Chapter, startOffsetCurrentRef);
+				        if (chapterStart >= 0)
+					        startOffsetCurrentRef = chapterStart;
 			        }
 			        refStartOffset = StringUtils.IndexOfIgnoringDirectionMarks(output, @"\v " + currentProcessingRef.Verse,
 				        startOffsetCurrentRef, out int vLength);
