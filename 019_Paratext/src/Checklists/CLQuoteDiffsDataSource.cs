@@ -179,11 +179,11 @@ namespace Paratext.Checklists
 
 			// Cell i is counted with the quote marks of otherSources[i - 1], so the other sources
 			// must be in the same order as cells 1 onward.
-			int num = cells[0] is CLQuoteCell firstQuoteCell ? NumQuotes(firstQuoteCell, quoteInfo) : 0;
+			int quoteCount = cells[0] is CLQuoteCell firstQuoteCell ? NumQuotes(firstQuoteCell, quoteInfo) : 0;
 			for (int i = 1; i < cells.Count; i++)
 			{
-				int otherNum = cells[i] is CLQuoteCell quoteCell ? NumQuotes(quoteCell, otherSources[i - 1].scrText.QuotationMarkInfo) : 0;
-				if (otherNum != num) { return false; }
+				int otherQuoteCount = cells[i] is CLQuoteCell quoteCell ? NumQuotes(quoteCell, otherSources[i - 1].scrText.QuotationMarkInfo) : 0;
+				if (otherQuoteCount != quoteCount) { return false; }
 			}
 
 			return true;
@@ -340,7 +340,7 @@ namespace Paratext.Checklists
 		/// <returns>number of quote marks in sample paragraph</returns>
 		private int NumQuotes(CLQuoteCell cell, QuotationMarkInfo quoteData)
 		{
-			int num = 0;
+			int quoteCount = 0;
 			string text = cell.ToString();
 			for (int i = 0; i < text.Length; i++)
 			{
@@ -354,7 +354,7 @@ namespace Paratext.Checklists
 					// The whole matched mark is skipped, so a mark of several characters counts
 					// once. The loop then adds 1, so the next check starts right after the mark.
 					i += matchLength - 1;
-					num++;
+					quoteCount++;
 				}
 				else if (IsQuote(text.Substring(i), quoteData.InnerQuotes.Begin,
 					quoteData.InnerQuotes.AltBegin,
@@ -362,7 +362,7 @@ namespace Paratext.Checklists
 					quoteData.InnerQuotes.End, quoteData.InnerQuotes.AltEnd, out matchLength))
 				{
 					i += matchLength - 1;
-					num++;
+					quoteCount++;
 				}
 				else if (IsQuote(text.Substring(i), quoteData.InnerInnerQuotes.Begin,
 					quoteData.InnerInnerQuotes.AltBegin,
@@ -370,11 +370,11 @@ namespace Paratext.Checklists
 					quoteData.InnerInnerQuotes.End, quoteData.InnerInnerQuotes.AltEnd, out matchLength))
 				{
 					i += matchLength - 1;
-					num++;
+					quoteCount++;
 				}
 			}
 
-			return num;
+			return quoteCount;
 		}
 
 		/// <summary>
