@@ -46,12 +46,12 @@ namespace Paratext.Checking.Spelling
 			// Only words not marked correct are candidates; a candidate missing from the word list
 			// gets a count of 100, which lowers its score.
 			var groupedEdits = misspellings.Select(w => new { orig = w, origCount = wordOccs.ContainsKey(w) ? wordOccs[w].Count : defaultWordCount })	// not a typo if we can't find it, since it doesn't occur in the text
-				.Where(a => a.orig.Length >= 6)	// it turns out in checking recordings, all words <= 5 letters are too noisy and not worth flagging
+				.Where(a => a.orig.Length >= minLength)	// it turns out in checking recordings, all words <= 5 letters are too noisy and not worth flagging
 
 				// Find words that could be mistypes
 				.SelectMany(a => GetEdits(a.orig, alphabet).Distinct(), (a, edit) => new { orig = a, edit })
-				.Where(a => a.edit.Length >= 6 && decomposedWords.ContainsKey(a.edit))	// bump up threshold here, or we flag a lot of proper names
-				.Select(a => new { orig = a, editCount = decomposedWords[a.edit].Count }).Where(a => a.editCount >= 5)
+				.Where(a => a.edit.Length >= minLength && decomposedWords.ContainsKey(a.edit))	// bump up threshold here, or we flag a lot of proper names
+				.Select(a => new { orig = a, editCount = decomposedWords[a.edit].Count }).Where(a => a.editCount >= minWordCount)
 				.Select(a => new { Orig = a.orig.orig.orig, OrigCount = a.orig.orig.origCount, Edit = scrText.Normalize(a.orig.edit, true), EditCount = a.editCount })	// when we're done processing, normalize it
 				.GroupBy(ed => ed.Orig, edgrp => edgrp);
 
