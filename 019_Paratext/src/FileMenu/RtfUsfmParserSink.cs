@@ -452,29 +452,29 @@ namespace Paratext.FileMenu
 			EmitFontStyle(sb, tag, new ScrTag(""));
 		}
 
-		private void EmitFontStyle(StringBuilder sb, ScrTag tag, ScrTag tag2)
+		private void EmitFontStyle(StringBuilder sb, ScrTag tag, ScrTag innerTag)
 		{
-			sb.Append((tag.Bold || tag2.Bold) ? @"\b" : @"\b0");
-			sb.Append((tag.Italic || tag2.Italic) ? @"\i" : @"\i0");
-			sb.Append((tag.Underline || tag2.Underline) ? @"\ul" : @"\ul0");
-			sb.Append((tag.SmallCaps || tag2.SmallCaps) ? @"\scaps" : @"\scaps0");
-			if (tag.Superscript || tag2.Superscript)
+			sb.Append((tag.Bold || innerTag.Bold) ? @"\b" : @"\b0");
+			sb.Append((tag.Italic || innerTag.Italic) ? @"\i" : @"\i0");
+			sb.Append((tag.Underline || innerTag.Underline) ? @"\ul" : @"\ul0");
+			sb.Append((tag.SmallCaps || innerTag.SmallCaps) ? @"\scaps" : @"\scaps0");
+			if (tag.Superscript || innerTag.Superscript)
 				sb.Append((@"\super"));
-			else if (tag.Subscript || tag2.Subscript)
+			else if (tag.Subscript || innerTag.Subscript)
 				sb.Append((@"\sub"));
 			else
 				sb.Append((@"\nosupersub"));
-			if ((tag2.Marker != "") && colorTable.Contains(tag2.Color.ToColor()))
-				sb.AppendFormat(@"\cf{0}", colorTable.IndexOf(tag2.Color.ToColor()));
+			if ((innerTag.Marker != "") && colorTable.Contains(innerTag.Color.ToColor()))
+				sb.AppendFormat(@"\cf{0}", colorTable.IndexOf(innerTag.Color.ToColor()));
 			else if (colorTable.Contains(tag.Color.ToColor()))
 				sb.AppendFormat(@"\cf{0}", colorTable.IndexOf(tag.Color.ToColor()));
-			if ((tag2.Marker != "") && fontTable.Contains(tag2.Fontname))
-				sb.AppendFormat(@"\f{0}", fontTable.IndexOf(tag2.Fontname));
+			if ((innerTag.Marker != "") && fontTable.Contains(innerTag.Fontname))
+				sb.AppendFormat(@"\f{0}", fontTable.IndexOf(innerTag.Fontname));
 			else if (fontTable.Contains(tag.Fontname))
 				sb.AppendFormat(@"\f{0}", fontTable.IndexOf(tag.Fontname));
 			double fontSize;
-			if (tag2.FontSize != 0)
-				fontSize = tag2.FontSize*fontConversionFactor;
+			if (innerTag.FontSize != 0)
+				fontSize = innerTag.FontSize*fontConversionFactor;
 			else if (tag.FontSize != 0)
 				fontSize = tag.FontSize*fontConversionFactor;
 			else
