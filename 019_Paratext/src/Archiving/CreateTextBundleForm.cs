@@ -70,7 +70,7 @@ namespace Paratext.Archiving
 			var browse = new Button { Text = "...", AutoSize = true };
 			browse.Click += (s, e) =>
 			{
-				using (FileDialog dialog = save ? (FileDialog)new SaveFileDialog() : new OpenFileDialog())
+				using (FileDialog dialog = save ? new SaveFileDialog() : new OpenFileDialog())
 				{
 					dialog.Filter = Localizer.Str("CreateTextBundleForm_6", "Text bundles and metadata (*.zip;*.xml)|*.zip;*.xml");
 					dialog.FileName = textBox.Text;

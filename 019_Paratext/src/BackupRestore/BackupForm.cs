@@ -95,7 +95,7 @@ namespace Paratext.BackupRestore
                 DisplayValueList usbs = null;
                 try
                 {
-                    usbs = new DisplayValueList(PathUtils.GetUsbDevices().Select(usb => new DisplayValue((IComparable) usb.Key, usb.Value)));
+                    usbs = new DisplayValueList(PathUtils.GetUsbDevices().Select(usb => new DisplayValue(usb.Key, usb.Value)));
                 }
                 catch (Exception e)
                 {
@@ -125,7 +125,7 @@ namespace Paratext.BackupRestore
         public AlertResult ShowModalWindow(IComponent owningControl = null)
         {
             // A null or non-Control owner results in ShowDialog(null).
-            return ShowDialog((IWin32Window)(owningControl as Control)).ToAlertResult();
+            return ShowDialog(owningControl as Control).ToAlertResult();
         }
 
         #region method cmdChoose_Click

@@ -159,7 +159,7 @@ namespace Paratext.Checklists
 		{
 			// One scanner instance serves every paragraph in the column, so its CurrentRef is
 			// reset before each parse.
-			ScriptureRefScanner sr = IsParallelRef(paragraph) ? (ScriptureRefScanner)pprsMain : crsMain;
+			ScriptureRefScanner sr = IsParallelRef(paragraph) ? pprsMain : crsMain;
 			// Parsing depends on the project's reference settings. With unreviewed settings the
 			// whole build stops and reports the project's name, rather than showing rows.
 			if (!sr.SettingsHaveBeenReviewed)
@@ -261,8 +261,8 @@ namespace Paratext.Checklists
 				return true;
 			// The first cell's paragraph decides the scanner kind for both cells.
 			bool parallelRef = IsParallelRef(row.Cells[0].Paragraphs[paragraphNbr]);
-			ScriptureRefScanner scanner1 = parallelRef ? (ScriptureRefScanner)pprsMain : crsMain;
-			ScriptureRefScanner scanner2 = parallelRef ? (ScriptureRefScanner)cmpSource.pprsMain : cmpSource.crsMain;
+			ScriptureRefScanner scanner1 = parallelRef ? pprsMain : crsMain;
+			ScriptureRefScanner scanner2 = parallelRef ? cmpSource.pprsMain : cmpSource.crsMain;
 			if (!scanner1.SettingsHaveBeenReviewed)
 				throw new SettingsHaveNotBeenReviewedException(row.Cells[0].ScrTextName);
 			if (!scanner2.SettingsHaveBeenReviewed)

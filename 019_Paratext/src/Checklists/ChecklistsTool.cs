@@ -518,7 +518,7 @@ namespace Paratext.Checklists
             // which is shown in the title and persisted, with the user's verse.
             if (!verseRef.IsDefault && AlwaysStartAtBeginningOfBook())
             {
-                verseRef = (VerseRef)verseRef.Clone();
+                verseRef = verseRef.Clone();
                 verseRef.ChapterNum = 1;
                 verseRef.VerseNum = 0;
             }

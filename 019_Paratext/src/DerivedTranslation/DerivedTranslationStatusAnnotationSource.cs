@@ -95,7 +95,7 @@ namespace Paratext.DerivedTranslation
 		public string GetCss(double zoom)
 		{
 			using (var font =
-				new System.Drawing.Font(translationManager.DerivedScrText.Language.FontName, (float)translationManager.DerivedScrText.Language.FontSize))
+				new System.Drawing.Font(translationManager.DerivedScrText.Language.FontName, translationManager.DerivedScrText.Language.FontSize))
 			{
 				var fontSize = font.Height;
 

@@ -31,7 +31,7 @@ namespace Paratext.DerivedTranslation
             this.usfm = usfm;
             // The reference is cloned so later changes to the caller's VerseRef do not move this
             // annotation.
-            this.reference = (VerseRef)verseRef.Clone();
+            this.reference = verseRef.Clone();
             // Verse 0 is the chapter heading area, so the selection is moved to the first
             // publishable text rather than the chapter start; any other verse uses offset 0. The
             // Lazy defers the USFM parse until the selection is first read.

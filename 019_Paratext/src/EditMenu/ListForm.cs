@@ -437,7 +437,7 @@ namespace Paratext.EditMenu
 		public void LoadCheckResults(VerseListHandler handler, List<VerseListItem> items, ITextWindow textForm)
 		{
 			verseList.DisplayAsRtl = false;
-			LoadList((textForm == null) ? null : ((IParatextWindow)textForm).ScriptureText, textForm, handler, items,
+			LoadList((textForm == null) ? null : textForm.ScriptureText, textForm, handler, items,
 				ListWindowLoadType.Initial, "", 0, 0, 0, true);
 			SetListWindowFontInfo(items);
 			// Denials are resolved after LoadList, because ScrText reflects the new project only

@@ -91,7 +91,7 @@ namespace Paratext.Interlinear
 					lc.TextRange = ilc.Cluster.TextRange;
 					// This cast assumes the analyser also implements WordAnalyses. Any other
 					// analyser throws InvalidCastException here.
-					var confirmed = ((WordAnalyses)m_lexicalAnalyser).GetWordAnalyses(tok).Any(wa => wa.SequenceEqual(lc.Morphology));
+					var confirmed = m_lexicalAnalyser.GetWordAnalyses(tok).Any(wa => wa.SequenceEqual(lc.Morphology));
 					writer.WriteStartElement("parse");
 					writer.WriteAttributeString("id", lc.Id);
 					writer.WriteAttributeString("confirmed", confirmed ? "true":"false");

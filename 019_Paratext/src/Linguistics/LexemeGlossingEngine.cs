@@ -402,7 +402,7 @@ namespace Paratext.Linguistics
 		private Corpus LoadCorpus(ScrText scrText, ScrVers versification)
 		{
 			var corp = new Corpus(scrText.Guid, scrText.Settings.FullName, scrText.DisplayLanguageName,
-				scrText.Language.FontName, (float)scrText.Language.FontSize, DateTime.Now);
+				scrText.Language.FontName, scrText.Language.FontSize, DateTime.Now);
 			foreach (var bkId in scrText.Settings.BooksPresentSet.SelectedBookNumbers)
 			{
 				// Non-canonical books are skipped, so only canonical books make up the corpus.

@@ -102,7 +102,7 @@ namespace Paratext.Linguistics
 			// The stylesheet is the fixed CSS file plus per-language CSS generated from every
 			// installed font family.
 			mainView.Setup(RobustFile.ReadAllText(Path.Combine(ParatextInfo.BaseFolder, "Linguistics/RelatedLexemes.css")) +
-				CSSCreator.CreateLanguagesCss(FontFamily.Families.Select(x => x.Name), (List<ScrText>)null, false, true), RobustFile.ReadAllText(
+				CSSCreator.CreateLanguagesCss(FontFamily.Families.Select(x => x.Name), null, false, true), RobustFile.ReadAllText(
 					Path.Combine(ParatextInfo.BaseFolder, "Linguistics/RelatedLexemes.xslt")));
 			mainView.HtmlEditor.HtmlEvent += Handle_HtmlEvent;
 			// Sized from the Close button so the view ends above the button row. The anchors then

@@ -112,7 +112,7 @@ namespace Paratext.Migration
 					UpdateUserRolesTo(migratedScrText, out bool usersChanged);
 					if (usersChanged)
 					{
-						((ProjectPermissionManager)migratedScrText.Permissions).Save();
+						migratedScrText.Permissions.Save();
 					}
 				}
 				else if (migratedScrText.Settings.TranslationInfo.Type.SharesProjectLicenseWithParent())

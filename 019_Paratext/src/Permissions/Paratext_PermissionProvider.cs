@@ -50,7 +50,7 @@ namespace Paratext.Permissions
 
 		public override string HeadingSpanText => "";
 
-		protected bool AmAdmin => permissions.AmAdministrator || ((ProjectPermissionManager)scrText.Permissions).AmTemporaryAdmin;
+		protected bool AmAdmin => permissions.AmAdministrator || scrText.Permissions.AmTemporaryAdmin;
 
 		public override string TableClassList(bool multipleSelectionMode)
 		{

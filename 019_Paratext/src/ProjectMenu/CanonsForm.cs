@@ -100,7 +100,7 @@ namespace Paratext.ProjectMenu
 		/// <inheritdoc />
 		public AlertResult ShowModalWindow(IComponent owningControl = null)
 		{
-			return ShowDialog((IWin32Window)(owningControl as Control)).ToAlertResult();
+			return ShowDialog(owningControl as Control).ToAlertResult();
 		}
 
 		private void InitializeComponent()

@@ -43,7 +43,7 @@ namespace Paratext.ProjectMenu
 			cmbModel.Items.AddRange(ScrTextCollection.ScrTexts(IncludeProjects.ScrTextCollection)
 				.Where(s => s != scrText).Cast<object>().ToArray());
 			ScrText model = ScrTextCollection.FindById(Properties.Settings.Default.CreateBooksModelId, refreshIfMissing: false);
-			cmbModel.SelectedItem = model != null && cmbModel.Items.Contains(model) ? (object)model : cmbModel.Items[0];
+			cmbModel.SelectedItem = model != null && cmbModel.Items.Contains(model) ? model : cmbModel.Items[0];
 		}
 
 		public AlertResult ShowModalWindow(IComponent owningControl = null)

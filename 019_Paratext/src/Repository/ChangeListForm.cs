@@ -113,7 +113,7 @@ namespace Paratext.Repository
                 var options = new RevisionHtmlOptions(true, true, false, true,
                     IsAdministrator);
                 HtmlHelper = new RevisionHtmlHelper(AllRevisions, options, editorAdaptor);
-                CollapsibleItemsHelper = new CollapsibleItemsHelper((ToolStripButton)null,
+                CollapsibleItemsHelper = new CollapsibleItemsHelper(null,
                     () => AllRevisions.Select(r => r.UserEscaped).Distinct());
             }
             #endregion

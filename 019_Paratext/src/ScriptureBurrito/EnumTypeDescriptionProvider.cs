@@ -50,7 +50,7 @@ namespace Paratext.ScriptureBurrito
                 // EnumTypeConverter's class and EnumType constraints.
                 var converter = (TypeConverter)Activator.CreateInstance(genericType);
 
-                return (TypeConverter)converter;
+                return converter;
             }
         }
     }

@@ -667,7 +667,7 @@ namespace Paratext.ToolsMenu
 			if (strValue.StartsWith("0", StringComparison.Ordinal))
 				return strValue;
 			int iValue;
-			return int.TryParse(strValue, out iValue) ? (object)iValue : strValue;
+			return int.TryParse(strValue, out iValue) ? iValue : strValue;
 		}
 
 		#endregion

@@ -175,7 +175,7 @@ namespace Paratext.ToolsMenu
 
     #region IModalWindow implementation
     public AlertResult ShowModalWindow(System.ComponentModel.IComponent owningControl = null) =>
-      ((IModalWindow)htmlHelpWindow).ShowModalWindow(owningControl);
+      htmlHelpWindow.ShowModalWindow(owningControl);
     #endregion
 
     /// <summary>Run this once the HTML control is fully loaded. Good for initialization.</summary>

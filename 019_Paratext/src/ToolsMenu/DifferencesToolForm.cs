@@ -84,9 +84,9 @@ namespace Paratext.ToolsMenu
 			IGetText getText2 = info.TextGetter2;
 			if (info.CreatedFromRevisions)
 			{
-				getText1 = info.Revision1 == null ? info.ScrText1 : (IGetText)new RevisionText(info.ScrText1, info.Revision1);
+				getText1 = info.Revision1 == null ? info.ScrText1 : new RevisionText(info.ScrText1, info.Revision1);
 				putText1 = info.Revision1 == null ? info.ScrText1 : null;
-				getText2 = info.Revision2 == null ? info.ScrText2 : (IGetText)new RevisionText(info.ScrText2, info.Revision2);
+				getText2 = info.Revision2 == null ? info.ScrText2 : new RevisionText(info.ScrText2, info.Revision2);
 			}
 			Compare(info.ScrText1, getText1, putText1, getText2, info.InitialVerseRef);
 			scrText2 = info.ScrText2;

@@ -48,7 +48,7 @@ namespace Paratext.Checking.Reference
             this()
         {
             this.scrText = scrText;
-            this.manager = (Paratext.Data.Users.ProjectPermissionManager)scrText.Permissions;
+            this.manager = scrText.Permissions;
 
             foreach (InconsistentBookNameTypes type in inconsistentBookTypes)
             {

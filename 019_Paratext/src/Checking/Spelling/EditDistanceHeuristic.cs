@@ -69,7 +69,7 @@ namespace Paratext.Checking.Spelling
 				var totalEditWordCount = editGrp.Sum(ed => ed.EditCount);
 				// this will be 1 if there are no edits
 				// this will be small if the edit counts are high
-				double origWordProp = ((double)origCount) / ((double)(origCount + totalEditWordCount));
+				double origWordProp = ((double)origCount) / (origCount + totalEditWordCount);
 				// the probability that it's a typo:
 				// the closer origWordProp is to 1, the more likely it's not a typo
 				// the closer origWordDrop is to 0, the more likely it is a typo
