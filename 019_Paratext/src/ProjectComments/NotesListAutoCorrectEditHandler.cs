@@ -32,7 +32,7 @@ public class NotesListAutoCorrectEditHandler(Adaptor.IHtmlEditorAdaptor htmlEdit
 	public override int PreHandleEvent(int inEvtDispId, quavitra.IHTMLEventObj e)
 	{
 		// Always returns 1, whether or not a correction ran.
-		if (e.EventType != "keydown" || e.keyCode != (int) 32) // 32 == space
+		if (e.EventType != "keydown" || e.keyCode != (int) Keys.Space)
 			return 1;
 		ApplyCorrections();
 		return 1;
