@@ -215,7 +215,7 @@ namespace Paratext.Interlinear
 		int IHTMLEditDesigner.PreHandleEvent(int inEvtDispId, IHTMLEventObj e)
 		{
 			// Corrects before the space is inserted, so the word just typed gets corrected.
-			if (e.EventType == "keydown" && e.keyCode == 32) // (space)
+			if (e.EventType == "keydown" && e.keyCode == (int)System.Windows.Forms.Keys.Space)
 				ApplyCorrections();
 			return 1;
 		}
@@ -226,7 +226,7 @@ namespace Paratext.Interlinear
 		int IHTMLEditDesigner.PostEditorEventNotify(int inEvtDispId, IHTMLEventObj e)
 		{
 			// Don't do it on character deletion
-			if (e.EventType == "keypress" && e.keyCode != 8)
+			if (e.EventType == "keypress" && e.keyCode != (int)System.Windows.Forms.Keys.Back)
 				ProgressUtils.InvokeLaterOnUIThread(ApplyCorrections);
 			return 1;
 		}

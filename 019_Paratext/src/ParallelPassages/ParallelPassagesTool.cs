@@ -784,9 +784,8 @@ namespace Paratext.ParallelPassages
 			}
 			else if (e.Event.EventType == @"keydown")
 			{
-				// Key code 32 is the space bar; it approves or unapproves the whole row for the
-				// project.
-				if (e.Event.keyCode == 32 && scrText != null && !scrText.IsResourceProject &&
+				// The space bar approves or unapproves the whole row for the project.
+				if (e.Event.keyCode == (int)Keys.Space && scrText != null && !scrText.IsResourceProject &&
 					scrText.Permissions.CanEdit(PermissionType.Passages))
 				{
 					ToggleRow(scrText);

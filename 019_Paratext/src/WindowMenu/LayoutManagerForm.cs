@@ -206,7 +206,7 @@ namespace Paratext.WindowMenu
 
 		private void mySavedLayoutsList_HtmlEvent(object s, quavitra.HtmlEventArgs e)
 		{
-			if (e.Event.EventType == "keyup" && e.Event.keyCode == 46) // KeyCode.Delete
+			if (e.Event.EventType == "keyup" && e.Event.keyCode == (int)Keys.Delete)
 			{
 				e.Event.CancelBubble = true;  // Don't continue handling the Delete key
 				this.DeleteLayout(s, EventArgs.Empty);
@@ -215,7 +215,7 @@ namespace Paratext.WindowMenu
 
 		private void paratext8LayoutsList_HtmlEvent(object s, quavitra.HtmlEventArgs e)
 		{
-			if (e.Event.EventType == "keyup" && e.Event.keyCode == 46) // KeyCode.Delete
+			if (e.Event.EventType == "keyup" && e.Event.keyCode == (int)Keys.Delete)
 			{
 				e.Event.CancelBubble = true;  // Don't continue handling the Delete key
 				this.DeleteParatext8Layout(s, EventArgs.Empty);
