@@ -27,7 +27,7 @@ namespace Paratext.Checklists
 		/// </summary>
 		private WordOrPhraseSettingsForm()
 		{
-			// Bug fix PT-7682, localize ourselves
+			// The form localizes its own controls
 			InitializeComponent();
 			ParatextLocalizer.Ctrl(this);
 		}
