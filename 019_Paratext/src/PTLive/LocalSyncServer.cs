@@ -451,7 +451,7 @@ public class LocalSyncServer
 			{
 				// Find the PTLiveService that the user has requested (otherwise there is no
 				// PTLive service to serve this Paratext).
-				description = advertiser.Ask("Server search(a) -- ",
+				description = advertiser.Ask(PTLiveServiceAdvertiser.SearchAlternateServerString,
 					specificServerAddress, /*bufferLen*/1024);
 			}
 			catch (SocketException)
@@ -460,7 +460,7 @@ public class LocalSyncServer
 			}
 			// Only a reply carrying this prefix counts as a live server. A null or different reply
 			// fails. This path never touches selfUseCount, even when the address is local.
-			if (description != null && description.StartsWith("Server alternate -- ",
+			if (description != null && description.StartsWith(PTLiveServiceAdvertiser.AlternateServerString,
 				StringComparison.Ordinal))
 			{
 				Trace.TraceInformation("{0}", "LocalSyncServer InitiateWithSpecificServer 54 (256)");

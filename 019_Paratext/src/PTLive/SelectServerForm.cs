@@ -62,13 +62,13 @@ namespace Paratext.PTLive
 		private void CollectServerInfo()
 		{
 			PTLiveServiceAdvertiser advertiser = new PTLiveServiceAdvertiser(null);
-			advertiser.Broadcast("Server search by ", out string _, out defaultServerName, out string responseMessage);
+			advertiser.Broadcast(PTLiveServiceAdvertiser.SearchDefaultServerString, out string _, out defaultServerName, out string responseMessage);
 			// A default reply counts only if its message begins with "Server confirmed as ";
 			// otherwise the default is shown as none.
-			if (responseMessage == null || !responseMessage.StartsWith("Server confirmed as ", StringComparison.Ordinal))
+			if (responseMessage == null || !responseMessage.StartsWith(PTLiveServiceAdvertiser.DefaultServerString, StringComparison.Ordinal))
 				defaultServerName = null;	// Apparently not a legitimate default server
 
-			advertiser.Broadcast("Server search(a) -- ", out alternateServerAddresses, out alternateServerNames, out List<string> _);
+			advertiser.Broadcast(PTLiveServiceAdvertiser.SearchAlternateServerString, out alternateServerAddresses, out alternateServerNames, out List<string> _);
 			// This computer is removed from both lists at the same index, which keeps names and
 			// addresses parallel; the self button stands for it.
 			int thisComputerIx = alternateServerNames.IndexOf(Dns.GetHostName());

@@ -197,10 +197,10 @@ namespace Paratext.PTLive
 			// Asks the local advertiser whether another server process on this machine is
 			// answering; an alternate reply means connecting to it over loopback instead of
 			// serving.
-			String reply = advertiser.Ask("Server search(a) -- ", "127.0.0.1", 1024);
+			String reply = advertiser.Ask(PTLiveServiceAdvertiser.SearchAlternateServerString, "127.0.0.1", 1024);
 			// A null reply, meaning no answer, and any other reply both fall through to serving
 			// from this process.
-			if (reply != null && reply.StartsWith("Server alternate -- ", StringComparison.Ordinal))
+			if (reply != null && reply.StartsWith(PTLiveServiceAdvertiser.AlternateServerString, StringComparison.Ordinal))
 				return localSyncServer.InitiateWithSpecificServer("127.0.0.1");
 
 			// If there's no alternate available, just go along with this
