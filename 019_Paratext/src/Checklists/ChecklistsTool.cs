@@ -135,7 +135,7 @@ namespace Paratext.Checklists
             // this only after Initialize, or the value is lost or has no map to go into.
             set
             {
-                initializationValueMap["searchMapping"] = value;
+                initializationValueMap[CLTermDataSource.searchMappingKey] = value;
             }
         }
 
@@ -145,7 +145,7 @@ namespace Paratext.Checklists
             {
                 // Stored as bool.ToString(), "True" or "False", which GetWordOrPhraseSettings
                 // compares with bool.TrueString.
-                initializationValueMap["morphMapping"] = value.ToString();
+                initializationValueMap[CLTermDataSource.byMorphMappingKey] = value.ToString();
             }
         }
 
@@ -320,7 +320,7 @@ namespace Paratext.Checklists
                     // Braces are doubled for string.Format. The "(color:background_bluer)" token
                     // is resolved later by Theme.ReplaceTokens.
                     css += string.Format(".usfm_{0}_{1} {{background-color: (color:background_bluer); font-weight: bold; }}\n",
-                        "m3tch", scr.Settings.LanguageID.Id);
+                        CLTermDataSource.matchMarkerStr, scr.Settings.LanguageID.Id);
                 }
             }
 
@@ -664,7 +664,7 @@ namespace Paratext.Checklists
         void GetWordOrPhraseSettingsIfNeeded()
         {
             string mappingValue;
-            initializationValueMap.TryGetValue("searchMapping", out mappingValue);
+            initializationValueMap.TryGetValue(CLTermDataSource.searchMappingKey, out mappingValue);
             List<ScrText> scrTexts = ScrTexts;
             var searchStringMap = new SearchStringMap(mappingValue, scrTexts);
             // The dialog opens only when some text has no search string defined.
@@ -675,15 +675,15 @@ namespace Paratext.Checklists
         bool GetWordOrPhraseSettings(string mappingValue, List<ScrText> scrTexts)
         {
             string v;
-            initializationValueMap.TryGetValue("morphMapping", out v);
+            initializationValueMap.TryGetValue(CLTermDataSource.byMorphMappingKey, out v);
             using (WordOrPhraseSettingsForm dialog = new WordOrPhraseSettingsForm(mappingValue ?? "", scrTexts, v == bool.TrueString))
             {
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
                     // The map changes only on OK. The return value tells uiSettings_Click whether
                     // to rebuild.
-                    initializationValueMap["searchMapping"] = dialog.SearchStringMapping;
-                    initializationValueMap["morphMapping"] = dialog.MatchByMorphology.ToString();
+                    initializationValueMap[CLTermDataSource.searchMappingKey] = dialog.SearchStringMapping;
+                    initializationValueMap[CLTermDataSource.byMorphMappingKey] = dialog.MatchByMorphology.ToString();
                 }
                 return dialog.DialogResult == DialogResult.OK;
             }
@@ -881,20 +881,20 @@ namespace Paratext.Checklists
             if (checklistType == ChecklistType.WordOrPhrase)
             {
                 string mappingValue;
-                initializationValueMap.TryGetValue("searchMapping", out mappingValue);
+                initializationValueMap.TryGetValue(CLTermDataSource.searchMappingKey, out mappingValue);
                 displayChecklists = GetWordOrPhraseSettings(mappingValue, ScrTexts);
             }
             if (checklistType == ChecklistType.Punctuation)
             {
                 string filterSpec;
-                initializationValueMap.TryGetValue("punctuationFilter", out filterSpec);
+                initializationValueMap.TryGetValue(CLPunctuationDataSource.punctuationFilterKey, out filterSpec);
 
                 using (PunctuationSettingsForm dialog = new PunctuationSettingsForm(scrText))
                 {
                     dialog.PunctuationFilter = filterSpec;
                     if (dialog.ShowDialog(this) == DialogResult.OK)
                     {
-                        initializationValueMap["punctuationFilter"] = dialog.PunctuationFilter;
+                        initializationValueMap[CLPunctuationDataSource.punctuationFilterKey] = dialog.PunctuationFilter;
                     }
                     else
                         displayChecklists = false;
@@ -903,8 +903,8 @@ namespace Paratext.Checklists
             if (checklistType == ChecklistType.VerseText)
             {
                 string v1, v2;
-                initializationValueMap.TryGetValue("verseSectionHeadings", out v1);
-                initializationValueMap.TryGetValue("verseFootnotes", out v2);
+                initializationValueMap.TryGetValue(CLVerseCellsDataSource.verseSectionHeadingsKey, out v1);
+                initializationValueMap.TryGetValue(CLVerseCellsDataSource.verseFootnotesKey, out v2);
                 using (VerseSettingsForm dialog = new VerseSettingsForm())
                 {
                     dialog.ShowSectionHeadings = v1 == "true";
@@ -913,8 +913,8 @@ namespace Paratext.Checklists
                     {
                         // Stored as lowercase "true" or "false", unlike morphMapping, and read
                         // back with the same lowercase test.
-                        initializationValueMap["verseSectionHeadings"] = dialog.ShowSectionHeadings ? "true" : "false";
-                        initializationValueMap["verseFootnotes"] = dialog.ShowFootnotes ? "true" : "false";
+                        initializationValueMap[CLVerseCellsDataSource.verseSectionHeadingsKey] = dialog.ShowSectionHeadings ? "true" : "false";
+                        initializationValueMap[CLVerseCellsDataSource.verseFootnotesKey] = dialog.ShowFootnotes ? "true" : "false";
                     }
                     else
                         displayChecklists = false;
