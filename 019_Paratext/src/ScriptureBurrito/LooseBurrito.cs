@@ -23,7 +23,7 @@ namespace Paratext.ScriptureBurrito
 		/// <see cref="Burrito.GetMetadataInputStream"/>
 		protected override Stream GetMetadataInputStream()
 		{
-			var metadataPath = Path.Combine( burritoPath, "metadata.json" );
+			var metadataPath = Path.Combine( burritoPath, BurritoUtensils.metadataFileName );
 			if ( !File.Exists( metadataPath ) )
 				return null;
 			// Throws if the file disappears between the Exists check and the open.

@@ -81,7 +81,7 @@ namespace Paratext.ScriptureBurrito
             scrText.FileManager.CreateDirIfNotExist(burritoRelFolderPath);
             string error = null;
             //Have to do this first so it gets included in the burrito
-            var metadataPath = Path.Combine(burritoRelFolderPath, "metadata.json");
+            var metadataPath = Path.Combine(burritoRelFolderPath, BurritoUtensils.metadataFileName);
             ProgressUtils.Execute("Preparing burrito ingredients...", () =>
             {
                 //Create the burrito and write it out
@@ -182,11 +182,11 @@ namespace Paratext.ScriptureBurrito
 
             var roleManager = IngredientRoleManager.Get(scrText);
             //Shared files possibly defined in Ingredient Types document
-            foreach (var sBFilePath in scrText.FileManager.ProjectFiles("*", Path.Combine("shared", "Scripture Burrito")))
+            foreach (var sBFilePath in scrText.FileManager.ProjectFiles("*", Path.Combine("shared", BurritoUtensils.burritoSharedDirectory)))
             {
                 var fileName = Path.GetFileName(sBFilePath);
                 // The map file is excluded from the ingredients by a case-insensitive name match.
-                if (String.Equals(fileName, "ingredientTypesMap.xml",
+                if (String.Equals(fileName, IngredientRoleManager.fileName,
                     StringComparison.OrdinalIgnoreCase)) continue;
                 var filePath = Path.Combine(scrText.Directory, sBFilePath);
                 var fileRole = roleManager.GetIngredientRole(fileName);

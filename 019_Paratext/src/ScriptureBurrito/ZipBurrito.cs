@@ -24,7 +24,7 @@ namespace Paratext.ScriptureBurrito
 		protected override Stream GetMetadataInputStream()
 		{
 			// Returns null when the archive has no metadata.json, so GetMetadata returns null.
-			var entry = zipFile.GetEntry( "metadata.json" );
+			var entry = zipFile.GetEntry( BurritoUtensils.metadataFileName );
 			if ( entry == null )
 				return null;
 			return zipFile.GetInputStream( entry );
