@@ -207,7 +207,7 @@ namespace Paratext.BackupRestore
             // The "s" format is culture-invariant "yyyy-MM-ddTHH:mm:ss", and its first 10
             // characters are the date. For example, the name "A/B: C" becomes "AB C
             // yyyy-MM-dd.zip" because '/' and ':' are invalid in file names.
-            return sb + " " + DateTime.Now.ToString("s").Substring(0, 10) + ".zip";
+            return sb + " " + DateTime.Now.ToString("s").Substring(0, 10) + Backup.fileExtension;
         }
         #endregion
 
@@ -262,7 +262,7 @@ namespace Paratext.BackupRestore
             using (var saveFileDialog = new SaveFileDialogAdapter())
             {
                 // DefaultExt is set without the leading dot.
-                saveFileDialog.DefaultExt = ".zip".Substring(1);
+                saveFileDialog.DefaultExt = Backup.fileExtension.Substring(1);
                 saveFileDialog.Filter = Localizer.Str("BackupForm_3", "Paratext Backup Files") + "|*.zip";
                 saveFileDialog.InitialDirectory = backupFolder;
                 saveFileDialog.FileName = Path.GetFileName(txtTo.Text);
