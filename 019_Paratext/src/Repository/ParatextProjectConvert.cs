@@ -341,7 +341,7 @@ namespace Paratext.Repository
 				string newId;
 				// Removing and inserting at the same index keeps later match offsets right only
 				// because old and new ids are both 40 characters long.
-				if (mappings.TryGetValue(match.Value, out newId) && newId != null && newId != "000000000000" && newId.Length == 40)
+				if (mappings.TryGetValue(match.Value, out newId) && newId != null && newId != HgConvert.unknownRev && newId.Length == 40)
 				{
 					sb.Remove(match.Index, match.Length);
 					sb.Insert(match.Index, newId);
