@@ -159,7 +159,7 @@ namespace Paratext.Archiving.Projects
             string srcPart = DBLParatextResourceBundleCreator.GetSourcePartInternal(settings, book);
             return new PublicationContent()
             {
-                Src = "source.zip",
+                Src = TextBundleCreator.sourceZipFile,
                 SrcPart = srcPart,
                 Role = book
             };
