@@ -75,10 +75,10 @@ namespace Paratext.EditMenu
 		}
 
 		private FindReplaceForm(ScrText scrText, string word, string replacement, BookSet bookSet) :
-			this(2, scrText, new VerseRef(), word, null, false, false)
+			this(REPLACE_TAB, scrText, new VerseRef(), word, null, false, false)
 		{
 			replaceOnly = true;
-			cmbWordRestrictions.SelectedIndex = 1; // whole word only
+			cmbWordRestrictions.SelectedIndex = WHOLE_WORD_ONLY;
 			Text = Localizer.Str("FindReplaceForm_1", "Find/Replace : ") + scrText.Name;
 			selectedPassages = new SelectedPassages(bookSet ?? scrText.BooksPresentSet);
 			txtBooks.Text = bookSet == null ? BookSetX.AllBooksMessage : bookSet.Summary(scrText.BooksPresentSet);
@@ -86,8 +86,8 @@ namespace Paratext.EditMenu
 			cmbReplaceWith.Text = replacement;
 			// Index 1 is removed before index 0 so that 0 still refers to the basic page.
 			// Afterwards only the replace page is left.
-			SSTab1.TabPages.RemoveAt(1);
-			SSTab1.TabPages.RemoveAt(0);
+			SSTab1.TabPages.RemoveAt(MULTIFIND_TAB);
+			SSTab1.TabPages.RemoveAt(FIND_TAB);
 			SetupTab();
 		}
 
@@ -103,7 +103,7 @@ namespace Paratext.EditMenu
 				// The source-language page (index 3) is removed here, before any later
 				// RemoveAt(2), so the indices the later removals use still refer to the pages they
 				// expect.
-				SSTab1.TabPages.RemoveAt(3);
+				SSTab1.TabPages.RemoveAt(SOURCELANG_TAB);
 			}
 
 			findReplaceSource = new FindReplaceInFiles(scrText, useSpecification, false);
@@ -158,7 +158,7 @@ namespace Paratext.EditMenu
 			{
 				if (!useSpecification)
 				{
-					SSTab1.TabPages.RemoveAt(2);
+					SSTab1.TabPages.RemoveAt(REPLACE_TAB);
 				}
 				cmbProjects.Enabled = false;
 				optChooseBooks.Enabled = false;
@@ -206,12 +206,12 @@ namespace Paratext.EditMenu
 		}
 
 		private FindReplaceForm(ScrText scrText, IGetText versionGetter, VerseRef vref, string selectedText,
-			ParatextWindow paratextWindow) : this(0, scrText, vref, selectedText, paratextWindow, false, false)
+			ParatextWindow paratextWindow) : this(FIND_TAB, scrText, vref, selectedText, paratextWindow, false, false)
 		{
 			// This replaces the in-files source created by the chained constructor. The replace
 			// page is removed because a revision can only be searched.
 			findReplaceSource = new FindInRevision(scrText, versionGetter);
-			SSTab1.TabPages.RemoveAt(2);
+			SSTab1.TabPages.RemoveAt(REPLACE_TAB);
 			cmbProjects.Enabled = false;
 		}
 
@@ -247,7 +247,7 @@ namespace Paratext.EditMenu
 			// The object initializer runs after the constructor, so the constructor's SetupTab ran
 			// without selectedWord or the transliteration flag. The SetupTab call at the end picks
 			// them up when the source-language tab is selected.
-			var findReplaceForm = new FindReplaceForm(0, scrText, vref, selectedText,
+			var findReplaceForm = new FindReplaceForm(FIND_TAB, scrText, vref, selectedText,
 				paratextWindow, false, false)
 			{
 				showTransliteratedForm = showTransliteratedForm,
@@ -256,7 +256,7 @@ namespace Paratext.EditMenu
 
 			// Once the replace page is removed, the source-language page sits at index 2. That is
 			// the index selected just below.
-			findReplaceForm.SSTab1.TabPages.RemoveAt(2);
+			findReplaceForm.SSTab1.TabPages.RemoveAt(REPLACE_TAB);
 			if (!showFindTab)
 				findReplaceForm.SSTab1.SelectedIndex = 2;
 			findReplaceForm.SetupTab();
@@ -437,7 +437,7 @@ namespace Paratext.EditMenu
 				{
 					return SSTab1.SelectedIndex != SSTab1.TabCount - 1 ? SSTab1.SelectedIndex : SOURCELANG_TAB;
 				}
-				return replaceOnly ? 2 : SSTab1.SelectedIndex;
+				return replaceOnly ? REPLACE_TAB : SSTab1.SelectedIndex;
 			}
 		}
 
@@ -945,9 +945,9 @@ namespace Paratext.EditMenu
 		private VerseListHandler CreateFindListHandler()
 		{
 			string[] findTexts;
-			if (SSTabIndex == 0)
+			if (SSTabIndex == FIND_TAB)
 				findTexts = new [] {cmbFind.Text};
-			else if (SSTabIndex == 1)
+			else if (SSTabIndex == MULTIFIND_TAB)
 				findTexts = new [] {txtMulti1.Text, txtMulti2.Text, txtMulti3.Text, txtMulti4.Text, txtMulti5.Text,
 					txtMulti6.Text};
 			else

@@ -865,7 +865,7 @@ namespace Paratext.EditMenu
 			// reference, otherwise at a default VerseRef.
 			VerseRef verseRef = (selection == null) ? (paratextWindow == null) ? new VerseRef() : paratextWindow.Reference : selection.VerseRef;
 			string select = selection?.SelectedText;
-			using (var frmFind = FindReplaceForm.CreateStandardFindReplaceForm(0, ScrText, verseRef, select, paratextWindow))
+			using (var frmFind = FindReplaceForm.CreateStandardFindReplaceForm(FindReplaceForm.FIND_TAB, ScrText, verseRef, select, paratextWindow))
 				frmFind.ShowDialog();
 		}
 

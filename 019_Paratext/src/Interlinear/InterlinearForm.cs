@@ -740,7 +740,7 @@ namespace Paratext.Interlinear
             string selectedText = HtmlUtilities.GetSelection(uiXmlDisplayControl.HtmlEditor.HtmlDocument2)?.text ?? "";
 
             using (var frBase = FindReplaceForm.CreateStandardFindReplaceForm(
-                0, prjText, Reference, selectedText, this))
+                FindReplaceForm.FIND_TAB, prjText, Reference, selectedText, this))
             {
                 frBase.ShowDialog();
             }
