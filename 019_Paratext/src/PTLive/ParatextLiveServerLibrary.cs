@@ -128,7 +128,7 @@ namespace Paratext.PTLive
 			}
 		}
 
-		private static bool VerifyPacket1(int clientId, int sequenceNumber, out string error)
+		private static bool VerifyPacket(int clientId, int sequenceNumber, out string error)
 		{
 			error = "";
 			var user = users.FirstOrDefault(u => u.Id == clientId);
@@ -141,7 +141,7 @@ namespace Paratext.PTLive
 			return user.Sequence < sequenceNumber;
 		}
 
-		private static bool VerifyPacket2(int clientId, int sequenceNumber, out string error)
+		private static bool VerifyAndRecordPacket(int clientId, int sequenceNumber, out string error)
 		{
 			error = "";
 			var user = users.FirstOrDefault(u => u.Id == clientId);
@@ -199,7 +199,7 @@ namespace Paratext.PTLive
 				{
 					var user = users.FirstOrDefault(u => u.Id == cid);
 					string error;
-					VerifyPacket2(cid, sequenceNumber, out error);
+					VerifyAndRecordPacket(cid, sequenceNumber, out error);
 					if (error != "") return error;
 					if (user.Session.LockedBy != user) return "Error 409 not locked by you";
 					user.Session.CloseBundle = closeBundle;
@@ -245,7 +245,7 @@ namespace Paratext.PTLive
 					if (user == null)
 						return "";
 					string error;
-					VerifyPacket2(cid, sequenceNumber, out error);
+					VerifyAndRecordPacket(cid, sequenceNumber, out error);
 					if (error != "") return error;
 					if (user.Session.LockedBy == user) { user.Session.LockedBy = null; }
 					if (shutdown)
@@ -311,7 +311,7 @@ namespace Paratext.PTLive
 
 					string error;
 
-					bool valid = VerifyPacket1(cid, sequenceNumber, out error);
+					bool valid = VerifyPacket(cid, sequenceNumber, out error);
 					if (error != "") return error;
 
 					int boShutdown = CheckShutdownWarning();
@@ -355,16 +355,16 @@ namespace Paratext.PTLive
 					}
 
 					// Apply new kvps.
-					var unsentKVPs1 = kvps.Where(kvp => kvp.Project == user.Session.Project && kvp.Id > kvpState);
+					var unsentKVPs = kvps.Where(kvp => kvp.Project == user.Session.Project && kvp.Id > kvpState);
 					int newKVPState = kvpState;
 					var kvpDictionary = new Dictionary<string, WCFSyncServiceKVP>();
-					foreach (var kvp in unsentKVPs1)
+					foreach (var kvp in unsentKVPs)
 					{
 						kvpDictionary[kvp.Key] = kvp;
 						newKVPState = kvp.Id;
 					}
 
-					valid = VerifyPacket2(cid, sequenceNumber, out error);
+					valid = VerifyAndRecordPacket(cid, sequenceNumber, out error);
 
 					foreach (KVP wcfSyncServiceKVP in newKVPs)
 					{
@@ -463,7 +463,7 @@ namespace Paratext.PTLive
 				{
 					var user = users.FirstOrDefault(u => u.Id == cid);
 					string error;
-					bool valid = VerifyPacket2(cid, sequenceNumber, out error);
+					bool valid = VerifyAndRecordPacket(cid, sequenceNumber, out error);
 					if (error != "") return error;
 					var session = user.Session;
 					if (!valid)
