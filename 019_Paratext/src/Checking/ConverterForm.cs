@@ -319,15 +319,15 @@ namespace Paratext.Checking
 
 		private void uiGrid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
 		{
-			var col0 = GetCellValue(uiGrid, e.RowIndex, e.ColumnIndex);
+			var cellValue = GetCellValue(uiGrid, e.RowIndex, e.ColumnIndex);
 			// PostChars: indent 80, light blue; PreChars: no indent, light green; all others:
 			// indent 40.
-			if (e.ColumnIndex == 0 && col0.Length == 1 && data.PostChars.Contains(col0[0]))
+			if (e.ColumnIndex == 0 && cellValue.Length == 1 && data.PostChars.Contains(cellValue[0]))
 			{
 				e.CellStyle.Padding = new Padding(80, 0, 0, 0);
 				e.CellStyle.BackColor = Color.LightBlue;
 			}
-			else if (e.ColumnIndex == 0 && col0.Length == 1 && data.PreChars.Contains(col0[0]))
+			else if (e.ColumnIndex == 0 && cellValue.Length == 1 && data.PreChars.Contains(cellValue[0]))
 			{
 				e.CellStyle.Padding = new Padding(0, 0, 0, 0);
 				e.CellStyle.BackColor = Color.LightGreen;
