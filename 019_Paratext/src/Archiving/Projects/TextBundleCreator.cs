@@ -364,29 +364,29 @@ namespace Paratext.Archiving.Projects
 			var canonBooks = booksToInclude.SelectedBookNumbers.ToList();
 			var dataSource = new ContextualChecksDataSource(scrText, this);
 
-			var check = new MarkerCheck
+			var markerCheck = new MarkerCheck
 			{
 				MajorTitleLevel = MarkerCheck.MajorTitleCheckingLevel.Forbidden
 			};
 			var claimedBooksWithErrors = new BookSet();
-			RunCheck(dataSource, check, denials, recorder, canonBooks, canonsData, claimedBooksWithErrors, failingChecks);
+			RunCheck(dataSource, markerCheck, denials, recorder, canonBooks, canonsData, claimedBooksWithErrors, failingChecks);
 
 			var versesBooksWithErrors = new BookSet();
-			var check2 = new ChapterVerseCheck();
-			RunCheck(dataSource, check2, denials, recorder, canonBooks, canonsData, versesBooksWithErrors, failingChecks);
+			var chapterVerseCheck = new ChapterVerseCheck();
+			RunCheck(dataSource, chapterVerseCheck, denials, recorder, canonBooks, canonsData, versesBooksWithErrors, failingChecks);
 
 			var xrefBooksWithErrors = new BookSet();
 			if (performDblChecks || performAppChecks)
 			{
-				var check3 = new CrossReferencesCheck();
-				RunCheck(dataSource, check3, denials, recorder, canonBooks, canonsData, xrefBooksWithErrors, failingChecks);
+				var crossReferencesCheck = new CrossReferencesCheck();
+				RunCheck(dataSource, crossReferencesCheck, denials, recorder, canonBooks, canonsData, xrefBooksWithErrors, failingChecks);
 			}
 
 			var quotationBooksWithErrors = new BookSet();
 			if (performRecordingChecks)
 			{
-				var check4 = new QuotationCheck();
-				RunCheck(dataSource, check4, denials, recorder, canonBooks, canonsData, quotationBooksWithErrors, failingChecks);
+				var quotationCheck = new QuotationCheck();
+				RunCheck(dataSource, quotationCheck, denials, recorder, canonBooks, canonsData, quotationBooksWithErrors, failingChecks);
 			}
 
 			booksWithErrors.Add(claimedBooksWithErrors);
