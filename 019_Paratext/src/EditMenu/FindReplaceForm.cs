@@ -1008,11 +1008,11 @@ namespace Paratext.EditMenu
 				// skipping blanks. For example {"a","b","","c","",""} gives "Find: a - b OR c".
 				if (findTexts.Length == 1)
 					return string.Format(Localizer.Str("FindReplaceForm_24", "Find: {0}"), findTexts[0]);
-				var f0 = new [] { findTexts[0], findTexts[1], findTexts[2]};
-				var f1 = new[] { findTexts[3], findTexts[4], findTexts[5]};
+				var firstGroup = new [] { findTexts[0], findTexts[1], findTexts[2]};
+				var secondGroup = new[] { findTexts[3], findTexts[4], findTexts[5]};
 				return string.Format(Localizer.Str("FindReplaceForm_25", "Find: {0} OR {1}"),
-					string.Join(" - ", f0.Where(item=>!string.IsNullOrEmpty(item))),
-					string.Join(" - ", f1.Where(item=>!string.IsNullOrEmpty(item))));
+					string.Join(" - ", firstGroup.Where(item=>!string.IsNullOrEmpty(item))),
+					string.Join(" - ", secondGroup.Where(item=>!string.IsNullOrEmpty(item))));
 			}
 		}
 
