@@ -263,8 +263,7 @@ namespace Paratext.FileMenu
 			{
 				// Unlike ContainsKey, this matches by reference identity; a miss returns null from
 				// the default pair.
-				var check = resourcesWithUpdates.FirstOrDefault(resource => ReferenceEquals(resource.Key, scrText));
-				return check.Value;
+				return resourcesWithUpdates.FirstOrDefault(resource => ReferenceEquals(resource.Key, scrText)).Value;
 			}
 		}
 
