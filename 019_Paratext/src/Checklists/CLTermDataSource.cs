@@ -185,13 +185,13 @@ namespace Paratext.Checklists
 			// Counts the highlighted items in each cell. The result is true only when every cell
 			// has the same count: 2 and 2 match, but 2 and 1 do not. A row with zero or one cell
 			// is always true.
-			foreach (var thing in row.Cells.Select(cell => cell.Paragraphs.SelectMany(p => p.Items).Count(r =>
+			foreach (var cellCount in row.Cells.Select(cell => cell.Paragraphs.SelectMany(p => p.Items).Count(r =>
 				r is CLText &&
 				((CLText) r).Marker == matchMarkerStr)))
 			{
 				if (count == -1)
-					count = thing;
-				else if (count != thing)
+					count = cellCount;
+				else if (count != cellCount)
 					return false;
 			}
 			return true;
