@@ -77,7 +77,7 @@ namespace Paratext.Interlinear
             this.sourceText = sourceText;
             // This relies on sourceText being assigned above, because the fallback reads the
             // target name from the source project's settings.
-            this.destText = destText ?? GetGuessTranslalationsDestText();
+            this.destText = destText ?? GetGuessTranslationsDestText();
             this.glossingEngine = glossingEngine;
             registrationBannerCtrl.Initialize(sourceText, true);
             uiTranslate.Enabled = registrationBannerCtrl.IsRegistered;
@@ -185,7 +185,7 @@ namespace Paratext.Interlinear
         /// <summary>
         /// Reads the target project name saved in the source project's settings.
         /// </summary>
-        private ScrText GetGuessTranslalationsDestText()
+        private ScrText GetGuessTranslationsDestText()
         {
             if (sourceText == null)
                 return null;

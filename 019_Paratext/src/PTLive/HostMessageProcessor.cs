@@ -91,12 +91,12 @@ namespace Paratext.PTLive
 
         UserSession JoinSession(AMQPSessionMessage message)
         {
-            var revSession = activeSesisons.FirstOrDefault(s => s.HgRev == message.HgRev);
+            var revSession = activeSessions.FirstOrDefault(s => s.HgRev == message.HgRev);
             if (revSession == null)
             {
                 // start a new session
                 revSession = new RevisionSession { HgRev = message.HgRev };
-                activeSesisons.Add(revSession);
+                activeSessions.Add(revSession);
             }
 
             activeUsers.RemoveAll(u => u.UserName == message.UserName); // clean up existing session
@@ -230,7 +230,7 @@ namespace Paratext.PTLive
             // remove user and remove session if it is the last client in the session
             activeUsers.Remove(user);
             if (activeUsers.Count(u => ReferenceEquals(u.Session, user.Session)) == 0)
-                activeSesisons.Remove(user.Session);
+                activeSessions.Remove(user.Session);
         }
 
         string ProcessReleaseLockMessage(AMQPSessionMessage message, UserSession user)
@@ -388,7 +388,7 @@ namespace Paratext.PTLive
 
         #region Internal classes
 
-        readonly List<RevisionSession> activeSesisons = new List<RevisionSession>();
+        readonly List<RevisionSession> activeSessions = new List<RevisionSession>();
         readonly List<UserSession> activeUsers = new List<UserSession>();
         readonly Dictionary<string, SessionKVP> sessionKvps = new Dictionary<string, SessionKVP>();
         int lastBroadcastKvpState;

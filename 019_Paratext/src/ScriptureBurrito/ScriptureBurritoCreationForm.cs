@@ -354,9 +354,9 @@ namespace Paratext.ScriptureBurrito
             }
 
             // right holders
-            if (registryMetadata.Data["agencies_rightsHolders"] is JArray rightsHoldbersArray && rightsHoldbersArray.Count > 0)
+            if (registryMetadata.Data["agencies_rightsHolders"] is JArray rightsHoldersArray && rightsHoldersArray.Count > 0)
             {
-                foreach (var obj in rightsHoldbersArray.OfType<JObject>())
+                foreach (var obj in rightsHoldersArray.OfType<JObject>())
                     AddOrUpdateAgency(agencies, obj, AgencyRole.RightsHolder);
             }
 
