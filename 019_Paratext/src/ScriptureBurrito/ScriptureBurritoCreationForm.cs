@@ -331,23 +331,23 @@ namespace Paratext.ScriptureBurrito
             // contributors
             if (registryMetadata.Data["agencies_contributors"] is JArray contributorsArray && contributorsArray.Count > 0)
             {
-                foreach (var obj in contributorsArray.OfType<JObject>())
+                foreach (var contributor in contributorsArray.OfType<JObject>())
                 {
                     var roles = new List<EnumWrapper<AgencyRole>>();
                     // A missing flag counts as false. A contributor with no flags set is still
                     // added, with an empty role list.
-                    if (obj["content"]?.Value<bool>() ?? false)
+                    if (contributor["content"]?.Value<bool>() ?? false)
                         roles.Add(AgencyRole.Content);
-                    if (obj["finance"]?.Value<bool>() ?? false)
+                    if (contributor["finance"]?.Value<bool>() ?? false)
                         roles.Add(AgencyRole.Finance);
-                    if (obj["qa"]?.Value<bool>() ?? false)
+                    if (contributor["qa"]?.Value<bool>() ?? false)
                         roles.Add(AgencyRole.Qa);
-                    if (obj["management"]?.Value<bool>() ?? false)
+                    if (contributor["management"]?.Value<bool>() ?? false)
                         roles.Add(AgencyRole.Management);
-                    if (obj["publication"]?.Value<bool>() ?? false)
+                    if (contributor["publication"]?.Value<bool>() ?? false)
                         roles.Add(AgencyRole.Publication);
 
-                    var agency = CreateAgencyFromObject(obj, roles.ToArray());
+                    var agency = CreateAgencyFromObject(contributor, roles.ToArray());
                     if (agency != null)
                         agencies.Add(agency);
                 }
@@ -356,8 +356,8 @@ namespace Paratext.ScriptureBurrito
             // right holders
             if (registryMetadata.Data["agencies_rightsHolders"] is JArray rightsHoldersArray && rightsHoldersArray.Count > 0)
             {
-                foreach (var obj in rightsHoldersArray.OfType<JObject>())
-                    AddOrUpdateAgency(agencies, obj, AgencyRole.RightsHolder);
+                foreach (var rightsHolder in rightsHoldersArray.OfType<JObject>())
+                    AddOrUpdateAgency(agencies, rightsHolder, AgencyRole.RightsHolder);
             }
 
             // right administrator
@@ -383,10 +383,10 @@ namespace Paratext.ScriptureBurrito
             }
         }
 
-        private static Agency CreateAgencyFromObject(JObject obj, params EnumWrapper<AgencyRole>[] roles)
+        private static Agency CreateAgencyFromObject(JObject agencyJson, params EnumWrapper<AgencyRole>[] roles)
         {
-            var orgId = obj["id"]?.ToString();
-            var orgName = obj["name"]?.ToString();
+            var orgId = agencyJson["id"]?.ToString();
+            var orgName = agencyJson["name"]?.ToString();
             // Entries without both an id and a name produce no agency, so callers must check for
             // null.
             if (orgId == null || orgName == null)
@@ -394,10 +394,10 @@ namespace Paratext.ScriptureBurrito
             var agency = new Agency($"ptx::{orgId}",
                                     new LocalizedText(ScriptureBurrito.Metadata.LanguageCode.English, orgName),
                                     roles);
-            var abbr = obj["abbr"]?.ToString();
+            var abbr = agencyJson["abbr"]?.ToString();
             if (abbr != null)
                 agency.Abbr = new LocalizedText(ScriptureBurrito.Metadata.LanguageCode.English, abbr);
-            var url = obj["url"]?.ToString();
+            var url = agencyJson["url"]?.ToString();
             if (url != null)
                 agency.Url = url;
 
