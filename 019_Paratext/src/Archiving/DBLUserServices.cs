@@ -125,21 +125,21 @@ namespace Paratext.Archiving
 
 			var jArrayArchivingStatuses = entriesArchiveStatus["entries_archive_status"];
 
-			foreach (JObject obj in jArrayArchivingStatuses)
+			foreach (JObject entryStatus in jArrayArchivingStatuses)
 			{
 				// A missing "id" is parsed from "", so such an entry is kept only if entryIds
 				// contains that parsed value.
-				HexId entryId = HexId.FromStr(JsonServices.GetString(obj, "id", ""));
+				HexId entryId = HexId.FromStr(JsonServices.GetString(entryStatus, "id", ""));
 
 				// Server entries not requested are skipped; requested ids the server omits get no
 				// key at all.
 				if (entryIds.Contains(entryId))
 				{
 					// Not all there may be set in every entry, but a caller asked for this subset of entry ids.
-					string csetId = JsonServices.GetString(obj, "csetid", "");
-					bool userHasArchivistRole = JsonServices.GetBool(obj, "user_has_archivist_role");
-					string obsoletedBy = JsonServices.GetString(obj, "obsoleted_by_entry", "");
-					bool validates = JsonServices.GetBool(obj, "validates");
+					string csetId = JsonServices.GetString(entryStatus, "csetid", "");
+					bool userHasArchivistRole = JsonServices.GetBool(entryStatus, "user_has_archivist_role");
+					string obsoletedBy = JsonServices.GetString(entryStatus, "obsoleted_by_entry", "");
+					bool validates = JsonServices.GetBool(entryStatus, "validates");
 					// Add throws if the server lists the same id twice.
 					hexIdToEntryArchiveStatus.Add(entryId, new EntryArchiveStatus
 					{
