@@ -696,7 +696,7 @@ namespace Paratext.ParallelPassages
 		private void uiComparativeTexts_Click(object sender, EventArgs e)
 		{
 			IEnumerable<ScrText> allScrTexts = ScrTextCollection.ScrTexts(IncludeProjects.ProjectTextsOnly)
-				.Where(scrText2 => scrText2.Guid != scrText.Guid && !IsSourceLanguageText(scrText2));
+				.Where(otherText => otherText.Guid != scrText.Guid && !IsSourceLanguageText(otherText));
 
 			var selectedList = new List<ScrText>();
 			var sourceList = ScrTextCollection.ScrTexts(IncludeProjects.ScriptureOnly)
