@@ -104,7 +104,7 @@ namespace HelpEditor
 
 		private void htmlEditor_HtmlEvent(object s, HtmlEventArgs e)
 		{
-			// Ctrl+Shift+Right click (PT-3580)
+			// Ctrl+Shift+Right click
 			if (e.Event.EventType == "contextmenu" && e.Event.ShiftKey)
 				HelpBrowserForm.ShowOpenInBrowserMenu(htmlEditor);
 		}

@@ -214,7 +214,6 @@ namespace Paratext.Terms.Internal
 			ProgressUtils.InvokeLaterOnUIThread(delegate
 			{
 				// Some browsers get confused if we modify the filter box (which they probably also generate events for) within handler calls.
-				// See PT-859.
 				ignoreFilterTextChanged = true;
 				textFilterAdapter.FilterText = filterSelectionAdapter.FilterText;
 				// When the user says to "Remove current filter" the filter text becomes empty and should NOT change this value.

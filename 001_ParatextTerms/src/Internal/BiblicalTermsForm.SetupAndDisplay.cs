@@ -237,7 +237,7 @@ namespace Paratext.Terms.Internal
 			// puts it.
 			renderingsPane.DragDropped -= renderingsPane_DragDropped;
 
-			//PT-13878 Handle drag and drop
+			// Handle drag and drop
 			if (ScriptureText.Permissions.HaveRoleNotObserver && ScriptureText.Settings.TranslationInfo.Type != ProjectType.TransliterationWithEncoder)
 			{
 				webBrowser.DragDropStarted += webBrowser_DragDropStarted;
@@ -512,7 +512,7 @@ namespace Paratext.Terms.Internal
 			{
 				Cursor.Current = Cursors.Default;
 				// Restored after the new documents are loaded so the reload doesn't jump the view.
-				scrollPositionRestorer?.Restore(); // PT-11592: Restore scroll bar positions.
+				scrollPositionRestorer?.Restore(); // Restore scroll bar positions.
 			}
 		}
 
@@ -552,7 +552,7 @@ namespace Paratext.Terms.Internal
 			string reference = parts[1].Replace("_", " ");
 			ScrText projectToAddRenderingTo = ScrTextCollection.GetById(HexId.FromStr(parts[0]));
 
-			var scrollPositionRestorer = new ScrollPositionRestorer(webBrowser); // PT-11592: To save and restore scroll position.
+			var scrollPositionRestorer = new ScrollPositionRestorer(webBrowser); // To save and restore scroll position.
 
 			// The lexical analyser is passed only when the rendering is denied in the main
 			// project.
@@ -560,7 +560,7 @@ namespace Paratext.Terms.Internal
 				(projectToAddRenderingTo == ScriptureText) ? btGridLogic.LexicalAnalyser : null,
 				btGrid.SelectedTerm, reference, doDeny);
 
-			scrollPositionRestorer.Restore(); // PT-11592
+			scrollPositionRestorer.Restore();
 		}
 
 		private void SetSelectTextBoxBackColor()

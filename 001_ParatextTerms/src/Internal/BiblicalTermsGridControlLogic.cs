@@ -1412,7 +1412,7 @@ namespace Paratext.Terms.Internal
             // Glossary fields are cleared only when the project is writable, because clearing them
             // modifies the renderings.
             if (!ScrText.FileManager.IsWritable)
-                return;    // Skip gloss cleanup if ScrText or ProjectBiblicalTerms not writeable.  This may cause errors.  See PT-11620.
+                return;    // Skip gloss cleanup if ScrText or ProjectBiblicalTerms not writeable.  This may cause errors.
 
             GlossaryParser parser = new GlossaryParser(ScrText);
             // A rendering whose glossary key no longer resolves to a definition has its link

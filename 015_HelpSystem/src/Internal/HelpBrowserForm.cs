@@ -172,7 +172,7 @@ namespace HelpSystem.Internal
 				// Back button are hidden.
 				if (initialSelectionHelpLink.Equals("e42c45735737"))
 				{
-					// PT-21166: We don't want the RTL ribbon to appear when suggesting a Help Item.
+					// We don't want the RTL ribbon to appear when suggesting a Help Item.
 					ribbonIcon.Visible = false;
 					ribbonHtmlText.Visible = false;
 					// Also hide the back button and search bar

@@ -259,7 +259,7 @@ namespace Adaptor
 				return;
 			}
 
-			// PyRx852 LT-7972 Funny things going on with Shift DEL (after Ekaya hijacks ctrl-home and Ctrl-End)
+			// Funny things going on with Shift DEL (after Ekaya hijacks ctrl-home and Ctrl-End)
 			// cf OLE Help:
 			/* If a child window passes an accelerator keystroke to the host application's
 			 * accelerator table, it should return zero (FALSE) without passing the keystroke

@@ -72,7 +72,7 @@ namespace quavitra
 			if (_disabled)
 				return;
 			
-			// Uses reflection to close the following menus on demand FB#14572
+			// Uses reflection to close the following menus on demand
 			Type megaMenuButton = Assembly.Load("ParatextBase").GetType("Paratext.Base.ParatextWindows.MegaMenuButton");
 			if (megaMenuButton == null)
 				return;
@@ -175,7 +175,7 @@ namespace quavitra
 		{
 			if (Xpcom.IsDotNet)
 				throw new NotImplementedException("IsApplicationMenuOpen");
-			// Uses reflection to close the following menus on demand FB#14572
+			// Uses reflection to close the following menus on demand
 			Type megaMenuButton = Assembly.Load("ParatextBase").GetType("Paratext.Base.ParatextWindows.MegaMenuButton");
 			if (megaMenuButton == null)
 				return false;

@@ -159,7 +159,7 @@ namespace quavitra
             }
         }  
 
-        // IBus 1.5.2/1.5.3 seems to have a subtle problem that is usually reported as a ibus crash (issue 3051). One
+        // IBus 1.5.2/1.5.3 seems to have a subtle problem that is usually reported as a ibus crash. One
         // symptom is the following sequence of events on the same control (more confirminng info can be found in
         // FocusFixerIBus.cs
         // 1. focus changed to control
@@ -174,7 +174,7 @@ namespace quavitra
             {
                 return;
             }
-            // For some reason IBus hard crashes if we check the input focus upon an idle event. #3051
+            // For some reason IBus hard crashes if we check the input focus upon an idle event.
         }
 
         private static void DebugMessage(string msg)

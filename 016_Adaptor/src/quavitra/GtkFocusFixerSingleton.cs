@@ -266,7 +266,7 @@ namespace quavitra
                                 {
                                     _currentControl = focusedControl;
                                     // For some reason if we check that IBus is still wanting to know about our InputContext
-                                    // then calling IBus hard crashes. #3051
+                                    // then calling IBus hard crashes.
                                     // However, moving focus to the htmleditor seems to solve the same problem.
                                     if (controlsThatRemoveFocus.Contains(_currentControl.GetType().ToString()))
                                     {
