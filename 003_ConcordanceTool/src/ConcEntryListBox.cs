@@ -302,7 +302,7 @@ namespace ConcordanceTool
 
 			// The trim branch centres the drawn lines on the middle of the selection; with
 			// SelStart -1 there is no anchor, so every line is drawn.
-			if (trimVerses && entry.SelStart != -1)
+			if (trimVerses && entry.SelStart != ConcEntry.None)
 				richTextBox.DrawContextLines(entry.SelStart + entry.SelLen / 2,
 					graphics, textBounds);
 			else
@@ -328,13 +328,13 @@ namespace ConcordanceTool
 			richTextBox.SelectionFont = verseFont;
 			richTextBox.SelectionBackColor = System.Drawing.Color.White;
 
-			if (showCuts && entry.CutStart != -1)
+			if (showCuts && entry.CutStart != ConcEntry.None)
 			{
 				richTextBox.Select(entry.CutStart, entry.CutLen);
 				richTextBox.SelectionBackColor = Properties.Settings.Default.CutStringHighlightColor;
 			}
 
-			if (entry.SelStart != -1)
+			if (entry.SelStart != ConcEntry.None)
 			{
 				richTextBox.Select(entry.SelStart, entry.SelLen);
 				richTextBox.SelectionColor = SelectionHighlightColor;
@@ -364,7 +364,7 @@ namespace ConcordanceTool
 			// The +2, +3 below seems to help us compute line heights a bit more accurately
 			// and remove some empty space between some lines.
 			PopulateRichTextBox(entry, false);
-			if (trimVerses && entry.SelStart != -1)
+			if (trimVerses && entry.SelStart != ConcEntry.None)
 				e.ItemHeight = richTextBox.MeasureContextLines(entry.SelStart + entry.SelLen / 2, e.Graphics, width) + 2;
 			else
 				e.ItemHeight = richTextBox.MeasureAllLines(e.Graphics, width) + 3;

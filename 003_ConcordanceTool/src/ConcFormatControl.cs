@@ -240,7 +240,7 @@ namespace ConcordanceTool
                 {
                     // A CutStart of -1 means the entry has no quotation selection, so the warning
                     // is needed only if some entry has one.
-                    if (entry.CutStart != -1)
+                    if (entry.CutStart != Data.ConcEntry.None)
                     {
                         bExist = true;
                         break;
@@ -263,8 +263,8 @@ namespace ConcordanceTool
                 {
                     foreach (Data.ConcEntry entry in topic.Entries)
                     {
-                        entry.CutStart = -1;
-                        entry.CutLen = -1;
+                        entry.CutStart = Data.ConcEntry.None;
+                        entry.CutLen = Data.ConcEntry.None;
                         entry.ManualCut = false;
                     }
                 }

@@ -73,7 +73,7 @@ namespace ConcordanceTool
 						string verse = textSource.GetVerse(entry.VerseRef) ?? "";
 						if (entry.SelStart >= verse.Length || entry.SelStart + entry.SelLen > verse.Length)
 						{
-							entry.SelStart = -1;
+							entry.SelStart = ConcEntry.None;
 							success = false;
 						}
 						else
@@ -81,17 +81,17 @@ namespace ConcordanceTool
 					}
 					else if (String.IsNullOrEmpty(entry.SelText))
 						success = false;
-					else if (entry.SelStart == -1)
+					else if (entry.SelStart == ConcEntry.None)
 					{
 						string verse = textSource.GetVerse(entry.VerseRef) ?? "";
 						List<MatchRange> instances = new List<MatchRange>(
 							scrText.Language.SearchTextAll(verse, 0, entry.SelText,
 								new FindReplaceOptions { MatchCase = true, MatchAtBeginningOfWord = true, MatchAtEndOfWord = true }));
 
-						entry.SelStart = -1;
-						entry.SelLen = -1;
-						entry.CutStart = -1;
-						entry.CutLen = -1;
+						entry.SelStart = ConcEntry.None;
+						entry.SelLen = ConcEntry.None;
+						entry.CutStart = ConcEntry.None;
+						entry.CutLen = ConcEntry.None;
 						entry.ManualCut = false;
 						entry.VerseHash = verseHash;
 
@@ -107,17 +107,17 @@ namespace ConcordanceTool
 							success = false;
 					}
 					else if (!verseHash.Equals(entry.VerseHash) &&
-						entry.SelStart != -1 && entry.SelLen != -1)
+						entry.SelStart != ConcEntry.None && entry.SelLen != ConcEntry.None)
 					{
 						Console.WriteLine("Verse {0} altered:", entry.VerseRef);
 
 						int origSelStart = entry.SelStart;
 						int origSelLen = entry.SelLen;
 
-						entry.SelStart = -1;
-						entry.SelLen = -1;
-						entry.CutStart = -1;
-						entry.CutLen = -1;
+						entry.SelStart = ConcEntry.None;
+						entry.SelLen = ConcEntry.None;
+						entry.CutStart = ConcEntry.None;
+						entry.CutLen = ConcEntry.None;
 						entry.ManualCut = false;
 						entry.VerseHash = verseHash;
 
@@ -162,7 +162,7 @@ namespace ConcordanceTool
 							}
 						}
 
-						if (entry.SelStart == -1)
+						if (entry.SelStart == ConcEntry.None)
 						{
 							success = false;
 						}

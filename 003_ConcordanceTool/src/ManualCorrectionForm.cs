@@ -22,7 +22,7 @@ namespace ConcordanceTool
 			Text = Localizer.Str("ManualCorrectionForm_Title", "Correct quotations");
 			Width = 500;
 			Height = 400;
-			uiEntries.Items.AddRange(conc.Topics.SelectMany(t => t.Entries).Where(e => e.SelStart == -1).ToArray());
+			uiEntries.Items.AddRange(conc.Topics.SelectMany(t => t.Entries).Where(e => e.SelStart == ConcEntry.None).ToArray());
 			uiEntries.Format += (s, e) => { var entry = (ConcEntry)e.ListItem; e.Value = entry.VerseRef + " " + entry.SelText; };
 			uiEntries.SelectedIndexChanged += (s, e) =>
 				uiVerse.Text = uiEntries.SelectedItem is ConcEntry entry ? textSource.GetVerse(entry.VerseRef) : "";
@@ -43,7 +43,7 @@ namespace ConcordanceTool
 		/// </summary>
 		public bool FullyCorrected
 		{
-			get { return uiEntries.Items.Cast<ConcEntry>().All(e => e.SelStart != -1); }
+			get { return uiEntries.Items.Cast<ConcEntry>().All(e => e.SelStart != ConcEntry.None); }
 		}
 
 		private void SetSelection()

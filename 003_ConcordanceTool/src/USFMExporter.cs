@@ -179,7 +179,7 @@ namespace ConcordanceTool
 				{
 					// An entry is skipped unless all four offsets are set; -1 marks an unset
 					// offset.
-					if (entry.CutStart != -1 && entry.CutLen != -1 && entry.SelStart != -1 && entry.SelLen != -1)
+					if (entry.CutStart != ConcEntry.None && entry.CutLen != ConcEntry.None && entry.SelStart != ConcEntry.None && entry.SelLen != ConcEntry.None)
 					{
 						// The first three characters of the reference are treated as the book
 						// code. The name is left out when it matches the previous entry, unless

@@ -444,7 +444,7 @@ namespace ConcordanceTool
 									string word = verse.Substring(wordRange.First, wordRange.Length);
 									warning.AddOption(String.Format(Localizer.Str("WarningFinder_24", "Change keyword to {0}"), word),
 										new CompoundAction(new FieldAction(entry, "SelStart", wordRange.First), new FieldAction(entry, "SelLen", wordRange.Length),
-										new FieldAction(entry, "SelText", word), new FieldAction(entry, "CutStart", -1), new FieldAction(entry, "CutLen", -1)));
+										new FieldAction(entry, "SelText", word), new FieldAction(entry, "CutStart", ConcEntry.None), new FieldAction(entry, "CutLen", ConcEntry.None)));
 								}
 							}
 							warnings.Add(warning);

@@ -47,7 +47,7 @@ namespace ConcordanceTool.CutStrings
 		{
 			// An entry with no selection (SelStart of -1) is never cut, and its cut fields are
 			// left as they were.
-			if (entry.SelStart == -1)
+			if (entry.SelStart == ConcEntry.None)
 				return false;
 
 			string verseStr = textSource.GetVerse(entry.VerseRef);

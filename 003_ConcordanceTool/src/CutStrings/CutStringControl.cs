@@ -23,10 +23,10 @@ namespace ConcordanceTool.CutStrings
         {
             public override int Compare(ConcEntry x, ConcEntry y)
             {
-                if (x.CutStart == -1 && y.CutStart != -1)
+                if (x.CutStart == ConcEntry.None && y.CutStart != ConcEntry.None)
                     return -1;
 
-                if (x.CutStart != -1 && y.CutStart == -1)
+                if (x.CutStart != ConcEntry.None && y.CutStart == ConcEntry.None)
                     return 1;
 
                 return x.CutQuality.CompareTo(y.CutQuality);
@@ -72,7 +72,7 @@ namespace ConcordanceTool.CutStrings
             bool requiresCutStr = false;
             foreach (ConcEntry ce in allEntries)
             {
-                if (ce.CutStart != -1 && !ce.ManualCut)
+                if (ce.CutStart != ConcEntry.None && !ce.ManualCut)
                 {
                     requiresCutStr = true;
                     break;
@@ -102,8 +102,8 @@ namespace ConcordanceTool.CutStrings
                         // Only automatic cuts are cleared; cuts the user made by hand are kept.
                         if (!ce.ManualCut)
                         {
-                            ce.CutStart = -1;
-                            ce.CutLen = -1;
+                            ce.CutStart = ConcEntry.None;
+                            ce.CutLen = ConcEntry.None;
                         }
                     }
                 }
@@ -114,7 +114,7 @@ namespace ConcordanceTool.CutStrings
             int numVersesWithoutCuts = 0;
             foreach (ConcEntry ce in allEntries)
             {
-                if (ce.CutStart == -1)
+                if (ce.CutStart == ConcEntry.None)
                 {
                     ++numVersesWithoutCuts;
                 }
@@ -143,7 +143,7 @@ namespace ConcordanceTool.CutStrings
                 int numEntries = 0;
                 foreach (ConcEntry ce in allEntries)
                 {
-                    if (ce.CutStart == -1) ++numEntries;
+                    if (ce.CutStart == ConcEntry.None) ++numEntries;
                 }
                 return numEntries;
             }
@@ -157,7 +157,7 @@ namespace ConcordanceTool.CutStrings
             foreach (ConcEntry ce in allEntries)
             {
                 // With Show All unchecked, only entries that still lack a quotation are listed.
-                if (this.uiPopupShowAll.Checked || ce.CutStart == -1)
+                if (this.uiPopupShowAll.Checked || ce.CutStart == ConcEntry.None)
                     displayedEntries.Add(ce);
             }
 
@@ -196,7 +196,7 @@ namespace ConcordanceTool.CutStrings
         {
             // This searches only the entries on the current page. If none is uncut, FindIndex
             // returns -1 and that value is assigned as the selection.
-            uiEntryList.SelectedIndex = uiEntryList.Entries.FindIndex(e => e.CutStart == -1);
+            uiEntryList.SelectedIndex = uiEntryList.Entries.FindIndex(e => e.CutStart == ConcEntry.None);
         }
 
         /// <summary>
@@ -300,8 +300,8 @@ namespace ConcordanceTool.CutStrings
 			foreach (ConcEntry ce in uiEntryList.SelectedEntries)
 			{
 				// ManualCut and CutQuality are left as they were; only the cut range is reset.
-				ce.CutStart = -1;
-				ce.CutLen = -1;
+				ce.CutStart = ConcEntry.None;
+				ce.CutLen = ConcEntry.None;
 			}
             // Reset the selected index to force an update on the
             // manual cut screen.
@@ -407,7 +407,7 @@ namespace ConcordanceTool.CutStrings
             uiPopupUnselect.Enabled = false;
             foreach (var entry in uiEntryList.SelectedEntries)
             {
-                if (entry.CutStart != -1)
+                if (entry.CutStart != ConcEntry.None)
                     uiPopupUnselect.Enabled = true;
             }
         }

@@ -62,7 +62,7 @@ namespace ConcordanceTool.CutStrings
 		public void AnalyzeEntry(ConcEntry entry)
 		{
 			// Only entries that have a cut add to the statistics.
-			if (entry.CutStart == -1)
+			if (entry.CutStart == ConcEntry.None)
 				return;
 
 			String verse = textSource.GetVerse(entry.VerseRef);
