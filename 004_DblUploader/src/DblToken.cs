@@ -68,8 +68,7 @@ namespace DblUploader
 			{
 				var expirationDateTime = createdDateTime + TimeSpan.FromSeconds(ExpiresIn);
 				var nowDateTime = DateTime.Now;
-				var isValid = nowDateTime < expirationDateTime;
-				return isValid;
+				return nowDateTime < expirationDateTime;
 			}
 		}
 

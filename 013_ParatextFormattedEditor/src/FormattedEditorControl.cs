@@ -819,8 +819,7 @@ namespace Paratext.FormattedEditor
 			{
 				var htmlText = body.outerHTML.Trim();
 				var xhtml = HtmlUtils.CleanHtml(htmlText);
-				var source = ConvertXhtmlToSource(xhtml, loadedSource);
-				return source;
+				return ConvertXhtmlToSource(xhtml, loadedSource);
 			}
 			catch (Exception ex)
 			{

@@ -1418,8 +1418,7 @@ namespace Adaptor
     public object Clone()
     {
       // The new pointer shares the editor but gets its own copy of the location.
-      var result = new MarkupPointerAdaptor(m_firefoxHtmlEditor) { m_location = (MarkupPointerLocation)m_location.Clone() };
-      return result;
+      return new MarkupPointerAdaptor(m_firefoxHtmlEditor) { m_location = (MarkupPointerLocation)m_location.Clone() };
     }
 
     #endregion

@@ -164,8 +164,7 @@ namespace quavitra
 			if (Xpcom.IsDotNet)
 				throw new NotImplementedException("GetOpenContextMenu");
 
-			ContextMenuStrip result = (geckofxControl.AdaptorBackReference as Control).ContextMenuStrip;
-			return result;
+			return (geckofxControl.AdaptorBackReference as Control).ContextMenuStrip;
 		}
 
 		/// <summary>

@@ -83,8 +83,7 @@ namespace quavitra
 
 			html = string.Format(header, startHtml, endHtml, startFragmentIndex, endFragmentIndex)
 				+ firstPart + html + secondPart;
-			var result = encoding.GetBytes(html);
-			return result;
+			return encoding.GetBytes(html);
 		}
 
 		/// <summary>

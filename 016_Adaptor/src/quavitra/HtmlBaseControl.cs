@@ -61,8 +61,7 @@ namespace quavitra
 		/// <summary>A menu item; the text "-" makes a separator line.</summary>
 		protected ToolStripMenuItem CreateToolStripMenuItem(string text, Image image, EventHandler onClick, bool enabled = true)
 		{
-			var item = new ToolStripMenuItem(text, image, onClick) { Enabled = enabled };
-			return item;
+			return new ToolStripMenuItem(text, image, onClick) { Enabled = enabled };
 		}
 
 		/// <summary>Shows the items as a context menu at the mouse.</summary>

@@ -61,8 +61,7 @@ namespace quavitra
 
 		protected IHTMLElement ElementFromId(string id)
 		{
-			var element = _htmlEditor.DocumentHTML.GetElementByID(id);
-			return element;
+			return _htmlEditor.DocumentHTML.GetElementByID(id);
 		}
 
 		public void SetHtmlTextBoxValue(string id, string value)

@@ -111,8 +111,7 @@ namespace quavitra
 			var firefoxHtmlEditor = (FirefoxHtmlEditor) editor.Control;
 			if (firefoxHtmlEditor?.Window == null)
 				return null;
-			var cachedSelection = new CachedSelection(firefoxHtmlEditor, firefoxHtmlEditor.Window.Selection);
-			return cachedSelection;
+			return new CachedSelection(firefoxHtmlEditor, firefoxHtmlEditor.Window.Selection);
 		}
 
 		public static void ApplySelection(IHtmlEditorAdaptor editor, object selection)
