@@ -85,15 +85,15 @@ namespace Linguistics
 		/// </returns>
 		public override bool Equals(object obj)
 		{
-			PhraseItem obj2 = obj as PhraseItem;
-			if (obj2 == null)
+			PhraseItem other = obj as PhraseItem;
+			if (other == null)
 				return false;
 			// Order matters: the same words in a different order are not equal.
-			if (obj2.Items.Length != Items.Length)
+			if (other.Items.Length != Items.Length)
 				return false;
 			for (int i = 0; i < Items.Length; i++)
 			{
-				if (!obj2.Items[i].Equals(Items[i]))
+				if (!other.Items[i].Equals(Items[i]))
 					return false;
 			}
 			return true;

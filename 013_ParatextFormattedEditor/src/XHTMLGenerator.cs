@@ -69,13 +69,13 @@ namespace Paratext.FormattedEditor
 				name = System.Xml.XmlConvert.EncodeLocalName(name);
 				xml.WriteStartElement(name);
 
-				IHTMLElement node0 = (IHTMLElement)node;
-				string id = node0.id;
+				IHTMLElement element = (IHTMLElement)node;
+				string id = element.id;
 				if (id != null)
 				{
 					xml.WriteAttributeString("id", id);
 				}
-				var className = node0.GetAttribute("className", 0);
+				var className = element.GetAttribute("className", 0);
 				if (className != null)
 				{
 					xml.WriteAttributeString("class", className.ToString());

@@ -574,16 +574,16 @@ namespace NetLoc
 
 			if (comp is ToolTip toolTip)
 			{
-				foreach (var comp2 in comps.OfType<Control>())
+				foreach (var siblingControl in comps.OfType<Control>())
 				{
-					var text = toolTip.GetToolTip(comp2);
+					var text = toolTip.GetToolTip(siblingControl);
 					// GetToolTip returns an empty string for a control without a tooltip. The weak
 					// reference lets the control be collected while the tooltip still holds the
 					// delegate.
 					if (text != "")
 					{
-						var toolTipKey = new LocKey(keyPrefix + comp2.Name + ".ToolTip", text);
-						var ctrl = new WeakReference(comp2);
+						var toolTipKey = new LocKey(keyPrefix + siblingControl.Name + ".ToolTip", text);
+						var ctrl = new WeakReference(siblingControl);
 						locs.Add(new ActionLocUpdater<ToolTip>(toolTip, delegate (ToolTip obj, Localizer loc)
 						{
 							var c = (Control)ctrl.Target;

@@ -1140,7 +1140,7 @@ namespace Adaptor
 			throw new NotImplementedException();
 		}
 
-		public quavitra.IHTMLElementCollection GetElementsByTagName(string v)
+		public quavitra.IHTMLElementCollection GetElementsByTagName(string tagname)
 		{
 			throw new NotImplementedException();
 		}

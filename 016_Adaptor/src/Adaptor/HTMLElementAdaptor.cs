@@ -1091,9 +1091,9 @@ namespace Adaptor
 			throw new NotImplementedException();
 		}
 
-		public IHTMLElementCollection GetElementsByTagName(string v)
+		public IHTMLElementCollection GetElementsByTagName(string tagname)
 		{
-			var result = m_wrappedElement.GetElementsByTagName(v);
+			var result = m_wrappedElement.GetElementsByTagName(tagname);
 			// The cast assumes every match is an HTML element. It is applied lazily, so a non-HTML
 			// match throws only during enumeration.
 			return new HTMLElementCollectionAdaptor(m_firefoxHtmlEditor, result.Cast<GeckoHtmlElement>());
