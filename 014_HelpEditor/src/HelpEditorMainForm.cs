@@ -147,10 +147,7 @@ namespace HelpEditor
 
 		public Type FindAssemblyType(string assemblyQualifiedTypeName)
 		{
-			Type retVal = Type.GetType(assemblyQualifiedTypeName);
-			if (retVal != null)
-				return retVal;
-			return null;
+			return Type.GetType(assemblyQualifiedTypeName);
 		}
 
 		public void AddWindow(IParatextWindow ptWindow)

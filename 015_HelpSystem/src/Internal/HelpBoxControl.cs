@@ -105,9 +105,8 @@ namespace HelpSystem.Internal
 			set
 			{
 				base.Text = value;
-				string temp = value;
-				if (temp != null)
-					uiTextBox.Lines = temp.Split('\n');
+				if (value != null)
+					uiTextBox.Lines = value.Split('\n');
 				else
 					uiTextBox.Text = base.Text;
 			}
