@@ -81,16 +81,16 @@ namespace PTLiveBase
 						{
 							// Reverse uses the original edit at localIdx, not curr, because later
 							// edits were built on top of the untransformed one.
-							ChangeSetFile tmp = cs.Files[localIdx].TransformOTReverse(localChanges[j].Files[laterIdx]);
+							ChangeSetFile reversedFile = cs.Files[localIdx].TransformOTReverse(localChanges[j].Files[laterIdx]);
 
-							if (tmp == null)
+							if (reversedFile == null)
 							{
 								// Transform no longer needed; remove file
 								localChanges[j].Files = localChanges[j].Files.Where(csf => csf.Name != fileName).ToArray();
 							}
 							else
 							{
-								localChanges[j].Files[laterIdx] = tmp;
+								localChanges[j].Files[laterIdx] = reversedFile;
 							}
 						}
 					}

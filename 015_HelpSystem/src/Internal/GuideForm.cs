@@ -601,12 +601,12 @@ namespace HelpSystem.Internal
                 // above its top.
                 pt = new Point(guidedControl.Bounds.Right - 4, guidedControl.Bounds.Top - 6);
             }
-            Point pt2 = Point.Empty;
+            Point parentsOffset = Point.Empty;
             // Summing the intermediate parents' locations converts the point from the guided
             // control's parent into owningControl coordinates.
             for (var parent = guidedControl.Parent; parent != owningControl && parent != null; parent = parent.Parent)
-                pt2.Offset(parent.Location);
-            pt.Offset(pt2);
+                parentsOffset.Offset(parent.Location);
+            pt.Offset(parentsOffset);
             var rect = owningControl is Form && rtl
                 ? originalClientRect
                 : owningControl.DisplayRectangle;
