@@ -158,7 +158,7 @@ namespace Paratext.FormattedEditor
 		{
 			if (!readOnly)
 			{
-				return 1;
+				return HRESULT.S_FALSE;
 			}
 
 			// FWR-2997: Make sure IME does not allow user to edit text directly
@@ -174,7 +174,7 @@ namespace Paratext.FormattedEditor
 				ProgressUtils.InvokeLaterOnUIThread(() => { try { htmlEditor.Undo(1); } catch { } });
 				// Composition events are consumed. The undo runs later on the UI thread, and its
 				// exception is swallowed when there is nothing to undo.
-				return 0;
+				return HRESULT.S_OK;
 			}
 
 			if (IsEditEvent(e) && e.EventType == "keypress")
@@ -184,10 +184,10 @@ namespace Paratext.FormattedEditor
 				BeforeReadOnlyEnforced?.Invoke(this, new ReadonlyEnforcedEventArgs(true));
 				if (readOnly)
 				{
-					return 0;
+					return HRESULT.S_OK;
 				}
 			}
-			return 1;
+			return HRESULT.S_FALSE;
 		}
 
 		public override int TranslateAccelerator(int inEvtDispId, IHTMLEventObj e)
@@ -198,17 +198,17 @@ namespace Paratext.FormattedEditor
 			// the other cases.
 			if (!readOnly || e.EventType == "keydown")
 			{
-				return 1;
+				return HRESULT.S_FALSE;
 			}
 			if (IsEditEvent(e))
 			{
 				// false marks an event blocked from TranslateAccelerator rather than a keypress.
 				// Unlike PreHandleEvent, a subscriber cannot unblock it.
 				BeforeReadOnlyEnforced?.Invoke(this, new ReadonlyEnforcedEventArgs(false));
-				return 0;
+				return HRESULT.S_OK;
 			}
 
-			return 1;
+			return HRESULT.S_FALSE;
 		}
 
 		/// <summary>

@@ -54,7 +54,7 @@ namespace Paratext.FormattedEditor
 				// Moving as far back as possible returns a negative count, so negating it gives
 				// the offset from the document start. For a caret 120 characters in, move returns
 				// -120 and selStart is 120.
-				this.selStart = -tr2.move("character", -2147483647);
+				this.selStart = -tr2.move("character", -int.MaxValue);
 
 				tr2 = tr.duplicate();
 				tr2.collapse(true);
