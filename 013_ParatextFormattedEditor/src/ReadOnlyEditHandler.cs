@@ -32,7 +32,7 @@ namespace Paratext.FormattedEditor
 		/// No-op by default; the host can replace it to switch the IME off when a composition
 		/// starts in read-only mode.
 		/// </summary>
-		public static Action DeactiveIMEKeyboard = () => { }; // FWR-2997 - Edit window not in read only mode for word start with capital R
+		public static Action DeactiveIMEKeyboard = () => { }; // Turns off the IME keyboard so composition cannot edit read-only text
 
 		public ReadOnlyEditHandler(Adaptor.IHtmlEditorAdaptor htmlEditor, bool readOnly)
 			: base(null, htmlEditor)
@@ -161,11 +161,11 @@ namespace Paratext.FormattedEditor
 				return HRESULT.S_FALSE;
 			}
 
-			// FWR-2997: Make sure IME does not allow user to edit text directly
+			// Make sure IME does not allow user to edit text directly
 			if (e.EventType == "startComposition" || e.EventType == "endComposition")
 			{
 				DeactiveIMEKeyboard();
-				/* RFE 4836: If we're on OS X, undo must be pressed twice to revert
+				/* If we're on OS X, undo must be pressed twice to revert
 				 * the IME text. ProgressUtils.InvokeLaterOnUIThread is used to essentially
 				 * push it onto the event queue to run the second time. In addition,
 				 * try/catch is used because if we have not actually performed an IME action,
@@ -192,7 +192,7 @@ namespace Paratext.FormattedEditor
 
 		public override int TranslateAccelerator(int inEvtDispId, IHTMLEventObj e)
 		{
-			// RFE-2662: We don't want to block the keydown event because that's how we pick up if the CTRL key
+			// We don't want to block the keydown event because that's how we pick up if the CTRL key
 			// has been pushed prematurely in order to open up an extractor navigation shortcut. Experience shows
 			// that blocking only the keypress, mouse_event events does what we want, so just let it through all 
 			// the other cases.
@@ -218,7 +218,7 @@ namespace Paratext.FormattedEditor
 		/// <param name="handledEventArgs"></param>
 		private void CopyPasteBehaviour_BeforePasteOrCut(object sender, System.ComponentModel.HandledEventArgs handledEventArgs)
 		{
-			// FWR-2997: Make sure user cannot modify text with the mouse context menu
+			// Make sure user cannot modify text with the mouse context menu
 			BeforeReadOnlyEnforced?.Invoke(this, new ReadonlyEnforcedEventArgs(true));
 			// |= keeps Handled true if another handler already set it; this handler never clears
 			// it.

@@ -36,7 +36,7 @@ namespace Paratext.FormattedEditor
 			if (!editor.IsDocumentLoaded)
 			{
 				// -1 tells Restore to do nothing.
-				this.selStart = -1;  // No selection start (TS-4123)
+				this.selStart = -1;  // No selection start
 				return;
 			}
 

@@ -285,7 +285,7 @@ namespace HelpSystem.Internal
 		}
 
 		/// <summary>
-		/// Focus the icon (or label). That stops the user typing into the text box. Also prevents FB 23341
+		/// Focus the icon (or label). That stops the user typing into the text box.
 		/// </summary>
 		private void FocusIcon()
 		{
@@ -636,7 +636,7 @@ namespace HelpSystem.Internal
 				return;
 			itemElement.className = selected ? "selected" : "";
 
-			// FWNX-457: It wasn't very visible which item had been chosen. Scroll it into view.
+			// It wasn't very visible which item had been chosen. Scroll it into view.
 			var ptr = HtmlUtilities.GetStartPointer(itemElement);
 			IHTMLTxtRange range = HtmlUtilities.GetRangeFromPointers(ptr, ptr);
 			content.ScrollIntoViewWithContext(range, 1); // findWithinContext

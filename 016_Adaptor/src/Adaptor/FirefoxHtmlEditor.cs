@@ -1107,7 +1107,7 @@ namespace Adaptor
         /// <remarks>
         /// This came from our change to the FirefoxHtmlEditor to fix scrolling the control to the start of the document onLoading the content,
         /// however in some situations this property needed control over whether the browser scrolled to the selection in the control or not.
-        /// TT3102:Placing the cursor in Firefox causes the text to scroll to the top
+        /// Without it, placing the cursor in Firefox scrolls the text to the top.
         /// </remarks>
         public bool PreventScrollWhenVisible
         {
@@ -1584,7 +1584,6 @@ namespace Adaptor
                 // Will fail badly if this control is in the process of being disposed.
                 // For some reason a CWITab is sometimes being disposed while the background
                 // task to do its printing is still running.  Ignore that printing request.
-                // FB 16304.
                 if (IsDisposed || doc == null || doc.Body == null)
                 {
                     return;

@@ -181,7 +181,7 @@ namespace Adaptor
                     // text node. It can also cause issues when there are more than two
                     // consecutive text nodes. Therefore, it's better just to set the end
                     // point as being after the element when end point is at the end of
-                    // text node. (FB-7548).
+                    // text node.
                     if (endInternalOffset == 0)
                         Range.SetEndBefore(endInfo.Node);
                     else
@@ -1324,7 +1324,7 @@ namespace Adaptor
 
         /// <summary>
         /// Use this to move the insertion point from the start of the text within a certain
-        /// HTML element to the end of the previous HTML element. (for FWR-3268)
+        /// HTML element to the end of the previous HTML element.
         /// </summary>
         public bool MoveIpAtTextStartToEndOfPreviousSpan(string classMatch)
         {

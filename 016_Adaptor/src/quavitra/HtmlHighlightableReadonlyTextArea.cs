@@ -355,7 +355,7 @@ namespace quavitra
 
 		protected override void OnHandleCreated(EventArgs e)
 		{
-			if (_htmlEditor == null) // FB 33299. Task Manager, or some other application, can destroy our control, after
+			if (_htmlEditor == null) // Task Manager, or some other application, can destroy our control, after
 				CreateHtmlControl(); // which user cannot reinvoke this control, as the HTML window handle is rendered NULL.
 
 			base.OnHandleCreated(e);
