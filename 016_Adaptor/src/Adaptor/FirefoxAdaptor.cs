@@ -400,9 +400,7 @@ namespace Adaptor
 			var range = selection.GetSafeRange();
 			// The state is the whole text of the range's common ancestor, not just the selected
 			// part.
-			var str = range?.CommonAncestorContainer?.TextContent;
-
-			return str;
+			return range?.CommonAncestorContainer?.TextContent;
 		}
 	}
 
