@@ -1,6 +1,0 @@
-using Gecko;
-using Gecko.DOM;
-
-namespace quavitra
-{
-}

@@ -1,7 +1,0 @@
-using System.Windows.Forms;
-using Gecko;
-using Gecko.DOM;
-
-namespace quavitra
-{
-}
