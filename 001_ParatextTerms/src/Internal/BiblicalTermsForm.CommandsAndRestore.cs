@@ -315,12 +315,12 @@ internal partial class BiblicalTermsForm : ParatextWindowWithMenus, IZoomable, I
         if (btGrid.SelectedTerm == null)
             return;
 
-        var adder = DependencyLookup.Get<IChecklistsTool>();
-        adder.Initialize(ScriptureText, ChecklistType.Renderings);
-        adder.ScrTexts = projects.ToList();
-        adder.SearchStringsForWordsOrPhrases = GetSearchStringSettings();
-        adder.DoMorphologicalMappingForWordsOrPhrases = true;
-        adder.Show();
+        var checklistsTool = DependencyLookup.Get<IChecklistsTool>();
+        checklistsTool.Initialize(ScriptureText, ChecklistType.Renderings);
+        checklistsTool.ScrTexts = projects.ToList();
+        checklistsTool.SearchStringsForWordsOrPhrases = GetSearchStringSettings();
+        checklistsTool.DoMorphologicalMappingForWordsOrPhrases = true;
+        checklistsTool.Show();
     }
 
     private void alwaysShowAllOccurrencesToolStripMenuItem_Click(object sender, EventArgs e)

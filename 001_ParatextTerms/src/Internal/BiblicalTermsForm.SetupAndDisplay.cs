@@ -415,8 +415,8 @@ namespace Paratext.Terms.Internal
 			index += 8;
 			// The value is taken as ending at the next space; an attribute written last, with no
 			// space before the closing bracket, makes this -1 and the Substring call below throws.
-			int index2 = html.IndexOf(' ', index);
-			string projReferenceInHTML = html.Substring(index, index2 - index);
+			int valueEnd = html.IndexOf(' ', index);
+			string projReferenceInHTML = html.Substring(index, valueEnd - index);
 			string[] projectReference = projReferenceInHTML.Split('|');
 			// The value must split into exactly two parts, id and name, for example
 			// "abc123|MyProj"; any other shape yields null.
