@@ -40,15 +40,15 @@ namespace System.Net.BITS
         internal static string GetName(string SID) {
             StringBuilder DomainName = new StringBuilder(1024);
             StringBuilder AccName = new StringBuilder(1024);
-            long n1=1024,n2=1024;
-            IntPtr SID2;
+            long accNameLength=1024,domainNameLength=1024;
+            IntPtr sidPointer;
 
             // A malformed SID string gives empty text rather than an exception.
-            if(!ConvertStringSidToSid(SID, out SID2))
+            if(!ConvertStringSidToSid(SID, out sidPointer))
                 return string.Empty;
 
             // A failed lookup also gives empty text, indistinguishable from a failed conversion.
-            if(!LookupAccountSid(string.Empty, SID2, AccName, ref n1, DomainName, ref n2,
+            if(!LookupAccountSid(string.Empty, sidPointer, AccName, ref accNameLength, DomainName, ref domainNameLength,
                 out SID_NAME_USE n))
                 return string.Empty;
 

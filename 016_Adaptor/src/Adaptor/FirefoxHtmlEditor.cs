@@ -840,8 +840,8 @@ namespace Adaptor
         /// and then need to complete a shutdown
         /// </summary>
         /// <param name="sender">n/a</param>
-        /// <param name="e1">n/a</param>
-        private void IdleCheckDocumentCompleted(object sender, EventArgs e1)
+        /// <param name="e">n/a</param>
+        private void IdleCheckDocumentCompleted(object sender, EventArgs e)
         {
             try
             {
@@ -1800,20 +1800,20 @@ namespace Adaptor
                 return ret; // Nothing to do.
             }
 
-            var safeRange1 = selection.GetSafeRange();
-            if (safeRange1 == null)
+            var safeRange = selection.GetSafeRange();
+            if (safeRange == null)
             {
                 return ret;
             }
 
-            var anchorNode = safeRange1.StartContainer;
+            var anchorNode = safeRange.StartContainer;
             if (anchorNode.NodeType != NodeType.Text)
             {
                 return ret; // Not a caret position in text
             }
 
             var anchorText = anchorNode.TextContent;
-            var offset = (int)safeRange1.StartOffset;
+            var offset = (int)safeRange.StartOffset;
             // Handles the caret at the edge of a text node. At the end it goes on only if the next
             // text node starts with a non-whitespace character; at the start, only if the previous
             // text node ends with one. In either case the word continues across the node boundary.
