@@ -68,7 +68,8 @@ namespace DblUploader
 			{
 				var expirationDateTime = createdDateTime + TimeSpan.FromSeconds(ExpiresIn);
 				var nowDateTime = DateTime.Now;
-				return nowDateTime < expirationDateTime;
+				var isValid = nowDateTime < expirationDateTime;
+				return isValid;
 			}
 		}
 
