@@ -36,7 +36,7 @@ namespace Paratext.FormattedEditor
 			if (!editor.IsDocumentLoaded)
 			{
 				// -1 tells Restore to do nothing.
-				this.selStart = -1;  // No selection start (TS-4123)
+				this.selStart = -1;  // No selection start
 				return;
 			}
 
@@ -54,7 +54,7 @@ namespace Paratext.FormattedEditor
 				// Moving as far back as possible returns a negative count, so negating it gives
 				// the offset from the document start. For a caret 120 characters in, move returns
 				// -120 and selStart is 120.
-				this.selStart = -tr2.move("character", -2147483647);
+				this.selStart = -tr2.move("character", -int.MaxValue);
 
 				tr2 = tr.duplicate();
 				tr2.collapse(true);
