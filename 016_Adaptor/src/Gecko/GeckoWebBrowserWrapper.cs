@@ -1,0 +1,11 @@
+using System.Threading;
+using System.Windows.Forms;
+using Gecko;
+using PtxUtils.UI;
+using Timer = System.Windows.Forms.Timer;
+using Gecko.DOM;
+using Gecko.Events;
+
+namespace Gecko
+{
+}

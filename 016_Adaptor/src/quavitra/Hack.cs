@@ -1,0 +1,6 @@
+using Gecko;
+using Gecko.DOM;
+
+namespace quavitra
+{
+}

@@ -1,0 +1,7 @@
+using System.Windows.Forms;
+using Gecko;
+using Gecko.DOM;
+
+namespace quavitra
+{
+}
