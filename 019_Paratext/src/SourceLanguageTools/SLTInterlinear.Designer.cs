@@ -7,7 +7,7 @@ namespace Paratext.SourceLanguageTools
 {
 	partial class SLTInterlinear
 	{
-		// The controls InitializeComponent (SLTInterlinear.4.cs) builds and lays out
+		// The controls InitializeComponent (SLTInterlinear.InitializeComponent.cs) builds and lays out
 		private StatusStrip StatusStrip1;
 		private ToolStripStatusLabel slLemmas;
 		private ToolStripStatusLabel slForms;
