@@ -171,19 +171,19 @@ namespace Paratext.ProjectProgress
 			}
 			else if (text[0] == "addall")
 			{
-				RowInfo rowInfo3 = GetRowInfo(text[1]);
+				RowInfo rowInfo = GetRowInfo(text[1]);
 
-				Stage stage = ((ProgressInfo)progress).GetStage(rowInfo3.StageIndex);
-				ChapterAssignment chapterAssignment3 = GetAssignment(rowInfo3.Task, rowInfo3.UserName, rowInfo3.BookPortion, rowInfo3.NumChapters);
+				Stage stage = ((ProgressInfo)progress).GetStage(rowInfo.StageIndex);
+				ChapterAssignment chapterAssignment = GetAssignment(rowInfo.Task, rowInfo.UserName, rowInfo.BookPortion, rowInfo.NumChapters);
 
-				TaskAndCheckProgress tacp = manager.GetOrCreate(rowInfo3.BookNum);
+				TaskAndCheckProgress tacp = manager.GetOrCreate(rowInfo.BookNum);
 				// Unlike "addchapter", the available assignment here is limited to the row's book
 				// portion.
 				var assignmentForStage = tacp.GetAvailableAssignmentForPortion(stage,
-					rowInfo3.Task, rowInfo3.UserName, rowInfo3.BookPortion);
+					rowInfo.Task, rowInfo.UserName, rowInfo.BookPortion);
 
-				var completionHelper = new ChapterCompletionHelper(rowInfo3.BookNum, rowInfo3.NumChapters, rowInfo3.Task,
-					chapterAssignment3, assignmentForStage);
+				var completionHelper = new ChapterCompletionHelper(rowInfo.BookNum, rowInfo.NumChapters, rowInfo.Task,
+					chapterAssignment, assignmentForStage);
 
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_83", "Mark all chapters"), progress))
 				{
@@ -191,67 +191,67 @@ namespace Paratext.ProjectProgress
 					{
 						completionHelper.AddAllEligibleChapters();
 					}
-					this.HandleCompletedChaptersForTask(rowInfo3.Task, rowInfo3.BookPortion);
+					this.HandleCompletedChaptersForTask(rowInfo.Task, rowInfo.BookPortion);
 				}
 
-				recentlyUpdatedTasks.Add(rowInfo3.RowId);
-				UpdateView(progress.IsCompleteAtStage(rowInfo3.StageIndex, rowInfo3.BookNum));
+				recentlyUpdatedTasks.Add(rowInfo.RowId);
+				UpdateView(progress.IsCompleteAtStage(rowInfo.StageIndex, rowInfo.BookNum));
 			}
 			else if (text[0] == "removeall")
 			{
-				RowInfo rowInfo4 = GetRowInfo(text[1]);
-				bool wasComplete = progress.IsCompleteAtStage(rowInfo4.StageIndex, rowInfo4.BookNum);
+				RowInfo rowInfo = GetRowInfo(text[1]);
+				bool wasComplete = progress.IsCompleteAtStage(rowInfo.StageIndex, rowInfo.BookNum);
 
-				Stage stage = ((ProgressInfo)progress).GetStage(rowInfo4.StageIndex);
-				ChapterAssignment chapterAssignment4 = GetAssignment(rowInfo4.Task, rowInfo4.UserName, rowInfo4.BookPortion, rowInfo4.NumChapters);
+				Stage stage = ((ProgressInfo)progress).GetStage(rowInfo.StageIndex);
+				ChapterAssignment chapterAssignment = GetAssignment(rowInfo.Task, rowInfo.UserName, rowInfo.BookPortion, rowInfo.NumChapters);
 
-				TaskAndCheckProgress tacp = manager.GetOrCreate(rowInfo4.BookNum);
+				TaskAndCheckProgress tacp = manager.GetOrCreate(rowInfo.BookNum);
 				var assignmentForStage = tacp.GetAvailableAssignmentForPortion(stage,
-					rowInfo4.Task, rowInfo4.UserName, rowInfo4.BookPortion);
+					rowInfo.Task, rowInfo.UserName, rowInfo.BookPortion);
 
-				var completionHelper = new ChapterCompletionHelper(rowInfo4.BookNum, rowInfo4.NumChapters, rowInfo4.Task,
-					chapterAssignment4, assignmentForStage);
+				var completionHelper = new ChapterCompletionHelper(rowInfo.BookNum, rowInfo.NumChapters, rowInfo.Task,
+					chapterAssignment, assignmentForStage);
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_84", "Un-mark all chapters"), progress))
 				{
 					using (((ProgressInfo)progress).UpdateLock(delayStagesRecalculation: true))
 					{
 						completionHelper.RemoveAllEligibleChapters();
 					}
-					this.HandleCompletedChaptersForTask(rowInfo4.Task, rowInfo4.BookPortion);
+					this.HandleCompletedChaptersForTask(rowInfo.Task, rowInfo.BookPortion);
 				}
 
 				UpdateView(wasComplete);
 			}
 			else if (text[0] == "selectchapter")
 			{
-				RowInfo rowInfo5 = GetRowInfo(text[1]);
+				RowInfo rowInfo = GetRowInfo(text[1]);
 
-				Stage stage = ((ProgressInfo)progress).GetStage(rowInfo5.StageIndex);
-				ChapterAssignment chapterAssignment5 = GetAssignment(rowInfo5.Task, rowInfo5.UserName, rowInfo5.BookPortion, rowInfo5.NumChapters);
+				Stage stage = ((ProgressInfo)progress).GetStage(rowInfo.StageIndex);
+				ChapterAssignment chapterAssignment = GetAssignment(rowInfo.Task, rowInfo.UserName, rowInfo.BookPortion, rowInfo.NumChapters);
 
-				TaskAndCheckProgress tacp = manager.GetOrCreate(rowInfo5.BookNum);
-				ChapterAssignment assignmentForStage = tacp.GetAvailableAssignment(stage, rowInfo5.Task, rowInfo5.UserName);
+				TaskAndCheckProgress tacp = manager.GetOrCreate(rowInfo.BookNum);
+				ChapterAssignment assignmentForStage = tacp.GetAvailableAssignment(stage, rowInfo.Task, rowInfo.UserName);
 				// The watcher is opened before the dialog so that edits made inside the dialog
 				// fall into one undo step. On cancel, the return still disposes both the watcher
 				// and the form.
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_85", "Select completed chapters"), progress))
 				using (var completedChapterForm = new CompletedChapterSelectionForm(string.Format(completedChaptersDialogTitleStr,
-					Canon.BookNumberToId(rowInfo5.BookNum)), rowInfo5.BookNum, rowInfo5.NumChapters, progress, rowInfo5.Task, chapterAssignment5, assignmentForStage))
+					Canon.BookNumberToId(rowInfo.BookNum)), rowInfo.BookNum, rowInfo.NumChapters, progress, rowInfo.Task, chapterAssignment, assignmentForStage))
 				{
 					if (completedChapterForm.ShowDialog(this) != DialogResult.OK)
 						return;
 
-					this.HandleCompletedChaptersForTask(rowInfo5.Task, rowInfo5.BookPortion);
+					this.HandleCompletedChaptersForTask(rowInfo.Task, rowInfo.BookPortion);
 				}
-				recentlyUpdatedTasks.Add(rowInfo5.RowId);
+				recentlyUpdatedTasks.Add(rowInfo.RowId);
 
 				UpdateView(false);
 			}
 			else if (text[0] == "postpone")
 			{
-				RowInfo rowInfo6 = GetRowInfo(text[1]);
+				RowInfo rowInfo = GetRowInfo(text[1]);
 
-				using (var form = new PostponeForm((ProgressInfo)progress, rowInfo6.StageIndex, rowInfo6.Check.GetDescription(scrText)))
+				using (var form = new PostponeForm((ProgressInfo)progress, rowInfo.StageIndex, rowInfo.Check.GetDescription(scrText)))
 				{
 					// Cancelling returns before the watcher is created, so no undo step is
 					// recorded.
@@ -264,13 +264,13 @@ namespace Paratext.ProjectProgress
 						{
 							// The indexer overwrites any earlier postponement of this check for
 							// the same book.
-							rowInfo6.Check.PostponedBooks[rowInfo6.BookNum] = new PostponedBook(rowInfo6.BookNum, form.StageId, form.PostponeReason);
+							rowInfo.Check.PostponedBooks[rowInfo.BookNum] = new PostponedBook(rowInfo.BookNum, form.StageId, form.PostponeReason);
 						}
 						// The cache is cleared before GetOrCreate so the book's progress is
 						// rebuilt with the new postponement instead of the cached state.
-						manager.ClearCache(rowInfo6.BookNum);
-						TaskAndCheckProgress managerCheck = manager.GetOrCreate(rowInfo6.BookNum);
-						managerCheck.UpdateStageMovedCheck(rowInfo6.Check);
+						manager.ClearCache(rowInfo.BookNum);
+						TaskAndCheckProgress managerCheck = manager.GetOrCreate(rowInfo.BookNum);
+						managerCheck.UpdateStageMovedCheck(rowInfo.Check);
 					}
 					SaveProgress();
 					UpdateView(true);
@@ -278,34 +278,34 @@ namespace Paratext.ProjectProgress
 			}
 			else if (text[0] == "undopostpone")
 			{
-				RowInfo rowInfo7 = GetRowInfo(text[1]);
-				TaskAndCheckProgress tacp = manager.GetOrCreate(rowInfo7.BookNum);
+				RowInfo rowInfo = GetRowInfo(text[1]);
+				TaskAndCheckProgress tacp = manager.GetOrCreate(rowInfo.BookNum);
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_87", "Undo postpone check"), progress))
 				{
-					tacp.UndoPostpone(rowInfo7.Check);
+					tacp.UndoPostpone(rowInfo.Check);
 					// tacp was fetched before the cache was cleared, so the stage move is applied
 					// through that same instance.
-					manager.ClearCache(rowInfo7.BookNum);
-					tacp.UpdateStageMovedCheck(rowInfo7.Check);
+					manager.ClearCache(rowInfo.BookNum);
+					tacp.UpdateStageMovedCheck(rowInfo.Check);
 				}
 				SaveProgress();
 				UpdateView(true);
 			}
 			else if (text[0] == "assignchapters")
 			{
-				RowInfo rowInfo8 = GetRowInfo(text[1]);
+				RowInfo rowInfo = GetRowInfo(text[1]);
 				// The user name arrives '_'-escaped in the id and is unescaped with underscores
 				// turned into spaces. An empty result means no person is assigned yet.
-				string text2 = StringUtils.UnescapeString(text[2], '_').Replace('_', ' ');
-				if (string.IsNullOrEmpty(text2))
+				string assignedUserName = StringUtils.UnescapeString(text[2], '_').Replace('_', ' ');
+				if (string.IsNullOrEmpty(assignedUserName))
 				{
 					Alert.Show(this, Localizer.Str("TasksControl_88", "Assign the chapters to a person before changing the assigned chapters"), Localizer.Str("TasksControl_89", "Paratext"));
 					return;
 				}
 
-				using (var assignedChapterSelectionForm = new AssignedChapterSelectionForm(text2,
-						       string.Format(chapterAssignmentDlgTitleWithAssignedUser, rowInfo8.BookId, UserFilter.GetLocalizedUsername(text2)), rowInfo8.BookNum,
-						       rowInfo8.NumChapters, false, rowInfo8.TaskBase))
+				using (var assignedChapterSelectionForm = new AssignedChapterSelectionForm(assignedUserName,
+						       string.Format(chapterAssignmentDlgTitleWithAssignedUser, rowInfo.BookId, UserFilter.GetLocalizedUsername(assignedUserName)), rowInfo.BookNum,
+						       rowInfo.NumChapters, false, rowInfo.TaskBase))
 				{
 					if (assignedChapterSelectionForm.ShowDialog(this) == DialogResult.OK)
 					{
@@ -322,20 +322,20 @@ namespace Paratext.ProjectProgress
 									// A non-empty selection updates or creates this user's
 									// assignment. An empty selection removes the user's assignment
 									// for the book.
-									ChapterAssignment chapterAssignment = rowInfo8.TaskBase.GetChapterAssignment(rowInfo8.BookNum, text2, rowInfo8.NumChapters, true);
+									ChapterAssignment chapterAssignment = rowInfo.TaskBase.GetChapterAssignment(rowInfo.BookNum, assignedUserName, rowInfo.NumChapters, true);
 									if (chapterAssignment == null)
 									{
-										chapterAssignment = new ChapterAssignment(text2, rowInfo8.NumChapters);
-										rowInfo8.TaskBase.GetOrCreateBookAssignments(rowInfo8.BookNum).ChapterAssignments.Add(chapterAssignment);
+										chapterAssignment = new ChapterAssignment(assignedUserName, rowInfo.NumChapters);
+										rowInfo.TaskBase.GetOrCreateBookAssignments(rowInfo.BookNum).ChapterAssignments.Add(chapterAssignment);
 										optionalCheckWasDisplayed = true;
 									}
-									optionalCheckWasDisplayed |= RemoveDuplicateAssignmentsFromOtherAssignments(rowInfo8.TaskBase, rowInfo8.BookPortion, text2, assignedChapterSelectionForm.AssignedChapterList, chapterAssignment);
-									optionalCheckWasDisplayed |= rowInfo8.TaskBase.GetOrCreateBookAssignments(rowInfo8.BookNum).GetUnaccountedChapters(rowInfo8.BookPortion, rowInfo8.NumChapters)
+									optionalCheckWasDisplayed |= RemoveDuplicateAssignmentsFromOtherAssignments(rowInfo.TaskBase, rowInfo.BookPortion, assignedUserName, assignedChapterSelectionForm.AssignedChapterList, chapterAssignment);
+									optionalCheckWasDisplayed |= rowInfo.TaskBase.GetOrCreateBookAssignments(rowInfo.BookNum).GetUnaccountedChapters(rowInfo.BookPortion, rowInfo.NumChapters)
 										.Any();
 								}
 								else
 								{
-									rowInfo8.TaskBase.RemoveChapterAssignment(rowInfo8.BookNum, text2);
+									rowInfo.TaskBase.RemoveChapterAssignment(rowInfo.BookNum, assignedUserName);
 									optionalCheckWasDisplayed = true;
 								}
 							}
@@ -348,11 +348,11 @@ namespace Paratext.ProjectProgress
 			{
 				string id = text[1];
 				int bookNum = int.Parse(text[2]);
-				string text3 = text[3];
+				string userName = text[3];
 				Stage stage = ((ProgressInfo)progress).GetStage(id);
 
 				AssignmentsAction assignmentsAction = AssignmentConfirmationForm.CheckAssignmentsForStage(
-					this, text3, (ProgressInfo)progress, stage, passages.CombinedPassages);
+					this, userName, (ProgressInfo)progress, stage, passages.CombinedPassages);
 				// Cancel returns before the watcher, so nothing is changed or recorded.
 				if (assignmentsAction == AssignmentsAction.Cancel)
 					return;
@@ -364,7 +364,7 @@ namespace Paratext.ProjectProgress
 					// pass.
 					foreach (BookPriority portion in passages.CombinedPassages)
 					{
-						ProjectProgressAssignmentUtils.AssignStage(stage, portion, text3, (ProgressInfo)progress, scrText, assignmentsAction,
+						ProjectProgressAssignmentUtils.AssignStage(stage, portion, userName, (ProgressInfo)progress, scrText, assignmentsAction,
 							taskBase =>
 							{
 								this.RemoveIncompleteAssignment(taskBase, portion);
@@ -377,121 +377,121 @@ namespace Paratext.ProjectProgress
 			}
 			else if (text[0] == "adduser")
 			{
-				RowInfo rowInfo9 = GetRowInfo(text[1]);
+				RowInfo rowInfo = GetRowInfo(text[1]);
 				// This adds a placeholder assignment with an empty user, holding the chapters no
 				// existing assignment covers, so a row appears where a person can be picked.
-				ChapterAssignment chapterAssignment2 = new ChapterAssignment("", "");
-				chapterAssignment2.Chapters = rowInfo9.TaskBase.GetBookAssignments(rowInfo9.BookPortion).GetUnaccountedChapters(rowInfo9.BookPortion, rowInfo9.NumChapters).ToList();
-				this.AddIncompleteAssignment(rowInfo9.TaskBase, rowInfo9.BookPortion, chapterAssignment2);
+				ChapterAssignment placeholderAssignment = new ChapterAssignment("", "");
+				placeholderAssignment.Chapters = rowInfo.TaskBase.GetBookAssignments(rowInfo.BookPortion).GetUnaccountedChapters(rowInfo.BookPortion, rowInfo.NumChapters).ToList();
+				this.AddIncompleteAssignment(rowInfo.TaskBase, rowInfo.BookPortion, placeholderAssignment);
 				CreateRows();
 			}
 			else if (text[0] == "indexchanged")
 			{
-				RowInfo rowInfo10 = GetRowInfo(text[1]);
+				RowInfo rowInfo = GetRowInfo(text[1]);
 				int selectedIndex = int.Parse(text[2]);
 				// The element id is rebuilt by re-applying ToSafeId to the row id and appending
 				// ":" plus the index, which reverses the decoding applied to the target above.
 				string selectedUser = GetSelectedUser(lstTasksAndChecks.HtmlEditor.DocumentHTML.GetElementByID(text[1].ToSafeId() + ":" + text[2]));
-				TaskAndCheckProgress managerCheck2 = manager.GetOrCreate(rowInfo10.BookNum);
+				TaskAndCheckProgress managerCheck = manager.GetOrCreate(rowInfo.BookNum);
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_92", "Assign to user"), progress))
 				{
-					this.UpdateAssignee(rowInfo10.TaskBase, rowInfo10.BookPortion, rowInfo10.NumChapters, selectedUser, selectedIndex, managerCheck2);
+					this.UpdateAssignee(rowInfo.TaskBase, rowInfo.BookPortion, rowInfo.NumChapters, selectedUser, selectedIndex, managerCheck);
 				}
 				SaveProgress();
 				CreateRows();
 			}
 			else if (text[0] == "completeprojecttask")
 			{
-				RowInfo rowInfo11 = GetRowInfo(text[1]);
+				RowInfo rowInfo = GetRowInfo(text[1]);
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_93", "Mark project task"), progress))
 				{
 					using (((ProgressInfo)progress).UpdateLock(delayStagesRecalculation: true))
 					{
-						rowInfo11.Task.SetCompleteStatus(true, null);
+						rowInfo.Task.SetCompleteStatus(true, null);
 					}
-					this.HandleCompletedChaptersForTask(rowInfo11.Task, rowInfo11.BookPortion);
+					this.HandleCompletedChaptersForTask(rowInfo.Task, rowInfo.BookPortion);
 				}
-				recentlyUpdatedTasks.Add(rowInfo11.RowId);
-				UpdateView(progress.IsCompleteAtStage(rowInfo11.StageIndex, rowInfo11.BookNum));
+				recentlyUpdatedTasks.Add(rowInfo.RowId);
+				UpdateView(progress.IsCompleteAtStage(rowInfo.StageIndex, rowInfo.BookNum));
 			}
 			else if (text[0] == "uncompleteprojecttask")
 			{
-				RowInfo rowInfo12 = GetRowInfo(text[1]);
-				bool wasComplete = progress.IsCompleteAtStage(rowInfo12.StageIndex, rowInfo12.BookNum);
+				RowInfo rowInfo = GetRowInfo(text[1]);
+				bool wasComplete = progress.IsCompleteAtStage(rowInfo.StageIndex, rowInfo.BookNum);
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_94", "Un-mark project task"), progress))
 				{
 					using (((ProgressInfo)progress).UpdateLock(delayStagesRecalculation: true))
 					{
-						rowInfo12.Task.SetCompleteStatus(false, null);
+						rowInfo.Task.SetCompleteStatus(false, null);
 					}
-					this.HandleCompletedChaptersForTask(rowInfo12.Task, rowInfo12.BookPortion);
+					this.HandleCompletedChaptersForTask(rowInfo.Task, rowInfo.BookPortion);
 				}
 				UpdateView(wasComplete);
 			}
 			else if (text[0] == "completebooktask")
 			{
-				RowInfo rowInfo13 = GetRowInfo(text[1]);
+				RowInfo rowInfo = GetRowInfo(text[1]);
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_95", "Mark book task"), progress))
 				{
 					using (((ProgressInfo)progress).UpdateLock(delayStagesRecalculation: true))
 					{
-						rowInfo13.Task.SetCompleteStatus(rowInfo13.BookNum, true, null);
+						rowInfo.Task.SetCompleteStatus(rowInfo.BookNum, true, null);
 					}
-					this.HandleCompletedChaptersForTask(rowInfo13.Task, rowInfo13.BookPortion);
+					this.HandleCompletedChaptersForTask(rowInfo.Task, rowInfo.BookPortion);
 				}
-				recentlyUpdatedTasks.Add(rowInfo13.RowId);
-				UpdateView(progress.IsCompleteAtStage(rowInfo13.StageIndex, rowInfo13.BookNum));
+				recentlyUpdatedTasks.Add(rowInfo.RowId);
+				UpdateView(progress.IsCompleteAtStage(rowInfo.StageIndex, rowInfo.BookNum));
 			}
 			else if (text[0] == "uncompletebooktask")
 			{
-				RowInfo rowInfo14 = GetRowInfo(text[1]);
-				bool wasComplete = progress.IsCompleteAtStage(rowInfo14.StageIndex, rowInfo14.BookNum);
+				RowInfo rowInfo = GetRowInfo(text[1]);
+				bool wasComplete = progress.IsCompleteAtStage(rowInfo.StageIndex, rowInfo.BookNum);
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_96", "Un-mark book task"), progress))
 				{
 					using (((ProgressInfo)progress).UpdateLock(delayStagesRecalculation: true))
 					{
-						rowInfo14.Task.SetCompleteStatus(rowInfo14.BookNum, false, null);
+						rowInfo.Task.SetCompleteStatus(rowInfo.BookNum, false, null);
 					}
-					this.HandleCompletedChaptersForTask(rowInfo14.Task, rowInfo14.BookPortion);
+					this.HandleCompletedChaptersForTask(rowInfo.Task, rowInfo.BookPortion);
 				}
 				UpdateView(wasComplete);
 			}
 			else if (text[0] == "check")
 			{
-				RowInfo rowInfo15 = GetRowInfo(text[1]);
-				TaskAndCheckProgress managerCheck3 = manager.GetOrCreate(rowInfo15.BookNum);
+				RowInfo rowInfo = GetRowInfo(text[1]);
+				TaskAndCheckProgress managerCheck = manager.GetOrCreate(rowInfo.BookNum);
 				BookPriority bookPortion;
 				string userToFocusOn = null;
-				if (rowInfo15.Check.Type.UsersAssignedInData())
+				if (rowInfo.Check.Type.UsersAssignedInData())
 				{
 					// Next row we will look at in a user-assigned-type check is the userIssues at this index. If index is number of rows, then show whole book.
-					int newUserIssueIndex = viewType == ProgressViewType.All ? rowInfo15.IndexInGroup : 0;
+					int newUserIssueIndex = viewType == ProgressViewType.All ? rowInfo.IndexInGroup : 0;
 					// When the index equals the number of user issues, userToFocusOn stays null
 					// and the whole book portion is shown.
-					if (newUserIssueIndex < rowInfo15.UserIssues.Count)
+					if (newUserIssueIndex < rowInfo.UserIssues.Count)
 					{
-						userToFocusOn = rowInfo15.UserIssues[newUserIssueIndex].UserName;
+						userToFocusOn = rowInfo.UserIssues[newUserIssueIndex].UserName;
 					}
-					bookPortion = rowInfo15.BookPortion;
+					bookPortion = rowInfo.BookPortion;
 				}
-				else if (rowInfo15.Check.Type.UsersAssignedByPermission())
+				else if (rowInfo.Check.Type.UsersAssignedByPermission())
 				{
-					bookPortion = rowInfo15.BookPortion;
+					bookPortion = rowInfo.BookPortion;
 				}
 				else
 				{
-					ChapterAssignment chapterAssignment6 = rowInfo15.Check.GetChapterAssignment(rowInfo15.BookPortion, rowInfo15.UserName, rowInfo15.NumChapters);
+					ChapterAssignment chapterAssignment = rowInfo.Check.GetChapterAssignment(rowInfo.BookPortion, rowInfo.UserName, rowInfo.NumChapters);
 					// The incomplete assignment is used only when the row's user has no stored
 					// assignment and the incomplete one belongs to that same user.
-					if (chapterAssignment6 == null && TryGetIncompleteAssignment(rowInfo15.Check, rowInfo15.BookPortion, out var incompleteAssignment) && incompleteAssignment.ParatextUser == rowInfo15.UserName)
+					if (chapterAssignment == null && TryGetIncompleteAssignment(rowInfo.Check, rowInfo.BookPortion, out var incompleteAssignment) && incompleteAssignment.ParatextUser == rowInfo.UserName)
 					{
-						chapterAssignment6 = incompleteAssignment;
+						chapterAssignment = incompleteAssignment;
 					}
 					// With an assignment, the view is narrowed to that assignment's chapters.
 					// Otherwise the row's whole portion is used.
-					bookPortion = chapterAssignment6 != null ? new BookPriority(rowInfo15.BookNum, chapterAssignment6.ChaptersStr) : rowInfo15.BookPortion;
+					bookPortion = chapterAssignment != null ? new BookPriority(rowInfo.BookNum, chapterAssignment.ChaptersStr) : rowInfo.BookPortion;
 				}
-				managerCheck3.ShowTaskRemainingWork(rowInfo15.Check.Id, bookPortion, userToFocusOn);
+				managerCheck.ShowTaskRemainingWork(rowInfo.Check.Id, bookPortion, userToFocusOn);
 			}
 			else if (text[0] == "highlighttask")
 			{
@@ -511,13 +511,13 @@ namespace Paratext.ProjectProgress
 			}
 			else if (text[0] == "settings")
 			{
-				var rowInfo16 = GetRowInfo(text[1]);
+				var rowInfo = GetRowInfo(text[1]);
 				bool optional = false;
-				if (rowInfo16 is AllRowInfo info)
+				if (rowInfo is AllRowInfo info)
 				{
 					optional = info.optionalCheck;
 				}
-				ShowCheckSettings(rowInfo16.Check, optional);
+				ShowCheckSettings(rowInfo.Check, optional);
 			}
 			else if (text[0] == "selectdate")
 			{
@@ -593,9 +593,9 @@ namespace Paratext.ProjectProgress
 			}
 			else if (text[0] == "viewtaskdesc")
 			{
-				RowInfo rowInfo17 = GetRowInfo(text[1]);
-				String taskDescription = rowInfo17.Task.BestDescription;
-				String taskPopupTitle = string.Format(NetLoc.Localizer.Str("TasksControl_103", "{0} Task: {1} Description"), scrText.Name, rowInfo17.Task.BestName);
+				RowInfo rowInfo = GetRowInfo(text[1]);
+				String taskDescription = rowInfo.Task.BestDescription;
+				String taskPopupTitle = string.Format(NetLoc.Localizer.Str("TasksControl_103", "{0} Task: {1} Description"), scrText.Name, rowInfo.Task.BestName);
 				DisplayDescriptionForm(taskDescription, taskPopupTitle);
 			}
 			else if (text[0] == "viewstagedesc")
@@ -607,8 +607,8 @@ namespace Paratext.ProjectProgress
 			}
 			else if (text[0] == "assignperm")
 			{
-				RowInfo rowInfo18 = GetRowInfo(text[1]);
-				if (!rowInfo18.Check.Type.UsersAssignedByPermission())
+				RowInfo rowInfo = GetRowInfo(text[1]);
+				if (!rowInfo.Check.Type.UsersAssignedByPermission())
 					return;
 				// Edits go to a copy of the permissions. The project's permissions are updated and
 				// saved only on OK.
