@@ -399,7 +399,7 @@ namespace Paratext
                 return;
             }
 
-            // PT-18109 If we are closing via "windows X", then let's indicate it and avoid attempting
+            // If we are closing via "windows X", then let's indicate it and avoid attempting
             // any additional commits.
             if (e.CloseReason != CloseReason.UserClosing)
                 VersionedText.AllCommitsDisabled = true;
@@ -595,7 +595,7 @@ namespace Paratext
 
         private void Windows_ActiveContentChanged(ParatextWindow newWindow, ParatextWindow prevWindow)
         {
-            // Don't respond to childrens' events, and don't respond if we are closing all the windows (PT-22544).
+            // Don't respond to childrens' events, and don't respond if we are closing all the windows.
             if (IsDisposed || uiToolStrip.IsDisposed || newWindow.ParentWindow != this)
                 return;
 
@@ -620,7 +620,7 @@ namespace Paratext
             if (!PrepareForSendReceive())
                 return;
 
-            // See e.g. PT-18925
+            // A cancelled send/receive is not an error.
             try
             {
                 SendReceiveProjectsForm.PerformDefaultSendReceive(this);

@@ -1431,7 +1431,7 @@ namespace Paratext
 			Environment.Exit(0);
 		}
 
-		// #541: for a new installation, Paratext startup was skipping the step where Paratext
+		// For a new installation, Paratext startup was skipping the step where Paratext
 		// copies user settings from PT 8 or 7, for lack of old registry values.
 		// Called only when we have just started, and found AppDataFolder didn't exist.
 		static void CopySettingsFromOldVersion()
@@ -1754,7 +1754,7 @@ namespace Paratext
 
 		private static void CheckIEAccesibilitySettings()
 		{
-			// Check and fix for PT-1685: IE accessibility settings interfere with Paratext
+			// Check and fix: IE accessibility settings interfere with Paratext
 			bool foundIssue =
 				Equals(1, "HKEY_CURRENT_USER\\Software\\Microsoft\\Internet Explorer\\Settings\\Always Use My Colors".GetValIfExists()) ||
 				Equals(1, "HKEY_CURRENT_USER\\Software\\Microsoft\\Internet Explorer\\Settings\\Always Use My Font Face".GetValIfExists()) ||

@@ -733,8 +733,8 @@ namespace Paratext.Marble
 					}
 
 					var verseText = GetDisplayedText(vref);
-					// The 4-char buffer before StartPosition is to work around a bug (https://github.com/quavitra/HtmlEditor/issues/49)
-					// where the reported StartPosition is off, even when ContextBefore/After match - See JIRA PT-25573
+					// The 4-char buffer before StartPosition is to work around a bug in the HTML editor
+					// where the reported StartPosition is off, even when ContextBefore/After match
 					var start = Math.Max(0, value.StartPosition - 4);
 					// MatchContexts moves start to where the before-context, selected text and
 					// after-context actually line up in the displayed verse, and reports end. The

@@ -42,7 +42,7 @@ namespace Paratext.Marble
 				guideForm = null;
 			};
 
-			// Position at original form's right (instead of center). PT-1733
+			// Position at original form's right (instead of center).
 			Point loc = form.GuideLocation;
 			// The working area of the screen that contains the point, which excludes docked
 			// taskbars.

@@ -278,7 +278,6 @@ namespace Paratext.ProjectProgress
             this.scrText = scrText;
             this.progress = progress;
 
-            // see JIRA PT-36582
             AutoDirectionAdapter.Adapt(txtPlanName);
             planList.PlanUpdated += PlanListPlanUpdated;
             planList.DisplayUpdateMessage += ShowUpdateMessage;

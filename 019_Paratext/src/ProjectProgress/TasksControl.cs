@@ -434,7 +434,7 @@ namespace Paratext.ProjectProgress
             if (tasksViewSettings != null)
             {
                 // For a single book, we know what specific stage we want, so we can
-                // expand it. If we want "no" stage, leave it that way. See PT-35722.
+                // expand it. If we want "no" stage, leave it that way.
                 ExpandedStageIndices.Clear();
                 // The requested stage index is used as given, including one meaning no stage;
                 // SetupAllTasks then leaves it alone because the list is non-null.
