@@ -312,36 +312,32 @@ namespace Paratext
 
         private void dblOverrideServerMenuItem_Click(object sender, EventArgs e)
         {
-            string val = this.PromptForDBLOverride((ToolStripMenuItem)sender, InternetAccess.ParatextDBLServer);
-            InternetAccess.OverrideDBLServer = val;
+            InternetAccess.OverrideDBLServer = this.PromptForDBLOverride((ToolStripMenuItem)sender, InternetAccess.ParatextDBLServer);
         }
 
         private void dblApiOverrideMenuItem_Click(object sender, EventArgs e)
         {
-            string val = this.PromptForDBLOverride((ToolStripMenuItem)sender, InternetAccess.DBLApiServer);
-            InternetAccess.OverrideDBLApiServer = val;
+            InternetAccess.OverrideDBLApiServer = this.PromptForDBLOverride((ToolStripMenuItem)sender, InternetAccess.DBLApiServer);
         }
 
         private void setDblOverrideStatus(ToolStripMenuItem tsmi, bool status, string server)
         {
             tsmi.Checked = status;
-            string tag = (string)tsmi.Tag;
-            var val = tag;
+            var menuText = (string)tsmi.Tag;
             // The menu text is rebuilt from the Tag each time, so the server suffix never builds
             // up across calls. The text is assigned only when it actually changes.
             if (status)
-                val += " (" + server + ")";
-            if (tsmi.Text != val)
-                tsmi.Text = val;
+                menuText += " (" + server + ")";
+            if (tsmi.Text != menuText)
+                tsmi.Text = menuText;
         }
 
         private string PromptForDBLOverride(ToolStripMenuItem tsmi, string server)
         {
             var caption = string.Format(Localizer.Str("{0} Server Override"), tsmi.Tag);
-            string val = InputBoxForm.Show(this,
+            return InputBoxForm.Show(this,
                 string.Format(Localizer.Str("Enter URL of {0}"), caption), caption,
                 server);
-            return val;
         }
 
         private void uiToolsAdvancedDisplayUsage_Click(object sender, EventArgs e)

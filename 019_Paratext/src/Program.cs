@@ -334,7 +334,7 @@ namespace Paratext
 			// Reading Handle forces a native control to be created before the check is turned on.
 			// The public property sets the private static field under .NET and Mono alike (their
 			// field names differ).
-			var temp = new Control().Handle;
+			_ = new Control().Handle;
 			Control.CheckForIllegalCrossThreadCalls = true;
 		}
 
