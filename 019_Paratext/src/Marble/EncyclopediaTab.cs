@@ -730,8 +730,7 @@ namespace Paratext.Marble
                 title = entry != null ? entry.Title : "";
             }
             var restOfTitle = Localizer.Str("EncyclopediaTab_4", "View encyclopedia entry for: ");
-            var output = "<a href='seealso:" + crossref + "' title='" + restOfTitle + title + "'>" + title + "</a>";
-            return output;
+            return "<a href='seealso:" + crossref + "' title='" + restOfTitle + title + "'>" + title + "</a>";
         }
 
         private static string FormatImage(string collection, string imagePath, string imageFile, string imageId,

@@ -797,8 +797,7 @@ namespace Paratext.Marble
         {
             // Removes every brace group with a lazy match, so "a {x} b {y}" becomes "a  b " and
             // the text between the groups is kept.
-            string cleanedString = Regex.Replace(gloss_str, "\\{.*?\\}", string.Empty);
-            return cleanedString;
+            return Regex.Replace(gloss_str, "\\{.*?\\}", string.Empty);
         }
 
         private List<string> FilterGlosses(List<string> currentGlosses)

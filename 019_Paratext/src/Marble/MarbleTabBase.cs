@@ -787,8 +787,7 @@ namespace Paratext.Marble
                 .Replace("ORIGINAL_PADDING", string.Format("{0}px", originalPadding))
                 .Replace("EXPAND_MARGIN", string.Format("{0}px", (extraLineHeight + 5)))
                 .Replace("STATUS_PADDING", string.Format("{0}px", (extraLineHeight + 7)));
-            var css1 = Theme.Current.ReplaceTokens(css);
-            return css1;
+            return Theme.Current.ReplaceTokens(css);
         }
 
         /// <summary>

@@ -124,8 +124,7 @@ namespace Paratext.ProjectProgress
 				case ProgressViewType.BarChartByBook: return new BarChartControl(progress);
 				case ProgressViewType.BarChartByBookAndStage: return new BarChartControl(progress, true);
 				case ProgressViewType.LineChartForecastComplete:
-					var chartControl = new LineChartControl(scrText, progress);
-					return chartControl;
+					return new LineChartControl(scrText, progress);
 				default: throw new ArgumentException("Unhandled view type: " + viewType);
 			}
 		}

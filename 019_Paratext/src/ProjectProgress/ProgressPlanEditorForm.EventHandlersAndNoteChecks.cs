@@ -593,8 +593,7 @@ namespace Paratext.ProjectProgress
 			if (scr != null)
 				return CommentTags.Get(scr).GetAllTags(true, false, false);
 			// With no project, only the To Do and conflict tags are offered.
-			IEnumerable<CommentTag> tags = new[] { CommentTag.CreateToDoTag(), CommentTag.ConflictTag };
-			return tags;
+			return new[] { CommentTag.CreateToDoTag(), CommentTag.ConflictTag };
 		}
 
 		private Enum<TaskType> GetNoteTaskType(ScrText scr)

@@ -312,10 +312,7 @@ namespace Paratext.ProjectProgress
             if (usersWithPermission.Count == 0)
                 return null;
             if (usersWithPermission.Count == 1)
-            {
-                var username = usersWithPermission[0];
-                return username;
-            }
+                return usersWithPermission[0];
 
             tooltip = (check.Type == TaskType.SpellingNoteCheck) ? NetLoc.Localizer.Str("ProjectProgressAssignmentUtils_5", "Users with spelling permissions:") : NetLoc.Localizer.Str("ProjectProgressAssignmentUtils_6", "Users with renderings permissions:");
             // For users "a" and "b" this gives "Users with spelling permissions:\n  a\n  b".

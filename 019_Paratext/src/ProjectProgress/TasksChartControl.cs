@@ -979,17 +979,15 @@ namespace Paratext.ProjectProgress
 			var tasksCommonCSS =
 				Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), @"TasksCommon.css");
 
-			var css =
+			return
 				new StreamReader(tasksChartCSS).ReadToEnd() +
 				new StreamReader(tasksCommonCSS).ReadToEnd();
-			return css;
 		}
 
 		private string GetJavaScript()
 		{
 			var tasksChartJavaScript = Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), @"TasksChart.js");
-			var js = new StreamReader(tasksChartJavaScript).ReadToEnd();
-			return js;
+			return new StreamReader(tasksChartJavaScript).ReadToEnd();
 		}
 
 		private string GetPrintCss()
@@ -997,8 +995,7 @@ namespace Paratext.ProjectProgress
 			var tasksChartPrintCSS = Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), @"TasksChartPrint.css");
 
 			// Setup print CSS
-			var css = new StreamReader(tasksChartPrintCSS).ReadToEnd();
-			return css;
+			return new StreamReader(tasksChartPrintCSS).ReadToEnd();
 		}
 
 		private string GetPrintPagingCss()
@@ -1007,8 +1004,7 @@ namespace Paratext.ProjectProgress
 				GetManifestResourceStream(GetType(), @"TasksChartPrintPaging.css");
 
 			// Setup print paging CSS
-			var cssPrintPaging = Theme.Current.ReplaceTokens(new StreamReader(tasksChartPrintPagingCSS).ReadToEnd());
-			return cssPrintPaging;
+			return Theme.Current.ReplaceTokens(new StreamReader(tasksChartPrintPagingCSS).ReadToEnd());
 		}
 
 		private void ToggleChapterStatus(string taskId, int bookNum, int chapterNum)

@@ -149,8 +149,7 @@ namespace Paratext.ProjectProgress
                 var commonCssStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), "TasksCommon.css");
                 // The view-specific styles come first and the common styles after them, so common
                 // rules win on equal specificity; theme tokens are replaced in both.
-                var css = Theme.Current.ReplaceTokens(new StreamReader(stream).ReadToEnd() + new StreamReader(commonCssStream).ReadToEnd(), true);
-                return css;
+                return Theme.Current.ReplaceTokens(new StreamReader(stream).ReadToEnd() + new StreamReader(commonCssStream).ReadToEnd(), true);
             }
         }
 
