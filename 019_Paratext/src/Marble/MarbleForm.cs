@@ -952,7 +952,7 @@ namespace Paratext.Marble
             showFoundStatusToolStripMenuItem.Checked = showFoundCol;
         }
 
-        private void rbnImageWarning_LinkClicked(string obj)
+        private void rbnImageWarning_LinkClicked(string target)
         {
             // We can use the existing Install Other Resources form in 'MarbleMediaOnly' mode to fetch
             // the MediaOnly part of the enhanced resource without the user having to worry about (or be
@@ -1027,7 +1027,7 @@ namespace Paratext.Marble
         }
 
         // User opted to upgrade to newer version of enhanced resource.
-        private void rbnUpdateAvailable_LinkClicked(string obj)
+        private void rbnUpdateAvailable_LinkClicked(string target)
         {
             using (var form = new InstallResourcesForm())
             {

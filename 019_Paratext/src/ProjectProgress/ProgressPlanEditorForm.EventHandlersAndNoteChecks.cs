@@ -240,7 +240,7 @@ namespace Paratext.ProjectProgress
 			comboBox.DropDownWidth = width;
 		}
 
-		private void rbnNewPlanVersion_LinkClicked(string obj)
+		private void rbnNewPlanVersion_LinkClicked(string target)
 		{
 			// Nothing changes on screen unless the migration reports success.
 			if (planUpdater.MigratePlan(this))

@@ -41,9 +41,9 @@ namespace Paratext.ProjectProgress
         /// Link ids have the form "plan:&lt;action&gt;", so every id set in ShowMessage needs a
         /// colon before the action word.
         /// </summary>
-        private void rbnUndoUpdate_LinkClicked(string obj)
+        private void rbnUndoUpdate_LinkClicked(string target)
         {
-            string action = obj.Split(':')[1];
+            string action = target.Split(':')[1];
 
             if (action == "close")
             {
