@@ -501,15 +501,15 @@ namespace Paratext
             IEnumerable<HexId> guids = null;
             if (MultipleProjectHandler.IsMultipleProjectOperation)
             {
-                List<ScrText> list = MultipleProjectHandler
+                List<ScrText> projects = MultipleProjectHandler
                     .Projects(null, scr => scr.Permissions.GetRole(null) != UserRoles.TeamContributorAndNoteRequired)
                     ;
-                if (list == null)
+                if (projects == null)
                 {
                     return;
                 }
 
-                guids = list.Select(scr => scr.Guid);
+                guids = projects.Select(scr => scr.Guid);
             }
 
             using (var frm = new SendReceiveProjectsForm(new SRProjectSelectionOptions(guids, false, guids != null, false)))

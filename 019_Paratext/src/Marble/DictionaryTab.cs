@@ -1267,10 +1267,10 @@ namespace Paratext.Marble
                 // it stands.
                 content = meaningReferences.Replace(content, match =>
                 {
-                    int num = match.Value[1] - 'a' + 1;
-                    if (num > meaningCount)
+                    int senseNumber = match.Value[1] - 'a' + 1;
+                    if (senseNumber > meaningCount)
                         return match.Value;
-                    return $"({num})";
+                    return $"({senseNumber})";
                 });
             }
 

@@ -629,13 +629,13 @@ namespace Paratext.ProjectProgress
 		private string GetUsersWithIssues(Check check, BookPriority bookPortion)
 		{
 			var checkResult = manager.GetOrCreate(bookPortion.BookNum).GetCheckResult(check);
-			List<UserIssueCount> list = checkResult != null ? checkResult.GetUserIssues(bookPortion).ToList() : null;
+			List<UserIssueCount> userIssues = checkResult != null ? checkResult.GetUserIssues(bookPortion).ToList() : null;
 			// ensure non-null result to cause empty table to be shown
-			if (list == null)
-				list = new List<UserIssueCount>();
-			list.Sort();
+			if (userIssues == null)
+				userIssues = new List<UserIssueCount>();
+			userIssues.Sort();
 			var usersDiv = new StringBuilder();
-			foreach (var userIssue in list)
+			foreach (var userIssue in userIssues)
 			{
 				usersDiv.AppendFormat("<div id='{0}' class=assignment title='{0}'>{0}</div>",
 					UserFilter.GetLocalizedUsername(userIssue.UserName));
