@@ -40,8 +40,8 @@ namespace Paratext.SourceLanguageTools
             bool tXMLgram = false;
             bool tXMLother = false;
             bool tXMLform = false;
-            int tCounter2 = 0;
-            int tCounter3 = 0;
+            int tGrammaticalFormCount = 0;
+            int tContextualFormCount = 0;
 
             var tScripture = modSLT.VDictionary[_fDictionaryIndex].ScriptureText;
 
@@ -141,9 +141,9 @@ namespace Paratext.SourceLanguageTools
 
                     // heb header Main entry
                     case "\\heb":
-                        string tOut1 = NetLoc.Localizer.Str("SLTDictionaryForm_16", "Main entry");
+                        string tMainEntryTitle = NetLoc.Localizer.Str("SLTDictionaryForm_16", "Main entry");
                         tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" title=\"" +
-                                     tOut1 + "\" " + "style=\"font-size:" + tTextSize +
+                                     tMainEntryTitle + "\" " + "style=\"font-size:" + tTextSize +
                                      "pt\">" + tContent + "</span>" +
                                      StringUtils.Crlf;
                         break;
@@ -153,14 +153,14 @@ namespace Paratext.SourceLanguageTools
                         // Each \frm starts a new sense, so the sense counter advances and the
                         // sub-sense counter restarts. The code is built as three two-digit groups
                         // (sense, sub-sense, sub-sub-sense), and only the first two digits are
-                        // compared with tCode. Example: with sense 3, tTemp1 is "030000", and it
+                        // compared with tCode. Example: with sense 3, tSenseCode is "030000", and it
                         // matches tCode "0302" because both start with "03".
                         tSens++;
                         tSubs = 0;
-                        string tTemp1 = string.Format("{0:D2}", tSens) + string.Format("{0:D2}", tSubs) +
+                        string tSenseCode = string.Format("{0:D2}", tSens) + string.Format("{0:D2}", tSubs) +
                                         string.Format("{0:D2}", tSubSubs);
                         // truncate to code for this entry
-                        tFR = (tTemp1.Substring(0, 2) == tCode.Substring(0, 2));
+                        tFR = (tSenseCode.Substring(0, 2) == tCode.Substring(0, 2));
                         break;
 
                     // pos header
@@ -174,13 +174,13 @@ namespace Paratext.SourceLanguageTools
                         }
 
                         tSubs = 0;
-                        string tTemp2 = string.Format("{0:D2}", tSens);
+                        string tSenseDigits = string.Format("{0:D2}", tSens);
                         // Truncate to code for this entry
-                        tFR = (tTemp2.Substring(0, 2) == tCode.Substring(0, 2));
-                        string tOut3 = NetLoc.Localizer.Str("SLTDictionaryForm_17", "Part of speech");
+                        tFR = (tSenseDigits.Substring(0, 2) == tCode.Substring(0, 2));
+                        string tPartOfSpeechTitle = NetLoc.Localizer.Str("SLTDictionaryForm_17", "Part of speech");
                         if (tFR)
                         {
-                            tNewResult += "      <span class=\"" + tField.Substring(1) + "\" title=\"" + tOut3 +
+                            tNewResult += "      <span class=\"" + tField.Substring(1) + "\" title=\"" + tPartOfSpeechTitle +
                                           "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
                                           "|&nbsp;" + GetTagAnalysis(tContent) + "</span>" + StringUtils.Crlf;
                         }
@@ -195,10 +195,10 @@ namespace Paratext.SourceLanguageTools
                         // gives "020100", which matches tCode "0201" or "020103".
                         tSubs++;
                         tSubSubs = 0;
-                        string tTemp3 = string.Format("{0:D2}", tSens) + string.Format("{0:D2}", tSubs) +
+                        string tSubSenseCode = string.Format("{0:D2}", tSens) + string.Format("{0:D2}", tSubs) +
                                         string.Format("{0:D2}", tSubSubs);
                         // Truncate to code for this entry
-                        if (tTemp3.Substring(0, 4) != tCode.Substring(0, 4))
+                        if (tSubSenseCode.Substring(0, 4) != tCode.Substring(0, 4))
                         {
                             tFR = false;
                         }
@@ -225,8 +225,8 @@ namespace Paratext.SourceLanguageTools
                         tOtherForm = false;
                         tXMLgram = false;
                         tXMLother = false;
-                        tCounter2 = 0;
-                        tCounter3 = 0;
+                        tGrammaticalFormCount = 0;
+                        tContextualFormCount = 0;
 
                         // See if there's any grammatical or other forms following.
                         // We need to know before we display so we can control the span
@@ -250,13 +250,13 @@ namespace Paratext.SourceLanguageTools
                             // the general "\con " test below and be counted twice.
                             if (tLine2.StartsWith("\\con -", StringComparison.Ordinal))
                             {
-                                tCounter2 += 1;
+                                tGrammaticalFormCount += 1;
                                 continue;
                             }
 
                             if (tLine2.StartsWith("\\con ", StringComparison.Ordinal))
                             {
-                                tCounter3 += 1;
+                                tContextualFormCount += 1;
                             }
                         }
 
@@ -271,9 +271,9 @@ namespace Paratext.SourceLanguageTools
 
                         tContent = SDBHGetNotes(tContent, ref tNewCaller);
                         tNewNoteCallers += tNewCaller;
-                        string tOut5 = NetLoc.Localizer.Str("SLTDictionaryForm_18", "Included entry");
+                        string tIncludedEntryTitle = NetLoc.Localizer.Str("SLTDictionaryForm_18", "Included entry");
                         tNewResult = tNewResult + "&#8206;|&nbsp;&#8207;" + "<span class=\"" + tField.Substring(1) +
-                                     "\" title=\"" + tOut5 + "\" " +
+                                     "\" title=\"" + tIncludedEntryTitle + "\" " +
                                      "style=\"font-size:" + tTextSize + "pt\">" + tContent + "</span>" +
                                      StringUtils.Crlf;
                         break;
@@ -287,9 +287,9 @@ namespace Paratext.SourceLanguageTools
 
                         tContent = SDBHGetNotes(tContent, ref tNewCaller);
                         tNewNoteCallers += tNewCaller;
-                        string tOut6 = NetLoc.Localizer.Str("SLTDictionaryForm_19", "Related entry");
+                        string tRelatedEntryTitle = NetLoc.Localizer.Str("SLTDictionaryForm_19", "Related entry");
                         tNewResult = tNewResult + "&#8206;|&nbsp;&#8207;" + "<span class=\"" + tField.Substring(1) +
-                                     "\" title=\"" + tOut6 + "\" " +
+                                     "\" title=\"" + tRelatedEntryTitle + "\" " +
                                      "style=\"font-size:" + tTextSize + "pt\">" +
                                      DoLemmaLinks(tContent, tField.Substring(1)) + "</span>" + StringUtils.Crlf;
                         break;
@@ -303,9 +303,9 @@ namespace Paratext.SourceLanguageTools
 
                         tContent = SDBHGetNotes(tContent, ref tNewCaller);
                         tNewNoteCallers += tNewCaller;
-                        string tOut7 = NetLoc.Localizer.Str("SLTDictionaryForm_20", "Related proper name");
+                        string tRelatedProperNameTitle = NetLoc.Localizer.Str("SLTDictionaryForm_20", "Related proper name");
                         tNewResult = tNewResult + "&#8206;|&nbsp;&#8207;" + "<span class=\"" + tField.Substring(1) +
-                                     "\" title=\"" + tOut7 + "\" " +
+                                     "\" title=\"" + tRelatedProperNameTitle + "\" " +
                                      "style=\"font-size:" + tTextSize + "pt\">" +
                                      DoLemmaLinks(tContent, tField.Substring(1)) + "</span>" + StringUtils.Crlf;
                         break;
@@ -319,9 +319,9 @@ namespace Paratext.SourceLanguageTools
 
                         tContent = SDBHGetNotes(tContent, ref tNewCaller);
                         tNewNoteCallers += tNewCaller;
-                        string tOut8 = NetLoc.Localizer.Str("SLTDictionaryForm_21", "Meaning of name in English.");
+                        string tNameMeaningTitle = NetLoc.Localizer.Str("SLTDictionaryForm_21", "Meaning of name in English.");
                         tNewResult = tNewResult + "&#8206;|&nbsp;" + "<span class=\"" + tField.Substring(1) +
-                                     "\" title=\"" + tOut8 + "\" " +
+                                     "\" title=\"" + tNameMeaningTitle + "\" " +
                                      "style=\"font-size:" + tTextSize + "pt\">" + char.ConvertFromUtf32(8220) +
                                      tContent + char.ConvertFromUtf32(8221) + "</span>" + StringUtils.Crlf;
                         break;
@@ -341,10 +341,10 @@ namespace Paratext.SourceLanguageTools
                             tLexemeDone = true;
                         }
 
-                        string tOut = NetLoc.Localizer.Str(
+                        string tLexicalDomainTitle = NetLoc.Localizer.Str(
                             "SLTDictionaryForm_22",
                             "Lexical semantic domain or cognitive category - click to get a list of all words belonging to this domain.");
-                        tNewResult = tNewResult + DoDomain(tContent, tField, 0, tOut, tTextSize) + StringUtils.Crlf;
+                        tNewResult = tNewResult + DoDomain(tContent, tField, 0, tLexicalDomainTitle, tTextSize) + StringUtils.Crlf;
                         break;
 
                     // lde
@@ -362,8 +362,8 @@ namespace Paratext.SourceLanguageTools
                             tLexemeDone = true;
                         }
 
-                        string tOut9 = NetLoc.Localizer.Str("SLTDictionaryForm_23", "Level of derivation.");
-                        tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" title=\"" + tOut9 +
+                        string tDerivationLevelTitle = NetLoc.Localizer.Str("SLTDictionaryForm_23", "Level of derivation.");
+                        tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" title=\"" + tDerivationLevelTitle +
                                      "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
                                      "(" + tContent + ")" + "</span>" + StringUtils.Crlf;
                         break;
@@ -383,8 +383,8 @@ namespace Paratext.SourceLanguageTools
                             tRelatedDone = true;
                         }
 
-                        string tOut10 = NetLoc.Localizer.Str("SLTDictionaryForm_24", "Derivation");
-                        tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" title=\"" + tOut10 +
+                        string tDerivationTitle = NetLoc.Localizer.Str("SLTDictionaryForm_24", "Derivation");
+                        tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" title=\"" + tDerivationTitle +
                                      "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
                                      GetTagAnalysis(tContent) + "</span>" + StringUtils.Crlf;
                         break;
@@ -404,8 +404,8 @@ namespace Paratext.SourceLanguageTools
                             tRelatedDone = true;
                         }
 
-                        string tOut11 = NetLoc.Localizer.Str("SLTDictionaryForm_25", "Collocation");
-                        tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" title=\"" + tOut11 +
+                        string tCollocationTitle = NetLoc.Localizer.Str("SLTDictionaryForm_25", "Collocation");
+                        tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" title=\"" + tCollocationTitle +
                                      "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
                                      tContent + "</span>" + StringUtils.Crlf;
                         break;
@@ -425,11 +425,11 @@ namespace Paratext.SourceLanguageTools
                             tRelatedDone = true;
                         }
 
-                        string tOut12 = NetLoc.Localizer.Str("SLTDictionaryForm_26", "Word(s) with similar meaning");
+                        string tSimilarMeaningTitle = NetLoc.Localizer.Str("SLTDictionaryForm_26", "Word(s) with similar meaning");
                         tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" " +
                                      "style=\"font-size:" + tSizeForDot + "pt\">&#8206;//&nbsp;&#8207;</span>" +
                                      StringUtils.Crlf;
-                        tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" title=\"" + tOut12 +
+                        tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" title=\"" + tSimilarMeaningTitle +
                                      "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
                                      DoLemmaLinks(tContent, tField.Substring(1)) + "</span>" + StringUtils.Crlf;
                         break;
@@ -449,11 +449,11 @@ namespace Paratext.SourceLanguageTools
                             tRelatedDone = true;
                         }
 
-                        string tOut13 = NetLoc.Localizer.Str("SLTDictionaryForm_27", "Word(s) with opposite meaning");
+                        string tOppositeMeaningTitle = NetLoc.Localizer.Str("SLTDictionaryForm_27", "Word(s) with opposite meaning");
                         tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" " +
                                      "style=\"font-size:" + tSizeForDot + "pt\">&#8206;::&nbsp;&#8207;</span>" +
                                      StringUtils.Crlf;
-                        tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" title=\"" + tOut13 +
+                        tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" title=\"" + tOppositeMeaningTitle +
                                      "\" " + "style=\"font-size:" + tTextSize +
                                      "pt\">" + tContent + "</span>" + StringUtils.Crlf;
                         break;
@@ -473,8 +473,8 @@ namespace Paratext.SourceLanguageTools
                             tGlossDone = true;
                         }
 
-                        string tOut14 = NetLoc.Localizer.Str("SLTDictionaryForm_28", "Definition in English");
-                        tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" title=\"" + tOut14 +
+                        string tDefinitionTitle = NetLoc.Localizer.Str("SLTDictionaryForm_28", "Definition in English");
+                        tNewResult = tNewResult + "<span class=\"" + tField.Substring(1) + "\" title=\"" + tDefinitionTitle +
                                      "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
                                      SDBHConvertField(tContent, modSLT.VDictionary[_fDictionaryIndex].ScriptureText,
                                          tTextSize) + "</span>" +
@@ -497,9 +497,9 @@ namespace Paratext.SourceLanguageTools
                             tGlossDone = true;
                         }
 
-                        string tOut15 = NetLoc.Localizer.Str("SLTDictionaryForm_29", "English gloss(es)");
+                        string tGlossesTitle = NetLoc.Localizer.Str("SLTDictionaryForm_29", "English gloss(es)");
                         tNewResult = tNewResult + "- <span class=\"" + tField.Substring(1)
-                                                + "\" title=\"" + tOut15
+                                                + "\" title=\"" + tGlossesTitle
                                                 + "\" style=\"font-size:" + tTextSize + "pt\">" + tContent + "</span>"
                                                 + StringUtils.Crlf;
                         break;
@@ -521,13 +521,13 @@ namespace Paratext.SourceLanguageTools
                         string[] tRefsList = tContent.Split(' ');
                         tContent = ConvertCodeToReferencesHTML(tScripture, tContent, false, 15, tTextSize);
                         string
-                            tOut16 = NetLoc.Localizer.Str("SLTDictionaryForm_30",
+                            tAllReferencesTitle = NetLoc.Localizer.Str("SLTDictionaryForm_30",
                                 "Click here to display all references in the list");
                         tNewResult = tNewResult + "<br>" + StringUtils.Crlf;
                         tNewResult = tNewResult
                                      + "<span class=\"" + tField.Substring(1)
                                      + "\" style=\"font-size:" + tTextSize + "pt\">(" + tContent + " [<a title=\""
-                                     + FormatTitle(tOut16) + "\" href=\"ref.php?"
+                                     + FormatTitle(tAllReferencesTitle) + "\" href=\"ref.php?"
                                      + fReferenceLists.Count
                                      + "\">" + tRefsList.GetLength(0) + "</a>])</span>"
                                      + StringUtils.Crlf;
@@ -542,10 +542,10 @@ namespace Paratext.SourceLanguageTools
 
                         tContent = SDBHGetNotes(tContent, ref tNewCaller);
                         tNewNoteCallers += tNewCaller;
-                        string tOut17 = NetLoc.Localizer.Str("SLTDictionaryForm_31",
+                        string tCoreDomainTitle = NetLoc.Localizer.Str("SLTDictionaryForm_31",
                             "Core contextual semantic domain - click to get a list of all words belonging to this domain.");
                         tNewResult = tNewResult + "<br>" + StringUtils.Crlf;
-                        tNewResult = tNewResult + DoDomain(tContent, tField, 1, tOut17, tTextSize) + StringUtils.Crlf;
+                        tNewResult = tNewResult + DoDomain(tContent, tField, 1, tCoreDomainTitle, tTextSize) + StringUtils.Crlf;
                         break;
 
                     // con Contextual semantic domain
@@ -591,7 +591,7 @@ namespace Paratext.SourceLanguageTools
                         {
                             // Filter out dots
                             // if grammar or contextual form
-                            if ((tCounter2 > 0) || (tCounter3 > 0))
+                            if ((tGrammaticalFormCount > 0) || (tContextualFormCount > 0))
                             {
                                 if (tContent == "-")
                                 {
@@ -612,14 +612,14 @@ namespace Paratext.SourceLanguageTools
                                     if (tStyleFR == 0 || tStyleFR == 2)
                                     {
                                         tNewResult += ("<p class=\"more\" align=\"center\">");
-                                        if (tCounter2 > 0)
+                                        if (tGrammaticalFormCount > 0)
                                         {
                                             tNewResult = tNewResult + "<a class=\"more\" style=\"font-size:" +
                                                          tSizeForDot +
                                                          "pt\" title=\"click here to show/hide details\" href='toggle.php?GRM1'>[show/hide grammatical forms]</a>&nbsp;&nbsp;";
                                         }
 
-                                        if (tCounter3 > 0)
+                                        if (tContextualFormCount > 0)
                                         {
                                             tNewResult = tNewResult + "<a class=\"more\" style=\"font-size:" +
                                                          tSizeForDot +
@@ -633,13 +633,13 @@ namespace Paratext.SourceLanguageTools
                                         // The link passes the entry number and the code (for
                                         // example "57|0201"), so a click can redisplay this same
                                         // sub-entry with all contextual domains shown.
-                                        string temp3 = entryIndex + "|" + tCode;
+                                        string tEntryAndCode = entryIndex + "|" + tCode;
 
                                         tNewResult = tNewResult + "<p class=\"more\" style=\"font-size:" + tSizeForDot +
                                                      "pt\" align=\"center\">";
                                         tNewResult = tNewResult + "<a class=\"more\" style=\"font-size:" + tSizeForDot +
                                                      "pt\" title=\"click here to show/hide other details\" href=\"showallcontextual.php?" +
-                                                     temp3 + "\">[show/hide other details]</a>";
+                                                     tEntryAndCode + "\">[show/hide other details]</a>";
                                         tNewResult += ("</p>");
                                     }
 
@@ -706,10 +706,10 @@ namespace Paratext.SourceLanguageTools
                                     }
                                 }
 
-                                string outvar1 =
+                                string tContextualDomainTitle =
                                     "Contextual semantic domain - click to get a list of all words belonging to this domain.";
 
-                                tNewResult = tNewResult + "            " + DoDomain(tContent, tField, 1, outvar1,
+                                tNewResult = tNewResult + "            " + DoDomain(tContent, tField, 1, tContextualDomainTitle,
                                     tTextSize) + StringUtils.Crlf;
                             }
                         }
@@ -729,9 +729,9 @@ namespace Paratext.SourceLanguageTools
 
                         tContent = SDBHGetNotes(tContent, ref tNewCaller);
                         tNewNoteCallers += tNewCaller;
-                        string outvar2 = NetLoc.Localizer.Str("SLTDictionaryForm_32", "Derivation");
+                        string tContextualDerivationTitle = NetLoc.Localizer.Str("SLTDictionaryForm_32", "Derivation");
                         tNewResult = tNewResult
-                                     + "          <span class=\"" + tField.Substring(1) + "\" title=\"" + outvar2 +
+                                     + "          <span class=\"" + tField.Substring(1) + "\" title=\"" + tContextualDerivationTitle +
                                      "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
                                      GetTagAnalysis(tContent) + "</span>" + StringUtils.Crlf;
                         break;
@@ -746,9 +746,9 @@ namespace Paratext.SourceLanguageTools
                         tContent = SDBHGetNotes(tContent, ref tNewCaller);
                         tNewNoteCallers += tNewCaller;
 
-                        string outvar3 = NetLoc.Localizer.Str("SLTDictionaryForm_33", "Valence");
+                        string tValenceTitle = NetLoc.Localizer.Str("SLTDictionaryForm_33", "Valence");
                         tNewResult = tNewResult + "          <span class=\"" + tField.Substring(1) + "\" title=\"" +
-                                     outvar3 + "\" " + "style=\"font-size:" + tTextSize +
+                                     tValenceTitle + "\" " + "style=\"font-size:" + tTextSize +
                                      "pt\">[" + tContent + "]</span>" + StringUtils.Crlf;
                         break;
 
@@ -762,9 +762,9 @@ namespace Paratext.SourceLanguageTools
                         tContent = SDBHGetNotes(tContent, ref tNewCaller);
                         tNewNoteCallers += tNewCaller;
 
-                        string outvar4 = NetLoc.Localizer.Str("SLTDictionaryForm_34", "Collocation");
+                        string tContextualCollocationTitle = NetLoc.Localizer.Str("SLTDictionaryForm_34", "Collocation");
                         tNewResult = tNewResult + "          <span class=\"" + tField.Substring(1) + "\" title=\"" +
-                                     outvar4 + "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
+                                     tContextualCollocationTitle + "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
                                      tContent + "</span>" + StringUtils.Crlf;
                         break;
 
@@ -778,13 +778,13 @@ namespace Paratext.SourceLanguageTools
                         tContent = SDBHGetNotes(tContent, ref tNewCaller);
                         tNewNoteCallers += tNewCaller;
 
-                        string outvar5 =
+                        string tContextualSimilarMeaningTitle =
                             NetLoc.Localizer.Str("SLTDictionaryForm_35", "Word(s) with similar meaning");
                         tNewResult = tNewResult + "          <span class=\"" + tField.Substring(1) + "\" " +
                                      "style=\"font-size:" + tSizeForDot + "pt\">&#8206;//&nbsp;&#8207;</span>" +
                                      StringUtils.Crlf;
                         tNewResult = tNewResult + "          <span class=\"" + tField.Substring(1) + "\" title=\"" +
-                                     outvar5 + "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
+                                     tContextualSimilarMeaningTitle + "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
                                      tContent + "</span>" + StringUtils.Crlf;
                         break;
 
@@ -798,13 +798,13 @@ namespace Paratext.SourceLanguageTools
                         tContent = SDBHGetNotes(tContent, ref tNewCaller);
                         tNewNoteCallers += tNewCaller;
 
-                        string outvar6 =
+                        string tContextualOppositeMeaningTitle =
                             NetLoc.Localizer.Str("SLTDictionaryForm_36", "Word(s) with opposite meaning");
                         tNewResult = tNewResult + "          <span class=\"" + tField.Substring(1) + "\" " +
                                      "style=\"font-size:" + tSizeForDot + "pt\">&#8206;::&nbsp;&#8207;</span>" +
                                      StringUtils.Crlf;
                         tNewResult = tNewResult + "          <span class=\"" + tField.Substring(1) + "\" title=\"" +
-                                     outvar6 + "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
+                                     tContextualOppositeMeaningTitle + "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
                                      tContent + "</span>" + StringUtils.Crlf;
                         break;
 
@@ -818,9 +818,9 @@ namespace Paratext.SourceLanguageTools
                         tContent = SDBHGetNotes(tContent, ref tNewCaller);
                         tNewNoteCallers += tNewCaller;
 
-                        string outvar7 = NetLoc.Localizer.Str("SLTDictionaryForm_37", "English gloss(es)");
+                        string tContextualGlossesTitle = NetLoc.Localizer.Str("SLTDictionaryForm_37", "English gloss(es)");
                         tNewResult = tNewResult + "          <span class=\"" + tField.Substring(1) + "\" title=\"" +
-                                     outvar7 + "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
+                                     tContextualGlossesTitle + "\" " + "style=\"font-size:" + tTextSize + "pt\">" +
                                      tContent + "</span>" + StringUtils.Crlf;
                         break;
 
@@ -834,13 +834,13 @@ namespace Paratext.SourceLanguageTools
                         tContent = SDBHGetNotes(tContent, ref tNewCaller);
                         tNewNoteCallers += tNewCaller;
                         fReferenceLists.Add(tContent);
-                        string[] temp6 = tContent.Split(' ');
+                        string[] tCrossReferences = tContent.Split(' ');
                         tContent = ConvertCodeToReferencesHTML(tScripture, tContent, false, 15, tTextSize);
                         tNewResult = tNewResult
                                      + "          <span class=\"" + tField.Substring(1)
                                      + "\" style=\"font-size:" + tTextSize + "pt\">(" + tContent + " [<a href=\"ref.php?"
                                      + fReferenceLists.Count
-                                     + "\">" + temp6.GetLength(0) + "</a>])</span>"
+                                     + "\">" + tCrossReferences.GetLength(0) + "</a>])</span>"
                                      + StringUtils.Crlf;
                         break;
 
@@ -851,9 +851,9 @@ namespace Paratext.SourceLanguageTools
                         // must be at least two characters long.
                         if (!string.IsNullOrEmpty(tNewNoteCallers))
                         {
-                            string temp8 = tContent.Substring(1, 1);
+                            string tNoteCaller = tContent.Substring(1, 1);
 
-                            if (tNewNoteCallers.Contains(temp8))
+                            if (tNewNoteCallers.Contains(tNoteCaller))
                             {
                                 if (tCaller == null)
                                 {
@@ -921,31 +921,31 @@ namespace Paratext.SourceLanguageTools
                 // one, the caller is taken from the wrong place. Each pass replaces one note span
                 // with "{x}", where x is the single character after "|n". Example: "word|na
                 // text|n* more" becomes "word{a} more", and "a" is added to the callers.
-                int tPosition1 = tString.IndexOf("|n", StringComparison.Ordinal);
+                int tNoteStart = tString.IndexOf("|n", StringComparison.Ordinal);
 
                 // The loop stops when there is no opening or closing marker left. An unmatched
                 // opening marker is left in the text as it is.
-                if (tPosition1 <= -1)
+                if (tNoteStart <= -1)
                 {
                     break;
                 }
 
-                int tPosition2 = tString.IndexOf("|n*", StringComparison.Ordinal);
-                if (tPosition2 <= -1)
+                int tNoteEnd = tString.IndexOf("|n*", StringComparison.Ordinal);
+                if (tNoteEnd <= -1)
                 {
                     break;
                 }
 
-                string tThisCaller1 = tString.Substring(tPosition1 + 2, 1);
+                string tThisCaller = tString.Substring(tNoteStart + 2, 1);
                 // Callers are added to whatever the ref string already holds, so the caller of
                 // this method must reset or accumulate it on purpose. Here each call adds to
                 // tNewCaller, and tNewCaller is also added to tNewNoteCallers.
-                tCallerString += tThisCaller1;
+                tCallerString += tThisCaller;
 
-                string tString1 = tString.Substring(0, tPosition1);
-                string tString2 = tString.Substring(tPosition2 + 3);
+                string tTextBefore = tString.Substring(0, tNoteStart);
+                string tTextAfter = tString.Substring(tNoteEnd + 3);
 
-                tString = tString1 + "{" + tThisCaller1 + "}" + tString2;
+                tString = tTextBefore + "{" + tThisCaller + "}" + tTextAfter;
             }
 
             return tString;
