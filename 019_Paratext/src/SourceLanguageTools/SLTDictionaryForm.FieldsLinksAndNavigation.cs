@@ -38,7 +38,7 @@ namespace Paratext.SourceLanguageTools
 			bool hebrew = false;
 			bool syriac = false;
 			bool greek = false;
-			string title2 = NetLoc.Localizer.Str("SLTDictionaryForm_38", "Click here to look up this word");
+			string lookUpWordTitle = NetLoc.Localizer.Str("SLTDictionaryForm_38", "Click here to look up this word");
 			string converted = "";
 
 			// This inserts a space after the opening |s. For example, "|sGen 1:1|s*" becomes "|s
@@ -172,9 +172,9 @@ namespace Paratext.SourceLanguageTools
 
 							// 1037 is the Hebrew locale id
 							if (modSLT.GetLanguageCode(char14Text[0]) == 1037)
-								one = "<a class=\"heb\" title=\"" + FormatTitle(title2) + "\" href=\"database.php?" + actualDictionaryName + char14Text2 + "\">" + char14Text + "</a>";
+								one = "<a class=\"heb\" title=\"" + FormatTitle(lookUpWordTitle) + "\" href=\"database.php?" + actualDictionaryName + char14Text2 + "\">" + char14Text + "</a>";
 							else
-								one = "<a title=\"" + FormatTitle(title2) + "\" href=\"database.php?" + actualDictionaryName + char14Text2 + "\">" + char14Text + "</a>";
+								one = "<a title=\"" + FormatTitle(lookUpWordTitle) + "\" href=\"database.php?" + actualDictionaryName + char14Text2 + "\">" + char14Text + "</a>";
 
 							i += 2;
 							break;

@@ -139,14 +139,14 @@ namespace Paratext.SourceLanguageTools
 						if (_fCurrentGloss != "")
 						{
 							{
-								var lToolStripMenuItem2 = new ToolStripMenuItem();
-								lToolStripMenuItem2.RightToLeft = RightToLeft.No;
-								lToolStripMenuItem2.Font = SearchModule.gStandardFont;
-								lToolStripMenuItem2.ForeColor = this._fGlossColor;
-								lToolStripMenuItem2.Text = this._fCurrentGloss;
-								lToolStripMenuItem2 = AddSubMenu("G", lToolStripMenuItem2, this._fCurrentGloss);
+								var lGlossMenuItem = new ToolStripMenuItem();
+								lGlossMenuItem.RightToLeft = RightToLeft.No;
+								lGlossMenuItem.Font = SearchModule.gStandardFont;
+								lGlossMenuItem.ForeColor = this._fGlossColor;
+								lGlossMenuItem.Text = this._fCurrentGloss;
+								lGlossMenuItem = AddSubMenu("G", lGlossMenuItem, this._fCurrentGloss);
 
-								lContextMenuStrip.Items.Add(lToolStripMenuItem2);
+								lContextMenuStrip.Items.Add(lGlossMenuItem);
 							}
 						}
 
@@ -612,15 +612,15 @@ namespace Paratext.SourceLanguageTools
 			string lItem;
 			string lReplace;
 			bool lFontChange;
-			bool lFontChange2;
-			bool lFontChange3;
+			bool lSuperscriptOpen;
+			bool lZapySpanOpen;
 
 			lReplace = "";
 
 			lString = "";
 			lFontChange = false;
-			lFontChange2 = false;
-			lFontChange3 = false;
+			lSuperscriptOpen = false;
+			lZapySpanOpen = false;
 
 			// Walks the note one character at a time; a backslash starts a marker, which collects
 			// characters until a space or '*' ends it, and only then is it matched against the
@@ -678,11 +678,11 @@ namespace Paratext.SourceLanguageTools
 
 						break;
 					case @"\zup*":
-						lFontChange2 = false;
+						lSuperscriptOpen = false;
 						lString += @"</sup></sup>";
 						break;
 					case @"\zup2*":
-						lFontChange2 = false;
+						lSuperscriptOpen = false;
 						lString += @"</sup></sup>";
 						break;
 					// Opening markers in the fr/ft/fk/xo/xq/xt group close any span left open by
@@ -736,28 +736,28 @@ namespace Paratext.SourceLanguageTools
 						lFontChange = true;
 						lString += @"<span class=""xt"">";
 						break;
-					// Sets lFontChange3, not lFontChange, so the span opened here is closed by a
+					// Sets lZapySpanOpen, not lFontChange, so the span opened here is closed by a
 					// following "\zup " or by "\zapy*".
 					case @"\zapy ":
 						if (lFontChange)
 						{
 							lString += @"</span>";
 						}
-						lFontChange3 = true;
+						lZapySpanOpen = true;
 						lString += @"<span class=""zapy"">";
 						break;
 					// The same marker acts as a toggle: while a "\zup2 " superscript is open it
 					// closes it, otherwise it opens a class "1" superscript.
 					case @"\zup ":
-						if (lFontChange3)
+						if (lZapySpanOpen)
 						{
 							lString += @"</span>";
-							lFontChange3 = false;
+							lZapySpanOpen = false;
 						}
 
-						if (lFontChange2)
+						if (lSuperscriptOpen)
 						{
-							lFontChange2 = false;
+							lSuperscriptOpen = false;
 							lString += @"</sup>";
 						}
 						else
@@ -766,7 +766,7 @@ namespace Paratext.SourceLanguageTools
 						}
 						break;
 					case @"\zup2 ":
-						lFontChange2 = true;
+						lSuperscriptOpen = true;
 						lString += @"<sup class=""2"">";
 						break;
 					case @"\it ":
