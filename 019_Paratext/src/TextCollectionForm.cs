@@ -74,7 +74,7 @@ namespace Paratext
                     biblicalTermAnnotationSource.Highlight = HightLightOption;
                     return new List<AnnotationSource> { biblicalTermAnnotationSource, ConsultantNotesAnnotationSource.Instance };
                 };
-                ((ToolStripMenuItem)twoPanesToolStripMenuItem).Checked = uiTextCollectionControl.SingleShown;
+                twoPanesToolStripMenuItem.Checked = uiTextCollectionControl.SingleShown;
                 this.UpdateWindowTitle();
                 WriteLockManager.Default.AddFormChangeListener(this, ChangeListener);
             }
@@ -341,7 +341,7 @@ namespace Paratext
             uiTextCollectionControl.Items = itemList;
             uiTextCollectionControl.CurItem = textCollectionMemento.CurItem;
             SetDragDropState();
-            ((ToolStripMenuItem)twoPanesToolStripMenuItem).Checked = uiTextCollectionControl.SingleShown;
+            twoPanesToolStripMenuItem.Checked = uiTextCollectionControl.SingleShown;
         }
 
         protected override void LoadMemento(ParatextWindowMemento memento)
@@ -478,14 +478,14 @@ namespace Paratext
             // and title are updated.
             uiTextCollectionControl.SingleShown = !uiTextCollectionControl.SingleShown;
             uiTextCollectionControl.Reload();
-            ((ToolStripMenuItem)twoPanesToolStripMenuItem).Checked = uiTextCollectionControl.SingleShown;
+            twoPanesToolStripMenuItem.Checked = uiTextCollectionControl.SingleShown;
             uiTextCollectionControl.FocusBestPane();
             this.UpdateWindowTitle();
         }
 
         private void uiTextCollectionControl_CurItemChanged(object sender, EventArgs e)
         {
-            ((ToolStripMenuItem)twoPanesToolStripMenuItem).Checked = uiTextCollectionControl.SingleShown;
+            twoPanesToolStripMenuItem.Checked = uiTextCollectionControl.SingleShown;
             this.UpdateWindowTitle();
         }
 
@@ -671,7 +671,7 @@ namespace Paratext
             showConsultantNotesToolStripMenuItem.Enabled = showConsultantNotesToolStripMenuItem.DropDownItems.Count > 0 &&
                 !Reference.IsDefault && selectedScrText.Settings.BibleModuleAssociations.GetAssociatedModule(Reference.BookNum) == null;
             showFootnotesToolStripMenuItem.Enabled = uiTextCollectionControl.SingleShown;
-            ((ToolStripMenuItem)showFootnotesToolStripMenuItem).Checked = uiTextCollectionControl.SingleShown && uiTextCollectionControl.SingleFootnoteShown;
+            showFootnotesToolStripMenuItem.Checked = uiTextCollectionControl.SingleShown && uiTextCollectionControl.SingleFootnoteShown;
             previewToolStripMenuItem.CheckState = uiTextCollectionControl.ViewName == "Preview" ? CheckState.Checked : CheckState.Unchecked;
             unformattedToolStripMenuItem.CheckState = uiTextCollectionControl.ViewName == "Unformatted" ? CheckState.Checked : CheckState.Unchecked;
             standardToolStripMenuItem.CheckState = uiTextCollectionControl.ViewName == "Standard" ? CheckState.Checked : CheckState.Unchecked;

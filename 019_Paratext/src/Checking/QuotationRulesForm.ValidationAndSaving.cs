@@ -42,7 +42,7 @@ namespace Paratext.Checking
                 scrText.Settings.Continuer.ToString() != GetQuoteFromCombo(comboQuoteContinuer) ||
                 scrText.Settings.InnerContinuer.ToString() != GetQuoteFromCombo(comboQuoteInQuoteContinuer) ||
                 scrText.Settings.InnerInnerContinuer.ToString() != GetQuoteFromCombo(comboQuoteInQuoteInQuoteContinuer) ||
-                scrText.Settings.ContinueAt != ((Control)txtContinueAt).Text ||
+                scrText.Settings.ContinueAt != txtContinueAt.Text ||
                 scrText.Settings.VerboseQuotes != chkFlagAllQuotes.Checked ||
                 scrText.Settings.QuoteClosesAllQuoteLevels != chkQuoteClosesAllQuoteLevels.Checked ||
                 scrText.Settings.QuotationTypesOption != QuotationTypesOptionBasedOnRadioButtons ||
@@ -157,7 +157,7 @@ namespace Paratext.Checking
 
             // The continue-at text is shared by all three levels, so one continuer at any level
             // makes it required.
-            if (contQuote != "" && ((Control)txtContinueAt).Text.Trim() == "")
+            if (contQuote != "" && txtContinueAt.Text.Trim() == "")
             {
                 errorProvider1.SetError(txtContinueAt, Localizer.Str("QuotationRulesForm_7",
                     "Cannot be blank if any Quote Continuer is specified."));
@@ -443,7 +443,7 @@ namespace Paratext.Checking
             chkFlagAllQuotes.Checked = false;
             chkQuoteClosesAllQuoteLevels.Checked = false;
             chkShowAlternateExample.Checked = false;
-            ((Control)txtContinueAt).Text = "";
+            txtContinueAt.Text = "";
 
             initializing = false;
         }
@@ -478,7 +478,7 @@ namespace Paratext.Checking
             scrText.Settings.VerboseQuotes = chkFlagAllQuotes.Checked;
             scrText.Settings.QuoteClosesAllQuoteLevels = chkQuoteClosesAllQuoteLevels.Checked;
 
-            scrText.Settings.ContinueAt = ((Control)txtContinueAt).Text;
+            scrText.Settings.ContinueAt = txtContinueAt.Text;
             scrText.Settings.QuotationTypesOption = QuotationTypesOptionBasedOnRadioButtons;
             // Recommended settings clear both type lists so no custom choices are stored alongside
             // them.

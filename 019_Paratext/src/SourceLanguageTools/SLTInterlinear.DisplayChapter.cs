@@ -69,11 +69,11 @@ namespace Paratext.SourceLanguageTools {
 			short idxSection = -1;
 			short idxMajorSection = -1;
 			short idxParallelRef = -1;
-			bool lDisplayTrans = ((ToolStripMenuItem)MenuViewInterlinearTransliteration).Checked;
-			bool lDisplayLemmas = ((ToolStripMenuItem)MenuViewInterlinearLemmas).Checked;
-			bool lDisplayForms = ((ToolStripMenuItem)MenuViewInterlinearForms).Checked;
-			bool lDisplayGlosses = ((ToolStripMenuItem)MenuViewInterlinearGlosses).Checked;
-			bool lDisplayGlosses2 = ((ToolStripMenuItem)MenuViewInterlinearGlosses2).Checked;
+			bool lDisplayTrans = MenuViewInterlinearTransliteration.Checked;
+			bool lDisplayLemmas = MenuViewInterlinearLemmas.Checked;
+			bool lDisplayForms = MenuViewInterlinearForms.Checked;
+			bool lDisplayGlosses = MenuViewInterlinearGlosses.Checked;
+			bool lDisplayGlosses2 = MenuViewInterlinearGlosses2.Checked;
 			Graphics g = CreateGraphics();
 			string sInterlinearRow = string.Empty;
 			string sTransliterationRow = string.Empty;
@@ -173,7 +173,7 @@ namespace Paratext.SourceLanguageTools {
 			sResult.Append("  </head>" + StringUtils.Crlf);
 			sResult.Append("  <body>" + StringUtils.Crlf);
 			sResult = new StringBuilder(Theme.Current.ReplaceTokens(sResult.ToString(), isHtml:true));
-			if ((!tSLT.Reference.IsDefault) && ((ToolStripMenuItem)MenuViewShowFullChapter).Checked)
+			if ((!tSLT.Reference.IsDefault) && MenuViewShowFullChapter.Checked)
 			{
 				sResult.Append("    <p align=\"center\">" + StringUtils.Crlf);
 				if (Canon.IsCanonical(tSLT.Reference.BookNum))
@@ -192,7 +192,7 @@ namespace Paratext.SourceLanguageTools {
 			{
 				int nStart = 0;
 				int nEnd = tSLT.DisplayWord.Count - 1;
-				if (!((ToolStripMenuItem)MenuViewShowFullChapter).Checked)
+				if (!MenuViewShowFullChapter.Checked)
 				{
 					string tVerseNumber = tSLT.Reference.Verse;
 					bool localFound = false;
