@@ -199,7 +199,7 @@ namespace Paratext.Checking
 
             // If any quote mark at this level has more than one character, recommend the optional-space setting
             if ((beginQuote.Length > 1 || contQuote.Length > 1 || endQuote.Length > 1) &&
-                autoReplaceActions.AllowInvisibleCharacters && whitespaceCbx[numberOfQuoteLevels].SelectedIndex != 9)
+                autoReplaceActions.AllowInvisibleCharacters && whitespaceCbx[numberOfQuoteLevels].SelectedIndex != iOptional)
             {
                 warningProvider.SetError(whitespaceCbx[numberOfQuoteLevels], Localizer.Str("QuotationRulesForm_UseOptionalSpaceWarning",
                     "You have selected a multi-character quote mark.\nTo prevent unhelpful checking errors, we recommend selecting the " + '"' + "Spaces optional" + '"' + " setting."));
@@ -439,7 +439,7 @@ namespace Paratext.Checking
             comboQuoteInQuoteInQuoteContinuer.Text = none;
             comboQuoteInQuoteInQuoteEnd.Text = none;
             if (autoReplaceActions.AllowInvisibleCharacters)
-                cbxFirstLevelSpace.SelectedIndex = cbxSecondLevelSpace.SelectedIndex = cbxThirdLevelSpace.SelectedIndex = 8;
+                cbxFirstLevelSpace.SelectedIndex = cbxSecondLevelSpace.SelectedIndex = cbxThirdLevelSpace.SelectedIndex = iNotAllowed;
             chkFlagAllQuotes.Checked = false;
             chkQuoteClosesAllQuoteLevels.Checked = false;
             chkShowAlternateExample.Checked = false;
@@ -506,9 +506,9 @@ namespace Paratext.Checking
             StringBuilder unexpectedQuoteTypes = new StringBuilder();
             // Index 0 means expected, 1 unexpected and 2 neither; entries at index 2 go in neither
             // list.
-            foreach (ComboBox quoteTypeComboBox in quoteTypeComboBoxes.Where(c => c.SelectedIndex != 2))
+            foreach (ComboBox quoteTypeComboBox in quoteTypeComboBoxes.Where(c => c.SelectedIndex != kOptional))
             {
-                var expected = quoteTypeComboBox.SelectedIndex == 0;
+                var expected = quoteTypeComboBox.SelectedIndex == kAlways;
                 var attrPairs = expected ? expectedQuoteTypes : unexpectedQuoteTypes;
                 AddType(attrPairs, quoteTypeComboBox);
             }
@@ -535,13 +535,13 @@ namespace Paratext.Checking
             foreach (var control in tableLayoutPanelQuoteTypes.Controls.OfType<ComboBox>())
             {
                 var quoteType = (QuoteType) control.Tag;
-                if (control.SelectedIndex == 0)
+                if (control.SelectedIndex == kAlways)
                 {
                     if (!priorExpecteds.Contains(quoteType))
                         return true;
                     priorExpecteds.Remove(quoteType);
                 }
-                else if (control.SelectedIndex == 1)
+                else if (control.SelectedIndex == kNever)
                 {
                     if (!priorUnexpecteds.Contains(quoteType))
                         return true;

@@ -133,7 +133,7 @@ namespace Paratext.Checking
 		{
 			var errorMsg = Localizer.Str("QuotationRulesForm_ConsistentSpacesOptional",
 				"When one quote level is set to Spaces optional, the other quote levels must be set to Spaces optional as well.");
-			var anySpacesOptional = whitespaceCbx.Any(cbx => cbx.SelectedIndex == 9);
+			var anySpacesOptional = whitespaceCbx.Any(cbx => cbx.SelectedIndex == iOptional);
 			var hasError = false;
 
 			for (int i = 0; i < 3; i++)
@@ -147,7 +147,7 @@ namespace Paratext.Checking
 				// replaced.
 				if (!string.IsNullOrEmpty(errorProvider1.GetError(whitespaceCombo)))
 					continue;
-				var setError = (anySpacesOptional && whitespaceCombo.SelectedIndex != 9) ? errorMsg : null;
+				var setError = (anySpacesOptional && whitespaceCombo.SelectedIndex != iOptional) ? errorMsg : null;
 				errorProvider1.SetError(whitespaceCombo, setError);
 				hasError |= setError != null;
 			}
@@ -156,7 +156,7 @@ namespace Paratext.Checking
 
 		private void ValidateSpacesOptionalQuotes()
 		{
-			var anySpacesOptional = whitespaceCbx.Any(cbx => cbx.SelectedIndex == 9);
+			var anySpacesOptional = whitespaceCbx.Any(cbx => cbx.SelectedIndex == iOptional);
 			if (anySpacesOptional && !HasMultipleCharQuoteMarks())
 			{
 				rbnSpacesOptionalWarning.SetMessage(new ILabelSpan[]
@@ -517,13 +517,13 @@ namespace Paratext.Checking
 				case QuoteType.Quotation:
 				case QuoteType.Hypothetical:
 				case QuoteType.Unknown:
-					return 0;
+					return kAlways;
 				case QuoteType.Implicit:
 				case QuoteType.Indirect:
-					return 1;
+					return kNever;
 				case QuoteType.ImplicitWithPotentialSelfQuote:
 				case QuoteType.Potential:
-					return 2;
+					return kOptional;
 				default:
 					throw new ArgumentOutOfRangeException();
 			}

@@ -85,8 +85,8 @@ namespace Paratext.Checking
 
 		/// <summary>
 		/// These values are the item indices of the quote-type combos: 0 is expected, 1 is
-		/// unexpected and 2 is optional. InitializeQuoteTypeCombos writes 0, 1 and 2 directly in
-		/// the same order.
+		/// unexpected and 2 is optional. InitializeQuoteTypeCombos sets them in the same
+		/// order.
 		/// </summary>
 		private const int kAlways = 0;
         private const int kNever = 1;
@@ -527,11 +527,11 @@ namespace Paratext.Checking
 					// optional.
 					var quoteType = (QuoteType)combo.Tag;
 					if (expected.Contains(quoteType))
-						combo.SelectedIndex = 0;
+						combo.SelectedIndex = kAlways;
 					else if (excepted.Contains(quoteType))
-						combo.SelectedIndex = 1;
+						combo.SelectedIndex = kNever;
 					else
-						combo.SelectedIndex = 2;
+						combo.SelectedIndex = kOptional;
 				}
 			});
 		}
