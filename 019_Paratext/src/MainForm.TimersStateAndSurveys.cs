@@ -503,9 +503,9 @@ namespace Paratext
 			string caption = Localizer.Str("MainForm_87", "Paratext");
 			string msg = Localizer.Str("MainForm_88", "Access to the Source Language Tools is not authorized because {0} is not a verified member of an Organization in the Paratext Registry.");
 			msg = string.Format(msg, RegistrationInfo.DefaultUser.Name);
-			string btnText1 = Localizer.Str("MainForm_89", "Request membership");
-			string btnText2 = Localizer.Str("MainForm_90", "Cancel");
-			using (var dlg = new CustomDualButtonForm(msg, caption, btnText1, btnText2, AlertLevel.Info))
+			string requestButtonText = Localizer.Str("MainForm_89", "Request membership");
+			string cancelButtonText = Localizer.Str("MainForm_90", "Cancel");
+			using (var dlg = new CustomDualButtonForm(msg, caption, requestButtonText, cancelButtonText, AlertLevel.Info))
 			{
 				if (dlg.ShowDialog() == DialogResult.Yes)
 					System.Diagnostics.ProcessExtensions.OpenLinkInSystemBrowser(InternetAccess.RegistryServer + "/users/me");
