@@ -169,14 +169,14 @@ namespace Paratext.SourceLanguageTools
 			// Convert refs.
 			string tRef = "";
 			int curBook = int.Parse(tReference.Substring(0, 3));
-			int cur1 = int.Parse(tReference.Substring(3, 3));
-			int cur2 = int.Parse(tReference.Substring(6, 3));
+			int curChapter = int.Parse(tReference.Substring(3, 3));
+			int curVerse = int.Parse(tReference.Substring(6, 3));
 			int curS;
 			if (tReference.Length > 9)
 				curS = int.Parse(tReference.Substring(9, 2)) + 1;
 			else
 				curS = 0;
-			modReferences.Encode(dbInfo.ScriptureText, ref tRef, curBook, cur1, cur2, 1, curS, 0);
+			modReferences.Encode(dbInfo.ScriptureText, ref tRef, curBook, curChapter, curVerse, 1, curS, 0);
 			// For these texts only the first six characters of the encoded reference are compared,
 			// so segment detail is dropped.
 			if ((dbInfo.ScriptureText == "HEB") || (dbInfo.ScriptureText == "ARM"))
