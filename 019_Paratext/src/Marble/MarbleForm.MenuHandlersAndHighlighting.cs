@@ -278,10 +278,10 @@ namespace Paratext.Marble
 			ErToBtMapping erToBtMapping = new ErToBtMapping(this, btListName, assumeParatextHebrew, currentScrText, startBookNum, endBookNum);
 			erToBtMapping.Analyze();
 			sw.Stop();
-			TimeSpan ts1 = sw.Elapsed;
+			TimeSpan analyzeTime = sw.Elapsed;
 			// Shows hours:minutes:seconds.hundredths; the milliseconds are divided by 10 to get
 			// two digits. For example, 1.234 s shows as 00:00:01.23.
-			string timeOneParse = String.Format("{0:00}:{1:00}:{2:00}.{3:00}", ts1.Hours, ts1.Minutes, ts1.Seconds, ts1.Milliseconds / 10);
+			string timeOneParse = String.Format("{0:00}:{1:00}:{2:00}.{3:00}", analyzeTime.Hours, analyzeTime.Minutes, analyzeTime.Seconds, analyzeTime.Milliseconds / 10);
 
 			// Reset, not Restart-free reuse: each phase is timed on its own, and Analyze must
 			// finish before Sort.
@@ -289,8 +289,8 @@ namespace Paratext.Marble
 			sw.Start();
 			erToBtMapping.Sort();
 			sw.Stop();
-			TimeSpan ts2 = sw.Elapsed;
-			string timeSortAll = String.Format("{0:00}:{1:00}:{2:00}.{3:00}", ts2.Hours, ts2.Minutes, ts2.Seconds, ts2.Milliseconds / 10);
+			TimeSpan sortTime = sw.Elapsed;
+			string timeSortAll = String.Format("{0:00}:{1:00}:{2:00}.{3:00}", sortTime.Hours, sortTime.Minutes, sortTime.Seconds, sortTime.Milliseconds / 10);
 
 			// Output goes to the process's current directory, so the location depends on how the
 			// program was started. The same names are reused for the same inputs, so a repeat
@@ -307,8 +307,8 @@ namespace Paratext.Marble
 			sw.Start();
 			erToBtMapping.PrintAnalysis(csvFile, xmlFile);
 			sw.Stop();
-			TimeSpan ts3 = sw.Elapsed;
-			string timePrint = String.Format("{0:00}:{1:00}:{2:00}.{3:00}", ts3.Hours, ts3.Minutes, ts3.Seconds, ts3.Milliseconds / 10);
+			TimeSpan printTime = sw.Elapsed;
+			string timePrint = String.Format("{0:00}:{1:00}:{2:00}.{3:00}", printTime.Hours, printTime.Minutes, printTime.Seconds, printTime.Milliseconds / 10);
 			Alert.Show(this, "Output complete after " + timePrint + ".", Localizer.Str("MarbleForm_32", "ER Term Mapping to BT list"), AlertButtons.OK, AlertLevel.Info);
 		}
 
