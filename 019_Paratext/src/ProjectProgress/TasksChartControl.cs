@@ -1123,7 +1123,7 @@ namespace Paratext.ProjectProgress
 			var args = Uri.UnescapeDataString(e.Target).ToUnSafeId().Split('_');
 			if (e.Target == "open:properties")
 			{
-				MainForm.Current.ShowProjectProperties(scrText, 1);
+				MainForm.Current.ShowProjectProperties(scrText, DialogCorrespondence.TabOrder.checkVints);
 				return;
 			}
 			if (args.Length < 3)
@@ -1275,7 +1275,7 @@ namespace Paratext.ProjectProgress
 			}
 			else if (e.Target == "open:properties")
 			{
-				MainForm.Current.ShowProjectProperties(scrText, 1);
+				MainForm.Current.ShowProjectProperties(scrText, DialogCorrespondence.TabOrder.checkVints);
 			}
 			else if (args[0].EndsWith("check"))
 			{
