@@ -1292,7 +1292,7 @@ namespace Paratext.ProjectProgress
 					if (permsForm.ShowDialog(this) != DialogResult.OK)
 						return;
 					scrText.Permissions.UpdateData(perms); // update with edited object
-					((ProjectPermissionManager)scrText.Permissions).Save();
+					scrText.Permissions.Save();
 					BuildRows();
 				}
 			}
