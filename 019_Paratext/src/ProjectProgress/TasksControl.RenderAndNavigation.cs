@@ -99,7 +99,7 @@ namespace Paratext.ProjectProgress
 			string[] text = target.ToUnSafeId().Split(':');
 			if (text[0] == "toggle")
 			{
-				int stageIndex = ((ProgressInfo)progress).GetStageIndex(text[1]);
+				int stageIndex = progress.GetStageIndex(text[1]);
 				if (ExpandedStageIndices.Contains(stageIndex))
 				{
 					ExpandedStageIndices.Remove(stageIndex);
@@ -129,7 +129,7 @@ namespace Paratext.ProjectProgress
 					// Stage recalculation is delayed while the chapter is cleared.
 					// HandleCompletedChaptersForTask runs after the lock is released but still
 					// inside the watcher, so its changes join the same undo step.
-					using (((ProgressInfo)progress).UpdateLock(true))
+					using (progress.UpdateLock(true))
 					{
 						rowInfo.Task.ClearLastCompletedChapter(rowInfo.BookPortion, maxChapter, chapterAssignment);
 					}
@@ -173,7 +173,7 @@ namespace Paratext.ProjectProgress
 			{
 				RowInfo rowInfo = GetRowInfo(text[1]);
 
-				Stage stage = ((ProgressInfo)progress).GetStage(rowInfo.StageIndex);
+				Stage stage = progress.GetStage(rowInfo.StageIndex);
 				ChapterAssignment chapterAssignment = GetAssignment(rowInfo.Task, rowInfo.UserName, rowInfo.BookPortion, rowInfo.NumChapters);
 
 				TaskAndCheckProgress tacp = manager.GetOrCreate(rowInfo.BookNum);
@@ -187,7 +187,7 @@ namespace Paratext.ProjectProgress
 
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_83", "Mark all chapters"), progress))
 				{
-					using (((ProgressInfo)progress).UpdateLock(delayStagesRecalculation: true))
+					using (progress.UpdateLock(delayStagesRecalculation: true))
 					{
 						completionHelper.AddAllEligibleChapters();
 					}
@@ -202,7 +202,7 @@ namespace Paratext.ProjectProgress
 				RowInfo rowInfo = GetRowInfo(text[1]);
 				bool wasComplete = progress.IsCompleteAtStage(rowInfo.StageIndex, rowInfo.BookNum);
 
-				Stage stage = ((ProgressInfo)progress).GetStage(rowInfo.StageIndex);
+				Stage stage = progress.GetStage(rowInfo.StageIndex);
 				ChapterAssignment chapterAssignment = GetAssignment(rowInfo.Task, rowInfo.UserName, rowInfo.BookPortion, rowInfo.NumChapters);
 
 				TaskAndCheckProgress tacp = manager.GetOrCreate(rowInfo.BookNum);
@@ -213,7 +213,7 @@ namespace Paratext.ProjectProgress
 					chapterAssignment, assignmentForStage);
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_84", "Un-mark all chapters"), progress))
 				{
-					using (((ProgressInfo)progress).UpdateLock(delayStagesRecalculation: true))
+					using (progress.UpdateLock(delayStagesRecalculation: true))
 					{
 						completionHelper.RemoveAllEligibleChapters();
 					}
@@ -226,7 +226,7 @@ namespace Paratext.ProjectProgress
 			{
 				RowInfo rowInfo = GetRowInfo(text[1]);
 
-				Stage stage = ((ProgressInfo)progress).GetStage(rowInfo.StageIndex);
+				Stage stage = progress.GetStage(rowInfo.StageIndex);
 				ChapterAssignment chapterAssignment = GetAssignment(rowInfo.Task, rowInfo.UserName, rowInfo.BookPortion, rowInfo.NumChapters);
 
 				TaskAndCheckProgress tacp = manager.GetOrCreate(rowInfo.BookNum);
@@ -251,7 +251,7 @@ namespace Paratext.ProjectProgress
 			{
 				RowInfo rowInfo = GetRowInfo(text[1]);
 
-				using (var form = new PostponeForm((ProgressInfo)progress, rowInfo.StageIndex, rowInfo.Check.GetDescription(scrText)))
+				using (var form = new PostponeForm(progress, rowInfo.StageIndex, rowInfo.Check.GetDescription(scrText)))
 				{
 					// Cancelling returns before the watcher is created, so no undo step is
 					// recorded.
@@ -260,7 +260,7 @@ namespace Paratext.ProjectProgress
 
 					using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_86", "Postpone check"), progress))
 					{
-						using (((ProgressInfo)progress).UpdateLock(true))
+						using (progress.UpdateLock(true))
 						{
 							// The indexer overwrites any earlier postponement of this check for
 							// the same book.
@@ -315,7 +315,7 @@ namespace Paratext.ProjectProgress
 						bool optionalCheckWasDisplayed = optionalCheckDisplayed;
 						using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_90", "Assign chapters"), progress))
 						{
-							using (((ProgressInfo)progress).UpdateLock(delayStagesRecalculation: true))
+							using (progress.UpdateLock(delayStagesRecalculation: true))
 							{
 								if (assignedChapterSelectionForm.AssignedChapterList.Count > 0)
 								{
@@ -349,10 +349,10 @@ namespace Paratext.ProjectProgress
 				string id = text[1];
 				int bookNum = int.Parse(text[2]);
 				string userName = text[3];
-				Stage stage = ((ProgressInfo)progress).GetStage(id);
+				Stage stage = progress.GetStage(id);
 
 				AssignmentsAction assignmentsAction = AssignmentConfirmationForm.CheckAssignmentsForStage(
-					this, userName, (ProgressInfo)progress, stage, passages.CombinedPassages);
+					this, userName, progress, stage, passages.CombinedPassages);
 				// Cancel returns before the watcher, so nothing is changed or recorded.
 				if (assignmentsAction == AssignmentsAction.Cancel)
 					return;
@@ -364,7 +364,7 @@ namespace Paratext.ProjectProgress
 					// pass.
 					foreach (BookPriority portion in passages.CombinedPassages)
 					{
-						ProjectProgressAssignmentUtils.AssignStage(stage, portion, userName, (ProgressInfo)progress, scrText, assignmentsAction,
+						ProjectProgressAssignmentUtils.AssignStage(stage, portion, userName, progress, scrText, assignmentsAction,
 							taskBase =>
 							{
 								this.RemoveIncompleteAssignment(taskBase, portion);
@@ -405,7 +405,7 @@ namespace Paratext.ProjectProgress
 				RowInfo rowInfo = GetRowInfo(text[1]);
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_93", "Mark project task"), progress))
 				{
-					using (((ProgressInfo)progress).UpdateLock(delayStagesRecalculation: true))
+					using (progress.UpdateLock(delayStagesRecalculation: true))
 					{
 						rowInfo.Task.SetCompleteStatus(true, null);
 					}
@@ -420,7 +420,7 @@ namespace Paratext.ProjectProgress
 				bool wasComplete = progress.IsCompleteAtStage(rowInfo.StageIndex, rowInfo.BookNum);
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_94", "Un-mark project task"), progress))
 				{
-					using (((ProgressInfo)progress).UpdateLock(delayStagesRecalculation: true))
+					using (progress.UpdateLock(delayStagesRecalculation: true))
 					{
 						rowInfo.Task.SetCompleteStatus(false, null);
 					}
@@ -433,7 +433,7 @@ namespace Paratext.ProjectProgress
 				RowInfo rowInfo = GetRowInfo(text[1]);
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_95", "Mark book task"), progress))
 				{
-					using (((ProgressInfo)progress).UpdateLock(delayStagesRecalculation: true))
+					using (progress.UpdateLock(delayStagesRecalculation: true))
 					{
 						rowInfo.Task.SetCompleteStatus(rowInfo.BookNum, true, null);
 					}
@@ -448,7 +448,7 @@ namespace Paratext.ProjectProgress
 				bool wasComplete = progress.IsCompleteAtStage(rowInfo.StageIndex, rowInfo.BookNum);
 				using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_96", "Un-mark book task"), progress))
 				{
-					using (((ProgressInfo)progress).UpdateLock(delayStagesRecalculation: true))
+					using (progress.UpdateLock(delayStagesRecalculation: true))
 					{
 						rowInfo.Task.SetCompleteStatus(rowInfo.BookNum, false, null);
 					}
@@ -521,7 +521,7 @@ namespace Paratext.ProjectProgress
 			}
 			else if (text[0] == "selectdate")
 			{
-				Stage stage = ((ProgressInfo)progress).GetStage(text[1]);
+				Stage stage = progress.GetStage(text[1]);
 
 				// The popup opens 5 pixels below the cursor. Preset dates are cut to whole days,
 				// and "Unschedule" carries a null date.
@@ -538,7 +538,7 @@ namespace Paratext.ProjectProgress
 				{
 					using (new StagesChangeWatcher(undoRedoStack, Localizer.Str("TasksControl_101", "Change completion date"), progress))
 					{
-						using (((ProgressInfo)progress).UpdateLock(delayStagesRecalculation: true))
+						using (progress.UpdateLock(delayStagesRecalculation: true))
 						{
 							// A null date clears the stage's target date for the book.
 							stage.SetTargetDate(singleBookNum, d.HasValue ? new DateTimeOffset(d.Value) : (DateTimeOffset?)null);
