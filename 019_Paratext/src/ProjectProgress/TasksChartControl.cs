@@ -629,13 +629,13 @@ namespace Paratext.ProjectProgress
 		private string GetUsersWithIssues(Check check, BookPriority bookPortion)
 		{
 			var checkResult = manager.GetOrCreate(bookPortion.BookNum).GetCheckResult(check);
-			List<UserIssueCount> list = checkResult != null ? checkResult.GetUserIssues(bookPortion).ToList() : null;
+			List<UserIssueCount> userIssues = checkResult != null ? checkResult.GetUserIssues(bookPortion).ToList() : null;
 			// ensure non-null result to cause empty table to be shown
-			if (list == null)
-				list = new List<UserIssueCount>();
-			list.Sort();
+			if (userIssues == null)
+				userIssues = new List<UserIssueCount>();
+			userIssues.Sort();
 			var usersDiv = new StringBuilder();
-			foreach (var userIssue in list)
+			foreach (var userIssue in userIssues)
 			{
 				usersDiv.AppendFormat("<div id='{0}' class=assignment title='{0}'>{0}</div>",
 					UserFilter.GetLocalizedUsername(userIssue.UserName));
@@ -979,17 +979,15 @@ namespace Paratext.ProjectProgress
 			var tasksCommonCSS =
 				Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), @"TasksCommon.css");
 
-			var css =
+			return
 				new StreamReader(tasksChartCSS).ReadToEnd() +
 				new StreamReader(tasksCommonCSS).ReadToEnd();
-			return css;
 		}
 
 		private string GetJavaScript()
 		{
 			var tasksChartJavaScript = Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), @"TasksChart.js");
-			var js = new StreamReader(tasksChartJavaScript).ReadToEnd();
-			return js;
+			return new StreamReader(tasksChartJavaScript).ReadToEnd();
 		}
 
 		private string GetPrintCss()
@@ -997,8 +995,7 @@ namespace Paratext.ProjectProgress
 			var tasksChartPrintCSS = Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), @"TasksChartPrint.css");
 
 			// Setup print CSS
-			var css = new StreamReader(tasksChartPrintCSS).ReadToEnd();
-			return css;
+			return new StreamReader(tasksChartPrintCSS).ReadToEnd();
 		}
 
 		private string GetPrintPagingCss()
@@ -1007,8 +1004,7 @@ namespace Paratext.ProjectProgress
 				GetManifestResourceStream(GetType(), @"TasksChartPrintPaging.css");
 
 			// Setup print paging CSS
-			var cssPrintPaging = Theme.Current.ReplaceTokens(new StreamReader(tasksChartPrintPagingCSS).ReadToEnd());
-			return cssPrintPaging;
+			return Theme.Current.ReplaceTokens(new StreamReader(tasksChartPrintPagingCSS).ReadToEnd());
 		}
 
 		private void ToggleChapterStatus(string taskId, int bookNum, int chapterNum)
@@ -1127,7 +1123,7 @@ namespace Paratext.ProjectProgress
 			var args = Uri.UnescapeDataString(e.Target).ToUnSafeId().Split('_');
 			if (e.Target == "open:properties")
 			{
-				MainForm.Current.ShowProjectProperties(scrText, 1);
+				MainForm.Current.ShowProjectProperties(scrText, DialogCorrespondence.TabOrder.checkVints);
 				return;
 			}
 			if (args.Length < 3)
@@ -1279,7 +1275,7 @@ namespace Paratext.ProjectProgress
 			}
 			else if (e.Target == "open:properties")
 			{
-				MainForm.Current.ShowProjectProperties(scrText, 1);
+				MainForm.Current.ShowProjectProperties(scrText, DialogCorrespondence.TabOrder.checkVints);
 			}
 			else if (args[0].EndsWith("check"))
 			{
@@ -1296,7 +1292,7 @@ namespace Paratext.ProjectProgress
 					if (permsForm.ShowDialog(this) != DialogResult.OK)
 						return;
 					scrText.Permissions.UpdateData(perms); // update with edited object
-					((ProjectPermissionManager)scrText.Permissions).Save();
+					scrText.Permissions.Save();
 					BuildRows();
 				}
 			}

@@ -149,8 +149,7 @@ namespace Paratext.ProjectProgress
                 var commonCssStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), "TasksCommon.css");
                 // The view-specific styles come first and the common styles after them, so common
                 // rules win on equal specificity; theme tokens are replaced in both.
-                var css = Theme.Current.ReplaceTokens(new StreamReader(stream).ReadToEnd() + new StreamReader(commonCssStream).ReadToEnd(), true);
-                return css;
+                return Theme.Current.ReplaceTokens(new StreamReader(stream).ReadToEnd() + new StreamReader(commonCssStream).ReadToEnd(), true);
             }
         }
 
@@ -434,7 +433,7 @@ namespace Paratext.ProjectProgress
             if (tasksViewSettings != null)
             {
                 // For a single book, we know what specific stage we want, so we can
-                // expand it. If we want "no" stage, leave it that way. See PT-35722.
+                // expand it. If we want "no" stage, leave it that way.
                 ExpandedStageIndices.Clear();
                 // The requested stage index is used as given, including one meaning no stage;
                 // SetupAllTasks then leaves it alone because the list is non-null.
