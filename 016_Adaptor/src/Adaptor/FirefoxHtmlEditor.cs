@@ -840,8 +840,8 @@ namespace Adaptor
         /// and then need to complete a shutdown
         /// </summary>
         /// <param name="sender">n/a</param>
-        /// <param name="e1">n/a</param>
-        private void IdleCheckDocumentCompleted(object sender, EventArgs e1)
+        /// <param name="e">n/a</param>
+        private void IdleCheckDocumentCompleted(object sender, EventArgs e)
         {
             try
             {
@@ -1107,7 +1107,7 @@ namespace Adaptor
         /// <remarks>
         /// This came from our change to the FirefoxHtmlEditor to fix scrolling the control to the start of the document onLoading the content,
         /// however in some situations this property needed control over whether the browser scrolled to the selection in the control or not.
-        /// TT3102:Placing the cursor in Firefox causes the text to scroll to the top
+        /// Without it, placing the cursor in Firefox scrolls the text to the top.
         /// </remarks>
         public bool PreventScrollWhenVisible
         {
@@ -1584,7 +1584,6 @@ namespace Adaptor
                 // Will fail badly if this control is in the process of being disposed.
                 // For some reason a CWITab is sometimes being disposed while the background
                 // task to do its printing is still running.  Ignore that printing request.
-                // FB 16304.
                 if (IsDisposed || doc == null || doc.Body == null)
                 {
                     return;
@@ -1801,20 +1800,20 @@ namespace Adaptor
                 return ret; // Nothing to do.
             }
 
-            var safeRange1 = selection.GetSafeRange();
-            if (safeRange1 == null)
+            var safeRange = selection.GetSafeRange();
+            if (safeRange == null)
             {
                 return ret;
             }
 
-            var anchorNode = safeRange1.StartContainer;
+            var anchorNode = safeRange.StartContainer;
             if (anchorNode.NodeType != NodeType.Text)
             {
                 return ret; // Not a caret position in text
             }
 
             var anchorText = anchorNode.TextContent;
-            var offset = (int)safeRange1.StartOffset;
+            var offset = (int)safeRange.StartOffset;
             // Handles the caret at the edge of a text node. At the end it goes on only if the next
             // text node starts with a non-whitespace character; at the start, only if the previous
             // text node ends with one. In either case the word continues across the node boundary.

@@ -72,7 +72,7 @@ namespace quavitra
 			if (_disabled)
 				return;
 			
-			// Uses reflection to close the following menus on demand FB#14572
+			// Uses reflection to close the following menus on demand
 			Type megaMenuButton = Assembly.Load("ParatextBase").GetType("Paratext.Base.ParatextWindows.MegaMenuButton");
 			if (megaMenuButton == null)
 				return;
@@ -164,8 +164,7 @@ namespace quavitra
 			if (Xpcom.IsDotNet)
 				throw new NotImplementedException("GetOpenContextMenu");
 
-			ContextMenuStrip result = (geckofxControl.AdaptorBackReference as Control).ContextMenuStrip;
-			return result;
+			return (geckofxControl.AdaptorBackReference as Control).ContextMenuStrip;
 		}
 
 		/// <summary>
@@ -175,7 +174,7 @@ namespace quavitra
 		{
 			if (Xpcom.IsDotNet)
 				throw new NotImplementedException("IsApplicationMenuOpen");
-			// Uses reflection to close the following menus on demand FB#14572
+			// Uses reflection to close the following menus on demand
 			Type megaMenuButton = Assembly.Load("ParatextBase").GetType("Paratext.Base.ParatextWindows.MegaMenuButton");
 			if (megaMenuButton == null)
 				return false;

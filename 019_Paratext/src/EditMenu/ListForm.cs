@@ -437,7 +437,7 @@ namespace Paratext.EditMenu
 		public void LoadCheckResults(VerseListHandler handler, List<VerseListItem> items, ITextWindow textForm)
 		{
 			verseList.DisplayAsRtl = false;
-			LoadList((textForm == null) ? null : ((IParatextWindow)textForm).ScriptureText, textForm, handler, items,
+			LoadList((textForm == null) ? null : textForm.ScriptureText, textForm, handler, items,
 				ListWindowLoadType.Initial, "", 0, 0, 0, true);
 			SetListWindowFontInfo(items);
 			// Denials are resolved after LoadList, because ScrText reflects the new project only
@@ -865,7 +865,7 @@ namespace Paratext.EditMenu
 			// reference, otherwise at a default VerseRef.
 			VerseRef verseRef = (selection == null) ? (paratextWindow == null) ? new VerseRef() : paratextWindow.Reference : selection.VerseRef;
 			string select = selection?.SelectedText;
-			using (var frmFind = FindReplaceForm.CreateStandardFindReplaceForm(0, ScrText, verseRef, select, paratextWindow))
+			using (var frmFind = FindReplaceForm.CreateStandardFindReplaceForm(FindReplaceForm.FIND_TAB, ScrText, verseRef, select, paratextWindow))
 				frmFind.ShowDialog();
 		}
 
@@ -921,8 +921,7 @@ namespace Paratext.EditMenu
 		private TextForm GetOrCreateTextForm(ScrText scrText)
 		{
 			// need to search for open windows to see if is already open
-			var textWindow = (TextForm)MainForm.Current.Windows.FindOrCreateTextWindow(scrText, list.FirstValidVerseRef().GetValueOrDefault(), false, true);
-			return textWindow;
+			return (TextForm)MainForm.Current.Windows.FindOrCreateTextWindow(scrText, list.FirstValidVerseRef().GetValueOrDefault(), false, true);
 		}
 
 		[SuppressMessage("Gendarme.Rules.Maintainability", "VariableNamesShouldNotMatchFieldNamesRule")]

@@ -696,7 +696,7 @@ namespace Paratext.ParallelPassages
 		private void uiComparativeTexts_Click(object sender, EventArgs e)
 		{
 			IEnumerable<ScrText> allScrTexts = ScrTextCollection.ScrTexts(IncludeProjects.ProjectTextsOnly)
-				.Where(scrText2 => scrText2.Guid != scrText.Guid && !IsSourceLanguageText(scrText2));
+				.Where(otherText => otherText.Guid != scrText.Guid && !IsSourceLanguageText(otherText));
 
 			var selectedList = new List<ScrText>();
 			var sourceList = ScrTextCollection.ScrTexts(IncludeProjects.ScriptureOnly)
@@ -784,9 +784,8 @@ namespace Paratext.ParallelPassages
 			}
 			else if (e.Event.EventType == @"keydown")
 			{
-				// Key code 32 is the space bar; it approves or unapproves the whole row for the
-				// project.
-				if (e.Event.keyCode == 32 && scrText != null && !scrText.IsResourceProject &&
+				// The space bar approves or unapproves the whole row for the project.
+				if (e.Event.keyCode == (int)Keys.Space && scrText != null && !scrText.IsResourceProject &&
 					scrText.Permissions.CanEdit(PermissionType.Passages))
 				{
 					ToggleRow(scrText);

@@ -136,8 +136,7 @@ namespace Paratext.InternalShared.StudyBible
 				Trace.TraceError("Failed to attach " + modify.Guid);
 			};
 
-			string s = usfmModifier.Apply(usfm, bookNum, true);
-			return s;
+			return usfmModifier.Apply(usfm, bookNum, true);
 		}
 
 		/// <summary>
@@ -379,8 +378,7 @@ namespace Paratext.InternalShared.StudyBible
 			{
 				int matchLength;
 				int ind = StudyBibleUtils.FindTextContentIndexIgnoringPunctuationDifferences(this._scrText.CharacterCategorizer, textContext, 0, textToSearch, out matchLength);
-				bool result = ind != -1;
-				return result;
+				return ind != -1;
 			};
 
 			// Text inside notes is left out, so quoted text is never matched inside a footnote.
@@ -1068,16 +1066,16 @@ namespace Paratext.InternalShared.StudyBible
 			{
 				// Mark up the paragraph.
 				string usfmContent = GetUsfmContentOrDefault(usfmModify);
-				var xDocument2 = ConvertUsfmToUsx(usfmContent);
-				XElement paraElement = GetRootXElement(xDocument2);
+				var xDocument = ConvertUsfmToUsx(usfmContent);
+				XElement paraElement = GetRootXElement(xDocument);
 				if (MarkupAnyNotes(usfmModify, paraElement, usfmContent))
 				{
-					xDocument2.Load(paraElement.Document.CreateReader());
+					xDocument.Load(paraElement.Document.CreateReader());
 				}
 
 				// Might parse a series of XElements (start and end elements for nesting).
 				var parsedMarkedUpUsx
-					= XElement.Parse(xDocument2.OuterXml, LoadOptions.PreserveWhitespace)
+					= XElement.Parse(xDocument.OuterXml, LoadOptions.PreserveWhitespace)
 						.Nodes();
 
 				// reference the parsedMarkedUpUsx within a block so that the rendering can recognize the elements
@@ -1114,11 +1112,11 @@ namespace Paratext.InternalShared.StudyBible
 			{
 				// Mark up the paragraph.
 				string usfmContent = GetUsfmContentOrDefault(usfmModify);
-				var xDocument3 = ConvertUsfmToUsx(usfmContent);
-				XElement paraElement = GetRootXElement(xDocument3);
+				var xDocument = ConvertUsfmToUsx(usfmContent);
+				XElement paraElement = GetRootXElement(xDocument);
 				if (MarkupAnyNotes(usfmModify, paraElement, usfmContent))
 				{
-					xDocument3.Load(paraElement.Document.CreateReader());
+					xDocument.Load(paraElement.Document.CreateReader());
 				}
 
 				XElement removedElementsWrap = XElement.Parse(@"<block/>");
@@ -1129,7 +1127,7 @@ namespace Paratext.InternalShared.StudyBible
 
 				// Might parse a series of XElements (start and end elements for nesting).
 				var parsedMarkedUpUsx
-					= XElement.Parse(xDocument3.OuterXml, LoadOptions.PreserveWhitespace)
+					= XElement.Parse(xDocument.OuterXml, LoadOptions.PreserveWhitespace)
 						.Nodes();
 
 				XElement insertedElementsWrap = XElement.Parse(@"<block/>");

@@ -31,8 +31,7 @@ namespace PtxUtils.Xml
 		public static XAttribute RenameAttribute(this XAttribute e, string newName)
 		{
 			// Only name and value carry over; the original attribute stays where it is.
-			var newE = new XAttribute(newName, e.Value);
-			return newE;
+			return new XAttribute(newName, e.Value);
 		}
 	}
 
@@ -172,11 +171,11 @@ namespace PtxUtils.Xml
 						list.Add(xmlReader.ReadOuterXml());
 						alreadyAdvanced = true;
 					}
-					else if (_fieldDeserializers.TryGetValue(xmlReader.Name, out var deserializer2))
+					else if (_fieldDeserializers.TryGetValue(xmlReader.Name, out var fieldDeserializer))
 					{
 						// Ordinary rules are deserialized and assigned immediately, in document
 						// order.
-						deserializer2.assign(ret, deserializer2.Deserialize(xmlReader.ReadOuterXml()));
+						fieldDeserializer.assign(ret, fieldDeserializer.Deserialize(xmlReader.ReadOuterXml()));
 						alreadyAdvanced = true;
 					}
 					else if (_fieldReaders.TryGetValue(xmlReader.Name, out var fieldReader))

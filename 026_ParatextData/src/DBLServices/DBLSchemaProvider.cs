@@ -67,7 +67,7 @@ namespace Paratext.Data.DBLServices
                 return File.OpenText(overridePath).BaseStream;
             }
 
-            // The resource name depends on this namespace and class path;
+            // The resource is embedded under this name (its LogicalName in the project file);
             // GetManifestResourceStream returns null when it does not match.
             return Assembly.GetExecutingAssembly().GetManifestResourceStream(
                 "Paratext.Base.DBLServices.DBLSchemaProvider." + dblEntryResourcesXml);
@@ -106,8 +106,8 @@ namespace Paratext.Data.DBLServices
                 .FirstOrDefault(cd => cd.Attribute("contentType")?.Value == "text/csv");
             // No matching CSV yields an empty stream, which GetDBLMetadataKeys rejects on its
             // first read.
-            var templatesText = metadataKeysElm?.Value ?? "";
-            var data = Encoding.ASCII.GetBytes(templatesText);
+            var csvText = metadataKeysElm?.Value ?? "";
+            var data = Encoding.ASCII.GetBytes(csvText);
             return new MemoryStream(data);
         }
 
