@@ -409,7 +409,7 @@ namespace Paratext.Base
             catch (Exception ex)
             {
                 // On Windows 7, 32-bit vs. 64-bit can still cause a Win32 exception up to managed code.
-                // See PT-282. Just log details then rethrow exception.
+                // Just log details then rethrow exception.
                 PtxUtils.ErrorUtils.LogException(ex);
                 Trace.Flush();
                 throw;

@@ -9,7 +9,7 @@ namespace Paratext.Base.CommonForms
     {
         // It shouldn't normally be possible for an input box to be showing at the same time as another one,
         // but some tests (e.g., when typing long strings) fail in ways that make that seem to be happening
-        // so we wrap it in a static class which we clear after we are done.  See PT-1303.
+        // so we wrap it in a static class which we clear after we are done.
         static bool _inputBoxFormDisplayed;
 
         /// ------------------------------------------------------------------------------------

@@ -149,7 +149,7 @@ namespace Paratext.Base.Languages
 				}
 				string code = ((LanguageHelperInfo)lstLanguages.Items[index].Tag).Code;
 				// Don't require Paratext to doi the lookup if the user typed the code in.
-				return new LanguageId(code, cmbxScript.Text, cmbxRegion.Text, cmbxVariant.Text, true); // PT-13238, PT-13407
+				return new LanguageId(code, cmbxScript.Text, cmbxRegion.Text, cmbxVariant.Text, true);
 			}
 		}
 
@@ -353,7 +353,7 @@ namespace Paratext.Base.Languages
 			if (string.IsNullOrEmpty(cmbxVariant.Text) || cmbxVariant.Items.OfType<VariantSubtag>().FirstOrDefault(variant => variant.Name == cmbxVariant.Text) != null)
 			{
 				errorProvider.SetError(cmbxVariant, null);
-			} else if (cmbxVariant.Text.Any(c => (c < 'A' || c > 'Z') && (c < 'a' || c > 'z') && (c < '0' || c > '9'))) // PT-9189 disallow unknown variant codes
+			} else if (cmbxVariant.Text.Any(c => (c < 'A' || c > 'Z') && (c < 'a' || c > 'z') && (c < '0' || c > '9'))) // disallow unknown variant codes
 			{
 				errorProvider.SetError(cmbxVariant, errInvalidVariantChar);
 				valid = false;

@@ -186,7 +186,7 @@ namespace Paratext.Base.ProjectProgress
 		/// ------------------------------------------------------------------------------------
 		void txtName_Validating(object sender, CancelEventArgs e)
 		{
-			// Collapse any multiple spaces in the name to a single one. PT-1164.
+			// Collapse any multiple spaces in the name to a single one.
 			var name = StringUtils.NormalizeSpaces(txtName.Text);
 			// Assign only on a real change, to avoid a redundant TextChanged.
 			if (name != txtName.Text)

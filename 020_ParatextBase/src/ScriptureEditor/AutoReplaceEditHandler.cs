@@ -82,7 +82,7 @@ namespace Paratext.Base.ScriptureEditor
 
 		private void HtmlEditor_OnContentChanged(object sender, EventArgs args)
 		{
-			// Don't do a replacement here if last key pressed was a backspace (PT-7701)
+			// Don't do a replacement here if last key pressed was a backspace
 			if (!lastKeyPressWasBackspace)
 			{
 				ApplyReplacements();

@@ -64,7 +64,7 @@ namespace Paratext.Base.ScriptureEditor
             // Cancel still closes the dialog.
             cmdOK.Enabled = scrText.Settings.Editable && !scrText.Settings.IsStudyBibleAdditions;
 
-            // PT-9637: Only accept the edit dialog if we can successfully obtain
+            // Only accept the edit dialog if we can successfully obtain
             // a lock, otherwise cancel it to avoid unsaved changes that won't ever
             // be written (since the user couldn't save)
             WriteLock lockObj = scrText.ObtainLock(verseRef.BookNum,

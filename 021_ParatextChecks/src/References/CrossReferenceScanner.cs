@@ -414,7 +414,7 @@ namespace Paratext.Checks.References
                 error = ParseReferenceString(currentPart, initialOffset + offset + lenOfOmittedSpacesAtBeginningOfSegment, lastSegment, marker, scannerSettings, scannerSettings.HandleFailedParse == null, out var referenceMatched);
                 if (error != null && scannerSettings.HandleFailedParse == null)
                 {
-                    // FWR-3849 When grabbing a reference from a check list, we want the associated text of the error to be specific, to the point of the ref
+                    // When grabbing a reference from a check list, we want the associated text of the error to be specific, to the point of the ref
                     return error;
                 }
 
@@ -945,7 +945,7 @@ namespace Paratext.Checks.References
                     // Some but not all caller verses appear in the origin.
                     if (callerRefPartsNotInOrigin.Count > 0 && callerRefPartsNotInOrigin.Count < callerRefParts.Count)
                     {
-                        // FWR-3320 - Caller mentions multiple verses and Origin refers to some within\outside the Caller bridge.
+                        // Caller mentions multiple verses and Origin refers to some within\outside the Caller bridge.
                         return new ReferenceError(errCallerInBridgeOriginOnlyPart,
                             "||" + ExpectedRef.ChapterNum.ToString() + settings.ChapterVerseSeparator + ExpectedRef.Verse + "||",
                             "||" + originVRef.ChapterNum.ToString() + settings.ChapterVerseSeparator + originVRef.Verse + "||",
@@ -957,7 +957,7 @@ namespace Paratext.Checks.References
                     // None of the caller verses appear in the origin.
                     if (callerRefPartsNotInOrigin.Count == callerRefParts.Count)
                     {
-                        // FWR-3774 - Caller referrs to multiple verses and Origin refers to ones outside of Caller's bridge
+                        // Caller referrs to multiple verses and Origin refers to ones outside of Caller's bridge
                         return new ReferenceError(errCallerInBridgeOriginNotInRange,
                             "||" + callerVerseOutOfRange.ChapterNum.ToString() + settings.ChapterVerseSeparator + ExpectedRef.Verse + "||",
                             errMissingOriginFootnote,

@@ -123,7 +123,7 @@ namespace PtxUtils.Progress
 				// In case that is really happening, we need to have another way of detecting that the thread has
 				// exited, as well as know if it exited normally or aborted. The funky timing we have to use above
 				// when we wait for the task to start doesn't apply here because we're actually waiting for the task
-				// to finish; so a simple timeout is OK. (LT-15082)
+				// to finish; so a simple timeout is OK.
 				if (thread != null && !thread.IsAlive)
 				{
 					// The thread ended without RunAction signalling, so the event is set here so

@@ -174,7 +174,7 @@ namespace Paratext.Checking.Reference
         #region Parsing references
         /// <summary>
         /// Returns the CrossReference corresponding to xref, a cross-reference in USFM. The origin reference
-        /// is reset to origin after parsing each \xo within a cross-reference (see LT-14665).
+        /// is reset to origin after parsing each \xo within a cross-reference.
         /// </summary>
         public CrossReference GetXrefFromUsfm(string xrefUsfm, VerseRef origin, out ReferenceError error)
         {
@@ -196,7 +196,7 @@ namespace Paratext.Checking.Reference
                     }
                     else
                     {
-                        // LT-14889: The front-end \xt elements are for an entire book, so set the reference values to all zeros.
+                        // The front-end \xt elements are for an entire book, so set the reference values to all zeros.
                         var versification = references[0].Versification;
                         var start = new VerseRef(references[0].BookNum, 0, 0, versification);
                         var end = references.Length > 1 ? new VerseRef(references[1].BookNum, 0, 0, versification) : start;
@@ -490,7 +490,7 @@ namespace Paratext.Checking.Reference
                         return new ReferenceError(errUnexpectedMarker, "||" + markerPart + "||",
                             MessageId.Ref_MarkerUnexpected, scrLanguage.RightToLeft, bodyOffset + GetOffset(parts, index), markerPart);
                     }
-                    if (expectingTextNext) // LT-14435: Reset book name in case of cross-book ref (\xk or \xq)
+                    if (expectingTextNext) // Reset book name in case of cross-book ref (\xk or \xq)
                     {
                         LastParsedBookNum = currBookNum; 
                     }

@@ -55,7 +55,7 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 				if (element != null && element.tagName == @"IMG")
 				{
 					element = element.parentElement;
-					if (element != null && element.tagName == @"SPAN" && element.className == @"FB24950") // See PT-13377. This is for the flash icons.
+					if (element != null && element.tagName == @"SPAN" && element.className == @"FB24950") // This is for the flash icons.
 						element = element.parentElement;
 					isImg = true;
 				}
@@ -76,7 +76,7 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 				if (element != null && element.tagName == @"IMG")
 				{
 					element = element.parentElement;
-					if (element != null && element.tagName == @"SPAN" && element.className == @"FB24950") // See PT-13377. This is for the flash icons.
+					if (element != null && element.tagName == @"SPAN" && element.className == @"FB24950") // This is for the flash icons.
 						element = element.parentElement;
 					if (element != null && element.tagName == @"SPAN" && element.className != null && element.className.StartsWith(@"annot_"))
 					{

@@ -39,7 +39,7 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 			if (elem.tagName == @"IMG")
 			{
 				elem = elem.parentElement;
-				if (elem != null && elem.tagName == @"SPAN" && elem.className == @"FB24950") // See PT-13377. This is for the flash icons.
+				if (elem != null && elem.tagName == @"SPAN" && elem.className == @"FB24950") // This is for the flash icons.
 					elem = elem.parentElement;
 				isImg = true;
 			}
@@ -58,7 +58,7 @@ namespace Paratext.Base.ScriptureEditor.EditHandlers
 			if (elem.tagName == @"IMG")
 				elem = elem.parentElement;
 			// Unlike IsMatch, the wrapper is skipped even when the element is not an image.
-			if (elem != null && elem.tagName == @"SPAN" && elem.className == @"FB24950") // See PT-13377. This is for the flash icons.
+			if (elem != null && elem.tagName == @"SPAN" && elem.className == @"FB24950") // This is for the flash icons.
 				elem = elem.parentElement;
 			Annotation ann;
 			if (AnnotationMap == null || !AnnotationMap.TryGetValue(GetAnnotationId(elem), out ann))
