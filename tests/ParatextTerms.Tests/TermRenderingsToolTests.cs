@@ -215,6 +215,18 @@ namespace ParatextTerms.Tests
 			Assert.That(renderings.GetRendering("βασιλεύς").Guess);
 		}
 
+		[TestCase(Linguistics.MorphTypes.Suffix, "habl*")]
+		[TestCase(Linguistics.MorphTypes.Prefix, "*habl")]
+		public void StemGuessLeavesTheWildcardWhereTheAffixesGo(Linguistics.MorphTypes morphologyType, string expected)
+		{
+			var guesser = (RenderingGuesser)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(RenderingGuesser));
+			var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			typeof(RenderingGuesser).GetField("morphologyType", flags).SetValue(guesser, morphologyType);
+			var stem = new Linguistics.Morph.MorphGroup { Root = new Linguistics.Morph.StemRoot("habl") };
+
+			Assert.That(typeof(RenderingGuesser).GetMethod("ItemToRendering", flags).Invoke(guesser, new object[] { stem }), Is.EqualTo(expected));
+		}
+
 		[Test]
 		public void RenderingFoundInAVerseIsLinkedToTheGlossary()
 		{

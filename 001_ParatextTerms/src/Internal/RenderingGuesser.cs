@@ -334,16 +334,16 @@ namespace Paratext.Terms.Internal
 			}
 			else if (item is MorphGroup)
 			{
-				// The '*' wildcard marks where affixes may attach. Prefix puts it after the
-				// stem and Suffix before it. Any other morphology type leaves the rendering
+				// The '*' wildcard marks where affixes may attach. Prefix puts it before the
+				// stem and Suffix after it. Any other morphology type leaves the rendering
 				// null, and callers drop it.
 				var root = (StemRoot) (item as MorphGroup).Root;
 				if (morphologyType == MorphTypes.Prefix)
-					rendering = root.Stem + "*";
+					rendering = "*" + root.Stem;
 				else if (morphologyType == MorphTypes.Affix)
 					rendering = "*" + root.Stem + "*";
 				else if (morphologyType == MorphTypes.Suffix)
-					rendering = "*" + root.Stem;
+					rendering = root.Stem + "*";
 			}
 			return rendering;
 		}
