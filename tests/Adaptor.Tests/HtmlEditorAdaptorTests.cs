@@ -81,6 +81,19 @@ namespace Adaptor.Tests
 		}
 
 		[Test]
+		public void ContextAroundACaretAfterAParagraphsLastChildStopsAtTheCaret()
+		{
+			Load("<html><head></head><body><p id=\"v1\">In the <b>beginning</b></p><p>was the Word</p></body></html>");
+			var browser = (GeckoWebBrowser)((IHtmlEditorAdaptor)_adaptor).Control;
+			// The caret after the paragraph's second and last child.
+			browser.Window.Selection.Collapse(browser.Document.GetElementById("v1"), 2);
+
+			var details = ((IHtmlEditorAdaptor)_adaptor).GetSelectionDetails();
+			Assert.That(details.GetContextBeforeSelection(30, s => s, c => null), Is.EqualTo("In the beginning"));
+			Assert.That(details.GetContextAfterSelection(30, s => s, c => null), Is.EqualTo("was the Word"));
+		}
+
+		[Test]
 		public void ClickOnALinkRaisesBeforeNavigateWithItsAddress()
 		{
 			Load("<html><head></head><body><p>See <a id=\"link\" href=\"file:///tmp/notes/note1.html\">the note</a>.</p></body></html>");

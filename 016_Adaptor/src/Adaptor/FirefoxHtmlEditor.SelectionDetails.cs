@@ -442,10 +442,10 @@ namespace Adaptor
 						{
 							// Special case: within an element - start at the folowing (sub-)node
 							var childCount = node.ChildNodes.Length;
-							// An offset past the last child moves forward out of the element
-							// before the backward step at the loop end.
+							// An offset past the last child starts at the element's last
+							// descendant, the node just before the caret.
 							if (offset == (uint) childCount)
-								node = node.GetDocumentOrderNextNode();
+								node = node.GetDocumentOrderRightMostChildOfNode();
 							else if (offset > 0)
 							{
 								node = node.ChildNodes[(uint) offset];
@@ -544,8 +544,8 @@ namespace Adaptor
 							// Special case: within an element - start at the folowing (sub-)node
 							var childCount = node.ChildNodes.Length;
 							// An offset equal to the child count means the caret is after the last
-							// child, so the walk continues past it.
-							node = (offset == (uint) childCount) ? node.LastChild.GetDocumentOrderNextNode() : node.ChildNodes[(uint) offset];
+							// child, so the walk continues past the element's last descendant.
+							node = (offset == (uint) childCount) ? node.GetDocumentOrderRightMostChildOfNode().GetDocumentOrderNextNode() : node.ChildNodes[(uint) offset];
 							// only do this once - after that we are not "in" an element.
 							offset = 0;
 							continue; // Process the current match without changing it.
