@@ -94,6 +94,25 @@ namespace Adaptor.Tests
 		}
 
 		[Test]
+		public void SelectionMadeBackwardsIsRestoredWithItsDirection()
+		{
+			Load("<html><head></head><body><p>In the beginning was the Word</p></body></html>");
+			var browser = (GeckoWebBrowser)((IHtmlEditorAdaptor)_adaptor).Control;
+			var text = browser.Document.Body.FirstChild.FirstChild;
+			// Selected from after "beginning" back to its start, as with Shift+Left.
+			browser.Window.Selection.Collapse(text, 16);
+			browser.Window.Selection.Extend(text, 7);
+
+			var recorded = HtmlHighlightUtils.RecordSelection(_adaptor);
+			browser.Window.Selection.Collapse(text, 0);
+			HtmlHighlightUtils.ApplySelection(_adaptor, recorded);
+
+			var selection = browser.Window.Selection;
+			Assert.That(selection.ToString(), Is.EqualTo("beginning"));
+			Assert.That(new[] { selection.AnchorOffset, selection.FocusOffset }, Is.EqualTo(new[] { 16, 7 }));
+		}
+
+		[Test]
 		public void ClickOnALinkRaisesBeforeNavigateWithItsAddress()
 		{
 			Load("<html><head></head><body><p>See <a id=\"link\" href=\"file:///tmp/notes/note1.html\">the note</a>.</p></body></html>");

@@ -123,14 +123,16 @@ namespace quavitra
 			if (cachedSelection.Equals(firefoxHtmlEditor.Window.Selection))
 				return;
 
-			// Both ends are needed to build the range. Offsets are cast to uint for the range API.
+			// Both ends are needed to restore the selection. The range starts collapsed at the
+			// anchor and is then extended to the focus, which may lie before it. Offsets are cast
+			// to uint for the range API.
 			if (cachedSelection?.AnchorNode == null || cachedSelection?.FocusNode == null)
 				return;
 			firefoxHtmlEditor.Window.Selection.RemoveAllRanges();
 			var range = ((GeckoDomDocument) firefoxHtmlEditor.Document).CreateRange();
 			range.SetStart(cachedSelection.AnchorNode, (uint) cachedSelection.AnchorOffset);
-			range.SetEnd(cachedSelection.FocusNode, (uint)cachedSelection.FocusOffset);
 			firefoxHtmlEditor.Window.Selection.AddRange(range);
+			firefoxHtmlEditor.Window.Selection.Extend(cachedSelection.FocusNode, cachedSelection.FocusOffset);
 		}
 	}
 }
