@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Windows.Forms;
 using Gecko;
 using Gecko.DOM;
@@ -127,6 +128,40 @@ namespace Adaptor.Tests
 			((GeckoAnchorElement)browser.Document.GetElementById("link")).Click();
 
 			Assert.That(target, Is.EqualTo("file:///tmp/notes/note1.html"));
+		}
+
+		/// <summary>A designer that keeps the last event it was shown.</summary>
+		private sealed class RecordingDesigner : IHTMLEditDesigner
+		{
+			public IHTMLEventObj Last;
+
+			public int PreHandleEvent(int inEvtDispId, IHTMLEventObj pIEventObj)
+			{
+				Last = pIEventObj;
+				return (int)HTML_ED_RETVAL.HTML_ED_CONTINUE_BROWSE;
+			}
+
+			public int PostHandleEvent(int inEvtDispId, IHTMLEventObj pIEventObj) => (int)HTML_ED_RETVAL.HTML_ED_CONTINUE_BROWSE;
+			public int TranslateAccelerator(int inEvtDispId, IHTMLEventObj pIEventObj) => (int)HTML_ED_RETVAL.HTML_ED_CONTINUE_BROWSE;
+			public int PostEditorEventNotify(int inEvtDispId, IHTMLEventObj pIEventObj) => (int)HTML_ED_RETVAL.HTML_ED_CONTINUE_BROWSE;
+		}
+
+		[Test]
+		public void MouseDownReachesTheDesignerWithItsScreenPoint()
+		{
+			Load("<html><head></head><body><p id=\"v1\">In the beginning</p></body></html>");
+			var designer = new RecordingDesigner();
+			_adaptor.SetEditDesigner(designer);
+			var browser = (GeckoWebBrowser)((IHtmlEditorAdaptor)_adaptor).Control;
+
+			// The engine raises a press of the left button at screen point (300, 40).
+			var press = new DomMouseEventArgs(browser.Document.GetElementById("v1").FirstChild, "mousedown", GeckoMouseButton.Left)
+				{ ScreenX = 300, ScreenY = 40, ClientX = 20, ClientY = 10 };
+			typeof(GeckoWebBrowser).GetMethod("OnDomMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(browser, new object[] { press });
+
+			var received = (global::Adaptor.AdaptorHTMLEventObj)designer.Last;
+			Assert.That(received.EventType, Is.EqualTo("mousedown"));
+			Assert.That(new[] { received.ScreenX, received.ScreenY }, Is.EqualTo(new[] { 300, 40 }));
 		}
 
 		/// <summary>A window that takes F3 as a shortcut key, as the program's windows take their menus' keys.</summary>

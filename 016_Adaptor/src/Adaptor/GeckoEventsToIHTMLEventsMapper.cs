@@ -394,8 +394,8 @@ namespace Adaptor
 		{
 			// We can't quite predict where to find the cursor since what Gecko calls "client" coordinates are based on the
 			// document origin, which may not matter.
-			htmlEventObj.ScreenX = e.ScreenY; // this case seems to need it the other way around
-			htmlEventObj.ScreenY = e.ScreenX;
+			htmlEventObj.ScreenX = e.ScreenX;
+			htmlEventObj.ScreenY = e.ScreenY;
 
 			htmlEventObj.ClientX = e.ClientX;
 			htmlEventObj.ClientY = e.ClientY;
