@@ -493,10 +493,9 @@ namespace Paratext.PTLive
 						shutdownTime = DateTime.Now + new TimeSpan(0, 0, 59); // We have 59 Seconds
 					}
 				}
-				UpdateActivity();
-
 				lock (dataLock)
 				{
+					UpdateActivity();
 					var load = users.Count(u => u.Active);
 					Trace.TraceInformation("      BringDownLocalServer  Load={0}, ShutdownTime={1}", load, shutdownTime);
 					return $"<Load>{load}</Load>";
