@@ -1156,7 +1156,7 @@ namespace Paratext
 
 			public bool CVCheck(ScrText scrText, int bookNum, int chapter)
 			{
-				return ChapterVerseCheck.Check(scrText, bookNum, 0);
+				return ChapterVerseCheck.Check(scrText, bookNum, chapter);
 			}
 
 			public IModalWindow CreateMigrateStudyBibleWindow(ScrText scrText)
