@@ -201,6 +201,28 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		public void EntryTextKeepsItsBracketsInsideItsParentheses()
+		{
+			string projects = Path.Combine(Path.GetTempPath(), "slt019-" + Guid.NewGuid().ToString("N"));
+			MakeDictionary(projects);
+			ScrTextCollection.Implementation = null;
+			try
+			{
+				ScrTextCollection.Initialize(projects, false);
+				using (var window = new SLTDictionaryForm())
+				{
+					Assert.That(window.DoContents("([angel])", 0, 10), Is.EqualTo("([angel]) "));
+					Assert.That(window.DoContents("[angel]", 0, 10), Is.EqualTo("[angel] "));
+				}
+			}
+			finally
+			{
+				ScrTextCollection.Implementation = null;
+				Directory.Delete(projects, true);
+			}
+		}
+
+		[Test]
 		public void InstalledDictionaryHasEntryForLemmaAndItsAlternateForm()
 		{
 			string projects = Path.Combine(Path.GetTempPath(), "slt019-" + Guid.NewGuid().ToString("N"));

@@ -286,16 +286,16 @@ namespace Paratext.SourceLanguageTools
                     }
                 }
             }
-            if (xparen)
-            {
-                xbuffer.Insert(0, "(");
-                xbuffer.Append(")");
-            }
-
             if (xbracket)
             {
                 xbuffer.Insert(0, "[");
                 xbuffer.Append("]");
+            }
+
+            if (xparen)
+            {
+                xbuffer.Insert(0, "(");
+                xbuffer.Append(")");
             }
 
             // A trailing space is always appended, so that consecutive fields stay apart.
