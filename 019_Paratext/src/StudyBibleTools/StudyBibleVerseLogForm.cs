@@ -202,7 +202,15 @@ namespace Paratext.StudyBibleTools
 
         public void ThreadedPopulate()
         {
-            DisplayHistoryForVerse(_verseRef, _numberOfRevs);
+            try
+            {
+                DisplayHistoryForVerse(_verseRef, _numberOfRevs);
+            }
+            catch (Exception e)
+            {
+                // Nothing waits for this thread, so a failed search is reported here and can be run again.
+                ProgressUtils.InvokeOnUIThread(() => { Alert.Show(e.Message); SearchButtonEnabled = true; });
+            }
         }
 
         /// <summary>
