@@ -2,11 +2,13 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml;
 using System.Xml.Linq;
 using Ionic.Zip;
 using NetLoc;
 using NUnit.Framework;
 using Paratext.Archiving;
+using Paratext.Archiving.Projects;
 using Paratext.Data;
 using Paratext.SubsystemInterfaces;
 using SIL.Scripture;
@@ -55,6 +57,33 @@ namespace ParatextTools.Tests
 						Is.EquivalentTo(zip.EntryFileNames.Where(n => n != "metadata.xml")));
 					Assert.That(metadata.Root.Element("publications").Descendants("book").Select(b => (string)b.Attribute("code")), Has.Member("MAT"));
 				}
+			}
+			finally
+			{
+				Directory.Delete(projects, true);
+			}
+		}
+
+		[Test]
+		public void GreekDanielUsxTakesTheProjectsDblChanges()
+		{
+			string projects = Path.Combine(Path.GetTempPath(), "dag019-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(projects, "ABC");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Settings.xml"), "<ScriptureText><Name>ABC</Name><Guid>00ac</Guid>" +
+				"<FileNamePostPart>ABC.SFM</FileNamePostPart></ScriptureText>");
+			File.WriteAllText(Path.Combine(folder, "DBLChanges.txt"), "\"third\" > \"fourth\"\n");
+			ScrTextCollection.Initialize(projects, false);
+			try
+			{
+				ScrText scrText = ScrTextCollection.Get("ABC");
+				File.WriteAllText(Path.Combine(folder, scrText.Settings.BookFileName(Canon.BookIdToNumber("DAG"), false)),
+					"\\id DAG\n\\c 1\n\\p\n\\v 1 In the third year of the reign of Jehoiakim.\n");
+				var usx = new StringBuilder();
+				using (XmlWriter writer = XmlWriter.Create(usx))
+					new BundleUsxGenerator().ConvertToXmlWriter(scrText, new BundleUsxGenerator.BookAndVariant("DAG", ""), scrText, writer);
+
+				Assert.That(usx.ToString(), Does.Contain("In the fourth year"));
 			}
 			finally
 			{

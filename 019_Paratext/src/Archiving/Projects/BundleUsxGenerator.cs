@@ -47,6 +47,59 @@ namespace Paratext.Archiving.Projects
 			// The whole book is read from chapter 0 so that the heading markers ahead of the first
 			// chapter are kept.
 			string text = getText.GetText(new VerseRef(bookNum, 0, 0), false, true);
+			if (bookCode == "DAG" && bookAndVariant.Variant != "DagPartial")
+			{
+				// In the Septuagint, Daniel has the additional chapters 13 and 14.  However, many catholic bibles
+				// will include just a part of chapter 13 and no chapter 14.  DagPartialVariant would need to be
+				// set if that should be indicated.  Otherwise whole bookes will include Greek Daniel chapters.
+				// For ETs without Greek Daniel, we will be using Hebrew Daniel for chapters 1 through 12,
+				// and then the part of Greek Daniel chapter 13 that is in the Deuterocanonical Apocrypha.
+				// For ETs with Greek Daniel, we will use Greek Daniel verbatim.
+				var daniel = new StringBuilder();
+				// The chapter count comes from the project versification for the Greek Daniel book
+				// and not from the text itself.
+				for (int chapter = 1; chapter <= scrText.Settings.Versification.GetLastChapter(bookNum); chapter++)
+				{
+					if (chapter == 1)
+					{
+						var greekDanielChapter1 = getText.GetText(new VerseRef("DAG 1:0"), true, true);
+						var greekDanielChapter1Split = greekDanielChapter1.Split(new[] { @"\c 1" }, StringSplitOptions.None);
+						// The header material before "\c 1" always comes from the Greek Daniel
+						// text, even when chapter 1 is taken from the Hebrew.
+						daniel.Append(greekDanielChapter1Split[0]);
+						var hebrewDanielChapter1 = getText.GetText(new VerseRef("DAN 1:0"), true, true);
+						var hebrewDanielChapter1Split = hebrewDanielChapter1.Split(new[] { @"\c 1" }, StringSplitOptions.None);
+						// Ten characters serves as a threshold for treating Greek chapter 1 as
+						// having real content beyond an empty marker.
+						if (greekDanielChapter1Split.Length == 2 && greekDanielChapter1Split[1].Length > 10)
+						{
+							daniel.Append(@"\c 1 " + greekDanielChapter1Split[1]);
+						}
+						else if (hebrewDanielChapter1Split.Length == 2)
+						{
+							daniel.Append(@"\c 1 " + hebrewDanielChapter1Split[1]);
+						}
+					}
+					else
+					{
+						var greekDanielChapterText = getText.GetText(new VerseRef(bookNum, chapter, 0), true, true);
+						var hebrewDanielChapterText = getText.GetText(new VerseRef(Canon.BookIdToNumber("DAN"), chapter, 0), true, true);
+						// Hebrew text replaces Greek only when Greek is nearly empty and Hebrew is
+						// not, so chapters 13 and 14, which have no Hebrew, always stay Greek.
+						if (greekDanielChapterText.Length < 10 && hebrewDanielChapterText.Length > 10)
+						{
+							daniel.Append(hebrewDanielChapterText);
+						}
+						else
+						{
+							daniel.Append(greekDanielChapterText);
+						}
+					}
+				}
+				// The merged Daniel replaces the book text read above, so it is normalized, mapped
+				// and decorated below like any other book.
+				text = daniel.ToString();
+			}
 			text = UsfmToken.NormalizeUsfm(scrText, bookNum, text);
 
 			// Due to issues reading the DBL XML files in other projects/applications, fix the
@@ -102,59 +155,6 @@ namespace Paratext.Archiving.Projects
 						text += @"\c 6 " + letterOfJeremiahInBaruchChapterSplit[1];
 					}
 				}
-			}
-			if (bookCode == "DAG" && bookAndVariant.Variant != "DagPartial")
-			{
-				// In the Septuagint, Daniel has the additional chapters 13 and 14.  However, many catholic bibles
-				// will include just a part of chapter 13 and no chapter 14.  DagPartialVariant would need to be
-				// set if that should be indicated.  Otherwise whole bookes will include Greek Daniel chapters.
-				// For ETs without Greek Daniel, we will be using Hebrew Daniel for chapters 1 through 12,
-				// and then the part of Greek Daniel chapter 13 that is in the Deuterocanonical Apocrypha.
-				// For ETs with Greek Daniel, we will use Greek Daniel verbatim.
-				var daniel = new StringBuilder();
-				// The chapter count comes from the project versification for the Greek Daniel book
-				// and not from the text itself.
-				for (int chapter = 1; chapter <= scrText.Settings.Versification.GetLastChapter(bookNum); chapter++)
-				{
-					if (chapter == 1)
-					{
-						var greekDanielChapter1 = getText.GetText(new VerseRef("DAG 1:0"), true, true);
-						var greekDanielChapter1Split = greekDanielChapter1.Split(new[] { @"\c 1" }, StringSplitOptions.None);
-						// The header material before "\c 1" always comes from the Greek Daniel
-						// text, even when chapter 1 is taken from the Hebrew.
-						daniel.Append(greekDanielChapter1Split[0]);
-						var hebrewDanielChapter1 = getText.GetText(new VerseRef("DAN 1:0"), true, true);
-						var hebrewDanielChapter1Split = hebrewDanielChapter1.Split(new[] { @"\c 1" }, StringSplitOptions.None);
-						// Ten characters serves as a threshold for treating Greek chapter 1 as
-						// having real content beyond an empty marker.
-						if (greekDanielChapter1Split.Length == 2 && greekDanielChapter1Split[1].Length > 10)
-						{
-							daniel.Append(@"\c 1 " + greekDanielChapter1Split[1]);
-						}
-						else if (hebrewDanielChapter1Split.Length == 2)
-						{
-							daniel.Append(@"\c 1 " + hebrewDanielChapter1Split[1]);
-						}
-					}
-					else
-					{
-						var greekDanielChapterText = getText.GetText(new VerseRef(bookNum, chapter, 0), true, true);
-						var hebrewDanielChapterText = getText.GetText(new VerseRef(Canon.BookIdToNumber("DAN"), chapter, 0), true, true);
-						// Hebrew text replaces Greek only when Greek is nearly empty and Hebrew is
-						// not, so chapters 13 and 14, which have no Hebrew, always stay Greek.
-						if (greekDanielChapterText.Length < 10 && hebrewDanielChapterText.Length > 10)
-						{
-							daniel.Append(hebrewDanielChapterText);
-						}
-						else
-						{
-							daniel.Append(greekDanielChapterText);
-						}
-					}
-				}
-				// The merged Daniel replaces the decorated and normalized text built above, so
-				// later chapters are not passed through that normalization.
-				text = daniel.ToString();
 			}
 
 			doc = ConvertUsfmToUsx(scrText, bookNum, text);
