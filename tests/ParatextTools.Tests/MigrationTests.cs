@@ -75,5 +75,12 @@ namespace ParatextTools.Tests
 				Directory.Delete(projects, true);
 			}
 		}
+
+		[Test]
+		public void ResourceKeepsItsLdmlLanguageWhenTheDblLanguageIsUndetermined()
+		{
+			Assert.That(MigrateLanguage.DetermineBestLangIdToUseForResource("xyz", "und").Id, Is.EqualTo("xyz"));
+			Assert.That(MigrateLanguage.DetermineBestLangIdToUseForResource("xyz", "abc").Id, Is.EqualTo("abc"));
+		}
 	}
 }

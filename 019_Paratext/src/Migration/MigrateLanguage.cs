@@ -71,13 +71,17 @@ namespace Paratext.Migration
 			var ldmlLangId = LanguageId.FromEthnologueCode(languageIdLDML);
 
 			// Only use the DBL id if it is different
-			if (ldmlLangId.Code == dblLangId.Code)
+			if (ldmlLangId.Code == dblLangId?.Code)
 				return ldmlLangId;
 
-			// use the iso info from the dbl file if it is specific
+			// use the iso info from the dbl file if it is specific (a valid code that is not one for
+			// an uncoded, multiple, undetermined, no or local-use language):
 			// we trust it more than the copyright office.
 			// Otherwise continue to use the language ID from the LDML file
-			return dblLangId;
+			string dblCode = dblLangId?.Code.ToLowerInvariant();
+			bool dblIdIsSpecific = dblLangId != null && dblLangId.IsValid && !new[] { "mis", "mul", "und", "zxx" }.Contains(dblCode) &&
+				!(dblCode.Length == 3 && string.CompareOrdinal(dblCode, "qaa") >= 0 && string.CompareOrdinal(dblCode, "qtz") <= 0);
+			return dblIdIsSpecific ? dblLangId : ldmlLangId;
 		}
 
 		public static void UpdateWsFromParatext7Language(ScrText scrText, WritingSystemDefinition ws,
