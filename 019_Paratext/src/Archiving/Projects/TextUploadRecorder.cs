@@ -24,11 +24,11 @@ namespace Paratext.Archiving.Projects;
         /// <param name="md">The metadata used use at the time of upload</param>
         public void RecordUpload(DBLMetadata md)
         {
+            // The archived date is set and saved before the commit, so the commit holds it.
+            scrText.Settings.DateArchived = md.ArchivedDate;
+            scrText.Save();
             // The commit message is the localized "Uploaded to DBL", with the metadata revision
             // passed as the second argument, so the upload is marked in the version history.
             VersioningManager.Get(scrText).Commit(Localizer.Str("TextUploadRecorder_1","Uploaded to DBL"), md.Revision.ToString(), true, null, false);
-            // The archived date is set and saved only after the commit call has returned.
-            scrText.Settings.DateArchived = md.ArchivedDate;
-            scrText.Save();
         }
     }
