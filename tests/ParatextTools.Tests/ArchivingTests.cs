@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using NUnit.Framework;
 using Paratext.Archiving.Projects;
@@ -37,5 +38,24 @@ namespace ParatextTools.Tests
 			}
 		}
 
+		[Test]
+		public void AddedReferenceMarkerKeepsALinkInsideItsParagraph()
+		{
+			string styleFile = Path.Combine(Path.GetTempPath(), "ref019-" + Guid.NewGuid().ToString("N") + ".sty");
+			File.WriteAllText(styleFile, "\\Marker p\n\\Name p - Paragraph\n\\StyleType Paragraph\n");
+			try
+			{
+				var stylesheet = new ScrStylesheet(styleFile);
+				JumpDecorater.EnsureXrefMarkerInStylesheet(stylesheet);
+
+				var tokens = UsfmToken.Tokenize(stylesheet, "\\p See \\ref GEN 1:1|GEN 1:1\\ref* here.\n");
+
+				Assert.That(tokens.Where(t => t.Type == UsfmTokenType.Paragraph).Select(t => t.Marker), Is.EqualTo(new[] { "p" }));
+			}
+			finally
+			{
+				File.Delete(styleFile);
+			}
+		}
 	}
 }

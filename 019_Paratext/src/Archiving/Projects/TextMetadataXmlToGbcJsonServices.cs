@@ -269,11 +269,11 @@ namespace Paratext.Archiving.Projects
 		public static void EnsureXrefMarkerInStylesheet(ScrStylesheet stylesheet)
 		{
 			ScrTag xref = stylesheet.GetTag("ref");
-			// Adds \ref as a paragraph style with \ref* as its end marker only when the stylesheet
+			// Adds \ref as a character style with \ref* as its end marker only when the stylesheet
 			// lacks them; existing definitions are kept.
 			if (xref.StyleType == ScrStyleType.Unknown)
 			{
-				xref.StyleType = ScrStyleType.Paragraph;
+				xref.StyleType = ScrStyleType.Character;
 				xref.Endmarker = "ref*";   // = \ref*
 			}
 			ScrTag xrefEnd = stylesheet.GetTag("ref*");
