@@ -59,6 +59,13 @@ namespace ParatextChecks.Tests
 		}
 
 		[Test]
+		public void CrossReferenceInASectionHeadingExpectsTheVerseAfterTheHeading()
+		{
+			List<string> results = Run(new CrossReferencesCheck(), "\\v 1 Text.\n\\v 2 Text.\n\\s Heading\\x - \\xo 1:3 \\xt Mk 1:2.\\x*\n\\p\n\\v 3 Text.\n");
+			Assert.That(results, Is.Empty);
+		}
+
+		[Test]
 		public void CrossReferenceChecklistReadsTheTargetsOfAReferenceWithoutFinalPunctuation()
 		{
 			var scanner = new CrossReferenceScanner(scrText) { CurrentRef = new VerseRef("MAT 1:1") };
