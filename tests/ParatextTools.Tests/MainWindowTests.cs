@@ -256,6 +256,41 @@ namespace ParatextTools.Tests
 		}
 
 		[Test]
+		public void CapitalizationSetupOpenedAgainForAnotherBookChecksThatBook()
+		{
+			// Matthew's words in mixed case want the inventory set up; Mark, planned without text, has none
+			WithBasicCheckInThePlan("Capitalization", "Text. then McDonald and MacKay said \\nd lord\\nd*.", () =>
+			{
+				using (scrText.Progress.UpdateLock())
+					scrText.Progress.PlannedBooks.Add(41);
+				Paratext.Checking.CapitalizationSetupForm setup = null;
+				Func<bool> mixedLinkEnabled = () => Descendants(setup).Single(c => c.Name == "linkMixedInventory").Enabled;
+				bool enabledForMatthew = false;
+				try
+				{
+					InMessageLoop(ClickInProgressView("settings:").Concat(new Func<bool>[]
+					{
+						() => (setup = Application.OpenForms.OfType<Paratext.Checking.CapitalizationSetupForm>().FirstOrDefault(f => f.Visible)) != null,
+						() =>
+						{
+							enabledForMatthew = mixedLinkEnabled();
+							return true;
+						}
+					}).Concat(ClickInProgressView("settings:", 41).Skip(1)).ToArray());
+					Application.DoEvents();
+					Assert.That(enabledForMatthew, Is.True);
+					Assert.That(mixedLinkEnabled(), Is.False);
+				}
+				finally
+				{
+					setup?.Close();
+					using (scrText.Progress.UpdateLock())
+						scrText.Progress.PlannedBooks.Remove(41);
+				}
+			});
+		}
+
+		[Test]
 		public void ProgressViewCheckLinkRunsTheBasicCheckIntoTheListWindow()
 		{
 			// the book has its first verse alone: the chapter and verse check finds the others missing
@@ -372,7 +407,7 @@ namespace ParatextTools.Tests
 
 		/// <summary>Steps that open the progress view from the main window at the book (on its tasks) and click the first link of
 		/// the kind in it</summary>
-		private Func<bool>[] ClickInProgressView(string kind)
+		private Func<bool>[] ClickInProgressView(string kind, int bookNum = 0)
 		{
 			Gecko.GeckoHtmlElement link = null;
 			return new Func<bool>[]
@@ -385,7 +420,7 @@ namespace ParatextTools.Tests
 				// its first stage opened
 				() =>
 				{
-					Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ChangeView(ProgressViewType.Overview, new Paratext.ProjectProgress.TasksViewSettings(0));
+					Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>().ChangeView(ProgressViewType.Overview, new Paratext.ProjectProgress.TasksViewSettings(0, bookNum));
 					return true;
 				},
 				() => (link = Descendants(Docked<Paratext.ProjectProgress.AssignmentsAndProgressViewsForm>()).OfType<Gecko.GeckoWebBrowser>()

@@ -72,7 +72,11 @@ namespace Paratext.Checking
 			// selection instead of creating another window.
 			if (activeForms.TryGetValue(scrText.Guid, out newForm))
 			{
-				newForm.bookNumbers = passages.BooksWithSelection.ToArray();
+				int[] books = passages.BooksWithSelection.ToArray();
+				// results for another book selection are stale
+				if (!books.SequenceEqual(newForm.bookNumbers))
+					newForm.capitalizationCheck = null;
+				newForm.bookNumbers = books;
 				newForm.SetupForm();
 				newForm.BringToFront();
 				return;
@@ -200,8 +204,8 @@ namespace Paratext.Checking
 		private void SetupForm()
 		{
 			// A null check is the signal that results are stale. ChangeListener clears it, so a
-			// refresh or reopen after an edit reruns the inventories. Otherwise this returns
-			// early, even when OpenFormForProject has supplied a different book list.
+			// refresh or reopen after an edit reruns the inventories, and OpenFormForProject
+			// clears it for a different book list. Otherwise this returns early.
 			if (capitalizationCheck != null)
 			{
 				// form has already been setup, do nothing
