@@ -302,10 +302,13 @@ namespace PtxUtils
 				for (var trial = 0; trial < trialCount; trial++)
 				{
 					var key = keys[r.Next(keys.Count)];
+					var output = cases[key];
 					// The key is trimmed before ApplyRules because ApplyRules pads its input
-					// again. Because the key is a stored case, ApplyRules returns that case's
-					// recorded output.
-					var success = cases[key].Trim() == ApplyRules(key.Trim());
+					// again. The case is set aside meanwhile, so the rules and not its recorded
+					// output give the result.
+					cases.Remove(key);
+					var success = output.Trim() == ApplyRules(key.Trim());
+					cases[key] = output;
 					// This samples 100 times with replacement, so each success adds 0.01.
 					if (success) result += 1.0/trialCount;
 				}

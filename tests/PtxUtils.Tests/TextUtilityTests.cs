@@ -25,6 +25,10 @@ namespace PtxUtils.Tests
 			engine.Train("kaba", "gaba");
 			engine.FinishTraining();
 			Assert.That(engine.ApplyRules("loka"), Is.EqualTo("loga"));
+			Assert.That(engine.EstimateSuccessRate(), Is.EqualTo(1.0));
+			// without its rules the engine gets no case right
+			engine.FilterRules(rule => false);
+			Assert.That(engine.EstimateSuccessRate(), Is.EqualTo(0.0));
 		}
 
 		[Test]
