@@ -130,6 +130,13 @@ namespace ParatextChecks.Tests
 		}
 
 		[Test]
+		public void ParagraphBeforeASectionHeadingIsCheckedForFinalPunctuation()
+		{
+			WriteMatthew("\\v 1 He came\n\\s Heading\n\\q1\n\\v 2 Done.\n");
+			Assert.That(Run(new PunctuationCheck()), Has.One.EqualTo("MAT 1:1 #Punctuation missing at end of paragraph"));
+		}
+
+		[Test]
 		public void QuotedTextCheckSeeksTheQuoteInTheChapterTheNoteNames()
 		{
 			WriteMatthew("\\v 1 In the beginning\\f + \\fr 2:1-2 \\fq zebra\\f* was the word.\n\\c 2\n\\p\n\\v 1-2 The zebra came.\n");
