@@ -17,10 +17,12 @@ namespace ParatextTools.Tests
 			for (int i = 0; i < 200; i++)
 				server.JoinSession("ABC+1", "user" + i, "rev", 1, "1", "computer", "9");
 			string error = null;
+			var watch = System.Diagnostics.Stopwatch.StartNew();
 			var clients = new Thread(() =>
 			{
-				// another client keeps joining and leaving the session
-				for (int i = 0; i < 20000 && error == null; i++)
+				// another client keeps joining and leaving the session, for less time than the shutdown warning (15 s
+				// before the 59 s shutdown) and the 30 s after which the first users count as idle
+				for (int i = 0; i < 20000 && error == null && watch.Elapsed < TimeSpan.FromSeconds(10); i++)
 				{
 					string join = server.JoinSession("ABC+1", "other", "rev", 1, "1", "computer", "9");
 					if (!join.StartsWith("<Join", StringComparison.Ordinal))
